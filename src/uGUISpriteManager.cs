@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class uGUISpriteManager : MonoBehaviour {
+	
+	public Sprite[]			sprites;
+
+}
