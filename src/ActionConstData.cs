@@ -480,7 +480,7 @@ public class ActionConstData
 		/// <summary>
 		/// Heights run SS to LL on 264 to 268; the four entries after them have no size suffix.
 		/// </summary>
-		DamagePopAddHeight_SS				= 264,
+		DamagePopAddHeight_SS				= 264, DamagePopOffsetY = DamagePopAddHeight_SS,
 		DamagePopAddHeight_S				= 265,
 		DamagePopAddHeight_M				= 266,
 		DamagePopAddHeight_L				= 267,
@@ -488,7 +488,7 @@ public class ActionConstData
 		DamagePopHorizontal					= 269,
 		DamagePopVertical					= 270,
 		DamagePopResetTime					= 271,
-		DamagePopResetCount					= 272,
+		DamagePopResetCount					= 272, DamagePopMaxCount = DamagePopResetCount,
 
 		GOMarkRadialDistance				= 273,
 		ArrowMarkRadialDistance				= 274,

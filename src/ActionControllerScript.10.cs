@@ -272,7 +272,7 @@ public partial class ActionControllerScript : MonoBehaviour
 						{
 							for (int num6 = 0; num6 < m_spSkillCSVB[k].m_rapidTime; num6++)
 							{
-								AddEffectObjectSp((UnitParameter.PhotonBulletType)m_spSkillCSVB[k].m_bulletType, k, text2, m_spSkillCSVB[k].m_useFrameCommandName, item2, item2.name, m_spSkillCSVB[k].m_muzzleEffectSpeed, m_spSkillCSVB[k].m_muzzleEffectScale, isRapidEffectFlag: true);
+								AddEffectObjectSp((UnitParameter.PhotonBulletType)m_spSkillCSVB[k].m_bulletType, k, text2, m_spSkillCSVB[k].m_useFrameCommandName, item2, item2.name, m_spSkillCSVB[k].m_muzzleEffectSpeed, m_spSkillCSVB[k].m_muzzleEffectScale, is_stay: true);
 							}
 						}
 						break;
@@ -290,7 +290,7 @@ public partial class ActionControllerScript : MonoBehaviour
 							{
 								for (int num8 = 0; num8 < m_spSkillCSVB[k].m_rapidTime; num8++)
 								{
-									AddEffectObjectSp((UnitParameter.PhotonBulletType)m_spSkillCSVB[k].m_bulletType, k, text2, m_spSkillCSVB[k].m_useFrameCommandName, item2, item2.name, m_spSkillCSVB[k].m_muzzleEffectSpeed, m_spSkillCSVB[k].m_muzzleEffectScale, isRapidEffectFlag: true);
+									AddEffectObjectSp((UnitParameter.PhotonBulletType)m_spSkillCSVB[k].m_bulletType, k, text2, m_spSkillCSVB[k].m_useFrameCommandName, item2, item2.name, m_spSkillCSVB[k].m_muzzleEffectSpeed, m_spSkillCSVB[k].m_muzzleEffectScale, is_stay: true);
 								}
 							}
 						}
@@ -324,7 +324,7 @@ public partial class ActionControllerScript : MonoBehaviour
 						{
 							for (int num9 = 0; num9 < m_spSkillCSVB[k].m_rapidTime; num9++)
 							{
-								AddEffectObjectSp((UnitParameter.PhotonBulletType)m_spSkillCSVB[k].m_bulletType, k, text2, m_spSkillCSVB[k].m_useFrameCommandName, item2, item2.name, m_spSkillCSVB[k].m_muzzleEffectSpeed, m_spSkillCSVB[k].m_muzzleEffectScale, isRapidEffectFlag: true);
+								AddEffectObjectSp((UnitParameter.PhotonBulletType)m_spSkillCSVB[k].m_bulletType, k, text2, m_spSkillCSVB[k].m_useFrameCommandName, item2, item2.name, m_spSkillCSVB[k].m_muzzleEffectSpeed, m_spSkillCSVB[k].m_muzzleEffectScale, is_stay: true);
 							}
 						}
 					}
@@ -345,7 +345,7 @@ public partial class ActionControllerScript : MonoBehaviour
 							{
 								for (int num11 = 0; num11 < m_spSkillCSVB[k].m_rapidTime; num11++)
 								{
-									AddEffectObjectSp((UnitParameter.PhotonBulletType)m_spSkillCSVB[k].m_bulletType, k, text2, m_spSkillCSVB[k].m_useFrameCommandName, item2, item2.name, m_spSkillCSVB[k].m_muzzleEffectSpeed, m_spSkillCSVB[k].m_muzzleEffectScale, isRapidEffectFlag: true);
+									AddEffectObjectSp((UnitParameter.PhotonBulletType)m_spSkillCSVB[k].m_bulletType, k, text2, m_spSkillCSVB[k].m_useFrameCommandName, item2, item2.name, m_spSkillCSVB[k].m_muzzleEffectSpeed, m_spSkillCSVB[k].m_muzzleEffectScale, is_stay: true);
 								}
 							}
 						}
@@ -388,7 +388,7 @@ public partial class ActionControllerScript : MonoBehaviour
 						{
 							for (int num12 = 0; num12 < m_spSkillCSVB[l].m_rapidTime; num12++)
 							{
-								AddEffectObjectSp((UnitParameter.PhotonBulletType)m_spSkillCSVB[l].m_bulletType, l, text3, m_spSkillCSVB[l].m_useFrameCommandName, null, item3, m_spSkillCSVB[l].m_muzzleEffectSpeed, m_spSkillCSVB[l].m_muzzleEffectScale, isRapidEffectFlag: true);
+								AddEffectObjectSp((UnitParameter.PhotonBulletType)m_spSkillCSVB[l].m_bulletType, l, text3, m_spSkillCSVB[l].m_useFrameCommandName, null, item3, m_spSkillCSVB[l].m_muzzleEffectSpeed, m_spSkillCSVB[l].m_muzzleEffectScale, is_stay: true);
 							}
 						}
 						break;
@@ -414,7 +414,7 @@ public partial class ActionControllerScript : MonoBehaviour
 						{
 							for (int num13 = 0; num13 < m_spSkillCSVB[l].m_rapidTime; num13++)
 							{
-								AddEffectObjectSp((UnitParameter.PhotonBulletType)m_spSkillCSVB[l].m_bulletType, l, text3, m_spSkillCSVB[l].m_useFrameCommandName, null, item3, m_spSkillCSVB[l].m_muzzleEffectSpeed, m_spSkillCSVB[l].m_muzzleEffectScale, isRapidEffectFlag: true);
+								AddEffectObjectSp((UnitParameter.PhotonBulletType)m_spSkillCSVB[l].m_bulletType, l, text3, m_spSkillCSVB[l].m_useFrameCommandName, null, item3, m_spSkillCSVB[l].m_muzzleEffectSpeed, m_spSkillCSVB[l].m_muzzleEffectScale, is_stay: true);
 							}
 						}
 						break;
@@ -427,7 +427,7 @@ public partial class ActionControllerScript : MonoBehaviour
 			{
 				if (initResourcesLoad)
 				{
-					EffectObject.CreateFmcd(base.gameObject, m_spSkillCSVB[l].m_useFrameCommandName, l, isPreload: true);
+					EffectObject.CreateFmcd(base.gameObject, m_spSkillCSVB[l].m_useFrameCommandName, l, initResourcesLoad: true);
 				}
 				else
 				{

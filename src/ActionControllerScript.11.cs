@@ -150,7 +150,7 @@ public partial class ActionControllerScript : MonoBehaviour
 	
 	private void AddEffectObjectSp(
 		UnitParameter.PhotonBulletType type, int sp_skill_no, string effect_name,
-		string fmcd_name, Transform node, string node_name, float speed, float scale, bool is_stay)
+		string fmcd_name, Transform node, string node_name, float speed, float scale, bool is_stay = false)
 	{
 		switch (type)
 		{

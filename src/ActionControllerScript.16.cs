@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;
-using MissionResult;
+//using MissionResult;
 
 public partial class ActionControllerScript : MonoBehaviour
 {
@@ -79,7 +79,7 @@ public partial class ActionControllerScript : MonoBehaviour
 
         // This reads this unit's gunner entry, and its m_dmgAction, m_size and wince values drive
         // the reaction below.
-        UnitParameter gunner = CsvbManager.UnitParam[this.getGunnerParameterId(gunnerParameterNo)];
+        UnitParameter gunner = CsvbManager.UnitParam[getGunnerParameterId(gunnerParameterNo)];
 
         PhotonView orgShotPlayerView = PhotonView.Find(playerID);
         ActionControllerScript orgActionController = null;
@@ -505,11 +505,11 @@ public partial class ActionControllerScript : MonoBehaviour
             } else if (m_photonSetType == PhotonSetType.Enemy) {
                 if (MissionManager.Ref.CheckClearLastEnemy()) {
                     switch (StorageData.GetMissionClearCondition()) {
-                        case MissionResult.QuestData.MissionClearCondition.DestroyAll:
-                        case MissionResult.QuestData.MissionClearCondition.DestroyAllBattleField:
+                        case QuestData.MissionClearCondition.DestroyAll:
+                        case QuestData.MissionClearCondition.DestroyAllBattleField:
                             GenericMessage.Ref.MessageAnimeStart("敵を殲滅！");
                             break;
-                        case MissionResult.QuestData.MissionClearCondition.DestroyAllCount:
+                        case QuestData.MissionClearCondition.DestroyAllCount:
                             GenericMessage.Ref.MessageAnimeStart(LanguageManager.Format("敵を{0}機撃破！", StorageData.GetMissionClearConditionParam()));
                             break;
                     }
@@ -869,7 +869,7 @@ public partial class ActionControllerScript : MonoBehaviour
     /// <returns></returns>
     private int CalcDamageResult(ref PhotonBullet bullet, int gunnerParameterNo, out MissionManager.MSRangeTypeJudge retTypeWinLose, out float retTolaranceRate, out float retDamageDiff, out float retDownValue, out bool isPartsDamage)
     {
-        UnitParameter gunner = CsvbManager.UnitParam[this.getGunnerParameterId(gunnerParameterNo)];
+        UnitParameter gunner = CsvbManager.UnitParam[getGunnerParameterId(gunnerParameterNo)];
 
         PhotonView orgShotPlayerView = PhotonView.Find(bullet.m_bulletPlayerID);
         ActionControllerScript orgActionController = null;

@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using UnityEngine;
-using UnitSelect;
+using static UnitSelect;
 
 /// <summary>
 ///  ユニット同士の当たり判定、ユニットの行動（移動、発射）などの制御するクラス

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using PelderixSiteSystem;
+using GssSiteSystem;
 using FieldMangerProperty;
 
 /// <summary>

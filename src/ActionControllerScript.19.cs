@@ -296,7 +296,7 @@ public partial class ActionControllerScript
         WINCE,
         AIR_WINCE,
         FALL_DOWN,
-        DOWN,
+        DOWN, WINCE4YES,
     }
 
     public enum SpeedUpType
@@ -317,7 +317,7 @@ public partial class ActionControllerScript
         TYPE_SPSKILL,       //必殺技.
         TYPE_FIELDEFFECT,   //フィールド効果.
 
-        TYPE_MAX,
+        TYPE_MAX, ST_STATUS_MAX = TYPE_MAX,
     }
 
     public enum AvoidanceWay

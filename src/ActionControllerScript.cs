@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using PelderixSiteSystem.GameConnectProt;
+using GssSiteSystem.GameConnectProt;
 
 /// @brief 機体のアクション制御
 public partial class ActionControllerScript : MonoBehaviour
@@ -311,11 +311,11 @@ public partial class ActionControllerScript : MonoBehaviour
     private SenseIcon m_senseIcon;
     private bool m_senseStartTriger = true;
     private bool m_senseDyingTriger = true;
-    private FlatHeightColliderScript m_lockedCollider;
+//    private FlatHeightColliderScript m_lockedCollider;
     private UnitParameter m_csvbUnitParameter;
     private UnitParameterEx m_csvbUnitParameterEx;
     private DamageActionParameter[] m_csvbDamageActionParams;
-    private int m_pilotMasterId;
+//    private int m_pilotMasterId;
     private bool m_isBoss;
     private Dictionary<string, PartsInfo> m_partsInfo = new Dictionary<string, PartsInfo>();
     private List<Texture2D> m_breakTextures = new List<Texture2D>();

@@ -159,7 +159,7 @@ public class AgeVerification : MonoBehaviour
 	}
     private void SetBirthDayResponse(GssSiteSystem.GameConnect.GssProtocolBase cR)
     {
-        if (cR._error != GssSiteSystem.GameConnectError.No_Error)
+        if (cR._error != GssSiteSystem.GameConnectError.NONE)
         {
             // On a server error the date is not stored and the screen stays on the confirm step.
             return;

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class ArrowButton : MonoBehaviour
+public partial class ArrowButton : MonoBehaviour
 {
 	public delegate void CallBack();
 

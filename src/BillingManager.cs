@@ -122,7 +122,7 @@ public class BillingManager : MonoBehaviour {
 		GssSiteServer.Connect<GssSiteSystem.GameConnectProt.age_restriction_check_R>(req, (GssSiteSystem.GameConnect.GssProtocolBase cR) => {
 			GssSiteSystem.GameConnectError err = cR._error;
 			switch(err) {
-			case GssSiteSystem.GameConnectError.success:
+			case GssSiteSystem.GameConnectError.NONE:
 				GssSiteSystem.GameConnectProt.age_restriction_check_R res = (GssSiteSystem.GameConnectProt.age_restriction_check_R)cR;
 
 				// 年齢制限チェック成功
@@ -404,7 +404,7 @@ public class BillingManager : MonoBehaviour {
 			GssSiteServer.ConnectWithTicket<GssSiteSystem.GameConnectProt.payment_haro_coin_receipt_only_R>(req, (GssSiteSystem.GameConnect.GssProtocolBase cR) => {
 				GssSiteSystem.GameConnectError err = cR._error;
 				switch(err) {
-				case GssSiteSystem.GameConnectError.success:
+				case GssSiteSystem.GameConnectError.NONE:
 				{
 					GssSiteSystem.GameConnectProt.payment_haro_coin_receipt_only_R res = (GssSiteSystem.GameConnectProt.payment_haro_coin_receipt_only_R)cR;
 					// 成功した時だけ消費処理を行う

@@ -161,7 +161,7 @@ public class BuyHaroCoin : MonoBehaviour {
     /// </summary>
     void GetBirthDayResponse(GssSiteSystem.GameConnect.GssProtocolBase cR)
     {
-        if ( cR._error == GssSiteSystem.GameConnectError.ERR_NONE )
+        if ( cR._error == GssSiteSystem.GameConnectError.NONE )
         {
             GssSiteSystem.GameConnectProt.get_birth_date_R response = cR as GssSiteSystem.GameConnectProt.get_birth_date_R;
 
@@ -381,7 +381,7 @@ public class BuyHaroCoin : MonoBehaviour {
     void GetHaroCoinShopMasterResponse(GssSiteSystem.GameConnect.GssProtocolBase cR)
     {
         // On an error the method returns without building the list or showing the screen again.
-        if ( cR._error != GssSiteSystem.GameConnectError.ERR_NONE )
+        if ( cR._error != GssSiteSystem.GameConnectError.NONE )
         {
             return;
         }

@@ -26,7 +26,7 @@ public class ChanceRewardIcon : MonoBehaviour
 
     public TweenPosition tw;
 
-    public void setData(int no, PelderixSiteSystem.GameConnectProt.s_result_data result_data, int rarity, bool isGet, bool newflag, bool noget, UIScrollView scrollView, RewardIcon.CallBack open_cb, RewardIcon.CallBack close_cb)
+    public void setData(int no, GssSiteSystem.GameConnectProt.s_result_data result_data, int rarity, bool isGet, bool newflag, bool noget, UIScrollView scrollView, RewardIcon.CallBack open_cb, RewardIcon.CallBack close_cb)
     {
         rewardIcon.m_containerSprite.enabled = true;
         rewardIcon.SetContainer(cType);

@@ -18,9 +18,9 @@ public class ChanceRewardList : MonoBehaviour
     public ChanceRewardWindow window;
 
     public TweenPosition tw;
-    private PelderixSiteSystem.GameConnectProt.get_mission_chance_reward_R m_data;
+    private GssSiteSystem.GameConnectProt.get_mission_chance_reward_R m_data;
 
-    float setupRewards(float offset,PelderixSiteSystem.GameConnectProt.s_result_data[] data,ref GameObject target)
+    float setupRewards(float offset,GssSiteSystem.GameConnectProt.s_result_data[] data,ref GameObject target)
     {
         if (data == null)
         {
@@ -86,7 +86,7 @@ public class ChanceRewardList : MonoBehaviour
         return offset;
     }
 
-    public void setup(PelderixSiteSystem.GameConnectProt.get_mission_chance_reward_R data)
+    public void setup(GssSiteSystem.GameConnectProt.get_mission_chance_reward_R data)
     {
         m_data = data;
         float offset = 0f;

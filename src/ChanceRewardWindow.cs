@@ -1,6 +1,6 @@
 using UnityEngine;
-using PelderixSiteSystem.GameConnect;
-using PelderixSiteSystem.GameConnectProt;
+using GssSiteSystem.GameConnect;
+using GssSiteSystem.GameConnectProt;
 using System.Collections.Generic;
 
 public class ChanceRewardWindow : MonoBehaviour
@@ -387,7 +387,7 @@ public class ChanceRewardWindow : MonoBehaviour
         send.answer = type;
 
         byte rt = type;
-        PelderixSiteServer.ConnectWithTicket<get_mission_chance_reward_R>(send, (rec) =>
+        GssSiteServer.ConnectWithTicket<get_mission_chance_reward_R>(send, (rec) =>
         {
             mission_chance_reward_result_R tst = (mission_chance_reward_result_R)rec;
             if (tst._error == 0)

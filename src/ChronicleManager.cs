@@ -6,7 +6,7 @@ using UnityEngine;
 /// Singleton that plays scripted scenes ("chronicles") for the current mission. Only one instance
 /// may exist; Awake destroys any later copy, and other objects reach it through Ref.
 /// </summary>
-public class ChronicleManager : MonoBehaviour
+public partial class ChronicleManager : MonoBehaviour
 {
     public enum Timing
     {
@@ -46,7 +46,7 @@ public class ChronicleManager : MonoBehaviour
         Floor10End,
         RareTargetBegin,
         RareTargetEnd,
-        RareTargetEscape,
+        RareTargetEscape, BattleField1, iventB01 = BattleField1,
     };
 
     public float m_fadeOutDura = 1.0f;

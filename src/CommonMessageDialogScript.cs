@@ -2,13 +2,13 @@ using System;
 using System.Diagnostics;
 using UnityEngine;
 using UnityEngine.Serialization;
-using Debug = UnityEngine.Debug;
+//using Debug = UnityEngine.Debug;
 
 /// <summary>
 /// Singleton pop-up dialog: only one dialog is shown at a time, and every Open method returns
 /// without effect while one is already open.
 /// </summary>
-public class CommonMessageDialogScript : MonoBehaviour
+public partial class CommonMessageDialogScript : MonoBehaviour
 {
     private const int m_BgSpriteHeightDefault = 448;
 
@@ -47,7 +47,7 @@ public class CommonMessageDialogScript : MonoBehaviour
     /// Builder for one dialog: message text, font size, and parallel arrays of button labels,
     /// colors and callbacks indexed by button position.
     /// </summary>
-    public class DialogSetting
+    public partial class DialogSetting
     {
         private int m_fontSize = 36;
 
@@ -73,7 +73,7 @@ public class CommonMessageDialogScript : MonoBehaviour
         public enum ButtonColor
         {
             Blue,
-            Red
+            Red, Green
         }
 
         /// <summary>

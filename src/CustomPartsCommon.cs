@@ -154,7 +154,7 @@ public class CustomPartsCommon
         var error = c._error;
         // On a transport error, the error callback fires and both callbacks are cleared. When no
         // error callback is set, s_callback remains set.
-        if (error != GssSiteSystem.GameConnectError.Success)
+        if (error != GssSiteSystem.GameConnectError.NONE)
         {
             Debug.LogError("Load Customize Shop Data !");
             if (s_errorCallback != null) {
@@ -384,7 +384,7 @@ public class CustomPartsCommon
         GssSiteSystem.GameConnectProt.get_all_custom_parts_master_R _r;
         GssSiteSystem.GameConnect.GssProtocolBase c = cR;
         var error = c._error;
-        if (error != GssSiteSystem.GameConnectError.Success)
+        if (error != GssSiteSystem.GameConnectError.NONE)
         {
 
         }

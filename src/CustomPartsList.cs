@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
-using PelderixSiteSystem;
-using PelderixSiteSystem.GameConnectProt;
+using GssSiteSystem;
+using GssSiteSystem.GameConnectProt;
 
 /// <summary>
 /// Panel that shows a unit's equipped custom parts and cost gauge for one dock, and sends the
@@ -331,7 +331,7 @@ public class CustomPartsList : MonoBehaviour
 
         };
 
-        PelderixSiteServer.ConnectWithTicket<customize_ms_start_Q>(tempQ, Response);
+        GssSiteServer.ConnectWithTicket<customize_ms_start_Q>(tempQ, Response);
 
     }
 
@@ -339,10 +339,10 @@ public class CustomPartsList : MonoBehaviour
     /// State only changes when there is no transport error and result is 1. The mask is cleared on
     /// every path, so a failed request leaves the dialog open for a retry.
     /// </summary>
-    private void Response(PelderixSiteSystem.GameConnect.PelderixProtocolBase cR)
+    private void Response(GssSiteSystem.GameConnect.GssProtocolBase cR)
     {
         var error = cR._error;
-        if (error == GameConnectError.SCT_OK)
+        if (error == GameConnectError.NONE)
         {
             var response = (customize_ms_start_R)cR;
             if (response.result == 1)

@@ -1,5 +1,5 @@
 using UnityEngine;
-using PelderixSiteSystem.GameConnectProt;
+using GssSiteSystem.GameConnectProt;
 
 /// <summary>
 /// Scrolling window with one row for each open part design.

@@ -1,6 +1,6 @@
 using UnityEngine;
-using PelderixSiteSystem;
-using PelderixSiteSystem.GameConnectProt;
+using GssSiteSystem;
+using GssSiteSystem.GameConnectProt;
 
 /// <summary>
 /// Detail popup for one equipped part that offers to remove it.
@@ -102,15 +102,15 @@ public class CustomPertsInfo : MonoBehaviour
         tempQ.user_ms_id = msSave.user_ms_id;
         CustomizeScene.Ref.maskActive(true);
 
-        PelderixSiteServer.ConnectWithTicket<customize_ms_remove_Q>(tempQ, RmoveCustomPertsResponse);
+        GssSiteServer.ConnectWithTicket<customize_ms_remove_Q>(tempQ, RmoveCustomPertsResponse);
     }
 
-    public void RmoveCustomPertsResponse(PelderixSiteSystem.GameConnect.PelderixProtocolBase cR)
+    public void RmoveCustomPertsResponse(GssSiteSystem.GameConnect.GssProtocolBase cR)
     {
         var error = cR._error;
         // On an error or a result other than 1 the mask set by RemoveCustomPerts is never cleared
         // here.
-        if (error != GameConnectError.SCT_OK)
+        if (error != GameConnectError.NONE)
         {
             return;
         }

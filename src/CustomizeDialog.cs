@@ -1,5 +1,5 @@
 using UnityEngine;
-using PelderixSiteSystem.GameConnectProt;
+using GssSiteSystem.GameConnectProt;
 
 /// <summary>
 /// Confirmation dialog for fitting a part: materials held against needed, time, price, and whether

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using PelderixSiteSystem.GameConnectProt;
+using GssSiteSystem.GameConnectProt;
 
 public class CustomizeDockList : MonoBehaviour {
 

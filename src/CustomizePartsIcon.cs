@@ -1,10 +1,10 @@
 using UnityEngine;
-using PelderixSiteSystem.GameConnectProt;
+using GssSiteSystem.GameConnectProt;
 
 /// <summary>
 /// One equipped custom part slot; m_mode decides what is shown and what a touch does.
 /// </summary>
-public class CustomizePartsIcon : MonoBehaviour
+public partial class CustomizePartsIcon : MonoBehaviour
 {
     [SerializeField]
     public UITexture m_texture;
@@ -24,7 +24,7 @@ public class CustomizePartsIcon : MonoBehaviour
 
 
     public bool isCustomize;
-    public PelderixSiteSystem.GameConnectProt.s_ms_save_data msSave;
+    public GssSiteSystem.GameConnectProt.s_ms_save_data msSave;
 
     public UILabel m_text;
     public TweenColor m_tweenColor;

@@ -1,5 +1,5 @@
 using UnityEngine;
-using PelderixSiteSystem.GameConnectProt;
+using GssSiteSystem.GameConnectProt;
 
 public class CustomizePartsList : MonoBehaviour
 {

@@ -47,7 +47,7 @@ public class CustomizeScene : MonoBehaviour {
 	private static int m_index = 0;
 	public static bool m_cancel = false;
 
-	public static List<PelderixSiteSystem.GameConnectProt.s_ms_save_data> m_targetlist = null;
+	public static List<GssSiteSystem.GameConnectProt.s_ms_save_data> m_targetlist = null;
 
 	public GameObject m_titleBoardPrefab = null;
 	private TitleBoard m_titleBoardScript;
@@ -217,7 +217,7 @@ public class CustomizeScene : MonoBehaviour {
 			// The list gets one entry per shop slot and is indexed by slot number everywhere, so
 			// its length must equal m_masterDataCustomShop.Length.
 			if( m_targetlist == null ){
-				m_targetlist = new List<PelderixSiteSystem.GameConnectProt.s_ms_save_data>();
+				m_targetlist = new List<GssSiteSystem.GameConnectProt.s_ms_save_data>();
 				for( int i = 0;i < CustomPartsCommon.m_masterDataCustomShop.Length;i++ ){
 					m_targetlist.Add( null );
 				}
@@ -262,7 +262,7 @@ public class CustomizeScene : MonoBehaviour {
 			// Lists the names of the parts fitted by the finished job; ids with no part data are
 			// skipped.
 			for( int i = 0;i < m_customize_ids.Length;i++ ){
-				PelderixSiteSystem.GameConnectProt.s_custom_parts_base_param param = CustomPartsCommon.GetCustomPertsToID( m_customize_ids[i] );
+				GssSiteSystem.GameConnectProt.s_custom_parts_base_param param = CustomPartsCommon.GetCustomPertsToID( m_customize_ids[i] );
 				if( param == null )
 					continue;
 				str += System.Environment.NewLine;
@@ -717,33 +717,33 @@ public class CustomizeScene : MonoBehaviour {
 	/// </summary>
 	public void endCustomizeEnd( int index ){
 		m_shortening.enabled = false;
-		PelderixSiteSystem.GameConnectProt.customize_ms_end_Q param = new PelderixSiteSystem.GameConnectProt.customize_ms_end_Q ();
+		GssSiteSystem.GameConnectProt.customize_ms_end_Q param = new GssSiteSystem.GameConnectProt.customize_ms_end_Q ();
 		param.shop_number = (byte)index;
 		param.user_id = StorageData.MyUserId;
 		param.status = (byte)1;
 		Ref.maskActive (true);
-		PelderixSiteServer.ConnectWithTicket<PelderixSiteSystem.GameConnectProt.get_customize_shop_data_Q> ( param  , endCustomizeEndResponse );
+		GssSiteServer.ConnectWithTicket<GssSiteSystem.GameConnectProt.get_customize_shop_data_Q> ( param  , endCustomizeEndResponse );
 	}
 	/// <summary>
 	/// Sends status 2 (stop) for the slot; materials and money spent are not returned.
 	/// </summary>
 	public void endCustomizeStop( int index ){
-		PelderixSiteSystem.GameConnectProt.customize_ms_end_Q param = new PelderixSiteSystem.GameConnectProt.customize_ms_end_Q ();
+		GssSiteSystem.GameConnectProt.customize_ms_end_Q param = new GssSiteSystem.GameConnectProt.customize_ms_end_Q ();
 		param.shop_number = (byte)index;
 		param.user_id = StorageData.MyUserId;
 		param.status = (byte)2;
 		Ref.maskActive (true);
-		PelderixSiteServer.ConnectWithTicket<PelderixSiteSystem.GameConnectProt.get_customize_shop_data_Q> ( param  , endCustomizeStopResponse );
+		GssSiteServer.ConnectWithTicket<GssSiteSystem.GameConnectProt.get_customize_shop_data_Q> ( param  , endCustomizeStopResponse );
 	}
 
-	public void endCustomizeEndResponse( PelderixSiteSystem.GameConnect.PelderixProtocolBase cR ){
+	public void endCustomizeEndResponse( GssSiteSystem.GameConnect.GssProtocolBase cR ){
 		//通信が成功してるか
-		PelderixSiteSystem.GameConnectError prm_error = (PelderixSiteSystem.GameConnectError)cR._error;
+		GssSiteSystem.GameConnectError prm_error = (GssSiteSystem.GameConnectError)cR._error;
 		// On a failed connection or a result other than 1 nothing is changed here.
-		if (prm_error != PelderixSiteSystem.GameConnectError.NONE)	
+		if (prm_error != GssSiteSystem.GameConnectError.NONE)	
 		{
 		}else{
-			PelderixSiteSystem.GameConnectProt.customize_ms_end_R param = (PelderixSiteSystem.GameConnectProt.customize_ms_end_R)cR;
+			GssSiteSystem.GameConnectProt.customize_ms_end_R param = (GssSiteSystem.GameConnectProt.customize_ms_end_R)cR;
 			if( param.result == 1 ){
 				// Saved unit and shop slot are updated before mode 3 so the dialog and Reset read
 				// the finished state.
@@ -756,13 +756,13 @@ public class CustomizeScene : MonoBehaviour {
 		}
 	}
 
-	public void endCustomizeStopResponse( PelderixSiteSystem.GameConnect.PelderixProtocolBase cR ){
+	public void endCustomizeStopResponse( GssSiteSystem.GameConnect.GssProtocolBase cR ){
 		//通信が成功してるか
-		PelderixSiteSystem.GameConnectError prm_error = (PelderixSiteSystem.GameConnectError)cR._error;
-		if (prm_error != PelderixSiteSystem.GameConnectError.NONE)	
+		GssSiteSystem.GameConnectError prm_error = (GssSiteSystem.GameConnectError)cR._error;
+		if (prm_error != GssSiteSystem.GameConnectError.NONE)	
 		{
 		}else{
-			PelderixSiteSystem.GameConnectProt.customize_ms_end_R param = (PelderixSiteSystem.GameConnectProt.customize_ms_end_R)cR;
+			GssSiteSystem.GameConnectProt.customize_ms_end_R param = (GssSiteSystem.GameConnectProt.customize_ms_end_R)cR;
 			if( param.result == 1 ){
 				CustomPartsCommon.setMasterDataCustomShop( param.shop_data[0] );
 				StorageData.UpdataSaveDataMsm( param.unit_data[0] );
@@ -781,7 +781,7 @@ public class CustomizeScene : MonoBehaviour {
 	/// <summary>
 	/// Stores the chosen unit in the current slot; m_targetlist must already exist.
 	/// </summary>
-	public static void setData( PelderixSiteSystem.GameConnectProt.s_ms_save_data s ){
+	public static void setData( GssSiteSystem.GameConnectProt.s_ms_save_data s ){
 		if (m_index != -1) {
 			m_targetlist[m_index] = s;
 		}

@@ -163,7 +163,7 @@ public class CustomizeShortening : MonoBehaviour
 
         m_dialog.Setup(
             CustomPartsCommon.getDevelopmentTime( m_index ),
-            Mathf.Max( 0, CustomPartsCommon.getDevelopmentTime( m_index ) - TimeSpan.FromSeconds( TIKET_TIME_SECONDS ).TotalSeconds ),
+            Mathf.Max( 0, CustomPartsCommon.getDevelopmentTime( m_index ) - (float)TimeSpan.FromSeconds( TIKET_TIME_SECONDS ).TotalSeconds ),
             m_tiketNum,
             1,
             LanguageManager.getText( "整備兵手配書を使用して短縮しますか？" ),
@@ -245,7 +245,7 @@ public class CustomizeShortening : MonoBehaviour
     {
 
         var error = cR._error;
-        if( error != GssSiteSystem.GameConnectError.ERROR_OK ) {
+        if( error != GssSiteSystem.GameConnectError.NONE ) {
             try
             {
 

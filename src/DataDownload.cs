@@ -1,6 +1,6 @@
 using UnityEngine;
-using PelderixSiteSystem.GameConnect;
-using PelderixSiteSystem.GameConnectProt;
+using GssSiteSystem.GameConnect;
+using GssSiteSystem.GameConnectProt;
 using System;
 
 //------------------------------------------------------------------------------
@@ -252,10 +252,10 @@ public class DataDownload : MonoBehaviour
 
 		connectPacket.current_version  = StorageData.saveData.m_appData.m_masterDataVersion;
 
-		PelderixSiteServer.Connect<data_version_check_R>(connectPacket, MasterDataVersionCheckResponse);		
+		GssSiteServer.Connect<data_version_check_R>(connectPacket, MasterDataVersionCheckResponse);		
 	}
 
-	void MasterDataVersionCheckResponse(PelderixProtocolBase cR)
+	void MasterDataVersionCheckResponse(GssProtocolBase cR)
 	{
 		// コネクト情報更新成功、ウェイトをやめる
 
@@ -311,10 +311,10 @@ public class DataDownload : MonoBehaviour
 	{		
 		get_all_ms_master_Q connectPacket = new get_all_ms_master_Q();
 
-		PelderixSiteServer.Connect<get_all_ms_master_R>(connectPacket, get_all_ms_masterResponse);		
+		GssSiteServer.Connect<get_all_ms_master_R>(connectPacket, get_all_ms_masterResponse);		
 	}
 
-	void get_all_ms_masterResponse(PelderixProtocolBase cR)
+	void get_all_ms_masterResponse(GssProtocolBase cR)
 	{
 		// コネクト情報更新成功、ウェイトをやめる
 		if (cR._error != 0)
@@ -345,10 +345,10 @@ public class DataDownload : MonoBehaviour
 	{		
 		get_all_pilot_master_Q connectPacket = new get_all_pilot_master_Q();
 
-		PelderixSiteServer.Connect<get_all_pilot_master_R>(connectPacket, get_all_pilot_masterResponse);		
+		GssSiteServer.Connect<get_all_pilot_master_R>(connectPacket, get_all_pilot_masterResponse);		
 	}
 
-	void get_all_pilot_masterResponse(PelderixProtocolBase cR)
+	void get_all_pilot_masterResponse(GssProtocolBase cR)
 	{
 		// コネクト情報更新成功、ウェイトをやめる
 		if (cR._error != 0)
@@ -376,10 +376,10 @@ public class DataDownload : MonoBehaviour
 	{		
 		get_all_part_master_Q connectPacket = new get_all_part_master_Q();
 
-		PelderixSiteServer.Connect<get_all_part_master_R>(connectPacket, get_all_part_masterResponse);		
+		GssSiteServer.Connect<get_all_part_master_R>(connectPacket, get_all_part_masterResponse);		
 	}
 	
-	void get_all_part_masterResponse(PelderixProtocolBase cR)
+	void get_all_part_masterResponse(GssProtocolBase cR)
 	{
 		// コネクト情報更新成功、ウェイトをやめる
 		if (cR._error != 0)
@@ -406,10 +406,10 @@ public class DataDownload : MonoBehaviour
 	{		
 		get_all_item_master_Q connectPacket = new get_all_item_master_Q();
 
-		PelderixSiteServer.Connect<get_all_item_master_R>(connectPacket, get_all_item_masterResponse);		
+		GssSiteServer.Connect<get_all_item_master_R>(connectPacket, get_all_item_masterResponse);		
 	}
 	
-	void get_all_item_masterResponse(PelderixProtocolBase cR)
+	void get_all_item_masterResponse(GssProtocolBase cR)
 	{
 		// コネクト情報更新成功、ウェイトをやめる
 		if (cR._error != 0)
@@ -436,10 +436,10 @@ public class DataDownload : MonoBehaviour
 	{		
 		get_all_blueprint_master_Q connectPacket = new get_all_blueprint_master_Q();
 
-		PelderixSiteServer.Connect<get_all_blueprint_master_R>(connectPacket, get_all_blueprint_masterResponse);		
+		GssSiteServer.Connect<get_all_blueprint_master_R>(connectPacket, get_all_blueprint_masterResponse);		
 	}
 	
-	void get_all_blueprint_masterResponse(PelderixProtocolBase cR)
+	void get_all_blueprint_masterResponse(GssProtocolBase cR)
 	{
 		// コネクトウェイトを終了する
 		if (cR._error != 0)
@@ -470,10 +470,10 @@ public class DataDownload : MonoBehaviour
 	{		
 		get_all_custom_parts_master_Q connectPacket = new get_all_custom_parts_master_Q();
 
-		PelderixSiteServer.Connect<get_all_custom_parts_master_R>(connectPacket, get_all_custom_parts_masterResponse);		
+		GssSiteServer.Connect<get_all_custom_parts_master_R>(connectPacket, get_all_custom_parts_masterResponse);		
 	}
 	
-	void get_all_custom_parts_masterResponse(PelderixProtocolBase cR)
+	void get_all_custom_parts_masterResponse(GssProtocolBase cR)
 	{
 		// コネクトウェイトを終了する
 		if (cR._error != 0)
@@ -503,10 +503,10 @@ public class DataDownload : MonoBehaviour
 	{		
 		get_all_sp_skill_master_Q connectPacket = new get_all_sp_skill_master_Q();
 
-		PelderixSiteServer.Connect<get_all_sp_skill_master_R>(connectPacket, get_all_sp_skill_masterResponse);		
+		GssSiteServer.Connect<get_all_sp_skill_master_R>(connectPacket, get_all_sp_skill_masterResponse);		
 	}
 
-	void get_all_sp_skill_masterResponse(PelderixProtocolBase cR)
+	void get_all_sp_skill_masterResponse(GssProtocolBase cR)
 	{
 		// コネクト情報更新
 		if (cR._error != 0)
@@ -535,10 +535,10 @@ public class DataDownload : MonoBehaviour
 	{		
 		get_all_skill_master_Q connectPacket = new get_all_skill_master_Q();
 
-		PelderixSiteServer.Connect<get_all_skill_master_R>(connectPacket, get_all_skill_masterResponse);		
+		GssSiteServer.Connect<get_all_skill_master_R>(connectPacket, get_all_skill_masterResponse);		
 	}
 
-	void get_all_skill_masterResponse(PelderixProtocolBase cR)
+	void get_all_skill_masterResponse(GssProtocolBase cR)
 	{
 		// コネクト情報更新
 		if (cR._error != 0)
@@ -567,10 +567,10 @@ public class DataDownload : MonoBehaviour
 	{		
 		get_all_sense_master_Q connectPacket = new get_all_sense_master_Q();
 
-		PelderixSiteServer.Connect<get_all_sense_master_R>(connectPacket, get_all_sense_masterResponse);		
+		GssSiteServer.Connect<get_all_sense_master_R>(connectPacket, get_all_sense_masterResponse);		
 	}
 	
-	void get_all_sense_masterResponse(PelderixProtocolBase cR)
+	void get_all_sense_masterResponse(GssProtocolBase cR)
 	{
 		// コネクトウェイトを終了する
 		if (cR._error != 0)
@@ -599,10 +599,10 @@ public class DataDownload : MonoBehaviour
 	{		
 		get_all_material_type_master_Q connectPacket = new get_all_material_type_master_Q();
 
-		PelderixSiteServer.Connect<get_all_material_type_master_R>(connectPacket, get_all_material_type_masterResponse);		
+		GssSiteServer.Connect<get_all_material_type_master_R>(connectPacket, get_all_material_type_masterResponse);		
 	}
 	
-	void get_all_material_type_masterResponse(PelderixProtocolBase cR)
+	void get_all_material_type_masterResponse(GssProtocolBase cR)
 	{
 		// コネクト情報更新
 		if (cR._error != 0)
@@ -631,10 +631,10 @@ public class DataDownload : MonoBehaviour
 	{		
 		get_all_exp_type_master_Q connectPacket = new get_all_exp_type_master_Q();
 
-		PelderixSiteServer.Connect<get_all_exp_type_master_R>(connectPacket, get_all_exp_type_masterResponse);		
+		GssSiteServer.Connect<get_all_exp_type_master_R>(connectPacket, get_all_exp_type_masterResponse);		
 	}
 	
-	void get_all_exp_type_masterResponse(PelderixProtocolBase cR)
+	void get_all_exp_type_masterResponse(GssProtocolBase cR)
 	{
 		// コネクト情報更新
 		if (cR._error != 0)
@@ -663,10 +663,10 @@ public class DataDownload : MonoBehaviour
 	{		
 		get_all_level_master_Q connectPacket = new get_all_level_master_Q();
 
-		PelderixSiteServer.Connect<get_all_level_master_R>(connectPacket, get_all_level_masterResponse);		
+		GssSiteServer.Connect<get_all_level_master_R>(connectPacket, get_all_level_masterResponse);		
 	}
 
-	void get_all_level_masterResponse(PelderixProtocolBase cR)
+	void get_all_level_masterResponse(GssProtocolBase cR)
 	{
 		// コネクト情報更新
 		if (cR._error != 0)
@@ -695,10 +695,10 @@ public class DataDownload : MonoBehaviour
 	{		
 		get_all_rarity_master_Q connectPacket = new get_all_rarity_master_Q();
 
-		PelderixSiteServer.Connect<get_all_rarity_master_R>(connectPacket, get_all_rarity_masterResponse);		
+		GssSiteServer.Connect<get_all_rarity_master_R>(connectPacket, get_all_rarity_masterResponse);		
 	}
 
-	void get_all_rarity_masterResponse(PelderixProtocolBase cR)
+	void get_all_rarity_masterResponse(GssProtocolBase cR)
 	{
 		// コネクト情報更新
 		if (cR._error != 0)
@@ -727,10 +727,10 @@ public class DataDownload : MonoBehaviour
 	{		
 		dbg_get_all_define_value_Q connectPacket = new dbg_get_all_define_value_Q();
 
-		PelderixSiteServer.Connect<dbg_get_all_define_value_R>(connectPacket, get_all_define_valueResponse);		
+		GssSiteServer.Connect<dbg_get_all_define_value_R>(connectPacket, get_all_define_valueResponse);		
 	}
 	
-	void get_all_define_valueResponse(PelderixProtocolBase cR)
+	void get_all_define_valueResponse(GssProtocolBase cR)
 	{
 		// コネクト情報更新
 		if (cR._error != 0)
@@ -761,10 +761,10 @@ public class DataDownload : MonoBehaviour
 		// m_mission_type is a 1-based type: 1, 2 or 3.
 		connectPacket.mission_type = m_mission_type;
 
-		PelderixSiteServer.Connect<get_all_mission_master_R>(connectPacket, get_all_mission_masterResponse);		
+		GssSiteServer.Connect<get_all_mission_master_R>(connectPacket, get_all_mission_masterResponse);		
 	}
 
-	void get_all_mission_masterResponse(PelderixProtocolBase cR)
+	void get_all_mission_masterResponse(GssProtocolBase cR)
 	{
 		// コネクト情報更新
 		if (cR._error != 0)
@@ -811,10 +811,10 @@ public class DataDownload : MonoBehaviour
 	{		
 		get_all_ex_mission_master_Q connectPacket = new get_all_ex_mission_master_Q();
 
-		PelderixSiteServer.Connect<get_all_ex_mission_master_R>(connectPacket, get_all_ex_mission_masterResponse);		
+		GssSiteServer.Connect<get_all_ex_mission_master_R>(connectPacket, get_all_ex_mission_masterResponse);		
 	}
 
-	void get_all_ex_mission_masterResponse(PelderixProtocolBase cR)
+	void get_all_ex_mission_masterResponse(GssProtocolBase cR)
 	{
 		// コネクト情報更新
 		if (cR._error != 0)
@@ -838,7 +838,7 @@ public class DataDownload : MonoBehaviour
 
 	void LoadSaveData()
 	{
-		PelderixSiteServer.LoadSaveData(() => {
+		GssSiteServer.LoadSaveData(() => {
 			m_progress++;
 			JUMPProgress(m_progress);
 		});
@@ -852,10 +852,10 @@ public class DataDownload : MonoBehaviour
 		get_birth_date_Q connectPacket = new get_birth_date_Q();
 
 		// This call uses the ticket variant, unlike the master table requests, which use Connect.
-		PelderixSiteServer.ConnectWithTicket<get_birth_date_R>(connectPacket, LoadBirthDateResponse);		
+		GssSiteServer.ConnectWithTicket<get_birth_date_R>(connectPacket, LoadBirthDateResponse);		
 	}
 	
-	void LoadBirthDateResponse(PelderixProtocolBase cR)
+	void LoadBirthDateResponse(GssProtocolBase cR)
 	{
 		// コネクト情報更新
 		if (cR._error != 0)
@@ -880,10 +880,10 @@ public class DataDownload : MonoBehaviour
 	{
 		load_all_mission_state_Q connectPacket = new load_all_mission_state_Q();
 
-		PelderixSiteServer.Connect<load_all_mission_state_R>(connectPacket, LoadMissionSaveDataResponse);		
+		GssSiteServer.Connect<load_all_mission_state_R>(connectPacket, LoadMissionSaveDataResponse);		
 	}
 	
-	void LoadMissionSaveDataResponse(PelderixProtocolBase cR)
+	void LoadMissionSaveDataResponse(GssProtocolBase cR)
 	{
 		// コネクト情報更新
 		if (cR._error != 0)
@@ -921,10 +921,10 @@ public class DataDownload : MonoBehaviour
 	{		
 		get_effectiveness_data_Q connectPacket = new get_effectiveness_data_Q();
 
-		PelderixSiteServer.Connect<get_effectiveness_data_R>(connectPacket, LoadEffectivenessDataResponse);		
+		GssSiteServer.Connect<get_effectiveness_data_R>(connectPacket, LoadEffectivenessDataResponse);		
 	}
 
-	void LoadEffectivenessDataResponse(PelderixProtocolBase cR)
+	void LoadEffectivenessDataResponse(GssProtocolBase cR)
 	{
 		if (cR._error != 0)
 		{

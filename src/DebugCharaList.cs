@@ -1,4 +1,4 @@
-using PelderixSiteSystem.GameConnectProt;
+using GssSiteSystem.GameConnectProt;
 
 using UnityEngine;
 
@@ -16,7 +16,7 @@ public class DebugCharaList : MonoBehaviour
 	/// <summary>
 	/// Called with the selected pilot parameter and its level.
 	/// </summary>
-	public delegate void CallbackUnit(PelderixSiteSystem.GameConnectProt.s_pilot_base_param p, int lv);
+	public delegate void CallbackUnit(GssSiteSystem.GameConnectProt.s_pilot_base_param p, int lv);
 
 	public GameObject iconObject;
 

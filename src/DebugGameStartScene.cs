@@ -50,7 +50,7 @@ public class DebugGameStartScene : MonoBehaviour
 				( cR ) => {
 					// On a connection error the callback returns without changing scenes, so the
 					// screen stays open.
-					if ( cR._error != GameConnectError.noError ) return;
+					if ( cR._error != GameConnectError.NONE ) return;
 
 					var R = cR as user_check_R;
 					// The tutorial flag is reset to 0 and sent to the server only when the server

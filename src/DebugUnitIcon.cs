@@ -1,4 +1,4 @@
-using PelderixSiteSystem.GameConnectProt;
+using GssSiteSystem.GameConnectProt;
 
 using UnityEngine;
 

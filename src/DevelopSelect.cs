@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using GameDataEnum;
 using Common.Struct;
-using PelderixSiteSystem.GameConnectProt;
+using GssSiteSystem.GameConnectProt;
 using System;
 
 // 開発アイテム選択

@@ -46,7 +46,7 @@ public class DropItem : MonoBehaviour
 		CONTAINER_B,//ブロンズ
 		CONTAINER_S,//シルバー
 		CONTAINER_G,//ゴールド
-		ITEM_TYPE_NUM,
+		ITEM_TYPE_NUM, NUM = ITEM_TYPE_NUM,
 	}
 	
 	//デフォルト値

@@ -18,7 +18,7 @@ public class DropItemParameter
 		/// <summary>
 		/// Add is 0 and Rate is 1, matching the m_calculation codes, so keep this order.
 		/// </summary>
-		Add,		// 加算
+		Add, Addition = Add,		// 加算
 		Rate,		// 乗算
 	};
 }

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>エフェクトオブジェクトクラス</summary>
-public class EffectObject : SummarizeUpdateObject
+public partial class EffectObject : SummarizeUpdateObject
 {
 	private delegate void PlayTask();
 

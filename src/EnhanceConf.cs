@@ -500,7 +500,7 @@ public class EnhanceConf : MonoBehaviour
 				//경험치도 설정
 				if( this.m_totalExp > 0 )
 				{
-					m_unitInfo.SetGainExp(nonselMaxRare, rareExists, m_totalExp, this.m_baseMsData);
+					m_unitInfo.SetGainExp(nonselMaxRare, rareExists, m_totalExp, m_baseMsData);
 				}
 			}
 			break;

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using PelderixSiteSystem.GameConnectProt;
+using GssSiteSystem.GameConnectProt;
 
 /// <summary>
 /// Drives the mission-failed sequence: waits until no player is alive (or the time-over panel
@@ -411,12 +411,12 @@ public class FailedProcess : MonoBehaviour {
         sendData.type = (int)eContinue.ItemUse;
         sendData.mission_id = StorageData.m_missionBase.mission_id;
 
-		PelderixSiteServer.ConnectWithTicket<continue_R>(sendData, ResponseContinue);
+		GssSiteServer.ConnectWithTicket<continue_R>(sendData, ResponseContinue);
     }
 
-    void ResponseContinue(PelderixSiteSystem.GameConnect.PelderixProtocolBase cR)
+    void ResponseContinue(GssSiteSystem.GameConnect.GssProtocolBase cR)
     {
-        if (cR._error != PelderixSiteSystem.GameConnectError.Success)
+        if (cR._error != GssSiteSystem.GameConnectError.NONE)
         {
             m_dialogScript.suspend = false;
             return;
@@ -457,12 +457,12 @@ public class FailedProcess : MonoBehaviour {
 
         get_continue_item_price_Q sendData = new get_continue_item_price_Q();
 
-		PelderixSiteServer.ConnectWithTicket<get_continue_item_price_R>(sendData, ResponseContinueItemPrice);
+		GssSiteServer.ConnectWithTicket<get_continue_item_price_R>(sendData, ResponseContinueItemPrice);
     }
 
-    void ResponseContinueItemPrice(PelderixSiteSystem.GameConnect.PelderixProtocolBase cR)
+    void ResponseContinueItemPrice(GssSiteSystem.GameConnect.GssProtocolBase cR)
     {
-        if (cR._error != PelderixSiteSystem.GameConnectError.Success)
+        if (cR._error != GssSiteSystem.GameConnectError.NONE)
         {
             // On request failure the kit is treated as sold out with price 0, and no window is
             // reopened from here.
@@ -505,12 +505,12 @@ public class FailedProcess : MonoBehaviour {
         purchase_continue_item_Q sendData = new purchase_continue_item_Q();
         sendData.mission_id = StorageData.m_missionBase.mission_id;
 
-		PelderixSiteServer.ConnectWithTicket<purchase_continue_item_R>(sendData, ResponsePurchaseContinueItem);
+		GssSiteServer.ConnectWithTicket<purchase_continue_item_R>(sendData, ResponsePurchaseContinueItem);
     }
 
-    void ResponsePurchaseContinueItem(PelderixSiteSystem.GameConnect.PelderixProtocolBase cR)
+    void ResponsePurchaseContinueItem(GssSiteSystem.GameConnect.GssProtocolBase cR)
     {
-        if (cR._error != PelderixSiteSystem.GameConnectError.Success)
+        if (cR._error != GssSiteSystem.GameConnectError.NONE)
         {
             return;
         }
@@ -523,12 +523,12 @@ public class FailedProcess : MonoBehaviour {
         load_all_item_list_Q sendData = new load_all_item_list_Q();
 
 		// The item list is reloaded so the purchased kit shows up before the retry window reopens.
-		PelderixSiteServer.Connect<load_all_item_list_R>(sendData, ResponseLoadItemList);
+		GssSiteServer.Connect<load_all_item_list_R>(sendData, ResponseLoadItemList);
     }
 
-    void ResponseLoadItemList(PelderixSiteSystem.GameConnect.PelderixProtocolBase cR)
+    void ResponseLoadItemList(GssSiteSystem.GameConnect.GssProtocolBase cR)
     {
-        if (cR._error != PelderixSiteSystem.GameConnectError.Success)
+        if (cR._error != GssSiteSystem.GameConnectError.NONE)
         {
             return;
         }

@@ -1,5 +1,5 @@
 using UnityEngine;
-using PelderixSiteSystem.GameConnectProt;
+using GssSiteSystem.GameConnectProt;
 
 /// <summary>
 /// Shows the current player's name, level, gold, HC and experience gauge, refreshed every frame.

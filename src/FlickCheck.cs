@@ -24,7 +24,7 @@ public class FlickCheck : MonoBehaviour {
         UP,
         DOWN,
         LEFT,
-        RIGHT,
+        RIGHT, NULL = -1,
     }
 
     private Vector3[] m_touchPointArray;			//座標を格納する配列

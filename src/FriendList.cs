@@ -40,8 +40,8 @@ public class FriendList : MonoBehaviour
 	private GameObject m_unitInfoObject = null;
 
 	private UserInfoData m_userInfoDataScript;
-	private PelderixSiteSystem.GameConnectProt.get_user_public_detail_R m_user_detail;
-	private PelderixSiteSystem.GameConnectProt.s_user_public[] m_s_user_public;
+	private GssSiteSystem.GameConnectProt.get_user_public_detail_R m_user_detail;
+	private GssSiteSystem.GameConnectProt.s_user_public[] m_s_user_public;
 	private string[] m_timeArray;
 	public static SceneNo m_friendListBackScene;
 	public GameObject m_pagegrid;
@@ -571,18 +571,18 @@ public class FriendList : MonoBehaviour
 	
 	private void GetUserInfoDetail()
 	{
-		var QL = new PelderixSiteSystem.GameConnectProt.get_user_public_detail_Q();
+		var QL = new GssSiteSystem.GameConnectProt.get_user_public_detail_Q();
 		QL.target_user_id = m_s_user_public[m_selectID].user_id;
 		// アクセスを行えば良い.
-		PelderixSiteServer.Connect<PelderixSiteSystem.GameConnectProt.get_user_public_detail_R>( QL, GetUserInfoDetailResponse );
+		GssSiteServer.Connect<GssSiteSystem.GameConnectProt.get_user_public_detail_R>( QL, GetUserInfoDetailResponse );
 	}
-	private void GetUserInfoDetailResponse( PelderixSiteSystem.GameConnect.PelderixProtocolBase cR )
+	private void GetUserInfoDetailResponse( GssSiteSystem.GameConnect.GssProtocolBase cR )
 	{
-		PelderixSiteSystem.GameConnectError error = cR._error;
-		if( error != PelderixSiteSystem.GameConnectError.none ){
+		GssSiteSystem.GameConnectError error = cR._error;
+		if( error != GssSiteSystem.GameConnectError.NONE ){
 			return;
 		}
-		var R = (PelderixSiteSystem.GameConnectProt.get_user_public_detail_R)cR;
+		var R = (GssSiteSystem.GameConnectProt.get_user_public_detail_R)cR;
 		// R.をゲーム変数達に代入していく
 		m_user_detail = R;
 		
@@ -658,18 +658,18 @@ public class FriendList : MonoBehaviour
 	// フレンドリストAPI
 	private void GetFriendList()
 	{
-		var QL = new PelderixSiteSystem.GameConnectProt.get_friend_list_Q();
+		var QL = new GssSiteSystem.GameConnectProt.get_friend_list_Q();
 		// アクセスを行えば良い.
-		PelderixSiteServer.Connect<PelderixSiteSystem.GameConnectProt.get_friend_list_R>( QL, GetFriendListResponse );
+		GssSiteServer.Connect<GssSiteSystem.GameConnectProt.get_friend_list_R>( QL, GetFriendListResponse );
 	}
 	
-	private void GetFriendListResponse( PelderixSiteSystem.GameConnect.PelderixProtocolBase cR )
+	private void GetFriendListResponse( GssSiteSystem.GameConnect.GssProtocolBase cR )
 	{
-		PelderixSiteSystem.GameConnectError error = cR._error;
-		if( error != PelderixSiteSystem.GameConnectError.none ){
+		GssSiteSystem.GameConnectError error = cR._error;
+		if( error != GssSiteSystem.GameConnectError.NONE ){
 			return;
 		}
-		var R = (PelderixSiteSystem.GameConnectProt.get_friend_list_R)cR;
+		var R = (GssSiteSystem.GameConnectProt.get_friend_list_R)cR;
 		// R.をゲーム変数達に代入していく
 		m_s_user_public = R.user_public_array;
 		
@@ -682,18 +682,18 @@ public class FriendList : MonoBehaviour
 	// フレンド受信API
 	private void GetFriendReceiveList()
 	{
-		var QL = new PelderixSiteSystem.GameConnectProt.get_friend_receive_list_Q();
+		var QL = new GssSiteSystem.GameConnectProt.get_friend_receive_list_Q();
 		// アクセスを行えば良い.
-		PelderixSiteServer.Connect<PelderixSiteSystem.GameConnectProt.get_friend_receive_list_R>( QL, GetFriendReceiveListResponse );
+		GssSiteServer.Connect<GssSiteSystem.GameConnectProt.get_friend_receive_list_R>( QL, GetFriendReceiveListResponse );
 	}
 	
-	private void GetFriendReceiveListResponse( PelderixSiteSystem.GameConnect.PelderixProtocolBase cR )
+	private void GetFriendReceiveListResponse( GssSiteSystem.GameConnect.GssProtocolBase cR )
 	{
-		PelderixSiteSystem.GameConnectError error = cR._error;
-		if( error != PelderixSiteSystem.GameConnectError.none ){
+		GssSiteSystem.GameConnectError error = cR._error;
+		if( error != GssSiteSystem.GameConnectError.NONE ){
 			return;
 		}
-		var R = (PelderixSiteSystem.GameConnectProt.get_friend_receive_list_R)cR;
+		var R = (GssSiteSystem.GameConnectProt.get_friend_receive_list_R)cR;
 		// R.をゲーム変数達に代入していく
 		m_s_user_public = R.user_public_array;
 		// Time strings are read with the same index as the users, so both arrays must be the same
@@ -702,10 +702,10 @@ public class FriendList : MonoBehaviour
 		
 		// testdata
 		if( m_testMode ) {
-			var testdata = new PelderixSiteSystem.GameConnectProt.s_user_public[ 43 ]; // testcount
+			var testdata = new GssSiteSystem.GameConnectProt.s_user_public[ 43 ]; // testcount
 			var testtime = new string[testdata.Length];
 			for( int i = 0; i < testdata.Length; i++ ) {
-				testdata[i] = new PelderixSiteSystem.GameConnectProt.s_user_public();
+				testdata[i] = new GssSiteSystem.GameConnectProt.s_user_public();
 				testdata[i].user_id = i;
 				testdata[i].user_level = (short)( i + 1 );
 				testdata[i].nickname = "test" + i;
@@ -722,17 +722,17 @@ public class FriendList : MonoBehaviour
 	
 	private void GetFriendSendList()
 	{
-		var QL = new PelderixSiteSystem.GameConnectProt.get_friend_send_list_Q();
+		var QL = new GssSiteSystem.GameConnectProt.get_friend_send_list_Q();
 		// アクセスを行えば良い.
-		PelderixSiteServer.Connect<PelderixSiteSystem.GameConnectProt.get_friend_send_list_R>( QL, GetFriendSendListResponse );
+		GssSiteServer.Connect<GssSiteSystem.GameConnectProt.get_friend_send_list_R>( QL, GetFriendSendListResponse );
 	}
-	private void GetFriendSendListResponse( PelderixSiteSystem.GameConnect.PelderixProtocolBase cR )
+	private void GetFriendSendListResponse( GssSiteSystem.GameConnect.GssProtocolBase cR )
 	{
-		PelderixSiteSystem.GameConnectError error = cR._error;
-		if (error != PelderixSiteSystem.GameConnectError.none){
+		GssSiteSystem.GameConnectError error = cR._error;
+		if (error != GssSiteSystem.GameConnectError.NONE){
 			return;
 		}
-		var R = (PelderixSiteSystem.GameConnectProt.get_friend_send_list_R)cR;
+		var R = (GssSiteSystem.GameConnectProt.get_friend_send_list_R)cR;
 		// R.をゲーム変数達に代入していく
 		m_s_user_public = R.user_public_array;
 		m_timeArray = R.time_array;
@@ -741,15 +741,15 @@ public class FriendList : MonoBehaviour
 	}
 	// バッチカウント用にフレンドリストを取得しバッチカウントを取得する
 	private void GetFriendListBadges() {
-		var QL = new PelderixSiteSystem.GameConnectProt.get_friend_list_Q();
-		PelderixSiteServer.Connect<PelderixSiteSystem.GameConnectProt.get_friend_list_R>( QL, GetFriendListBadgesResponse );
+		var QL = new GssSiteSystem.GameConnectProt.get_friend_list_Q();
+		GssSiteServer.Connect<GssSiteSystem.GameConnectProt.get_friend_list_R>( QL, GetFriendListBadgesResponse );
 	}
-	private void GetFriendListBadgesResponse( PelderixSiteSystem.GameConnect.PelderixProtocolBase cR ) {
-		PelderixSiteSystem.GameConnectError error = cR._error;
-		if( error != PelderixSiteSystem.GameConnectError.none ) {
+	private void GetFriendListBadgesResponse( GssSiteSystem.GameConnect.GssProtocolBase cR ) {
+		GssSiteSystem.GameConnectError error = cR._error;
+		if( error != GssSiteSystem.GameConnectError.NONE ) {
 			return;
 		}
-		var R = (PelderixSiteSystem.GameConnectProt.get_friend_list_R)cR;
+		var R = (GssSiteSystem.GameConnectProt.get_friend_list_R)cR;
 		// R.をゲーム変数達に代入していく
 		m_friendTopButtons.SetBatch1( R.num.ToString() + "/" + ( StorageData.m_userData ).player_data[0].friend_max_num );
 		CreateList();
@@ -760,7 +760,7 @@ public class FriendList : MonoBehaviour
 	{
 		// バッジ数を更新
 		if( StorageData.m_badgeData != null ) {
-			foreach( PelderixSiteSystem.GameConnectProt.s_badge_data badeDatas in StorageData.m_badgeData ) {
+			foreach( GssSiteSystem.GameConnectProt.s_badge_data badeDatas in StorageData.m_badgeData ) {
 				// Badge type 4 is the one whose count is shown on the second top button.
 				if( badeDatas.badge_type == 4 ) {
 					m_friendTopButtons.SetBatch2( badeDatas.num.ToString() );
@@ -785,8 +785,8 @@ public class FriendList : MonoBehaviour
 	}
 	// 招待ページ表示
 	public void OnRecruitButton() {
-		var _url = new PelderixSiteSystem.GameConnectUrlmake ();
-		string cURL = _url.makeURI( PelderixSiteServer.WebviewUrlHead( "/wv/invite/index.php/" ),
+		var _url = new GssSiteSystem.GameConnectUrlmake ();
+		string cURL = _url.makeURI( GssSiteServer.WebviewUrlHead( "/wv/invite/index.php/" ),
 	                           StorageData.MyUserId,
 		                           StorageData.MyUserAuthKey
 		                        );

@@ -48,8 +48,8 @@ public class FriendSearch : MonoBehaviour {
 	private TitleBoard m_titleBoardScript;
 	private Type m_currentType = Type.None;
 
-	private PelderixSiteSystem.GameConnectProt.get_user_public_detail_R m_user_detail;
-	private PelderixSiteSystem.GameConnectProt.s_user_public[] m_s_user_public;
+	private GssSiteSystem.GameConnectProt.get_user_public_detail_R m_user_detail;
+	private GssSiteSystem.GameConnectProt.s_user_public[] m_s_user_public;
 
 	private bool m_isScreenDisplay = false;
 	private bool m_isScreenDialog = false;
@@ -303,23 +303,23 @@ public class FriendSearch : MonoBehaviour {
 
 	private void GetUserInfoDetail()
 	{
-		PelderixSiteSystem.GameConnectProt.get_user_public_detail_Q sendData = new PelderixSiteSystem.GameConnectProt.get_user_public_detail_Q();
+		GssSiteSystem.GameConnectProt.get_user_public_detail_Q sendData = new GssSiteSystem.GameConnectProt.get_user_public_detail_Q();
 		// m_selectID must still index the array that built the list.
 		sendData.target_user_id = m_s_user_public[m_selectID].user_id;
 
-		PelderixSiteServer.Connect<PelderixSiteSystem.GameConnectProt.get_user_public_detail_Q>(sendData, GetUserInfoDetailResponse);
+		GssSiteServer.Connect<GssSiteSystem.GameConnectProt.get_user_public_detail_Q>(sendData, GetUserInfoDetailResponse);
 	}
 
-	private void GetUserInfoDetailResponse(PelderixSiteSystem.GameConnect.PelderixProtocolBase cR)
+	private void GetUserInfoDetailResponse(GssSiteSystem.GameConnect.GssProtocolBase cR)
 	{
-		PelderixSiteSystem.GameConnectError error_code = cR._error;
-		if (error_code != PelderixSiteSystem.GameConnectError.SUCCESS)
+		GssSiteSystem.GameConnectError error_code = cR._error;
+		if (error_code != GssSiteSystem.GameConnectError.NONE)
 		{
 			//通信失敗時の処理
 			return;
 		}
 
-		PelderixSiteSystem.GameConnectProt.get_user_public_detail_R data = (PelderixSiteSystem.GameConnectProt.get_user_public_detail_R)cR;
+		GssSiteSystem.GameConnectProt.get_user_public_detail_R data = (GssSiteSystem.GameConnectProt.get_user_public_detail_R)cR;
 		m_user_detail = data;
 
 		ShowUserInfo();
@@ -459,25 +459,25 @@ public class FriendSearch : MonoBehaviour {
 	//おすすめ検索通信
 	private void FeaturedSearch()
 	{
-		PelderixSiteSystem.GameConnectProt.search_friend_level_Q sendData = new PelderixSiteSystem.GameConnectProt.search_friend_level_Q();
+		GssSiteSystem.GameConnectProt.search_friend_level_Q sendData = new GssSiteSystem.GameConnectProt.search_friend_level_Q();
 		// The search uses the player's own level to find players of a similar level.
 		sendData.level = StorageData.m_userData.player_data[0].user_level;
 
-		PelderixSiteServer.Connect<PelderixSiteSystem.GameConnectProt.search_friend_level_R>(sendData, FeaturedSearchResponse);
+		GssSiteServer.Connect<GssSiteSystem.GameConnectProt.search_friend_level_R>(sendData, FeaturedSearchResponse);
 	}
 
 	//おすすめ検索レスポンス
-	private void FeaturedSearchResponse(PelderixSiteSystem.GameConnect.PelderixProtocolBase cR)
+	private void FeaturedSearchResponse(GssSiteSystem.GameConnect.GssProtocolBase cR)
 	{
-		PelderixSiteSystem.GameConnectError error_code = cR._error;
+		GssSiteSystem.GameConnectError error_code = cR._error;
 
-		if (error_code != PelderixSiteSystem.GameConnectError.SUCCESS)
+		if (error_code != GssSiteSystem.GameConnectError.NONE)
 		{
 			//通信失敗時の処理
 			return;
 		}
 
-		PelderixSiteSystem.GameConnectProt.search_friend_level_R data = (PelderixSiteSystem.GameConnectProt.search_friend_level_R)cR;
+		GssSiteSystem.GameConnectProt.search_friend_level_R data = (GssSiteSystem.GameConnectProt.search_friend_level_R)cR;
 
 		m_s_user_public = data.user_public_array;
 
@@ -487,24 +487,24 @@ public class FriendSearch : MonoBehaviour {
 	//名前検索通信
 	private void NameSearch()
 	{
-		PelderixSiteSystem.GameConnectProt.search_friend_name_Q sendData = new PelderixSiteSystem.GameConnectProt.search_friend_name_Q();
+		GssSiteSystem.GameConnectProt.search_friend_name_Q sendData = new GssSiteSystem.GameConnectProt.search_friend_name_Q();
 		sendData.name = m_dialogInput.value;
 
-		PelderixSiteServer.Connect<PelderixSiteSystem.GameConnectProt.search_friend_name_R>(sendData, NameSearchResponse);
+		GssSiteServer.Connect<GssSiteSystem.GameConnectProt.search_friend_name_R>(sendData, NameSearchResponse);
 	}
 
 	//名前検索レスポンス
-	private void NameSearchResponse(PelderixSiteSystem.GameConnect.PelderixProtocolBase cR)
+	private void NameSearchResponse(GssSiteSystem.GameConnect.GssProtocolBase cR)
 	{
-		PelderixSiteSystem.GameConnectError error_code = cR._error;
+		GssSiteSystem.GameConnectError error_code = cR._error;
 
-		if (error_code != PelderixSiteSystem.GameConnectError.SUCCESS)
+		if (error_code != GssSiteSystem.GameConnectError.NONE)
 		{
 			//通信失敗時の処理
 			return;
 		}
 
-		PelderixSiteSystem.GameConnectProt.search_friend_name_R data = (PelderixSiteSystem.GameConnectProt.search_friend_name_R)cR;
+		GssSiteSystem.GameConnectProt.search_friend_name_R data = (GssSiteSystem.GameConnectProt.search_friend_name_R)cR;
 		m_s_user_public = data.user_public_array;
 
 		CreateList();
@@ -513,7 +513,7 @@ public class FriendSearch : MonoBehaviour {
 	//ID検索通信
 	private void IDSearch()
 	{
-		PelderixSiteSystem.GameConnectProt.get_user_public_Q sendData = new PelderixSiteSystem.GameConnectProt.get_user_public_Q();
+		GssSiteSystem.GameConnectProt.get_user_public_Q sendData = new GssSiteSystem.GameConnectProt.get_user_public_Q();
 		sendData.user_id = new int[1];
 
 
@@ -530,20 +530,20 @@ public class FriendSearch : MonoBehaviour {
 
 		sendData.num = 1;
 
-		PelderixSiteServer.Connect<PelderixSiteSystem.GameConnectProt.get_user_public_R>(sendData, IDSearchResponse);
+		GssSiteServer.Connect<GssSiteSystem.GameConnectProt.get_user_public_R>(sendData, IDSearchResponse);
 	}
 
 	//ID検索レスポンス
-	private void IDSearchResponse(PelderixSiteSystem.GameConnect.PelderixProtocolBase cR)
+	private void IDSearchResponse(GssSiteSystem.GameConnect.GssProtocolBase cR)
 	{
-		PelderixSiteSystem.GameConnectError error_code = cR._error;
+		GssSiteSystem.GameConnectError error_code = cR._error;
 
-		if (error_code != PelderixSiteSystem.GameConnectError.SUCCESS)
+		if (error_code != GssSiteSystem.GameConnectError.NONE)
 		{
 			//通信失敗時の処理
 			return;
 		}
-		PelderixSiteSystem.GameConnectProt.get_user_public_R data = (PelderixSiteSystem.GameConnectProt.get_user_public_R)cR;
+		GssSiteSystem.GameConnectProt.get_user_public_R data = (GssSiteSystem.GameConnectProt.get_user_public_R)cR;
 		m_s_user_public = data.user_public_array;
 
 		CreateList();

@@ -30,7 +30,7 @@ public class FriendUnitListItem : MonoBehaviour {
 
 	public enum UserType
 	{
-		Friend = 0, Guest = 1
+		Friend = 0, Guest = 1, Normal = Guest
 	}
 
 	private UserType m_userType;

@@ -1,6 +1,6 @@
 using UnityEngine;
-using PelderixSiteSystem;
-using PelderixSiteSystem.GameConnectProt;
+using GssSiteSystem;
+using GssSiteSystem.GameConnectProt;
 using System.Collections.Generic;
 
 /// <summary>

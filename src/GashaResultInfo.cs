@@ -40,8 +40,8 @@ public class GashaResultInfo : MonoBehaviour {
 	public GameObject m_unitInfoPrefab;
 	public GameObject m_pilotInfoPrefab;
 
-	private Dictionary<int, PelderixSiteSystem.GameConnectProt.s_ms_base_param> m_msDic;
-	private Dictionary<int, PelderixSiteSystem.GameConnectProt.s_pilot_base_param> m_piDic;
+	private Dictionary<int, GssSiteSystem.GameConnectProt.s_ms_base_param> m_msDic;
+	private Dictionary<int, GssSiteSystem.GameConnectProt.s_pilot_base_param> m_piDic;
 
 	private bool m_isNextSceneGashaTen = false;
 
@@ -72,15 +72,15 @@ public class GashaResultInfo : MonoBehaviour {
 		ResidentUIManager.Ref.ShortcutKeyActiveSwitch( false, false );
 		TitleBoard.Ref.ItemButtonSuspend( true );
 		
-		m_msDic = new Dictionary<int, PelderixSiteSystem.GameConnectProt.s_ms_base_param>();
+		m_msDic = new Dictionary<int, GssSiteSystem.GameConnectProt.s_ms_base_param>();
 		// Dictionary.Add throws on a duplicate ms_mst_id, so the master list must hold each id
 		// once.
-		foreach (PelderixSiteSystem.GameConnectProt.s_ms_base_param param in StorageData.saveData.m_masterDataMsm) {
+		foreach (GssSiteSystem.GameConnectProt.s_ms_base_param param in StorageData.saveData.m_masterDataMsm) {
 			m_msDic.Add (param.ms_mst_id, param);
 		}
 		
-		m_piDic = new Dictionary<int, PelderixSiteSystem.GameConnectProt.s_pilot_base_param> ();
-		foreach (PelderixSiteSystem.GameConnectProt.s_pilot_base_param param in StorageData.saveData.m_masterDataPilot) {
+		m_piDic = new Dictionary<int, GssSiteSystem.GameConnectProt.s_pilot_base_param> ();
+		foreach (GssSiteSystem.GameConnectProt.s_pilot_base_param param in StorageData.saveData.m_masterDataPilot) {
 			m_piDic.Add (param.pilot_mst_id, param);
 		}
 
@@ -201,7 +201,7 @@ public class GashaResultInfo : MonoBehaviour {
 			return ;
 		}
 
-		PelderixSiteSystem.GameConnectUrlmake makeURL = new PelderixSiteSystem.GameConnectUrlmake();
+		GssSiteSystem.GameConnectUrlmake makeURL = new GssSiteSystem.GameConnectUrlmake();
 		string url = makeURL.makeURI(StorageData.m_gashaResult.m_url, StorageData.MyUserId, StorageData.MyUserAuthKey);
 		WebviewDispOn(url);
 		
@@ -248,8 +248,8 @@ public class GashaResultInfo : MonoBehaviour {
 				UpdateSaveData ();
 				break;
 			}
-			PelderixSiteSystem.GameConnectProt.load_all_ms_list_Q lamlq = new PelderixSiteSystem.GameConnectProt.load_all_ms_list_Q();
-			PelderixSiteServer.Connect<PelderixSiteSystem.GameConnectProt.load_all_ms_list_R>(lamlq, new PelderixSiteServer.OnResponseFunc(ResponseLoadMsList));
+			GssSiteSystem.GameConnectProt.load_all_ms_list_Q lamlq = new GssSiteSystem.GameConnectProt.load_all_ms_list_Q();
+			GssSiteServer.Connect<GssSiteSystem.GameConnectProt.load_all_ms_list_R>(lamlq, new GssSiteServer.OnResponseFunc(ResponseLoadMsList));
 			break;
 		case 1:
 			if ( m_gashaResultItem.m_type != StorageData.ItemType.Pilot ) {
@@ -257,8 +257,8 @@ public class GashaResultInfo : MonoBehaviour {
 				UpdateSaveData ();
 				break;
 			}
-			PelderixSiteSystem.GameConnectProt.load_all_pilot_list_Q lapql = new PelderixSiteSystem.GameConnectProt.load_all_pilot_list_Q();
-			PelderixSiteServer.Connect<PelderixSiteSystem.GameConnectProt.load_all_pilot_list_R>(lapql, new PelderixSiteServer.OnResponseFunc(ResponseLoadPilotList));
+			GssSiteSystem.GameConnectProt.load_all_pilot_list_Q lapql = new GssSiteSystem.GameConnectProt.load_all_pilot_list_Q();
+			GssSiteServer.Connect<GssSiteSystem.GameConnectProt.load_all_pilot_list_R>(lapql, new GssSiteServer.OnResponseFunc(ResponseLoadPilotList));
 			break;
 		case 2:
 			if ( m_gashaResultItem.m_type != StorageData.ItemType.DevelopParts ) {
@@ -266,8 +266,8 @@ public class GashaResultInfo : MonoBehaviour {
 				UpdateSaveData ();
 				break;
 			}
-			PelderixSiteSystem.GameConnectProt.load_all_part_list_Q lalq = new PelderixSiteSystem.GameConnectProt.load_all_part_list_Q();
-			PelderixSiteServer.Connect<PelderixSiteSystem.GameConnectProt.load_all_part_list_R>(lalq, new PelderixSiteServer.OnResponseFunc(ResponseLoadPartList));
+			GssSiteSystem.GameConnectProt.load_all_part_list_Q lalq = new GssSiteSystem.GameConnectProt.load_all_part_list_Q();
+			GssSiteServer.Connect<GssSiteSystem.GameConnectProt.load_all_part_list_R>(lalq, new GssSiteServer.OnResponseFunc(ResponseLoadPartList));
 			break;
 		case 3:
 			// The bonus notice and the prize view appear only after every needed list has been
@@ -279,55 +279,55 @@ public class GashaResultInfo : MonoBehaviour {
 		}
 	}
 	
-	private void ResponseLoadMsList(PelderixSiteSystem.GameConnect.PelderixProtocolBase cR)
+	private void ResponseLoadMsList(GssSiteSystem.GameConnect.GssProtocolBase cR)
 	{
-		global::PelderixSiteSystem.GameConnectError error = cR._error;
+		global::GssSiteSystem.GameConnectError error = cR._error;
 		
-		if(error != PelderixSiteSystem.GameConnectError.ERR_NONE)
+		if(error != GssSiteSystem.GameConnectError.NONE)
 		{
 			return ;
 		}
 		
-		PelderixSiteSystem.GameConnectProt.load_all_ms_list_R body = (PelderixSiteSystem.GameConnectProt.load_all_ms_list_R) cR;
+		GssSiteSystem.GameConnectProt.load_all_ms_list_R body = (GssSiteSystem.GameConnectProt.load_all_ms_list_R) cR;
 		// A result other than 1 keeps the old list but still moves on to the next step.
 		if (body.result == 1) {
-			StorageData.m_msSaveDataList = new List<PelderixSiteSystem.GameConnectProt.s_ms_save_data>( body.ms_array );
+			StorageData.m_msSaveDataList = new List<GssSiteSystem.GameConnectProt.s_ms_save_data>( body.ms_array );
 		}
 
 		m_updateSaveDataProgress += 1;
 		UpdateSaveData();
 	}
 	
-	private void ResponseLoadPilotList(PelderixSiteSystem.GameConnect.PelderixProtocolBase cR)
+	private void ResponseLoadPilotList(GssSiteSystem.GameConnect.GssProtocolBase cR)
 	{
-		global::PelderixSiteSystem.GameConnectError error = cR._error;
+		global::GssSiteSystem.GameConnectError error = cR._error;
 		
-		if(error != PelderixSiteSystem.GameConnectError.ERR_NONE)
+		if(error != GssSiteSystem.GameConnectError.NONE)
 		{
 			return ;
 		}
 		
-		PelderixSiteSystem.GameConnectProt.load_all_pilot_list_R body = (PelderixSiteSystem.GameConnectProt.load_all_pilot_list_R) cR;
+		GssSiteSystem.GameConnectProt.load_all_pilot_list_R body = (GssSiteSystem.GameConnectProt.load_all_pilot_list_R) cR;
 		if (body.result == 1) {
-			StorageData.m_pilotSaveDataList = new List<PelderixSiteSystem.GameConnectProt.s_pilot_save_data>( body.pilot_array );
+			StorageData.m_pilotSaveDataList = new List<GssSiteSystem.GameConnectProt.s_pilot_save_data>( body.pilot_array );
 		}
 
 		m_updateSaveDataProgress += 1;
 		UpdateSaveData();
 	}
 	
-	private void ResponseLoadPartList(PelderixSiteSystem.GameConnect.PelderixProtocolBase cR)
+	private void ResponseLoadPartList(GssSiteSystem.GameConnect.GssProtocolBase cR)
 	{
-		global::PelderixSiteSystem.GameConnectError error = cR._error;
+		global::GssSiteSystem.GameConnectError error = cR._error;
 		
-		if(error != PelderixSiteSystem.GameConnectError.ERR_NONE)
+		if(error != GssSiteSystem.GameConnectError.NONE)
 		{
 			return ;
 		}
 		
-		PelderixSiteSystem.GameConnectProt.load_all_part_list_R body = (PelderixSiteSystem.GameConnectProt.load_all_part_list_R) cR;
+		GssSiteSystem.GameConnectProt.load_all_part_list_R body = (GssSiteSystem.GameConnectProt.load_all_part_list_R) cR;
 		if (body.result == 1) {
-			StorageData.m_partSaveDataList = new List<PelderixSiteSystem.GameConnectProt.s_part_save_data>( body.part_array );
+			StorageData.m_partSaveDataList = new List<GssSiteSystem.GameConnectProt.s_part_save_data>( body.part_array );
 		}
 
 		m_updateSaveDataProgress += 1;

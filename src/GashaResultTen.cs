@@ -137,8 +137,8 @@ public class GashaResultTen : MonoBehaviour {
 				UpdateSaveData ();
 				break;
 			}
-			PelderixSiteSystem.GameConnectProt.load_all_ms_list_Q lamlq = new PelderixSiteSystem.GameConnectProt.load_all_ms_list_Q();
-			PelderixSiteServer.Connect<PelderixSiteSystem.GameConnectProt.load_all_ms_list_R>(lamlq, new PelderixSiteServer.OnResponseFunc(ResponseLoadMsList));
+			GssSiteSystem.GameConnectProt.load_all_ms_list_Q lamlq = new GssSiteSystem.GameConnectProt.load_all_ms_list_Q();
+			GssSiteServer.Connect<GssSiteSystem.GameConnectProt.load_all_ms_list_R>(lamlq, new GssSiteServer.OnResponseFunc(ResponseLoadMsList));
 			break;
 		case 1:
 			if (m_isGetPilot == false) {
@@ -146,8 +146,8 @@ public class GashaResultTen : MonoBehaviour {
 				UpdateSaveData ();
 				break;
 			}
-			PelderixSiteSystem.GameConnectProt.load_all_pilot_list_Q lapql = new PelderixSiteSystem.GameConnectProt.load_all_pilot_list_Q();
-			PelderixSiteServer.Connect<PelderixSiteSystem.GameConnectProt.load_all_pilot_list_R>(lapql, new PelderixSiteServer.OnResponseFunc(ResponseLoadPilotList));
+			GssSiteSystem.GameConnectProt.load_all_pilot_list_Q lapql = new GssSiteSystem.GameConnectProt.load_all_pilot_list_Q();
+			GssSiteServer.Connect<GssSiteSystem.GameConnectProt.load_all_pilot_list_R>(lapql, new GssSiteServer.OnResponseFunc(ResponseLoadPilotList));
 			break;
 		case 2:
 			if (m_isGetPart == false) {
@@ -155,8 +155,8 @@ public class GashaResultTen : MonoBehaviour {
 				UpdateSaveData ();
 				break;
 			}
-			PelderixSiteSystem.GameConnectProt.load_all_part_list_Q lalq = new PelderixSiteSystem.GameConnectProt.load_all_part_list_Q();
-			PelderixSiteServer.Connect<PelderixSiteSystem.GameConnectProt.load_all_part_list_R>(lalq, new PelderixSiteServer.OnResponseFunc(ResponseLoadPartList));
+			GssSiteSystem.GameConnectProt.load_all_part_list_Q lalq = new GssSiteSystem.GameConnectProt.load_all_part_list_Q();
+			GssSiteServer.Connect<GssSiteSystem.GameConnectProt.load_all_part_list_R>(lalq, new GssSiteServer.OnResponseFunc(ResponseLoadPartList));
 			break;
 		case 3:
 			gashaTenOmakeExistsDispDialog();
@@ -166,54 +166,54 @@ public class GashaResultTen : MonoBehaviour {
 		}
 	}
 	
-	private void ResponseLoadMsList(PelderixSiteSystem.GameConnect.PelderixProtocolBase cR)
+	private void ResponseLoadMsList(GssSiteSystem.GameConnect.GssProtocolBase cR)
 	{
-		global::PelderixSiteSystem.GameConnectError error = cR._error;
+		global::GssSiteSystem.GameConnectError error = cR._error;
 		
-		if(error != PelderixSiteSystem.GameConnectError.ERR_NONE)
+		if(error != GssSiteSystem.GameConnectError.NONE)
 		{
 			return ;
 		}
 		
-		PelderixSiteSystem.GameConnectProt.load_all_ms_list_R body = (PelderixSiteSystem.GameConnectProt.load_all_ms_list_R) cR;
+		GssSiteSystem.GameConnectProt.load_all_ms_list_R body = (GssSiteSystem.GameConnectProt.load_all_ms_list_R) cR;
 		if (body.result == 1) {
-			StorageData.m_msSaveDataList = new System.Collections.Generic.List<PelderixSiteSystem.GameConnectProt.s_ms_save_data>( body.ms_array );
+			StorageData.m_msSaveDataList = new System.Collections.Generic.List<GssSiteSystem.GameConnectProt.s_ms_save_data>( body.ms_array );
 		}
 
 		m_updateSaveDataProgress += 1;
 		UpdateSaveData();
 	}
 	
-	private void ResponseLoadPilotList(PelderixSiteSystem.GameConnect.PelderixProtocolBase cR)
+	private void ResponseLoadPilotList(GssSiteSystem.GameConnect.GssProtocolBase cR)
 	{
-		global::PelderixSiteSystem.GameConnectError error = cR._error;
+		global::GssSiteSystem.GameConnectError error = cR._error;
 		
-		if(error != PelderixSiteSystem.GameConnectError.ERR_NONE)
+		if(error != GssSiteSystem.GameConnectError.NONE)
 		{
 			return ;
 		}
 		
-		PelderixSiteSystem.GameConnectProt.load_all_pilot_list_R body = (PelderixSiteSystem.GameConnectProt.load_all_pilot_list_R) cR;
+		GssSiteSystem.GameConnectProt.load_all_pilot_list_R body = (GssSiteSystem.GameConnectProt.load_all_pilot_list_R) cR;
 		if (body.result == 1) {
-			StorageData.m_pilotSaveDataList = new System.Collections.Generic.List<PelderixSiteSystem.GameConnectProt.s_pilot_save_data>( body.pilot_array );
+			StorageData.m_pilotSaveDataList = new System.Collections.Generic.List<GssSiteSystem.GameConnectProt.s_pilot_save_data>( body.pilot_array );
 		}
 
 		m_updateSaveDataProgress += 1;
 		UpdateSaveData();
 	}
 	
-	private void ResponseLoadPartList(PelderixSiteSystem.GameConnect.PelderixProtocolBase cR)
+	private void ResponseLoadPartList(GssSiteSystem.GameConnect.GssProtocolBase cR)
 	{
-		global::PelderixSiteSystem.GameConnectError error = cR._error;
+		global::GssSiteSystem.GameConnectError error = cR._error;
 		
-		if(error != PelderixSiteSystem.GameConnectError.ERR_NONE)
+		if(error != GssSiteSystem.GameConnectError.NONE)
 		{
 			return ;
 		}
 		
-		PelderixSiteSystem.GameConnectProt.load_all_part_list_R body = (PelderixSiteSystem.GameConnectProt.load_all_part_list_R) cR;
+		GssSiteSystem.GameConnectProt.load_all_part_list_R body = (GssSiteSystem.GameConnectProt.load_all_part_list_R) cR;
 		if (body.result == 1) {
-			StorageData.m_partSaveDataList = new System.Collections.Generic.List<PelderixSiteSystem.GameConnectProt.s_part_save_data>( body.part_array );
+			StorageData.m_partSaveDataList = new System.Collections.Generic.List<GssSiteSystem.GameConnectProt.s_part_save_data>( body.part_array );
 		}
 
 		m_updateSaveDataProgress += 1;
@@ -286,7 +286,7 @@ public class GashaResultTen : MonoBehaviour {
 			return ;
 		}
 		
-		PelderixSiteSystem.GameConnectUrlmake makeURL = new PelderixSiteSystem.GameConnectUrlmake();
+		GssSiteSystem.GameConnectUrlmake makeURL = new GssSiteSystem.GameConnectUrlmake();
 		string url = makeURL.makeURI(StorageData.m_gashaResult.m_url, StorageData.MyUserId, StorageData.MyUserAuthKey);
 		WebviewDispOn(url);
 		

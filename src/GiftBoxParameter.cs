@@ -1,4 +1,4 @@
-public class GiftBoxParameter
+public partial class GiftBoxParameter
 {
 	public int m_no;
 	public int m_typeNo;

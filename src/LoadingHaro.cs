@@ -1,5 +1,5 @@
 using UnityEngine;
-using PelderixSiteSystem.GameConnectProt;
+using GssSiteSystem.GameConnectProt;
 
 /// <summary>
 /// Loading screen with the petting mini-game: each pet adds a point, thresholds grant rewards, and
@@ -81,7 +81,7 @@ public class LoadingHaro : MonoBehaviour
         }
     }
 
-    public PelderixSiteSystem.GameConnectProt.s_result_data[] GetItem
+    public GssSiteSystem.GameConnectProt.s_result_data[] GetItem
     {
         get {
             return getItemData;
@@ -116,7 +116,7 @@ public class LoadingHaro : MonoBehaviour
     private float m_yurayuraTime = 1.5f;
     private float m_currentyuraTime=0f;
     private HaroNadeGameParameter[] m_haroNadeParam = null;
-    private PelderixSiteSystem.GameConnectProt.s_result_data[] getItemData;
+    private GssSiteSystem.GameConnectProt.s_result_data[] getItemData;
     private int m_haronadeParamIndex = 0;
     private bool m_downLoadCompFlag = false;
     private string m_downLoadCompText = "データダウンロード完了！";
@@ -548,24 +548,24 @@ int HAROMIN_MINIGAME_EXIT = 30;
 
         sendData.score = totalPoint;
 
-        PelderixSiteServer.ConnectWithTicket<update_mini_game_score_R>(sendData, new PelderixSiteServer.OnResponseFunc(MiniGameScoreSendResponse));
+        GssSiteServer.ConnectWithTicket<update_mini_game_score_R>(sendData, new GssSiteServer.OnResponseFunc(MiniGameScoreSendResponse));
     }
 
     /// <summary>
     /// ミニゲームのスコア送信結果レスポンス
     /// </summary>
     /// <param name="cR"></param>
-    private void MiniGameScoreSendResponse(PelderixSiteSystem.GameConnect.PelderixProtocolBase cR)
+    private void MiniGameScoreSendResponse(GssSiteSystem.GameConnect.GssProtocolBase cR)
     {
         
-        PelderixSiteSystem.GameConnectError err = cR._error;
+        GssSiteSystem.GameConnectError err = cR._error;
 
-        if (err != default(PelderixSiteSystem.GameConnectError))
+        if (err != default(GssSiteSystem.GameConnectError))
         {
         }
         else
         {
-            PelderixSiteSystem.GameConnectProt.update_mini_game_score_R _cR = (PelderixSiteSystem.GameConnectProt.update_mini_game_score_R)cR;
+            GssSiteSystem.GameConnectProt.update_mini_game_score_R _cR = (GssSiteSystem.GameConnectProt.update_mini_game_score_R)cR;
             // The bonus items stay here for LoadingManager.GetItemData to read.
             getItemData = _cR.bonus_item_data;
             m_pointSendEnd = true;

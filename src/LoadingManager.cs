@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using PelderixSiteSystem.GameConnectProt;
+using GssSiteSystem.GameConnectProt;
 /// <summary>
 /// ローディング管理
 /// </summary>
@@ -293,7 +293,7 @@ public class LoadingManager : MonoBehaviour {
         }
         return 0;
     }
-    public PelderixSiteSystem.GameConnectProt.s_result_data[] GetItemData() {
+    public GssSiteSystem.GameConnectProt.s_result_data[] GetItemData() {
         if (m_loadingHaro != null)
         {
             return m_loadingHaro.GetItem;

@@ -1,5 +1,5 @@
 using UnityEngine;
-using PelderixSiteSystem.GameConnectProt;
+using GssSiteSystem.GameConnectProt;
 
 /// <summary>
 /// Drives the sign-in stamp card: loads the background bundle, builds one icon per pattern slot,
@@ -127,7 +127,7 @@ public class LoginBonus : MonoBehaviour {
 		m_loginBGName  = "LoginBG"	+ string.Format("{0:D4}", m_img_id);
 
 		// ショートロード表示
-		PelderixSiteServer.ForceDispShortLoadingIcon( true );
+		GssSiteServer.ForceDispShortLoadingIcon( true );
 
 		// BGのダウンロード
 		AssetBundleManagerScript.StartDownLoad(m_loginBGName, this.gameObject, "OnFinishedLoginBGLoad", true);
@@ -140,7 +140,7 @@ public class LoginBonus : MonoBehaviour {
 	void OnFinishedLoginBGLoad () {
 		
 		// ショートロード非表示
-		PelderixSiteServer.ForceDispShortLoadingIcon( false );
+		GssSiteServer.ForceDispShortLoadingIcon( false );
 
 		// キャッシュから取得
 		m_loginBGLoadObject = AssetBundleManagerScript.GetAssetFromCache<GameObject>(m_loginBGName);
@@ -405,7 +405,7 @@ public class LoginBonus : MonoBehaviour {
 	
 	//------------------
 	//	定期アイテム名検索関数
-	private void RegularSearchAndSet (PelderixSiteSystem.GameConnectProt.s_result_data result, GameObject setThumObj, UILabel setLabel)
+	private void RegularSearchAndSet (GssSiteSystem.GameConnectProt.s_result_data result, GameObject setThumObj, UILabel setLabel)
 	{
 		// サムネイルの読み込み
 		StorageData.ItemLoadThumbnail(result, setThumObj);
@@ -419,7 +419,7 @@ public class LoginBonus : MonoBehaviour {
 
 	//------------------
 	//	獲得ポップ検索関数
-	private void ItemSearchAndSet (PelderixSiteSystem.GameConnectProt.s_result_data result) {
+	private void ItemSearchAndSet (GssSiteSystem.GameConnectProt.s_result_data result) {
 		string[] get_item_name = StorageData.GetItemName (result); // 返値は0.獲得場所で1.アイテム名で返されます
 		
 		// ポップセット

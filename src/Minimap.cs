@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class Minimap : MonoBehaviour {
+public partial class Minimap : MonoBehaviour {
 
   public delegate void CallBack();
   static private Minimap	m_instance;

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using PelderixSiteSystem;
+using GssSiteSystem;
 
 public class MissionDetails : MonoBehaviour {
 

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using GssSiteSystem;
 using GssSiteSystem.GameConnectProt;
 //--
-using PilotPlayer = Pilot.Controller;
+//using PilotPlayer = Pilot.Controller;
 //--
 using SmartBeat;
 
@@ -254,7 +254,7 @@ public class MissionManager : MonoBehaviour
 		FailureBefore,			// クエストリトライ 結果送信
 		FailureInfo,			// クエストリトライ 送信
 		Continue,				// コンティニュー
-		Release					// ミッション終了
+		Release, FadeOut					// ミッション終了
 	}
     
 	/// <summary>

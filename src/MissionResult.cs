@@ -392,7 +392,7 @@ public class MissionResult : MonoBehaviour
 		req.mission_id = m_missionBase.mission_id;
 
 		GssSiteServer.ConnectWithTicket<get_mission_chance_reward_R>(req, (cR) => {
-			if(cR._error == GssSiteSystem.GameConnectError.SUCCESS){
+			if(cR._error == GssSiteSystem.GameConnectError.NONE){
 				get_mission_chance_reward_R res = (get_mission_chance_reward_R)cR;
 
 				GameObject chanceWindow = (GameObject)Instantiate(m_chanceRewardInstance);
@@ -468,7 +468,7 @@ public class MissionResult : MonoBehaviour
 		Debug.LogWarning(ComvertSystem.serialize(req));
 
 		GssSiteServer.ConnectWithTicket<mission_multiplay_end_R>(req, (cR) => {
-			if(cR._error == GssSiteSystem.GameConnectError.SUCCESS){
+			if(cR._error == GssSiteSystem.GameConnectError.NONE){
 				mission_multiplay_end_R res = (mission_multiplay_end_R)cR;
 
 				m_mission_end_R = new mission_end_R();
@@ -583,7 +583,7 @@ public class MissionResult : MonoBehaviour
 
 	private void ResponseMissionEnd(GssSiteSystem.GameConnect.GssProtocolBase cR){
 		// リザルトの受け取り.
-		if(cR._error == GssSiteSystem.GameConnectError.SUCCESS) {
+		if(cR._error == GssSiteSystem.GameConnectError.NONE) {
 			m_mission_end_R = (mission_end_R)cR;
 
 			MissionResultSetup();
@@ -2277,7 +2277,7 @@ public class MissionResult : MonoBehaviour
 	}
 	
 	private void MasterDataVersionCheckResponse(GssSiteSystem.GameConnect.GssProtocolBase cR){
-		if(cR._error == GssSiteSystem.GameConnectError.SUCCESS) {
+		if(cR._error == GssSiteSystem.GameConnectError.NONE) {
 			data_version_check_R res = (data_version_check_R)cR;
 			
 			// データダウンロード.
@@ -2395,7 +2395,7 @@ public class MissionResult : MonoBehaviour
 		GssSiteServer.Connect<get_user_public_R> (req, GetUserInfoResponse);
 	}
 	private void GetUserInfoResponse(GssSiteSystem.GameConnect.GssProtocolBase cR) {
-		if (cR._error == GssSiteSystem.GameConnectError.SUCCESS) {
+		if (cR._error == GssSiteSystem.GameConnectError.NONE) {
 			get_user_public_R res = (get_user_public_R)cR;
 			if (res.num == 0) {
 				// ユーザー情報が見つからない.

@@ -16,7 +16,7 @@ public class MissionSelectItem : UICustomListItemScript
 
 	public enum PanelType
 	{
-		Mission = 0,
+		Mission = 0, Normal = Mission,
 		Story = 1,
 	}
 

@@ -385,8 +385,8 @@ public class MissionSelectItemEx : MissionSelectItem
 	{
 		if (QuestSelection.GetSelectType == QuestSelection.SelectType.STORY)
 		{
-			PelderixSiteSystem.GameConnectProt.s_mission_base_param [] missionBaseDataArray = QuestSelection.Ref.CurrentChronicleMissionBaseDataArray;
-			PelderixSiteSystem.GameConnectProt.s_mission_save_data [] missionSaveDataArray = QuestSelection.Ref.CurrentChronicleMissionSaveDataArray;
+			GssSiteSystem.GameConnectProt.s_mission_base_param [] missionBaseDataArray = QuestSelection.Ref.CurrentChronicleMissionBaseDataArray;
+			GssSiteSystem.GameConnectProt.s_mission_save_data [] missionSaveDataArray = QuestSelection.Ref.CurrentChronicleMissionSaveDataArray;
 			int storyID = QuestSelection.Ref.CurrentStoryData.story_id;
 			
 			int rewardProccess = 0;
@@ -395,10 +395,10 @@ public class MissionSelectItemEx : MissionSelectItem
 			{
 				if (((missionBaseDataArray[missionCount1].mission_id % 20000000) / 100) == storyID)
 				{
-					PelderixSiteSystem.GameConnectProt.s_mission_base_param missionBase = missionBaseDataArray[missionCount1];
+					GssSiteSystem.GameConnectProt.s_mission_base_param missionBase = missionBaseDataArray[missionCount1];
 					// This read assumes the save array lines up index by index with the base array
 					// and is at least as long.
-					PelderixSiteSystem.GameConnectProt.s_mission_save_data missionProgress = missionSaveDataArray[missionCount1];
+					GssSiteSystem.GameConnectProt.s_mission_save_data missionProgress = missionSaveDataArray[missionCount1];
 					
 					//クリア報酬の総数(4段階目報酬(ドロップアイテム)も、見た目上表示されている報酬の総数になるようにしている)
 					int rewardDataArrayLength = (missionBase.clear_reward_num + missionBase.lucky_reward_num + missionBase.sp_reward_num + missionBase.first_clear_reward_num);
@@ -427,8 +427,8 @@ public class MissionSelectItemEx : MissionSelectItem
 		}
 		else
 		{
-			PelderixSiteSystem.GameConnectProt.s_mission_base_param missionBase = QuestSelection.Ref.CurrentMissionBaseData;
-			PelderixSiteSystem.GameConnectProt.s_mission_save_data missionProgress = QuestSelection.Ref.CurrentMissionSaveData;
+			GssSiteSystem.GameConnectProt.s_mission_base_param missionBase = QuestSelection.Ref.CurrentMissionBaseData;
+			GssSiteSystem.GameConnectProt.s_mission_save_data missionProgress = QuestSelection.Ref.CurrentMissionSaveData;
 			
 			if (missionBase == null || missionProgress == null)
 			{

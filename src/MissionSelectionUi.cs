@@ -1,8 +1,8 @@
 using UnityEngine;
 using System.Collections.Generic;
-using PelderixSiteSystem.GameConnectProt;
+using GssSiteSystem.GameConnectProt;
 
-public class MissionSelectionUi : MonoBehaviour {
+public partial class MissionSelectionUi : MonoBehaviour {
 
 	/// <summary>
 	/// Lazily found with FindObjectOfType on first access; Ref returns null while no
@@ -95,7 +95,7 @@ public class MissionSelectionUi : MonoBehaviour {
 		m_chronicleId = chronicle_id;
 		// Story data is looked up by the chronicle id minus 200000, e.g. chronicle 200013 reads
 		// story 13.
-		PelderixSiteSystem.GameConnectProt.s_story_base_param param = StorageData.GetStoryData (m_chronicleId - 200000);
+		GssSiteSystem.GameConnectProt.s_story_base_param param = StorageData.GetStoryData (m_chronicleId - 200000);
 
 		if (param != null) 
 		{

@@ -269,7 +269,7 @@ public class MyCardBillingManager : MonoBehaviour
 		GssSiteServer.Connect<get_mycard_auth_code_Q>(req, (GssSiteSystem.GameConnect.GssProtocolBase cR) => {
 			//エラー判定
 			GameConnectError	eRet	= cR._error;
-			if (eRet == GameConnectError.None)
+			if (eRet == GameConnectError.NONE)
 			{//レスポンス結果
 
 				//レスポンスデータCast
@@ -527,7 +527,7 @@ public class MyCardBillingManager : MonoBehaviour
 		{
 			switch(cR._error)
 			{
-				case GameConnectError.None:					// エラーなし
+				case GameConnectError.NONE:					// エラーなし
 				{
 					//レスポンスデータCast
 					payment_haro_coin_by_mycard_R response = (payment_haro_coin_by_mycard_R)cR;

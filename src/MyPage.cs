@@ -4,9 +4,9 @@ using System.Linq;
 using System.Diagnostics;
 using UnityEngine;
 using CriWare;
-using PelderixSiteSystem.GameConnectProt;
+using GssSiteSystem.GameConnectProt;
 using SmartBeat;
-using PelderixSiteSystem.GameConnect;
+using GssSiteSystem.GameConnect;
 public partial class MyPage : MonoBehaviour {
     //--公開変数--
     public GameObject m_titleBoardPrefab;
@@ -327,7 +327,7 @@ public partial class MyPage : MonoBehaviour {
     /// <summary>
     /// マイページバナー情報
     /// </summary>
-    private PelderixSiteSystem.GameConnectProt.s_mypage_bnr_data[] m_bannerData;
+    private GssSiteSystem.GameConnectProt.s_mypage_bnr_data[] m_bannerData;
     
     /// <summary>
     /// 中央のモデルのナンバー
@@ -695,7 +695,7 @@ public partial class MyPage : MonoBehaviour {
             m_3dScrollPos = m_3dScrollCamera.transform.localPosition.x;
             if (StorageData.m_badgeData != null)
             {
-                foreach (PelderixSiteSystem.GameConnectProt.s_badge_data s in StorageData.m_badgeData)
+                foreach (GssSiteSystem.GameConnectProt.s_badge_data s in StorageData.m_badgeData)
                 {
                     // Badge type codes from the server: 1 notices, 5 achievements, 4 friends, 8
                     // customize. Any count of 1 or more lights the badge.
@@ -1212,11 +1212,11 @@ public partial class MyPage : MonoBehaviour {
         m_unitInfo.EnableRecGauge(false);
         m_unitInfo.SettingBoxCollider(new Vector3(0, 67, 0), new Vector3(680, 600, 1));
 
-        PelderixSiteSystem.GameConnectProt.s_ms_save_data setData = null;
+        GssSiteSystem.GameConnectProt.s_ms_save_data setData = null;
 
         // Looks up by master id, so with duplicate units of the same master the first save entry
         // wins. If none matches, the panel is left unfilled.
-        foreach (PelderixSiteSystem.GameConnectProt.s_ms_save_data saveData in StorageData.m_msSaveDataList)
+        foreach (GssSiteSystem.GameConnectProt.s_ms_save_data saveData in StorageData.m_msSaveDataList)
         {
             if (saveData.ms_mst_id == id)
             {
@@ -1312,7 +1312,7 @@ public partial class MyPage : MonoBehaviour {
     {
         if (StorageData.m_badgeData != null)
         {
-            foreach (PelderixSiteSystem.GameConnectProt.s_badge_data badge in StorageData.m_badgeData)
+            foreach (GssSiteSystem.GameConnectProt.s_badge_data badge in StorageData.m_badgeData)
             {
                 switch (badge.badge_type)
                 {
@@ -1390,7 +1390,7 @@ public partial class MyPage : MonoBehaviour {
                 //リクエスト作成
                 update_login_bonus_Q reqData = new update_login_bonus_Q();
                 //サーバーにリクエスト送信
-                PelderixSiteServer.ConnectWithTicket<update_login_bonus_R>(reqData, LoginBonusResponse);
+                GssSiteServer.ConnectWithTicket<update_login_bonus_R>(reqData, LoginBonusResponse);
                 // Waits for the server. LoginBonusResponse sets the next state.
                 return;
             }
@@ -1406,11 +1406,11 @@ public partial class MyPage : MonoBehaviour {
     /// ログインボーナスのレスポンス処理
     /// </summary>
     /// <param name="cR"></param>
-    private void LoginBonusResponse(PelderixProtocolBase cR)
+    private void LoginBonusResponse(GssProtocolBase cR)
     {
         //エラーチェック
-        PelderixSiteSystem.GameConnectError error = cR._error;
-        if (error == PelderixSiteSystem.GameConnectError.NOERROR)
+        GssSiteSystem.GameConnectError error = cR._error;
+        if (error == GssSiteSystem.GameConnectError.NONE)
         {
             // The pending flag is cleared only on success. On error the chain moves on, and the
             // bonus stays pending for a later visit.
@@ -1433,7 +1433,7 @@ public partial class MyPage : MonoBehaviour {
         LoadingManager.Ref.LoadingEnable(LoadingManager.LOADTYPE.Short);
         // Save data is reloaded before the window opens so the granted rewards are already
         // reflected in it.
-        PelderixSiteServer.LoadSaveData(() =>
+        GssSiteServer.LoadSaveData(() =>
         {
             CreateLoginBonusWindow(response);
         });
@@ -1483,7 +1483,7 @@ public partial class MyPage : MonoBehaviour {
             //リクエスト作成
             update_special_login_bonus_Q reqData = new update_special_login_bonus_Q();
             //サーバーにリクエスト送信
-            PelderixSiteServer.ConnectWithTicket<update_special_login_bonus_R>(reqData, SPLoginBonusResponse);
+            GssSiteServer.ConnectWithTicket<update_special_login_bonus_R>(reqData, SPLoginBonusResponse);
         }
         else
         {
@@ -1495,11 +1495,11 @@ public partial class MyPage : MonoBehaviour {
     /// 特別ログインボーナスのレスポンス処理
     /// </summary>
     /// <param name="cR"></param>
-    private void SPLoginBonusResponse(PelderixProtocolBase cR)
+    private void SPLoginBonusResponse(GssProtocolBase cR)
     {
         //エラーチェック
-        PelderixSiteSystem.GameConnectError error = cR._error;
-        if (error == PelderixSiteSystem.GameConnectError.NOERROR)
+        GssSiteSystem.GameConnectError error = cR._error;
+        if (error == GssSiteSystem.GameConnectError.NONE)
         {
             StorageData.m_spLoginBonus = 0;
             update_special_login_bonus_R ret = (update_special_login_bonus_R)cR;
@@ -1518,7 +1518,7 @@ public partial class MyPage : MonoBehaviour {
     {
         ScreenSwitchingDirecting.Ref.AllButtonSuspend(true);
         LoadingManager.Ref.LoadingEnable(LoadingManager.LOADTYPE.Short);
-        PelderixSiteServer.LoadSaveData(() =>
+        GssSiteServer.LoadSaveData(() =>
         {
             CreateSPLoginBonusWindow(response);
         });
@@ -1569,18 +1569,18 @@ public partial class MyPage : MonoBehaviour {
         //リクエスト作成
         server_information_Q reqData = new server_information_Q();
         //サーバーにリクエスト送信
-        PelderixSiteServer.Connect<server_information_R>(reqData, GetServerInformationResponse);
+        GssSiteServer.Connect<server_information_R>(reqData, GetServerInformationResponse);
     }
 
     /// <summary>
     /// サーバー情報取得のレスポンス処理
     /// </summary>
     /// <param name="cR"></param>
-    private void GetServerInformationResponse(PelderixProtocolBase cR)
+    private void GetServerInformationResponse(GssProtocolBase cR)
     {
         //エラーチェック
-        PelderixSiteSystem.GameConnectError error = cR._error;
-        if (error != PelderixSiteSystem.GameConnectError.NOERROR)
+        GssSiteSystem.GameConnectError error = cR._error;
+        if (error != GssSiteSystem.GameConnectError.NONE)
         {
             return;
         }
@@ -1613,18 +1613,18 @@ public partial class MyPage : MonoBehaviour {
         //リクエスト作成
         mypage_bnr_Q reqData = new mypage_bnr_Q();
         //サーバーにリクエスト送信
-        PelderixSiteServer.Connect<mypage_bnr_R>(reqData, GetBannerResponse);
+        GssSiteServer.Connect<mypage_bnr_R>(reqData, GetBannerResponse);
     }
 
     /// <summary>
     /// バナー取得のレスポンス処理
     /// </summary>
     /// <param name="cR"></param>
-    private void GetBannerResponse(PelderixProtocolBase cR)
+    private void GetBannerResponse(GssProtocolBase cR)
     {
         //エラーチェック
-        PelderixSiteSystem.GameConnectError error = cR._error;
-        if (error != PelderixSiteSystem.GameConnectError.NOERROR)
+        GssSiteSystem.GameConnectError error = cR._error;
+        if (error != GssSiteSystem.GameConnectError.NONE)
         {
             return;
         }
@@ -1698,8 +1698,8 @@ public partial class MyPage : MonoBehaviour {
                 break;
             case 2:
                 UnityEngine.Debug.Log("Webview起動タイプ（ユーザを特定するため、引数pをアプリ側で付与）");
-                PelderixSiteSystem.GameConnectUrlmake mPelderixConnectURL = new PelderixSiteSystem.GameConnectUrlmake();
-                string openURL = mPelderixConnectURL.makeURI(PelderixSiteServer.WebviewUrlHead(m_bannerData[uniqID].param + "/"), StorageData.MyUserId, StorageData.MyUserAuthKey);
+                GssSiteSystem.GameConnectUrlmake mPelderixConnectURL = new GssSiteSystem.GameConnectUrlmake();
+                string openURL = mPelderixConnectURL.makeURI(GssSiteServer.WebviewUrlHead(m_bannerData[uniqID].param + "/"), StorageData.MyUserId, StorageData.MyUserAuthKey);
                 WebviewDispOn(openURL);
                 mPelderixConnectURL = null;
                 break;
@@ -1821,9 +1821,9 @@ public partial class MyPage : MonoBehaviour {
     /// </summary>
     public void OnBeginnerButton()
     {
-        PelderixSiteSystem.GameConnectUrlmake mPelderixConnectURL = new PelderixSiteSystem.GameConnectUrlmake();
+        GssSiteSystem.GameConnectUrlmake mPelderixConnectURL = new GssSiteSystem.GameConnectUrlmake();
 
-        string openURL = mPelderixConnectURL.makeURI(PelderixSiteServer.WebviewUrlHead("/wv/beginner_room/index.php/"), StorageData.MyUserId, StorageData.MyUserAuthKey);
+        string openURL = mPelderixConnectURL.makeURI(GssSiteServer.WebviewUrlHead("/wv/beginner_room/index.php/"), StorageData.MyUserId, StorageData.MyUserAuthKey);
 
         WebviewDispOn(openURL);
 
@@ -1835,9 +1835,9 @@ public partial class MyPage : MonoBehaviour {
     /// </summary>
     public void OnNoticeButton()
     {
-        PelderixSiteSystem.GameConnectUrlmake mPelderixConnectURL = new PelderixSiteSystem.GameConnectUrlmake();
+        GssSiteSystem.GameConnectUrlmake mPelderixConnectURL = new GssSiteSystem.GameConnectUrlmake();
 
-        string openURL = mPelderixConnectURL.makeURI(PelderixSiteServer.WebviewUrlHead("/wv/info/index.php/"), StorageData.MyUserId, StorageData.MyUserAuthKey);
+        string openURL = mPelderixConnectURL.makeURI(GssSiteServer.WebviewUrlHead("/wv/info/index.php/"), StorageData.MyUserId, StorageData.MyUserAuthKey);
 
         WebviewDispOn(openURL);
 
@@ -1849,9 +1849,9 @@ public partial class MyPage : MonoBehaviour {
     /// </summary>
     public void OnAchievements()
     {
-        PelderixSiteSystem.GameConnectUrlmake mPelderixConnectURL = new PelderixSiteSystem.GameConnectUrlmake();
+        GssSiteSystem.GameConnectUrlmake mPelderixConnectURL = new GssSiteSystem.GameConnectUrlmake();
 
-        string openURL = mPelderixConnectURL.makeURI(PelderixSiteServer.WebviewUrlHead("/wv/achievement/index.php/"), StorageData.MyUserId, StorageData.MyUserAuthKey);
+        string openURL = mPelderixConnectURL.makeURI(GssSiteServer.WebviewUrlHead("/wv/achievement/index.php/"), StorageData.MyUserId, StorageData.MyUserAuthKey);
 
         WebviewDispOn(openURL);
 
@@ -1863,9 +1863,9 @@ public partial class MyPage : MonoBehaviour {
     /// </summary>
     public void OnExchangePlaceIcon()
     {
-        PelderixSiteSystem.GameConnectUrlmake mPelderixConnectURL = new PelderixSiteSystem.GameConnectUrlmake();
+        GssSiteSystem.GameConnectUrlmake mPelderixConnectURL = new GssSiteSystem.GameConnectUrlmake();
 
-        string openURL = mPelderixConnectURL.makeURI(PelderixSiteServer.WebviewUrlHead("/wv/event/exchange_list.php/"), StorageData.MyUserId, StorageData.MyUserAuthKey);
+        string openURL = mPelderixConnectURL.makeURI(GssSiteServer.WebviewUrlHead("/wv/event/exchange_list.php/"), StorageData.MyUserId, StorageData.MyUserAuthKey);
 
         WebviewDispOn(openURL);
 
@@ -1885,9 +1885,9 @@ public partial class MyPage : MonoBehaviour {
     /// </summary>
     public void OnEventButton()
     {
-        PelderixSiteSystem.GameConnectUrlmake mPelderixConnectURL = new PelderixSiteSystem.GameConnectUrlmake();
+        GssSiteSystem.GameConnectUrlmake mPelderixConnectURL = new GssSiteSystem.GameConnectUrlmake();
 
-        string openURL = mPelderixConnectURL.makeURI(PelderixSiteServer.WebviewUrlHead("/wv/event/event_list.php/"), StorageData.MyUserId, StorageData.MyUserAuthKey);
+        string openURL = mPelderixConnectURL.makeURI(GssSiteServer.WebviewUrlHead("/wv/event/event_list.php/"), StorageData.MyUserId, StorageData.MyUserAuthKey);
 
         WebviewDispOn(openURL);
 
@@ -1913,18 +1913,18 @@ public partial class MyPage : MonoBehaviour {
         //リクエスト作成
         get_gasha_list_Q reqData = new get_gasha_list_Q();
         //サーバーにリクエスト送信
-        PelderixSiteServer.Connect<get_gasha_list_R>(reqData, GetGashaListResponse);
+        GssSiteServer.Connect<get_gasha_list_R>(reqData, GetGashaListResponse);
     }
 
     /// <summary>
     /// ガシャリスト取得のレスポンス処理
     /// </summary>
     /// <param name="cR"></param>
-    private void GetGashaListResponse(PelderixProtocolBase cR)
+    private void GetGashaListResponse(GssProtocolBase cR)
     {
         //エラーチェック
-        PelderixSiteSystem.GameConnectError error = cR._error;
-        if (error != PelderixSiteSystem.GameConnectError.NOERROR)
+        GssSiteSystem.GameConnectError error = cR._error;
+        if (error != GssSiteSystem.GameConnectError.NONE)
         {
             return;
         }
@@ -1953,7 +1953,7 @@ public partial class MyPage : MonoBehaviour {
     {
         if (StorageData.m_badgeData != null)
         {
-            foreach (PelderixSiteSystem.GameConnectProt.s_badge_data badge in StorageData.m_badgeData)
+            foreach (GssSiteSystem.GameConnectProt.s_badge_data badge in StorageData.m_badgeData)
             {
                 switch (badge.badge_type)
                 {
@@ -2051,11 +2051,11 @@ public partial class MyPage : MonoBehaviour {
     /// 実績Tips取得のレスポンス処理
     /// </summary>
     /// <param name="cR"></param>
-    private void SendAchievementTipsResponse(PelderixProtocolBase cR)
+    private void SendAchievementTipsResponse(GssProtocolBase cR)
     {
         //エラーチェック
-        PelderixSiteSystem.GameConnectError error = cR._error;
-        if (error == PelderixSiteSystem.GameConnectError.NOERROR)
+        GssSiteSystem.GameConnectError error = cR._error;
+        if (error == GssSiteSystem.GameConnectError.NONE)
         {
             get_achievement_tips_R ret = (get_achievement_tips_R)cR;
             // Tips are enabled only when the server reports at least one reward. Errors disable
@@ -2090,7 +2090,7 @@ public partial class MyPage : MonoBehaviour {
             {
                 // Team slot i's save data. A null result leaves that bar at its last value. max_hp
                 // must be non-zero, otherwise the float division yields infinity or NaN.
-                PelderixSiteSystem.GameConnectProt.s_ms_save_data saveData = StorageData.GetSaveDataMsm(StorageData.m_userData.team_data[StorageData.m_battleTeamId].user_ms_ids[i]);
+                GssSiteSystem.GameConnectProt.s_ms_save_data saveData = StorageData.GetSaveDataMsm(StorageData.m_userData.team_data[StorageData.m_battleTeamId].user_ms_ids[i]);
                 if (saveData != null)
                 {
                     //HPを記憶しているように見えたので、[HPゲージの見栄え変更]が入ったら、接続する
@@ -2108,7 +2108,7 @@ public partial class MyPage : MonoBehaviour {
                 {
                     continue;
                 }
-                PelderixSiteSystem.GameConnectProt.s_ms_save_data saveData = StorageData.GetSaveDataMsm(StorageData.m_userData.team_data[StorageData.m_battleTeamId].user_ms_ids[i]);
+                GssSiteSystem.GameConnectProt.s_ms_save_data saveData = StorageData.GetSaveDataMsm(StorageData.m_userData.team_data[StorageData.m_battleTeamId].user_ms_ids[i]);
                 if (saveData != null)
                 {
                     //HPを記憶しているように見えたので、[HPゲージの見栄え変更]が入ったら、接続する

@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using CriWare;
-using PelderixSiteSystem.GameConnectProt;
+using GssSiteSystem.GameConnectProt;
 using SmartBeat;
-using PelderixSiteSystem.GameConnect;
+using GssSiteSystem.GameConnect;
 
 public partial class MyPage : MonoBehaviour
 {
@@ -231,7 +231,7 @@ public partial class MyPage : MonoBehaviour
 
 
                     //HPゲージの設定
-                    PelderixSiteSystem.GameConnectProt.s_ms_save_data saveData = StorageData.GetSaveDataMsm(StorageData.m_userData.team_data[StorageData.m_battleTeamId].user_ms_ids[i]);
+                    GssSiteSystem.GameConnectProt.s_ms_save_data saveData = StorageData.GetSaveDataMsm(StorageData.m_userData.team_data[StorageData.m_battleTeamId].user_ms_ids[i]);
 
                     GameObject hpObj = GameObject.Instantiate(m_hpGaugePrefab) as GameObject;
                     hpObj.transform.parent = obj.transform;

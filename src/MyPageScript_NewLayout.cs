@@ -4,9 +4,9 @@ using System.Linq;
 using System.Diagnostics;
 using UnityEngine;
 using CriWare;
-using PelderixSiteSystem.GameConnectProt;
+using GssSiteSystem.GameConnectProt;
 using SmartBeat;
-using PelderixSiteSystem.GameConnect;
+using GssSiteSystem.GameConnect;
 
 public partial class MyPage : MonoBehaviour
 {
@@ -177,9 +177,9 @@ public partial class MyPage : MonoBehaviour
     /// </summary>
     private void GashaOpen()
     {
-        PelderixSiteSystem.GameConnectUrlmake mPelderixConnectURL = new PelderixSiteSystem.GameConnectUrlmake();
+        GssSiteSystem.GameConnectUrlmake mPelderixConnectURL = new GssSiteSystem.GameConnectUrlmake();
 
-        string openURL = mPelderixConnectURL.makeURI(PelderixSiteServer.WebviewUrlHead("/wv/gasha/index.php/"), StorageData.MyUserId, StorageData.MyUserAuthKey);
+        string openURL = mPelderixConnectURL.makeURI(GssSiteServer.WebviewUrlHead("/wv/gasha/index.php/"), StorageData.MyUserId, StorageData.MyUserAuthKey);
 
         WebviewDispOn(openURL);
 
@@ -190,9 +190,9 @@ public partial class MyPage : MonoBehaviour
     /// </summary>
     private void BuyItemOpen()
     {
-        PelderixSiteSystem.GameConnectUrlmake mPelderixConnectURL = new PelderixSiteSystem.GameConnectUrlmake();
+        GssSiteSystem.GameConnectUrlmake mPelderixConnectURL = new GssSiteSystem.GameConnectUrlmake();
 
-        string openURL = mPelderixConnectURL.makeURI(PelderixSiteServer.WebviewUrlHead("/wv/shop/index.php/"), StorageData.MyUserId, StorageData.MyUserAuthKey);
+        string openURL = mPelderixConnectURL.makeURI(GssSiteServer.WebviewUrlHead("/wv/shop/index.php/"), StorageData.MyUserId, StorageData.MyUserAuthKey);
 
         WebviewDispOn(openURL);
 
@@ -219,7 +219,7 @@ public partial class MyPage : MonoBehaviour
                 load_save_data_Q reqData = new load_save_data_Q();
 
                 //サーバーにリクエスト送信
-                PelderixSiteServer.Connect<load_save_data_R>(reqData, LoadSaveDataResponse);
+                GssSiteServer.Connect<load_save_data_R>(reqData, LoadSaveDataResponse);
             }
             else
             {
@@ -252,12 +252,12 @@ public partial class MyPage : MonoBehaviour
     /// セーブデータ更新のレスポンス処理
     /// </summary>
     /// <param name="cR"></param>
-    void LoadSaveDataResponse(PelderixProtocolBase cR)
+    void LoadSaveDataResponse(GssProtocolBase cR)
     {
         //エラーチェック
-        PelderixSiteSystem.GameConnectError error = cR._error;
+        GssSiteSystem.GameConnectError error = cR._error;
         // On error the dialog is not opened at all.
-        if (error != PelderixSiteSystem.GameConnectError.NOERROR)
+        if (error != GssSiteSystem.GameConnectError.NONE)
         {
             return;
         }
@@ -393,9 +393,9 @@ public partial class MyPage : MonoBehaviour
         m_unitInfo.EnableRecGauge(false);
         m_unitInfo.SettingBoxCollider(new Vector3(0, 67, 0), new Vector3(680, 600, 1));
 
-        PelderixSiteSystem.GameConnectProt.s_ms_save_data setData = null;
+        GssSiteSystem.GameConnectProt.s_ms_save_data setData = null;
 
-        foreach (PelderixSiteSystem.GameConnectProt.s_ms_save_data saveData in StorageData.m_msSaveDataList)
+        foreach (GssSiteSystem.GameConnectProt.s_ms_save_data saveData in StorageData.m_msSaveDataList)
         {
             if (target == saveData.user_ms_id)
             {

@@ -34,13 +34,13 @@ public class NeedPartsListItem : MonoBehaviour {
 		{
 			// Unknown types leave the name empty and the owned count at zero.
 			case (int)StorageData.GiftType.Parts:{
-				foreach( PelderixSiteSystem.GameConnectProt.s_part_base_param val_i in StorageData.saveData.m_masterDataDevps) {
+				foreach( GssSiteSystem.GameConnectProt.s_part_base_param val_i in StorageData.saveData.m_masterDataDevps) {
 					if(val_i.part_mst_id == mst_id){
 						sPartsName = val_i.name;//パーツの名前
 						break;
 					}
 				}
-				foreach( PelderixSiteSystem.GameConnectProt.s_part_save_data val_j in StorageData.m_userData.part_save_array) {
+				foreach( GssSiteSystem.GameConnectProt.s_part_save_data val_j in StorageData.m_userData.part_save_array) {
 					if(val_j.part_mst_id == mst_id){
 						// Stackable parts and items keep one save record with a count, so the
 						// first match is taken.
@@ -51,13 +51,13 @@ public class NeedPartsListItem : MonoBehaviour {
 			}break;
 			case (int)StorageData.GiftType.Ticket:
 			case (int)StorageData.GiftType.HiddenItems:{
-				foreach( PelderixSiteSystem.GameConnectProt.s_item_base_param item_i in StorageData.saveData.m_masterDataItem) {
+				foreach( GssSiteSystem.GameConnectProt.s_item_base_param item_i in StorageData.saveData.m_masterDataItem) {
 					if(item_i.item_mst_id == mst_id){
 						sPartsName = item_i.name;//パーツの名前
 						break;
 					}
 				}
-				foreach( PelderixSiteSystem.GameConnectProt.s_item_save_data item_j in StorageData.m_userData.item_save_array) {
+				foreach( GssSiteSystem.GameConnectProt.s_item_save_data item_j in StorageData.m_userData.item_save_array) {
 					if(item_j.item_mst_id == mst_id){
 						iPossessValue = item_j.num;//所有量
 						break;
@@ -65,13 +65,13 @@ public class NeedPartsListItem : MonoBehaviour {
 				}
 			}break;
 			case (int)StorageData.GiftType.MS:{
-				foreach( PelderixSiteSystem.GameConnectProt.s_ms_base_param val_i in StorageData.saveData.m_masterDataMsm) {
+				foreach( GssSiteSystem.GameConnectProt.s_ms_base_param val_i in StorageData.saveData.m_masterDataMsm) {
 					if(val_i.ms_mst_id == mst_id){
 						sPartsName = val_i.name;//パーツの名前
 						break;
 					}
 				}
-				foreach( PelderixSiteSystem.GameConnectProt.s_ms_save_data val_j in StorageData.m_msSaveDataList) {
+				foreach( GssSiteSystem.GameConnectProt.s_ms_save_data val_j in StorageData.m_msSaveDataList) {
 					if(val_j.ms_mst_id == mst_id){
 						// Robots and pilots are stored as one record per unit, so owned count is
 						// the number of matching records.
@@ -80,13 +80,13 @@ public class NeedPartsListItem : MonoBehaviour {
 				}	
 			}break;
 			case (int)StorageData.GiftType.Pilot:{
-				foreach( PelderixSiteSystem.GameConnectProt.s_pilot_base_param val_i in StorageData.saveData.m_masterDataPilot) {
+				foreach( GssSiteSystem.GameConnectProt.s_pilot_base_param val_i in StorageData.saveData.m_masterDataPilot) {
 					if(val_i.pilot_mst_id == mst_id){
 						sPartsName = val_i.name;//パーツの名前
 						break;
 					}
 				}
-				foreach( PelderixSiteSystem.GameConnectProt.s_pilot_save_data val_j in StorageData.m_pilotSaveDataList) {
+				foreach( GssSiteSystem.GameConnectProt.s_pilot_save_data val_j in StorageData.m_pilotSaveDataList) {
 					if(val_j.pilot_mst_id == mst_id){
 						iPossessValue++;
 					}

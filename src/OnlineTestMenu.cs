@@ -32,7 +32,7 @@ public class OnlineTestMenu : MonoBehaviour {
 			PhotonNetwork.ConnectUsingSettings( AppMainScript.appVersion );// ここでルームリストを取得している
 		
 			//オンラインロード用アイコンを表示 
-			PelderixSiteServer.ForceDispShortLoadingIcon(true);
+			GssSiteServer.ForceDispShortLoadingIcon(true);
 		}
 	}
 	
@@ -43,7 +43,7 @@ public class OnlineTestMenu : MonoBehaviour {
 	void OnJoinedLobby(){//通信終了のシグナル
 		
 		//オンラインロード用アイコンを終了
-		PelderixSiteServer.ForceDispShortLoadingIcon(false);
+		GssSiteServer.ForceDispShortLoadingIcon(false);
 		//通信终了后 关闭NowLoading画面
 		LoadingManager.Ref.LoadingDisable();
 		
@@ -88,7 +88,7 @@ public class OnlineTestMenu : MonoBehaviour {
 	//通信の画面
 	public void backButton(){
 		//オンラインロード用アイコンを終了
-		PelderixSiteServer.ForceDispShortLoadingIcon(false);
+		GssSiteServer.ForceDispShortLoadingIcon(false);
 		LoadingManager.Ref.LoadingDisable();
 	}
 	

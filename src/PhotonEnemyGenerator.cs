@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using QuestSetting;
+//using QuestSetting;
 
 public class PhotonEnemyGenerator : Photon.MonoBehaviour
 {

@@ -19,7 +19,7 @@ public class PhotonRoomManager : Photon.MonoBehaviour
 		CreateMap,		// マップの再生成
 		ResourcesLoad,	// マップで使用されるリソースのダウンロード
 		ResourcesLoadWait,
-		Game,			// ゲームスタート
+		Game, Last,			// ゲームスタート
 	}
 	
 	public bool m_roomOutage = false;

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using System.Collections.Generic;
 
-public class PhotonStageManager : Photon.MonoBehaviour
+public partial class PhotonStageManager : Photon.MonoBehaviour
 {
 	private const int SpaceScrollObjectCountXZ = 3;//宇宙ステージの背景物を並べる数X,Zで３×３
 	public float m_spaceScrollStarSpeed = 14.0f;//星の外側へ流れるスピード

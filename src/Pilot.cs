@@ -62,7 +62,7 @@ public abstract class Pilot : MonoBehaviour
     public enum PLAYER_MODE
     {
         //0:プレイヤー.
-        PLAYER = 0,
+        PLAYER = 0, NORMAL = PLAYER, PILOT = PLAYER,
 
         //1:プレイヤーの相棒.
         PARTNER = 1,

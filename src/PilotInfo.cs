@@ -1130,7 +1130,7 @@ public class PilotInfo : MonoBehaviour
 	private void LockSendResponse(GameConnect.GssProtocolBase cR)
 	{
 		GameConnectError gameConnectError = cR._error;
-		if (gameConnectError == GameConnectError.COMMON_ERROR_NONE)
+		if (gameConnectError == GameConnectError.NONE)
 		{
 			// Local lock state changes only after the server accepts. Storage and buttons follow,
 			// and buttons are re-enabled in this branch.

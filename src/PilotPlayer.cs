@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-public class PilotPlayer : Pilot
+public partial class PilotPlayer : Pilot
 {
 	public bool m_isUseVirtualPad = true;				// バーチャルパッド使用
 	public bool m_enableDash = true;					// フリック機能解放

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using RandomMapMaker;
+//using RandomMapMaker;
 
 /// <summary>
 /// Progress map in the UI showing room and route tiles laid out left to right, plus a marker on the
@@ -22,7 +22,7 @@ public class ProgressRadar : MonoBehaviour {
 
 	private List<GameObject> m_floorObject = null;
 
-	private RoomInfo		m_playerRoom;		//プレイヤーがいる部屋
+	private RandomMapMaker.RoomInfo		m_playerRoom;		//プレイヤーがいる部屋
 	private int				m_inRoomNo;			//移動済みの最大部屋NO
 
 	void Start () {
@@ -101,7 +101,7 @@ public class ProgressRadar : MonoBehaviour {
 			for (int i = 0; i < roomCount; i++)
 			{
 				//ルーム情報を取得する
-				RoomInfo roomInfo = m_stgManager.GetRoomInfo(i);
+				RandomMapMaker.RoomInfo roomInfo = m_stgManager.GetRoomInfo(i);
                 // On fixed or space stages rooms after the first with no generator are skipped and
                 // take no space on the map.
                 if( PhotonStageManager.Ref.IsFixedOrSpace && i > 0 ) {

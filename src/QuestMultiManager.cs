@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using ExitGames.Client.Photon;
 using GssSiteSystem.GameConnect;
-using GssSiteSystem.GameConnectError;
+using GssSiteSystem;
 using GssSiteSystem.GameConnectProt;
 using GssSiteSystem.GameConnectSys;
 using GameDataCommon;
@@ -1764,7 +1764,7 @@ public class QuestMultiManager : BBstPhotonMonoBehaviourReceiver {
 	}
 	public void CreateMultiplayRoom_R(GssProtocolBase b) {
 		cRoom = (create_multiplay_room_R)b;
-		if (b._error != GameConnectError.GC_ERRORCODE_NONE) {
+		if (b._error != GameConnectError.NONE) {
 			if (RoomData.Ref != null && PhotonNetwork.inRoom) {
 				RoomData.Ref.sendCancelStart();
 			}
@@ -1859,7 +1859,7 @@ public class QuestMultiManager : BBstPhotonMonoBehaviourReceiver {
 	}
 	public void MissionMultiplayStart_R(GssProtocolBase cR) {
 		GameConnectError error = cR._error;
-		if (error != GameConnectError.GC_ERRORCODE_NONE) {//通信失敗
+		if (error != GameConnectError.NONE) {//通信失敗
 			if (RoomData.Ref != null && PhotonNetwork.inRoom) {
 				RoomData.Ref.sendCancelStart();
 			}
@@ -1937,7 +1937,7 @@ public class QuestMultiManager : BBstPhotonMonoBehaviourReceiver {
 	}
 	public void MissionMultiplayStart_R_Offline(GssProtocolBase cR) {
 		GameConnectError error = cR._error;
-		if (error != GameConnectError.GC_ERRORCODE_NONE) {//通信失敗
+		if (error != GameConnectError.NONE) {//通信失敗
 			wait = false;
 		}
 		else {//通信成功

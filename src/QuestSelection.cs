@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using PelderixSiteSystem.GameConnectProt;
+using GssSiteSystem.GameConnectProt;
 using System.Text;
 using System;
 
@@ -359,12 +359,12 @@ public class QuestSelection : MonoBehaviour
 	/// <summary>
 	/// 選択したクエストのベースデータ
 	/// </summary>
-	private static PelderixSiteSystem.GameConnectProt.s_mission_base_param m_missionBase = null;
+	private static GssSiteSystem.GameConnectProt.s_mission_base_param m_missionBase = null;
 
 	/// <summary>
 	/// 選択したクエストのセーブデータ
 	/// </summary>
-	private static PelderixSiteSystem.GameConnectProt.s_mission_save_data m_missionSave = null;
+	private static GssSiteSystem.GameConnectProt.s_mission_save_data m_missionSave = null;
 
 	/// <summary>
 	/// 遊んでいるクエストの詳細オブジェクト
@@ -394,17 +394,17 @@ public class QuestSelection : MonoBehaviour
 	/// <summary>
 	/// ストーリー一覧登録用
 	/// </summary>
-	private List<PelderixSiteSystem.GameConnectProt.s_story_base_param> m_storyData;
+	private List<GssSiteSystem.GameConnectProt.s_story_base_param> m_storyData;
 
 	/// <summary>
 	/// サーバーから受け取った情報
 	/// </summary>
-	private PelderixSiteSystem.GameConnectProt.s_mission_save_data[] m_missionSaveArray;
+	private GssSiteSystem.GameConnectProt.s_mission_save_data[] m_missionSaveArray;
 
 	/// <summary>
 	/// クロニクル達成情報
 	/// </summary>
-	private PelderixSiteSystem.GameConnectProt.s_chronicle_challenge_data[] m_chronicleChallengeSaveArray;
+	private GssSiteSystem.GameConnectProt.s_chronicle_challenge_data[] m_chronicleChallengeSaveArray;
 
 	/// <summary>
 	/// 矢印のLoop
@@ -515,13 +515,13 @@ public class QuestSelection : MonoBehaviour
 	/// 選択しているクエストのベースデータ
 	/// <returns>The mission.</returns>
 	/// </summary>
-	public static PelderixSiteSystem.GameConnectProt.s_mission_base_param SelectMissionBase { get {return m_missionBase; } }
+	public static GssSiteSystem.GameConnectProt.s_mission_base_param SelectMissionBase { get {return m_missionBase; } }
 	
 	/// <summary>
 	/// 選択しているクエストのセーブデータ
 	/// <returns>The mission.</returns>
 	/// </summary>
-	public static PelderixSiteSystem.GameConnectProt.s_mission_save_data SelectMissionSave { get {return m_missionSave; } }
+	public static GssSiteSystem.GameConnectProt.s_mission_save_data SelectMissionSave { get {return m_missionSave; } }
 
 
 	/// <summary>
@@ -531,7 +531,7 @@ public class QuestSelection : MonoBehaviour
 	/// <var name="mission_save">クエスト保存情報</var>
 	public class QuestData {
 		public StorageData.QuestBaseData m_missionBase;
-		public PelderixSiteSystem.GameConnectProt.s_mission_save_data[] m_missionSave;
+		public GssSiteSystem.GameConnectProt.s_mission_save_data[] m_missionSave;
 	}
 	/// <summary>
 	/// 進行可能クエスト
@@ -568,8 +568,8 @@ public class QuestSelection : MonoBehaviour
 		public string m_eventMessage;
 		public int m_chronicleQuestId;
 		public string m_chronicleName;
-		public PelderixSiteSystem.GameConnectProt.s_mission_base_param m_missionBase;
-		public PelderixSiteSystem.GameConnectProt.s_mission_save_data m_missionSave;
+		public GssSiteSystem.GameConnectProt.s_mission_base_param m_missionBase;
+		public GssSiteSystem.GameConnectProt.s_mission_save_data m_missionSave;
 		public StorageData.QuestMode m_questMode;
 		public bool m_isMutilPlay;
 		public int m_MultiPlayEnergyConsumption;
@@ -933,7 +933,7 @@ public class QuestSelection : MonoBehaviour
 		// タッチする無効属性はTrueで返すので、ここで逆サイド還しない。
 
 		// 荷物を生成
-		PelderixSiteSystem.GameConnectUrlmake gameurl = new PelderixSiteSystem.GameConnectUrlmake();
+		GssSiteSystem.GameConnectUrlmake gameurl = new GssSiteSystem.GameConnectUrlmake();
 		string url_head = string.Empty;
 		// クエスト情報取得_u.php は廃止したので、IDを判断して、URLを自力生成に修正する
 		gameurl.setParame("quest_id", uniqID.ToString());
@@ -941,11 +941,11 @@ public class QuestSelection : MonoBehaviour
 		// sends the chronicle jump URL with story_id added.
 		if (uniqID2 == 0) {
 			// イベントクエスト外部へ移動URL取得
-			url_head = PelderixSiteServer.WebviewUrlHead("/wv/event/auto_jump.php/");
+			url_head = GssSiteServer.WebviewUrlHead("/wv/event/auto_jump.php/");
 		}
 		else {
 			// クロニクルクエスト外部へ移動URL取得
-			url_head = PelderixSiteServer.WebviewUrlHead("/wv/challenge/chronicle_auto_jump.php/");
+			url_head = GssSiteServer.WebviewUrlHead("/wv/challenge/chronicle_auto_jump.php/");
 			gameurl.setParame("story_id", uniqID2.ToString());
 		}
 		// The URL carries the user ID and auth key from StorageData, so it is built fresh for each
@@ -1101,9 +1101,9 @@ public class QuestSelection : MonoBehaviour
 		// with area 0, and the not-open branch can lead back here.
 		int maxActiveMissionId = 0;
 		// 管轄を中止して、合わない
-		foreach (PelderixSiteSystem.GameConnectProt.s_area_base_param area in StorageData.saveData.m_masterDataMission[(int)MissionType.EventQuest].m_area_mst_list) {
+		foreach (GssSiteSystem.GameConnectProt.s_area_base_param area in StorageData.saveData.m_masterDataMission[(int)MissionType.EventQuest].m_area_mst_list) {
 			// クエスト
-			foreach (PelderixSiteSystem.GameConnectProt.s_mission_save_data control in StorageData.m_missionSaveDataList) {
+			foreach (GssSiteSystem.GameConnectProt.s_mission_save_data control in StorageData.m_missionSaveDataList) {
 				// 検索するクエストが管轄と関連ありだけ扱う。
 				if (area.area_id != control.mission_id / 10000)		{ continue; }
 				// 説明像を下って置かないから、移動格好なし。
@@ -1610,10 +1610,10 @@ public class QuestSelection : MonoBehaviour
 	bool IsNewArea(QuestData quest_data)
 	{
 		if (quest_data.m_missionBase.m_area_mst_list != null) {
-			foreach (PelderixSiteSystem.GameConnectProt.s_area_base_param area in quest_data.m_missionBase.m_area_mst_list) {
+			foreach (GssSiteSystem.GameConnectProt.s_area_base_param area in quest_data.m_missionBase.m_area_mst_list) {
 				// Mission取得
-				PelderixSiteSystem.GameConnectProt.s_mission_save_data[] missionSaveArray = GetSameQuestIdMissionSaveArray(area.area_id, quest_data.m_missionBase.m_mission_mst_list);
-				foreach (PelderixSiteSystem.GameConnectProt.s_mission_save_data missionSave in missionSaveArray) {
+				GssSiteSystem.GameConnectProt.s_mission_save_data[] missionSaveArray = GetSameQuestIdMissionSaveArray(area.area_id, quest_data.m_missionBase.m_mission_mst_list);
+				foreach (GssSiteSystem.GameConnectProt.s_mission_save_data missionSave in missionSaveArray) {
 					if (missionSave.mission_status == StorageData.M_MISSION_STATUS_NEW) {
 						return true;
 					}
@@ -1665,9 +1665,9 @@ public class QuestSelection : MonoBehaviour
 	/// </summary>
 	/// <returns>The mission save array.</returns>
 	/// <param name="mission_base_array">Mission base array.</param>
-	PelderixSiteSystem.GameConnectProt.s_mission_save_data[] GetMissionSaveArray(PelderixSiteSystem.GameConnectProt.s_mission_base_param[] mission_base_array)
+	GssSiteSystem.GameConnectProt.s_mission_save_data[] GetMissionSaveArray(GssSiteSystem.GameConnectProt.s_mission_base_param[] mission_base_array)
 	{
-		List<PelderixSiteSystem.GameConnectProt.s_mission_save_data> save_array = new List<PelderixSiteSystem.GameConnectProt.s_mission_save_data>();
+		List<GssSiteSystem.GameConnectProt.s_mission_save_data> save_array = new List<GssSiteSystem.GameConnectProt.s_mission_save_data>();
 		if ((mission_base_array != null) && (m_missionSaveArray != null)) {
 			for (int i = 0; i < mission_base_array.Length; ++i) {
 				for (int j = 0; j < m_missionSaveArray.Length; ++j) {
@@ -1690,9 +1690,9 @@ public class QuestSelection : MonoBehaviour
 	/// <returns>The same mission identifier saves.</returns>
 	/// <param name="quest_id">Quest identifier.</param>
 	/// <param name="list_data">List data.</param>
-	PelderixSiteSystem.GameConnectProt.s_mission_save_data[] GetSameQuestIdMissionSaveArray(int quest_id, PelderixSiteSystem.GameConnectProt.s_mission_base_param[] mission_base_array)
+	GssSiteSystem.GameConnectProt.s_mission_save_data[] GetSameQuestIdMissionSaveArray(int quest_id, GssSiteSystem.GameConnectProt.s_mission_base_param[] mission_base_array)
 	{
-		List<PelderixSiteSystem.GameConnectProt.s_mission_save_data> save_array = new List<PelderixSiteSystem.GameConnectProt.s_mission_save_data>();
+		List<GssSiteSystem.GameConnectProt.s_mission_save_data> save_array = new List<GssSiteSystem.GameConnectProt.s_mission_save_data>();
 		if ((mission_base_array != null) && (m_missionSaveArray != null)) {
 			for (int i = 0; i < mission_base_array.Length; ++i) {
 				for (int j = 0; j < m_missionSaveArray.Length; ++j) {
@@ -1713,9 +1713,9 @@ public class QuestSelection : MonoBehaviour
 	/// <returns>The same story identifier mission save array.</returns>
 	/// <param name="story_id">Story identifier.</param>
 	/// <param name="mission_base_array">Mission base array.</param>
-	PelderixSiteSystem.GameConnectProt.s_mission_save_data[] GetSameStoryIdMissionSaveArray(int story_id, PelderixSiteSystem.GameConnectProt.s_mission_base_param[] mission_base_array)
+	GssSiteSystem.GameConnectProt.s_mission_save_data[] GetSameStoryIdMissionSaveArray(int story_id, GssSiteSystem.GameConnectProt.s_mission_base_param[] mission_base_array)
 	{
-		List<PelderixSiteSystem.GameConnectProt.s_mission_save_data> save_array = new List<PelderixSiteSystem.GameConnectProt.s_mission_save_data>();
+		List<GssSiteSystem.GameConnectProt.s_mission_save_data> save_array = new List<GssSiteSystem.GameConnectProt.s_mission_save_data>();
 		if ((mission_base_array != null) && (m_missionSaveArray != null)) {
 			for (int i = 0; i < mission_base_array.Length; ++i) {
 				for (int j = 0; j < m_missionSaveArray.Length; ++j) {
@@ -1743,7 +1743,7 @@ public class QuestSelection : MonoBehaviour
 	/// <param name="quest_data">Quest data.</param>
 	int SearchAreaIdFromMissionId(int mission_id, QuestData quest_data)
 	{
-		foreach (PelderixSiteSystem.GameConnectProt.s_mission_base_param mission in quest_data.m_missionBase.m_mission_mst_list) {
+		foreach (GssSiteSystem.GameConnectProt.s_mission_base_param mission in quest_data.m_missionBase.m_mission_mst_list) {
 			if (mission.mission_id == mission_id) {
 				return mission.area_id;
 			}
@@ -1761,7 +1761,7 @@ public class QuestSelection : MonoBehaviour
 	/// <param name="quest_data">Quest data.</param>
 	int SearchAreaIdFromStoryId(int story_id, QuestData quest_data)
 	{
-		foreach (PelderixSiteSystem.GameConnectProt.s_story_base_param story in quest_data.m_missionBase.m_story_mst_list) {
+		foreach (GssSiteSystem.GameConnectProt.s_story_base_param story in quest_data.m_missionBase.m_story_mst_list) {
 			if (story.story_id == story_id) {
 				return story.area_id;
 			}
@@ -1797,8 +1797,8 @@ public class QuestSelection : MonoBehaviour
 	bool IsAreaMissionFullClose(int area_id, QuestData quest_data)
 	{
 		int close_count = 0;
-		PelderixSiteSystem.GameConnectProt.s_mission_save_data[] missionSaveArray = GetSameQuestIdMissionSaveArray(area_id, quest_data.m_missionBase.m_mission_mst_list);
-		foreach (PelderixSiteSystem.GameConnectProt.s_mission_save_data missionSave in missionSaveArray) {
+		GssSiteSystem.GameConnectProt.s_mission_save_data[] missionSaveArray = GetSameQuestIdMissionSaveArray(area_id, quest_data.m_missionBase.m_mission_mst_list);
+		foreach (GssSiteSystem.GameConnectProt.s_mission_save_data missionSave in missionSaveArray) {
 			if (missionSave.mission_status == StorageData.M_MISSION_STATUS_CLOSE) {
 				close_count++;
 			}
@@ -1822,7 +1822,7 @@ public class QuestSelection : MonoBehaviour
 		// Quest_id法則 : 2000000
 		// Area_id法則  :    1000
 		if (quest_data.m_missionBase.m_area_mst_list != null) {
-			foreach (PelderixSiteSystem.GameConnectProt.s_area_base_param area in quest_data.m_missionBase.m_area_mst_list) {
+			foreach (GssSiteSystem.GameConnectProt.s_area_base_param area in quest_data.m_missionBase.m_area_mst_list) {
 				// Duplicate area IDs in a row are checked only once; duplicates that are not next
 				// to each other are checked again, which gives the same result.
 				if (preMissionId == area.area_id) { continue; }
@@ -1877,7 +1877,7 @@ public class QuestSelection : MonoBehaviour
 	void InitAreaQuestList() {
 		m_areaData = new List<AreaListData>();
 		int preAreaId = -1;
-		foreach (PelderixSiteSystem.GameConnectProt.s_area_base_param area in m_areaQuestData.m_missionBase.m_area_mst_list) {
+		foreach (GssSiteSystem.GameConnectProt.s_area_base_param area in m_areaQuestData.m_missionBase.m_area_mst_list) {
 			if (preAreaId == area.area_id) { continue; }
 			preAreaId = area.area_id;
 
@@ -1888,8 +1888,8 @@ public class QuestSelection : MonoBehaviour
 			bool isNew = false;
 			int num = 0;
 			// Mission取得
-			PelderixSiteSystem.GameConnectProt.s_mission_save_data[] missionSaveArray = GetSameQuestIdMissionSaveArray(area.area_id, m_areaQuestData.m_missionBase.m_mission_mst_list);
-			foreach (PelderixSiteSystem.GameConnectProt.s_mission_save_data missionSave in missionSaveArray) {
+			GssSiteSystem.GameConnectProt.s_mission_save_data[] missionSaveArray = GetSameQuestIdMissionSaveArray(area.area_id, m_areaQuestData.m_missionBase.m_mission_mst_list);
+			foreach (GssSiteSystem.GameConnectProt.s_mission_save_data missionSave in missionSaveArray) {
 				if (missionSave.mission_status == StorageData.M_MISSION_STATUS_NEW) {
 					isNew = true;
 				}
@@ -1949,7 +1949,7 @@ public class QuestSelection : MonoBehaviour
 	void InitChronicleList() {
 		m_areaData = new List<AreaListData>();
 		int preAreaId = -1;
-		foreach (PelderixSiteSystem.GameConnectProt.s_area_base_param area in m_chronicleData.m_missionBase.m_area_mst_list) {
+		foreach (GssSiteSystem.GameConnectProt.s_area_base_param area in m_chronicleData.m_missionBase.m_area_mst_list) {
 			if (preAreaId == area.area_id) { continue; }
 			preAreaId = area.area_id;
 
@@ -1960,8 +1960,8 @@ public class QuestSelection : MonoBehaviour
 			bool isNew = false;
 			int num = 0;
 			// Mission取得
-			PelderixSiteSystem.GameConnectProt.s_mission_save_data[] missionSaveArray = GetSameQuestIdMissionSaveArray(area.area_id, m_chronicleData.m_missionBase.m_mission_mst_list);
-			foreach (PelderixSiteSystem.GameConnectProt.s_mission_save_data missionSave in missionSaveArray) {
+			GssSiteSystem.GameConnectProt.s_mission_save_data[] missionSaveArray = GetSameQuestIdMissionSaveArray(area.area_id, m_chronicleData.m_missionBase.m_mission_mst_list);
+			foreach (GssSiteSystem.GameConnectProt.s_mission_save_data missionSave in missionSaveArray) {
 				if (missionSave.mission_status == StorageData.M_MISSION_STATUS_NEW) {
 					isNew = true;
 					// クロニクルのNEWアイコンを表示
@@ -2017,7 +2017,7 @@ public class QuestSelection : MonoBehaviour
 	void InitEventQuestList() {
 		m_areaData = new List<AreaListData>();
 		int preAreaId = -1;
-		foreach (PelderixSiteSystem.GameConnectProt.s_area_base_param area in m_eventQuestData.m_missionBase.m_area_mst_list) {
+		foreach (GssSiteSystem.GameConnectProt.s_area_base_param area in m_eventQuestData.m_missionBase.m_area_mst_list) {
 			if (preAreaId == area.area_id) { continue; }
 			preAreaId = area.area_id;
 			
@@ -2028,8 +2028,8 @@ public class QuestSelection : MonoBehaviour
 			bool isNew = false;
 			int num = 0;
 			// Mission取得
-			PelderixSiteSystem.GameConnectProt.s_mission_save_data[] missionSaveArray = GetSameQuestIdMissionSaveArray(area.area_id, m_eventQuestData.m_missionBase.m_mission_mst_list);
-			foreach (PelderixSiteSystem.GameConnectProt.s_mission_save_data missionSave in missionSaveArray) {
+			GssSiteSystem.GameConnectProt.s_mission_save_data[] missionSaveArray = GetSameQuestIdMissionSaveArray(area.area_id, m_eventQuestData.m_missionBase.m_mission_mst_list);
+			foreach (GssSiteSystem.GameConnectProt.s_mission_save_data missionSave in missionSaveArray) {
 				if (missionSave.mission_status == StorageData.M_MISSION_STATUS_NEW) {
 					isNew = true;
 					// イベントのNEWアイコンを表示
@@ -2148,11 +2148,11 @@ public class QuestSelection : MonoBehaviour
 			m_missionData = new List<MissionListData>();
 			int missionNum = 1;
 			for (int i = 0; i < questData.m_missionBase.m_mission_mst_list.Length; ++ i) {
-				PelderixSiteSystem.GameConnectProt.s_mission_base_param mission = questData.m_missionBase.m_mission_mst_list[i];
+				GssSiteSystem.GameConnectProt.s_mission_base_param mission = questData.m_missionBase.m_mission_mst_list[i];
 				// The indices here assume m_missionSave lines up one to one with the master list;
 				// GetMissionSaveArray leaves out missions with no save, so a missing save breaks
 				// that.
-				PelderixSiteSystem.GameConnectProt.s_mission_save_data missionSave = questData.m_missionSave[i];
+				GssSiteSystem.GameConnectProt.s_mission_save_data missionSave = questData.m_missionSave[i];
 				//　クローズしてない管轄ならば、
 				if ((mission.area_id == m_selectAreaID) && (missionSave.mission_status != StorageData.M_MISSION_STATUS_CLOSE)) {
 					MissionListData data = new MissionListData();
@@ -2236,9 +2236,9 @@ public class QuestSelection : MonoBehaviour
 			m_missionData = new List<MissionListData>();
 			int missionNum = 1;
 			if (t_selectType == SelectType.STORY) {
-				m_storyData = new List<PelderixSiteSystem.GameConnectProt.s_story_base_param>();
+				m_storyData = new List<GssSiteSystem.GameConnectProt.s_story_base_param>();
 				for (int i = 0; i < questData.m_missionBase.m_story_mst_list.Length; ++i) {
-					PelderixSiteSystem.GameConnectProt.s_story_base_param story = questData.m_missionBase.m_story_mst_list[i];
+					GssSiteSystem.GameConnectProt.s_story_base_param story = questData.m_missionBase.m_story_mst_list[i];
 					//　クローズしてない管轄ならば、
 					if (story.area_id == m_selectAreaID) {
 						//　ストーリーのクエストが完全にクローズかどうか判定
@@ -2263,11 +2263,11 @@ public class QuestSelection : MonoBehaviour
 							break;
 						}
 						
-						PelderixSiteSystem.GameConnectProt.s_mission_save_data[] missionSaveArray = GetSameStoryIdMissionSaveArray(story.story_id, questData.m_missionBase.m_mission_mst_list);
+						GssSiteSystem.GameConnectProt.s_mission_save_data[] missionSaveArray = GetSameStoryIdMissionSaveArray(story.story_id, questData.m_missionBase.m_mission_mst_list);
 						bool isClear = true;
 						bool isNew = false;
 						bool isComplete = true;
-						foreach (PelderixSiteSystem.GameConnectProt.s_mission_save_data missionSave in missionSaveArray) {
+						foreach (GssSiteSystem.GameConnectProt.s_mission_save_data missionSave in missionSaveArray) {
 							if ((missionSave.mission_status == StorageData.M_MISSION_STATUS_START) || (missionSave.mission_status == StorageData.M_MISSION_STATUS_NEW)) {
 								isClear = false;
 							}
@@ -2275,7 +2275,7 @@ public class QuestSelection : MonoBehaviour
 								isNew = true;
 							}
 							// FW.322　報酬を全部獲得してない場合は、コンプリート扱いにしない
-							PelderixSiteSystem.GameConnectProt.s_mission_base_param mission_base = StorageData.m_missionBaseParamDict[missionSave.mission_id];
+							GssSiteSystem.GameConnectProt.s_mission_base_param mission_base = StorageData.m_missionBaseParamDict[missionSave.mission_id];
 							int sumRewardNum = mission_base.clear_reward_num + mission_base.lucky_reward_num + mission_base.sp_reward_num + mission_base.first_clear_reward_num;
 							if (sumRewardNum > missionSave.reward_num) {
 								isComplete = false;
@@ -2312,8 +2312,8 @@ public class QuestSelection : MonoBehaviour
 			else {
 				// クエスト情報をリストに取り出し
 				for (int i = 0; i < questData.m_missionBase.m_mission_mst_list.Length; ++i) {
-					PelderixSiteSystem.GameConnectProt.s_mission_base_param mission = questData.m_missionBase.m_mission_mst_list[i];
-					PelderixSiteSystem.GameConnectProt.s_mission_save_data missionSave = questData.m_missionSave[i];
+					GssSiteSystem.GameConnectProt.s_mission_base_param mission = questData.m_missionBase.m_mission_mst_list[i];
+					GssSiteSystem.GameConnectProt.s_mission_save_data missionSave = questData.m_missionSave[i];
 					//store_idが一致しているすべてのクエストを対象にする
 					if ((SearchStoryIdFromMissionId(mission.mission_id) == m_selectStoryID) && 
 					    (missionSave.mission_status != StorageData.M_MISSION_STATUS_CLOSE)) {
@@ -2400,8 +2400,8 @@ public class QuestSelection : MonoBehaviour
 	/// <param name="list_data">List data.</param>
 	bool IsAllMissionClose(QuestData questData, int story_id) {
 		for (int i = 0; i < questData.m_missionBase.m_mission_mst_list.Length; i ++) {
-			PelderixSiteSystem.GameConnectProt.s_mission_base_param mission = questData.m_missionBase.m_mission_mst_list[i];
-			PelderixSiteSystem.GameConnectProt.s_mission_save_data missionSave = questData.m_missionSave[i];
+			GssSiteSystem.GameConnectProt.s_mission_base_param mission = questData.m_missionBase.m_mission_mst_list[i];
+			GssSiteSystem.GameConnectProt.s_mission_save_data missionSave = questData.m_missionSave[i];
 			if ((SearchStoryIdFromMissionId(mission.mission_id) == story_id) &&
 					(missionSave.mission_status != StorageData.M_MISSION_STATUS_CLOSE)) {
 				return false;
@@ -2422,9 +2422,9 @@ public class QuestSelection : MonoBehaviour
 
 		m_missionData = new List<MissionListData>();
 		int missionNum = 1;
-		m_storyData = new List<PelderixSiteSystem.GameConnectProt.s_story_base_param>();
+		m_storyData = new List<GssSiteSystem.GameConnectProt.s_story_base_param>();
 		for (int i = 0; i < questData.m_missionBase.m_story_mst_list.Length; ++i) {
-			PelderixSiteSystem.GameConnectProt.s_story_base_param story = questData.m_missionBase.m_story_mst_list[i];
+			GssSiteSystem.GameConnectProt.s_story_base_param story = questData.m_missionBase.m_story_mst_list[i];
 			//　ストーリーのクエストが完全にクローズかどうか判定
 			if (IsAllMissionClose(questData, story.story_id) == true) {
 				continue;
@@ -2460,11 +2460,11 @@ public class QuestSelection : MonoBehaviour
 				break;
 			}
 			
-			PelderixSiteSystem.GameConnectProt.s_mission_save_data[] missionSaveArray = GetSameStoryIdMissionSaveArray(story.story_id, questData.m_missionBase.m_mission_mst_list);
+			GssSiteSystem.GameConnectProt.s_mission_save_data[] missionSaveArray = GetSameStoryIdMissionSaveArray(story.story_id, questData.m_missionBase.m_mission_mst_list);
 			bool isClear = true;
 			bool isNew = false;
 			bool isComplete = true;
-			foreach (PelderixSiteSystem.GameConnectProt.s_mission_save_data missionSave in missionSaveArray) {
+			foreach (GssSiteSystem.GameConnectProt.s_mission_save_data missionSave in missionSaveArray) {
 				if ((missionSave.mission_status == StorageData.M_MISSION_STATUS_START) || (missionSave.mission_status == StorageData.M_MISSION_STATUS_NEW)) {
 					isClear = false;
 				}
@@ -2472,7 +2472,7 @@ public class QuestSelection : MonoBehaviour
 					isNew = true;
 				}
 				// FW.322　報酬を全部獲得してない場合は、コンプリート扱いにしない
-				PelderixSiteSystem.GameConnectProt.s_mission_base_param mission_base = StorageData.m_missionBaseParamDict[missionSave.mission_id];
+				GssSiteSystem.GameConnectProt.s_mission_base_param mission_base = StorageData.m_missionBaseParamDict[missionSave.mission_id];
 				int sumRewardNum = mission_base.clear_reward_num + mission_base.lucky_reward_num + mission_base.sp_reward_num + mission_base.first_clear_reward_num;
 				if (sumRewardNum > missionSave.reward_num) {
 					isComplete = false;
@@ -2590,7 +2590,7 @@ public class QuestSelection : MonoBehaviour
 
 				// Bannerをタッチして連れしてきた場合
 				MissionSelection.SetStart(paramID, 0);
-				PelderixSiteServer.ForceDispShortLoadingIcon(true);
+				GssSiteServer.ForceDispShortLoadingIcon(true);
 				SceneManager.Push(SceneNo.MissionSelection);
 				ScreenSwitchingDirecting.Ref.ScreenHide( () => SceneManager.CurrentSceneDestroy() );
 				break;
@@ -3028,7 +3028,7 @@ public class QuestSelection : MonoBehaviour
 	/// 選択されているクエストのベースデータ
 	/// </summary>
 	/// <value>The mission.</value>
-	public PelderixSiteSystem.GameConnectProt.s_mission_base_param CurrentMissionBaseData {
+	public GssSiteSystem.GameConnectProt.s_mission_base_param CurrentMissionBaseData {
 		get {return m_missionData[m_archScroll.GetCenterId].m_missionBase; }
 	}
 
@@ -3036,7 +3036,7 @@ public class QuestSelection : MonoBehaviour
 	/// 選択されているクエストのセーブデータ
 	/// </summary>
 	/// <value>The mission.</value>
-	public PelderixSiteSystem.GameConnectProt.s_mission_save_data CurrentMissionSaveData {
+	public GssSiteSystem.GameConnectProt.s_mission_save_data CurrentMissionSaveData {
 		get {return m_missionData[m_archScroll.GetCenterId].m_missionSave; }
 	}
 
@@ -3044,7 +3044,7 @@ public class QuestSelection : MonoBehaviour
 	/// 選択されているストーリーのストーリーデータ
 	/// </summary>
 	/// <value>The mission.</value>
-	public PelderixSiteSystem.GameConnectProt.s_story_base_param CurrentStoryData {
+	public GssSiteSystem.GameConnectProt.s_story_base_param CurrentStoryData {
 		get {
 			int story_id = m_missionData[m_archScroll.GetCenterId].m_missionId;
 			for (int i = 0; i < m_chronicleData.m_missionBase.m_story_mst_list.Length; i++) {
@@ -3068,7 +3068,7 @@ public class QuestSelection : MonoBehaviour
 	/// 選択されているストーリーのベースデータ配列
 	/// </summary>
 	/// <value>The mission.</value>
-	public PelderixSiteSystem.GameConnectProt.s_mission_base_param[] CurrentChronicleMissionBaseDataArray {
+	public GssSiteSystem.GameConnectProt.s_mission_base_param[] CurrentChronicleMissionBaseDataArray {
 		get {return m_chronicleData.m_missionBase.m_mission_mst_list; }
 	}
 
@@ -3076,7 +3076,7 @@ public class QuestSelection : MonoBehaviour
 	/// 選択されているストーリーのセーブデータ配列
 	/// </summary>
 	/// <value>The mission.</value>
-	public PelderixSiteSystem.GameConnectProt.s_mission_save_data[] CurrentChronicleMissionSaveDataArray {
+	public GssSiteSystem.GameConnectProt.s_mission_save_data[] CurrentChronicleMissionSaveDataArray {
 		get {return m_chronicleData.m_missionSave; }
 	}
 
@@ -3343,7 +3343,7 @@ public class QuestSelection : MonoBehaviour
 	/// </summary>
 	public void SetBadge() {
 		if (StorageData.m_badgeData != null) {
-			foreach (PelderixSiteSystem.GameConnectProt.s_badge_data badge in StorageData.m_badgeData) {
+			foreach (GssSiteSystem.GameConnectProt.s_badge_data badge in StorageData.m_badgeData) {
 				switch (badge.badge_type)
 				{
 					case 15:			// 無制限挑戦用ケス表示

@@ -427,8 +427,8 @@ public class QuestSetting: MonoBehaviour
 						if( tokens.Length >= 5 ){
 							// Random.Range with ints excludes the maximum, so one of the listed
 							// item tokens from index 4 on is picked at random.
-							int index = UnityEngine.Random.Range( 4, tokens.Length);
-							itemtype = (DropItem.ITEM_TYPE)System.Enum.Parse( type, tokens[index].ToUpper() ) ;
+							int i = UnityEngine.Random.Range( 4, tokens.Length);
+							itemtype = (DropItem.ITEM_TYPE)System.Enum.Parse( type, tokens[i].ToUpper() ) ;
 						}
 						Barricade barr	= barrList[barrNo];
 						m_barricade.Add( new Barricade( barr.m_id, barr.m_hp, x, z, itemtype ) ) ;

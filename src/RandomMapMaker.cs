@@ -18,7 +18,7 @@ public class RandomMapMaker
 	public enum ChipType : int
 	{
 		None,
-		Room,
+		Room, ObstacleNone = Room,
 		Doorway,
 		Pathway,
 		Obstacle1,

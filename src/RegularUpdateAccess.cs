@@ -175,7 +175,7 @@ public class RegularUpdateAccess : MonoBehaviour
    private static void ResponseRegularUpdate(GameConnect.GssProtocolBase cR)
    {
       // エラー時は処理を抜ける
-      if (cR._error != GameConnectError.SUCCESS)
+      if (cR._error != GameConnectError.NONE)
       {
          // After an error the flag is cleared, so the next touch past the interval tries again.
          m_isConnect = false;

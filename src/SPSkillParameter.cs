@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// SP skill master row; the int ID fields hold the values of the enums declared next to them.
 /// </summary>
-public class SPSkillParameter
+public partial class SPSkillParameter
 {
 	public int m_no;                            //No
     public string m_name;                       //名前

@@ -7,7 +7,7 @@ using System.Collections.Generic;
 /// Singleton that turns the scene stack into one live scene prefab instance at a time; only the
 /// first instance survives Awake.
 /// </summary>
-public class SceneManager : SceneModuleScript
+public partial class SceneManager : SceneModuleScript
 {
 // staticメンバ変数
 	static GameObject m_currentSceneObject	= null;

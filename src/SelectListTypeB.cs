@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using GssSiteServer = GssSiteSystem.GameConnectServer;
 using GssSiteSystem;
 using GssSiteSystem.GameConnect;
 using GssSiteSystem.GameConnectProt;
@@ -3188,7 +3187,7 @@ public class SelectListTypeB : MonoBehaviour
 
 		switch (cR._error)
 		{
-			case GameConnectError.NoError:
+			case GameConnectError.NONE:
 				{
 					disposal_list_select_R getData = (disposal_list_select_R)cR;
 
@@ -3292,7 +3291,7 @@ public class SelectListTypeB : MonoBehaviour
 
 		switch (cR._error)
 		{
-			case GameConnectError.NoError:					//変更に成功した時の処理
+			case GameConnectError.NONE:					//変更に成功した時の処理
 				if (m_unitStatusList[m_selectId].m_saveData.lock_flag == 1)
 				{
 					m_unitStatusList[m_selectId].m_saveData.lock_flag = 0;		//１だったら０に変更
@@ -3332,7 +3331,7 @@ public class SelectListTypeB : MonoBehaviour
 	{
 		switch (cR._error)
 		{
-			case GameConnectError.NoError:
+			case GameConnectError.NONE:
 				if (m_pilotStatusList[m_selectId].m_saveData.lock_flag == 1)
 				{
 					m_pilotStatusList[m_selectId].m_saveData.lock_flag = 0;
@@ -3392,7 +3391,7 @@ public class SelectListTypeB : MonoBehaviour
     {
         switch (cR._error)
         {
-            case GameConnectError.NoError:
+            case GameConnectError.NONE:
                 switch (CurSelectType)
                 {
                     case SelectType.Parts:

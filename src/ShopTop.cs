@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using PelderixSiteSystem;
+using GssSiteSystem;
 
 public class ShopTop : MonoBehaviour {
 	public GameObject m_teamTopListItem;	// メニューアイテムプレハブ
@@ -415,14 +415,14 @@ public class ShopTop : MonoBehaviour {
 		// The URL is built from the user id and auth key; WebviewDispOn ignores a null or empty
 		// result.
 		GameConnectUrlmake _url = new GameConnectUrlmake();
-		string _uri = _url.makeURI( PelderixSiteServer.WebviewUrlHead("/wv/gasha/index.php/"),StorageData.MyUserId,StorageData.MyUserAuthKey );
+		string _uri = _url.makeURI( GssSiteServer.WebviewUrlHead("/wv/gasha/index.php/"),StorageData.MyUserId,StorageData.MyUserAuthKey );
 		WebviewDispOn(_uri);
 		_url = null;
 	}
 	private void CBwv_ShopTop()
 	{
 		GameConnectUrlmake _url = new GameConnectUrlmake();
-		string _uri = _url.makeURI( PelderixSiteServer.WebviewUrlHead("/wv/shop/index.php/"),StorageData.MyUserId,StorageData.MyUserAuthKey );
+		string _uri = _url.makeURI( GssSiteServer.WebviewUrlHead("/wv/shop/index.php/"),StorageData.MyUserId,StorageData.MyUserAuthKey );
 		WebviewDispOn(_uri);
 		_url = null;
 	}
@@ -433,7 +433,7 @@ public class ShopTop : MonoBehaviour {
 	private void CBwv_BarterTop()
 	{
 		GameConnectUrlmake _url = new GameConnectUrlmake();
-		string _uri = _url.makeURI( PelderixSiteServer.WebviewUrlHead("/wv/event/exchange_list.php/"),StorageData.MyUserId,StorageData.MyUserAuthKey );
+		string _uri = _url.makeURI( GssSiteServer.WebviewUrlHead("/wv/event/exchange_list.php/"),StorageData.MyUserId,StorageData.MyUserAuthKey );
 		WebviewDispOn(_uri);
 		_url = null;
 	}

@@ -1,7 +1,7 @@
 using System.Collections.Generic ;
 using UnityEngine;
 using System ;
-using PelderixSiteSystem.GameConnectProt;
+using GssSiteSystem.GameConnectProt;
 
 public partial class StorageData{
 
@@ -371,7 +371,7 @@ public partial class StorageData{
 	}
 
 	//サーバーのマスターから自機体を取ります
-	static public PelderixSiteSystem.GameConnectProt.s_ms_base_param GetMasterDataMsm( string ids )
+	static public GssSiteSystem.GameConnectProt.s_ms_base_param GetMasterDataMsm( string ids )
 	{
 		if(m_msBaseParamDict == null)
 		{
@@ -383,7 +383,7 @@ public partial class StorageData{
 		return m_msBaseParamDict[ mst_id ] ;
 	}
 	//サーバーのマスターからパイロットを取ります
-	static public PelderixSiteSystem.GameConnectProt.s_pilot_base_param GetMasterDataPilot( string ids )
+	static public GssSiteSystem.GameConnectProt.s_pilot_base_param GetMasterDataPilot( string ids )
 	{
 		if(m_pilotBaseParamDict == null)
 		{
@@ -393,7 +393,7 @@ public partial class StorageData{
 		return m_pilotBaseParamDict[ mst_id ] ;
 	}
 	//サーバーのマスターからパーツを取ります
-	static public PelderixSiteSystem.GameConnectProt.s_part_base_param GetMasterDataDevps( int index )
+	static public GssSiteSystem.GameConnectProt.s_part_base_param GetMasterDataDevps( int index )
 	{
 		if(m_partBaseParamDict == null)
 		{
@@ -404,7 +404,7 @@ public partial class StorageData{
 		return m_partBaseParamDict[ mst_id ] ;
 	}
 	//サーバーのマスターからギフトを取ります
-	static public PelderixSiteSystem.GameConnectProt.s_item_base_param GetMasterDataItem( int index )
+	static public GssSiteSystem.GameConnectProt.s_item_base_param GetMasterDataItem( int index )
 	{
 		if( m_itemBaseParamDict == null)
 		{
@@ -414,7 +414,7 @@ public partial class StorageData{
 		return m_itemBaseParamDict[ mst_id ] ;
 	}
 	//サーバーのマスターから設計図を取ります
-	static public PelderixSiteSystem.GameConnectProt.s_blueprint_base_param GetMasterDataBluept( int index )
+	static public GssSiteSystem.GameConnectProt.s_blueprint_base_param GetMasterDataBluept( int index )
 	{
 		if(m_blueprintBaseParamDict == null)
 		{
@@ -424,7 +424,7 @@ public partial class StorageData{
 		return m_blueprintBaseParamDict[ mst_id ] ;
 	}
 	//サーバーのマスターからカスタムパーツを取ります
-	static public PelderixSiteSystem.GameConnectProt.s_custom_parts_base_param GetMasterDataCustomParts( int index )
+	static public GssSiteSystem.GameConnectProt.s_custom_parts_base_param GetMasterDataCustomParts( int index )
 	{
 		if(m_customPartsBaseParamDict == null)
 		{
@@ -448,7 +448,7 @@ public partial class StorageData{
 		{
 			// Counts entries one by one; the result equals the list length, or 0 when the list is
 			// missing.
-			foreach(PelderixSiteSystem.GameConnectProt.s_blueprint_save_data s in m_blueprintSaveDataList)
+			foreach(GssSiteSystem.GameConnectProt.s_blueprint_save_data s in m_blueprintSaveDataList)
 			{
 				count++ ;
 			}
@@ -469,7 +469,7 @@ public partial class StorageData{
 				{
 				// パーツ
 				case GiftType.Parts:
-					foreach(PelderixSiteSystem.GameConnectProt.s_part_save_data data in m_partSaveDataList)
+					foreach(GssSiteSystem.GameConnectProt.s_part_save_data data in m_partSaveDataList)
 					{
 						if(data.part_mst_id == m_blueprintBaseParamDict[mstID].common_mst_id[material])
 						{
@@ -483,7 +483,7 @@ public partial class StorageData{
 				// チケット系
 				case GiftType.Ticket:
 				case GiftType.HiddenItems:
-					foreach(PelderixSiteSystem.GameConnectProt.s_item_save_data data in m_itemSaveDataList)
+					foreach(GssSiteSystem.GameConnectProt.s_item_save_data data in m_itemSaveDataList)
 					{
 						if(data.item_mst_id == m_blueprintBaseParamDict[mstID].common_mst_id[material])
 						{
@@ -494,7 +494,7 @@ public partial class StorageData{
 					break ;
 				// モビルスーツ
 				case GiftType.MS:
-					foreach(PelderixSiteSystem.GameConnectProt.s_ms_save_data data in m_msSaveDataList)
+					foreach(GssSiteSystem.GameConnectProt.s_ms_save_data data in m_msSaveDataList)
 					{
 						if(data.ms_mst_id == m_blueprintBaseParamDict[mstID].common_mst_id[material])
 						{
@@ -509,7 +509,7 @@ public partial class StorageData{
 					break;
 				// パイロット
 				case GiftType.Pilot:
-					foreach(PelderixSiteSystem.GameConnectProt.s_pilot_save_data data in m_pilotSaveDataList)
+					foreach(GssSiteSystem.GameConnectProt.s_pilot_save_data data in m_pilotSaveDataList)
 					{
 						if(data.pilot_mst_id == m_blueprintBaseParamDict[mstID].common_mst_id[material])
 						{

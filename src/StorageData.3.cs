@@ -101,7 +101,7 @@ public partial class StorageData
 			(GssSiteSystem.GameConnect.GssProtocolBase cR) =>
 			{
 				GssSiteSystem.GameConnectError error = cR._error;
-				if (error != GssSiteSystem.GameConnectError.SUCCESS)
+				if (error != GssSiteSystem.GameConnectError.NONE)
 				{
 					return;
 				}
@@ -318,7 +318,7 @@ public partial class StorageData
 	{
 		Ace = 0,
 		Left,
-		Right,
+		Right, Leader = Ace, Wing1, Wing2,
 	}
 
 	public static MemberInfo BattleMember(TeamMember memberOffset)
@@ -522,7 +522,7 @@ public partial class StorageData
 					//開発機体がない場合は、開発すらできないので、メッセージを出しておきましょう
 					CommonMessageDialogScript.DialogSetting dialog = new CommonMessageDialogScript.DialogSetting();
 					dialog.SetMessage(MyUserName +  "さん (ID: " + MyUserId + ")\n\n初期開発ができません！\n\n管理ツールから、設計図を１つ以上付与してください");
-					dialog.SetButton("付与したら押してね", CommonMessageDialogScript.DialogSetting.ButtonColor.RED, new EventDelegate.Callback(()=>{
+					dialog.SetButton("付与したら押してね", CommonMessageDialogScript.DialogSetting.ButtonColor.Red, new EventDelegate.Callback(()=>{
 						//最初から
 						SceneManager.Ref.RebootApplication(false);
 					}));
@@ -577,7 +577,7 @@ public partial class StorageData
 					(GssSiteSystem.GameConnect.GssProtocolBase cR) =>
 					{
 						GssSiteSystem.GameConnectError error = cR._error;
-						if (error == GssSiteSystem.GameConnectError.SUCCESS)
+						if (error == GssSiteSystem.GameConnectError.NONE)
 						{
 							//チーム情報を初期化
 							if (onResponse != null)
@@ -841,7 +841,7 @@ public partial class StorageData
 							(GssSiteSystem.GameConnect.GssProtocolBase cR) =>
 							{
 								GssSiteSystem.GameConnectError error = cR._error;
-								if (error == GssSiteSystem.GameConnectError.SUCCESS)
+								if (error == GssSiteSystem.GameConnectError.NONE)
 								{
 									//チーム情報を初期化
 									if (onResponse != null)
@@ -949,7 +949,7 @@ public partial class StorageData
 				GssSiteSystem.GameConnectError error = cR._error;
 				// On failure the mission lists and the next-load time are left as they were, but
 				// nextTask still runs.
-				if (error == GssSiteSystem.GameConnectError.SUCCESS)
+				if (error == GssSiteSystem.GameConnectError.NONE)
 				{
 					//サーバーから取得したクエの情報を記録しておく
 					load_all_mission_state_R cR2 = (load_all_mission_state_R)cR;

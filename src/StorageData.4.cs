@@ -1,9 +1,9 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using PelderixSiteSystem;
-using PelderixSiteSystem.GameConnect;
-using PelderixSiteSystem.GameConnectProt;
+using GssSiteSystem;
+using GssSiteSystem.GameConnect;
+using GssSiteSystem.GameConnectProt;
 using GameDatas;
 
 public partial class StorageData
@@ -251,8 +251,8 @@ public partial class StorageData
         foreach (s_effectiveness_value_data _wd in data.effectiveness_value)
         {
             // The start is inclusive and the end is exclusive, compared in device local time.
-            if (_w_now < PelderixSiteServer.GetDateTimeFromServerDateString(_wd.start_date)) continue;
-            if (_w_now >= PelderixSiteServer.GetDateTimeFromServerDateString(_wd.end_date)) continue;
+            if (_w_now < GssSiteServer.GetDateTimeFromServerDateString(_wd.start_date)) continue;
+            if (_w_now >= GssSiteServer.GetDateTimeFromServerDateString(_wd.end_date)) continue;
 
             bool _w_released = false;
             // A value is kept only if at least one target mission has a status above 0. An empty
@@ -278,12 +278,12 @@ public partial class StorageData
     {
         get_effectiveness_data_Q transmitData = new get_effectiveness_data_Q();
 
-        PelderixSiteServer.Connect<get_effectiveness_data_R>(transmitData,
-            new PelderixSiteServer.OnResponseFunc((PelderixProtocolBase cR) =>
+        GssSiteServer.Connect<get_effectiveness_data_R>(transmitData,
+            new GssSiteServer.OnResponseFunc((GssProtocolBase cR) =>
             {
                 GameConnectError _wError = cR._error;
                 // On error, the previously loaded data is kept and success is skipped.
-                if (_wError == GameConnectError.NoError)
+                if (_wError == GameConnectError.NONE)
                 {
                     m_effectivenessData = (get_effectiveness_data_R)cR;
                     if (success != null) { success(); }
@@ -935,13 +935,13 @@ public partial class StorageData
         update_tutorial_process_Q transmitData = new update_tutorial_process_Q();
         transmitData.number = tutorialFlag;
 
-        PelderixSiteServer.ConnectWithTicket<update_tutorial_process_R>(transmitData,
-            new PelderixSiteServer.OnResponseFunc((PelderixProtocolBase cR) =>
+        GssSiteServer.ConnectWithTicket<update_tutorial_process_R>(transmitData,
+            new GssSiteServer.OnResponseFunc((GssProtocolBase cR) =>
             {
                 GameConnectError _wError = cR._error;
                 // An error response, result other than 1, or a missing success callback all lead
                 // to callbackFailure.
-                if (_wError != GameConnectError.NoError)
+                if (_wError != GameConnectError.NONE)
                 {
                     //ゲーム側エラー
                 }

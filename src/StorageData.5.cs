@@ -1,8 +1,8 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using PelderixSiteSystem.GameConnectProt;
-using UnitSelect;
+using GssSiteSystem.GameConnectProt;
+using static UnitSelect;
 
 public partial class StorageData
 {
@@ -224,12 +224,12 @@ public partial class StorageData
 				nextOkCB = () => {
 					SetLoadMissionStateForce();
 					ConnectLoadMissionState(nextTask, null);
-					PelderixSiteServer.DisableDispShortLoadingIcon();
+					GssSiteServer.DisableDispShortLoadingIcon();
 				};
 				nextCancelCB = () => {
 					SetLoadMissionStateForce();
 					ConnectLoadMissionState(null, null);
-					PelderixSiteServer.DisableDispShortLoadingIcon();
+					GssSiteServer.DisableDispShortLoadingIcon();
 					cancelTask();
 				};
 			}

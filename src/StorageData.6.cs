@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using PelderixSiteSystem.GameConnectProt;
+using GssSiteSystem.GameConnectProt;
 
 public partial class StorageData
 {

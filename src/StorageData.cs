@@ -4,7 +4,7 @@ using System;
 using System.Reflection;
 using System.Security.Cryptography;
 
-using PelderixSiteSystem.GameConnectProt;
+using GssSiteSystem.GameConnectProt;
 using Sydevel;
 
 public partial class StorageData

@@ -2972,7 +2972,7 @@ public class TeamOrganization : MonoBehaviour
 	void SaveTeamResponse(GameConnect.GssProtocolBase cR)
 	{
 		GameConnectError ce = cR._error;
-		if(ce == GameConnectError.Success)
+		if(ce == GameConnectError.NONE)
 		{
 			{
 				{

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using PelderixSiteSystem.GameConnectProt;
+using GssSiteSystem.GameConnectProt;
 
 public class TeamRepair : MonoBehaviour
 {
@@ -1008,8 +1008,8 @@ public class TeamRepair : MonoBehaviour
     /// </summary>
     public void GotoItemShop()
     {
-        PelderixSiteSystem.GameConnectUrlmake cMk = new PelderixSiteSystem.GameConnectUrlmake();
-        string url = cMk.makeURI(PelderixSiteServer.WebviewUrlHead("/wv/shop/index.php/"), StorageData.MyUserId, StorageData.MyUserAuthKey);
+        GssSiteSystem.GameConnectUrlmake cMk = new GssSiteSystem.GameConnectUrlmake();
+        string url = cMk.makeURI(GssSiteServer.WebviewUrlHead("/wv/shop/index.php/"), StorageData.MyUserId, StorageData.MyUserAuthKey);
 
         WebviewDispOn(url);
 
@@ -1533,16 +1533,16 @@ public class TeamRepair : MonoBehaviour
         cQ.user_ms_id = m_msSaveDataArray[m_repairMemberNo].user_ms_id;
         cQ.item_mst_id = mst_id;
 
-        PelderixSiteServer.ConnectWithTicket(cQ, ResponseUnitHpRepair);
+        GssSiteServer.ConnectWithTicket(cQ, ResponseUnitHpRepair);
 
         Suspend(true);
     }
     // ユニットhp回復応答
-    private void ResponseUnitHpRepair(PelderixSiteSystem.GameConnect.PelderixProtocolBase cR)
+    private void ResponseUnitHpRepair(GssSiteSystem.GameConnect.GssProtocolBase cR)
     {
-        PelderixSiteSystem.GameConnectError cError = cR._error;
+        GssSiteSystem.GameConnectError cError = cR._error;
         // 正常に入ってこない
-        if (cError != PelderixSiteSystem.GameConnectError.NoError)
+        if (cError != GssSiteSystem.GameConnectError.NONE)
         {
         }
         else
@@ -1623,7 +1623,7 @@ public class TeamRepair : MonoBehaviour
         cQ.user_ms_id = userMsIdList;
         cQ.user_item_list = userItem;
         
-        PelderixSiteServer.ConnectWithTicket(cQ, ResponseUnitHpRepairMulti);
+        GssSiteServer.ConnectWithTicket(cQ, ResponseUnitHpRepairMulti);
 
         Suspend(true);
     }
@@ -1633,10 +1633,10 @@ public class TeamRepair : MonoBehaviour
     /// come from the local copies, already reduced by the queued uses. On error storage is left as
     /// is. The dialog always closes after the response.
     /// </summary>
-    private void ResponseUnitHpRepairMulti(PelderixSiteSystem.GameConnect.PelderixProtocolBase cR)
+    private void ResponseUnitHpRepairMulti(GssSiteSystem.GameConnect.GssProtocolBase cR)
     {
-        PelderixSiteSystem.GameConnectError cError = cR._error;
-        if (cError != PelderixSiteSystem.GameConnectError.NoError)
+        GssSiteSystem.GameConnectError cError = cR._error;
+        if (cError != GssSiteSystem.GameConnectError.NONE)
         {
             // 何かエラーが帰ってきた
         }

@@ -688,7 +688,7 @@ public class Title : MonoBehaviour
                 // its touch colliders off.
                 switch (err)
                 {
-                    case GssSiteSystem.GameConnectError.None:
+                    case GssSiteSystem.GameConnectError.NONE:
                         {
                             GssSiteSystem.GameConnectProt.get_tutorial_process_R response = (GssSiteSystem.GameConnectProt.get_tutorial_process_R)cR;
                             {
@@ -734,7 +734,7 @@ public class Title : MonoBehaviour
         GssSiteSystem.GameConnectError err = cR._error;
         switch (err)
         {
-        case GssSiteSystem.GameConnectError.None:
+        case GssSiteSystem.GameConnectError.NONE:
             {
                 GssSiteSystem.GameConnectProt.get_mini_game_score_R response = (GssSiteSystem.GameConnectProt.get_mini_game_score_R)cR;
 
@@ -760,7 +760,7 @@ public class Title : MonoBehaviour
         GssSiteSystem.GameConnectError err = cR._error;
         switch (err)
         {
-        case GssSiteSystem.GameConnectError.None:
+        case GssSiteSystem.GameConnectError.NONE:
             {
                 GssSiteSystem.GameConnectProt.user_check_R response = (GssSiteSystem.GameConnectProt.user_check_R)cR;
 				

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 /// Title bar singleton for the current screen: title text, back/team/comment buttons, and the
 /// slide-in tween.
 /// </summary>
-public class TitleBoard : MonoBehaviour
+public partial class TitleBoard : MonoBehaviour
 {
 	public UILabel m_titleLable;					// タイトル表示用ラベル
 	public UIButton m_backButton;					// 戻るボタン
@@ -282,8 +282,8 @@ public class TitleBoard : MonoBehaviour
 		if( GiftBox.Ref != null ) {
 			if( GiftBox.Ref.SaveDataUpdate ) {
 				// サーバーからセーブデータ取得
-				PelderixSiteSystem.GameConnectProt.load_save_data_Q param = new PelderixSiteSystem.GameConnectProt.load_save_data_Q();
-				PelderixSiteServer.Connect<PelderixSiteSystem.GameConnectProt.load_save_data_R>( param, LoadSaveDataResponse );
+				GssSiteSystem.GameConnectProt.load_save_data_Q param = new GssSiteSystem.GameConnectProt.load_save_data_Q();
+				GssSiteServer.Connect<GssSiteSystem.GameConnectProt.load_save_data_R>( param, LoadSaveDataResponse );
 			} else {
 				OpenItemDiaLog();
 			}
@@ -310,14 +310,14 @@ public class TitleBoard : MonoBehaviour
 	}
 
 	//　セーブデータ取得終了
-	private void LoadSaveDataResponse( PelderixSiteSystem.GameConnect.PelderixProtocolBase cR )
+	private void LoadSaveDataResponse( GssSiteSystem.GameConnect.GssProtocolBase cR )
 	{
-		PelderixSiteSystem.GameConnectError gcE = cR._error;
+		GssSiteSystem.GameConnectError gcE = cR._error;
 		// On a connection error the dialog is not opened at all.
-		if(gcE != PelderixSiteSystem.GameConnectError.NONE ){ // ERROR
+		if(gcE != GssSiteSystem.GameConnectError.NONE ){ // ERROR
 		} else {
-			PelderixSiteSystem.GameConnect.PelderixProtocolBase resP = (PelderixSiteSystem.GameConnect.PelderixProtocolBase)cR;
-			PelderixSiteSystem.GameConnectProt.load_save_data_R r = (PelderixSiteSystem.GameConnectProt.load_save_data_R)resP;
+			GssSiteSystem.GameConnect.GssProtocolBase resP = (GssSiteSystem.GameConnect.GssProtocolBase)cR;
+			GssSiteSystem.GameConnectProt.load_save_data_R r = (GssSiteSystem.GameConnectProt.load_save_data_R)resP;
 			// A result other than 1 still opens the dialog, using the data that is already stored.
 			if( r.result == 1 ) {	// 取得成功
 				StorageData.SetDownloadUserData( r.save_data[0] );
@@ -474,8 +474,8 @@ public class TitleBoard : MonoBehaviour
 	public void OnCommentButton()
 	{
 		// URL生成
-		PelderixSiteSystem.GameConnectUrlmake urlmake = new PelderixSiteSystem.GameConnectUrlmake();
-		string url = urlmake.makeURI( PelderixSiteServer.WebviewUrlHead( m_commentUrl ), StorageData.MyUserId, StorageData.MyUserAuthKey );
+		GssSiteSystem.GameConnectUrlmake urlmake = new GssSiteSystem.GameConnectUrlmake();
+		string url = urlmake.makeURI( GssSiteServer.WebviewUrlHead( m_commentUrl ), StorageData.MyUserId, StorageData.MyUserAuthKey );
 		WebviewDispOn( url );
 		urlmake = null;
 	}

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using PelderixSiteSystem.GameConnectProt;
+using GssSiteSystem.GameConnectProt;
 
 /// <summary>
 /// Confirmation screen for developing a blueprint: lists its materials and their stock, checks gold
@@ -596,18 +596,18 @@ public class UnitDevelopmentConf : MonoBehaviour
         param.gold = m_selectBlueprint.price;
 
         ////コールバック渡して接続。
-        PelderixSiteServer.ConnectWithTicket<develop_ms_R>(param, DevelopMSResponse);
+        GssSiteServer.ConnectWithTicket<develop_ms_R>(param, DevelopMSResponse);
     }
 
     //レスポンス
-    private void DevelopMSResponse(PelderixSiteSystem.GameConnect.PelderixProtocolBase cR)
+    private void DevelopMSResponse(GssSiteSystem.GameConnect.GssProtocolBase cR)
     {
-        PelderixSiteSystem.GameConnectError error = cR._error;
+        GssSiteSystem.GameConnectError error = cR._error;
         switch (error)
         {
             // Every error other than OK is ignored, so on failure the screen stays as it is and
             // nothing changes locally.
-            case PelderixSiteSystem.GameConnectError.OK:
+            case GssSiteSystem.GameConnectError.NONE:
                 develop_ms_R receive = (develop_ms_R)cR;
 
                 //投入したアイテム・お金をデータに反映

@@ -3,7 +3,7 @@ using UnityEngine;
 using GameDataEditor;
 
 
-public class UnitIconListItem : UIListItemScript
+public partial class UnitIconListItem : UIListItemScript
 {
 
 	//表示させるアイコンの基底であるUITexture

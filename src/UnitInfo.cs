@@ -1,5 +1,5 @@
 using UnityEngine;
-using PelderixSiteSystem.GameConnectProt;
+using GssSiteSystem.GameConnectProt;
 
 public class UnitInfo : MonoBehaviour {
 	public delegate void CallBack();
@@ -829,13 +829,13 @@ public class UnitInfo : MonoBehaviour {
 			send.flag_array[0] = 1;
 		}
 		
-		PelderixSiteServer.ConnectWithTicket<save_ms_lock_flag_R> (send, LockSendResponse);
+		GssSiteServer.ConnectWithTicket<save_ms_lock_flag_R> (send, LockSendResponse);
 	}
 	
-	private void LockSendResponse(PelderixSiteSystem.GameConnect.PelderixProtocolBase cR){
+	private void LockSendResponse(GssSiteSystem.GameConnect.GssProtocolBase cR){
 		var el = cR._error;
 		
-		if(el != (PelderixSiteSystem.GameConnectError)0){
+		if(el != (GssSiteSystem.GameConnectError)0){
 			return;
 		}
 		

@@ -38,7 +38,7 @@ public class UnitInfomation : MonoBehaviour
     /// <summary>
     /// MSページの各種情報 ⇒ UnitInfo.csで
     /// </summary>
-    public static PelderixSiteSystem.GameConnectProt.s_ms_save_data m_msparam;
+    public static GssSiteSystem.GameConnectProt.s_ms_save_data m_msparam;
 
     /// <summary>
     /// どのシーンから遷移したか（デフォルト:MyPage)
@@ -80,7 +80,7 @@ public class UnitInfomation : MonoBehaviour
         m_titleBoardScript = titleBoardObject.GetComponent<TitleBoard>();
 
         m_titleBoardScript.SetButtonType(TitleBoard.ButtonType.Back);
-        m_titleBoardScript.SetTitle("ユニット情報", o_originCallback:BackScene);
+        m_titleBoardScript.SetTitle("ユニット情報", cb:BackScene);
 
        CreateDevelopmentInfo();
     }

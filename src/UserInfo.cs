@@ -115,8 +115,8 @@ public class UserInfo : MonoBehaviour
     [SerializeField]
     public float m_waitTime = 0.1f;
 
-    private PelderixSiteSystem.GameConnectProt.get_user_public_detail_R m_user_detail;
-    private PelderixSiteSystem.GameConnectProt.s_user_public m_s_user_public;
+    private GssSiteSystem.GameConnectProt.get_user_public_detail_R m_user_detail;
+    private GssSiteSystem.GameConnectProt.s_user_public m_s_user_public;
 
     private static int m_userId = -1;
     private static int m_tmpUserId = -1;
@@ -145,7 +145,7 @@ public class UserInfo : MonoBehaviour
         // The item button is suspended while the profile loads; the title board buttons are set
         // again in UserInfoData.SetInfoData after the detail arrives.
         m_titleBoardScript.SetButtonType(TitleBoard.ButtonType.NoItem);
-        m_titleBoardScript.SetTitle("ユーザー情報", o_originCallback: this.OnBackButton);
+        m_titleBoardScript.SetTitle("ユーザー情報", cb: this.OnBackButton);
         TitleBoard.Ref.ItemButtonSuspend(true);
 
         // ユーザー情報Dataの生成.
@@ -266,7 +266,7 @@ public class UserInfo : MonoBehaviour
         }
 
         // 情報を取得する
-        PelderixSiteSystem.GameConnectProt.get_user_public_Q p = new PelderixSiteSystem.GameConnectProt.get_user_public_Q();
+        GssSiteSystem.GameConnectProt.get_user_public_Q p = new GssSiteSystem.GameConnectProt.get_user_public_Q();
         // The server request carries both arrays; the unused one gets a count of 0 and a
         // one-element placeholder.
         if (m_userId != -1)
@@ -288,21 +288,21 @@ public class UserInfo : MonoBehaviour
 
         Debug.Log("" + p.num + "," + p.user_id + "," + p.friend_id_num + "," + p.friend_id);
 
-        PelderixSiteServer.Connect<PelderixSiteSystem.GameConnectProt.get_user_public_R>(p, this.GetUserInfoResponse);
+        GssSiteServer.Connect<GssSiteSystem.GameConnectProt.get_user_public_R>(p, this.GetUserInfoResponse);
 
     }
 
     //ユーザー情報リクエストのレスポンス.
-    private void GetUserInfoResponse(PelderixSiteSystem.GameConnect.PelderixProtocolBase cR)
+    private void GetUserInfoResponse(GssSiteSystem.GameConnect.GssProtocolBase cR)
     {
         var error = cR._error;
         // On error the screen stays unshown, because m_screenAnimePlay is set only in
         // SetUserInfoData.
-        if (error != PelderixSiteSystem.GameConnectError.NONE)
+        if (error != GssSiteSystem.GameConnectError.NONE)
         {
             return;
         }
-        var Getuserinfo = (PelderixSiteSystem.GameConnectProt.get_user_public_R)cR;
+        var Getuserinfo = (GssSiteSystem.GameConnectProt.get_user_public_R)cR;
 
 
         var num = Getuserinfo.num;
@@ -328,7 +328,7 @@ public class UserInfo : MonoBehaviour
     private void GetUserInfoDetail()
     {
         // 情報を取得する
-        PelderixSiteSystem.GameConnectProt.get_user_public_detail_Q p = new PelderixSiteSystem.GameConnectProt.get_user_public_detail_Q();
+        GssSiteSystem.GameConnectProt.get_user_public_detail_Q p = new GssSiteSystem.GameConnectProt.get_user_public_detail_Q();
         if (m_userId != -1)
         {
             p.target_user_id = m_userId;
@@ -340,18 +340,18 @@ public class UserInfo : MonoBehaviour
             p.friend_id = m_friendId;
         }
 
-        PelderixSiteServer.Connect<PelderixSiteSystem.GameConnectProt.get_user_public_detail_R>(p, this.GetUserInfoDetailResponse);
+        GssSiteServer.Connect<GssSiteSystem.GameConnectProt.get_user_public_detail_R>(p, this.GetUserInfoDetailResponse);
     }
 
     //ユーザー情報リクエストのレスポンス.
-    private void GetUserInfoDetailResponse(PelderixSiteSystem.GameConnect.PelderixProtocolBase cR)
+    private void GetUserInfoDetailResponse(GssSiteSystem.GameConnect.GssProtocolBase cR)
     {
         var error = cR._error;
         // When the detail request fails, m_user_detail keeps its earlier value and SetUserInfoData
         // still runs with it.
-        if (error == PelderixSiteSystem.GameConnectError.NONE)
+        if (error == GssSiteSystem.GameConnectError.NONE)
         {
-            var userInfoDetail = (PelderixSiteSystem.GameConnectProt.get_user_public_detail_R)cR;
+            var userInfoDetail = (GssSiteSystem.GameConnectProt.get_user_public_detail_R)cR;
             m_user_detail = userInfoDetail;
         }
 
@@ -399,7 +399,7 @@ public class UserInfo : MonoBehaviour
     private void OpenWebView()
     {
         // URLスキームを生成する
-        PelderixSiteSystem.GameConnectUrlmake Utility1 = new PelderixSiteSystem.GameConnectUrlmake();
+        GssSiteSystem.GameConnectUrlmake Utility1 = new GssSiteSystem.GameConnectUrlmake();
         // The URL is built with the player's own id and auth key.
         string scheme_url = Utility1.makeURI(m_url, StorageData.MyUserId, StorageData.MyUserAuthKey);
         WebviewDispOn(scheme_url);

@@ -410,12 +410,12 @@ public class UserInfoData : MonoBehaviour
     /// <param name="userData">Data.</param>
     /// <param name="user_detail">Detail.</param>
     public void SetInfoData(
-        PelderixSiteSystem.GameConnectProt.s_user_public userData, 
-        PelderixSiteSystem.GameConnectProt.get_user_public_detail_R user_detail,
-        PelderixSiteSystem.GameConnectProt.s_player_info_data infoData = null)
+        GssSiteSystem.GameConnectProt.s_user_public userData, 
+        GssSiteSystem.GameConnectProt.get_user_public_detail_R user_detail,
+        GssSiteSystem.GameConnectProt.s_player_info_data infoData = null)
     {
         // Only the first detail entry is read, so the detail reply must hold at least one entry.
-        PelderixSiteSystem.GameConnectProt.s_user_public_detail userDetail = user_detail.user_public_detail[0];
+        GssSiteSystem.GameConnectProt.s_user_public_detail userDetail = user_detail.user_public_detail[0];
 
         this.UserName = userData.nickname;
         this.UserID = userData.user_id.ToString();
@@ -460,7 +460,7 @@ public class UserInfoData : MonoBehaviour
         // キャラアイコンのセットアップをする
         if (m_characterIconScript != null)
         {
-            PelderixSiteSystem.GameConnectProt.s_pilot_save_data saveData = null;
+            GssSiteSystem.GameConnectProt.s_pilot_save_data saveData = null;
             // Other users' pilot icons are built from the public data; the player's own uses the
             // first pilot of the first team.
             if (userData.user_id != StorageData.MyUserId)
@@ -549,17 +549,17 @@ public class UserInfoData : MonoBehaviour
     }
 	private void FriendBreak()
 	{
-		PelderixSiteSystem.GameConnectProt.friend_break_Q param = new PelderixSiteSystem.GameConnectProt.friend_break_Q();
+		GssSiteSystem.GameConnectProt.friend_break_Q param = new GssSiteSystem.GameConnectProt.friend_break_Q();
 		// The friend id is taken from the displayed user id label, so it depends on SetInfoData
 		// having filled it with a number.
 		param.friend_id = int.Parse(UserID);
-		PelderixSiteServer.ConnectWithTicket<PelderixSiteSystem.GameConnectProt.friend_break_R>(param, this.FriendBreakResponse);
+		GssSiteServer.ConnectWithTicket<GssSiteSystem.GameConnectProt.friend_break_R>(param, this.FriendBreakResponse);
 	}
 	
-	private void FriendBreakResponse(PelderixSiteSystem.GameConnect.PelderixProtocolBase cR)
+	private void FriendBreakResponse(GssSiteSystem.GameConnect.GssProtocolBase cR)
 	{
 		var error = cR._error;
-		if(error != PelderixSiteSystem.GameConnectError.NONE)
+		if(error != GssSiteSystem.GameConnectError.NONE)
 		{
 			ScreenSwitchingDirecting.Ref.AllButtonSuspend(false);
 			return;
@@ -579,15 +579,15 @@ public class UserInfoData : MonoBehaviour
     }
 	private void FriendReject()
 	{
-		PelderixSiteSystem.GameConnectProt.friend_reject_Q param = new PelderixSiteSystem.GameConnectProt.friend_reject_Q();
+		GssSiteSystem.GameConnectProt.friend_reject_Q param = new GssSiteSystem.GameConnectProt.friend_reject_Q();
 		param.friend_id = int.Parse(UserID);
-		PelderixSiteServer.ConnectWithTicket<PelderixSiteSystem.GameConnectProt.friend_reject_R>(param, this.FriendRejectResponse);
+		GssSiteServer.ConnectWithTicket<GssSiteSystem.GameConnectProt.friend_reject_R>(param, this.FriendRejectResponse);
 	}
 	
-	private void FriendRejectResponse(PelderixSiteSystem.GameConnect.PelderixProtocolBase cR)
+	private void FriendRejectResponse(GssSiteSystem.GameConnect.GssProtocolBase cR)
 	{
 		var error = cR._error;
-		if(error != PelderixSiteSystem.GameConnectError.NONE)
+		if(error != GssSiteSystem.GameConnectError.NONE)
 		{
 			ScreenSwitchingDirecting.Ref.AllButtonSuspend(false);
 			return;
@@ -613,15 +613,15 @@ public class UserInfoData : MonoBehaviour
     }
 	private void FriendPermission()
 	{
-		PelderixSiteSystem.GameConnectProt.friend_accept_Q param = new PelderixSiteSystem.GameConnectProt.friend_accept_Q();
+		GssSiteSystem.GameConnectProt.friend_accept_Q param = new GssSiteSystem.GameConnectProt.friend_accept_Q();
 		param.friend_id = int.Parse(UserID);
-		PelderixSiteServer.ConnectWithTicket<PelderixSiteSystem.GameConnectProt.friend_accept_R>(param, this.FriendPermissionResponse);
+		GssSiteServer.ConnectWithTicket<GssSiteSystem.GameConnectProt.friend_accept_R>(param, this.FriendPermissionResponse);
 	}
 	
-	private void FriendPermissionResponse(PelderixSiteSystem.GameConnect.PelderixProtocolBase cR)
+	private void FriendPermissionResponse(GssSiteSystem.GameConnect.GssProtocolBase cR)
 	{
 		var error = cR._error;
-		if(error != PelderixSiteSystem.GameConnectError.NONE)
+		if(error != GssSiteSystem.GameConnectError.NONE)
 		{
 			ScreenSwitchingDirecting.Ref.AllButtonSuspend(false);
 			return;
@@ -645,15 +645,15 @@ public class UserInfoData : MonoBehaviour
     }
 	private void FriendOfferCancel()
 	{
-		PelderixSiteSystem.GameConnectProt.friend_offer_cancel_Q param = new PelderixSiteSystem.GameConnectProt.friend_offer_cancel_Q();
+		GssSiteSystem.GameConnectProt.friend_offer_cancel_Q param = new GssSiteSystem.GameConnectProt.friend_offer_cancel_Q();
 		param.friend_id = int.Parse(UserID);
-		PelderixSiteServer.ConnectWithTicket<PelderixSiteSystem.GameConnectProt.friend_offer_cancel_R>(param, this.FriendOfferCancelResponse);
+		GssSiteServer.ConnectWithTicket<GssSiteSystem.GameConnectProt.friend_offer_cancel_R>(param, this.FriendOfferCancelResponse);
 	}
 	
-	private void FriendOfferCancelResponse(PelderixSiteSystem.GameConnect.PelderixProtocolBase cR)
+	private void FriendOfferCancelResponse(GssSiteSystem.GameConnect.GssProtocolBase cR)
 	{
 		var error = cR._error;
-		if(error != PelderixSiteSystem.GameConnectError.NONE)
+		if(error != GssSiteSystem.GameConnectError.NONE)
 		{
 			ScreenSwitchingDirecting.Ref.AllButtonSuspend(false);
 			return;
@@ -674,17 +674,17 @@ public class UserInfoData : MonoBehaviour
     }
 	private void FriendOffer()
 	{
-		PelderixSiteSystem.GameConnectProt.friend_offer_Q param = new PelderixSiteSystem.GameConnectProt.friend_offer_Q();
+		GssSiteSystem.GameConnectProt.friend_offer_Q param = new GssSiteSystem.GameConnectProt.friend_offer_Q();
 		param.friend_id = int.Parse(UserID);
         // 0 marks a normal request; the URL scheme path sends 1.
         param.invite_flag = 0;
-		PelderixSiteServer.ConnectWithTicket<PelderixSiteSystem.GameConnectProt.friend_offer_R>(param, this.FriendOfferResponse);
+		GssSiteServer.ConnectWithTicket<GssSiteSystem.GameConnectProt.friend_offer_R>(param, this.FriendOfferResponse);
 	}
 	
-	private void FriendOfferResponse(PelderixSiteSystem.GameConnect.PelderixProtocolBase cR)
+	private void FriendOfferResponse(GssSiteSystem.GameConnect.GssProtocolBase cR)
 	{
 		var error = cR._error;
-		if(error != PelderixSiteSystem.GameConnectError.NONE)
+		if(error != GssSiteSystem.GameConnectError.NONE)
 		{
 			ScreenSwitchingDirecting.Ref.AllButtonSuspend(false);
 			return;
@@ -713,13 +713,13 @@ public class UserInfoData : MonoBehaviour
     public void FriendSendFromURLScheme()
     {
         ScreenSwitchingDirecting.Ref.AllButtonSuspend(true);
-        PelderixSiteSystem.GameConnectProt.friend_offer_Q param = new PelderixSiteSystem.GameConnectProt.friend_offer_Q();
+        GssSiteSystem.GameConnectProt.friend_offer_Q param = new GssSiteSystem.GameConnectProt.friend_offer_Q();
         param.friend_id = int.Parse(UserID);
         param.invite_flag = 1; //UrlScheme
-        PelderixSiteServer.ConnectWithTicket<PelderixSiteSystem.GameConnectProt.friend_offer_R>(param, delegate (PelderixSiteSystem.GameConnect.PelderixProtocolBase cR)
+        GssSiteServer.ConnectWithTicket<GssSiteSystem.GameConnectProt.friend_offer_R>(param, delegate (GssSiteSystem.GameConnect.GssProtocolBase cR)
         {
             var error = cR._error;
-            if (error != PelderixSiteSystem.GameConnectError.NONE)
+            if (error != GssSiteSystem.GameConnectError.NONE)
             {
                 ScreenSwitchingDirecting.Ref.AllButtonSuspend(false);
                 return;

@@ -1,0 +1,270 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+using JsonFx.Json;
+using GssSiteSystem;
+using GssSiteSystem.GameConnect;
+using GssSiteSystem.GameConnectProt;
+using GssSiteSystem.GameConnectSys;
+
+/// <summary>
+/// The game server client (GameConnectServer). Each request is posted as JSON to
+/// Base_URL + "/" + the protocol name without "_Q" (user_id, and the auth key as ticket, in the query).
+/// The answer is parsed into the request's "_R" class; an answer holding "_error_num" comes back as a
+/// GssProtocolError with GameProtocolError, a failed request as a GssProtocolError with NetworkError.
+/// </summary>
+public static class GssSiteServer
+{
+	public delegate void OnResponseFunc(GssProtocolBase cR);
+
+	public enum AppVersionCheckResult
+	{
+		Disuse = 0,			// 更新不要
+		VersionUp = 1,		// バージョンアップが必要
+		Examination = 2,	// 審査中のバージョン
+		Error = 3,			// 通信失敗
+	}
+
+	public static string[] ServerURLList = new string[0];
+	public static string forceResourceVersion = string.Empty;
+	public static bool MaintenanceFlagOnResourceCheck = false;
+
+	private static bool s_serverClose = false;
+	private static int s_connectCount = 0;
+	private static bool s_forceIcon = false;
+	private static bool s_disableIcon = false;
+	private static bool s_iconDisp = false;
+	private static GameConnectBehaviour s_behaviour = null;
+	private static MethodInfo s_parse = typeof(JsonReader).GetMethods().First(m => m.Name == "Deserialize" && m.IsGenericMethodDefinition && m.GetParameters().Length == 1);
+
+	#region URL
+
+	public static void SetURL(string url)
+	{
+		GameConnectDef.Base_URL = url;
+		if (Array.IndexOf(ServerURLList, url) < 0) {
+			ServerURLList = ServerURLList.Concat(new string[] { url }).ToArray();
+		}
+	}
+
+	public static void SetURL(int index)
+	{
+		GameConnectDef.Base_URL = ServerURLList[index];
+	}
+
+	public static string GetURLHead()
+	{
+		return GameConnectDef.Base_URL;
+	}
+
+	// マルチプレイの部屋合わせに使う接続先
+	public static string GetURLHead_Normal()
+	{
+		return GameConnectDef.Base_URL;
+	}
+
+	public static string WebviewUrlHead(string path)
+	{
+		return GameConnectDef.Base_URL.TrimEnd('/') + "/" + AppMainScript.appVersion + path;
+	}
+
+	public static string WebviewUrlHeadNonVersion(string path)
+	{
+		return GameConnectDef.Base_URL.TrimEnd('/') + path;
+	}
+
+	public static DateTime GetDateTimeFromServerDateString(string date)
+	{
+		return DateTime.Parse(date, CultureInfo.InvariantCulture);
+	}
+
+	#endregion
+
+	#region 通信
+
+	public static void Connect<T>(object request, OnResponseFunc callback)
+	{
+		Send(request, typeof(T), false, callback);
+	}
+
+	public static void Connect(object request, OnResponseFunc callback)
+	{
+		Send(request, null, false, callback);
+	}
+
+	public static void ConnectWithTicket<T>(object request, OnResponseFunc callback)
+	{
+		Send(request, typeof(T), true, callback);
+	}
+
+	public static void ConnectWithTicket(object request, OnResponseFunc callback)
+	{
+		Send(request, null, true, callback);
+	}
+
+	// The answer class is the request's pair (X_Q -> X_R), which is what the callbacks cast to;
+	// T is used only where a request has no pair.
+	private static void Send(object request, Type answerType, bool ticket, OnResponseFunc callback)
+	{
+		Type requestType = request.GetType();
+		string name = requestType.Name.EndsWith("_Q") ? requestType.Name.Substring(0, requestType.Name.Length - 2) : requestType.Name;
+		Type pair = requestType.Assembly.GetType(requestType.Namespace + "." + name + "_R");
+		if (pair != null) {
+			answerType = pair;
+		}
+
+		string url = GameConnectDef.Base_URL.TrimEnd('/') + "/" + name + "?user_id=" + StorageData.MyUserId;
+		if (ticket) {
+			url += "&ticket=" + Uri.EscapeDataString(StorageData.MyUserAuthKey ?? string.Empty);
+		}
+		byte[] body = Encoding.UTF8.GetBytes(JsonWriter.Serialize(request));
+
+		// A new runner also after the engine has forgotten its objects (a test's EngineHost.Reset).
+		if (s_behaviour == null || GameObject.Find(s_behaviour.name) != s_behaviour.gameObject) {
+			GameObject obj = new GameObject("GssSiteServer");
+			UnityEngine.Object.DontDestroyOnLoad(obj);
+			s_behaviour = obj.AddComponent<GameConnectBehaviour>();
+		}
+		s_behaviour.StartCoroutine(Post(url, body, answerType, callback));
+	}
+
+	private static IEnumerator Post(string url, byte[] body, Type answerType, OnResponseFunc callback)
+	{
+		s_connectCount++;
+		UpdateLoadingIcon();
+
+		WWW www = new WWW(url, body);
+		yield return www;
+
+		s_connectCount--;
+		if (s_connectCount == 0) {
+			s_disableIcon = false;
+		}
+		UpdateLoadingIcon();
+
+		GssProtocolBase answer = null;
+		if (string.IsNullOrEmpty(www.error)) {
+			try {
+				Dictionary<string, object> fields = new JsonReader(www.text).Deserialize() as Dictionary<string, object>;
+				if (fields != null && fields.ContainsKey("_error_num")) {
+					GssProtocolError err = new GssProtocolError();
+					err._error = GameConnectError.GameProtocolError;
+					err._error_num = Convert.ToInt32(fields["_error_num"]);
+					answer = err;
+				} else if (fields != null) {
+					answer = (GssProtocolBase)s_parse.MakeGenericMethod(answerType).Invoke(null, new object[] { www.text });
+					answer._error = GameConnectError.NONE;
+				}
+			} catch (Exception e) {
+				Debug.LogError("GssSiteServer: " + url + " " + e.Message);
+			}
+		}
+		if (answer == null) {
+			GssProtocolError err = new GssProtocolError();
+			err._error = GameConnectError.NetworkError;
+			err._error_num = -1;
+			answer = err;
+			Debug.LogWarning("GssSiteServer: " + url + " " + www.error);
+		}
+
+		if (callback != null) {
+			callback(answer);
+		}
+	}
+
+	#endregion
+
+	#region 通信中アイコン
+
+	public static void ForceDispShortLoadingIcon(bool disp)
+	{
+		s_forceIcon = disp;
+		UpdateLoadingIcon();
+	}
+
+	// 通信中の接続が終わるまで、アイコンを出さない
+	public static void DisableDispShortLoadingIcon()
+	{
+		s_disableIcon = true;
+		UpdateLoadingIcon();
+	}
+
+	private static void UpdateLoadingIcon()
+	{
+		bool disp = s_forceIcon || (s_connectCount > 0 && !s_disableIcon);
+		if (disp == s_iconDisp || LoadingManager.Ref == null) {
+			return;
+		}
+		s_iconDisp = disp;
+		if (disp) {
+			LoadingManager.Ref.ShortTypeEnable();
+		} else {
+			LoadingManager.Ref.ShortTypeDisable();
+		}
+	}
+
+	#endregion
+
+	#region 定型の通信
+
+	public static void AppVersionCheck(Action<AppVersionCheckResult> callback)
+	{
+		app_version_check_Q cQ = new app_version_check_Q();
+		cQ.current_version = AppMainScript.appVersion;
+		Connect<app_version_check_R>(cQ, (GssProtocolBase cR) => {
+			AppVersionCheckResult result = AppVersionCheckResult.Error;
+			if (cR._error == GameConnectError.NONE) {
+				result = (AppVersionCheckResult)((app_version_check_R)cR).version_flag;
+			}
+			callback(result);
+		});
+	}
+
+	// リソースのバージョンと、メンテナンス・サービス終了の確認
+	public static void ResVersionCheck(EventDelegate.Callback callback)
+	{
+		resource_version_check_Q cQ = new resource_version_check_Q();
+		cQ.current_version = AppMainScript.appVersion;
+		Connect<resource_version_check_R>(cQ, (GssProtocolBase cR) => {
+			if (cR._error == GameConnectError.NONE) {
+				resource_version_check_R res = (resource_version_check_R)cR;
+				MaintenanceFlagOnResourceCheck = res.maintenance_flag == 1;
+				s_serverClose = res.close_flag == 1;
+				StorageData.m_resourceVersion = string.IsNullOrEmpty(forceResourceVersion) ? res.latest_version : forceResourceVersion;
+				if (!string.IsNullOrEmpty(res.latest_version_url)) {
+					StorageData.saveData.m_appData.m_resourceURL = res.latest_version_url;
+				}
+			}
+			if (callback != null) {
+				callback();
+			}
+		});
+	}
+
+	public static bool ServerCloseCheck()
+	{
+		return s_serverClose;
+	}
+
+	public static void LoadSaveData(EventDelegate.Callback callback)
+	{
+		Connect<load_save_data_R>(new load_save_data_Q(), (GssProtocolBase cR) => {
+			if (cR._error == GameConnectError.NONE) {
+				load_save_data_R res = (load_save_data_R)cR;
+				if (res.result == 1) {
+					StorageData.SetDownloadUserData(res.save_data[0]);
+				}
+			}
+			if (callback != null) {
+				callback();
+			}
+		});
+	}
+
+	#endregion
+}

@@ -1,0 +1,123 @@
+// Stand-in for the Unity player's own start-up: the entry the host example and tests use to build scenes, run frames and poke the UI.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Text;
+
+namespace UnityEngine
+{
+	public interface IScreenText
+	{
+		string ScreenText { get; }
+	}
+
+	public static class EngineHost
+	{
+		static string s_resourcesPath, s_dataPath;
+
+		public static string ResourcesPath
+		{
+			get {
+				if (s_resourcesPath == null)
+					for (DirectoryInfo d = new DirectoryInfo(Directory.GetCurrentDirectory()); d != null && s_resourcesPath == null; d = d.Parent)
+						if (Directory.Exists(Path.Combine(d.FullName, "Assets", "Resources"))) s_resourcesPath = Path.Combine(d.FullName, "Assets", "Resources");
+				return s_resourcesPath ?? "Assets/Resources";
+			}
+			set { s_resourcesPath = value; }
+		}
+		public static string DataPath
+		{
+			get {
+				if (s_dataPath == null) s_dataPath = Path.Combine(Path.GetTempPath(), "unity-standin-data");
+				Directory.CreateDirectory(s_dataPath);
+				return s_dataPath;
+			}
+			set { s_dataPath = value; PlayerPrefs.Reset(); }
+		}
+
+		// Forgets every object and all static engine state.
+		public static void Reset()
+		{
+			Engine.Reset();
+			Time.Reset();
+			Input.Reset();
+			Application.Reset();
+			Resources.Reset();
+			PlayerPrefs.Reset();
+		}
+
+		// A scene the game can load by name or index (Application.LoadLevel); build makes its root objects.
+		public static void AddScene(string name, Action build) { Application.s_scenes.Add(new KeyValuePair<string, Action>(name, build)); }
+		public static void LoadScene(string name)
+		{
+			Engine.PendingLevel = name;
+			Application.DoLoadLevel();
+		}
+
+		public static void RunFrames(int n)
+		{
+			for (int i = 0; i < n; i++) {
+				foreach (WWW w in Engine.AwaitedRequests()) w.Wait(TimeSpan.FromSeconds(30));
+				Engine.Frame();
+			}
+		}
+
+		public static GameObject FindActive(string name) { return GameObject.Find(name); }
+
+		public static bool Click(string typeName, string method)
+		{
+			foreach (GameObject go in Engine.Objects.ToArray()) {
+				if (!Object.Alive(go) || !go.activeInHierarchy) continue;
+				foreach (Component c in go.m_components.ToArray()) {
+					if (c.m_destroyed || (c.GetType().Name != typeName && c.GetType().FullName != typeName)) continue;
+					MethodInfo m = c.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public, null, Type.EmptyTypes, null);
+					if (m == null) continue;
+					m.Invoke(c, null);
+					return true;
+				}
+			}
+			return false;
+		}
+
+		public static bool Tap(string name)
+		{
+			GameObject go = FindActive(name);
+			if (go == null) return false;
+			go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+			go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+			go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+			return true;
+		}
+
+		public static void PressGui(string label) { GUI.Press(label); }
+
+		public static string Screen()
+		{
+			StringBuilder sb = new StringBuilder();
+			foreach (GameObject root in Engine.Roots()) if (root.activeInHierarchy) Print(root.transform, 0, sb);
+			foreach (string s in GUI.Drawn) sb.Append("[gui] ").AppendLine(s);
+			return sb.ToString();
+		}
+		static void Print(Transform t, int depth, StringBuilder sb)
+		{
+			if (!t.gameObject.activeInHierarchy) return;
+			List<string> texts = new List<string>();
+			foreach (Component c in t.gameObject.m_components)
+				if (c is IScreenText && !c.m_destroyed && (!(c is Behaviour) || ((Behaviour)c).enabled)) texts.Add(((IScreenText)c).ScreenText);
+			if (texts.Count > 0) sb.Append(' ', depth * 2).Append(t.name).Append(": ").AppendLine(string.Join(" | ", texts));
+			foreach (Transform c in t.m_children.ToArray()) Print(c, depth + 1, sb);
+		}
+
+		// A type of the loaded assemblies by short name (the game's scripts live outside this library).
+		internal static Type FindType(string name, Type baseType)
+		{
+			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies()) {
+				Type[] types;
+				try { types = a.GetTypes(); } catch (ReflectionTypeLoadException e) { types = e.Types; }
+				foreach (Type t in types) if (t != null && t.Name == name && baseType.IsAssignableFrom(t)) return t;
+			}
+			return null;
+		}
+	}
+}

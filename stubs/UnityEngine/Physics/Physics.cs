@@ -1,0 +1,90 @@
+// Stand-in for UnityEngine's Physics and RaycastHit: ray, sphere and line tests against the world bounds of the active, enabled colliders.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public struct RaycastHit
+	{
+		public Vector3 point { get; set; }
+		public Vector3 normal { get; set; }
+		public float distance { get; set; }
+		public Collider collider { get; internal set; }
+		public Transform transform { get { return collider != null ? collider.transform : null; } }
+	}
+
+	public static class Physics
+	{
+		public const int IgnoreRaycastLayer = 4;
+		public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
+
+		internal static bool Hit(Collider c, Ray ray, float radius, float maxDistance, out RaycastHit hit)
+		{
+			hit = new RaycastHit();
+			Bounds b = c.bounds;
+			b.extents += Vector3.one * radius;
+			float d;
+			if (!b.IntersectRay(ray, out d) || d > maxDistance) return false;
+			Vector3 p = ray.GetPoint(d);
+			Vector3 n = Vector3.zero;
+			Vector3 rel = p - b.center;
+			float best = -1f;
+			for (int i = 0; i < 3; i++)
+			{
+				float e = b.extents[i] > 0f ? Mathf.Abs(rel[i]) / b.extents[i] : 1f;
+				if (e > best) { best = e; n = Vector3.zero; n[i] = Mathf.Sign(rel[i]); }
+			}
+			hit.point = p - n * radius;
+			hit.normal = n;
+			hit.distance = d;
+			hit.collider = c;
+			return true;
+		}
+
+		static List<RaycastHit> Cast(Collider ignore, Ray ray, float radius, float maxDistance, int mask)
+		{
+			List<RaycastHit> hits = new List<RaycastHit>();
+			foreach (Collider c in Object.FindObjectsOfType<Collider>())
+			{
+				if (c == ignore || !c.enabled || !c.gameObject.activeInHierarchy || ((1 << c.gameObject.layer) & mask) == 0) continue;
+				RaycastHit h;
+				if (Hit(c, ray, radius, maxDistance, out h)) hits.Add(h);
+			}
+			hits.Sort((a, b) => a.distance.CompareTo(b.distance));
+			return hits;
+		}
+		static bool First(List<RaycastHit> hits, out RaycastHit hit)
+		{
+			hit = hits.Count > 0 ? hits[0] : new RaycastHit();
+			return hits.Count > 0;
+		}
+		internal static bool RaycastIgnoring(Collider self, Ray ray, float maxDistance, out RaycastHit hit)
+		{
+			return First(Cast(self, ray, 0f, maxDistance, DefaultRaycastLayers), out hit);
+		}
+
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+		{
+			return First(Cast(null, ray, 0f, maxDistance, layerMask), out hitInfo);
+		}
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+		{
+			return Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask);
+		}
+		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+		{
+			return Cast(null, ray, 0f, maxDistance, layerMask).ToArray();
+		}
+		public static bool SphereCast(Ray ray, float radius, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+		{
+			return First(Cast(null, ray, radius, maxDistance, layerMask), out hitInfo);
+		}
+		public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+		{
+			return SphereCast(new Ray(origin, direction), radius, out hitInfo, maxDistance, layerMask);
+		}
+		public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask = DefaultRaycastLayers)
+		{
+			return Raycast(new Ray(start, end - start), out hitInfo, (end - start).magnitude, layerMask);
+		}
+	}
+}
