@@ -1,0 +1,498 @@
+// The game-server stand-in: the protocol handlers (one public method a protocol, named as the protocol), part 1: the player.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using GssSiteSystem.GameConnectProt;
+
+namespace GameServer
+{
+	public partial class Api
+	{
+		// Refusals (_error_num). 4901 and 4424 are the numbers the game itself reacts to.
+		public const int E_NO_USER = 9001, E_GOLD = 9002, E_COIN = 9003, E_QUEST_EN = 9004, E_NOT_HELD = 9005,
+			E_PAYMENT = 9006, E_LOGIN = 9007, E_BAD = 9008, E_TEAM = 4901, E_CUSTOMIZE_DONE = 4424;
+
+		static readonly string[] s_noPlayer = {
+			"app_version_check", "resource_version_check", "data_version_check", "generate_auth_key", "user_entry",
+			"user_model_change", "dbg_get_all_define_value", "server_information", "get_user_id_after_entry",
+		};
+
+		readonly Store S;
+		readonly Master M;
+		readonly Random R;
+		readonly string Base;
+		internal readonly Player P;
+
+		internal Api(Store store, Master master, Random random, int userId, string baseUrl)
+		{
+			S = store;
+			M = master;
+			R = random;
+			Base = baseUrl;
+			P = store.Find(userId);
+		}
+
+		internal bool NeedsNoPlayer(string name)
+		{
+			return name.StartsWith("get_all_") || s_noPlayer.Contains(name);
+		}
+
+		// An answer with a field set by name: for fields whose type the client and the protocol classes may not agree on yet.
+		static Newtonsoft.Json.Linq.JObject With(object answer, string name, object value)
+		{
+			Newtonsoft.Json.Linq.JObject o = Newtonsoft.Json.Linq.JObject.FromObject(answer);
+			o[name] = Newtonsoft.Json.Linq.JToken.FromObject(value);
+			return o;
+		}
+
+		static string Now() { return DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"); }
+
+		static int Cmp(string a, string b)
+		{
+			Version va, vb;
+			if (Version.TryParse(a, out va) && Version.TryParse(b, out vb)) {
+				return va.CompareTo(vb);
+			}
+			return string.CompareOrdinal(a, b);
+		}
+
+		// ---- versions and accounts ----
+
+		public object app_version_check(app_version_check_Q q)
+		{
+			int c = string.IsNullOrEmpty(M.app_version) || string.IsNullOrEmpty(q.current_version) ? 0 : Cmp(q.current_version, M.app_version);
+			return new app_version_check_R { result = 1, version_flag = c < 0 ? 1 : c > 0 ? 2 : 0 };
+		}
+
+		public object resource_version_check(resource_version_check_Q q)
+		{
+			return new resource_version_check_R { result = 1, latest_version = M.resource_version, latest_version_url = M.resource_url ?? Base + "/res/",
+				maintenance_flag = M.maintenance, close_flag = M.close };
+		}
+
+		public object data_version_check(data_version_check_Q q)
+		{
+			return new data_version_check_R { result = 1, latest_version = M.data_version, version_flag = q.current_version == M.data_version ? 0 : 1 };
+		}
+
+		public object generate_auth_key()
+		{
+			S.pending_auth_key = Guid.NewGuid().ToString("N");
+			return new generate_auth_key_R { result = 1, auth_key = S.pending_auth_key };
+		}
+
+		public object user_entry(user_entry_Q q)
+		{
+			if (string.IsNullOrWhiteSpace(q.nick_name)) {
+				throw new ApiError(E_BAD);
+			}
+			if (q.dry_run == 1) {
+				return new user_entry_R { result = 1 };
+			}
+			Player p = new Player();
+			p.user_id = S.next_user_id++;
+			p.auth_key = S.pending_auth_key ?? Guid.NewGuid().ToString("N");
+			p.nickname = q.nick_name;
+			p.password = q.password;
+			p.security_id = Guid.NewGuid().ToString("N").Substring(0, 10);
+			S.pending_auth_key = null;
+			S.players.Add(p);
+			Api api = new Api(S, M, R, p.user_id, Base);
+			api.Begin();
+			return new user_entry_R { result = 1, user_id = p.user_id, security_id = p.security_id, gpu_rendering_flag = 0, default_auto_play_flag = 0 };
+		}
+
+		// The new player's things: the start kit, three teams (the first filled), the first missions open.
+		void Begin()
+		{
+			P.gold = M.start.gold;
+			P.haro_coin = M.start.haro_coin;
+			P.quest_en = M.start.quest_en;
+			List<string> ms = M.start.ms.Select(id => NewMs(id).user_ms_id).ToList();
+			List<string> pilots = M.start.pilots.Select(id => NewPilot(id).user_pilot_id).ToList();
+			P.teams = new s_team_save_data[3];
+			for (int t = 0; t < 3; t++) {
+				s_team_save_data team = new s_team_save_data { team_index = (byte)t };
+				team.user_ms_ids = Enumerable.Range(0, 3).Select(i => t == 0 && i < ms.Count ? ms[i] : "0").ToArray();
+				team.user_pilot_ids = Enumerable.Range(0, 3).Select(i => t == 0 && i < pilots.Count ? pilots[i] : "0").ToArray();
+				team.support_user_ms_ids = Enumerable.Repeat("0", 6).ToArray();
+				team.support_user_pilot_ids = Enumerable.Repeat("0", 6).ToArray();
+				P.teams[t] = team;
+			}
+			foreach (s_result_data r in M.start.things ?? new s_result_data[0]) {
+				Give(r.common_type, r.common_mst_id, r.num);
+			}
+			HashSet<int> released = new HashSet<int>(M.mission.Select(m => m.release_mission_id));
+			foreach (s_mission_base_param m in M.mission.Where(m => !released.Contains(m.mission_id))) {
+				MissionState(m.mission_id).mission_status = 2;
+			}
+			Present(Kind.Gold, 0, 1000, "welcome");
+		}
+
+		public object user_check()
+		{
+			return new user_check_R { result = 1, flag = 1, gpu_rendering_flag = 0 };
+		}
+
+		public object user_model_change(user_model_change_Q q)
+		{
+			Player p = S.Find(q.user_id);
+			if (p == null || p.password != q.password && p.security_id != q.security_id) {
+				throw new ApiError(E_LOGIN);
+			}
+			if (q.dry_run != 1) {
+				p.auth_key = S.pending_auth_key ?? p.auth_key;
+				S.pending_auth_key = null;
+			}
+			return new user_model_change_R { result = 1, user_id = p.user_id, total_play_sec = p.total_play_sec };
+		}
+
+		public object get_user_id_after_entry() { return new get_user_id_after_entry_R { result = 1 }; }
+
+		public object change_password(change_password_Q q)
+		{
+			P.password = q.password;
+			return new change_password_R { result = 1 };
+		}
+
+		public object get_password() { return new get_password_R { result = 1 }; }
+
+		public object ticket() { return new ticket_R { result = 1 }; }
+
+		public object close_first_webview() { return new close_first_webview_R { result = 1 }; }
+
+		public object get_tutorial_process() { return new get_tutorial_process_R { result = 1, number = P.tutorial }; }
+
+		public object update_tutorial_process(update_tutorial_process_Q q)
+		{
+			P.tutorial = q.number;
+			return new update_tutorial_process_R { result = 1 };
+		}
+
+		public object get_birth_date() { return new get_birth_date_R { code = P.birth_date }; }
+
+		public object set_birth_date(set_birth_date_Q q)
+		{
+			P.birth_date = q.code ?? "";
+			return new set_birth_date_R();
+		}
+
+		public object get_mini_game_score(get_mini_game_score_Q q)
+		{
+			int score;
+			return new get_mini_game_score_R { high_score = P.mini_game.TryGetValue(q.mini_game_id, out score) ? score : -1 };
+		}
+
+		public object update_mini_game_score(update_mini_game_score_Q q)
+		{
+			int score;
+			if (!P.mini_game.TryGetValue(q.mini_game_id, out score) || q.score > score) {
+				P.mini_game[q.mini_game_id] = q.score;
+			}
+			return new update_mini_game_score_R { bonus_item_data = new s_result_data[0] };
+		}
+
+		public object regular_updates(regular_updates_Q q)
+		{
+			if (q.total_play_sec > P.total_play_sec) {
+				P.total_play_sec = q.total_play_sec;
+			}
+			string[] info = M.information ?? new string[0];
+			return With(new regular_updates_R {
+				result = 1, time = Now(), photon_connect_url = "", resource_latest_version = M.resource_version,
+				resource_latest_version_url = M.resource_url ?? Base + "/res/",
+				first_login_flag = P.last_login_day == DateTime.Now.ToString("yyyy-MM-dd") ? 0 : 1, special_login_bonus_flag = 0,
+				info_num = info.Length, information = info,
+			}, "data_version_flag", q.data_current_version == null || q.data_current_version == M.data_version ? 0 : 1);
+		}
+
+		public object update_login_bonus()
+		{
+			s_result_data[] stamps = M.login_bonus ?? new s_result_data[0];
+			string today = DateTime.Now.ToString("yyyy-MM-dd");
+			if (P.last_login_day != today && stamps.Length > 0) {
+				s_result_data r = stamps[P.stamp_total % stamps.Length];
+				Give(r.common_type, r.common_mst_id, r.num);
+				P.stamp_total++;
+			}
+			P.last_login_day = today;
+			return new update_login_bonus_R { result = 1, stamp_bonus_item_data = stamps, stamp_pattern = Math.Max(1, stamps.Length),
+				stamp_total = P.stamp_total, stamp_img_id = 1, regular_bonus_item_data = new s_result_data[0], regular_bonus_num = 0, quest_en = P.quest_en };
+		}
+
+		public object update_special_login_bonus()
+		{
+			return new update_special_login_bonus_R { stamp_bonus_item_data = new s_result_data[0], stamp_pattern = 1, img_id = 1, stamp_total = 0 };
+		}
+
+		public object server_information() { return new server_information_R { result = 1, information = M.information ?? new string[0] }; }
+
+		public object mypage_bnr()
+		{
+			s_mypage_bnr_data[] b = M.banner ?? new s_mypage_bnr_data[0];
+			return new mypage_bnr_R { result = 1, mypage_bnr_data = b, bnr_num = b.Length };
+		}
+
+		public object get_achievement_tips() { return new get_achievement_tips_R { achievement_text = "", one_reward_name = new string[0], reward_num = 0 }; }
+
+		public object get_badges()
+		{
+			return new get_badges_R { result = 1, badge_data = new[] {
+				new s_badge_data { badge_type = 1, num = P.presents.Count },
+				new s_badge_data { badge_type = 2, num = P.offers_in.Count },
+			} };
+		}
+
+		public object get_gasha_list() { return new get_gasha_list_R { gasha_data = M.gasha.Select(g => new s_gasha_data()).ToArray() }; }
+
+		public object get_all_shop_master(get_all_shop_master_Q q)
+		{
+			return new get_all_shop_master_R { shop_master = M.shop, num = M.shop.Length };
+		}
+
+		// ---- payments: always refused ----
+
+		public object age_restriction_check(age_restriction_check_Q q) { return new age_restriction_check_R { result = 1 }; }
+		public object payment_haro_coin_by_mycard(payment_haro_coin_by_mycard_Q q) { throw new ApiError(E_PAYMENT); }
+		public object payment_haro_coin_receipt_only(payment_haro_coin_receipt_only_Q q) { throw new ApiError(E_PAYMENT); }
+		public object get_mycard_auth_code(get_mycard_auth_code_Q q) { throw new ApiError(E_PAYMENT); }
+		public object purchase_continue_item(purchase_continue_item_Q q) { throw new ApiError(E_PAYMENT); }
+
+		// ---- the player's data ----
+
+		s_player_info_data Info()
+		{
+			return new s_player_info_data {
+				user_id = P.user_id, nickname = P.nickname, user_level = P.level, gold = P.gold, haro_coin = P.haro_coin, quest_en = P.quest_en,
+				user_level_prev_exp = UserExp(P.level), user_level_current_exp = P.exp, user_level_next_exp = UserExp(P.level + 1),
+				friend_max_num = 20, party_cost_max = (short)(50 + P.level * 2), ms_max_num = 100, pilot_max_num = 100, part_max_num = 999,
+			};
+		}
+
+		// Experience at which the player reaches a level.
+		static int UserExp(int level) { return 50 * level * (level - 1); }
+
+		int QuestEnMax() { return 10 + P.level; }
+
+		void AddUserExp(int exp)
+		{
+			P.exp += exp;
+			while (P.exp >= UserExp(P.level + 1)) {
+				P.level++;
+				P.quest_en = Math.Max(P.quest_en, QuestEnMax());
+			}
+		}
+
+		s_player_save_data SaveData()
+		{
+			return new s_player_save_data {
+				player_data = new[] { Info() }, team_data = P.teams, team_num = P.teams.Length,
+				ms_save_array = P.ms.ToArray(), ms_num = P.ms.Count, pilot_save_array = P.pilots.ToArray(), pilot_num = P.pilots.Count,
+				part_save_array = P.parts.ToArray(), part_num = P.parts.Count, item_save_array = P.items.ToArray(), item_num = P.items.Count,
+			};
+		}
+
+		public object load_save_data() { return new load_save_data_R { result = 1, save_data = new[] { SaveData() } }; }
+		public object load_user_info() { return new load_user_info_R { result = 1, info_data = new[] { Info() } }; }
+		public object load_all_ms_list() { return new load_all_ms_list_R { result = 1, ms_array = P.ms.ToArray() }; }
+		public object load_all_pilot_list() { return new load_all_pilot_list_R { result = 1, pilot_array = P.pilots.ToArray() }; }
+		public object load_all_part_list() { return new load_all_part_list_R { result = 1, part_array = P.parts.ToArray() }; }
+		public object load_all_item_list() { return new load_all_item_list_R { result = 1, item_array = P.items.ToArray() }; }
+		public object load_all_blueprint_list() { return new load_all_blueprint_list_R { result = 1 }; }
+		public object load_team() { return new load_team_R { result = 1 }; }
+		public object load_event_mission_state() { return new load_event_mission_state_R { result = 1 }; }
+
+		public object load_all_mission_state()
+		{
+			return new load_all_mission_state_R { result = 1, photon_connect_url = "", mission_save_array = P.missions.ToArray(),
+				challenge_data_array = new s_chronicle_challenge_data[0], supply_squad_mission_id_array = new int[0] };
+		}
+
+		// ---- presents ----
+
+		void Present(int type, int id, int num, string text)
+		{
+			P.presents.Add(new s_present_data { common_type = type, common_mst_id = id, num = (short)num, text = text,
+				present_box_id = P.NextId(), limit_date = DateTime.Now.AddDays(30).ToString("yyyy-MM-dd HH:mm:ss") });
+		}
+
+		public object get_present_list()
+		{
+			return new get_present_list_R { result = 1, present_data = P.presents.ToArray(), num = (short)P.presents.Count };
+		}
+
+		public object get_present_list_limited(get_present_list_limited_Q q)
+		{
+			return new get_present_list_limited_R { present_data = P.presents.Skip(q.offset).Take(q.limit > 0 ? q.limit : int.MaxValue).ToArray(),
+				all_num = P.presents.Count };
+		}
+
+		public object update_present(update_present_Q q)
+		{
+			int received = 0;
+			foreach (string id in q.catch_array ?? new string[0]) {
+				s_present_data p = P.presents.FirstOrDefault(x => x.present_box_id == id);
+				if (p != null) {
+					Give(p.common_type, p.common_mst_id, p.num);
+					P.presents.Remove(p);
+					received++;
+				}
+			}
+			return new update_present_R { result = 1, received_num = received, release_mission_num = 0, release_mission_ids = new int[0] };
+		}
+
+		// ---- friends ----
+
+		s_user_public Public(Player p)
+		{
+			s_ms_save_data ace = p.ms.FirstOrDefault(m => m.user_ms_id == p.teams[0].user_ms_ids[0]) ?? new s_ms_save_data();
+			s_pilot_save_data pilot = p.pilots.FirstOrDefault(m => m.user_pilot_id == p.teams[0].user_pilot_ids[0]) ?? new s_pilot_save_data();
+			return new s_user_public {
+				user_id = p.user_id, nickname = p.nickname, user_level = (short)p.level, friend_num = p.friends.Count, friend_max_num = 20,
+				last_login = Now(), ace_ms_mst_id = ace.ms_mst_id, ace_ms_level = ace.level, ace_ms_max_hp = ace.max_hp,
+				ace_ms_equip_cp = ace.equip_cp_ids ?? new int[0], ace_ms_cp_num = ace.equip_cp_num,
+				ace_pilot_mst_id = pilot.pilot_mst_id, ace_pilot_level = pilot.level,
+			};
+		}
+
+		Player Other(int id)
+		{
+			Player p = S.Find(id);
+			if (p == null || p == P) {
+				throw new ApiError(E_NO_USER);
+			}
+			return p;
+		}
+
+		public object get_friend_list()
+		{
+			return new get_friend_list_R { num = P.friends.Count, user_public_array = P.friends.Select(id => Public(S.Find(id))).ToArray() };
+		}
+
+		public object get_friend_receive_list()
+		{
+			return new get_friend_receive_list_R { num = P.offers_in.Count, user_public_array = P.offers_in.Select(id => Public(S.Find(id))).ToArray(),
+				time_array = P.offers_in.Select(id => Now()).ToArray() };
+		}
+
+		public object get_friend_send_list()
+		{
+			return new get_friend_send_list_R { user_public_array = P.offers_out.Select(id => Public(S.Find(id))).ToArray(),
+				time_array = P.offers_out.Select(id => Now()).ToArray() };
+		}
+
+		public object friend_offer(friend_offer_Q q)
+		{
+			Player o = Other(q.friend_id);
+			if (!P.friends.Contains(o.user_id) && !P.offers_out.Contains(o.user_id)) {
+				P.offers_out.Add(o.user_id);
+				o.offers_in.Add(P.user_id);
+			}
+			return new friend_offer_R();
+		}
+
+		public object friend_offer_cancel(friend_offer_cancel_Q q)
+		{
+			Player o = Other(q.friend_id);
+			P.offers_out.Remove(o.user_id);
+			o.offers_in.Remove(P.user_id);
+			return new friend_offer_cancel_R();
+		}
+
+		public object friend_accept(friend_accept_Q q)
+		{
+			Player o = Other(q.friend_id);
+			if (!P.offers_in.Remove(o.user_id)) {
+				throw new ApiError(E_NOT_HELD);
+			}
+			o.offers_out.Remove(P.user_id);
+			P.friends.Add(o.user_id);
+			o.friends.Add(P.user_id);
+			return new friend_accept_R();
+		}
+
+		public object friend_reject(friend_reject_Q q)
+		{
+			Player o = Other(q.friend_id);
+			P.offers_in.Remove(o.user_id);
+			o.offers_out.Remove(P.user_id);
+			return new friend_reject_R();
+		}
+
+		public object friend_break(friend_break_Q q)
+		{
+			Player o = Other(q.friend_id);
+			P.friends.Remove(o.user_id);
+			o.friends.Remove(P.user_id);
+			return new friend_break_R();
+		}
+
+		IEnumerable<Player> Others() { return S.players.Where(p => p != P); }
+
+		public object search_friend_level(search_friend_level_Q q)
+		{
+			return new search_friend_level_R { user_public_array = Others().Where(p => p.level == q.level).Select(Public).ToArray() };
+		}
+
+		public object search_friend_name(search_friend_name_Q q)
+		{
+			return new search_friend_name_R { user_public_array = Others().Where(p => p.nickname != null && p.nickname.Contains(q.name ?? "")).Select(Public).ToArray() };
+		}
+
+		public object get_user_public(get_user_public_Q q)
+		{
+			IEnumerable<int> ids = (q.user_id ?? new int[0]).Concat((q.friend_id ?? new string[0]).Select(s => { int i; int.TryParse(s, out i); return i; }));
+			s_user_public[] found = ids.Select(id => S.Find(id)).Where(p => p != null).Select(Public).ToArray();
+			return new get_user_public_R { user_public_array = found, num = found.Length };
+		}
+
+		public object get_user_public_detail(get_user_public_detail_Q q)
+		{
+			int id = q.target_user_id;
+			if (id == 0) {
+				int.TryParse(q.friend_id, out id);
+			}
+			Player p = S.Find(id);
+			if (p == null) {
+				throw new ApiError(E_NO_USER);
+			}
+			return new get_user_public_detail_R { board_connect_url = "", user_public_detail = new[] { new s_user_public_detail {
+				ms_num = p.ms.Count, ms_max_num = 100, pilot_num = p.pilots.Count, pilot_max_num = 100, kills = 0,
+				friend_status = P.friends.Contains(p.user_id) ? 1 : P.offers_out.Contains(p.user_id) ? 2 : P.offers_in.Contains(p.user_id) ? 3 : 0,
+			} } };
+		}
+
+		public object get_rental_list(get_rental_list_Q q)
+		{
+			Player[] list = Others().OrderByDescending(p => P.friends.Contains(p.user_id)).Take(10).ToArray();
+			return new get_rental_list_R { num = (short)list.Length, user_public_array = list.Select(Public).ToArray(),
+				friend_status = list.Select(p => (byte)(P.friends.Contains(p.user_id) ? 1 : 0)).ToArray() };
+		}
+
+		public object call_for_support_arms(call_for_support_arms_Q q) { return new call_for_support_arms_R { num = P.friends.Count }; }
+
+		// ---- gasha (drawn from the web-view page /wv/gasha/...?gasha_id=N) ----
+
+		// Draws, stores what was drawn and returns the game's "gashaResult" call (values at every second token).
+		internal string DrawGasha(int gashaId)
+		{
+			Gasha g = M.gasha.FirstOrDefault(x => x.gasha_id == gashaId);
+			if (g == null) {
+				throw new ApiError(E_BAD);
+			}
+			if (P.haro_coin < g.price) {
+				throw new ApiError(E_COIN);
+			}
+			P.haro_coin -= g.price;
+			List<string> call = new List<string> { "gashaResult", "id", g.gasha_id.ToString(), "type", g.type ?? "0", "num", g.count.ToString() };
+			for (int i = 0; i < g.count; i++) {
+				s_result_data r = g.pool[R.Next(g.pool.Length)];
+				Give(r.common_type, r.common_mst_id, r.num);
+				int kind = r.common_type == Kind.Ms ? 0 : r.common_type == Kind.Pilot ? 1 : 2;
+				call.AddRange(new[] { "kind", kind.ToString(), "mst", r.common_mst_id.ToString(), "cnt", r.num.ToString() });
+			}
+			call.AddRange(new[] { "next", "False", "add", "0", "url", Uri.EscapeDataString(Base + "/wv/gasha/index.php/") });
+			return string.Join(",", call);
+		}
+	}
+}

@@ -1,0 +1,149 @@
+// The game-server stand-in: HTTP on 127.0.0.1, one POST a protocol, plain pages for the web views and files.
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace GameServer
+{
+	public class Server : IDisposable
+	{
+		readonly HttpListener m_listener = new HttpListener();
+		readonly Thread m_thread;
+		readonly object m_gate = new object();
+		readonly Store m_store;
+		readonly Master m_master;
+		readonly Random m_random = new Random();
+		public readonly string Url;
+
+		// Starts listening on 127.0.0.1:port; players are kept in statePath (none: in memory only).
+		public static Server Start(int port, string statePath, string masterPath = null)
+		{
+			return new Server(port, statePath, masterPath ?? Path.Combine(AppContext.BaseDirectory, "master.json"));
+		}
+
+		Server(int port, string statePath, string masterPath)
+		{
+			m_master = Master.Load(masterPath);
+			m_store = Store.Load(statePath);
+			Url = "http://127.0.0.1:" + port + "/";
+			m_listener.Prefixes.Add(Url);
+			m_listener.Start();
+			m_thread = new Thread(Loop) { IsBackground = true, Name = "GameServer" };
+			m_thread.Start();
+		}
+
+		public void Dispose()
+		{
+			m_listener.Close();
+		}
+
+		void Loop()
+		{
+			while (true) {
+				HttpListenerContext ctx;
+				try {
+					ctx = m_listener.GetContext();
+				} catch (Exception) {
+					return;
+				}
+				try {
+					lock (m_gate) {
+						Answer(ctx);
+					}
+				} catch (Exception e) {
+					Console.Error.WriteLine("GameServer: " + ctx.Request.Url + " " + e);
+					Write(ctx, 500, "text/plain", e.Message);
+				}
+			}
+		}
+
+		void Answer(HttpListenerContext ctx)
+		{
+			string path = ctx.Request.Url.AbsolutePath;
+			string name = path.Trim('/');
+			if (path.Contains("/wv/") || path.Contains("/site/") || ctx.Request.HttpMethod == "GET" || name.Contains('/')) {
+				Write(ctx, 200, "text/html; charset=utf-8", Page(path, ctx.Request));
+				return;
+			}
+			MethodInfo handler = typeof(Api).GetMethod(name, BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly);
+			if (handler == null) {
+				Write(ctx, 404, "text/plain", "no protocol " + name);
+				return;
+			}
+			string body = new StreamReader(ctx.Request.InputStream, Encoding.UTF8).ReadToEnd();
+			int userId;
+			int.TryParse(ctx.Request.QueryString["user_id"], out userId);
+			Api api = new Api(m_store, m_master, m_random, userId, Url.TrimEnd('/'));
+			object[] args = new object[0];
+			ParameterInfo[] ps = handler.GetParameters();
+			if (ps.Length == 1) {
+				object q = string.IsNullOrWhiteSpace(body) ? null : JsonConvert.DeserializeObject(body, ps[0].ParameterType);
+				args = new object[] { q ?? Activator.CreateInstance(ps[0].ParameterType) };
+			}
+			object answer;
+			if (!api.NeedsNoPlayer(name) && api.P == null) {
+				answer = new ApiError(Api.E_NO_USER);
+			} else {
+				try {
+					answer = handler.Invoke(api, args);
+				} catch (TargetInvocationException e) when (e.InnerException is ApiError) {
+					answer = e.InnerException;
+				}
+			}
+			string json = answer is ApiError err
+				? "{\"_error_num\":" + err.Number + "}"
+				: JsonConvert.SerializeObject(answer, new JsonSerializerSettings { NullValueHandling = NullValueHandling.Ignore });
+			m_store.Save();
+			Write(ctx, 200, "application/json", json);
+		}
+
+		// A web-view page or a downloaded file: a plain page naming what was asked for. The gasha
+		// page draws when asked with gasha_id; its answer carries the game's gashaResult call.
+		string Page(string path, HttpListenerRequest req)
+		{
+			string text = "page " + path;
+			if (path.Contains("/wv/gasha/")) {
+				int userId, gashaId;
+				int.TryParse(req.QueryString["user_id"], out userId);
+				Api api = new Api(m_store, m_master, m_random, userId, Url.TrimEnd('/'));
+				if (int.TryParse(req.QueryString["gasha_id"], out gashaId) && api.P != null) {
+					try {
+						text = api.DrawGasha(gashaId);
+					} catch (ApiError e) {
+						text = "error " + e.Number;
+					}
+					m_store.Save();
+				} else {
+					text += "\n" + string.Join("\n", m_master.gasha.Select(g => "gasha_id=" + g.gasha_id + " " + g.name + " " + g.price));
+				}
+			}
+			return "<html><body><pre>" + WebUtility.HtmlEncode(text) + "</pre></body></html>";
+		}
+
+		static void Write(HttpListenerContext ctx, int status, string type, string text)
+		{
+			try {
+				byte[] bytes = Encoding.UTF8.GetBytes(text);
+				ctx.Response.StatusCode = status;
+				ctx.Response.ContentType = type;
+				ctx.Response.ContentLength64 = bytes.Length;
+				ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
+				ctx.Response.Close();
+			} catch (Exception) {
+			}
+		}
+	}
+
+	// A refusal: answered as {"_error_num": Number}.
+	public class ApiError : Exception
+	{
+		public readonly int Number;
+		public ApiError(int number) : base("error " + number) { Number = number; }
+	}
+}
