@@ -9,10 +9,7 @@ namespace UnityEngine
 	{
 		internal static List<KeyValuePair<string, Action>> s_scenes = new List<KeyValuePair<string, Action>>();
 		public static string loadedLevelName { get; internal set; } = "";
-		public static int loadedLevel { get { return s_scenes.FindIndex(p => p.Key == loadedLevelName); } }
 		public static RuntimePlatform platform { get { return RuntimePlatform.WindowsPlayer; } }
-		public static bool isEditor { get { return false; } }
-		public static bool isPlaying { get { return true; } }
 		public static int targetFrameRate = -1;
 		public static string persistentDataPath { get { return EngineHost.DataPath; } }
 		public static string temporaryCachePath { get { string p = Path.Combine(EngineHost.DataPath, "Cache"); Directory.CreateDirectory(p); return p; } }
@@ -20,7 +17,12 @@ namespace UnityEngine
 		public static bool QuitRequested { get; private set; }
 
 		public static void OpenURL(string url) { OpenedURLs.Add(url); Debug.Log("OpenURL: " + url); }
-		public static void Quit() { QuitRequested = true; Debug.Log("Application.Quit"); }
+		public static void Quit()
+		{
+			QuitRequested = true;
+			Debug.Log("Application.Quit");
+			foreach (MonoBehaviour b in Engine.Behaviours()) Engine.Call(b, "OnApplicationQuit", null, false);
+		}
 
 		// The level changes at the end of the frame: objects not kept with DontDestroyOnLoad go, then the host's builder runs.
 		public static void LoadLevel(string name) { Engine.PendingLevel = name; }

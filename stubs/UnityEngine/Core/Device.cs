@@ -52,7 +52,6 @@ namespace UnityEngine
 	{
 		public static DeviceType deviceType { get { return DeviceType.Desktop; } }
 		public static string deviceModel { get { return "Stand-in"; } }
-		public static string deviceUniqueIdentifier { get { return "00000000000000000000000000000000"; } }
 		public static string graphicsDeviceName { get { return "Stand-in GPU"; } }
 		public static string graphicsDeviceVersion { get { return "None"; } }
 		public static string operatingSystem { get { return System.Environment.OSVersion.ToString(); } }
@@ -69,7 +68,6 @@ namespace UnityEngine
 	public class AssetBundle : Object
 	{
 		public Object mainAsset;
-		public void Unload(bool unloadAllLoadedObjects) { }
 	}
 
 	public static class Profiler

@@ -54,8 +54,9 @@ namespace UnityEngine
 		// After a SetActive / reparent: Awake+OnEnable for what became active, OnDisable for what stopped.
 		internal static void ActivationChanged(GameObject go, List<GameObject> before)
 		{
+			HashSet<GameObject> active = new HashSet<GameObject>(before);
 			foreach (GameObject g in Subtree(go)) {
-				bool was = before.Contains(g), now = g.activeInHierarchy;
+				bool was = active.Contains(g), now = g.activeInHierarchy;
 				if (was == now) continue;
 				foreach (Component c in g.m_components.ToArray()) {
 					if (!(c is Behaviour) || c.m_destroyed) continue;
@@ -158,7 +159,7 @@ namespace UnityEngine
 
 		// ---- the frame -------------------------------------------------------------------------------
 
-		static List<MonoBehaviour> Behaviours()
+		internal static List<MonoBehaviour> Behaviours()
 		{
 			List<MonoBehaviour> list = new List<MonoBehaviour>();
 			foreach (GameObject go in Objects.ToArray())
@@ -240,15 +241,16 @@ namespace UnityEngine
 			if (comp is Transform) o = comp.gameObject;
 			else if (comp != null) {
 				DestroyComponent(comp);
-				comp.gameObject.m_components.Remove(comp);
+				comp.gameObject.m_components.RemoveAll(x => ReferenceEquals(x, comp));
 				return;
 			}
 			GameObject go = o as GameObject;
 			if (go == null) { o.m_destroyed = true; return; }
 			List<GameObject> tree = Subtree(go);
 			foreach (GameObject g in tree) foreach (Component c in g.m_components.ToArray()) DestroyComponent(c);
-			foreach (GameObject g in tree) { g.m_destroyed = true; Objects.Remove(g); }
-			if (go.transform.m_parent != null) go.transform.m_parent.m_children.Remove(go.transform);
+			foreach (GameObject g in tree) g.m_destroyed = true;
+			Objects.RemoveAll(g => g.m_destroyed);
+			if (go.transform.m_parent != null) go.transform.m_parent.m_children.RemoveAll(t => ReferenceEquals(t, go.transform));
 			go.transform.m_parent = null;
 		}
 
@@ -353,7 +355,13 @@ namespace UnityEngine
 
 		static object CopyValue(object v, Dictionary<object, object> map, bool stub, int depth)
 		{
-			if (v == null || v is string || v.GetType().IsValueType || v is Delegate) return v;
+			if (v == null || v is string || v.GetType().IsValueType) return v;
+			if (v is Delegate) {
+				Delegate d = (Delegate)v;
+				object target;
+				if (d.Target == null || d.GetInvocationList().Length > 1 || !map.TryGetValue(d.Target, out target)) return v;
+				return Delegate.CreateDelegate(d.GetType(), target, d.Method);
+			}
 			if (v is Object) { object m; return map.TryGetValue(v, out m) ? m : v; }
 			if (depth > 6) return v;
 			if (v is Array) {

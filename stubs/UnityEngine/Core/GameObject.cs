@@ -61,7 +61,6 @@ namespace UnityEngine
 			m_active = value;
 			Engine.ActivationChanged(this, before);
 		}
-		public bool CompareTag(string t) { return tag == t; }
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 		public Component AddComponent(Type type)
@@ -124,7 +123,7 @@ namespace UnityEngine
 				Component c = t.gameObject.Find(type);
 				if (c != null && t.gameObject.activeInHierarchy) return c;
 			}
-			return null;
+			return m_placeholder ? GetComponent(type) : null;
 		}
 		public T GetComponentInParent<T>() { return (T)(object)GetComponentInParent(typeof(T)); }
 

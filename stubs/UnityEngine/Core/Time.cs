@@ -3,15 +3,14 @@ namespace UnityEngine
 {
 	public static class Time
 	{
-		public const float FrameLength = 1f / 30f;
+		internal const float FrameLength = 1f / 30f;
 		public static float timeScale = 1f;
-		public static int frameCount { get; private set; }
+		internal static int frameCount { get; private set; }
 		public static float deltaTime { get; private set; }
 		public static float unscaledDeltaTime { get { return FrameLength; } }
 		static double s_time;
 		public static float time { get { return (float)s_time; } }
 		public static float realtimeSinceStartup { get { return frameCount * FrameLength; } }
-		public static float timeSinceLevelLoad { get { return time; } }
 
 		internal static void Advance()
 		{

@@ -32,16 +32,12 @@ namespace UnityEngine
 		byte[] m_bytes = new byte[0];
 		string m_error;
 
-		public string url { get; private set; }
-		public Dictionary<string, string> responseHeaders { get; private set; }
 
 		public WWW(string url) : this(url, null, null) { }
 		public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
 		public WWW(string url, byte[] postData) : this(url, postData, null) { }
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
-			this.url = url;
-			responseHeaders = new Dictionary<string, string>();
 			HttpRequestMessage req = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, url);
 			if (postData != null) req.Content = new ByteArrayContent(postData);
 			if (headers != null)
@@ -59,8 +55,6 @@ namespace UnityEngine
 			try {
 				using (HttpResponseMessage res = await s_client.SendAsync(req).ConfigureAwait(false)) {
 					m_bytes = await res.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
-					foreach (var h in res.Headers) responseHeaders[h.Key.ToUpperInvariant()] = string.Join(",", h.Value);
-					foreach (var h in res.Content.Headers) responseHeaders[h.Key.ToUpperInvariant()] = string.Join(",", h.Value);
 					if (!res.IsSuccessStatusCode) m_error = (int)res.StatusCode + " " + res.ReasonPhrase;
 				}
 			}
@@ -68,7 +62,6 @@ namespace UnityEngine
 		}
 
 		public bool isDone { get { return m_task.IsCompleted; } }
-		public float progress { get { return isDone ? 1f : 0f; } }
 		public string error { get { return isDone ? m_error : null; } }
 		public byte[] bytes { get { return isDone ? m_bytes : new byte[0]; } }
 		public string text { get { return isDone ? Encoding.UTF8.GetString(m_bytes) : ""; } }
