@@ -45,6 +45,7 @@ namespace UnityEngine
 			Application.Reset();
 			Resources.Reset();
 			PlayerPrefs.Reset();
+			PhotonNetwork.Reset();
 		}
 
 		// A scene the game can load by name or index (Application.LoadLevel); build makes its root objects.

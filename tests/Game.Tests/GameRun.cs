@@ -1,0 +1,47 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using UnityEngine;
+using Xunit;
+
+// One run of the game as the host starts it: a fresh engine, a fresh data folder and the server stand-in on a free port.
+public sealed class GameRun : IDisposable
+{
+	public readonly GameServer.Server Server;
+
+	public GameRun(bool debug)
+	{
+		EngineHost.Reset();
+		EngineHost.DataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+		TcpListener l = new TcpListener(IPAddress.Loopback, 0);
+		l.Start();
+		int port = ((IPEndPoint)l.LocalEndpoint).Port;
+		l.Stop();
+		Server = GameServer.Server.Start(port, null);
+		Program.Boot(debug, Server.Url);
+	}
+
+	// The debug start with mission zero marked cleared: a new player registers and lands on MyPage.
+	public static GameRun ToMyPage(string name)
+	{
+		GameRun run = new GameRun(true);
+		run.Do("frames 5", "tap m_toggleMissionZero", "click DebugGameStartScene.OnPushStart", "frames 30",
+			"click Title.GARRIREXLogoFadeEnd", "click Title.TouchScreen", "click Title.TouchScreen", "frames 30",
+			"click Title.TouchScreen", "click Title.TouchAnimeEnd", "frames 60", "click StartMenu.SwitchRegistration", "frames 30",
+			"type m_userNameInput " + name, "click StartMenu.SwitchConfirmation", "frames 60", "click StartMenu.RegistrationComp", "frames 300");
+		return run;
+	}
+
+	public void Do(params string[] lines)
+	{
+		foreach (string line in lines) Assert.True(Program.Run(line), line);
+	}
+
+	public string Screen { get { return EngineHost.Screen(); } }
+
+	public void Dispose()
+	{
+		Server.Dispose();
+	}
+}
