@@ -16,12 +16,23 @@ public static class Program
 	static readonly string[] Residents = { "CriSoundManager", "CommonMessageDialogScript", "GenericMessage", "HintMessage", "LoadingManager",
 		"GlobalBackGroundManager", "ResidentUIManager", "ScreenSwitchingDirecting", "ScreenEffectScript", "BillingManager", "RegularUpdateAccess" };
 
-	// What prefabs hold that a blank placeholder cannot guess: "path: scripts" (a scene gets a child for each script).
+	// What prefabs hold that a blank placeholder cannot guess: "path: scripts" (a scene gets a child for each script), or
+	// "path|child/path#Tag: components" for a named (and tagged) object inside it that the code finds by name or tag;
+	// "-field" after a script: a field (or array) the prefab leaves empty for the code to set (no blanks there).
 	static readonly string[] Prefabs = {
-		"Scene/OfflineActionScene: MissionManager PhotonStageManager PhotonRoomManager PauseSwitch SpecialPause ChronicleManager ControlSwitch"
-			+ " QuestGuide StartProcess ClearProcess FailedProcess TimeOverProcess DropItemManager GlobalGameTimeManager GlobalReferenceManager"
-			+ " EffectManager SPAttackInfoManager",
+		"Scene/OfflineActionScene: PhotonRoomManager PhotonStageManager MissionManager PauseSwitch SpecialPause ChronicleManager ControlSwitch"
+			+ " DropItemManager GlobalGameTimeManager GlobalReferenceManager EffectManager SPAttackInfoManager",
+		"Scene/OfflineActionScene|GameCamera#GameCamera: PlayerCamera -m_player -m_lookObjects -m_cameraDirectional", "Scene/OfflineActionScene|GameCamera/MainCamera#MainCamera: Camera",
+		"Scene/OfflineActionScene|CharacterManager: ", "Scene/OfflineActionScene|EnemyCharacter: ", "Scene/OfflineActionScene|SimpleInformations: ",
+		"Scene/OfflineActionScene|UIRoot/Camera#UICamera: Camera UICamera", "Scene/OfflineActionScene|Canvas/CanvasCamera#CanvasCamera: Camera",
+		"Scene/OfflineActionScene|UIRoot/Camera/Anchor: QuestGuide StartProcess ClearProcess FailedProcess TimeOverProcess PauseMenu"
+			+ " QuickRepairCapsule SupportAttack RareEnemyCheckBox DamageInscription",
+		"Scene/OfflineActionScene|UIRoot/Camera/Anchor/MovePad/FirstMovePad: UISprite",
+		"Scene/OfflineActionScene|UIRoot/Camera/Anchor/MovePad/SecondMovePad: UISprite",
+		"Scene/OfflineActionScene|UIRoot/Camera/Anchor/AttackPad/FirstAttackPad: UISprite",
+		"Scene/OfflineActionScene|UIRoot/Camera/Anchor/AttackPad/SecondAttackPad: UISprite",
 		"Scene/MyPageScene: FastUserInformation",
+		"Prefabs/Action/GameCameraDirectional|Pivot/Camera: Camera Animator",
 		"Prefabs/Action/PhotonPlayerSet: PhotonPlayerSet", "Prefabs/Action/PhotonEnemySet: PhotonEnemySet",
 		"Prefabs/Action/PhotonStageObject: PhotonStageObject" };
 
@@ -67,7 +78,7 @@ public static class Program
 
 	static Type GameType(string name)
 	{
-		Type t = Type.GetType(name + ", Game");
+		Type t = Type.GetType(name + ", Game") ?? Type.GetType(name + ", Stubs") ?? Type.GetType("UnityEngine." + name + ", Stubs");
 		if (t == null) Debug.LogWarning("host: the game has no " + name);
 		return t;
 	}
@@ -82,19 +93,41 @@ public static class Program
 
 	static void Dress()
 	{
+		EngineHost.BarePaths.Add("Prefabs/Action/MsmModel/");	// unit models: the code adds the unit's scripts
 		foreach (string[] p in Prefabs.Select(l => l.Split(':'))) {
-			GameObject prefab = Resources.Load<GameObject>(p[0]);
-			foreach (Type t in p[1].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(GameType).Where(t => t != null)) {
-				if (!p[0].StartsWith("Scene/")) { prefab.AddComponent(t); continue; }
+			string[] path = p[0].Split('|', '#');
+			GameObject prefab = Resources.Load<GameObject>(path[0]), node = prefab;
+			string at = path[0];
+			if (p[0].Contains("|"))
+				foreach (string name in path[1].Split('/')) {
+					Transform t = node.transform.Find(name);
+					at += "/" + name;
+					if (t == null) {
+						t = Resources.Load<GameObject>(at).transform;
+						t.name = name;
+						t.parent = node.transform;
+					}
+					node = t.gameObject;
+				}
+			if (p[0].Contains("#")) node.tag = path[2];
+			Component last = null;
+			foreach (string word in p[1].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)) {
+				if (word.StartsWith("-")) {	// a field the prefab leaves empty (the code sets it at run time)
+					FieldInfo f = last.GetType().GetField(word.Substring(1));
+					object v = f.GetValue(last);
+					foreach (object o in v is Array ? (Array)v : new[] { v })
+						Object.DestroyImmediate((o is GameObject ? ((GameObject)o).transform : ((Component)o).transform).parent.gameObject);
+					f.SetValue(last, v is Array ? Array.CreateInstance(f.FieldType.GetElementType(), 0) : null);
+					continue;
+				}
+				Type t = GameType(word);
+				if (t == null) continue;
+				if (!p[0].StartsWith("Scene/") || p[0].Contains("|")) { last = node.AddComponent(t); continue; }
 				GameObject child = Resources.Load<GameObject>(p[0] + "/" + t.Name);
 				child.transform.parent = prefab.transform;
-				child.AddComponent(t);
+				last = child.AddComponent(t);
 			}
 		}
-		// the title's four "touch" texts
-		Title title = Resources.Load<GameObject>("Scene/TitleScene").GetComponent<Title>();
-		title.m_touchTextObj = Enumerable.Range(0, 4).Select(i => new GameObject("m_touchText" + i)).ToArray();
-		foreach (GameObject go in title.m_touchTextObj) go.transform.parent = title.transform;
 	}
 
 	static void DebugStart()

@@ -304,6 +304,7 @@ namespace UnityEngine
 			go.isStatic = src.isStatic;
 			go.m_placeholder = src.m_placeholder;
 			go.m_fill = src.m_fill;
+			go.m_bare = src.m_bare;
 			Transform st = src.transform, t = go.transform;
 			if (st.GetType() != typeof(Transform)) {
 				go.m_components.Clear();
@@ -389,10 +390,14 @@ namespace UnityEngine
 
 		// ---- blank placeholders ----------------------------------------------------------------------
 
-		// Null serialized fields of Unity object types get blank stand-ins (child GameObjects named after the field).
+		// Null serialized fields of Unity object types get blank stand-ins (child GameObjects named after the field); null or
+		// empty arrays of GameObjects, components or Unity values (positions, colours) get a few; a field named after a prefab
+		// gets a blank prefab asset outside the scene.
+		const int BlankArrayLength = 4;
 		internal static void FillPlaceholder(Component c)
 		{
 			int levels = c.gameObject.m_fill;
+			if (c is Animator) ((Animator)c).runtimeAnimatorController = new RuntimeAnimatorController();	// blank art animates
 			if (levels <= 0 || IsStub(c.GetType())) return;
 			for (Type t = c.GetType(); t != null && !IsStub(t); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
@@ -400,9 +405,16 @@ namespace UnityEngine
 					object v = f.GetValue(c);
 					Type ft = f.FieldType;
 					if (v == null && ft == typeof(string)) f.SetValue(c, "");
-					else if (v == null && ft.IsArray && ft.GetArrayRank() == 1) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
+					else if (ft.IsArray && ft.GetArrayRank() == 1 && (v == null || ((Array)v).Length == 0)) {
+						Type et = ft.GetElementType();
+						bool blank = (et == typeof(GameObject) || typeof(Component).IsAssignableFrom(et) || (IsStub(et) && et.IsValueType && !et.IsEnum)) && !et.IsAbstract;
+						Array a = Array.CreateInstance(et, blank ? BlankArrayLength : 0);
+						for (int i = 0; i < a.Length && !et.IsValueType; i++) a.SetValue(Blank(et, f.Name + i, c.gameObject, levels - 1), i);
+						f.SetValue(c, a);
+					}
 					else if (v == null && ft.IsGenericType) f.SetValue(c, Activator.CreateInstance(ft));
-					else if ((v == null || (v is Object && !Object.Alive((Object)v))) && typeof(Object).IsAssignableFrom(ft)) f.SetValue(c, Blank(ft, f.Name, c.gameObject, levels - 1));
+					else if ((v == null || (v is Object && !Object.Alive((Object)v))) && typeof(Object).IsAssignableFrom(ft) && !(typeof(Component).IsAssignableFrom(ft) && !IsStub(ft) && SetByCode(f)))
+						f.SetValue(c, Blank(ft, f.Name, c.gameObject, levels - 1));
 				}
 		}
 
@@ -410,15 +422,48 @@ namespace UnityEngine
 		{
 			if (type == typeof(GameObject) || type == typeof(Object) || typeof(Component).IsAssignableFrom(type)) {
 				if (type.IsAbstract && type != typeof(Object)) return null;
-				GameObject go = new GameObject(name, owner.m_asset);
+				Component single = Singleton(type);
+				if (single != null) return single;
+				bool prefab = name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0;
+				GameObject go = new GameObject(name, owner.m_asset || prefab);
 				go.m_placeholder = true;
 				go.m_fill = levels;
-				go.transform.SetParent(owner.transform, false);
+				if (!prefab) {	// in its own holder, so that code moving or hiding the referenced object's parent leaves the owner alone
+					GameObject holder = new GameObject(name + "Root", owner.m_asset);
+					holder.transform.SetParent(owner.transform, false);
+					go.transform.SetParent(holder.transform, false);
+				}
 				if (type == typeof(GameObject) || type == typeof(Object)) return go;
 				if (type == typeof(Transform)) return go.transform;
 				return go.AddComponent(type);
 			}
 			return BlankAsset(type, name);
+		}
+
+		// A field of a game script type that the game's code stores into (outside constructors) is the code's to set: no blank.
+		static Dictionary<Module, HashSet<int>> s_stored = new Dictionary<Module, HashSet<int>>();
+		static bool SetByCode(FieldInfo f)
+		{
+			HashSet<int> tokens;
+			if (!s_stored.TryGetValue(f.Module, out tokens)) {
+				s_stored[f.Module] = tokens = new HashSet<int>();
+				Type[] types;
+				try { types = f.Module.GetTypes(); } catch (ReflectionTypeLoadException e) { types = Array.FindAll(e.Types, t => t != null); }
+				foreach (Type t in types)
+					foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
+						byte[] il = m.GetMethodBody() == null ? null : m.GetMethodBody().GetILAsByteArray();
+						for (int i = 0; il != null && i + 4 < il.Length; i++) if (il[i] == 0x7D) tokens.Add(BitConverter.ToInt32(il, i + 1));	// stfld
+					}
+			}
+			return tokens.Contains(f.MetadataToken);
+		}
+
+		// A field typed as a singleton script (a class holding a static instance of itself) refers to the live one.
+		static Component Singleton(Type type)
+		{
+			if (IsStub(type) || !Array.Exists(type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic), f => f.FieldType == type)) return null;
+			foreach (GameObject go in Objects) if (Object.Alive(go) && !go.m_asset && go.Find(type) != null) return go.Find(type);
+			return null;
 		}
 
 		internal static Object BlankAsset(Type type, string name)

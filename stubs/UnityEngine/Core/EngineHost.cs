@@ -36,10 +36,14 @@ namespace UnityEngine
 			set { s_dataPath = value; PlayerPrefs.Reset(); }
 		}
 
+		// Resources folders of bare art (models): their placeholders never guess game scripts; the code adds its own.
+		public static List<string> BarePaths = new List<string>();
+
 		// Forgets every object and all static engine state.
 		public static void Reset()
 		{
 			Engine.Reset();
+			BarePaths.Clear();
 			Time.Reset();
 			Input.Reset();
 			Application.Reset();

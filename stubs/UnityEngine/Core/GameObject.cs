@@ -14,6 +14,7 @@ namespace UnityEngine
 		internal bool m_asset;       // prefab / loaded asset: not in the scene, no life cycle
 		internal bool m_placeholder; // blank art: missing components are added on demand
 		internal int m_fill;         // placeholder levels left for blank fields
+		internal bool m_bare;        // art only: on demand it gets engine/UI components, never game scripts
 		Transform m_transform;
 
 		public string tag = "Untagged";
@@ -96,7 +97,7 @@ namespace UnityEngine
 		public Component GetComponent(Type type)
 		{
 			Component c = Find(type);
-			if (c == null && m_placeholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract) c = AddComponent(type);
+			if (c == null && m_placeholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !(m_bare && type.Assembly != typeof(GameObject).Assembly)) c = AddComponent(type);
 			return c;
 		}
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }

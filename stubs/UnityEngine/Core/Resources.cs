@@ -51,6 +51,7 @@ namespace UnityEngine
 			GameObject go = new GameObject(name, true);
 			go.m_placeholder = true;
 			go.m_fill = 3;
+			go.m_bare = EngineHost.BarePaths.Exists(path.StartsWith);
 			if (path.StartsWith("Scene/") && name.EndsWith("Scene")) {
 				Type script = EngineHost.FindType(name.Substring(0, name.Length - 5), typeof(MonoBehaviour));
 				if (script != null) go.AddComponent(script);
