@@ -17,22 +17,29 @@ public static class Program
 		"GlobalBackGroundManager", "ResidentUIManager", "ScreenSwitchingDirecting", "ScreenEffectScript", "BillingManager", "RegularUpdateAccess" };
 
 	// What prefabs hold that a blank placeholder cannot guess: "path: scripts" (a scene gets a child for each script), or
-	// "path|child/path#Tag: components" for a named (and tagged) object inside it that the code finds by name or tag;
+	// "path|child/path#Tag: components" for a named (and tagged) object inside it that the code finds by name or tag
+	// ("path|child/path/: scripts": a child of it for each script);
 	// "-field" after a script: a field (or array) the prefab leaves empty for the code to set (no blanks there).
 	static readonly string[] Prefabs = {
 		"Scene/OfflineActionScene: PhotonRoomManager PhotonStageManager MissionManager PauseSwitch SpecialPause ChronicleManager ControlSwitch"
-			+ " DropItemManager GlobalGameTimeManager GlobalReferenceManager EffectManager SPAttackInfoManager",
+			+ " DropItemManager GlobalGameTimeManager GlobalReferenceManager EffectManager SPAttackInfoManager TargetMarkerManager",
 		"Scene/OfflineActionScene|GameCamera#GameCamera: PlayerCamera -m_player -m_lookObjects -m_cameraDirectional", "Scene/OfflineActionScene|GameCamera/MainCamera#MainCamera: Camera",
 		"Scene/OfflineActionScene|CharacterManager: ", "Scene/OfflineActionScene|EnemyCharacter: ", "Scene/OfflineActionScene|SimpleInformations: ",
-		"Scene/OfflineActionScene|UIRoot/Camera#UICamera: Camera UICamera", "Scene/OfflineActionScene|Canvas/CanvasCamera#CanvasCamera: Camera",
-		"Scene/OfflineActionScene|UIRoot/Camera/Anchor: QuestGuide StartProcess ClearProcess FailedProcess TimeOverProcess PauseMenu"
-			+ " QuickRepairCapsule SupportAttack RareEnemyCheckBox DamageInscription",
+		"Scene/OfflineActionScene|UIRoot/Camera#UICamera: Camera UICamera", "Scene/OfflineActionScene|Canvas#Canvas: UI.CanvasScaler",
+		"Scene/OfflineActionScene|Canvas/CanvasCamera#CanvasCamera: Camera",
+		"Scene/OfflineActionScene|UIRoot/Camera/Anchor/: QuestGuide StartProcess ClearProcess FailedProcess TimeOverProcess PauseMenu"
+			+ " QuickRepairCapsule SupportAttack RareEnemyCheckBox DamageInscription SPButton MSChangeScript",
 		"Scene/OfflineActionScene|UIRoot/Camera/Anchor/MovePad/FirstMovePad: UISprite",
 		"Scene/OfflineActionScene|UIRoot/Camera/Anchor/MovePad/SecondMovePad: UISprite",
 		"Scene/OfflineActionScene|UIRoot/Camera/Anchor/AttackPad/FirstAttackPad: UISprite",
 		"Scene/OfflineActionScene|UIRoot/Camera/Anchor/AttackPad/SecondAttackPad: UISprite",
 		"Scene/MyPageScene: FastUserInformation",
 		"Prefabs/Action/GameCameraDirectional|Pivot/Camera: Camera Animator",
+		"Room|Map01_Floor: MeshRenderer BoxCollider",	// the random map's floor chip (the quest's map type names the prefab)
+		"Scene/OfflineActionScene|PlayersInformation: ",
+		// the units mission zero uses: a model carries its animator and aiming script (the code adds the rest)
+		"AssetBundle/MSM200302: Animator ActionAiming FastShadow", "AssetBundle/MSM200308: Animator ActionAiming FastShadow",
+		"AssetBundle/MSM900001: Animator ActionAiming FastShadow", "AssetBundle/MSM900002: Animator ActionAiming FastShadow",
 		"Prefabs/Action/PhotonPlayerSet: PhotonPlayerSet", "Prefabs/Action/PhotonEnemySet: PhotonEnemySet",
 		"Prefabs/Action/PhotonStageObject: PhotonStageObject" };
 
@@ -93,14 +100,15 @@ public static class Program
 
 	static void Dress()
 	{
-		EngineHost.BarePaths.Add("Prefabs/Action/MsmModel/");	// unit models: the code adds the unit's scripts
+		// unit models and cameras: the code adds the scripts they get (and asks for others only to see they are not there)
+		EngineHost.BarePaths.AddRange(new[] { "AssetBundle/MSM", "Scene/OfflineActionScene/GameCamera", "Prefabs/Action/GameCameraDirectional" });
 		foreach (string[] p in Prefabs.Select(l => l.Split(':'))) {
 			string[] path = p[0].Split('|', '#');
 			GameObject prefab = Resources.Load<GameObject>(path[0]), node = prefab;
 			string at = path[0];
 			if (p[0].Contains("|"))
-				foreach (string name in path[1].Split('/')) {
-					Transform t = node.transform.Find(name);
+				foreach (string name in path[1].TrimEnd('/').Split('/')) {
+					Transform t = node.transform.Cast<Transform>().FirstOrDefault(c => c.name == name);
 					at += "/" + name;
 					if (t == null) {
 						t = Resources.Load<GameObject>(at).transform;
@@ -122,9 +130,9 @@ public static class Program
 				}
 				Type t = GameType(word);
 				if (t == null) continue;
-				if (!p[0].StartsWith("Scene/") || p[0].Contains("|")) { last = node.AddComponent(t); continue; }
-				GameObject child = Resources.Load<GameObject>(p[0] + "/" + t.Name);
-				child.transform.parent = prefab.transform;
+				if (!p[0].StartsWith("Scene/") || (p[0].Contains("|") && !path[1].EndsWith("/"))) { last = node.AddComponent(t); continue; }
+				GameObject child = Resources.Load<GameObject>(at + "/" + t.Name);
+				child.transform.parent = node.transform;
 				last = child.AddComponent(t);
 			}
 		}

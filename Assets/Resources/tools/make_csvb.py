@@ -8,6 +8,7 @@ A source tables/<Name>.json gives GameParameters/<Name>.bytes:
   "fields"   "<int|float|string> <field>" in the class's field order (the reader maps fields by position)
   "defaults" values for fields a row leaves out (otherwise 0, 0.0 or "")
   "rows"     the records; keys starting with "#" are comments
+  "indexed_by" (optional) a field whose value is the record's number: rows go there, gaps are blank rows
 
 Layout, as Csvb<T> reads it (little-endian, one block):
   top header   32 bytes: "CSVB" "v100" blockMax formOffset strOffset vFormOffset vDataOffset mappingAddr
@@ -27,6 +28,10 @@ def build(name, src):
 	fields = [f.split() for f in src["fields"]]
 	defaults = src.get("defaults", {})
 	rows = src["rows"]
+	key = src.get("indexed_by")
+	if key:  # the code reads record N as the row whose key is N: place rows so, the gaps blank
+		at = {r[key]: r for r in rows}
+		rows = [at.get(i, {key: i}) for i in range(max(at) + 1)]
 	known = {n for _, n in fields}
 	pool, offsets = bytearray(), {}
 	data = bytearray()
@@ -67,7 +72,7 @@ def main():
 		blob = build(name, src)
 		with open(os.path.join(OUT, name + ".bytes"), "wb") as f:
 			f.write(blob)
-		print("%-28s %4d rows %6d bytes" % (name, len(src["rows"]), len(blob)))
+		print("%-28s %4d rows %6d bytes" % (name, struct.unpack_from("<i", blob, 52)[0], len(blob)))
 
 
 if __name__ == "__main__":

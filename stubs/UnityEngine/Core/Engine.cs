@@ -391,8 +391,8 @@ namespace UnityEngine
 		// ---- blank placeholders ----------------------------------------------------------------------
 
 		// Null serialized fields of Unity object types get blank stand-ins (child GameObjects named after the field); null or
-		// empty arrays of GameObjects, components or Unity values (positions, colours) get a few; a field named after a prefab
-		// gets a blank prefab asset outside the scene.
+		// empty arrays of GameObjects, components or Unity values (positions, colours) get a few, and null entries a blank, unless
+		// the code sets the array itself; a field named after a prefab gets a blank prefab asset outside the scene.
 		const int BlankArrayLength = 4;
 		internal static void FillPlaceholder(Component c)
 		{
@@ -405,11 +405,11 @@ namespace UnityEngine
 					object v = f.GetValue(c);
 					Type ft = f.FieldType;
 					if (v == null && ft == typeof(string)) f.SetValue(c, "");
-					else if (ft.IsArray && ft.GetArrayRank() == 1 && (v == null || ((Array)v).Length == 0)) {
+					else if (ft.IsArray && ft.GetArrayRank() == 1) {
 						Type et = ft.GetElementType();
-						bool blank = (et == typeof(GameObject) || typeof(Component).IsAssignableFrom(et) || (IsStub(et) && et.IsValueType && !et.IsEnum)) && !et.IsAbstract;
-						Array a = Array.CreateInstance(et, blank ? BlankArrayLength : 0);
-						for (int i = 0; i < a.Length && !et.IsValueType; i++) a.SetValue(Blank(et, f.Name + i, c.gameObject, levels - 1), i);
+						bool blank = (et == typeof(GameObject) || typeof(Component).IsAssignableFrom(et) || (IsStub(et) && et.IsValueType && !et.IsEnum)) && !et.IsAbstract && !SetByCode(f);
+						Array a = v == null || (((Array)v).Length == 0 && blank) ? Array.CreateInstance(et, blank ? BlankArrayLength : 0) : (Array)v;
+						for (int i = 0; i < a.Length && blank && !et.IsValueType; i++) if (!Object.Alive((Object)a.GetValue(i))) a.SetValue(Blank(et, f.Name + i, c.gameObject, levels - 1), i);
 						f.SetValue(c, a);
 					}
 					else if (v == null && ft.IsGenericType) f.SetValue(c, Activator.CreateInstance(ft));
@@ -440,7 +440,7 @@ namespace UnityEngine
 			return BlankAsset(type, name);
 		}
 
-		// A field of a game script type that the game's code stores into (outside constructors) is the code's to set: no blank.
+		// A field the game's code stores into (outside constructors) is the code's to set: no blank (game script fields, arrays).
 		static Dictionary<Module, HashSet<int>> s_stored = new Dictionary<Module, HashSet<int>>();
 		static bool SetByCode(FieldInfo f)
 		{

@@ -70,10 +70,14 @@ namespace UnityEngine
 
 		public static GameObject FindActive(string name) { return GameObject.Find(name); }
 
+		// typeName may be "Ancestor/Type": the instance under an active object of that name.
 		public static bool Click(string typeName, string method)
 		{
+			string under = typeName.Contains("/") ? typeName.Substring(0, typeName.LastIndexOf('/')) : null;
+			if (under != null) typeName = typeName.Substring(under.Length + 1);
 			foreach (GameObject go in Engine.Objects.ToArray()) {
 				if (!Object.Alive(go) || !go.activeInHierarchy) continue;
+				if (under != null && !Under(go.transform, under)) continue;
 				foreach (Component c in go.m_components.ToArray()) {
 					if (c.m_destroyed || (c.GetType().Name != typeName && c.GetType().FullName != typeName)) continue;
 					MethodInfo m = c.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public, null, Type.EmptyTypes, null);
@@ -82,6 +86,12 @@ namespace UnityEngine
 					return true;
 				}
 			}
+			return false;
+		}
+
+		static bool Under(Transform t, string name)
+		{
+			for (; t != null; t = t.m_parent) if (t.name == name) return true;
 			return false;
 		}
 

@@ -52,6 +52,14 @@ namespace UnityEngine
 			foreach (string part in path.Split('/')) {
 				Transform next = null;
 				foreach (Transform c in t.m_children) if (c.name == part && !c.m_destroyed) { next = c; break; }
+				if (next == null && t.gameObject.m_placeholder) {	// blank art has the children the code names
+					GameObject go = new GameObject(part, t.gameObject.m_asset);
+					go.m_placeholder = true;
+					go.m_fill = t.gameObject.m_fill;
+					go.m_bare = t.gameObject.m_bare;
+					go.transform.SetParent(t, false);
+					next = go.transform;
+				}
 				if (next == null) return null;
 				t = next;
 			}
