@@ -45,7 +45,9 @@ namespace GameServer
 			return o;
 		}
 
-		static string Now() { return DateTime.UtcNow.AddHours(9).ToString("yyyy-MM-dd HH:mm:ss"); }
+		// The server's clock is Japan time, written as the client parses it.
+		static DateTime Jst { get { return DateTime.UtcNow.AddHours(9); } }
+		static string Now() { return Jst.ToString("yyyyMMddHHmmss"); }
 
 		static int Cmp(string a, string b)
 		{
@@ -122,9 +124,10 @@ namespace GameServer
 			foreach (s_result_data r in M.start.things ?? new s_result_data[0]) {
 				Give(r.common_type, r.common_mst_id, r.num);
 			}
+			// A state for every mission, as the master lists them (closed ones at 0); the unreleased ones open.
 			HashSet<int> released = new HashSet<int>(M.mission.Select(m => m.release_mission_id));
-			foreach (s_mission_base_param m in M.mission.Where(m => !released.Contains(m.mission_id))) {
-				MissionState(m.mission_id).mission_status = 2;
+			foreach (s_mission_base_param m in M.mission) {
+				MissionState(m.mission_id).mission_status = (byte)(released.Contains(m.mission_id) ? 0 : 2);
 			}
 			Present(Kind.Gold, 0, 1000, "welcome");
 		}
@@ -199,7 +202,7 @@ namespace GameServer
 			}
 			string[] info = M.information ?? new string[0];
 			return With(new regular_updates_R {
-				result = 1, time = DateTime.UtcNow.AddHours(9).ToString("yyyyMMddHHmmss"), photon_connect_url = "", resource_latest_version = M.resource_version,
+				result = 1, time = Now(), photon_connect_url = "", resource_latest_version = M.resource_version,
 				resource_latest_version_url = M.resource_url ?? Base + "/res/",
 				first_login_flag = P.last_login_day == DateTime.Now.ToString("yyyy-MM-dd") ? 0 : 1, special_login_bonus_flag = 0,
 				info_num = info.Length, information = info,
@@ -313,7 +316,7 @@ namespace GameServer
 		void Present(int type, int id, int num, string text)
 		{
 			P.presents.Add(new s_present_data { common_type = type, common_mst_id = id, num = (short)num, text = text,
-				present_box_id = P.NextId(), limit_date = DateTime.Now.AddDays(30).ToString("yyyy-MM-dd HH:mm:ss") });
+				present_box_id = P.NextId(), limit_date = Jst.AddDays(30).ToString("yyyyMMddHHmmss") });
 		}
 
 		public object get_present_list()

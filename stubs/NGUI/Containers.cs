@@ -171,7 +171,7 @@ public class UICenterOnChild : MonoBehaviour
 			UIScrollView sv = NGUITools.Find<UIScrollView>(t.gameObject);
 			if (sv != null) return sv;
 		}
-		return null;
+		return gameObject.m_placeholder ? GetComponent<UIScrollView>() : null;	// blank art: the grid scrolls itself
 	}
 }
 

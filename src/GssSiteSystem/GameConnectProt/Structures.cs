@@ -465,8 +465,8 @@ namespace GssSiteSystem.GameConnectProt
 
 	public class s_team_save_data
 	{
-		public string[] user_ms_ids;
-		public string[] user_pilot_ids;
+		public string[] user_ms_ids = new string[3];		// a new team has its three slots (SortieConfirmation fills them in place)
+		public string[] user_pilot_ids = new string[3];
 		public string[] support_user_ms_ids;
 		public string[] support_user_pilot_ids;
 		public byte team_index;

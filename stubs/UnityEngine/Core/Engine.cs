@@ -282,6 +282,12 @@ namespace UnityEngine
 			GameObject root = CopyTree(src, null, map);
 			foreach (KeyValuePair<object, object> p in new List<KeyValuePair<object, object>>(map))
 				if (p.Key is Component && !(p.Key is Transform)) CopyFields((Component)p.Key, (Component)p.Value, map);
+			// A copy of blank art is a prefab of its own: its blanks' null fields get blanks two levels down.
+			foreach (GameObject g in Subtree(root))
+				if (g.m_placeholder) {
+					g.m_fill = Math.Max(g.m_fill, 2);
+					foreach (Component c in g.m_components.ToArray()) if (!(c is Transform)) FillPlaceholder(c);
+				}
 			root.name = src.name + "(Clone)";
 			if (position.HasValue) root.transform.position = position.Value;
 			if (rotation.HasValue) root.transform.rotation = rotation.Value;
@@ -402,15 +408,26 @@ namespace UnityEngine
 					if (v == null && ft == typeof(string)) f.SetValue(c, "");
 					else if (v == null && ft.IsArray && ft.GetArrayRank() == 1) f.SetValue(c, BlankArray(ft.GetElementType(), f.Name, c.gameObject, levels - 1));
 					else if (v == null && ft.IsGenericType) f.SetValue(c, Activator.CreateInstance(ft));
-					else if ((v == null || (v is Object && !Object.Alive((Object)v))) && typeof(Object).IsAssignableFrom(ft)) f.SetValue(c, Blank(ft, f.Name, c.gameObject, levels - 1));
+					else if ((v == null || (v is Object && !Object.Alive((Object)v))) && typeof(Object).IsAssignableFrom(ft)) f.SetValue(c, Owner(ft, c.gameObject) ?? Blank(ft, f.Name, c.gameObject, levels - 1));
 				}
+		}
+
+		// A field of one of the game's scripts that this object or one above it carries points at that one, as a prefab's would.
+		static object Owner(Type type, GameObject go)
+		{
+			if (!typeof(Component).IsAssignableFrom(type) || IsStub(type)) return null;
+			for (Transform t = go.transform; t != null; t = t.m_parent) {
+				Component c = t.gameObject.Find(type);
+				if (c != null) return c;
+			}
+			return null;
 		}
 
 		// A blank array of Unity objects holds a few blanks, as a prefab's list would; other arrays are empty.
 		static Array BlankArray(Type type, string name, GameObject owner, int levels)
 		{
 			bool objects = typeof(Object).IsAssignableFrom(type) && !type.IsAbstract;
-			Array a = Array.CreateInstance(type, objects ? 3 : 0);
+			Array a = Array.CreateInstance(type, objects ? 4 : 0);
 			for (int i = 0; i < a.Length; i++) a.SetValue(Blank(type, name + i, owner, levels), i);
 			return a;
 		}

@@ -96,7 +96,10 @@ namespace UnityEngine
 		public Component GetComponent(Type type)
 		{
 			Component c = Find(type);
-			if (c == null && m_placeholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract) c = AddComponent(type);
+			if (c == null && m_placeholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract) {
+				m_fill = Math.Max(m_fill, 1);	// a blank asked for is a blank with its own fields blank
+				c = AddComponent(type);
+			}
 			return c;
 		}
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
