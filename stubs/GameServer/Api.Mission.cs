@@ -79,7 +79,7 @@ namespace GameServer
 			P.playing_team = q.team_index;
 			return new mission_start_R {
 				result = 1, open_status = 1, time_data_num = 0, start_time_array = new string[0], end_time_array = new string[0],
-				limit_time = m.time_limit, ms_list = ms, pilot_list = pilots, param_list = Params(ms),
+				limit_time = m.time_limit, ms_list = ms, pilot_list = pilots.Where(x => x.pilot_mst_id != 0).ToArray(), param_list = Params(ms),
 				reward_container_num = 0, reward_container_type_array = new byte[0], supply_container_type_array = new byte[0], rare_enemy_flag = 0,
 				mission_level = m.mission_level, mission_max_level = m.mission_level,
 			};

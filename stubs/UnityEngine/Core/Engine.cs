@@ -423,11 +423,11 @@ namespace UnityEngine
 			return null;
 		}
 
-		// A blank array of Unity objects holds a few blanks, as a prefab's list would; other arrays are empty.
+		// A blank array of Unity objects holds six blanks (the most the code indexes by hand); other arrays are empty.
 		static Array BlankArray(Type type, string name, GameObject owner, int levels)
 		{
 			bool objects = typeof(Object).IsAssignableFrom(type) && !type.IsAbstract;
-			Array a = Array.CreateInstance(type, objects ? 4 : 0);
+			Array a = Array.CreateInstance(type, objects ? 6 : 0);
 			for (int i = 0; i < a.Length; i++) a.SetValue(Blank(type, name + i, owner, levels), i);
 			return a;
 		}
