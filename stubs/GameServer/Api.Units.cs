@@ -27,8 +27,9 @@ namespace GameServer
 
 		public object get_all_mission_master(get_all_mission_master_Q q)
 		{
-			return With(new get_all_mission_master_R { result = 1, mission_mst_list = M.mission.Where(m => m.mission_type == q.mission_type).ToArray(),
-				area_mst_list = M.area, story_mst_list = M.story }, "mission_multi_base_list", new object[0]);
+			return new get_all_mission_master_R { result = 1, mission_mst_list = M.mission.Where(m => m.mission_type == q.mission_type).ToArray(),
+				area_mst_list = M.area, story_mst_list = M.story,
+				mission_multi_base_list = (M.mission_multi ?? new s_mission_multi_base_param[0]).Where(x => M.Mission(x.mission_id)?.mission_type == q.mission_type).ToArray() };
 		}
 
 		public object get_all_ex_mission_master() { return new get_all_ex_mission_master_R { mst_list = M.mission.Where(m => m.mission_type > 3).ToArray() }; }

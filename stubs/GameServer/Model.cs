@@ -52,6 +52,7 @@ namespace GameServer
 		public s_area_base_param[] area;
 		public s_story_base_param[] story;
 		public s_mission_base_param[] mission;
+		public s_mission_multi_base_param[] mission_multi;
 		public s_shop_data[] shop;
 		public Gasha[] gasha;
 		public StartKit start;
