@@ -105,7 +105,7 @@ public static class Program
 			((UIToggle)typeof(DebugGameStartScene).GetField(p[0]).GetValue(d)).onChange.Add(new EventDelegate(d, p[1]));
 	}
 
-	// One script line: frames N | click Type.Method | tap Name | type Name text | gui Label | screen.
+	// One script line: frames N | click Type.Method | tap Name [N] | type Name text | gui Label | screen.
 	public static bool Run(string line)
 	{
 		line = line.Trim();
@@ -118,13 +118,24 @@ public static class Program
 		return ok;
 	}
 
+	// tap Name N: the N-th (from 1, in the order made) active object of that name, as a touch on it would.
+	static bool TapNth(string name, int n)
+	{
+		GameObject go = Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).Where(g => g.name == name).Skip(n - 1).FirstOrDefault();
+		if (go == null) return false;
+		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+		go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+		return true;
+	}
+
 	static bool Do(string[] w)
 	{
 		string rest = w.Length > 1 ? string.Join(" ", w, 1, w.Length - 1) : "";
 		switch (w[0]) {
 		case "frames": EngineHost.RunFrames(int.Parse(rest)); return true;
 		case "click": return EngineHost.Click(rest.Substring(0, rest.LastIndexOf('.')), rest.Substring(rest.LastIndexOf('.') + 1));
-		case "tap": return EngineHost.Tap(rest);
+		case "tap": return w.Length > 2 ? TapNth(w[1], int.Parse(w[2])) : EngineHost.Tap(rest);
 		case "type":
 			GameObject go = EngineHost.FindActive(w[1]);
 			UIInput input = go == null ? null : go.GetComponent<UIInput>();

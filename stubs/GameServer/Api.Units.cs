@@ -91,7 +91,7 @@ namespace GameServer
 			int hp = Stat(b.hp, b.level, b.growth, 1);
 			s_ms_save_data ms = new s_ms_save_data {
 				ms_mst_id = id, user_ms_id = P.NextId(), level = 1, level_cap = (short)b.level[0], exp = 0, hp = hp, max_hp = hp,
-				equip_cp_ids = new int[0], equip_cp_position = new byte[0], hp_update_time = Now(), max_hp_estimated_time = Now(), get_date = Now(),
+				equip_cp_ids = new int[0], equip_cp_position = new byte[0], hp_update_time = Stamp(), max_hp_estimated_time = Stamp(), get_date = Stamp(),
 			};
 			P.ms.Add(ms);
 			return ms;
@@ -103,7 +103,7 @@ namespace GameServer
 			if (b == null) {
 				throw new ApiError(E_BAD);
 			}
-			s_pilot_save_data pilot = new s_pilot_save_data { pilot_mst_id = id, user_pilot_id = P.NextId(), level = 1, level_cap = (short)b.level[0], get_date = Now() };
+			s_pilot_save_data pilot = new s_pilot_save_data { pilot_mst_id = id, user_pilot_id = P.NextId(), level = 1, level_cap = (short)b.level[0], get_date = Stamp() };
 			P.pilots.Add(pilot);
 			return pilot;
 		}
@@ -432,7 +432,7 @@ namespace GameServer
 			s_ms_save_data ms = HeldMs(q.user_ms_id);
 			s_item_save_data left = UseItem(q.item_mst_id, 1);
 			ms.hp = ms.max_hp;
-			ms.hp_update_time = Now();
+			ms.hp_update_time = Stamp();
 			return new ms_hp_potion_R { result = 1, hp = ms.hp, item_num = left == null ? 0 : left.num };
 		}
 
@@ -444,10 +444,10 @@ namespace GameServer
 			}
 			foreach (s_ms_save_data ms in list) {
 				ms.hp = ms.max_hp;
-				ms.hp_update_time = Now();
+				ms.hp_update_time = Stamp();
 			}
 			return new ms_hp_potion_multi_R { user_ms_id = list.Select(m => m.user_ms_id).ToArray(), hp = list.Select(m => m.hp).ToArray(),
-				hp_update_time = list.Select(m => m.hp_update_time).ToArray(), max_hp_estimated_time = list.Select(m => Now()).ToArray() };
+				hp_update_time = list.Select(m => m.hp_update_time).ToArray(), max_hp_estimated_time = list.Select(m => Stamp()).ToArray() };
 		}
 
 		public object use_quest_en_potion(use_quest_en_potion_Q q)

@@ -47,6 +47,9 @@ namespace GameServer
 
 		static string Now() { return DateTime.UtcNow.AddHours(9).ToString("yyyy-MM-dd HH:mm:ss"); }
 
+		// The unit and pilot times, as the game parses them (yyyyMMddHHmmss, Japan time).
+		static string Stamp() { return DateTime.UtcNow.AddHours(9).ToString("yyyyMMddHHmmss"); }
+
 		static int Cmp(string a, string b)
 		{
 			Version va, vb;
@@ -122,9 +125,10 @@ namespace GameServer
 			foreach (s_result_data r in M.start.things ?? new s_result_data[0]) {
 				Give(r.common_type, r.common_mst_id, r.num);
 			}
+			// Every mission has a state (closed: 0), as the quest lists pair the master list with the states one to one.
 			HashSet<int> released = new HashSet<int>(M.mission.Select(m => m.release_mission_id));
-			foreach (s_mission_base_param m in M.mission.Where(m => !released.Contains(m.mission_id))) {
-				MissionState(m.mission_id).mission_status = 2;
+			foreach (s_mission_base_param m in M.mission) {
+				MissionState(m.mission_id).mission_status = (byte)(released.Contains(m.mission_id) ? 0 : 2);
 			}
 			Present(Kind.Gold, 0, 1000, "welcome");
 		}

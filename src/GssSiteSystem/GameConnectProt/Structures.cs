@@ -465,8 +465,9 @@ namespace GssSiteSystem.GameConnectProt
 
 	public class s_team_save_data
 	{
-		public string[] user_ms_ids;
-		public string[] user_pilot_ids;
+		// A new team holds its three slots (callers fill them by index).
+		public string[] user_ms_ids = new string[3];
+		public string[] user_pilot_ids = new string[3];
 		public string[] support_user_ms_ids;
 		public string[] support_user_pilot_ids;
 		public byte team_index;

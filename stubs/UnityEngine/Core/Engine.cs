@@ -393,17 +393,28 @@ namespace UnityEngine
 		internal static void FillPlaceholder(Component c)
 		{
 			int levels = c.gameObject.m_fill;
-			if (levels <= 0 || IsStub(c.GetType())) return;
+			if (IsStub(c.GetType())) return;
 			for (Type t = c.GetType(); t != null && !IsStub(t); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
-					if (!Serialized(f)) continue;
+					// Past the last level only widgets (stand-in components, which hold no blanks of their own) are still given.
+					if (!Serialized(f) || (levels <= 0 && !(typeof(Component).IsAssignableFrom(f.FieldType) && IsStub(f.FieldType)))) continue;
 					object v = f.GetValue(c);
 					Type ft = f.FieldType;
 					if (v == null && ft == typeof(string)) f.SetValue(c, "");
 					else if (v == null && ft.IsArray && ft.GetArrayRank() == 1) f.SetValue(c, BlankArray(ft.GetElementType(), f.Name, c.gameObject, levels - 1));
 					else if (v == null && ft.IsGenericType) f.SetValue(c, Activator.CreateInstance(ft));
-					else if ((v == null || (v is Object && !Object.Alive((Object)v))) && typeof(Object).IsAssignableFrom(ft)) f.SetValue(c, Blank(ft, f.Name, c.gameObject, levels - 1));
+					else if ((v == null || (v is Object && !Object.Alive((Object)v))) && typeof(Object).IsAssignableFrom(ft))
+						f.SetValue(c, (object)Sibling(ft, c.transform.root, c) ?? Blank(ft, f.Name, c.gameObject, levels - 1));
 				}
+		}
+
+		// A game script the same prefab already holds: a prefab's scripts point at one another (a screen and its managers).
+		static Component Sibling(Type type, Transform t, Component self)
+		{
+			if (IsStub(type) || !typeof(MonoBehaviour).IsAssignableFrom(type)) return null;
+			foreach (Component c in t.gameObject.m_components) if (c != self && !c.m_destroyed && type.IsInstanceOfType(c)) return c;
+			foreach (Transform child in t.m_children) { Component c = Sibling(type, child, self); if (c != null) return c; }
+			return null;
 		}
 
 		// A blank array of Unity objects holds a few blanks, as a prefab's list would; other arrays are empty.
