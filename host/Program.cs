@@ -23,7 +23,16 @@ public static class Program
 			+ " EffectManager SPAttackInfoManager",
 		"Scene/MyPageScene: FastUserInformation",
 		"Prefabs/Action/PhotonPlayerSet: PhotonPlayerSet", "Prefabs/Action/PhotonEnemySet: PhotonEnemySet",
-		"Prefabs/Action/PhotonStageObject: PhotonStageObject" };
+		"Prefabs/Action/PhotonStageObject: PhotonStageObject", "Prefabs/TeamRepair: TeamRepair", "Prefabs/TeamTop: TeamTop",
+		"Prefabs/OtherMenuTop: OtherMenuTop" };
+
+	// Prefab fields a blank cannot stand for: "Owner.m_field: path" holds that prefab, "Owner.m_field: N" an array of N blanks
+	// ("Owner.*: N" every array of Owner).
+	static readonly string[] PrefabFields = { "TitleBoard.m_teamRepairDialogPrefab: Prefabs/TeamRepair",
+		"ShortCutKeys.m_teamTopPrefab: Prefabs/TeamTop", "ShortCutKeys.m_otherMenuTopPrefab: Prefabs/OtherMenuTop",
+		"TeamOrganization.m_arrowObj: 2", "TeamOrganization.m_listRoot: 2", "TeamOrganization.m_switchButtonText: 2",
+		"ArrowButton.m_button: 2", "ArrowButton.m_buttonBoxCol: 2", "ArrowButton.m_buttonCont: 2", "ArrowButton.m_dummySprite: 2",
+		"TeamListItem.*: 6" };
 
 	// The debug screen's toggles and the handlers its prefab wires to them (field:method).
 	static readonly string[] DebugToggles = { "m_toggleOnMemoryModel:OnCheckOnmemoryModel", "m_toggleOnMemoryCsvb:OnCheckDBAccess",
@@ -91,6 +100,14 @@ public static class Program
 				child.AddComponent(t);
 			}
 		}
+		EngineHost.PrefabFields.Clear();
+		foreach (string[] p in PrefabFields.Select(l => l.Split(':'))) EngineHost.PrefabFields[p[0]] = p[1].Trim();
+		// the footer menus' rows (the handlers go by these labels)
+		TeamTop team = Resources.Load<GameObject>("Prefabs/TeamTop").GetComponent<TeamTop>();
+		team.m_listMenu = new[] { "チーム編成", "強化", "開発", "リスト", "売却" };
+		OtherMenuTop other = Resources.Load<GameObject>("Prefabs/OtherMenuTop").GetComponent<OtherMenuTop>();
+		other.m_listMenu = new[] { "図鑑", "オプション", "アイテム一覧", "ユーザー情報", "フレンド", "引き継ぎ情報", "リスト", "Language" };
+		other.m_listNum = other.m_listMenu.Length;
 		// the title's four "touch" texts
 		Title title = Resources.Load<GameObject>("Scene/TitleScene").GetComponent<Title>();
 		title.m_touchTextObj = Enumerable.Range(0, 4).Select(i => new GameObject("m_touchText" + i)).ToArray();

@@ -45,7 +45,7 @@ namespace GameServer
 			return o;
 		}
 
-		static string Now() { return DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"); }
+		static string Now() { return DateTime.Now.ToString("yyyyMMddHHmmss"); }
 
 		static int Cmp(string a, string b)
 		{
@@ -115,8 +115,8 @@ namespace GameServer
 				s_team_save_data team = new s_team_save_data { team_index = (byte)t };
 				team.user_ms_ids = Enumerable.Range(0, 3).Select(i => t == 0 && i < ms.Count ? ms[i] : "0").ToArray();
 				team.user_pilot_ids = Enumerable.Range(0, 3).Select(i => t == 0 && i < pilots.Count ? pilots[i] : "0").ToArray();
-				team.support_user_ms_ids = Enumerable.Repeat("0", 6).ToArray();
-				team.support_user_pilot_ids = Enumerable.Repeat("0", 6).ToArray();
+				team.support_user_ms_ids = Enumerable.Repeat("0", 12).ToArray();
+				team.support_user_pilot_ids = Enumerable.Repeat("0", 12).ToArray();
 				P.teams[t] = team;
 			}
 			foreach (s_result_data r in M.start.things ?? new s_result_data[0]) {
@@ -313,7 +313,7 @@ namespace GameServer
 		void Present(int type, int id, int num, string text)
 		{
 			P.presents.Add(new s_present_data { common_type = type, common_mst_id = id, num = (short)num, text = text,
-				present_box_id = P.NextId(), limit_date = DateTime.Now.AddDays(30).ToString("yyyy-MM-dd HH:mm:ss") });
+				present_box_id = P.NextId(), limit_date = DateTime.Now.AddDays(30).ToString("yyyyMMddHHmmss") });
 		}
 
 		public object get_present_list()

@@ -399,10 +399,18 @@ namespace UnityEngine
 					if (!Serialized(f)) continue;
 					object v = f.GetValue(c);
 					Type ft = f.FieldType;
+					string path;
+					bool dressed = EngineHost.PrefabFields.TryGetValue(t.Name + "." + f.Name, out path) || (ft.IsArray && EngineHost.PrefabFields.TryGetValue(t.Name + ".*", out path));
 					if (v == null && ft == typeof(string)) f.SetValue(c, "");
-					else if (v == null && ft.IsArray && ft.GetArrayRank() == 1) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
+					else if (v == null && ft.IsArray && ft.GetArrayRank() == 1) {
+						Type et = ft.GetElementType();
+						Array a = Array.CreateInstance(et, dressed ? int.Parse(path) : 0);
+						for (int i = 0; i < a.Length; i++) a.SetValue(et == typeof(string) ? "" : typeof(Object).IsAssignableFrom(et) ? Blank(et, f.Name + i, c.gameObject, levels - 1) : null, i);
+						f.SetValue(c, a);
+					}
 					else if (v == null && ft.IsGenericType) f.SetValue(c, Activator.CreateInstance(ft));
-					else if ((v == null || (v is Object && !Object.Alive((Object)v))) && typeof(Object).IsAssignableFrom(ft)) f.SetValue(c, Blank(ft, f.Name, c.gameObject, levels - 1));
+					else if ((v == null || (v is Object && !Object.Alive((Object)v))) && typeof(Object).IsAssignableFrom(ft))
+						f.SetValue(c, dressed ? Resources.Load(path, ft) : Blank(ft, f.Name, c.gameObject, levels - 1));
 				}
 		}
 

@@ -15,6 +15,8 @@ namespace UnityEngine
 	public static class EngineHost
 	{
 		static string s_resourcesPath, s_dataPath;
+		// What the host knows of prefab fields ("Owner.m_field" -> value): a Resources path for an object, a length for an array.
+		public static readonly Dictionary<string, string> PrefabFields = new Dictionary<string, string>();
 
 		public static string ResourcesPath
 		{
@@ -83,12 +85,30 @@ namespace UnityEngine
 
 		public static bool Tap(string name)
 		{
-			GameObject go = FindActive(name);
+			GameObject go = FindActive(name) ?? Labelled(name);
 			if (go == null) return false;
 			go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
 			go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
 			go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 			return true;
+		}
+
+		// With no object of that name: the nearest object up from a label reading that text that takes OnClick (a list row).
+		static GameObject Labelled(string text)
+		{
+			foreach (GameObject g in Engine.Objects.ToArray()) {
+				if (!Object.Alive(g) || !g.activeInHierarchy || !g.m_components.Exists(c => c is IScreenText && ((IScreenText)c).ScreenText == text)) continue;
+				for (Transform t = g.transform; t != null; t = t.m_parent)
+					if (t.gameObject.m_components.Exists(TakesClick)) return t.gameObject;
+			}
+			return null;
+		}
+
+		static bool TakesClick(Component c)
+		{
+			for (Type t = c.GetType(); t != null && c is MonoBehaviour; t = t.BaseType)
+				if (t.GetMethod("OnClick", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null) != null) return true;
+			return false;
 		}
 
 		public static void PressGui(string label) { GUI.Press(label); }
