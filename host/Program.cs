@@ -140,7 +140,9 @@ public static class Program
 		string rest = w.Length > 1 ? string.Join(" ", w, 1, w.Length - 1) : "";
 		switch (w[0]) {
 		case "frames": EngineHost.RunFrames(int.Parse(rest)); return true;
-		case "click": return EngineHost.Click(rest.Substring(0, rest.LastIndexOf('.')), rest.Substring(rest.LastIndexOf('.') + 1));
+		case "click":
+			string[] a = rest.Split(' ');	// click Type.Method [argument...]: a handler the prefab wires with arguments
+			return EngineHost.Click(a[0].Substring(0, a[0].LastIndexOf('.')), a[0].Substring(a[0].LastIndexOf('.') + 1), a.Skip(1).ToArray());
 		case "tap": return EngineHost.Tap(rest);
 		case "type":
 			GameObject go = EngineHost.FindActive(w[1]);

@@ -22,6 +22,10 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
+			foreach (GameObject go in Objects) {	// what the last world left in statics now reads as destroyed (== null)
+				go.m_destroyed = true;
+				foreach (Component c in go.m_components) c.m_destroyed = true;
+			}
 			Objects.Clear();
 			s_destroyQueue.Clear();
 			PendingLevel = null;

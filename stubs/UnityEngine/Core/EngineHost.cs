@@ -68,15 +68,15 @@ namespace UnityEngine
 
 		public static GameObject FindActive(string name) { return GameObject.Find(name); }
 
-		public static bool Click(string typeName, string method)
+		public static bool Click(string typeName, string method, params string[] args)
 		{
 			foreach (GameObject go in Engine.Objects.ToArray()) {
 				if (!Object.Alive(go) || !go.activeInHierarchy) continue;
 				foreach (Component c in go.m_components.ToArray()) {
 					if (c.m_destroyed || (c.GetType().Name != typeName && c.GetType().FullName != typeName)) continue;
-					MethodInfo m = c.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public, null, Type.EmptyTypes, null);
+					MethodInfo m = Array.Find(c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public), x => x.Name == method && x.GetParameters().Length == args.Length);
 					if (m == null) continue;
-					m.Invoke(c, null);
+					m.Invoke(c, Array.ConvertAll(m.GetParameters(), p => Convert.ChangeType(args[p.Position], p.ParameterType)));
 					return true;
 				}
 			}
