@@ -24,7 +24,7 @@ public static class Program
 		"Scene/MyPageScene: FastUserInformation",
 		"Prefabs/Action/PhotonPlayerSet: PhotonPlayerSet", "Prefabs/Action/PhotonEnemySet: PhotonEnemySet",
 		"Prefabs/Action/PhotonStageObject: PhotonStageObject", "Prefabs/TeamRepair: TeamRepair", "Prefabs/TeamTop: TeamTop",
-		"Prefabs/OtherMenuTop: OtherMenuTop" };
+		"Prefabs/OtherMenuTop: OtherMenuTop", "Scene/OptionScene: OptionSetting", "Scene/ItemListScene: OutGameItemList" };
 
 	// Prefab fields a blank cannot stand for: "Owner.m_field: path" holds that prefab, "Owner.m_field: N" an array of N blanks
 	// ("Owner.*: N" every array of Owner).
