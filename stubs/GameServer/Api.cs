@@ -117,8 +117,8 @@ namespace GameServer
 				s_team_save_data team = new s_team_save_data { team_index = (byte)t };
 				team.user_ms_ids = Enumerable.Range(0, 3).Select(i => t == 0 && i < ms.Count ? ms[i] : "0").ToArray();
 				team.user_pilot_ids = Enumerable.Range(0, 3).Select(i => t == 0 && i < pilots.Count ? pilots[i] : "0").ToArray();
-				team.support_user_ms_ids = Enumerable.Repeat("0", 6).ToArray();
-				team.support_user_pilot_ids = Enumerable.Repeat("0", 6).ToArray();
+				team.support_user_ms_ids = Enumerable.Repeat("0", 12).ToArray();
+				team.support_user_pilot_ids = Enumerable.Repeat("0", 12).ToArray();
 				P.teams[t] = team;
 			}
 			foreach (s_result_data r in M.start.things ?? new s_result_data[0]) {

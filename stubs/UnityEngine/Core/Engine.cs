@@ -22,6 +22,10 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
+			foreach (GameObject go in Objects) {	// what the last world left in statics now reads as destroyed (== null)
+				go.m_destroyed = true;
+				foreach (Component c in go.m_components) c.m_destroyed = true;
+			}
 			Objects.Clear();
 			s_destroyQueue.Clear();
 			PendingLevel = null;
@@ -406,10 +410,12 @@ namespace UnityEngine
 					if (!Serialized(f) || (levels <= 0 && !(typeof(Component).IsAssignableFrom(f.FieldType) && IsStub(f.FieldType)))) continue;
 					object v = f.GetValue(c);
 					Type ft = f.FieldType;
+					string path;
+					bool dressed = EngineHost.PrefabFields.TryGetValue(t.Name + "." + f.Name, out path) || (ft.IsArray && EngineHost.PrefabFields.TryGetValue(t.Name + ".*", out path));
 					if (v == null && ft == typeof(string)) f.SetValue(c, "");
-					else if (v == null && ft.IsArray && ft.GetArrayRank() == 1) f.SetValue(c, BlankArray(ft.GetElementType(), f.Name, c.gameObject, levels - 1));
+					else if (v == null && ft.IsArray && ft.GetArrayRank() == 1) f.SetValue(c, BlankArray(ft.GetElementType(), f.Name, c.gameObject, levels - 1, dressed ? int.Parse(path) : 6));
 					else if (v == null && ft.IsGenericType) f.SetValue(c, Activator.CreateInstance(ft));
-					else if ((v == null || (v is Object && !Object.Alive((Object)v))) && typeof(Object).IsAssignableFrom(ft)) f.SetValue(c, Owner(ft, c.gameObject) ?? Sibling(ft, c.transform.root, c) ?? Blank(ft, f.Name, c.gameObject, levels - 1));
+					else if ((v == null || (v is Object && !Object.Alive((Object)v))) && typeof(Object).IsAssignableFrom(ft)) f.SetValue(c, dressed ? Resources.Load(path, ft) : Owner(ft, c.gameObject) ?? Sibling(ft, c.transform.root, c) ?? Blank(ft, f.Name, c.gameObject, levels - 1));
 				}
 		}
 
@@ -434,10 +440,10 @@ namespace UnityEngine
 		}
 
 		// A blank array of Unity objects holds six blanks (the most the code indexes by hand); other arrays are empty.
-		static Array BlankArray(Type type, string name, GameObject owner, int levels)
+		static Array BlankArray(Type type, string name, GameObject owner, int levels, int count)
 		{
 			bool objects = typeof(Object).IsAssignableFrom(type) && !type.IsAbstract;
-			Array a = Array.CreateInstance(type, objects ? 6 : 0);
+			Array a = Array.CreateInstance(type, objects ? count : 0);
 			for (int i = 0; i < a.Length; i++) a.SetValue(Blank(type, name + i, owner, levels), i);
 			return a;
 		}
