@@ -23,7 +23,8 @@ public static class Program
 			+ " EffectManager SPAttackInfoManager",
 		"Scene/MyPageScene: FastUserInformation",
 		"Prefabs/Action/PhotonPlayerSet: PhotonPlayerSet", "Prefabs/Action/PhotonEnemySet: PhotonEnemySet",
-		"Prefabs/Action/PhotonStageObject: PhotonStageObject" };
+		"Prefabs/Action/PhotonStageObject: PhotonStageObject",
+		"Scene/EnhanceBaseListScene/m_listPrefab: SelectListTypeB" };
 
 	// The debug screen's toggles and the handlers its prefab wires to them (field:method).
 	static readonly string[] DebugToggles = { "m_toggleOnMemoryModel:OnCheckOnmemoryModel", "m_toggleOnMemoryCsvb:OnCheckDBAccess",
@@ -83,9 +84,9 @@ public static class Program
 	static void Dress()
 	{
 		foreach (string[] p in Prefabs.Select(l => l.Split(':'))) {
-			GameObject prefab = Resources.Load<GameObject>(p[0]);
+			GameObject prefab = Asset(p[0]);
 			foreach (Type t in p[1].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(GameType).Where(t => t != null)) {
-				if (!p[0].StartsWith("Scene/")) { prefab.AddComponent(t); continue; }
+				if (!p[0].StartsWith("Scene/") || !p[0].EndsWith("Scene")) { prefab.AddComponent(t); continue; }
 				GameObject child = Resources.Load<GameObject>(p[0] + "/" + t.Name);
 				child.transform.parent = prefab.transform;
 				child.AddComponent(t);
@@ -95,6 +96,18 @@ public static class Program
 		Title title = Resources.Load<GameObject>("Scene/TitleScene").GetComponent<Title>();
 		title.m_touchTextObj = Enumerable.Range(0, 4).Select(i => new GameObject("m_touchText" + i)).ToArray();
 		foreach (GameObject go in title.m_touchTextObj) go.transform.parent = title.transform;
+	}
+
+	// A prefab by its Resources path; "path/m_field" is the prefab held in that field of the prefab's script (a prefab of its own, not a child).
+	static GameObject Asset(string path)
+	{
+		int i = path.LastIndexOf("/m_");
+		if (i < 0) return Resources.Load<GameObject>(path);
+		string name = path.Substring(i + 1);
+		GameObject field = Asset(path.Substring(0, i)).GetComponents<MonoBehaviour>().Select(c => c.GetType().GetField(name) == null ? null : c.GetType().GetField(name).GetValue(c))
+			.OfType<Object>().Select(o => o as GameObject ?? ((Component)o).gameObject).First();
+		field.transform.parent = null;
+		return field;
 	}
 
 	static void DebugStart()

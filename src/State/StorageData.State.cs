@@ -435,6 +435,8 @@ public partial class StorageData
 		m_pilotSaveDataList = ToList( data.pilot_save_array );
 		m_partSaveDataList = ToList( data.part_save_array );
 		m_itemSaveDataList = ToList( data.item_save_array );
+		m_blueprintSaveDataList = ToList( data.blueprint_save_array );
+		m_buildupPartSaveDataList = ToList( data.buildup_part_save_array );
 		RecoveryTeamBuffer();
 	}
 

@@ -45,7 +45,7 @@ namespace GameServer
 			return o;
 		}
 
-		static string Now() { return DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"); }
+		static string Now() { return DateTime.Now.ToString("yyyyMMddHHmmss"); }	// the form the client parses (ParseExact)
 
 		static int Cmp(string a, string b)
 		{
@@ -289,7 +289,15 @@ namespace GameServer
 				player_data = new[] { Info() }, team_data = P.teams, team_num = P.teams.Length,
 				ms_save_array = P.ms.ToArray(), ms_num = P.ms.Count, pilot_save_array = P.pilots.ToArray(), pilot_num = P.pilots.Count,
 				part_save_array = P.parts.ToArray(), part_num = P.parts.Count, item_save_array = P.items.ToArray(), item_num = P.items.Count,
+				blueprint_save_array = P.blueprints.ToArray(), buildup_part_save_array = BuildupParts(),
 			};
+		}
+
+		// The held parts that enhance (buildup_part_type set), as the enhance lists see them.
+		s_buildup_part_save_data[] BuildupParts()
+		{
+			return P.parts.Where(p => M.part.Any(b => b.part_mst_id == p.part_mst_id && b.buildup_part_type != 0))
+				.Select(p => new s_buildup_part_save_data { part_mst_id = p.part_mst_id, lock_flag = p.lock_flag, num = p.num, first_get_date = p.first_get_date }).ToArray();
 		}
 
 		public object load_save_data() { return new load_save_data_R { result = 1, save_data = new[] { SaveData() } }; }
@@ -298,7 +306,7 @@ namespace GameServer
 		public object load_all_pilot_list() { return new load_all_pilot_list_R { result = 1, pilot_array = P.pilots.ToArray() }; }
 		public object load_all_part_list() { return new load_all_part_list_R { result = 1, part_array = P.parts.ToArray() }; }
 		public object load_all_item_list() { return new load_all_item_list_R { result = 1, item_array = P.items.ToArray() }; }
-		public object load_all_blueprint_list() { return new load_all_blueprint_list_R { result = 1 }; }
+		public object load_all_blueprint_list() { return new load_all_blueprint_list_R { result = 1, blueprint_array = P.blueprints.ToArray() }; }
 		public object load_team() { return new load_team_R { result = 1 }; }
 		public object load_event_mission_state() { return new load_event_mission_state_R { result = 1 }; }
 

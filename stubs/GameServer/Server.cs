@@ -20,6 +20,7 @@ namespace GameServer
 		readonly Master m_master;
 		readonly Random m_random = new Random();
 		public readonly string Url;
+		public Store Store { get { return m_store; } }	// the players, for tests to look at
 
 		// Starts listening on 127.0.0.1:port; players are kept in statePath (none: in memory only).
 		public static Server Start(int port, string statePath, string masterPath = null)

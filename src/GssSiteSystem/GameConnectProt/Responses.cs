@@ -389,6 +389,7 @@ namespace GssSiteSystem.GameConnectProt
 	public class load_all_blueprint_list_R : GssProtocolBase
 	{
 		public int result;
+		public s_blueprint_save_data[] blueprint_array;
 	}
 
 	public class load_all_item_list_R : GssProtocolBase

@@ -382,6 +382,8 @@ namespace GssSiteSystem.GameConnectProt
 		public int pilot_num;
 		public int part_num;
 		public int item_num;
+		public s_blueprint_save_data[] blueprint_save_array;
+		public s_buildup_part_save_data[] buildup_part_save_array;
 
 		public void make_team_data(int n)
 		{
