@@ -393,23 +393,23 @@ namespace UnityEngine
 		internal static void FillPlaceholder(Component c)
 		{
 			int levels = c.gameObject.m_fill;
-			if (levels <= 0 || IsStub(c.GetType())) return;
+			if (IsStub(c.GetType())) return;	// past the last level: no new blanks, but strings and arrays are never null (as serialized)
 			for (Type t = c.GetType(); t != null && !IsStub(t); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
 					if (!Serialized(f)) continue;
 					object v = f.GetValue(c);
 					Type ft = f.FieldType;
 					if (v == null && ft == typeof(string)) f.SetValue(c, "");
-					else if (v == null && ft.IsArray && ft.GetArrayRank() == 1) f.SetValue(c, BlankArray(ft.GetElementType(), f.Name, c.gameObject, levels - 1));
+					else if (v == null && ft.IsArray && ft.GetArrayRank() == 1) f.SetValue(c, levels > 0 ? BlankArray(ft.GetElementType(), f.Name, c.gameObject, levels - 1) : Array.CreateInstance(ft.GetElementType(), 0));
 					else if (v == null && ft.IsGenericType) f.SetValue(c, Activator.CreateInstance(ft));
-					else if ((v == null || (v is Object && !Object.Alive((Object)v))) && typeof(Object).IsAssignableFrom(ft)) f.SetValue(c, Blank(ft, f.Name, c.gameObject, levels - 1));
+					else if (levels > 0 && (v == null || (v is Object && !Object.Alive((Object)v))) && typeof(Object).IsAssignableFrom(ft)) f.SetValue(c, Blank(ft, f.Name, c.gameObject, levels - 1));
 				}
 		}
 
 		// A blank array holds a few blanks, as a prefab's list would (Unity objects, "" strings, default values).
 		static Array BlankArray(Type type, string name, GameObject owner, int levels)
 		{
-			Array a = Array.CreateInstance(type, 3);
+			Array a = Array.CreateInstance(type, 6);	// constant indexes in the game go up to [5]
 			for (int i = 0; i < a.Length; i++)
 				if (typeof(Object).IsAssignableFrom(type)) a.SetValue(type.IsAbstract ? null : Blank(type, name + i, owner, levels), i);
 				else if (type == typeof(string)) a.SetValue("", i);
