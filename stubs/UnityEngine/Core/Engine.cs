@@ -393,6 +393,7 @@ namespace UnityEngine
 		internal static void FillPlaceholder(Component c)
 		{
 			int levels = c.gameObject.m_fill;
+			if (c is Renderer && ((Renderer)c).sharedMaterial == null) ((Renderer)c).sharedMaterial = new Material((Shader)null);	// blank art has a blank material
 			if (IsStub(c.GetType())) return;	// past the last level: no new blanks, but strings and arrays are never null (as serialized)
 			for (Type t = c.GetType(); t != null && !IsStub(t); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
