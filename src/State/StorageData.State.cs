@@ -47,14 +47,14 @@ public partial class StorageData
 	{
 	}
 
-	// 報酬・素材・所持アイテムの種類(common_type)
+	// 報酬・素材・所持アイテムの種類(common_type: ユニット10・キャラ11はGiftBox/GetEffectivenessData、資金31はMissionResultと同じ値)
 	public enum GiftType
 	{
 		None = 0,
 		none = None,
 		Parts = 4,
-		MS = 21,
-		Pilot = 22,
+		MS = 10,
+		Pilot = 11,
 		BluePrint = 23,
 		Ticket = 31,
 		HiddenItems = 32,

@@ -112,11 +112,9 @@ namespace GameServer
 		{
 			switch (type) {
 			case Kind.Ms:
-			case 21:
 				for (int i = 0; i < num; i++) NewMs(id);
 				break;
 			case Kind.Pilot:
-			case 22:
 				for (int i = 0; i < num; i++) NewPilot(id);
 				break;
 			case Kind.Part:

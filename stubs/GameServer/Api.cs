@@ -45,7 +45,7 @@ namespace GameServer
 			return o;
 		}
 
-		static string Now() { return DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"); }
+		static string Now() { return DateTime.Now.ToString("yyyyMMddHHmmss"); }
 
 		static int Cmp(string a, string b)
 		{
@@ -126,7 +126,9 @@ namespace GameServer
 			foreach (s_mission_base_param m in M.mission.Where(m => !released.Contains(m.mission_id))) {
 				MissionState(m.mission_id).mission_status = 2;
 			}
-			Present(Kind.Gold, 0, 1000, "welcome");
+			foreach (s_result_data r in M.start.presents ?? new s_result_data[0]) {
+				Present(r.common_type, r.common_mst_id, r.num, "welcome");
+			}
 		}
 
 		public object user_check()
@@ -199,7 +201,7 @@ namespace GameServer
 			}
 			string[] info = M.information ?? new string[0];
 			return With(new regular_updates_R {
-				result = 1, time = Now(), photon_connect_url = "", resource_latest_version = M.resource_version,
+				result = 1, time = DateTime.UtcNow.AddHours(9).ToString("yyyyMMddHHmmss"), photon_connect_url = "", resource_latest_version = M.resource_version,
 				resource_latest_version_url = M.resource_url ?? Base + "/res/",
 				first_login_flag = P.last_login_day == DateTime.Now.ToString("yyyy-MM-dd") ? 0 : 1, special_login_bonus_flag = 0,
 				info_num = info.Length, information = info,
@@ -313,7 +315,7 @@ namespace GameServer
 		void Present(int type, int id, int num, string text)
 		{
 			P.presents.Add(new s_present_data { common_type = type, common_mst_id = id, num = (short)num, text = text,
-				present_box_id = P.NextId(), limit_date = DateTime.Now.AddDays(30).ToString("yyyy-MM-dd HH:mm:ss") });
+				present_box_id = P.NextId(), limit_date = DateTime.Now.AddDays(30).ToString("yyyyMMddHHmmss") });
 		}
 
 		public object get_present_list()

@@ -27,7 +27,7 @@ namespace GameServer
 	{
 		public int gold, haro_coin, quest_en;
 		public int[] ms, pilots;
-		public s_result_data[] things;
+		public s_result_data[] things, presents;	// presents: waiting in the present box
 	}
 
 	public class Master

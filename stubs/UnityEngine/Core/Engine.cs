@@ -22,6 +22,10 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
+			foreach (GameObject go in Objects) {	// what statics still hold from the last world now reads as destroyed (== null)
+				go.m_destroyed = true;
+				foreach (Component c in go.m_components) c.m_destroyed = true;
+			}
 			Objects.Clear();
 			s_destroyQueue.Clear();
 			PendingLevel = null;
@@ -389,7 +393,9 @@ namespace UnityEngine
 
 		// ---- blank placeholders ----------------------------------------------------------------------
 
-		// Null serialized fields of Unity object types get blank stand-ins (child GameObjects named after the field).
+		// Null serialized fields of Unity object types get blank stand-ins (child GameObjects named after the field); null or
+		// empty arrays of them get a few; a field named after a prefab gets a blank prefab asset outside the scene.
+		const int BlankArrayLength = 4;
 		internal static void FillPlaceholder(Component c)
 		{
 			int levels = c.gameObject.m_fill;
@@ -400,7 +406,12 @@ namespace UnityEngine
 					object v = f.GetValue(c);
 					Type ft = f.FieldType;
 					if (v == null && ft == typeof(string)) f.SetValue(c, "");
-					else if (v == null && ft.IsArray && ft.GetArrayRank() == 1) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
+					else if (ft.IsArray && ft.GetArrayRank() == 1 && (v == null || ((Array)v).Length == 0)) {
+						Type et = ft.GetElementType();
+						Array a = Array.CreateInstance(et, typeof(Object).IsAssignableFrom(et) && !et.IsAbstract ? BlankArrayLength : 0);
+						for (int i = 0; i < a.Length; i++) a.SetValue(Blank(et, f.Name + i, c.gameObject, levels - 1), i);
+						f.SetValue(c, a);
+					}
 					else if (v == null && ft.IsGenericType) f.SetValue(c, Activator.CreateInstance(ft));
 					else if ((v == null || (v is Object && !Object.Alive((Object)v))) && typeof(Object).IsAssignableFrom(ft)) f.SetValue(c, Blank(ft, f.Name, c.gameObject, levels - 1));
 				}
@@ -410,10 +421,11 @@ namespace UnityEngine
 		{
 			if (type == typeof(GameObject) || type == typeof(Object) || typeof(Component).IsAssignableFrom(type)) {
 				if (type.IsAbstract && type != typeof(Object)) return null;
-				GameObject go = new GameObject(name, owner.m_asset);
+				bool prefab = name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0;
+				GameObject go = new GameObject(name, owner.m_asset || prefab);
 				go.m_placeholder = true;
 				go.m_fill = levels;
-				go.transform.SetParent(owner.transform, false);
+				if (!prefab) go.transform.SetParent(owner.transform, false);
 				if (type == typeof(GameObject) || type == typeof(Object)) return go;
 				if (type == typeof(Transform)) return go.transform;
 				return go.AddComponent(type);
