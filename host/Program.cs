@@ -14,7 +14,8 @@ public static class Program
 
 	// Managers the code reaches through Ref / FindObjectOfType that no scene makes: each a blank placeholder carrying its script.
 	static readonly string[] Residents = { "CriSoundManager", "CommonMessageDialogScript", "GenericMessage", "HintMessage", "LoadingManager",
-		"GlobalBackGroundManager", "ResidentUIManager", "ScreenSwitchingDirecting", "ScreenEffectScript", "BillingManager", "RegularUpdateAccess" };
+		"GlobalBackGroundManager", "ResidentUIManager", "ScreenSwitchingDirecting", "ScreenEffectScript", "BillingManager", "RegularUpdateAccess",
+		"UIWebViewScript" };
 
 	// What prefabs hold that a blank placeholder cannot guess: "path: scripts" (a scene gets a child for each script).
 	static readonly string[] Prefabs = {
@@ -59,10 +60,35 @@ public static class Program
 			root.AddComponent<SetDefaultServerURL>().m_defaultURL = serverUrl;
 			root.SetActive(true);
 			foreach (Type t in Residents.Select(GameType).Where(t => t != null)) Placeholder("Resident/" + t.Name, root.transform).AddComponent(t);
+			// the web view's root (its child 0) with the "NowLoading" widgets
+			new GameObject("NowLoading").transform.parent = Object.FindObjectOfType<UIWebViewScript>().transform;
 			if (debug) DebugStart();
 		});
 		Dress();
+		DressGasha();
 		EngineHost.LoadScene("Boot");
+	}
+
+	// The gacha prefabs' counted parts: one capsule in the single-draw rig and ten in the ten-draw rig (one a result item),
+	// a name plate a rarity (GashaGetPlay.Rare) and ten stars on the card, the rarity marks' sprite names.
+	static void DressGasha()
+	{
+		GashaDirecting d = Resources.Load<GameObject>("Scene/GashaDirectingScene").GetComponent<GashaDirecting>();
+		d.m_capsuleHalf = Blanks(d, "m_capsuleHalf", 1);
+		d.m_capsuleHalf10 = Blanks(d, "m_capsuleHalf10", 10);
+		d.m_gashaGetPlay.m_rarityNameObj = Blanks(d.m_gashaGetPlay, "m_rarityNameObj", Enum.GetValues(typeof(GashaGetPlay.Rare)).Length);
+		d.m_gashaGetPlay.m_starObjects = Blanks(d.m_gashaGetPlay, "m_starObjects", 10);
+		d.m_gashaGetPlay.m_rarityTexNameBottom = new[] { "1", "2", "3", "4", "5", "6" };
+	}
+
+	static GameObject[] Blanks(Component owner, string name, int n)
+	{
+		return Enumerable.Range(0, n).Select(i => {
+			GameObject go = Resources.Load<GameObject>("Blank/" + name + i);
+			go.name = name + i;
+			go.transform.parent = owner.transform;
+			return go;
+		}).ToArray();
 	}
 
 	static Type GameType(string name)

@@ -240,8 +240,8 @@ namespace GameServer
 		public object get_badges()
 		{
 			return new get_badges_R { result = 1, badge_data = new[] {
-				new s_badge_data { badge_type = 1, num = P.presents.Count },
-				new s_badge_data { badge_type = 2, num = P.offers_in.Count },
+				new s_badge_data { badge_type = 2, num = P.presents.Count },
+				new s_badge_data { badge_type = 4, num = P.offers_in.Count },
 			} };
 		}
 
@@ -475,8 +475,9 @@ namespace GameServer
 
 		// ---- gasha (drawn from the web-view page /wv/gasha/...?gasha_id=N) ----
 
-		// Draws, stores what was drawn and returns the game's "gashaResult" call (values at every second token).
-		internal string DrawGasha(int gashaId)
+		// Draws, stores what was drawn and returns the game's "gashaResult" call (values at every second token; the url: the
+		// gacha page, which the game opens again after the result).
+		internal string DrawGasha(int gashaId, string pageUrl)
 		{
 			Gasha g = M.gasha.FirstOrDefault(x => x.gasha_id == gashaId);
 			if (g == null) {
@@ -493,7 +494,7 @@ namespace GameServer
 				int kind = r.common_type == Kind.Ms ? 0 : r.common_type == Kind.Pilot ? 1 : 2;
 				call.AddRange(new[] { "kind", kind.ToString(), "mst", r.common_mst_id.ToString(), "cnt", r.num.ToString() });
 			}
-			call.AddRange(new[] { "next", "False", "add", "0", "url", Uri.EscapeDataString(Base + "/wv/gasha/index.php/") });
+			call.AddRange(new[] { "next", "False", "add", "0", "url", Uri.EscapeDataString(pageUrl) });
 			return string.Join(",", call);
 		}
 	}

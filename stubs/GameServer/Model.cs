@@ -95,7 +95,7 @@ namespace GameServer
 		public Dictionary<int, int> mini_game = new Dictionary<int, int>();
 		public Dictionary<int, long> customize_end = new Dictionary<int, long>();
 
-		public string NextId() { serial++; return user_id + "_" + serial; }
+		public string NextId() { serial++; return (user_id * 100000 + serial).ToString(); }	// the game reads these ids as numbers
 	}
 
 	// Every player, kept in the state file (when one is given) after each request.

@@ -104,26 +104,30 @@ namespace GameServer
 		}
 
 		// A web-view page or a downloaded file: a plain page naming what was asked for. The gasha
-		// page draws when asked with gasha_id; its answer carries the game's gashaResult call.
+		// page lists the draws as links (the same page with gasha_id); asked with gasha_id it draws,
+		// and its script hands the game its gashaResult call (Unity.call, as the web view passes it on).
 		string Page(string path, HttpListenerRequest req)
 		{
-			string text = "page " + path;
+			string text = "page " + path, script = "";
 			if (path.Contains("/wv/gasha/")) {
 				int userId, gashaId;
 				int.TryParse(req.QueryString["user_id"], out userId);
 				Api api = new Api(m_store, m_master, m_random, userId, Url.TrimEnd('/'));
 				if (int.TryParse(req.QueryString["gasha_id"], out gashaId) && api.P != null) {
 					try {
-						text = api.DrawGasha(gashaId);
+						script = "<script>Unity.call(\"" + api.DrawGasha(gashaId, req.Url.GetLeftPart(UriPartial.Path)) + "\");</script>";
+						text = "drawn";
 					} catch (ApiError e) {
-						text = "error " + e.Number;
+						text = "error " + e.Number + (e.Number == Api.E_COIN ? ": not enough coins" : "");
 					}
 					m_store.Save();
 				} else {
-					text += "\n" + string.Join("\n", m_master.gasha.Select(g => "gasha_id=" + g.gasha_id + " " + g.name + " " + g.price));
+					string self = req.Url.GetLeftPart(UriPartial.Path) + "?" + req.Url.Query.TrimStart('?');
+					return "<html><body>" + string.Join("\n", m_master.gasha.Select(g => "<a href=\"" + WebUtility.HtmlEncode(self + "&gasha_id=" + g.gasha_id)
+						+ "\">" + WebUtility.HtmlEncode(g.name + " " + g.price) + "</a>")) + "</body></html>";
 				}
 			}
-			return "<html><body><pre>" + WebUtility.HtmlEncode(text) + "</pre></body></html>";
+			return "<html><body><pre>" + WebUtility.HtmlEncode(text) + "</pre>" + script + "</body></html>";
 		}
 
 		static void Write(HttpListenerContext ctx, int status, string type, string text)

@@ -1,5 +1,7 @@
-// Stand-in for the WebViewObject web-view plugin: keeps its callbacks and settings and records the URL it is given; nothing is loaded or shown.
+// Stand-in for the WebViewObject web-view plugin: keeps its callbacks and settings and records the URL it is given; nothing is shown. A page is fetched as a browser would and each Unity.call("...") in it is handed to the app's callback, as the page's script would.
 using System;
+using System.Net.Http;
+using System.Text.RegularExpressions;
 using UnityEngine;
 
 public class WebViewObject : MonoBehaviour
@@ -10,14 +12,37 @@ public class WebViewObject : MonoBehaviour
 	public WebViewCB m_cb, m_loadStartCB, m_loadFinishCB, m_loadErrorCB;
 	public MoveSceneCB m_moveSceneCB;
 	public string url { get; private set; }
+	public string page { get; private set; }	// the last page loaded (its text)
 	public bool Visibility { get; private set; }
 	Action<string> m_callFromJS;
 	string[] m_deviceInfo;
 	int m_left, m_top, m_right, m_bottom;
-	bool m_bounces = true, m_hardwareAcceleration = true;
+	bool m_bounces = true, m_hardwareAcceleration = true, m_loaded;
 
 	public void Init(Action<string> cb, string[] deviceInfo) { m_callFromJS = cb; m_deviceInfo = deviceInfo; }
-	public void LoadURL(string url) { this.url = url; }
+	public void LoadURL(string url)
+	{
+		this.url = url;
+		try {
+			using (HttpClient c = new HttpClient()) page = c.GetStringAsync(url).Result;
+		} catch (Exception) {
+			page = null;
+		}
+		m_loaded = true;
+	}
+	// The load ends in the next frame: the page's calls go to the app, then the finish (or error) callback.
+	void Update()
+	{
+		if (!m_loaded) return;
+		m_loaded = false;
+		if (page == null) {
+			if (m_loadErrorCB != null) m_loadErrorCB();
+			return;
+		}
+		foreach (Match m in Regex.Matches(page, "Unity\\.call\\(\"([^\"]*)\"\\)"))
+			if (m_callFromJS != null) m_callFromJS(m.Groups[1].Value);
+		if (m_loadFinishCB != null) m_loadFinishCB();
+	}
 	public void SetVisibility(bool v) { Visibility = v; }
 	public void SetMargins(int left, int top, int right, int bottom) { m_left = left; m_top = top; m_right = right; m_bottom = bottom; }
 	public void SetHardwareAccelerationEnabled(bool enabled) { m_hardwareAcceleration = enabled; }

@@ -1,7 +1,11 @@
+using System;
 using System.Linq;
+using System.Reflection;
+using System.Text.RegularExpressions;
 using System.Net.Http;
 using GssSiteSystem.GameConnectProt;
 using Newtonsoft.Json;
+using UnityEngine;
 using Xunit;
 
 // The gacha (web page + draw scenes), the gift box and the shop, from MyPage.
@@ -21,6 +25,66 @@ public class GachaGiftShopTests
 		using (HttpClient c = new HttpClient()) {
 			string json = c.PostAsync(run.Server.Url + "get_present_list?user_id=" + StorageData.MyUserId, new StringContent("{}")).Result.Content.ReadAsStringAsync().Result;
 			return JsonConvert.DeserializeObject<get_present_list_R>(json).num;
+		}
+	}
+
+	// A touch on MyPage's 3D menu icon with that label (its raycast hands the label to Select3DButton).
+	static void TouchIcon(string label)
+	{
+		typeof(MyPage).GetMethod("Select3DButton", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(MyPage.Ref, new object[] { label });
+	}
+
+	// A tap on the link to that draw in the gacha page the web view shows.
+	static void TapDraw(int gashaId)
+	{
+		WebViewObject web = UnityEngine.Object.FindObjectOfType<WebViewObject>();
+		string href = Regex.Matches(web.page, "href=\"([^\"]*)\"").Select(m => System.Net.WebUtility.HtmlDecode(m.Groups[1].Value)).First(h => h.EndsWith("gasha_id=" + gashaId));
+		web.LoadURL(href);
+	}
+
+	static int Units(s_player_save_data d) { return d.ms_num + d.pilot_num; }
+
+	[Fact]
+	public void ADrawChargesCoinsAndAddsTheDrawnUnit()
+	{
+		using (GameRun run = GameRun.ToMyPage("Amuro")) {
+			s_player_save_data before = Saved(run);
+			TouchIcon("ガシャ");
+			run.Do("frames 5");
+			TapDraw(1);	// the 50-coin single draw
+			run.Do("frames 60");
+			Assert.Equal(SceneNo.GashaDirecting, SceneManager.currentSceneNo);
+			StorageData.GashaResultItem drawn = StorageData.m_gashaResult.m_items.Single();
+			s_player_save_data after = Saved(run);
+			Assert.Equal(before.player_data[0].haro_coin - 50, after.player_data[0].haro_coin);
+			Assert.Equal(Units(before) + 1, Units(after));
+			string name = drawn.m_type == StorageData.ItemType.Msm ? StorageData.m_msBaseParamDict[drawn.m_id].name : StorageData.m_pilotBaseParamDict[drawn.m_id].name;
+			run.Do("click GashaDirecting.OnSkipButton", "frames 120");
+			Assert.Contains("m_nameLabel: " + name, run.Screen);
+			run.Do("click GashaGetPlay.OkButton", "frames 120");
+			Assert.Equal(SceneNo.GashaResultInfo, SceneManager.currentSceneNo);
+			Assert.Contains(name, run.Screen);
+			Assert.True(drawn.m_type == StorageData.ItemType.Msm
+				? StorageData.m_msSaveDataList.Count(m => m.ms_mst_id == drawn.m_id) == after.ms_save_array.Count(m => m.ms_mst_id == drawn.m_id)
+				: StorageData.m_pilotSaveDataList.Count(p => p.pilot_mst_id == drawn.m_id) == after.pilot_save_array.Count(p => p.pilot_mst_id == drawn.m_id));
+		}
+	}
+
+	[Fact]
+	public void ADrawIsRefusedWithoutEnoughCoins()
+	{
+		using (GameRun run = GameRun.ToMyPage("Amuro")) {
+			s_player_save_data before = Saved(run);
+			Assert.True(before.player_data[0].haro_coin < 450);
+			TouchIcon("ガシャ");
+			run.Do("frames 5");
+			TapDraw(2);	// the 450-coin ten draw
+			run.Do("frames 60");
+			Assert.Contains("not enough coins", UnityEngine.Object.FindObjectOfType<WebViewObject>().page);
+			Assert.Equal(SceneNo.MyPage, SceneManager.currentSceneNo);
+			s_player_save_data after = Saved(run);
+			Assert.Equal(before.player_data[0].haro_coin, after.player_data[0].haro_coin);
+			Assert.Equal(Units(before), Units(after));
 		}
 	}
 

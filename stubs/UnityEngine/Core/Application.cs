@@ -9,7 +9,7 @@ namespace UnityEngine
 	{
 		internal static List<KeyValuePair<string, Action>> s_scenes = new List<KeyValuePair<string, Action>>();
 		public static string loadedLevelName { get; internal set; } = "";
-		public static RuntimePlatform platform { get { return RuntimePlatform.WindowsPlayer; } }
+		public static RuntimePlatform platform { get { return RuntimePlatform.OSXPlayer; } }
 		public static int targetFrameRate = -1;
 		public static string persistentDataPath { get { return EngineHost.DataPath; } }
 		public static string temporaryCachePath { get { string p = Path.Combine(EngineHost.DataPath, "Cache"); Directory.CreateDirectory(p); return p; } }
