@@ -89,6 +89,27 @@ public class GachaGiftShopTests
 	}
 
 	[Fact]
+	public void ACoinPurchaseDoesNotComplete()
+	{
+		using (GameRun run = GameRun.ToMyPage("Amuro")) {
+			int coins = Saved(run).player_data[0].haro_coin;
+			TouchIcon("ハロコイン購入");
+			run.Do("frames 60", "tap m_buttonPrefab(Clone)", "frames 10");	// no birth date yet: the age check first
+			Assert.Equal(SceneNo.AgeVerification, SceneManager.currentSceneNo);
+			run.Do("type m_year 1990", "type m_month 4", "type m_day 1", "click AgeVerification.OnOkButton", "frames 30",
+				"click AgeVerification.OnOkButton", "frames 60");
+			Assert.Equal(SceneNo.BuyHaroCoin, SceneManager.currentSceneNo);
+			Assert.Contains("m_itemName: 100 coins", run.Screen);
+			run.Do("tap m_listItem(Clone)", "frames 10");
+			Assert.Contains("ハロコインを購入します", run.Screen);
+			run.Do("tap m_buttonPrefab(Clone)", "frames 60");	// OK: the store answers unpaid
+			Assert.Equal(SceneNo.BuyHaroCoin, SceneManager.currentSceneNo);
+			Assert.Equal(coins, Saved(run).player_data[0].haro_coin);
+			Assert.Equal(coins, StorageData.m_userData.player_data[0].haro_coin);
+		}
+	}
+
+	[Fact]
 	public void TakingAPresentAddsItAndEmptiesThatBoxEntry()
 	{
 		using (GameRun run = GameRun.ToMyPage("Amuro")) {
