@@ -14,16 +14,16 @@ public static class Program
 
 	// Managers the code reaches through Ref / FindObjectOfType that no scene makes: each a blank placeholder carrying its script.
 	static readonly string[] Residents = { "CriSoundManager", "CommonMessageDialogScript", "GenericMessage", "HintMessage", "LoadingManager",
-		"GlobalBackGroundManager", "ResidentUIManager", "ScreenSwitchingDirecting", "ScreenEffectScript", "BillingManager", "RegularUpdateAccess" };
+		"GlobalBackGroundManager", "ResidentUIManager", "ScreenSwitchingDirecting", "ScreenEffectScript", "BillingManager", "RegularUpdateAccess",
+		"UIWebViewScript" };
 
 	// What prefabs hold that a blank placeholder cannot guess: "path: scripts" (a scene gets a child for each script), or
 	// "path|child/path#Tag: components" for a named (and tagged) object inside it that the code finds by name or tag
-	// ("path|child/path/: scripts": a child of it for each script);
-	// "-field" after a script: a field (or array) the prefab leaves empty for the code to set (no blanks there).
+	// ("path|child/path/: scripts": a child of it for each script).
 	static readonly string[] Prefabs = {
 		"Scene/OfflineActionScene: PhotonRoomManager PhotonStageManager MissionManager PauseSwitch SpecialPause ChronicleManager ControlSwitch"
 			+ " DropItemManager GlobalGameTimeManager GlobalReferenceManager EffectManager SPAttackInfoManager TargetMarkerManager",
-		"Scene/OfflineActionScene|GameCamera#GameCamera: PlayerCamera -m_player -m_lookObjects -m_cameraDirectional", "Scene/OfflineActionScene|GameCamera/MainCamera#MainCamera: Camera",
+		"Scene/OfflineActionScene|GameCamera#GameCamera: PlayerCamera", "Scene/OfflineActionScene|GameCamera/MainCamera#MainCamera: Camera",
 		"Scene/OfflineActionScene|CharacterManager: ", "Scene/OfflineActionScene|EnemyCharacter: ", "Scene/OfflineActionScene|SimpleInformations: ",
 		"Scene/OfflineActionScene|UIRoot/Camera#UICamera: Camera UICamera", "Scene/OfflineActionScene|Canvas#Canvas: UI.CanvasScaler",
 		"Scene/OfflineActionScene|Canvas/CanvasCamera#CanvasCamera: Camera",
@@ -41,7 +41,17 @@ public static class Program
 		"AssetBundle/MSM200302: Animator ActionAiming FastShadow", "AssetBundle/MSM200308: Animator ActionAiming FastShadow",
 		"AssetBundle/MSM900001: Animator ActionAiming FastShadow", "AssetBundle/MSM900002: Animator ActionAiming FastShadow",
 		"Prefabs/Action/PhotonPlayerSet: PhotonPlayerSet", "Prefabs/Action/PhotonEnemySet: PhotonEnemySet",
-		"Prefabs/Action/PhotonStageObject: PhotonStageObject" };
+		"Prefabs/Action/PhotonStageObject: PhotonStageObject", "Prefabs/TeamRepair: TeamRepair", "Prefabs/TeamTop: TeamTop",
+		"Prefabs/OtherMenuTop: OtherMenuTop", "Scene/OptionScene: OptionSetting", "Scene/ItemListScene: OutGameItemList",
+		"Scene/EnhanceBaseListScene/m_listPrefab: SelectListTypeB" };
+
+	// Prefab fields a blank cannot stand for: "Owner.m_field: path" holds that prefab, "Owner.m_field: N" an array of N blanks
+	// ("Owner.*: N" every array of Owner), "Owner.m_field: -" left empty for the code to set.
+	static readonly string[] PrefabFields = { "PlayerCamera.m_player: -", "PlayerCamera.m_lookObjects: -", "PlayerCamera.m_cameraDirectional: -", "TitleBoard.m_teamRepairDialogPrefab: Prefabs/TeamRepair",
+		"ShortCutKeys.m_teamTopPrefab: Prefabs/TeamTop", "ShortCutKeys.m_otherMenuTopPrefab: Prefabs/OtherMenuTop",
+		"TeamOrganization.m_arrowObj: 2", "TeamOrganization.m_listRoot: 2", "TeamOrganization.m_switchButtonText: 2",
+		"ArrowButton.m_button: 2", "ArrowButton.m_buttonBoxCol: 2", "ArrowButton.m_buttonCont: 2", "ArrowButton.m_dummySprite: 2",
+		"TeamListItem.*: 6" };
 
 	// The debug screen's toggles and the handlers its prefab wires to them (field:method).
 	static readonly string[] DebugToggles = { "m_toggleOnMemoryModel:OnCheckOnmemoryModel", "m_toggleOnMemoryCsvb:OnCheckDBAccess",
@@ -77,10 +87,35 @@ public static class Program
 			root.AddComponent<SetDefaultServerURL>().m_defaultURL = serverUrl;
 			root.SetActive(true);
 			foreach (Type t in Residents.Select(GameType).Where(t => t != null)) Placeholder("Resident/" + t.Name, root.transform).AddComponent(t);
+			// the web view's root (its child 0) with the "NowLoading" widgets
+			new GameObject("NowLoading").transform.parent = Object.FindObjectOfType<UIWebViewScript>().transform;
 			if (debug) DebugStart();
 		});
 		Dress();
+		DressGasha();
 		EngineHost.LoadScene("Boot");
+	}
+
+	// The gacha prefabs' counted parts: one capsule in the single-draw rig and ten in the ten-draw rig (one a result item),
+	// a name plate a rarity (GashaGetPlay.Rare) and ten stars on the card, the rarity marks' sprite names.
+	static void DressGasha()
+	{
+		GashaDirecting d = Resources.Load<GameObject>("Scene/GashaDirectingScene").GetComponent<GashaDirecting>();
+		d.m_capsuleHalf = Blanks(d, "m_capsuleHalf", 1);
+		d.m_capsuleHalf10 = Blanks(d, "m_capsuleHalf10", 10);
+		d.m_gashaGetPlay.m_rarityNameObj = Blanks(d.m_gashaGetPlay, "m_rarityNameObj", Enum.GetValues(typeof(GashaGetPlay.Rare)).Length);
+		d.m_gashaGetPlay.m_starObjects = Blanks(d.m_gashaGetPlay, "m_starObjects", 10);
+		d.m_gashaGetPlay.m_rarityTexNameBottom = new[] { "1", "2", "3", "4", "5", "6" };
+	}
+
+	static GameObject[] Blanks(Component owner, string name, int n)
+	{
+		return Enumerable.Range(0, n).Select(i => {
+			GameObject go = Resources.Load<GameObject>("Blank/" + name + i);
+			go.name = name + i;
+			go.transform.parent = owner.transform;
+			return go;
+		}).ToArray();
 	}
 
 	static Type GameType(string name)
@@ -102,9 +137,11 @@ public static class Program
 	{
 		// unit models and cameras: the code adds the scripts they get (and asks for others only to see they are not there)
 		EngineHost.BarePaths.AddRange(new[] { "AssetBundle/MSM", "Scene/OfflineActionScene/GameCamera", "Prefabs/Action/GameCameraDirectional" });
+		EngineHost.PrefabFields.Clear();
+		foreach (string[] p in PrefabFields.Select(l => l.Split(':')).Where(p => p[1].Trim() == "-")) EngineHost.PrefabFields[p[0]] = "-";
 		foreach (string[] p in Prefabs.Select(l => l.Split(':'))) {
 			string[] path = p[0].Split('|', '#');
-			GameObject prefab = Resources.Load<GameObject>(path[0]), node = prefab;
+			GameObject prefab = Asset(path[0]), node = prefab;
 			string at = path[0];
 			if (p[0].Contains("|"))
 				foreach (string name in path[1].TrimEnd('/').Split('/')) {
@@ -118,24 +155,32 @@ public static class Program
 					node = t.gameObject;
 				}
 			if (p[0].Contains("#")) node.tag = path[2];
-			Component last = null;
-			foreach (string word in p[1].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)) {
-				if (word.StartsWith("-")) {	// a field the prefab leaves empty (the code sets it at run time)
-					FieldInfo f = last.GetType().GetField(word.Substring(1));
-					object v = f.GetValue(last);
-					foreach (object o in v is Array ? (Array)v : new[] { v })
-						Object.DestroyImmediate((o is GameObject ? ((GameObject)o).transform : ((Component)o).transform).parent.gameObject);
-					f.SetValue(last, v is Array ? Array.CreateInstance(f.FieldType.GetElementType(), 0) : null);
-					continue;
-				}
-				Type t = GameType(word);
-				if (t == null) continue;
-				if (!p[0].StartsWith("Scene/") || (p[0].Contains("|") && !path[1].EndsWith("/"))) { last = node.AddComponent(t); continue; }
+			foreach (Type t in p[1].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(GameType).Where(t => t != null)) {
+				if (!path[0].StartsWith("Scene/") || !path[0].EndsWith("Scene") || (p[0].Contains("|") && !path[1].EndsWith("/"))) { node.AddComponent(t); continue; }
 				GameObject child = Resources.Load<GameObject>(at + "/" + t.Name);
 				child.transform.parent = node.transform;
-				last = child.AddComponent(t);
+				child.AddComponent(t);
 			}
 		}
+		foreach (string[] p in PrefabFields.Select(l => l.Split(':'))) EngineHost.PrefabFields[p[0]] = p[1].Trim();
+		// the footer menus' rows (the handlers go by these labels)
+		TeamTop team = Resources.Load<GameObject>("Prefabs/TeamTop").GetComponent<TeamTop>();
+		team.m_listMenu = new[] { "チーム編成", "強化", "開発", "リスト", "売却" };
+		OtherMenuTop other = Resources.Load<GameObject>("Prefabs/OtherMenuTop").GetComponent<OtherMenuTop>();
+		other.m_listMenu = new[] { "図鑑", "オプション", "アイテム一覧", "ユーザー情報", "フレンド", "引き継ぎ情報", "リスト", "Language" };
+		other.m_listNum = other.m_listMenu.Length;
+	}
+
+	// A prefab by its Resources path; "path/m_field" is the prefab held in that field of the prefab's script (a prefab of its own, not a child).
+	static GameObject Asset(string path)
+	{
+		int i = path.LastIndexOf("/m_");
+		if (i < 0) return Resources.Load<GameObject>(path);
+		string name = path.Substring(i + 1);
+		GameObject field = Asset(path.Substring(0, i)).GetComponents<MonoBehaviour>().Select(c => c.GetType().GetField(name) == null ? null : c.GetType().GetField(name).GetValue(c))
+			.OfType<Object>().Select(o => o as GameObject ?? ((Component)o).gameObject).First();
+		field.transform.parent = null;
+		return field;
 	}
 
 	static void DebugStart()
@@ -146,7 +191,7 @@ public static class Program
 			((UIToggle)typeof(DebugGameStartScene).GetField(p[0]).GetValue(d)).onChange.Add(new EventDelegate(d, p[1]));
 	}
 
-	// One script line: frames N | click Type.Method | tap Name | type Name text | gui Label | screen.
+	// One script line: frames N | click Type.Method | tap Name [N] | type Name text | gui Label | screen.
 	public static bool Run(string line)
 	{
 		line = line.Trim();
@@ -159,13 +204,26 @@ public static class Program
 		return ok;
 	}
 
+	// tap Name N: the N-th (from 1, in the order made) active object of that name, as a touch on it would.
+	static bool TapNth(string name, int n)
+	{
+		GameObject go = Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).Where(g => g.name == name).Skip(n - 1).FirstOrDefault();
+		if (go == null) return false;
+		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+		go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+		return true;
+	}
+
 	static bool Do(string[] w)
 	{
 		string rest = w.Length > 1 ? string.Join(" ", w, 1, w.Length - 1) : "";
 		switch (w[0]) {
 		case "frames": EngineHost.RunFrames(int.Parse(rest)); return true;
-		case "click": return EngineHost.Click(rest.Substring(0, rest.LastIndexOf('.')), rest.Substring(rest.LastIndexOf('.') + 1));
-		case "tap": return EngineHost.Tap(rest);
+		case "click":
+			string[] a = rest.Split(' ');	// click Type.Method [argument...]: a handler the prefab wires with arguments
+			return EngineHost.Click(a[0].Substring(0, a[0].LastIndexOf('.')), a[0].Substring(a[0].LastIndexOf('.') + 1), a.Skip(1).ToArray());
+		case "tap": return w.Length > 2 ? TapNth(w[1], int.Parse(w[2])) : EngineHost.Tap(rest);
 		case "type":
 			GameObject go = EngineHost.FindActive(w[1]);
 			UIInput input = go == null ? null : go.GetComponent<UIInput>();
