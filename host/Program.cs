@@ -14,11 +14,12 @@ public static class Program
 
 	// Managers the code reaches through Ref / FindObjectOfType that no scene makes: each a blank placeholder carrying its script.
 	static readonly string[] Residents = { "CriSoundManager", "CommonMessageDialogScript", "GenericMessage", "HintMessage", "LoadingManager",
-		"GlobalBackGroundManager", "ResidentUIManager", "ScreenSwitchingDirecting", "ScreenEffectScript", "BillingManager", "RegularUpdateAccess" };
+		"GlobalBackGroundManager", "ResidentUIManager", "ScreenSwitchingDirecting", "ScreenEffectScript", "BillingManager", "RegularUpdateAccess",
+		"PhotonRoomManager" };
 
 	// What prefabs hold that a blank placeholder cannot guess: "path: scripts" (a scene gets a child for each script).
 	static readonly string[] Prefabs = {
-		"Scene/OfflineActionScene: MissionManager PhotonStageManager PhotonRoomManager PauseSwitch SpecialPause ChronicleManager ControlSwitch"
+		"Scene/OfflineActionScene: MissionManager PhotonStageManager PauseSwitch SpecialPause ChronicleManager ControlSwitch"
 			+ " QuestGuide StartProcess ClearProcess FailedProcess TimeOverProcess DropItemManager GlobalGameTimeManager GlobalReferenceManager"
 			+ " EffectManager SPAttackInfoManager",
 		"Scene/MyPageScene: FastUserInformation",
@@ -91,6 +92,9 @@ public static class Program
 				child.AddComponent(t);
 			}
 		}
+		// the multiplay menu sits beside the multiplay manager on the sortie screen (not inside it: the menu hides the manager)
+		SortieConfirmation sortie = Resources.Load<GameObject>("Scene/SortieConfirmationScene").GetComponent<SortieConfirmation>();
+		sortie.multiSelect.transform.parent.SetParent(sortie.transform, false);
 		// the title's four "touch" texts
 		Title title = Resources.Load<GameObject>("Scene/TitleScene").GetComponent<Title>();
 		title.m_touchTextObj = Enumerable.Range(0, 4).Select(i => new GameObject("m_touchText" + i)).ToArray();
