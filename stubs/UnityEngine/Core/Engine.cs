@@ -399,10 +399,11 @@ namespace UnityEngine
 		internal static void FillPlaceholder(Component c)
 		{
 			int levels = c.gameObject.m_fill;
-			if (levels <= 0 || IsStub(c.GetType())) return;
+			if (IsStub(c.GetType())) return;
 			for (Type t = c.GetType(); t != null && !IsStub(t); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
-					if (!Serialized(f)) continue;
+					// Past the last level only widgets (stand-in components, which hold no blanks of their own) are still given.
+					if (!Serialized(f) || (levels <= 0 && !(typeof(Component).IsAssignableFrom(f.FieldType) && IsStub(f.FieldType)))) continue;
 					object v = f.GetValue(c);
 					Type ft = f.FieldType;
 					if (v == null && ft == typeof(string)) f.SetValue(c, "");
