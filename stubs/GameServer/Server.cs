@@ -79,6 +79,21 @@ namespace GameServer
 			string body = new StreamReader(ctx.Request.InputStream, Encoding.UTF8).ReadToEnd();
 			int userId;
 			int.TryParse(ctx.Request.QueryString["user_id"], out userId);
+			Write(ctx, 200, "application/json", Handle(handler, userId, body));
+		}
+
+		// The in-process API: one protocol asked as user userId (0: none), answered as over HTTP.
+		public string Call(string protocol, int userId, string body)
+		{
+			MethodInfo handler = typeof(Api).GetMethod(protocol, BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly);
+			lock (m_gate) {
+				return Handle(handler, userId, body);
+			}
+		}
+
+		string Handle(MethodInfo handler, int userId, string body)
+		{
+			string name = handler.Name;
 			Api api = new Api(m_store, m_master, m_random, userId, Url.TrimEnd('/'));
 			object[] args = new object[0];
 			ParameterInfo[] ps = handler.GetParameters();
@@ -100,7 +115,7 @@ namespace GameServer
 				? "{\"_error_num\":" + err.Number + "}"
 				: JsonConvert.SerializeObject(answer, new JsonSerializerSettings { NullValueHandling = NullValueHandling.Ignore });
 			m_store.Save();
-			Write(ctx, 200, "application/json", json);
+			return json;
 		}
 
 		// A web-view page or a downloaded file: a plain page naming what was asked for. The gasha

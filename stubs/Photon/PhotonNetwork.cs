@@ -166,7 +166,9 @@ public static class PhotonNetwork
 	{
 		if (!OnMaster()) return false;
 		RoomOptions options = roomOptions ?? new RoomOptions();
-		Room made = new Room(string.IsNullOrEmpty(roomName) ? Guid.NewGuid().ToString() : roomName, options, (typedLobby ?? lobby).name);
+		// A lobby without a name is the one this client is in (the server's rule when no lobby is sent).
+		Room made = new Room(string.IsNullOrEmpty(roomName) ? Guid.NewGuid().ToString() : roomName, options,
+			typedLobby == null || string.IsNullOrEmpty(typedLobby.name) ? lobby.name : typedLobby.name);
 		if (s_offline) { Enter(made, true); return true; }
 		s_state = PeerState.Joining;
 		Later(() => {

@@ -1,15 +1,12 @@
 using System;
 using System.Linq;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
-// The multiplayer battle (the Photon stand-in's in-process lobby, mission_multiplay on the server) and friends.
+// The multiplayer battle (rooms in the Photon stand-in's in-process lobby, mission_multiplay on the server) and friends.
 public class MultiFriendTests
 {
-	readonly ITestOutputHelper o;
-	public MultiFriendTests(ITestOutputHelper o) { this.o = o; }
-
 	// MyPage -> quests -> the first area -> the multiplay mission (the list's second) -> its sortie confirmation -> multiplay: in the lobby.
 	static GameRun ToMultiLobby(string name)
 	{
@@ -19,15 +16,33 @@ public class MultiFriendTests
 		return run;
 	}
 
+	static JObject Ask(GameRun run, string protocol, int userId, object q = null)
+	{
+		return JObject.Parse(run.Server.Call(protocol, userId, q == null ? "" : Newtonsoft.Json.JsonConvert.SerializeObject(q)));
+	}
+
 	[Fact]
 	public void ARoomMadeIsListedAndJoinedAndTheMultiBattleStarts()
 	{
 		using (GameRun run = ToMultiLobby("Amuro")) {
 			Assert.Equal(PeerState.JoinedLobby, PhotonNetwork.connectionStateDetailed);
-			run.Do("click MultiQuestSelect.callRoomCreate", "frames 30");
-			Assert.True(PhotonNetwork.inRoom);
+			run.Do("click MultiQuestSelect.callRoomCreate", "click QuestMultiManager.setupStart", "frames 30");
 			Assert.Equal(10010003, PhotonNetwork.room.customProperties["quest"]);
-			o.WriteLine(run.Screen);
+			string made = PhotonNetwork.room.name;
+			// leave it (the manager's cancel), enter the lobby again and pick it from the list
+			run.Do("click QuestMultiManager.cancelConnect", "frames 30", "click SortieConfirmation.OnSortieMulti", "frames 30",
+				"click MultiQuestSelect.callRoomJoin", "frames 30");
+			Assert.Contains(PhotonNetwork.GetRoomList(), r => r.name == made);
+			run.Do("click MultiRoomListItem.callback", "frames 20", "click QuestMultiManager.setupStart", "frames 30");
+			Assert.True(PhotonNetwork.inRoom);
+			Assert.Equal(made, PhotonNetwork.room.name);
+			// no other player comes: leave and sortie alone in the multiplay mission
+			int en = (int)Ask(run, "load_user_info", StorageData.MyUserId)["info_data"][0]["quest_en"];
+			run.Do("click QuestMultiManager.cancelConnect", "frames 30", "click SortieConfirmation.OnSortie", "frames 30",
+				"click SortieConfirmation.ConfirmOkButtonCB", "frames 60");
+			Assert.Equal(SceneNo.OfflineAction, SceneManager.currentSceneNo);
+			Assert.NotNull(StorageData.m_missionStartInfo.m_mission_multiplay_start_R);
+			Assert.Equal(en - 3, (int)Ask(run, "load_user_info", StorageData.MyUserId)["info_data"][0]["quest_en"]);
 		}
 	}
 }
