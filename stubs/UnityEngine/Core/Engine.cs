@@ -22,6 +22,10 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
+			foreach (GameObject go in Objects) {	// what the last world left in statics now reads as destroyed (== null)
+				go.m_destroyed = true;
+				foreach (Component c in go.m_components) c.m_destroyed = true;
+			}
 			Objects.Clear();
 			s_destroyQueue.Clear();
 			PendingLevel = null;
@@ -399,17 +403,21 @@ namespace UnityEngine
 		internal static void FillPlaceholder(Component c)
 		{
 			int levels = c.gameObject.m_fill;
+			if (c is Renderer && ((Renderer)c).sharedMaterial == null) ((Renderer)c).sharedMaterial = new Material((Shader)null);	// blank art has a blank material
 			if (IsStub(c.GetType())) return;
 			for (Type t = c.GetType(); t != null && !IsStub(t); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
-					// Past the last level only widgets (stand-in components, which hold no blanks of their own) are still given.
-					if (!Serialized(f) || (levels <= 0 && !(typeof(Component).IsAssignableFrom(f.FieldType) && IsStub(f.FieldType)))) continue;
+					if (!Serialized(f)) continue;
 					object v = f.GetValue(c);
 					Type ft = f.FieldType;
+					string path;
+					bool dressed = EngineHost.PrefabFields.TryGetValue(t.Name + "." + f.Name, out path) || (ft.IsArray && EngineHost.PrefabFields.TryGetValue(t.Name + ".*", out path));
+					// Strings and arrays are never null (as serialized); past the last level only widgets (stand-in components) are still given.
 					if (v == null && ft == typeof(string)) f.SetValue(c, "");
-					else if (v == null && ft.IsArray && ft.GetArrayRank() == 1) f.SetValue(c, BlankArray(ft.GetElementType(), f.Name, c.gameObject, levels - 1));
+					else if (v == null && ft.IsArray && ft.GetArrayRank() == 1) f.SetValue(c, levels > 0 ? BlankArray(ft.GetElementType(), f.Name, c.gameObject, levels - 1, dressed ? int.Parse(path) : 6) : Array.CreateInstance(ft.GetElementType(), 0));
+					else if (levels <= 0 && !(typeof(Component).IsAssignableFrom(ft) && IsStub(ft))) continue;
 					else if (v == null && ft.IsGenericType) f.SetValue(c, Activator.CreateInstance(ft));
-					else if ((v == null || (v is Object && !Object.Alive((Object)v))) && typeof(Object).IsAssignableFrom(ft)) f.SetValue(c, Owner(ft, c.gameObject) ?? Sibling(ft, c.transform.root, c) ?? Blank(ft, f.Name, c.gameObject, levels - 1));
+					else if ((v == null || (v is Object && !Object.Alive((Object)v))) && typeof(Object).IsAssignableFrom(ft)) f.SetValue(c, dressed ? Resources.Load(path, ft) : Owner(ft, c.gameObject) ?? Sibling(ft, c.transform.root, c) ?? Blank(ft, f.Name, c.gameObject, levels - 1));
 				}
 		}
 
@@ -424,7 +432,7 @@ namespace UnityEngine
 			return null;
 		}
 
-		// Else one the same prefab holds elsewhere: a screen's scripts point at one another (a screen, its managers and menus).
+		// A game script the same prefab already holds: a prefab's scripts point at one another (a screen and its managers).
 		static Component Sibling(Type type, Transform t, Component self)
 		{
 			if (IsStub(type) || !typeof(MonoBehaviour).IsAssignableFrom(type)) return null;
@@ -433,12 +441,13 @@ namespace UnityEngine
 			return null;
 		}
 
-		// A blank array of Unity objects holds six blanks (the most the code indexes by hand); other arrays are empty.
-		static Array BlankArray(Type type, string name, GameObject owner, int levels)
+		// A blank array holds a few blanks, as a prefab's list would (Unity objects, "" strings, default values): the game indexes up to [5] by hand.
+		static Array BlankArray(Type type, string name, GameObject owner, int levels, int count)
 		{
-			bool objects = typeof(Object).IsAssignableFrom(type) && !type.IsAbstract;
-			Array a = Array.CreateInstance(type, objects ? 6 : 0);
-			for (int i = 0; i < a.Length; i++) a.SetValue(Blank(type, name + i, owner, levels), i);
+			Array a = Array.CreateInstance(type, count);
+			for (int i = 0; i < a.Length; i++)
+				if (typeof(Object).IsAssignableFrom(type)) a.SetValue(type.IsAbstract ? null : Blank(type, name + i, owner, levels), i);
+				else if (type == typeof(string)) a.SetValue("", i);
 			return a;
 		}
 
