@@ -15,13 +15,13 @@ public static class Program
 	// Managers the code reaches through Ref / FindObjectOfType that no scene makes: each a blank placeholder carrying its script.
 	static readonly string[] Residents = { "CriSoundManager", "CommonMessageDialogScript", "GenericMessage", "HintMessage", "LoadingManager",
 		"GlobalBackGroundManager", "ResidentUIManager", "ScreenSwitchingDirecting", "ScreenEffectScript", "BillingManager", "RegularUpdateAccess",
-		"UIWebViewScript" };
+		"UIWebViewScript", "PhotonRoomManager" };
 
 	// What prefabs hold that a blank placeholder cannot guess: "path: scripts" (a scene gets a child for each script), or
 	// "path|child/path#Tag: components" for a named (and tagged) object inside it that the code finds by name or tag
 	// ("path|child/path/: scripts": a child of it for each script).
 	static readonly string[] Prefabs = {
-		"Scene/OfflineActionScene: PhotonRoomManager PhotonStageManager MissionManager PauseSwitch SpecialPause ChronicleManager ControlSwitch"
+		"Scene/OfflineActionScene: PhotonStageManager MissionManager PauseSwitch SpecialPause ChronicleManager ControlSwitch"
 			+ " DropItemManager GlobalGameTimeManager GlobalReferenceManager EffectManager SPAttackInfoManager TargetMarkerManager",
 		"Scene/OfflineActionScene|GameCamera#GameCamera: PlayerCamera", "Scene/OfflineActionScene|GameCamera/MainCamera#MainCamera: Camera",
 		"Scene/OfflineActionScene|CharacterManager: ", "Scene/OfflineActionScene|EnemyCharacter: ", "Scene/OfflineActionScene|SimpleInformations: ",
@@ -169,6 +169,9 @@ public static class Program
 		OtherMenuTop other = Resources.Load<GameObject>("Prefabs/OtherMenuTop").GetComponent<OtherMenuTop>();
 		other.m_listMenu = new[] { "図鑑", "オプション", "アイテム一覧", "ユーザー情報", "フレンド", "引き継ぎ情報", "リスト", "Language" };
 		other.m_listNum = other.m_listMenu.Length;
+		// the multiplay menu sits beside the multiplay manager on the sortie screen (not inside it: the menu hides the manager)
+		SortieConfirmation sortie = Resources.Load<GameObject>("Scene/SortieConfirmationScene").GetComponent<SortieConfirmation>();
+		sortie.multiSelect.transform.parent.SetParent(sortie.transform, false);
 	}
 
 	// A prefab by its Resources path; "path/m_field" is the prefab held in that field of the prefab's script (a prefab of its own, not a child).
