@@ -15,7 +15,7 @@ public static class Program
 	// Managers the code reaches through Ref / FindObjectOfType that no scene makes: each a blank placeholder carrying its script.
 	static readonly string[] Residents = { "CriSoundManager", "CommonMessageDialogScript", "GenericMessage", "HintMessage", "LoadingManager",
 		"GlobalBackGroundManager", "ResidentUIManager", "ScreenSwitchingDirecting", "ScreenEffectScript", "BillingManager", "RegularUpdateAccess",
-		"UIWebViewScript", "PhotonRoomManager" };
+		"UIWebViewScript", "PhotonRoomManager", "ShortCutKeys" };
 
 	// What prefabs hold that a blank placeholder cannot guess: "path: scripts" (a scene gets a child for each script), or
 	// "path|child/path#Tag: components" for a named (and tagged) object inside it that the code finds by name or tag
@@ -207,6 +207,18 @@ public static class Program
 		return ok;
 	}
 
+	// With no active instance: a script of the current screen that is hidden, as a prefab's button wired to it still calls it.
+	static bool ClickHidden(string typeName, string method)
+	{
+		Type t = GameType(typeName);
+		if (t == null || SceneManager.currentSceneObject == null) return false;
+		Component c = SceneManager.currentSceneObject.GetComponentsInChildren(t, true).FirstOrDefault();
+		MethodInfo m = c == null ? null : t.GetMethod(method, BindingFlags.Instance | BindingFlags.Public, null, Type.EmptyTypes, null);
+		if (m == null) return false;
+		m.Invoke(c, null);
+		return true;
+	}
+
 	// tap Name N: the N-th (from 1, in the order made) active object of that name, as a touch on it would.
 	static bool TapNth(string name, int n)
 	{
@@ -225,7 +237,8 @@ public static class Program
 		case "frames": EngineHost.RunFrames(int.Parse(rest)); return true;
 		case "click":
 			string[] a = rest.Split(' ');	// click Type.Method [argument...]: a handler the prefab wires with arguments
-			return EngineHost.Click(a[0].Substring(0, a[0].LastIndexOf('.')), a[0].Substring(a[0].LastIndexOf('.') + 1), a.Skip(1).ToArray());
+			return EngineHost.Click(a[0].Substring(0, a[0].LastIndexOf('.')), a[0].Substring(a[0].LastIndexOf('.') + 1), a.Skip(1).ToArray())
+				|| (a.Length == 1 && ClickHidden(a[0].Substring(0, a[0].LastIndexOf('.')), a[0].Substring(a[0].LastIndexOf('.') + 1)));
 		case "tap": return w.Length > 2 ? TapNth(w[1], int.Parse(w[2])) : EngineHost.Tap(rest);
 		case "type":
 			GameObject go = EngineHost.FindActive(w[1]);

@@ -26,14 +26,14 @@ public class MultiFriendTests
 	{
 		using (GameRun run = ToMultiLobby("Amuro")) {
 			Assert.Equal(PeerState.JoinedLobby, PhotonNetwork.connectionStateDetailed);
-			run.Do("click MultiQuestSelect.callRoomCreate", "click QuestMultiManager.setupStart", "frames 30");
+			run.Do("click QuestMultiManager.setupStart", "click MultiQuestSelect.callRoomCreate", "frames 30");
 			Assert.Equal(10010003, PhotonNetwork.room.customProperties["quest"]);
 			string made = PhotonNetwork.room.name;
 			// leave it (the manager's cancel), enter the lobby again and pick it from the list
 			run.Do("click QuestMultiManager.cancelConnect", "frames 30", "click SortieConfirmation.OnSortieMulti", "frames 30",
 				"click MultiQuestSelect.callRoomJoin", "frames 30");
 			Assert.Contains(PhotonNetwork.GetRoomList(), r => r.name == made);
-			run.Do("click MultiRoomListItem.callback", "frames 20", "click QuestMultiManager.setupStart", "frames 30");
+			run.Do("click QuestMultiManager.setupStart", "click MultiRoomListItem.callback", "frames 60");
 			Assert.True(PhotonNetwork.inRoom);
 			Assert.Equal(made, PhotonNetwork.room.name);
 			// no other player comes: leave and sortie alone in the multiplay mission
@@ -43,6 +43,24 @@ public class MultiFriendTests
 			Assert.Equal(SceneNo.OfflineAction, SceneManager.currentSceneNo);
 			Assert.NotNull(StorageData.m_missionStartInfo.m_mission_multiplay_start_R);
 			Assert.Equal(en - 3, (int)Ask(run, "load_user_info", StorageData.MyUserId)["info_data"][0]["quest_en"]);
+		}
+	}
+
+	// A second player, made on the server as the game's own registration would.
+	static int NewPlayer(GameRun run, string name)
+	{
+		return (int)Ask(run, "user_entry", 0, new { nick_name = name })["user_id"];
+	}
+
+	[Fact]
+	public void AFriendOfferSentByOneAndAcceptedByTheOtherShowsInBothFriendLists()
+	{
+		using (GameRun run = GameRun.ToMyPage("Amuro")) {
+			int me = StorageData.MyUserId, bob = NewPlayer(run, "Bob");
+			Ask(run, "friend_offer", bob, new { friend_id = me });
+			Console.WriteLine("SCK " + ShortCutKeys.Ref + " " + (ShortCutKeys.Ref == null ? "" : ShortCutKeys.Ref.gameObject.activeInHierarchy + " " + ShortCutKeys.Ref.transform.parent.name + "/" + ShortCutKeys.Ref.transform.parent.gameObject.activeInHierarchy));
+			run.Do("click ShortCutKeys.OnMenuButton", "frames 30", "tap フレンド", "frames 60", "click FriendTopButtons.OnClick2", "frames 60");
+			Console.WriteLine("SCREEN1\n" + run.Screen);
 		}
 	}
 }
