@@ -52,15 +52,25 @@ public class MultiFriendTests
 		return (int)Ask(run, "user_entry", 0, new { nick_name = name })["user_id"];
 	}
 
+	static readonly string[] ToFriendList = { "click ShortCutKeys.OnMenuButton", "frames 30", "tap フレンド", "frames 60" };
+
 	[Fact]
 	public void AFriendOfferSentByOneAndAcceptedByTheOtherShowsInBothFriendLists()
 	{
 		using (GameRun run = GameRun.ToMyPage("Amuro")) {
 			int me = StorageData.MyUserId, bob = NewPlayer(run, "Bob");
-			Ask(run, "friend_offer", bob, new { friend_id = me });
-			Console.WriteLine("SCK " + ShortCutKeys.Ref + " " + (ShortCutKeys.Ref == null ? "" : ShortCutKeys.Ref.gameObject.activeInHierarchy + " " + ShortCutKeys.Ref.transform.parent.name + "/" + ShortCutKeys.Ref.transform.parent.gameObject.activeInHierarchy));
-			run.Do("click ShortCutKeys.OnMenuButton", "frames 30", "tap フレンド", "frames 60", "click FriendTopButtons.OnClick2", "frames 60");
-			Console.WriteLine("SCREEN1\n" + run.Screen);
+			// the friend search's first tab lists players of one's level: Bob; his page offers friendship
+			run.Do(ToFriendList);
+			run.Do("click FriendList.OnSearchButton", "frames 60", "tap Bob", "frames 60", "click UserInfoData.FriendSend", "frames 30", "tap OK", "frames 60");
+			Assert.Equal(SceneNo.FriendSearch, SceneManager.currentSceneNo);
+			Assert.Contains(me, run.Server.Player(bob).offers_in);
+			// Bob accepts on his side
+			Ask(run, "friend_accept", bob, new { friend_id = me });
+			run.Do("click FriendSearch.BackButton", "frames 60");
+			Assert.Equal(SceneNo.FriendList, SceneManager.currentSceneNo);
+			Assert.Contains("m_userName: Bob", run.Screen);
+			Assert.Contains("m_Selected1Batch: 1/20", run.Screen);
+			Assert.Equal("Amuro", (string)Ask(run, "get_friend_list", bob)["user_public_array"][0]["nickname"]);
 		}
 	}
 }
