@@ -479,7 +479,7 @@ namespace GameServer
 		{
 			Player[] list = Others().OrderByDescending(p => P.friends.Contains(p.user_id)).Take(10).ToArray();
 			return new get_rental_list_R { num = (short)list.Length, user_public_array = list.Select(Public).ToArray(),
-				friend_status = list.Select(p => (byte)(P.friends.Contains(p.user_id) ? 1 : 0)).ToArray() };
+				friend_status = list.Select(p => (byte)(P.friends.Contains(p.user_id) ? 0 : 1)).ToArray() };	// as the rental list reads it: 0 a friend, 1 a guest
 		}
 
 		public object call_for_support_arms(call_for_support_arms_Q q) { return new call_for_support_arms_R { num = P.friends.Count }; }

@@ -73,4 +73,28 @@ public class MultiFriendTests
 			Assert.Equal("Amuro", (string)Ask(run, "get_friend_list", bob)["user_public_array"][0]["nickname"]);
 		}
 	}
+
+	[Fact]
+	public void ARejectedOfferAddsNoFriendAndABreakEndsTheFriendshipOnBothSides()
+	{
+		using (GameRun run = GameRun.ToMyPage("Amuro")) {
+			int me = StorageData.MyUserId, bob = NewPlayer(run, "Bob"), carol = NewPlayer(run, "Carol");
+			Ask(run, "friend_offer", bob, new { friend_id = me });
+			Ask(run, "friend_offer", carol, new { friend_id = me });
+			// the offers tab: Bob's is rejected, Carol's accepted
+			run.Do(ToFriendList);
+			run.Do("click FriendTopButtons.OnClick2", "frames 60", "tap Bob", "frames 60", "click UserInfoData.Rejection", "frames 90");
+			Assert.Empty(run.Server.Player(me).friends);
+			Assert.Empty(run.Server.Player(bob).offers_out);
+			Assert.DoesNotContain("m_userName: Bob", run.Screen);
+			run.Do("tap Carol", "frames 60", "click UserInfoData.Permission", "frames 90", "click FriendTopButtons.OnClick1", "frames 60");
+			Assert.Equal(new[] { carol }, run.Server.Player(me).friends);
+			Assert.DoesNotContain("m_userName: Bob", run.Screen);
+			// the friend's page breaks it off
+			run.Do("tap Carol", "frames 60", "click UserInfoData.Cancellation", "frames 90");
+			Assert.Empty(run.Server.Player(me).friends);
+			Assert.Empty(run.Server.Player(carol).friends);
+			Assert.Contains("m_Selected1Batch: 0/20", run.Screen);
+		}
+	}
 }
