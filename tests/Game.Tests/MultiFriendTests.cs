@@ -46,6 +46,14 @@ public class MultiFriendTests
 		}
 	}
 
+	// The text on the line after the first marker that starts with the second.
+	static string Between(string screen, string after, string label)
+	{
+		string rest = screen.Substring(screen.IndexOf(after));
+		rest = rest.Substring(rest.IndexOf(label) + label.Length);
+		return rest.Substring(0, rest.IndexOf('\n'));
+	}
+
 	// A second player, made on the server as the game's own registration would.
 	static int NewPlayer(GameRun run, string name)
 	{
@@ -95,6 +103,30 @@ public class MultiFriendTests
 			Assert.Empty(run.Server.Player(me).friends);
 			Assert.Empty(run.Server.Player(carol).friends);
 			Assert.Contains("m_Selected1Batch: 0/20", run.Screen);
+		}
+	}
+
+	[Fact]
+	public void TheRentalListPutsFriendsFirstAndRentsTheirAceIntoTheTeam()
+	{
+		using (GameRun run = GameRun.ToMyPage("Amuro")) {
+			int me = StorageData.MyUserId, bob = NewPlayer(run, "Bob"), carol = NewPlayer(run, "Carol");
+			Ask(run, "friend_offer", carol, new { friend_id = me });
+			Ask(run, "friend_accept", me, new { friend_id = carol });
+			// the first mission's sortie screen, the team's empty third slot: rent
+			run.Do("click ShortCutKeys.OnQuestButton", "frames 60", "tap m_areaListItem(Clone)", "frames 60", "tap m_areaListItem(Clone) 1", "frames 90",
+				"tap FriendButton2", "frames 60");
+			string list = run.Screen;
+			Assert.True(list.IndexOf("m_titleLabel: Carol") < list.IndexOf("m_titleLabel: Bob"));
+			Assert.Equal("フレンド", Between(list, "m_titleLabel: Carol", "m_userTypeLabel: "));
+			Assert.Equal("ゲスト", Between(list, "m_titleLabel: Bob", "m_userTypeLabel: "));
+			// the first row (Carol's ace) is rented into the slot
+			run.Do("click FriendUnitListItem.RentalButtonCB", "frames 30", "click FriendUnitRental.OkButtonCB", "frames 90");
+			Assert.Equal(SceneNo.SortieConfirmation, SceneManager.currentSceneNo);
+			Assert.Equal(carol, StorageData.m_rentalUnitInfo.m_rentalUserInfo.user_id);
+			Assert.True(StorageData.m_rentalUnitInfo.m_isFriend);
+			Assert.Equal(2, StorageData.m_rentalUnitInfo.m_index);
+			Assert.Contains("UnitName2: Starter A", run.Screen);
 		}
 	}
 }
