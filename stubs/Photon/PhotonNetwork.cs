@@ -192,7 +192,8 @@ public static class PhotonNetwork
 			Room found = s_lobbyRooms.Find(r => r.name == roomName);
 			if (found == null || !found.open || (found.maxPlayers > 0 && found.playerCount >= found.maxPlayers)) {
 				BackToMaster();
-				SendMonoMessage("OnPhotonJoinRoomFailed", new object[] { (short)32758, "Game does not exist" });
+				SendMonoMessage("OnPhotonJoinRoomFailed", found == null ? new object[] { (short)32758, "Game does not exist" }
+					: !found.open ? new object[] { (short)32764, "Game closed" } : new object[] { (short)32765, "Game full" });
 				return;
 			}
 			Enter(found, false);

@@ -54,6 +54,28 @@ public class MultiFriendTests
 		return rest.Substring(0, rest.IndexOf('\n'));
 	}
 
+	[Fact]
+	public void ASortieAloneInARoomIsRefusedAndAClosedRoomCannotBeJoined()
+	{
+		using (GameRun run = ToMultiLobby("Amuro")) {
+			run.Do("click QuestMultiManager.setupStart", "click MultiQuestSelect.callRoomCreate", "frames 30");
+			// the host's sortie with nobody else in the room: refused, nothing started on the server
+			int en = run.Server.Player(StorageData.MyUserId).quest_en;
+			run.Do("click QuestMultiManager.callSortie", "frames 10", "tap OK", "frames 10");
+			Assert.Contains("人数が１人の為出撃できませんでした", run.Screen);
+			Assert.True(PhotonNetwork.inRoom);
+			Assert.Equal(en, run.Server.Player(StorageData.MyUserId).quest_en);
+			// a room closed meanwhile (as its host closes it when full) is still listed, but joining it fails as PUN's does
+			run.Do("tap OK", "frames 10");
+			PhotonNetwork.room.open = false;
+			run.Do("click QuestMultiManager.cancelConnect", "frames 30", "click SortieConfirmation.OnSortieMulti", "frames 30",
+				"click MultiQuestSelect.callRoomJoin", "frames 30", "click QuestMultiManager.setupStart", "click MultiRoomListItem.callback", "frames 60");
+			Assert.False(PhotonNetwork.inRoom);
+			Assert.Equal(PeerState.JoinedLobby, PhotonNetwork.connectionStateDetailed);
+			Assert.Contains("ルームに入室できませんでした", run.Screen);
+		}
+	}
+
 	// A second player, made on the server as the game's own registration would.
 	static int NewPlayer(GameRun run, string name)
 	{
