@@ -16,7 +16,9 @@ public static class Program
 	static readonly string[] Residents = { "CriSoundManager", "CommonMessageDialogScript", "GenericMessage", "HintMessage", "LoadingManager",
 		"GlobalBackGroundManager", "ResidentUIManager", "ScreenSwitchingDirecting", "ScreenEffectScript", "BillingManager", "RegularUpdateAccess" };
 
-	// What prefabs hold that a blank placeholder cannot guess: "path: scripts" (a scene gets a child for each script).
+	// What prefabs hold that a blank placeholder cannot guess: "path: scripts" (a scene gets a child for each script), "path: inactive",
+	// "path: none" (an empty field) or "path: outside" (in the prefab's root, not inside its owner).
+	// "path/m_field" is what that field of the script on path holds.
 	static readonly string[] Prefabs = {
 		"Scene/OfflineActionScene: MissionManager PhotonStageManager PhotonRoomManager PauseSwitch SpecialPause ChronicleManager ControlSwitch"
 			+ " QuestGuide StartProcess ClearProcess FailedProcess TimeOverProcess DropItemManager GlobalGameTimeManager GlobalReferenceManager"
@@ -24,7 +26,10 @@ public static class Program
 		"Scene/MyPageScene: FastUserInformation",
 		"Prefabs/Action/PhotonPlayerSet: PhotonPlayerSet", "Prefabs/Action/PhotonEnemySet: PhotonEnemySet",
 		"Prefabs/Action/PhotonStageObject: PhotonStageObject",
-		"Scene/EnhanceBaseListScene/m_listPrefab: SelectListTypeB" };
+		"Scene/EnhanceBaseListScene/m_listPrefab: SelectListTypeB", "Scene/EnhanceMaterialListScene: SelectListTypeB",
+		"Scene/CustomizeBaseListScene/m_listPrefab: SelectListTypeB", "Scene/CustomizeScene: CustomizeScene",
+		"Scene/CustomizeScene/m_partslist/m_listPrefab: CustomPartsWindow", "Scene/CustomizeScene/m_shortening: inactive",
+		"Scene/CustomizeScene/m_shorteningTemp: none", "Scene/CustomizeScene/m_shortening/m_dialog: outside" };
 
 	// The debug screen's toggles and the handlers its prefab wires to them (field:method).
 	static readonly string[] DebugToggles = { "m_toggleOnMemoryModel:OnCheckOnmemoryModel", "m_toggleOnMemoryCsvb:OnCheckDBAccess",
@@ -84,7 +89,11 @@ public static class Program
 	static void Dress()
 	{
 		foreach (string[] p in Prefabs.Select(l => l.Split(':'))) {
+			MonoBehaviour owner;
+			if (p[1].Trim() == "none") { Field(p[0], out owner).SetValue(owner, null); continue; }	// a field the prefab leaves empty
 			GameObject prefab = Asset(p[0]);
+			if (p[1].Trim() == "inactive") { prefab.SetActive(false); continue; }	// a template the code shows when needed
+			if (p[1].Trim() == "outside") { prefab.transform.parent = Asset(p[0].Substring(0, p[0].IndexOf("/m_"))).transform; continue; }	// not inside its owner: in the prefab's root
 			foreach (Type t in p[1].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(GameType).Where(t => t != null)) {
 				if (!p[0].StartsWith("Scene/") || !p[0].EndsWith("Scene")) { prefab.AddComponent(t); continue; }
 				GameObject child = Resources.Load<GameObject>(p[0] + "/" + t.Name);
@@ -98,16 +107,26 @@ public static class Program
 		foreach (GameObject go in title.m_touchTextObj) go.transform.parent = title.transform;
 	}
 
-	// A prefab by its Resources path; "path/m_field" is the prefab held in that field of the prefab's script (a prefab of its own, not a child).
+	// A prefab by its Resources path; "path/m_field" is what that field of the prefab's script holds: a GameObject field
+	// holds a prefab of its own (not a child), a script field an object inside the prefab.
 	static GameObject Asset(string path)
 	{
 		int i = path.LastIndexOf("/m_");
 		if (i < 0) return Resources.Load<GameObject>(path);
+		MonoBehaviour owner;
+		FieldInfo f = Field(path, out owner);
+		object v = f.GetValue(owner);
+		GameObject go = v as GameObject ?? ((Component)v).gameObject;
+		if (f.FieldType == typeof(GameObject)) go.transform.parent = null;
+		return go;
+	}
+
+	static FieldInfo Field(string path, out MonoBehaviour owner)
+	{
+		int i = path.LastIndexOf("/m_");
 		string name = path.Substring(i + 1);
-		GameObject field = Asset(path.Substring(0, i)).GetComponents<MonoBehaviour>().Select(c => c.GetType().GetField(name) == null ? null : c.GetType().GetField(name).GetValue(c))
-			.OfType<Object>().Select(o => o as GameObject ?? ((Component)o).gameObject).First();
-		field.transform.parent = null;
-		return field;
+		owner = Asset(path.Substring(0, i)).GetComponentsInChildren<MonoBehaviour>(true).First(c => c.GetType().GetField(name) != null);
+		return owner.GetType().GetField(name);
 	}
 
 	static void DebugStart()

@@ -437,6 +437,7 @@ public partial class StorageData
 		m_itemSaveDataList = ToList( data.item_save_array );
 		m_blueprintSaveDataList = ToList( data.blueprint_save_array );
 		m_buildupPartSaveDataList = ToList( data.buildup_part_save_array );
+		m_custompartsSaveDataList = ToList( data.custom_parts_save_array );
 		RecoveryTeamBuffer();
 	}
 

@@ -133,6 +133,9 @@ namespace GameServer
 				}
 				bp.num += num;
 				break;
+			case Kind.CustomPart:
+				if (!P.custom_parts.Contains(id)) P.custom_parts.Add(id);
+				break;
 			case Kind.Gold:
 				P.gold += num;
 				break;
@@ -488,61 +491,91 @@ namespace GameServer
 		{
 			s_customize_shop_data d = Dock(q.shop_number);
 			s_ms_save_data ms = HeldMs(q.user_ms_id);
-			if (d.status != 0) {
+			if (d.status != 0 || P.customize.Any(x => x.status != 0 && x.user_ms_id == ms.user_ms_id)) {
 				throw new ApiError(E_BAD);
 			}
 			int[] cps = (q.custom_parts_mst_id ?? new int[0]).Take(Math.Max(1, q.custom_parts_num)).ToArray();
-			int price = cps.Sum(id => { s_custom_parts_base_param b = M.custom_parts.FirstOrDefault(x => x.custom_parts_mst_id == id); if (b == null) throw new ApiError(E_BAD); return b.price; });
+			int price = cps.Sum(id => CustomPart(id).price);
 			Pay(price);
 			TakeMaterialMs(q.material_user_ms_id, q.ms_num, ms.user_ms_id);
 			TakeParts(q.material_part_mst_id, q.material_part_volume, q.part_num);
 			TakeItems(q.material_item_mst_id, (q.material_item_volume ?? new short[0]).Select(n => (int)n).ToArray(), q.item_num);
-			int sec = cps.Sum(id => M.custom_parts.First(x => x.custom_parts_mst_id == id).develop_sec);
 			d.status = 1;
 			d.user_ms_id = ms.user_ms_id;
 			d.ms_mst_id = ms.ms_mst_id;
 			d.custom_parts_mst_id_array = cps;
-			P.customize_end[d.number] = DateTimeOffset.Now.ToUnixTimeSeconds() + sec;
-			Docks();
-			return new customize_ms_start_R { result = 1, shop_data = Docks().ToArray(), balance = P.gold, unit_data = new[] { ms } };
+			P.customize_end[d.number] = DateTimeOffset.Now.ToUnixTimeSeconds() + cps.Sum(id => CustomPart(id).develop_sec);
+			return new customize_ms_start_R { result = 1, shop_data = new[] { Dock(d.number) }, balance = P.gold, unit_data = new[] { ms } };
 		}
 
+		s_custom_parts_base_param CustomPart(int id)
+		{
+			s_custom_parts_base_param b = M.custom_parts.FirstOrDefault(x => x.custom_parts_mst_id == id);
+			if (b == null) {
+				throw new ApiError(E_BAD);
+			}
+			return b;
+		}
+
+		// Haro coins (the part's rank price) finish the job at once; an item takes off its seconds (effect 50) each.
+		// A job brought to its end is finished: the parts are fitted and the dock is free again.
 		public object customize_ms_shortening(customize_ms_shortening_Q q)
 		{
 			s_customize_shop_data d = Dock(q.shop_number);
 			if (d.status != 1) {
 				throw new ApiError(E_CUSTOMIZE_DONE);
 			}
+			long now = DateTimeOffset.Now.ToUnixTimeSeconds();
 			if (q.item_mst_id != 0) {
-				UseItem(q.item_mst_id, Math.Max(1, q.item_num));
+				int num = Math.Max(1, q.item_num);
+				s_item_base_param b = M.item.FirstOrDefault(x => x.item_mst_id == q.item_mst_id);
+				int sec = b == null ? 0 : b.item_effect_type.Select((t, i) => t == 50 ? b.item_effect_volume[i] : 0).Sum();
+				UseItem(q.item_mst_id, num);
+				P.customize_end[d.number] -= (long)sec * num;
 			} else {
-				PayCoin(q.haro_coin);
+				s_cp_rank_base_param rank = M.cp_rank.FirstOrDefault(r => r.cp_rank == CustomPart(d.custom_parts_mst_id_array[0]).cp_rank);
+				PayCoin(rank == null ? q.haro_coin : rank.use_hc);
+				P.customize_end[d.number] = now;
 			}
-			P.customize_end[d.number] = 0;
-			Docks();
-			return new customize_ms_shortening_R { result = 1, shop_data = Docks().ToArray(), balance = P.haro_coin,
-				unit_data = new[] { HeldMs(d.user_ms_id) } };
+			s_ms_save_data ms = HeldMs(d.user_ms_id);
+			if (P.customize_end[d.number] <= now) {
+				Fit(d, ms);
+			}
+			return new customize_ms_shortening_R { result = 1, shop_data = new[] { Dock(d.number) }, balance = P.haro_coin, unit_data = new[] { ms } };
 		}
 
-		// status 0 stops the job (nothing fitted); otherwise a finished job fits its parts.
+		// The client's status: 1 finishes a job whose time is up (fits its parts), 2 stops it (nothing fitted, nothing returned).
 		public object customize_ms_end(customize_ms_end_Q q)
 		{
 			s_customize_shop_data d = Dock(q.shop_number);
-			s_ms_save_data ms = HeldMs(d.user_ms_id);
-			if (q.status != 0) {
-				if (d.status != 2) {
-					throw new ApiError(E_BAD);
-				}
-				ms.equip_cp_ids = (ms.equip_cp_ids ?? new int[0]).Concat(d.custom_parts_mst_id_array).ToArray();
-				ms.equip_cp_position = Enumerable.Range(0, ms.equip_cp_ids.Length).Select(i => (byte)i).ToArray();
-				ms.equip_cp_num = ms.equip_cp_ids.Length;
+			if (d.status == 0 || q.status == 1 && d.status != 2) {
+				throw new ApiError(E_BAD);
 			}
+			s_ms_save_data ms = HeldMs(d.user_ms_id);
+			if (q.status == 1) {
+				Fit(d, ms);
+			} else {
+				Free(d);
+			}
+			return new customize_ms_end_R { result = 1, unit_data = new[] { ms }, shop_data = new[] { Dock(d.number) } };
+		}
+
+		void Fit(s_customize_shop_data d, s_ms_save_data ms)
+		{
+			ms.equip_cp_ids = (ms.equip_cp_ids ?? new int[0]).Concat(d.custom_parts_mst_id_array).ToArray();
+			ms.equip_cp_position = Enumerable.Range(0, ms.equip_cp_ids.Length).Select(i => (byte)i).ToArray();
+			ms.equip_cp_num = ms.equip_cp_ids.Length;
+			Free(d);
+		}
+
+		void Free(s_customize_shop_data d)
+		{
 			d.status = 0;
 			d.user_ms_id = "0";
 			d.ms_mst_id = 0;
 			d.custom_parts_mst_id_array = new int[0];
 			d.end_sec = 0;
-			return new customize_ms_end_R { result = 1, unit_data = new[] { ms }, shop_data = Docks().ToArray() };
+			P.customize_end.Remove(d.number);
 		}
 
 		public object customize_ms_remove(customize_ms_remove_Q q)

@@ -290,6 +290,7 @@ namespace GameServer
 				ms_save_array = P.ms.ToArray(), ms_num = P.ms.Count, pilot_save_array = P.pilots.ToArray(), pilot_num = P.pilots.Count,
 				part_save_array = P.parts.ToArray(), part_num = P.parts.Count, item_save_array = P.items.ToArray(), item_num = P.items.Count,
 				blueprint_save_array = P.blueprints.ToArray(), buildup_part_save_array = BuildupParts(),
+				custom_parts_save_array = P.custom_parts.Select(id => new s_custom_parts_save_data { custom_parts_mst_id = id }).ToArray(),
 			};
 		}
 

@@ -11,7 +11,7 @@ namespace GameServer
 	// What the reward and present lists call each kind of thing (common_type).
 	public static class Kind
 	{
-		public const int Part = 4, Ms = 10, Pilot = 11, Blueprint = 23, Gold = 31, Coin = 30, ContinueItem = 34;
+		public const int Part = 4, Ms = 10, CustomPart = 13, Pilot = 11, Blueprint = 23, Gold = 31, Coin = 30, ContinueItem = 34;
 	}
 
 	public class Gasha
@@ -87,6 +87,7 @@ namespace GameServer
 		public List<s_part_save_data> parts = new List<s_part_save_data>();
 		public List<s_item_save_data> items = new List<s_item_save_data>();
 		public List<s_blueprint_save_data> blueprints = new List<s_blueprint_save_data>();
+		public List<int> custom_parts = new List<int>();	// the custom part designs the player has (open to fit)
 		public s_team_save_data[] teams;
 		public List<s_mission_save_data> missions = new List<s_mission_save_data>();
 		public List<s_present_data> presents = new List<s_present_data>();

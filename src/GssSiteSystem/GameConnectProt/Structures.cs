@@ -384,6 +384,7 @@ namespace GssSiteSystem.GameConnectProt
 		public int item_num;
 		public s_blueprint_save_data[] blueprint_save_array;
 		public s_buildup_part_save_data[] buildup_part_save_array;
+		public s_custom_parts_save_data[] custom_parts_save_array;
 
 		public void make_team_data(int n)
 		{

@@ -393,7 +393,8 @@ namespace UnityEngine
 		internal static void FillPlaceholder(Component c)
 		{
 			int levels = c.gameObject.m_fill;
-			if (c is Renderer && ((Renderer)c).sharedMaterial == null) ((Renderer)c).sharedMaterial = new Material((Shader)null);	// blank art has a blank material
+			if (c is Renderer && ((Renderer)c).sharedMaterial == null) ((Renderer)c).sharedMaterial = new Material((Shader)null);	// blank art has a blank material and mesh
+			if (c is SkinnedMeshRenderer && ((SkinnedMeshRenderer)c).sharedMesh == null) ((SkinnedMeshRenderer)c).sharedMesh = new Mesh();
 			if (IsStub(c.GetType())) return;	// past the last level: no new blanks, but strings and arrays are never null (as serialized)
 			for (Type t = c.GetType(); t != null && !IsStub(t); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
@@ -403,8 +404,19 @@ namespace UnityEngine
 					if (v == null && ft == typeof(string)) f.SetValue(c, "");
 					else if (v == null && ft.IsArray && ft.GetArrayRank() == 1) f.SetValue(c, levels > 0 ? BlankArray(ft.GetElementType(), f.Name, c.gameObject, levels - 1) : Array.CreateInstance(ft.GetElementType(), 0));
 					else if (v == null && ft.IsGenericType) f.SetValue(c, Activator.CreateInstance(ft));
-					else if (levels > 0 && (v == null || (v is Object && !Object.Alive((Object)v))) && typeof(Object).IsAssignableFrom(ft)) f.SetValue(c, Blank(ft, f.Name, c.gameObject, levels - 1));
+					else if (levels > 0 && (v == null || (v is Object && !Object.Alive((Object)v))) && typeof(Object).IsAssignableFrom(ft)) f.SetValue(c, Above(c.gameObject, ft) ?? Blank(ft, f.Name, c.gameObject, levels - 1));
 				}
+		}
+
+		// A field of a game script type that the blank's own parents carry points at that script (as a prefab wires it), not at a new copy.
+		static object Above(GameObject go, Type type)
+		{
+			if (!typeof(MonoBehaviour).IsAssignableFrom(type) || IsStub(type)) return null;
+			for (Transform t = go.transform.m_parent; t != null; t = t.m_parent) {
+				Component c = t.gameObject.Find(type);
+				if (c != null) return c;
+			}
+			return null;
 		}
 
 		// A blank array holds a few blanks, as a prefab's list would (Unity objects, "" strings, default values).
@@ -417,13 +429,15 @@ namespace UnityEngine
 			return a;
 		}
 
+		internal const int PrefabLevels = 4;
+
 		static object Blank(Type type, string name, GameObject owner, int levels)
 		{
 			if (type == typeof(GameObject) || type == typeof(Object) || typeof(Component).IsAssignableFrom(type)) {
 				if (type.IsAbstract && type != typeof(Object)) return null;
 				GameObject go = new GameObject(name, owner.m_asset);
 				go.m_placeholder = true;
-				go.m_fill = levels;
+				go.m_fill = type == typeof(GameObject) ? PrefabLevels : levels;	// a GameObject field holds a prefab or object of its own: blank to full depth (filled only as scripts are asked for)
 				go.transform.SetParent(owner.transform, false);
 				if (type == typeof(GameObject) || type == typeof(Object)) return go;
 				if (type == typeof(Transform)) return go.transform;

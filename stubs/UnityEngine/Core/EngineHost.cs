@@ -64,7 +64,16 @@ namespace UnityEngine
 			}
 		}
 
-		public static GameObject FindActive(string name) { return GameObject.Find(name); }
+		// By name, or by the end of its path ("row/m_button": the first active m_button under an object named row).
+		public static GameObject FindActive(string name)
+		{
+			GameObject found = GameObject.Find(name);
+			if (found != null || !name.Contains("/")) return found;
+			foreach (GameObject go in Engine.Objects)
+				if (Object.Alive(go) && go.activeInHierarchy && ("/" + HierarchyPath(go.transform)).EndsWith("/" + name)) return go;
+			return null;
+		}
+		static string HierarchyPath(Transform t) { return t.m_parent == null ? t.name : HierarchyPath(t.m_parent) + "/" + t.name; }
 
 		public static bool Click(string typeName, string method)
 		{

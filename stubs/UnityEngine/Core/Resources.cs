@@ -50,7 +50,7 @@ namespace UnityEngine
 			if (type != typeof(Object) && type != typeof(GameObject) && !typeof(Component).IsAssignableFrom(type)) return Engine.BlankAsset(type, name);
 			GameObject go = new GameObject(name, true);
 			go.m_placeholder = true;
-			go.m_fill = 3;
+			go.m_fill = Engine.PrefabLevels;
 			if (path.StartsWith("Scene/") && name.EndsWith("Scene")) {
 				Type script = EngineHost.FindType(name.Substring(0, name.Length - 5), typeof(MonoBehaviour));
 				if (script != null) go.AddComponent(script);
