@@ -91,10 +91,12 @@ namespace GameServer
 			if (!api.NeedsNoPlayer(name) && api.P == null) {
 				answer = new ApiError(Api.E_NO_USER);
 			} else {
+				string before = api.P == null ? null : JsonConvert.SerializeObject(api.P);
 				try {
 					answer = handler.Invoke(api, args);
 				} catch (TargetInvocationException e) when (e.InnerException is ApiError) {
 					answer = e.InnerException;
+					if (before != null) m_store.players[m_store.players.IndexOf(api.P)] = JsonConvert.DeserializeObject<Player>(before);	// a refusal changes nothing
 				}
 			}
 			string json = answer is ApiError err

@@ -22,6 +22,11 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
+			// the old world's objects are gone: the game's static singletons that still hold them now see null
+			foreach (GameObject go in Objects) {
+				go.m_destroyed = true;
+				foreach (Component c in go.m_components) c.m_destroyed = true;
+			}
 			Objects.Clear();
 			s_destroyQueue.Clear();
 			PendingLevel = null;

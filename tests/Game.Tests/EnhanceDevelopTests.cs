@@ -1,0 +1,107 @@
+using System.Linq;
+using GameServer;
+using Xunit;
+
+public class EnhanceDevelopTests
+{
+	static Player P(GameRun run) { return run.Server.Store.players[0]; }
+
+	// MyPage's 強化 button, the first unit as the base, the easy fill (enhance parts), up to the enhance button.
+	static void ToEnhanceButton(GameRun run)
+	{
+		run.MyPageButton("強化");
+		run.Do("frames 60", "tap m_unitListItemPrefab(Clone)", "frames 100", "click EnhanceConf.OnTapEasyButton", "frames 100");
+		Assert.Equal(SceneNo.EnhanceConf, SceneManager.currentSceneNo);
+	}
+
+	[Fact]
+	public void EnhanceRaisesTheUnitsLevelAndChargesGold()
+	{
+		using (GameRun run = GameRun.ToMyPage("Amuro")) {
+			string id = StorageData.m_msSaveDataList[0].user_ms_id;
+			int gold = P(run).gold, parts = P(run).parts.Sum(p => p.num);
+			ToEnhanceButton(run);
+			run.Do("click EnhanceConf.EnhanceButton", "frames 300");
+
+			var ms = P(run).ms.First(m => m.user_ms_id == id);
+			Assert.True(ms.level > 1 && ms.exp > 0);
+			Assert.True(P(run).gold < gold);
+			Assert.True(P(run).parts.Sum(p => p.num) < parts);
+			Assert.Equal(ms.level, StorageData.GetSaveDataMsm(id).level);
+			Assert.Equal(P(run).gold, StorageData.m_userData.player_data[0].gold);
+			Assert.Contains("m_lv: Lv." + ms.level + "/", run.Screen);
+			run.Do("click EnhanceResults.OnOkButton", "frames 100");
+			Assert.Equal(SceneNo.EnhanceBaseList, SceneManager.currentSceneNo);
+		}
+	}
+
+	[Fact]
+	public void EnhanceIsRefusedWithoutEnoughGold()
+	{
+		using (GameRun run = GameRun.ToMyPage("Amuro")) {
+			string id = StorageData.m_msSaveDataList[0].user_ms_id;
+			int parts = P(run).parts.Sum(p => p.num);
+			ToEnhanceButton(run);
+
+			// the screen's own check: no request
+			int gold = StorageData.m_userData.player_data[0].gold;
+			StorageData.m_userData.player_data[0].gold = 0;
+			run.Do("click EnhanceConf.EnhanceButton", "frames 30");
+			Assert.Contains("資金が足りないので", run.Screen);
+			Assert.Equal(SceneNo.EnhanceConf, SceneManager.currentSceneNo);
+
+			// the server's: refused, nothing taken, nothing applied
+			StorageData.m_userData.player_data[0].gold = gold;
+			P(run).gold = 0;
+			run.Do("click EnhanceConf.EnhanceButton", "frames 100");
+			Assert.Equal(SceneNo.EnhanceConf, SceneManager.currentSceneNo);
+			Assert.Equal(1, P(run).ms.First(m => m.user_ms_id == id).level);
+			Assert.Equal(parts, P(run).parts.Sum(p => p.num));
+			Assert.Equal(1, StorageData.GetSaveDataMsm(id).level);
+			Assert.Equal(gold, StorageData.m_userData.player_data[0].gold);
+		}
+	}
+
+	// MyPage's 開発 button, the blueprint (the start kit's), its screen's develop button.
+	static void Develop(GameRun run)
+	{
+		run.MyPageButton("開発");
+		run.Do("frames 60", "tap m_unitIconListItemPrefab(Clone)", "frames 100", "click UnitDevelopmentConf.GotoDevelop", "frames 300");
+	}
+
+	[Fact]
+	public void DevelopMakesANewUnitFromABlueprint()
+	{
+		using (GameRun run = GameRun.ToMyPage("Amuro")) {
+			Assert.Single(StorageData.m_blueprintSaveDataList);
+			int gold = P(run).gold, units = P(run).ms.Count;
+			Develop(run);
+
+			Assert.Equal(units + 1, P(run).ms.Count);
+			var made = P(run).ms.Last();
+			Assert.Equal(10003, made.ms_mst_id);
+			Assert.Equal(0, P(run).blueprints[0].num);
+			Assert.Equal(gold - 500, P(run).gold);
+			Assert.Equal(8, P(run).parts.First(p => p.part_mst_id == 3001).num);
+			Assert.NotNull(StorageData.GetSaveDataMsm(made.user_ms_id));
+			Assert.Equal(SceneNo.DevelopmentResults, SceneManager.currentSceneNo);
+			Assert.Contains("m_unitName: Starter C", run.Screen);
+		}
+	}
+
+	[Fact]
+	public void DevelopIsRefusedWithoutTheMaterials()
+	{
+		using (GameRun run = GameRun.ToMyPage("Amuro")) {
+			int gold = P(run).gold, units = P(run).ms.Count;
+			P(run).parts.First(p => p.part_mst_id == 3001).num = 1;	// the blueprint needs two
+			Develop(run);
+
+			Assert.Equal(units, P(run).ms.Count);
+			Assert.Equal(1, P(run).blueprints[0].num);
+			Assert.Equal(gold, P(run).gold);
+			Assert.Equal(units, StorageData.m_msSaveDataList.Count);
+			Assert.Equal(SceneNo.UnitDevelopmentConf, SceneManager.currentSceneNo);
+		}
+	}
+}
