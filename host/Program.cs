@@ -14,7 +14,8 @@ public static class Program
 
 	// Managers the code reaches through Ref / FindObjectOfType that no scene makes: each a blank placeholder carrying its script.
 	static readonly string[] Residents = { "CriSoundManager", "CommonMessageDialogScript", "GenericMessage", "HintMessage", "LoadingManager",
-		"GlobalBackGroundManager", "ResidentUIManager", "ScreenSwitchingDirecting", "ScreenEffectScript", "BillingManager", "RegularUpdateAccess" };
+		"GlobalBackGroundManager", "ResidentUIManager", "ScreenSwitchingDirecting", "ScreenEffectScript", "BillingManager", "RegularUpdateAccess",
+		"UIWebViewScript" };
 
 	// What prefabs hold that a blank placeholder cannot guess: "path: scripts" (a scene gets a child for each script), "path: inactive",
 	// "path: none" (an empty field) or "path: outside" (in the prefab's root, not inside its owner).
@@ -25,11 +26,20 @@ public static class Program
 			+ " EffectManager SPAttackInfoManager",
 		"Scene/MyPageScene: FastUserInformation",
 		"Prefabs/Action/PhotonPlayerSet: PhotonPlayerSet", "Prefabs/Action/PhotonEnemySet: PhotonEnemySet",
-		"Prefabs/Action/PhotonStageObject: PhotonStageObject",
+		"Prefabs/Action/PhotonStageObject: PhotonStageObject", "Prefabs/TeamRepair: TeamRepair", "Prefabs/TeamTop: TeamTop",
+		"Prefabs/OtherMenuTop: OtherMenuTop", "Scene/OptionScene: OptionSetting", "Scene/ItemListScene: OutGameItemList",
 		"Scene/EnhanceBaseListScene/m_listPrefab: SelectListTypeB", "Scene/EnhanceMaterialListScene: SelectListTypeB",
 		"Scene/CustomizeBaseListScene/m_listPrefab: SelectListTypeB", "Scene/CustomizeScene: CustomizeScene",
 		"Scene/CustomizeScene/m_partslist/m_listPrefab: CustomPartsWindow", "Scene/CustomizeScene/m_shortening: inactive",
 		"Scene/CustomizeScene/m_shorteningTemp: none", "Scene/CustomizeScene/m_shortening/m_dialog: outside" };
+
+	// Prefab fields a blank cannot stand for: "Owner.m_field: path" holds that prefab, "Owner.m_field: N" an array of N blanks
+	// ("Owner.*: N" every array of Owner).
+	static readonly string[] PrefabFields = { "TitleBoard.m_teamRepairDialogPrefab: Prefabs/TeamRepair",
+		"ShortCutKeys.m_teamTopPrefab: Prefabs/TeamTop", "ShortCutKeys.m_otherMenuTopPrefab: Prefabs/OtherMenuTop",
+		"TeamOrganization.m_arrowObj: 2", "TeamOrganization.m_listRoot: 2", "TeamOrganization.m_switchButtonText: 2",
+		"ArrowButton.m_button: 2", "ArrowButton.m_buttonBoxCol: 2", "ArrowButton.m_buttonCont: 2", "ArrowButton.m_dummySprite: 2",
+		"TeamListItem.*: 6" };
 
 	// The debug screen's toggles and the handlers its prefab wires to them (field:method).
 	static readonly string[] DebugToggles = { "m_toggleOnMemoryModel:OnCheckOnmemoryModel", "m_toggleOnMemoryCsvb:OnCheckDBAccess",
@@ -65,10 +75,35 @@ public static class Program
 			root.AddComponent<SetDefaultServerURL>().m_defaultURL = serverUrl;
 			root.SetActive(true);
 			foreach (Type t in Residents.Select(GameType).Where(t => t != null)) Placeholder("Resident/" + t.Name, root.transform).AddComponent(t);
+			// the web view's root (its child 0) with the "NowLoading" widgets
+			new GameObject("NowLoading").transform.parent = Object.FindObjectOfType<UIWebViewScript>().transform;
 			if (debug) DebugStart();
 		});
 		Dress();
+		DressGasha();
 		EngineHost.LoadScene("Boot");
+	}
+
+	// The gacha prefabs' counted parts: one capsule in the single-draw rig and ten in the ten-draw rig (one a result item),
+	// a name plate a rarity (GashaGetPlay.Rare) and ten stars on the card, the rarity marks' sprite names.
+	static void DressGasha()
+	{
+		GashaDirecting d = Resources.Load<GameObject>("Scene/GashaDirectingScene").GetComponent<GashaDirecting>();
+		d.m_capsuleHalf = Blanks(d, "m_capsuleHalf", 1);
+		d.m_capsuleHalf10 = Blanks(d, "m_capsuleHalf10", 10);
+		d.m_gashaGetPlay.m_rarityNameObj = Blanks(d.m_gashaGetPlay, "m_rarityNameObj", Enum.GetValues(typeof(GashaGetPlay.Rare)).Length);
+		d.m_gashaGetPlay.m_starObjects = Blanks(d.m_gashaGetPlay, "m_starObjects", 10);
+		d.m_gashaGetPlay.m_rarityTexNameBottom = new[] { "1", "2", "3", "4", "5", "6" };
+	}
+
+	static GameObject[] Blanks(Component owner, string name, int n)
+	{
+		return Enumerable.Range(0, n).Select(i => {
+			GameObject go = Resources.Load<GameObject>("Blank/" + name + i);
+			go.name = name + i;
+			go.transform.parent = owner.transform;
+			return go;
+		}).ToArray();
 	}
 
 	static Type GameType(string name)
@@ -101,6 +136,14 @@ public static class Program
 				child.AddComponent(t);
 			}
 		}
+		EngineHost.PrefabFields.Clear();
+		foreach (string[] p in PrefabFields.Select(l => l.Split(':'))) EngineHost.PrefabFields[p[0]] = p[1].Trim();
+		// the footer menus' rows (the handlers go by these labels)
+		TeamTop team = Resources.Load<GameObject>("Prefabs/TeamTop").GetComponent<TeamTop>();
+		team.m_listMenu = new[] { "チーム編成", "強化", "開発", "リスト", "売却" };
+		OtherMenuTop other = Resources.Load<GameObject>("Prefabs/OtherMenuTop").GetComponent<OtherMenuTop>();
+		other.m_listMenu = new[] { "図鑑", "オプション", "アイテム一覧", "ユーザー情報", "フレンド", "引き継ぎ情報", "リスト", "Language" };
+		other.m_listNum = other.m_listMenu.Length;
 		// the title's four "touch" texts
 		Title title = Resources.Load<GameObject>("Scene/TitleScene").GetComponent<Title>();
 		title.m_touchTextObj = Enumerable.Range(0, 4).Select(i => new GameObject("m_touchText" + i)).ToArray();
@@ -137,7 +180,7 @@ public static class Program
 			((UIToggle)typeof(DebugGameStartScene).GetField(p[0]).GetValue(d)).onChange.Add(new EventDelegate(d, p[1]));
 	}
 
-	// One script line: frames N | click Type.Method | tap Name | type Name text | gui Label | screen.
+	// One script line: frames N | click Type.Method | tap Name [N] | type Name text | gui Label | screen.
 	public static bool Run(string line)
 	{
 		line = line.Trim();
@@ -150,13 +193,26 @@ public static class Program
 		return ok;
 	}
 
+	// tap Name N: the N-th (from 1, in the order made) active object of that name, as a touch on it would.
+	static bool TapNth(string name, int n)
+	{
+		GameObject go = Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).Where(g => g.name == name).Skip(n - 1).FirstOrDefault();
+		if (go == null) return false;
+		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+		go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+		return true;
+	}
+
 	static bool Do(string[] w)
 	{
 		string rest = w.Length > 1 ? string.Join(" ", w, 1, w.Length - 1) : "";
 		switch (w[0]) {
 		case "frames": EngineHost.RunFrames(int.Parse(rest)); return true;
-		case "click": return EngineHost.Click(rest.Substring(0, rest.LastIndexOf('.')), rest.Substring(rest.LastIndexOf('.') + 1));
-		case "tap": return EngineHost.Tap(rest);
+		case "click":
+			string[] a = rest.Split(' ');	// click Type.Method [argument...]: a handler the prefab wires with arguments
+			return EngineHost.Click(a[0].Substring(0, a[0].LastIndexOf('.')), a[0].Substring(a[0].LastIndexOf('.') + 1), a.Skip(1).ToArray());
+		case "tap": return w.Length > 2 ? TapNth(w[1], int.Parse(w[2])) : EngineHost.Tap(rest);
 		case "type":
 			GameObject go = EngineHost.FindActive(w[1]);
 			UIInput input = go == null ? null : go.GetComponent<UIInput>();

@@ -45,7 +45,9 @@ namespace GameServer
 			return o;
 		}
 
-		static string Now() { return DateTime.Now.ToString("yyyyMMddHHmmss"); }	// the form the client parses (ParseExact)
+		// The server's clock is Japan time, written as the client parses it.
+		static DateTime Jst { get { return DateTime.UtcNow.AddHours(9); } }
+		static string Now() { return Jst.ToString("yyyyMMddHHmmss"); }
 
 		static int Cmp(string a, string b)
 		{
@@ -115,18 +117,21 @@ namespace GameServer
 				s_team_save_data team = new s_team_save_data { team_index = (byte)t };
 				team.user_ms_ids = Enumerable.Range(0, 3).Select(i => t == 0 && i < ms.Count ? ms[i] : "0").ToArray();
 				team.user_pilot_ids = Enumerable.Range(0, 3).Select(i => t == 0 && i < pilots.Count ? pilots[i] : "0").ToArray();
-				team.support_user_ms_ids = Enumerable.Repeat("0", 6).ToArray();
-				team.support_user_pilot_ids = Enumerable.Repeat("0", 6).ToArray();
+				team.support_user_ms_ids = Enumerable.Repeat("0", 12).ToArray();
+				team.support_user_pilot_ids = Enumerable.Repeat("0", 12).ToArray();
 				P.teams[t] = team;
 			}
 			foreach (s_result_data r in M.start.things ?? new s_result_data[0]) {
 				Give(r.common_type, r.common_mst_id, r.num);
 			}
+			// A state for every mission, as the master lists them (closed ones at 0); the unreleased ones open.
 			HashSet<int> released = new HashSet<int>(M.mission.Select(m => m.release_mission_id));
-			foreach (s_mission_base_param m in M.mission.Where(m => !released.Contains(m.mission_id))) {
-				MissionState(m.mission_id).mission_status = 2;
+			foreach (s_mission_base_param m in M.mission) {
+				MissionState(m.mission_id).mission_status = (byte)(released.Contains(m.mission_id) ? 0 : 2);
 			}
-			Present(Kind.Gold, 0, 1000, "welcome");
+			foreach (s_result_data r in M.start.presents ?? new s_result_data[0]) {
+				Present(r.common_type, r.common_mst_id, r.num, "welcome");
+			}
 		}
 
 		public object user_check()
@@ -238,8 +243,8 @@ namespace GameServer
 		public object get_badges()
 		{
 			return new get_badges_R { result = 1, badge_data = new[] {
-				new s_badge_data { badge_type = 1, num = P.presents.Count },
-				new s_badge_data { badge_type = 2, num = P.offers_in.Count },
+				new s_badge_data { badge_type = 2, num = P.presents.Count },
+				new s_badge_data { badge_type = 4, num = P.offers_in.Count },
 			} };
 		}
 
@@ -322,7 +327,7 @@ namespace GameServer
 		void Present(int type, int id, int num, string text)
 		{
 			P.presents.Add(new s_present_data { common_type = type, common_mst_id = id, num = (short)num, text = text,
-				present_box_id = P.NextId(), limit_date = DateTime.Now.AddDays(30).ToString("yyyy-MM-dd HH:mm:ss") });
+				present_box_id = P.NextId(), limit_date = Jst.AddDays(30).ToString("yyyyMMddHHmmss") });
 		}
 
 		public object get_present_list()
@@ -482,8 +487,9 @@ namespace GameServer
 
 		// ---- gasha (drawn from the web-view page /wv/gasha/...?gasha_id=N) ----
 
-		// Draws, stores what was drawn and returns the game's "gashaResult" call (values at every second token).
-		internal string DrawGasha(int gashaId)
+		// Draws, stores what was drawn and returns the game's "gashaResult" call (values at every second token; the url: the
+		// gacha page, which the game opens again after the result).
+		internal string DrawGasha(int gashaId, string pageUrl)
 		{
 			Gasha g = M.gasha.FirstOrDefault(x => x.gasha_id == gashaId);
 			if (g == null) {
@@ -500,7 +506,7 @@ namespace GameServer
 				int kind = r.common_type == Kind.Ms ? 0 : r.common_type == Kind.Pilot ? 1 : 2;
 				call.AddRange(new[] { "kind", kind.ToString(), "mst", r.common_mst_id.ToString(), "cnt", r.num.ToString() });
 			}
-			call.AddRange(new[] { "next", "False", "add", "0", "url", Uri.EscapeDataString(Base + "/wv/gasha/index.php/") });
+			call.AddRange(new[] { "next", "False", "add", "0", "url", Uri.EscapeDataString(pageUrl) });
 			return string.Join(",", call);
 		}
 	}
