@@ -17,8 +17,8 @@ public static class Program
 		"GlobalBackGroundManager", "ResidentUIManager", "ScreenSwitchingDirecting", "ScreenEffectScript", "BillingManager", "RegularUpdateAccess",
 		"UIWebViewScript" };
 
-	// What prefabs hold that a blank placeholder cannot guess: "path: scripts" (a scene gets a child for each script), "path: inactive",
-	// "path: none" (an empty field) or "path: outside" (in the prefab's root, not inside its owner).
+	// What prefabs hold that a blank placeholder cannot guess: "path: scripts" (a scene gets a child for each script), "path: inactive"
+	// or "path: outside" (in the prefab's root, not inside its owner).
 	// "path/m_field" is what that field of the script on path holds.
 	static readonly string[] Prefabs = {
 		"Scene/OfflineActionScene: MissionManager PhotonStageManager PhotonRoomManager PauseSwitch SpecialPause ChronicleManager ControlSwitch"
@@ -31,15 +31,15 @@ public static class Program
 		"Scene/EnhanceBaseListScene/m_listPrefab: SelectListTypeB", "Scene/EnhanceMaterialListScene: SelectListTypeB",
 		"Scene/CustomizeBaseListScene/m_listPrefab: SelectListTypeB", "Scene/CustomizeScene: CustomizeScene",
 		"Scene/CustomizeScene/m_partslist/m_listPrefab: CustomPartsWindow", "Scene/CustomizeScene/m_shortening: inactive",
-		"Scene/CustomizeScene/m_shorteningTemp: none", "Scene/CustomizeScene/m_shortening/m_dialog: outside" };
+		"Scene/CustomizeScene/m_shortening/m_dialog: outside" };
 
 	// Prefab fields a blank cannot stand for: "Owner.m_field: path" holds that prefab, "Owner.m_field: N" an array of N blanks
-	// ("Owner.*: N" every array of Owner).
+	// ("Owner.*: N" every array of Owner), "Owner.m_field: none" stays empty.
 	static readonly string[] PrefabFields = { "TitleBoard.m_teamRepairDialogPrefab: Prefabs/TeamRepair",
 		"ShortCutKeys.m_teamTopPrefab: Prefabs/TeamTop", "ShortCutKeys.m_otherMenuTopPrefab: Prefabs/OtherMenuTop",
 		"TeamOrganization.m_arrowObj: 2", "TeamOrganization.m_listRoot: 2", "TeamOrganization.m_switchButtonText: 2",
 		"ArrowButton.m_button: 2", "ArrowButton.m_buttonBoxCol: 2", "ArrowButton.m_buttonCont: 2", "ArrowButton.m_dummySprite: 2",
-		"TeamListItem.*: 6" };
+		"TeamListItem.*: 6", "CustomizeScene.m_shorteningTemp: none" };
 
 	// The debug screen's toggles and the handlers its prefab wires to them (field:method).
 	static readonly string[] DebugToggles = { "m_toggleOnMemoryModel:OnCheckOnmemoryModel", "m_toggleOnMemoryCsvb:OnCheckDBAccess",
@@ -123,9 +123,9 @@ public static class Program
 
 	static void Dress()
 	{
+		EngineHost.PrefabFields.Clear();
+		foreach (string[] p in PrefabFields.Select(l => l.Split(':'))) EngineHost.PrefabFields[p[0]] = p[1].Trim();
 		foreach (string[] p in Prefabs.Select(l => l.Split(':'))) {
-			MonoBehaviour owner;
-			if (p[1].Trim() == "none") { Field(p[0], out owner).SetValue(owner, null); continue; }	// a field the prefab leaves empty
 			GameObject prefab = Asset(p[0]);
 			if (p[1].Trim() == "inactive") { prefab.SetActive(false); continue; }	// a template the code shows when needed
 			if (p[1].Trim() == "outside") { prefab.transform.parent = Asset(p[0].Substring(0, p[0].IndexOf("/m_"))).transform; continue; }	// not inside its owner: in the prefab's root
@@ -136,8 +136,6 @@ public static class Program
 				child.AddComponent(t);
 			}
 		}
-		EngineHost.PrefabFields.Clear();
-		foreach (string[] p in PrefabFields.Select(l => l.Split(':'))) EngineHost.PrefabFields[p[0]] = p[1].Trim();
 		// the footer menus' rows (the handlers go by these labels)
 		TeamTop team = Resources.Load<GameObject>("Prefabs/TeamTop").GetComponent<TeamTop>();
 		team.m_listMenu = new[] { "チーム編成", "強化", "開発", "リスト", "売却" };

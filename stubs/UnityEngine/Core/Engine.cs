@@ -414,6 +414,7 @@ namespace UnityEngine
 					string path;
 					bool dressed = EngineHost.PrefabFields.TryGetValue(t.Name + "." + f.Name, out path) || (ft.IsArray && EngineHost.PrefabFields.TryGetValue(t.Name + ".*", out path));
 					// Strings and arrays are never null (as serialized); past the last level only widgets (stand-in components) are still given.
+					if (dressed && path == "none") continue;	// a field the prefab leaves empty (the code fills it)
 					if (v == null && ft == typeof(string)) f.SetValue(c, "");
 					else if (v == null && ft.IsArray && ft.GetArrayRank() == 1) f.SetValue(c, levels > 0 ? BlankArray(ft.GetElementType(), f.Name, c.gameObject, levels - 1, dressed ? int.Parse(path) : 6) : Array.CreateInstance(ft.GetElementType(), 0));
 					else if (levels <= 0 && !(typeof(Component).IsAssignableFrom(ft) && IsStub(ft))) continue;

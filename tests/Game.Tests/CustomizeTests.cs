@@ -1,0 +1,78 @@
+using System.Linq;
+using System.Threading;
+using GameServer;
+using GssSiteSystem.GameConnectProt;
+using Xunit;
+
+public class CustomizeTests
+{
+	static Player P(GameRun run) { return run.Server.Store.players[0]; }
+	static s_ms_save_data Unit(GameRun run) { return P(run).ms.First(); }
+
+	// MyPage's カスタマイズ button, the first unit into dock 1, a part from the open designs (0 Booster: 1 s, 1 Armor: 60 s), OK.
+	static void StartJob(GameRun run, int part)
+	{
+		run.MyPageButton("カスタマイズ");
+		run.Do("frames 60", "click CustomizeScene.selectUnit", "frames 60", "tap m_unitListItemPrefab(Clone)", "frames 100",
+			"click CustomizePartsIcon.touchAction", "frames 30", "click CustomPartsWindow.selectItem " + part, "frames 30",
+			"click CustomizeDialog.OKButton", "frames 30");
+		Assert.Equal(1, P(run).customize[0].status);
+		Assert.Equal(Unit(run).user_ms_id, P(run).customize[0].user_ms_id);
+	}
+
+	static void Fitted(GameRun run, int part)
+	{
+		Assert.Contains(part, Unit(run).equip_cp_ids);
+		Assert.Contains(part, StorageData.GetSaveDataMsm(Unit(run).user_ms_id).equip_cp_ids);
+		Assert.Equal(0, P(run).customize[0].status);
+		Assert.Equal(0, CustomPartsCommon.m_masterDataCustomShop[0].status);
+	}
+
+	[Fact]
+	public void ACustomizeStartedAndFinishedFitsThePart()
+	{
+		using (GameRun run = GameRun.ToMyPage("Amuro")) {
+			int gold = P(run).gold;
+			StartJob(run, 0);
+			Assert.Equal(gold - 200, P(run).gold);
+			Assert.Equal(9, P(run).parts.First(p => p.part_mst_id == 3001).num);
+			Assert.Empty(Unit(run).equip_cp_ids);
+
+			Thread.Sleep(1200);	// the Booster's second (the docks keep real time)
+			run.Do("frames 10", "click CustomizeScene.shorteningButton", "frames 100");
+			Fitted(run, 6001);
+		}
+	}
+
+	[Fact]
+	public void ShorteningWithCoinsFinishesTheJob()
+	{
+		using (GameRun run = GameRun.ToMyPage("Amuro")) {
+			StartJob(run, 1);
+			run.Do("click CustomizeScene.shorteningButton", "frames 30", "click CustomizeShortening.HCButton", "frames 10",
+				"click CustomizeShorteningDialog.OKButton", "frames 100");
+			Fitted(run, 6002);
+			Assert.Equal(90, P(run).haro_coin);
+			Assert.Equal(90, StorageData.playerSaveData.haro_coin);
+		}
+	}
+
+	[Fact]
+	public void ShorteningWithoutCoinsIsRefusedButTheMechanicOrderShortens()
+	{
+		using (GameRun run = GameRun.ToMyPage("Amuro")) {
+			StartJob(run, 1);
+			P(run).haro_coin = 0;
+			run.Do("click CustomizeScene.shorteningButton", "frames 30", "click CustomizeShortening.HCButton", "frames 10",
+				"click CustomizeShorteningDialog.OKButton", "frames 100");
+			Assert.Equal(1, P(run).customize[0].status);
+			Assert.Empty(Unit(run).equip_cp_ids);
+
+			run.Do("click CustomizeScene.shorteningButton", "frames 30", "click CustomizeShortening.TiketButton", "frames 10",
+				"click CustomizeShorteningDialog.OKButton", "frames 100");
+			Fitted(run, 6002);
+			Assert.DoesNotContain(P(run).items, i => i.item_mst_id == 29);
+			Assert.Equal(0, P(run).haro_coin);
+		}
+	}
+}
