@@ -17,9 +17,10 @@ public static class Program
 		"GlobalBackGroundManager", "ResidentUIManager", "ScreenSwitchingDirecting", "ScreenEffectScript", "BillingManager", "RegularUpdateAccess",
 		"UIWebViewScript", "PhotonRoomManager" };
 
-	// What prefabs hold that a blank placeholder cannot guess: "path: scripts" (a scene gets a child for each script), or
+	// What prefabs hold that a blank placeholder cannot guess: "path: scripts" (a scene gets a child for each script),
 	// "path|child/path#Tag: components" for a named (and tagged) object inside it that the code finds by name or tag
-	// ("path|child/path/: scripts": a child of it for each script).
+	// ("path|child/path/: scripts": a child of it for each script), "path: inactive" or "path: outside" (in the prefab's
+	// root, not inside its owner). "path/m_field" is what that field of the script on path holds.
 	static readonly string[] Prefabs = {
 		"Scene/OfflineActionScene: PhotonStageManager MissionManager PauseSwitch SpecialPause ChronicleManager ControlSwitch"
 			+ " DropItemManager GlobalGameTimeManager GlobalReferenceManager EffectManager SPAttackInfoManager TargetMarkerManager",
@@ -43,7 +44,10 @@ public static class Program
 		"Prefabs/Action/PhotonPlayerSet: PhotonPlayerSet", "Prefabs/Action/PhotonEnemySet: PhotonEnemySet",
 		"Prefabs/Action/PhotonStageObject: PhotonStageObject", "Prefabs/TeamRepair: TeamRepair", "Prefabs/TeamTop: TeamTop",
 		"Prefabs/OtherMenuTop: OtherMenuTop", "Scene/OptionScene: OptionSetting", "Scene/ItemListScene: OutGameItemList",
-		"Scene/EnhanceBaseListScene/m_listPrefab: SelectListTypeB" };
+		"Scene/EnhanceBaseListScene/m_listPrefab: SelectListTypeB", "Scene/EnhanceMaterialListScene: SelectListTypeB",
+		"Scene/CustomizeBaseListScene/m_listPrefab: SelectListTypeB", "Scene/CustomizeScene: CustomizeScene",
+		"Scene/CustomizeScene/m_partslist/m_listPrefab: CustomPartsWindow", "Scene/CustomizeScene/m_shortening: inactive",
+		"Scene/CustomizeScene/m_shortening/m_dialog: outside" };
 
 	// Prefab fields a blank cannot stand for: "Owner.m_field: path" holds that prefab, "Owner.m_field: N" an array of N blanks
 	// ("Owner.*: N" every array of Owner), "Owner.m_field: -" left empty for the code to set.
@@ -51,7 +55,7 @@ public static class Program
 		"ShortCutKeys.m_teamTopPrefab: Prefabs/TeamTop", "ShortCutKeys.m_otherMenuTopPrefab: Prefabs/OtherMenuTop",
 		"TeamOrganization.m_arrowObj: 2", "TeamOrganization.m_listRoot: 2", "TeamOrganization.m_switchButtonText: 2",
 		"ArrowButton.m_button: 2", "ArrowButton.m_buttonBoxCol: 2", "ArrowButton.m_buttonCont: 2", "ArrowButton.m_dummySprite: 2",
-		"TeamListItem.*: 6" };
+		"TeamListItem.*: 6", "CustomizeScene.m_shorteningTemp: -" };
 
 	// The debug screen's toggles and the handlers its prefab wires to them (field:method).
 	static readonly string[] DebugToggles = { "m_toggleOnMemoryModel:OnCheckOnmemoryModel", "m_toggleOnMemoryCsvb:OnCheckDBAccess",
@@ -142,6 +146,8 @@ public static class Program
 		foreach (string[] p in Prefabs.Select(l => l.Split(':'))) {
 			string[] path = p[0].Split('|', '#');
 			GameObject prefab = Asset(path[0]), node = prefab;
+			if (p[1].Trim() == "inactive") { prefab.SetActive(false); continue; }	// a template the code shows when needed
+			if (p[1].Trim() == "outside") { prefab.transform.parent = Asset(p[0].Substring(0, p[0].IndexOf("/m_"))).transform; continue; }	// not inside its owner: in the prefab's root
 			string at = path[0];
 			if (p[0].Contains("|"))
 				foreach (string name in path[1].TrimEnd('/').Split('/')) {
@@ -174,16 +180,26 @@ public static class Program
 		sortie.multiSelect.transform.parent.SetParent(sortie.transform, false);
 	}
 
-	// A prefab by its Resources path; "path/m_field" is the prefab held in that field of the prefab's script (a prefab of its own, not a child).
+	// A prefab by its Resources path; "path/m_field" is what that field of the prefab's script holds: a GameObject field
+	// holds a prefab of its own (not a child), a script field an object inside the prefab.
 	static GameObject Asset(string path)
 	{
 		int i = path.LastIndexOf("/m_");
 		if (i < 0) return Resources.Load<GameObject>(path);
+		MonoBehaviour owner;
+		FieldInfo f = Field(path, out owner);
+		object v = f.GetValue(owner);
+		GameObject go = v as GameObject ?? ((Component)v).gameObject;
+		if (f.FieldType == typeof(GameObject)) go.transform.parent = null;
+		return go;
+	}
+
+	static FieldInfo Field(string path, out MonoBehaviour owner)
+	{
+		int i = path.LastIndexOf("/m_");
 		string name = path.Substring(i + 1);
-		GameObject field = Asset(path.Substring(0, i)).GetComponents<MonoBehaviour>().Select(c => c.GetType().GetField(name) == null ? null : c.GetType().GetField(name).GetValue(c))
-			.OfType<Object>().Select(o => o as GameObject ?? ((Component)o).gameObject).First();
-		field.transform.parent = null;
-		return field;
+		owner = Asset(path.Substring(0, i)).GetComponentsInChildren<MonoBehaviour>(true).First(c => c.GetType().GetField(name) != null);
+		return owner.GetType().GetField(name);
 	}
 
 	static void DebugStart()

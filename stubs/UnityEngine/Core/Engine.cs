@@ -408,6 +408,7 @@ namespace UnityEngine
 			int levels = c.gameObject.m_fill;
 			if (c is Renderer && ((Renderer)c).sharedMaterial == null) ((Renderer)c).sharedMaterial = new Material((Shader)null);	// blank art has a blank material
 			if (c is Animator) ((Animator)c).runtimeAnimatorController = new RuntimeAnimatorController();	// blank art animates
+			if (c is SkinnedMeshRenderer && ((SkinnedMeshRenderer)c).sharedMesh == null) ((SkinnedMeshRenderer)c).sharedMesh = new Mesh();
 			if (IsStub(c.GetType())) return;
 			for (Type t = c.GetType(); t != null && !IsStub(t); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
@@ -461,6 +462,8 @@ namespace UnityEngine
 			return a;
 		}
 
+		internal const int PrefabLevels = 3;
+
 		static object Blank(Type type, string name, GameObject owner, int levels)
 		{
 			if (type == typeof(GameObject) || type == typeof(Object) || typeof(Component).IsAssignableFrom(type)) {
@@ -480,7 +483,7 @@ namespace UnityEngine
 				frame.transform.SetParent(owner.transform, false);
 				GameObject go = new GameObject(name, owner.m_asset);
 				go.m_placeholder = true;
-				go.m_fill = levels;
+				go.m_fill = type == typeof(GameObject) ? PrefabLevels : levels;	// a GameObject field holds a prefab or object of its own: blank to full depth (filled only as scripts are asked for)
 				go.transform.SetParent(frame.transform, false);
 				if (type == typeof(GameObject) || type == typeof(Object)) return go;
 				if (type == typeof(Transform)) return go.transform;
