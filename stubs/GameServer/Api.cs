@@ -476,6 +476,19 @@ namespace GameServer
 
 		public object call_for_support_arms(call_for_support_arms_Q q) { return new call_for_support_arms_R { num = P.friends.Count }; }
 
+		// ---- the item shop (the web-view page /wv/shop/...?item_id=N): one item for its price in haro coins ----
+
+		internal string BuyItem(int itemId)
+		{
+			s_item_base_param b = M.item.FirstOrDefault(x => x.item_mst_id == itemId);
+			if (b == null) {
+				throw new ApiError(E_BAD);
+			}
+			PayCoin(b.price);
+			Give(b.common_type, itemId, 1);
+			return "dataReload";
+		}
+
 		// ---- gasha (drawn from the web-view page /wv/gasha/...?gasha_id=N) ----
 
 		// Draws, stores what was drawn and returns the game's "gashaResult" call (values at every second token; the url: the

@@ -103,28 +103,32 @@ namespace GameServer
 			Write(ctx, 200, "application/json", json);
 		}
 
-		// A web-view page or a downloaded file: a plain page naming what was asked for. The gasha
-		// page lists the draws as links (the same page with gasha_id); asked with gasha_id it draws,
-		// and its script hands the game its gashaResult call (Unity.call, as the web view passes it on).
+		// A web-view page or a downloaded file: a plain page naming what was asked for. The gasha and
+		// item shop pages list their offers as links (the same page with gasha_id / item_id); asked with
+		// one they draw or sell, and the page's script hands the game its call (Unity.call, as the web
+		// view passes it on): gashaResult, or dataReload after a purchase.
 		string Page(string path, HttpListenerRequest req)
 		{
 			string text = "page " + path, script = "";
-			if (path.Contains("/wv/gasha/")) {
-				int userId, gashaId;
+			bool gasha = path.Contains("/wv/gasha/");
+			if (gasha || path.Contains("/wv/shop/")) {
+				int userId, id;
 				int.TryParse(req.QueryString["user_id"], out userId);
 				Api api = new Api(m_store, m_master, m_random, userId, Url.TrimEnd('/'));
-				if (int.TryParse(req.QueryString["gasha_id"], out gashaId) && api.P != null) {
+				if (int.TryParse(req.QueryString[gasha ? "gasha_id" : "item_id"], out id) && api.P != null) {
 					try {
-						script = "<script>Unity.call(\"" + api.DrawGasha(gashaId, req.Url.GetLeftPart(UriPartial.Path)) + "\");</script>";
-						text = "drawn";
+						script = "<script>Unity.call(\"" + (gasha ? api.DrawGasha(id, req.Url.GetLeftPart(UriPartial.Path)) : api.BuyItem(id)) + "\");</script>";
+						text = "done";
 					} catch (ApiError e) {
 						text = "error " + e.Number + (e.Number == Api.E_COIN ? ": not enough coins" : "");
 					}
 					m_store.Save();
 				} else {
-					string self = req.Url.GetLeftPart(UriPartial.Path) + "?" + req.Url.Query.TrimStart('?');
-					return "<html><body>" + string.Join("\n", m_master.gasha.Select(g => "<a href=\"" + WebUtility.HtmlEncode(self + "&gasha_id=" + g.gasha_id)
-						+ "\">" + WebUtility.HtmlEncode(g.name + " " + g.price) + "</a>")) + "</body></html>";
+					string self = req.Url.GetLeftPart(UriPartial.Path) + "?" + req.Url.Query.TrimStart('?') + (gasha ? "&gasha_id=" : "&item_id=");
+					string[][] offers = gasha ? m_master.gasha.Select(g => new[] { g.gasha_id.ToString(), g.name + " " + g.price }).ToArray()
+						: m_master.item.Select(i => new[] { i.item_mst_id.ToString(), i.name + " " + i.price }).ToArray();
+					return "<html><body>" + string.Join("\n", offers.Select(o => "<a href=\"" + WebUtility.HtmlEncode(self + o[0]) + "\">"
+						+ WebUtility.HtmlEncode(o[1]) + "</a>")) + "</body></html>";
 				}
 			}
 			return "<html><body><pre>" + WebUtility.HtmlEncode(text) + "</pre>" + script + "</body></html>";

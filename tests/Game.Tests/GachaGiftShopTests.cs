@@ -34,11 +34,11 @@ public class GachaGiftShopTests
 		typeof(MyPage).GetMethod("Select3DButton", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(MyPage.Ref, new object[] { label });
 	}
 
-	// A tap on the link to that draw in the gacha page the web view shows.
-	static void TapDraw(int gashaId)
+	// A tap on the link in the page the web view shows whose address ends so (the draw's gasha_id=N, the item's item_id=N).
+	static void TapLink(string end)
 	{
 		WebViewObject web = UnityEngine.Object.FindObjectOfType<WebViewObject>();
-		string href = Regex.Matches(web.page, "href=\"([^\"]*)\"").Select(m => System.Net.WebUtility.HtmlDecode(m.Groups[1].Value)).First(h => h.EndsWith("gasha_id=" + gashaId));
+		string href = Regex.Matches(web.page, "href=\"([^\"]*)\"").Select(m => System.Net.WebUtility.HtmlDecode(m.Groups[1].Value)).First(h => h.EndsWith(end));
 		web.LoadURL(href);
 	}
 
@@ -51,7 +51,7 @@ public class GachaGiftShopTests
 			s_player_save_data before = Saved(run);
 			TouchIcon("ガシャ");
 			run.Do("frames 5");
-			TapDraw(1);	// the 50-coin single draw
+			TapLink("gasha_id=1");	// the 50-coin single draw
 			run.Do("frames 60");
 			Assert.Equal(SceneNo.GashaDirecting, SceneManager.currentSceneNo);
 			StorageData.GashaResultItem drawn = StorageData.m_gashaResult.m_items.Single();
@@ -78,7 +78,7 @@ public class GachaGiftShopTests
 			Assert.True(before.player_data[0].haro_coin < 450);
 			TouchIcon("ガシャ");
 			run.Do("frames 5");
-			TapDraw(2);	// the 450-coin ten draw
+			TapLink("gasha_id=2");	// the 450-coin ten draw
 			run.Do("frames 60");
 			Assert.Contains("not enough coins", UnityEngine.Object.FindObjectOfType<WebViewObject>().page);
 			Assert.Equal(SceneNo.MyPage, SceneManager.currentSceneNo);
@@ -106,6 +106,23 @@ public class GachaGiftShopTests
 			Assert.Equal(SceneNo.BuyHaroCoin, SceneManager.currentSceneNo);
 			Assert.Equal(coins, Saved(run).player_data[0].haro_coin);
 			Assert.Equal(coins, StorageData.m_userData.player_data[0].haro_coin);
+		}
+	}
+
+	[Fact]
+	public void AShopItemBoughtForCoinsIsHeldByTheGame()
+	{
+		using (GameRun run = GameRun.ToMyPage("Amuro")) {
+			s_player_save_data before = Saved(run);
+			TouchIcon("アイテム購入");
+			run.Do("frames 5");
+			TapLink("item_id=4001");	// a repair kit, 50 coins
+			run.Do("frames 30");
+			s_player_save_data after = Saved(run);
+			Assert.Equal(before.player_data[0].haro_coin - 50, after.player_data[0].haro_coin);
+			Assert.Equal(before.item_save_array.Single(i => i.item_mst_id == 4001).num + 1, after.item_save_array.Single(i => i.item_mst_id == 4001).num);
+			Assert.Equal(after.player_data[0].haro_coin, StorageData.m_userData.player_data[0].haro_coin);	// the page's dataReload
+			Assert.Equal(after.item_save_array.Single(i => i.item_mst_id == 4001).num, StorageData.m_userData.item_save_array.Single(i => i.item_mst_id == 4001).num);
 		}
 	}
 
