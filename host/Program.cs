@@ -70,7 +70,8 @@ public static class Program
 	}
 
 	// The gacha prefabs' counted parts: one capsule in the single-draw rig and ten in the ten-draw rig (one a result item),
-	// a name plate a rarity (GashaGetPlay.Rare) and ten stars on the card, the rarity marks' sprite names.
+	// a name plate a rarity (GashaGetPlay.Rare) and ten stars on the card, the rarity (and range) marks' sprite names, also
+	// on the result's unit and pilot panels.
 	static void DressGasha()
 	{
 		GashaDirecting d = Resources.Load<GameObject>("Scene/GashaDirectingScene").GetComponent<GashaDirecting>();
@@ -78,7 +79,11 @@ public static class Program
 		d.m_capsuleHalf10 = Blanks(d, "m_capsuleHalf10", 10);
 		d.m_gashaGetPlay.m_rarityNameObj = Blanks(d.m_gashaGetPlay, "m_rarityNameObj", Enum.GetValues(typeof(GashaGetPlay.Rare)).Length);
 		d.m_gashaGetPlay.m_starObjects = Blanks(d.m_gashaGetPlay, "m_starObjects", 10);
-		d.m_gashaGetPlay.m_rarityTexNameBottom = new[] { "1", "2", "3", "4", "5", "6" };
+		string[] names = { "1", "2", "3", "4", "5", "6" };
+		d.m_gashaGetPlay.m_rarityTexNameBottom = names;
+		GashaResultInfo r = Resources.Load<GameObject>("Scene/GashaResultInfoScene").GetComponent<GashaResultInfo>();
+		foreach (Component panel in new Component[] { r.m_unitInfoPrefab.GetComponent<UnitInfo>(), r.m_pilotInfoPrefab.GetComponent<PilotInfo>() })
+			foreach (FieldInfo f in panel.GetType().GetFields().Where(f => f.Name.EndsWith("TexNameBottom"))) f.SetValue(panel, names);
 	}
 
 	static GameObject[] Blanks(Component owner, string name, int n)

@@ -326,10 +326,26 @@ namespace GameServer
 			return new get_present_list_R { result = 1, present_data = P.presents.ToArray(), num = (short)P.presents.Count };
 		}
 
+		// The gift box's categories (target_type): 0 all, 1 units, 2 pilots, 3 parts, 4 blueprints, 5 items, 6 gold and coins.
+		bool InCategory(s_present_data p, int target)
+		{
+			switch (target) {
+			case 0: return true;
+			case 1: return p.common_type == Kind.Ms;
+			case 2: return p.common_type == Kind.Pilot;
+			case 3: return p.common_type == Kind.Part;
+			case 4: return p.common_type == Kind.Blueprint;
+			case 5: return M.item.Any(i => i.common_type == p.common_type);
+			case 6: return p.common_type == Kind.Gold || p.common_type == Kind.Coin;
+			}
+			return false;
+		}
+
 		public object get_present_list_limited(get_present_list_limited_Q q)
 		{
-			return new get_present_list_limited_R { present_data = P.presents.Skip(q.offset).Take(q.limit > 0 ? q.limit : int.MaxValue).ToArray(),
-				all_num = P.presents.Count };
+			List<s_present_data> shown = P.presents.Where(p => InCategory(p, q.target_type)).ToList();
+			return new get_present_list_limited_R { present_data = shown.Skip(q.offset).Take(q.limit > 0 ? q.limit : int.MaxValue).ToArray(),
+				all_num = shown.Count };
 		}
 
 		public object update_present(update_present_Q q)

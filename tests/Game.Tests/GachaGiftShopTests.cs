@@ -67,6 +67,9 @@ public class GachaGiftShopTests
 			Assert.True(drawn.m_type == StorageData.ItemType.Msm
 				? StorageData.m_msSaveDataList.Count(m => m.ms_mst_id == drawn.m_id) == after.ms_save_array.Count(m => m.ms_mst_id == drawn.m_id)
 				: StorageData.m_pilotSaveDataList.Count(p => p.pilot_mst_id == drawn.m_id) == after.pilot_save_array.Count(p => p.pilot_mst_id == drawn.m_id));
+			run.Do("click GashaResultInfo.OkButtonCB", "frames 60");	// home, with the gacha page open again
+			Assert.Equal(SceneNo.MyPage, SceneManager.currentSceneNo);
+			Assert.Contains("/wv/gasha/index.php/?user_id=" + StorageData.MyUserId, UnityEngine.Object.FindObjectOfType<WebViewObject>().url);
 		}
 	}
 
@@ -123,6 +126,23 @@ public class GachaGiftShopTests
 			Assert.Equal(before.item_save_array.Single(i => i.item_mst_id == 4001).num + 1, after.item_save_array.Single(i => i.item_mst_id == 4001).num);
 			Assert.Equal(after.player_data[0].haro_coin, StorageData.m_userData.player_data[0].haro_coin);	// the page's dataReload
 			Assert.Equal(after.item_save_array.Single(i => i.item_mst_id == 4001).num, StorageData.m_userData.item_save_array.Single(i => i.item_mst_id == 4001).num);
+		}
+	}
+
+	[Fact]
+	public void TheGiftBoxListsAndTakesOnlyTheChosenCategory()
+	{
+		using (GameRun run = GameRun.ToMyPage("Amuro")) {
+			run.Do("click MyPage.OnGiftButton", "frames 90", "click GiftBox.OnFilterButton", "frames 5");
+			UnityEngine.Object.FindObjectsOfType<SortListItem>().First(i => i.m_label.text == "ユニット").m_button.SendMessage("OnClick");	// a tap on that row
+			run.Do("click SortWindow.OnOKButton", "frames 90");
+			Assert.Contains("m_sortlabel: ユニット", run.Screen);
+			Assert.Contains("m_giftValue: 1", run.Screen);
+			Assert.Contains("m_infolabel: Starter C", run.Screen);
+			Assert.DoesNotContain("m_infolabel: 資金", run.Screen);
+			run.Do("click GiftBox.BulkReceives", "frames 30");
+			Assert.Contains("m_messageLabel: 1個受け取りました", run.Screen);
+			Assert.Equal(2, Presents(run));
 		}
 	}
 
