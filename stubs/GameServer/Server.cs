@@ -20,6 +20,7 @@ namespace GameServer
 		readonly Master m_master;
 		readonly Random m_random = new Random();
 		public readonly string Url;
+		public Store Store { get { return m_store; } }	// the players, for tests to look at
 
 		// Starts listening on 127.0.0.1:port; players are kept in statePath (none: in memory only).
 		public static Server Start(int port, string statePath, string masterPath = null)
@@ -37,6 +38,9 @@ namespace GameServer
 			m_thread = new Thread(Loop) { IsBackground = true, Name = "GameServer" };
 			m_thread.Start();
 		}
+
+		// A player as the server holds it (tests look at what requests changed).
+		public Player Player(int userId) { lock (m_gate) return m_store.Find(userId); }
 
 		public void Dispose()
 		{

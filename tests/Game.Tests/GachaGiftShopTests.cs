@@ -175,7 +175,7 @@ public class GachaGiftShopTests
 			Assert.Contains("m_giftValue: 0", run.Screen);
 			run.Do("click GiftBox.OnBackButton", "frames 90");
 			Assert.Equal(SceneNo.MyPage, SceneManager.currentSceneNo);
-			Assert.Contains(StorageData.m_msSaveDataList, m => m.ms_mst_id == 100003);
+			Assert.Contains(StorageData.m_msSaveDataList, m => m.ms_mst_id == 10003);
 			Assert.Contains(StorageData.m_pilotSaveDataList, p => p.pilot_mst_id == 103);
 		}
 	}
