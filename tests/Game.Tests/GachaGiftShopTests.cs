@@ -74,6 +74,25 @@ public class GachaGiftShopTests
 	}
 
 	[Fact]
+	public void ATenDrawShowsTheTenOnTheListScreen()
+	{
+		using (GameRun run = GameRun.ToMyPage("Amuro")) {
+			run.Server.Player(StorageData.MyUserId).haro_coin = 1000;
+			TouchIcon("ガシャ");
+			run.Do("frames 5");
+			TapLink("gasha_id=2");	// 450 coins, ten things
+			run.Do("frames 60", "click GashaDirecting.OnSkipButton", "frames 120", "click GashaGetPlay.ResultButton", "frames 120");
+			Assert.Equal(SceneNo.GashaResultTen, SceneManager.currentSceneNo);
+			Assert.Contains("m_getNumLabel: 獲得個数　10個", run.Screen);
+			s_player_save_data after = Saved(run);
+			Assert.Equal(550, after.player_data[0].haro_coin);
+			Assert.Equal(after.ms_num, StorageData.m_msSaveDataList.Count);
+			Assert.Equal(after.pilot_num, StorageData.m_pilotSaveDataList.Count);
+			Assert.Equal(after.part_save_array.Sum(p => p.num), StorageData.m_partSaveDataList.Sum(p => p.num));
+		}
+	}
+
+	[Fact]
 	public void ADrawIsRefusedWithoutEnoughCoins()
 	{
 		using (GameRun run = GameRun.ToMyPage("Amuro")) {
