@@ -34,11 +34,11 @@ public class GachaGiftShopTests
 		typeof(MyPage).GetMethod("Select3DButton", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(MyPage.Ref, new object[] { label });
 	}
 
-	// A tap on the link to that draw in the gacha page the web view shows.
-	static void TapDraw(int gashaId)
+	// A tap on the link in the page the web view shows whose address ends so (the draw's gasha_id=N, the item's item_id=N).
+	static void TapLink(string end)
 	{
 		WebViewObject web = UnityEngine.Object.FindObjectOfType<WebViewObject>();
-		string href = Regex.Matches(web.page, "href=\"([^\"]*)\"").Select(m => System.Net.WebUtility.HtmlDecode(m.Groups[1].Value)).First(h => h.EndsWith("gasha_id=" + gashaId));
+		string href = Regex.Matches(web.page, "href=\"([^\"]*)\"").Select(m => System.Net.WebUtility.HtmlDecode(m.Groups[1].Value)).First(h => h.EndsWith(end));
 		web.LoadURL(href);
 	}
 
@@ -51,7 +51,7 @@ public class GachaGiftShopTests
 			s_player_save_data before = Saved(run);
 			TouchIcon("ガシャ");
 			run.Do("frames 5");
-			TapDraw(1);	// the 50-coin single draw
+			TapLink("gasha_id=1");	// the 50-coin single draw
 			run.Do("frames 60");
 			Assert.Equal(SceneNo.GashaDirecting, SceneManager.currentSceneNo);
 			StorageData.GashaResultItem drawn = StorageData.m_gashaResult.m_items.Single();
@@ -67,6 +67,28 @@ public class GachaGiftShopTests
 			Assert.True(drawn.m_type == StorageData.ItemType.Msm
 				? StorageData.m_msSaveDataList.Count(m => m.ms_mst_id == drawn.m_id) == after.ms_save_array.Count(m => m.ms_mst_id == drawn.m_id)
 				: StorageData.m_pilotSaveDataList.Count(p => p.pilot_mst_id == drawn.m_id) == after.pilot_save_array.Count(p => p.pilot_mst_id == drawn.m_id));
+			run.Do("click GashaResultInfo.OkButtonCB", "frames 60");	// home, with the gacha page open again
+			Assert.Equal(SceneNo.MyPage, SceneManager.currentSceneNo);
+			Assert.Contains("/wv/gasha/index.php/?user_id=" + StorageData.MyUserId, UnityEngine.Object.FindObjectOfType<WebViewObject>().url);
+		}
+	}
+
+	[Fact]
+	public void ATenDrawShowsTheTenOnTheListScreen()
+	{
+		using (GameRun run = GameRun.ToMyPage("Amuro")) {
+			run.Server.Player(StorageData.MyUserId).haro_coin = 1000;
+			TouchIcon("ガシャ");
+			run.Do("frames 5");
+			TapLink("gasha_id=2");	// 450 coins, ten things
+			run.Do("frames 60", "click GashaDirecting.OnSkipButton", "frames 120", "click GashaGetPlay.ResultButton", "frames 120");
+			Assert.Equal(SceneNo.GashaResultTen, SceneManager.currentSceneNo);
+			Assert.Contains("m_getNumLabel: 獲得個数　10個", run.Screen);
+			s_player_save_data after = Saved(run);
+			Assert.Equal(550, after.player_data[0].haro_coin);
+			Assert.Equal(after.ms_num, StorageData.m_msSaveDataList.Count);
+			Assert.Equal(after.pilot_num, StorageData.m_pilotSaveDataList.Count);
+			Assert.Equal(after.part_save_array.Sum(p => p.num), StorageData.m_partSaveDataList.Sum(p => p.num));
 		}
 	}
 
@@ -78,7 +100,7 @@ public class GachaGiftShopTests
 			Assert.True(before.player_data[0].haro_coin < 450);
 			TouchIcon("ガシャ");
 			run.Do("frames 5");
-			TapDraw(2);	// the 450-coin ten draw
+			TapLink("gasha_id=2");	// the 450-coin ten draw
 			run.Do("frames 60");
 			Assert.Contains("not enough coins", UnityEngine.Object.FindObjectOfType<WebViewObject>().page);
 			Assert.Equal(SceneNo.MyPage, SceneManager.currentSceneNo);
@@ -106,6 +128,40 @@ public class GachaGiftShopTests
 			Assert.Equal(SceneNo.BuyHaroCoin, SceneManager.currentSceneNo);
 			Assert.Equal(coins, Saved(run).player_data[0].haro_coin);
 			Assert.Equal(coins, StorageData.m_userData.player_data[0].haro_coin);
+		}
+	}
+
+	[Fact]
+	public void AShopItemBoughtForCoinsIsHeldByTheGame()
+	{
+		using (GameRun run = GameRun.ToMyPage("Amuro")) {
+			s_player_save_data before = Saved(run);
+			TouchIcon("アイテム購入");
+			run.Do("frames 5");
+			TapLink("item_id=4001");	// a repair kit, 50 coins
+			run.Do("frames 30");
+			s_player_save_data after = Saved(run);
+			Assert.Equal(before.player_data[0].haro_coin - 50, after.player_data[0].haro_coin);
+			Assert.Equal(before.item_save_array.Single(i => i.item_mst_id == 4001).num + 1, after.item_save_array.Single(i => i.item_mst_id == 4001).num);
+			Assert.Equal(after.player_data[0].haro_coin, StorageData.m_userData.player_data[0].haro_coin);	// the page's dataReload
+			Assert.Equal(after.item_save_array.Single(i => i.item_mst_id == 4001).num, StorageData.m_userData.item_save_array.Single(i => i.item_mst_id == 4001).num);
+		}
+	}
+
+	[Fact]
+	public void TheGiftBoxListsAndTakesOnlyTheChosenCategory()
+	{
+		using (GameRun run = GameRun.ToMyPage("Amuro")) {
+			run.Do("click MyPage.OnGiftButton", "frames 90", "click GiftBox.OnFilterButton", "frames 5");
+			UnityEngine.Object.FindObjectsOfType<SortListItem>().First(i => i.m_label.text == "ユニット").m_button.SendMessage("OnClick");	// a tap on that row
+			run.Do("click SortWindow.OnOKButton", "frames 90");
+			Assert.Contains("m_sortlabel: ユニット", run.Screen);
+			Assert.Contains("m_giftValue: 1", run.Screen);
+			Assert.Contains("m_infolabel: Starter C", run.Screen);
+			Assert.DoesNotContain("m_infolabel: 資金", run.Screen);
+			run.Do("click GiftBox.BulkReceives", "frames 30");
+			Assert.Contains("m_messageLabel: 1個受け取りました", run.Screen);
+			Assert.Equal(2, Presents(run));
 		}
 	}
 
