@@ -38,6 +38,9 @@ namespace GameServer
 			m_thread.Start();
 		}
 
+		// A player as the server holds it (tests look at what requests changed).
+		public Player Player(int userId) { lock (m_gate) return m_store.Find(userId); }
+
 		public void Dispose()
 		{
 			m_listener.Close();

@@ -22,6 +22,11 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
+			// The old world's objects count as destroyed: static references the game keeps to them (singletons) read as null.
+			foreach (GameObject go in Objects) {
+				go.m_destroyed = true;
+				foreach (Component c in go.m_components) c.m_destroyed = true;
+			}
 			Objects.Clear();
 			s_destroyQueue.Clear();
 			PendingLevel = null;
