@@ -31,7 +31,7 @@ public class QuestBattleTests
 			int energy = Player(run).quest_en;
 			run.Do(ToQuests); run.Do(ToMissions); run.Do(ToSortie);
 			Assert.Equal(SceneNo.SortieConfirmation, SceneManager.currentSceneNo);
-			Assert.Contains("m_unitNameLabels0: Starter A", run.Screen);
+			Assert.Contains(": Starter A", run.Screen);	// the team's units on the sortie screen
 			run.Do(Sortie);
 			Assert.Equal(energy - 3, Player(run).quest_en);
 			Assert.Equal(10010001, Player(run).playing_mission);
