@@ -289,8 +289,8 @@ namespace UnityEngine
 				if (p.Key is Component && !(p.Key is Transform)) CopyFields((Component)p.Key, (Component)p.Value, map);
 			// A copy of blank art is a prefab of its own: its blanks' null fields get blanks two levels down.
 			foreach (GameObject g in Subtree(root))
-				if (g.m_placeholder) {
-					g.m_fill = Math.Max(g.m_fill, 2);
+				if (g.m_placeholder && g.m_fill < 2) {	// (those filled deeper already keep what the host cleared)
+					g.m_fill = 2;
 					foreach (Component c in g.m_components.ToArray()) if (!(c is Transform)) FillPlaceholder(c);
 				}
 			root.name = src.name + "(Clone)";
