@@ -22,12 +22,12 @@ namespace GameServer
 		// The three units and pilots of a team (an empty slot: a blank entry).
 		s_ms_save_data[] TeamMs(s_team_save_data t)
 		{
-			return t.user_ms_ids.Take(3).Select(id => P.ms.FirstOrDefault(m => m.user_ms_id == id) ?? new s_ms_save_data { user_ms_id = "0" }).ToArray();
+			return t.user_ms_ids.Take(3).Select(id => P.ms.FirstOrDefault(m => m.user_ms_id == id) ?? new s_ms_save_data { user_ms_id = "" }).ToArray();
 		}
 
 		s_pilot_save_data[] TeamPilots(s_team_save_data t)
 		{
-			return t.user_pilot_ids.Take(3).Select(id => P.pilots.FirstOrDefault(m => m.user_pilot_id == id) ?? new s_pilot_save_data { user_pilot_id = "0" }).ToArray();
+			return t.user_pilot_ids.Take(3).Select(id => P.pilots.FirstOrDefault(m => m.user_pilot_id == id) ?? new s_pilot_save_data { user_pilot_id = "" }).ToArray();
 		}
 
 		s_mission_unit_data[] Params(s_ms_save_data[] list)
