@@ -14,7 +14,7 @@ public static class Program
 
 	// Managers the code reaches through Ref / FindObjectOfType that no scene makes: each a blank placeholder carrying its script.
 	static readonly string[] Residents = { "CriSoundManager", "CommonMessageDialogScript", "GenericMessage", "HintMessage", "LoadingManager",
-		"GlobalBackGroundManager", "ResidentUIManager", "ScreenSwitchingDirecting", "ScreenEffectScript", "BillingManager", "RegularUpdateAccess" };
+		"GlobalBackGroundManager", "ResidentUIManager", "Bulletins", "ScreenSwitchingDirecting", "ScreenEffectScript", "BillingManager", "RegularUpdateAccess" };
 
 	// What prefabs hold that a blank placeholder cannot guess: "path: scripts" (a scene gets a child for each script).
 	static readonly string[] Prefabs = {
@@ -95,6 +95,13 @@ public static class Program
 		Title title = Resources.Load<GameObject>("Scene/TitleScene").GetComponent<Title>();
 		title.m_touchTextObj = Enumerable.Range(0, 4).Select(i => new GameObject("m_touchText" + i)).ToArray();
 		foreach (GameObject go in title.m_touchTextObj) go.transform.parent = title.transform;
+		// the home screen's 3D menu buttons and their labels (Select3DButton's cases)
+		MyPage home = Resources.Load<GameObject>("Scene/MyPageScene").GetComponent<MyPage>();
+		home.m_buttonText = new[] { "クエスト", "チーム編成", "プレゼント", "ガシャ", "ショップ", "アイテム" };
+		home.m_buttonTextPos = new Vector3[home.m_buttonText.Length];
+		home.m_button3DIconObj = home.m_buttonText.Select(l => new GameObject("m_button3DIcon " + l)).ToArray();
+		foreach (GameObject go in home.m_button3DIconObj) go.transform.parent = home.m_3dCameraObj.transform;
+		new GameObject("SpecialEffect").transform.parent = home.m_teamIconPrefab.transform;	// the unit icon's effect child
 	}
 
 	static void DebugStart()
@@ -105,7 +112,17 @@ public static class Program
 			((UIToggle)typeof(DebugGameStartScene).GetField(p[0]).GetValue(d)).onChange.Add(new EventDelegate(d, p[1]));
 	}
 
-	// One script line: frames N | click Type.Method | tap Name | type Name text | gui Label | screen.
+	// A test scene that no SceneNo reaches (a scene file of its own): a fresh level whose root carries the game's script of that name.
+	static bool LoadTestScene(string name)
+	{
+		Type t = GameType(name);
+		if (t == null) return false;
+		EngineHost.AddScene(name, () => Placeholder("Scene/" + name, null).AddComponent(t));
+		EngineHost.LoadScene(name);
+		return true;
+	}
+
+	// One script line: frames N | click Type.Method | tap Name | type Name text | gui Label | screen | scene Type.
 	public static bool Run(string line)
 	{
 		line = line.Trim();
@@ -132,6 +149,7 @@ public static class Program
 			return input != null;
 		case "gui": EngineHost.PressGui(rest); return true;
 		case "screen": Console.Write(EngineHost.Screen()); return true;
+		case "scene": return LoadTestScene(rest);
 		}
 		return false;
 	}

@@ -129,11 +129,14 @@ public static class GssSiteServer
 			GameObject obj = new GameObject("GssSiteServer");
 			UnityEngine.Object.DontDestroyOnLoad(obj);
 			s_behaviour = obj.AddComponent<GameConnectBehaviour>();
+			s_unanswered.Clear();
 		}
-		s_behaviour.StartCoroutine(Post(url, body, answerType, callback));
+		s_behaviour.StartCoroutine(Post(url, body, answerType, callback, () => Send(request, answerType, ticket, callback)));
 	}
 
-	private static IEnumerator Post(string url, byte[] body, Type answerType, OnResponseFunc callback)
+	private static readonly List<Action> s_unanswered = new List<Action>();
+
+	private static IEnumerator Post(string url, byte[] body, Type answerType, OnResponseFunc callback, Action resend)
 	{
 		s_connectCount++;
 		UpdateLoadingIcon();
@@ -163,6 +166,19 @@ public static class GssSiteServer
 			} catch (Exception e) {
 				Debug.LogError("GssSiteServer: " + url + " " + e.Message);
 			}
+		}
+		// No answer: one timeout dialog, whose OK sends every request that got none again.
+		if (answer == null && CommonMessageDialogScript.Ref != null) {
+			Debug.LogWarning("GssSiteServer: " + url + " " + www.error);
+			s_unanswered.Add(resend);
+			if (s_unanswered.Count == 1) {
+				CommonMessageDialogScript.Ref.OpenTimeOutDialog(() => {
+					List<Action> again = new List<Action>(s_unanswered);
+					s_unanswered.Clear();
+					foreach (Action send in again) send();
+				});
+			}
+			yield break;
 		}
 		if (answer == null) {
 			GssProtocolError err = new GssProtocolError();

@@ -45,7 +45,7 @@ namespace GameServer
 			return o;
 		}
 
-		static string Now() { return DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"); }
+		static string Now() { return DateTime.UtcNow.AddHours(9).ToString("yyyy-MM-dd HH:mm:ss"); }
 
 		static int Cmp(string a, string b)
 		{
@@ -199,7 +199,7 @@ namespace GameServer
 			}
 			string[] info = M.information ?? new string[0];
 			return With(new regular_updates_R {
-				result = 1, time = Now(), photon_connect_url = "", resource_latest_version = M.resource_version,
+				result = 1, time = DateTime.UtcNow.AddHours(9).ToString("yyyyMMddHHmmss"), photon_connect_url = "", resource_latest_version = M.resource_version,
 				resource_latest_version_url = M.resource_url ?? Base + "/res/",
 				first_login_flag = P.last_login_day == DateTime.Now.ToString("yyyy-MM-dd") ? 0 : 1, special_login_bonus_flag = 0,
 				info_num = info.Length, information = info,

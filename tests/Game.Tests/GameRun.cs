@@ -33,6 +33,17 @@ public sealed class GameRun : IDisposable
 		return run;
 	}
 
+	// The player starts the game again (debug start, mission zero toggled on) on the same data folder and server, through the title.
+	public void Restart()
+	{
+		EngineHost.Reset();
+		Program.Boot(true, Server.Url);
+		Do("frames 5");
+		if (!StorageData.m_missionZeroClear) Do("tap m_toggleMissionZero");
+		Do("click DebugGameStartScene.OnPushStart", "frames 30", "click Title.GARRIREXLogoFadeEnd", "click Title.TouchScreen",
+			"click Title.TouchScreen", "frames 30", "click Title.TouchScreen", "click Title.TouchAnimeEnd", "frames 300");
+	}
+
 	public void Do(params string[] lines)
 	{
 		foreach (string line in lines) Assert.True(Program.Run(line), line);

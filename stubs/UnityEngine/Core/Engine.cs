@@ -22,6 +22,8 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
+			// the old world's objects are gone: the game's static singletons see them as null
+			foreach (GameObject go in Objects) { go.m_destroyed = true; foreach (Component c in go.m_components) c.m_destroyed = true; }
 			Objects.Clear();
 			s_destroyQueue.Clear();
 			PendingLevel = null;
@@ -400,20 +402,33 @@ namespace UnityEngine
 					object v = f.GetValue(c);
 					Type ft = f.FieldType;
 					if (v == null && ft == typeof(string)) f.SetValue(c, "");
-					else if (v == null && ft.IsArray && ft.GetArrayRank() == 1) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
+					else if (v == null && ft.IsArray && ft.GetArrayRank() == 1) f.SetValue(c, BlankArray(ft.GetElementType(), f.Name, c.gameObject, levels - 1));
 					else if (v == null && ft.IsGenericType) f.SetValue(c, Activator.CreateInstance(ft));
 					else if ((v == null || (v is Object && !Object.Alive((Object)v))) && typeof(Object).IsAssignableFrom(ft)) f.SetValue(c, Blank(ft, f.Name, c.gameObject, levels - 1));
 				}
+		}
+
+		// A blank array of Unity objects holds a few blanks, as a prefab's list would; other arrays are empty.
+		static Array BlankArray(Type type, string name, GameObject owner, int levels)
+		{
+			bool objects = typeof(Object).IsAssignableFrom(type) && !type.IsAbstract;
+			Array a = Array.CreateInstance(type, objects ? 3 : 0);
+			for (int i = 0; i < a.Length; i++) a.SetValue(Blank(type, name + i, owner, levels), i);
+			return a;
 		}
 
 		static object Blank(Type type, string name, GameObject owner, int levels)
 		{
 			if (type == typeof(GameObject) || type == typeof(Object) || typeof(Component).IsAssignableFrom(type)) {
 				if (type.IsAbstract && type != typeof(Object)) return null;
+				// Each blank sits in a blank frame of its own, as prefab widgets sit in their panels: code that hides a widget's parent hides only it.
+				GameObject frame = new GameObject("frame", owner.m_asset);
+				frame.m_placeholder = true;
+				frame.transform.SetParent(owner.transform, false);
 				GameObject go = new GameObject(name, owner.m_asset);
 				go.m_placeholder = true;
 				go.m_fill = levels;
-				go.transform.SetParent(owner.transform, false);
+				go.transform.SetParent(frame.transform, false);
 				if (type == typeof(GameObject) || type == typeof(Object)) return go;
 				if (type == typeof(Transform)) return go.transform;
 				return go.AddComponent(type);

@@ -1,0 +1,85 @@
+using GssSiteSystem;
+using UnityEngine;
+using Xunit;
+
+// The data download of a returning player and the home screen (MyPage): login bonus, banners, ticker, menu buttons.
+public class HomeDownloadTests
+{
+	[Fact]
+	public void ReturningPlayerSignsInDownloadsTheDataAndReachesMyPage()
+	{
+		using (GameRun run = GameRun.ToMyPage("Char")) {
+			int id = StorageData.MyUserId;
+			run.Restart();
+			Assert.Equal(SceneNo.MyPage, SceneManager.currentSceneNo);
+			Assert.Equal(id, StorageData.MyUserId);
+			Assert.Contains("m_userName: Char", run.Screen);
+			Assert.Equal("Starter A", StorageData.saveData.m_masterDataMsm[0].name);
+		}
+	}
+
+	[Fact]
+	public void AnOlderSavedDataVersionIsDownloadedAgain()
+	{
+		using (GameRun run = GameRun.ToMyPage("Char")) {
+			StorageData.saveData.m_appData.m_masterDataVersion = "0";
+			StorageData.SaveApp();
+			run.Restart();
+			Assert.Equal(SceneNo.MyPage, SceneManager.currentSceneNo);
+			Assert.Equal("1", StorageData.saveData.m_appData.m_masterDataVersion);
+			Assert.Equal(3, StorageData.saveData.m_masterDataMsm.Length);
+		}
+	}
+
+	[Fact]
+	public void ADownloadFailureShowsTheErrorAndRetries()
+	{
+		using (GameRun run = GameRun.ToMyPage("Char")) {
+			EngineHost.Reset();
+			Program.Boot(true, run.Server.Url);
+			run.Do("frames 5", "click DebugGameStartScene.OnPushStart", "frames 30", "click Title.GARRIREXLogoFadeEnd", "click Title.TouchScreen",
+				"click Title.TouchScreen", "frames 30", "click Title.TouchScreen", "click Title.TouchAnimeEnd");
+			for (int i = 0; i < 300 && SceneManager.currentSceneNo != SceneNo.DataDownload; i++) run.Do("frames 1");
+			string url = GameConnectDef.Base_URL;
+			GameConnectDef.Base_URL = "http://127.0.0.1:1/";	// the network drops
+			run.Do("frames 60");
+			Assert.Equal(SceneNo.DataDownload, SceneManager.currentSceneNo);
+			Assert.Contains("通信がタイムアウトしました", run.Screen);
+			GameConnectDef.Base_URL = url;
+			run.Do("tap m_buttonPrefab(Clone)", "frames 300");
+			Assert.Equal(SceneNo.MyPage, SceneManager.currentSceneNo);
+			Assert.Contains("m_userName: Char", run.Screen);
+		}
+	}
+
+	[Fact]
+	public void TheLoginBonusIsGrantedOnceADayAndShown()
+	{
+		using (GameRun run = GameRun.ToMyPage("Char")) {
+			Assert.Contains("資金\n500 GET！", run.Screen);
+			Assert.Equal(5500, StorageData.m_userData.player_data[0].gold);
+			run.Do("click LoginBonus.DiaLogOKButtonCB", "frames 30", "click LoginBonus.OnOKButton", "frames 30", "click LoginBonus.HideFinish", "frames 60");
+			Assert.Null(Object.FindObjectOfType<LoginBonus>());
+			Assert.Equal(MyPage.Progress.MyPage, Object.FindObjectOfType<MyPage>().m_progress);
+			run.Restart();
+			Assert.Equal(SceneNo.MyPage, SceneManager.currentSceneNo);
+			Assert.Null(Object.FindObjectOfType<LoginBonus>());
+			Assert.Equal(5500, StorageData.m_userData.player_data[0].gold);
+		}
+	}
+
+	[Fact]
+	public void MyPageShowsTheTickerAndItsMenuLeadsToEachScreenAndBack()
+	{
+		using (GameRun run = GameRun.ToMyPage("Char")) {
+			run.Do("click LoginBonus.DiaLogOKButtonCB", "frames 30", "click LoginBonus.OnOKButton", "frames 30", "click LoginBonus.HideFinish", "frames 60");
+			Assert.Contains("m_infolabel: The game-server stand-in is running.", run.Screen);
+			run.Do("click ShortCutKeys.OnQuestButton", "frames 60");
+			Assert.Equal(SceneNo.QuestSelection, SceneManager.currentSceneNo);
+			run.Do("click ShortCutKeys.OnMyPageButton", "frames 120");
+			Assert.Equal(SceneNo.MyPage, SceneManager.currentSceneNo);
+			run.Do("click MyPage.OnGiftButton", "frames 60");
+			Assert.Equal(SceneNo.GiftBox, SceneManager.currentSceneNo);
+		}
+	}
+}
