@@ -69,17 +69,20 @@ public class HomeDownloadTests
 	}
 
 	[Fact]
-	public void MyPageShowsTheTickerAndItsMenuLeadsToEachScreenAndBack()
+	public void MyPageShowsTheTickerAndBannersAndItsMenuLeadsToEachScreenAndBack()
 	{
 		using (GameRun run = GameRun.ToMyPage("Char")) {
 			run.Do("click LoginBonus.DiaLogOKButtonCB", "frames 30", "click LoginBonus.OnOKButton", "frames 30", "click LoginBonus.HideFinish", "frames 60");
 			Assert.Contains("m_infolabel: The game-server stand-in is running.", run.Screen);
-			run.Do("click ShortCutKeys.OnQuestButton", "frames 60");
+			Assert.Equal(2, Object.FindObjectsOfType<BannerListItem>().Length);
+			run.Do("tap m_bannerListItemPrefab(Clone)", "frames 60");
 			Assert.Equal(SceneNo.QuestSelection, SceneManager.currentSceneNo);
 			run.Do("click ShortCutKeys.OnMyPageButton", "frames 120");
 			Assert.Equal(SceneNo.MyPage, SceneManager.currentSceneNo);
 			run.Do("click MyPage.OnGiftButton", "frames 60");
 			Assert.Equal(SceneNo.GiftBox, SceneManager.currentSceneNo);
+			run.Do("click ShortCutKeys.OnQuestButton", "frames 60");
+			Assert.Equal(SceneNo.QuestSelection, SceneManager.currentSceneNo);
 		}
 	}
 }
