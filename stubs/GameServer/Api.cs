@@ -204,7 +204,7 @@ namespace GameServer
 			return With(new regular_updates_R {
 				result = 1, time = Now(), photon_connect_url = "", resource_latest_version = M.resource_version,
 				resource_latest_version_url = M.resource_url ?? Base + "/res/",
-				first_login_flag = P.last_login_day == DateTime.Now.ToString("yyyy-MM-dd") ? 0 : 1, special_login_bonus_flag = 0,
+				first_login_flag = P.last_login_day == Jst.ToString("yyyy-MM-dd") ? 0 : 1, special_login_bonus_flag = 0,
 				info_num = info.Length, information = info,
 			}, "data_version_flag", q.data_current_version == null || q.data_current_version == M.data_version ? 0 : 1);
 		}
@@ -212,7 +212,7 @@ namespace GameServer
 		public object update_login_bonus()
 		{
 			s_result_data[] stamps = M.login_bonus ?? new s_result_data[0];
-			string today = DateTime.Now.ToString("yyyy-MM-dd");
+			string today = Jst.ToString("yyyy-MM-dd");
 			if (P.last_login_day != today && stamps.Length > 0) {
 				s_result_data r = stamps[P.stamp_total % stamps.Length];
 				Give(r.common_type, r.common_mst_id, r.num);
