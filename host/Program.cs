@@ -2,6 +2,7 @@
 // dotnet run --project host -- [--debug] [--server URL] [script]
 using System;
 using System.IO;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -112,12 +113,23 @@ public static class Program
 			((UIToggle)typeof(DebugGameStartScene).GetField(p[0]).GetValue(d)).onChange.Add(new EventDelegate(d, p[1]));
 	}
 
+	// What the test scenes hold that a blank placeholder cannot guess: the lists their code indexes by hand, the scene's other scripts.
+	static readonly Dictionary<string, Action<Component>> TestSceneData = new Dictionary<string, Action<Component>> {
+		{ "TestScript", c => ((TestScript)c).m_products = new[] { "coin_100", "coin_500", "coin_1200", "coin_2500", "coin_5000" } },
+		{ "TestBattleScript", c => ((TestBattleScript)c).m_uiPilotTextureArray = ((TestBattleScript)c).m_uiPilotTextureArray.Take(3).ToArray() },
+		{ "AssetBundleTestScript", c => new GameObject("AssetBundleLoadWrapper").AddComponent<AssetBundleLoadWrapperScript>() },	// the scene's loader
+		{ "TestBattle2Script", c => ((TestBattle2Script)c).m_uiPilotTextureArray = ((TestBattle2Script)c).m_uiPilotTextureArray.Take(3).ToArray() },
+	};
+
 	// A test scene that no SceneNo reaches (a scene file of its own): a fresh level whose root carries the game's script of that name.
 	static bool LoadTestScene(string name)
 	{
 		Type t = GameType(name);
 		if (t == null) return false;
-		EngineHost.AddScene(name, () => Placeholder("Scene/" + name, null).AddComponent(t));
+		EngineHost.AddScene(name, () => {
+			Component c = Placeholder("Scene/" + name, null).AddComponent(t);
+			if (TestSceneData.ContainsKey(name)) TestSceneData[name](c);
+		});
 		EngineHost.LoadScene(name);
 		return true;
 	}
@@ -144,9 +156,11 @@ public static class Program
 		case "tap": return EngineHost.Tap(rest);
 		case "type":
 			GameObject go = EngineHost.FindActive(w[1]);
-			UIInput input = go == null ? null : go.GetComponent<UIInput>();
+			UnityEngine.UI.Text text = go == null ? null : go.GetComponents<UnityEngine.UI.Text>().FirstOrDefault();	// a uGUI field
+			UIInput input = go == null || text != null ? null : go.GetComponent<UIInput>();
+			if (text != null) text.text = w.Length > 2 ? w[2] : "";
 			if (input != null) input.value = w.Length > 2 ? w[2] : "";
-			return input != null;
+			return input != null || text != null;
 		case "gui": EngineHost.PressGui(rest); return true;
 		case "screen": Console.Write(EngineHost.Screen()); return true;
 		case "scene": return LoadTestScene(rest);

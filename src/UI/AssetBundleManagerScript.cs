@@ -120,6 +120,7 @@ public class AssetBundleManagerScript : MonoBehaviour
 		AssetBundleLoaderScript loader = new AssetBundleLoaderScript();
 		loader.key = req.m_name;
 		loader.mainAsset = Resources.Load( RESOURCES_DIR + req.m_name );
+		loader.assetBundle = GetAssetBundleFromCache( req.m_name );
 		loader.result = AssetBundleLoaderScript.LoadResult.OK;
 
 		AssetBundleLoadRequest request = req.m_request;
@@ -157,10 +158,18 @@ public class AssetBundleManagerScript : MonoBehaviour
 		return Resources.Load( RESOURCES_DIR + name, typeof( T ) ) as T;
 	}
 
-	// Resources から読んだものはアセットバンドルを持たない
+	// Resources から読んだものは、そのアセットを主アセットに持つバンドルとして渡す
 	public static AssetBundle GetAssetBundleFromCache( string fname )
 	{
-		return null;
+		string name;
+		if( !m_cache.TryGetValue( fname.ToLower(), out name ) )
+		{
+			return null;
+		}
+		AssetBundle bundle = new AssetBundle();
+		bundle.name = name;
+		bundle.mainAsset = Resources.Load( RESOURCES_DIR + name );
+		return bundle;
 	}
 
 	public static void UnLoad( string fname, bool unloadAllLoadedObjects = false )

@@ -51,4 +51,52 @@ public class DebugSceneTests
 			Assert.Equal(SceneNo.StartMenu, SceneManager.currentSceneNo);
 		}
 	}
+
+	[Fact]
+	public void SoundTestListsTheCuesPlaysTheOneTappedAndGoesHome()
+	{
+		using (GameRun run = GameRun.ToMyPage("Char")) {
+			run.Do("scene SoundTest", "frames 3", "click SoundTest.SelectTypeBGM", "frames 3");
+			Assert.Contains("m_label: BGM_MENU", run.Screen);
+			run.Do("tap m_customListItemPrefab(Clone)", "frames 3");
+			Assert.Equal("BGM_CLEAR", CriSoundManager.CurrentMainBgmName());
+			run.Do("click SoundTest.OnGoHome", "frames 120");
+			Assert.Equal(SceneNo.MyPage, SceneManager.currentSceneNo);
+		}
+	}
+
+	[Fact]
+	public void NetTestButtonsSendTheirProtocolAndLogTheAnswer()
+	{
+		using (GameRun run = GameRun.ToMyPage("Char")) {
+			run.Do("scene NetTest03", "frames 3", "click NetTest03.CBLoadUserInfo", "frames 3");
+			Assert.Contains("[gui] 0 Success! : 1", run.Screen);
+			Assert.Contains("m_loginMessage: Char(UserId=" + StorageData.MyUserId + ")", run.Screen);
+		}
+	}
+
+	[Fact]
+	public void BillingTestScreenBuysNothing()
+	{
+		using (GameRun run = GameRun.ToMyPage("Char")) {
+			run.Do("scene TestScript", "frames 3");
+			System.IO.TextWriter stdout = System.Console.Out;
+			System.IO.StringWriter log = new System.IO.StringWriter();
+			System.Console.SetOut(log);
+			try { run.Do("gui Buy Product", "frames 2"); } finally { System.Console.SetOut(stdout); }
+			Assert.Contains("Buy Failed.", log.ToString());
+			Assert.Empty(StoreKitManager.PurchaseList);
+		}
+	}
+
+	[Fact]
+	public void BattleTestScenesRunTheirUnits()
+	{
+		using (GameRun run = GameRun.ToMyPage("Char")) {
+			run.Do("scene TestBattleScript", "frames 30");
+			Assert.Matches("m_unitNumLabel: Units:[1-9]", run.Screen);
+			run.Do("scene TestBattle2Script", "frames 30", "scene TestBattle3Script", "frames 30");
+			Assert.Contains("m_fpsLabel: FPS: 30.0", run.Screen);
+		}
+	}
 }

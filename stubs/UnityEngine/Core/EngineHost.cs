@@ -72,7 +72,7 @@ namespace UnityEngine
 				if (!Object.Alive(go) || !go.activeInHierarchy) continue;
 				foreach (Component c in go.m_components.ToArray()) {
 					if (c.m_destroyed || (c.GetType().Name != typeName && c.GetType().FullName != typeName)) continue;
-					MethodInfo m = c.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public, null, Type.EmptyTypes, null);
+					MethodInfo m = c.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);	// as SendMessage, which a prefab's button message uses
 					if (m == null) continue;
 					m.Invoke(c, null);
 					return true;
