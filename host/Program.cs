@@ -15,7 +15,8 @@ public static class Program
 
 	// Managers the code reaches through Ref / FindObjectOfType that no scene makes: each a blank placeholder carrying its script.
 	static readonly string[] Residents = { "CriSoundManager", "CommonMessageDialogScript", "GenericMessage", "HintMessage", "LoadingManager",
-		"GlobalBackGroundManager", "ResidentUIManager", "Bulletins", "ScreenSwitchingDirecting", "ScreenEffectScript", "BillingManager", "RegularUpdateAccess" };
+		"GlobalBackGroundManager", "ResidentUIManager", "Bulletins", "ScreenSwitchingDirecting", "ScreenEffectScript", "BillingManager", "RegularUpdateAccess",
+		"UIWebViewScript" };
 
 	// What prefabs hold that a blank placeholder cannot guess: "path: scripts" (a scene gets a child for each script).
 	static readonly string[] Prefabs = {
@@ -24,7 +25,17 @@ public static class Program
 			+ " EffectManager SPAttackInfoManager",
 		"Scene/MyPageScene: FastUserInformation",
 		"Prefabs/Action/PhotonPlayerSet: PhotonPlayerSet", "Prefabs/Action/PhotonEnemySet: PhotonEnemySet",
-		"Prefabs/Action/PhotonStageObject: PhotonStageObject" };
+		"Prefabs/Action/PhotonStageObject: PhotonStageObject", "Prefabs/TeamRepair: TeamRepair", "Prefabs/TeamTop: TeamTop",
+		"Prefabs/OtherMenuTop: OtherMenuTop", "Scene/OptionScene: OptionSetting", "Scene/ItemListScene: OutGameItemList",
+		"Scene/EnhanceBaseListScene/m_listPrefab: SelectListTypeB" };
+
+	// Prefab fields a blank cannot stand for: "Owner.m_field: path" holds that prefab, "Owner.m_field: N" an array of N blanks
+	// ("Owner.*: N" every array of Owner).
+	static readonly string[] PrefabFields = { "TitleBoard.m_teamRepairDialogPrefab: Prefabs/TeamRepair",
+		"ShortCutKeys.m_teamTopPrefab: Prefabs/TeamTop", "ShortCutKeys.m_otherMenuTopPrefab: Prefabs/OtherMenuTop",
+		"TeamOrganization.m_arrowObj: 2", "TeamOrganization.m_listRoot: 2", "TeamOrganization.m_switchButtonText: 2",
+		"ArrowButton.m_button: 2", "ArrowButton.m_buttonBoxCol: 2", "ArrowButton.m_buttonCont: 2", "ArrowButton.m_dummySprite: 2",
+		"TeamListItem.*: 6" };
 
 	// The debug screen's toggles and the handlers its prefab wires to them (field:method).
 	static readonly string[] DebugToggles = { "m_toggleOnMemoryModel:OnCheckOnmemoryModel", "m_toggleOnMemoryCsvb:OnCheckDBAccess",
@@ -60,10 +71,35 @@ public static class Program
 			root.AddComponent<SetDefaultServerURL>().m_defaultURL = serverUrl;
 			root.SetActive(true);
 			foreach (Type t in Residents.Select(GameType).Where(t => t != null)) Placeholder("Resident/" + t.Name, root.transform).AddComponent(t);
+			// the web view's root (its child 0) with the "NowLoading" widgets
+			new GameObject("NowLoading").transform.parent = Object.FindObjectOfType<UIWebViewScript>().transform;
 			if (debug) DebugStart();
 		});
 		Dress();
+		DressGasha();
 		EngineHost.LoadScene("Boot");
+	}
+
+	// The gacha prefabs' counted parts: one capsule in the single-draw rig and ten in the ten-draw rig (one a result item),
+	// a name plate a rarity (GashaGetPlay.Rare) and ten stars on the card, the rarity marks' sprite names.
+	static void DressGasha()
+	{
+		GashaDirecting d = Resources.Load<GameObject>("Scene/GashaDirectingScene").GetComponent<GashaDirecting>();
+		d.m_capsuleHalf = Blanks(d, "m_capsuleHalf", 1);
+		d.m_capsuleHalf10 = Blanks(d, "m_capsuleHalf10", 10);
+		d.m_gashaGetPlay.m_rarityNameObj = Blanks(d.m_gashaGetPlay, "m_rarityNameObj", Enum.GetValues(typeof(GashaGetPlay.Rare)).Length);
+		d.m_gashaGetPlay.m_starObjects = Blanks(d.m_gashaGetPlay, "m_starObjects", 10);
+		d.m_gashaGetPlay.m_rarityTexNameBottom = new[] { "1", "2", "3", "4", "5", "6" };
+	}
+
+	static GameObject[] Blanks(Component owner, string name, int n)
+	{
+		return Enumerable.Range(0, n).Select(i => {
+			GameObject go = Resources.Load<GameObject>("Blank/" + name + i);
+			go.name = name + i;
+			go.transform.parent = owner.transform;
+			return go;
+		}).ToArray();
 	}
 
 	static Type GameType(string name)
@@ -84,14 +120,22 @@ public static class Program
 	static void Dress()
 	{
 		foreach (string[] p in Prefabs.Select(l => l.Split(':'))) {
-			GameObject prefab = Resources.Load<GameObject>(p[0]);
+			GameObject prefab = Asset(p[0]);
 			foreach (Type t in p[1].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(GameType).Where(t => t != null)) {
-				if (!p[0].StartsWith("Scene/")) { prefab.AddComponent(t); continue; }
+				if (!p[0].StartsWith("Scene/") || !p[0].EndsWith("Scene")) { prefab.AddComponent(t); continue; }
 				GameObject child = Resources.Load<GameObject>(p[0] + "/" + t.Name);
 				child.transform.parent = prefab.transform;
 				child.AddComponent(t);
 			}
 		}
+		EngineHost.PrefabFields.Clear();
+		foreach (string[] p in PrefabFields.Select(l => l.Split(':'))) EngineHost.PrefabFields[p[0]] = p[1].Trim();
+		// the footer menus' rows (the handlers go by these labels)
+		TeamTop team = Resources.Load<GameObject>("Prefabs/TeamTop").GetComponent<TeamTop>();
+		team.m_listMenu = new[] { "チーム編成", "強化", "開発", "リスト", "売却" };
+		OtherMenuTop other = Resources.Load<GameObject>("Prefabs/OtherMenuTop").GetComponent<OtherMenuTop>();
+		other.m_listMenu = new[] { "図鑑", "オプション", "アイテム一覧", "ユーザー情報", "フレンド", "引き継ぎ情報", "リスト", "Language" };
+		other.m_listNum = other.m_listMenu.Length;
 		// the title's four "touch" texts
 		Title title = Resources.Load<GameObject>("Scene/TitleScene").GetComponent<Title>();
 		title.m_touchTextObj = Enumerable.Range(0, 4).Select(i => new GameObject("m_touchText" + i)).ToArray();
@@ -103,6 +147,18 @@ public static class Program
 		home.m_button3DIconObj = home.m_buttonText.Select(l => new GameObject("m_button3DIcon " + l)).ToArray();
 		foreach (GameObject go in home.m_button3DIconObj) go.transform.parent = home.m_3dCameraObj.transform;
 		new GameObject("SpecialEffect").transform.parent = home.m_teamIconPrefab.transform;	// the unit icon's effect child
+	}
+
+	// A prefab by its Resources path; "path/m_field" is the prefab held in that field of the prefab's script (a prefab of its own, not a child).
+	static GameObject Asset(string path)
+	{
+		int i = path.LastIndexOf("/m_");
+		if (i < 0) return Resources.Load<GameObject>(path);
+		string name = path.Substring(i + 1);
+		GameObject field = Asset(path.Substring(0, i)).GetComponents<MonoBehaviour>().Select(c => c.GetType().GetField(name) == null ? null : c.GetType().GetField(name).GetValue(c))
+			.OfType<Object>().Select(o => o as GameObject ?? ((Component)o).gameObject).First();
+		field.transform.parent = null;
+		return field;
 	}
 
 	static void DebugStart()
@@ -134,7 +190,7 @@ public static class Program
 		return true;
 	}
 
-	// One script line: frames N | click Type.Method | tap Name | type Name text | gui Label | screen | scene Type.
+	// One script line: frames N | click Type.Method | tap Name [N] | type Name text | gui Label | screen | scene Type.
 	public static bool Run(string line)
 	{
 		line = line.Trim();
@@ -147,13 +203,26 @@ public static class Program
 		return ok;
 	}
 
+	// tap Name N: the N-th (from 1, in the order made) active object of that name, as a touch on it would.
+	static bool TapNth(string name, int n)
+	{
+		GameObject go = Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).Where(g => g.name == name).Skip(n - 1).FirstOrDefault();
+		if (go == null) return false;
+		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+		go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+		return true;
+	}
+
 	static bool Do(string[] w)
 	{
 		string rest = w.Length > 1 ? string.Join(" ", w, 1, w.Length - 1) : "";
 		switch (w[0]) {
 		case "frames": EngineHost.RunFrames(int.Parse(rest)); return true;
-		case "click": return EngineHost.Click(rest.Substring(0, rest.LastIndexOf('.')), rest.Substring(rest.LastIndexOf('.') + 1));
-		case "tap": return EngineHost.Tap(rest);
+		case "click":
+			string[] a = rest.Split(' ');	// click Type.Method [argument...]: a handler the prefab wires with arguments
+			return EngineHost.Click(a[0].Substring(0, a[0].LastIndexOf('.')), a[0].Substring(a[0].LastIndexOf('.') + 1), a.Skip(1).ToArray());
+		case "tap": return w.Length > 2 ? TapNth(w[1], int.Parse(w[2])) : EngineHost.Tap(rest);
 		case "type":
 			GameObject go = EngineHost.FindActive(w[1]);
 			UnityEngine.UI.Text text = go == null ? null : go.GetComponents<UnityEngine.UI.Text>().FirstOrDefault();	// a uGUI field

@@ -117,8 +117,8 @@ namespace GameServer
 				s_team_save_data team = new s_team_save_data { team_index = (byte)t };
 				team.user_ms_ids = Enumerable.Range(0, 3).Select(i => t == 0 && i < ms.Count ? ms[i] : "0").ToArray();
 				team.user_pilot_ids = Enumerable.Range(0, 3).Select(i => t == 0 && i < pilots.Count ? pilots[i] : "0").ToArray();
-				team.support_user_ms_ids = Enumerable.Repeat("0", 6).ToArray();
-				team.support_user_pilot_ids = Enumerable.Repeat("0", 6).ToArray();
+				team.support_user_ms_ids = Enumerable.Repeat("0", 12).ToArray();
+				team.support_user_pilot_ids = Enumerable.Repeat("0", 12).ToArray();
 				P.teams[t] = team;
 			}
 			foreach (s_result_data r in M.start.things ?? new s_result_data[0]) {
@@ -129,7 +129,9 @@ namespace GameServer
 			foreach (s_mission_base_param m in M.mission) {
 				MissionState(m.mission_id).mission_status = (byte)(released.Contains(m.mission_id) ? 0 : 2);
 			}
-			Present(Kind.Gold, 0, 1000, "welcome");
+			foreach (s_result_data r in M.start.presents ?? new s_result_data[0]) {
+				Present(r.common_type, r.common_mst_id, r.num, "welcome");
+			}
 		}
 
 		public object user_check()
@@ -241,8 +243,8 @@ namespace GameServer
 		public object get_badges()
 		{
 			return new get_badges_R { result = 1, badge_data = new[] {
-				new s_badge_data { badge_type = 1, num = P.presents.Count },
-				new s_badge_data { badge_type = 2, num = P.offers_in.Count },
+				new s_badge_data { badge_type = 2, num = P.presents.Count },
+				new s_badge_data { badge_type = 4, num = P.offers_in.Count },
 			} };
 		}
 
@@ -292,7 +294,15 @@ namespace GameServer
 				player_data = new[] { Info() }, team_data = P.teams, team_num = P.teams.Length,
 				ms_save_array = P.ms.ToArray(), ms_num = P.ms.Count, pilot_save_array = P.pilots.ToArray(), pilot_num = P.pilots.Count,
 				part_save_array = P.parts.ToArray(), part_num = P.parts.Count, item_save_array = P.items.ToArray(), item_num = P.items.Count,
+				blueprint_save_array = P.blueprints.ToArray(), buildup_part_save_array = BuildupParts(),
 			};
+		}
+
+		// The held parts that enhance (buildup_part_type set), as the enhance lists see them.
+		s_buildup_part_save_data[] BuildupParts()
+		{
+			return P.parts.Where(p => M.part.Any(b => b.part_mst_id == p.part_mst_id && b.buildup_part_type != 0))
+				.Select(p => new s_buildup_part_save_data { part_mst_id = p.part_mst_id, lock_flag = p.lock_flag, num = p.num, first_get_date = p.first_get_date }).ToArray();
 		}
 
 		public object load_save_data() { return new load_save_data_R { result = 1, save_data = new[] { SaveData() } }; }
@@ -301,7 +311,7 @@ namespace GameServer
 		public object load_all_pilot_list() { return new load_all_pilot_list_R { result = 1, pilot_array = P.pilots.ToArray() }; }
 		public object load_all_part_list() { return new load_all_part_list_R { result = 1, part_array = P.parts.ToArray() }; }
 		public object load_all_item_list() { return new load_all_item_list_R { result = 1, item_array = P.items.ToArray() }; }
-		public object load_all_blueprint_list() { return new load_all_blueprint_list_R { result = 1 }; }
+		public object load_all_blueprint_list() { return new load_all_blueprint_list_R { result = 1, blueprint_array = P.blueprints.ToArray() }; }
 		public object load_team() { return new load_team_R { result = 1 }; }
 		public object load_event_mission_state() { return new load_event_mission_state_R { result = 1 }; }
 
@@ -476,8 +486,9 @@ namespace GameServer
 
 		// ---- gasha (drawn from the web-view page /wv/gasha/...?gasha_id=N) ----
 
-		// Draws, stores what was drawn and returns the game's "gashaResult" call (values at every second token).
-		internal string DrawGasha(int gashaId)
+		// Draws, stores what was drawn and returns the game's "gashaResult" call (values at every second token; the url: the
+		// gacha page, which the game opens again after the result).
+		internal string DrawGasha(int gashaId, string pageUrl)
 		{
 			Gasha g = M.gasha.FirstOrDefault(x => x.gasha_id == gashaId);
 			if (g == null) {
@@ -494,7 +505,7 @@ namespace GameServer
 				int kind = r.common_type == Kind.Ms ? 0 : r.common_type == Kind.Pilot ? 1 : 2;
 				call.AddRange(new[] { "kind", kind.ToString(), "mst", r.common_mst_id.ToString(), "cnt", r.num.ToString() });
 			}
-			call.AddRange(new[] { "next", "False", "add", "0", "url", Uri.EscapeDataString(Base + "/wv/gasha/index.php/") });
+			call.AddRange(new[] { "next", "False", "add", "0", "url", Uri.EscapeDataString(pageUrl) });
 			return string.Join(",", call);
 		}
 	}

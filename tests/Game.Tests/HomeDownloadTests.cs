@@ -55,10 +55,10 @@ public class HomeDownloadTests
 	[Fact]
 	public void TheLoginBonusIsGrantedOnceADayAndShown()
 	{
-		using (GameRun run = GameRun.ToMyPage("Char")) {
+		using (GameRun run = GameRun.ToLoginBonus("Char")) {
 			Assert.Contains("資金\n500 GET！", run.Screen);
 			Assert.Equal(5500, StorageData.m_userData.player_data[0].gold);
-			run.Do("click LoginBonus.DiaLogOKButtonCB", "frames 30", "click LoginBonus.OnOKButton", "frames 30", "click LoginBonus.HideFinish", "frames 60");
+			run.Do(GameRun.CloseLoginBonus);
 			Assert.Null(Object.FindObjectOfType<LoginBonus>());
 			Assert.Equal(MyPage.Progress.MyPage, Object.FindObjectOfType<MyPage>().m_progress);
 			run.Restart();
@@ -72,7 +72,6 @@ public class HomeDownloadTests
 	public void MyPageShowsTheTickerAndBannersAndItsMenuLeadsToEachScreenAndBack()
 	{
 		using (GameRun run = GameRun.ToMyPage("Char")) {
-			run.Do("click LoginBonus.DiaLogOKButtonCB", "frames 30", "click LoginBonus.OnOKButton", "frames 30", "click LoginBonus.HideFinish", "frames 60");
 			Assert.Contains("m_infolabel: The game-server stand-in is running.", run.Screen);
 			Assert.Equal(2, Object.FindObjectsOfType<BannerListItem>().Length);
 			run.Do("tap m_bannerListItemPrefab(Clone)", "frames 60");
