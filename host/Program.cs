@@ -174,6 +174,7 @@ public static class Program
 		{ "TestScript", c => ((TestScript)c).m_products = new[] { "coin_100", "coin_500", "coin_1200", "coin_2500", "coin_5000" } },
 		{ "TestBattleScript", c => ((TestBattleScript)c).m_uiPilotTextureArray = ((TestBattleScript)c).m_uiPilotTextureArray.Take(3).ToArray() },
 		{ "AssetBundleTestScript", c => new GameObject("AssetBundleLoadWrapper").AddComponent<AssetBundleLoadWrapperScript>() },	// the scene's loader
+		{ "OnlineTestMenu", c => Placeholder("PhotonRoomManager", c.transform).AddComponent<PhotonRoomManager>() },	// the scene's room manager
 		{ "TestBattle2Script", c => ((TestBattle2Script)c).m_uiPilotTextureArray = ((TestBattle2Script)c).m_uiPilotTextureArray.Take(3).ToArray() },
 	};
 

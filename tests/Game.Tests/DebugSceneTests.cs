@@ -99,4 +99,16 @@ public class DebugSceneTests
 			Assert.Contains("m_fpsLabel: FPS: 30.0", run.Screen);
 		}
 	}
+
+	[Fact]
+	public void OnlineTestMenuCreatesTheTypedRoomInTheLobby()
+	{
+		using (GameRun run = GameRun.ToMyPage("Char")) {
+			run.Do("scene OnlineTestMenu", "frames 10");
+			Assert.Equal(PeerState.JoinedLobby, PhotonNetwork.connectionStateDetailed);
+			run.Do("type m_roomName Room1", "type m_roomPlayerNum 4", "click OnlineTestMenu.CreateRoom", "frames 10");
+			Assert.Equal("Room1", PhotonNetwork.room.name);
+			Assert.Equal(4, PhotonNetwork.room.maxPlayers);
+		}
+	}
 }
