@@ -2,6 +2,7 @@
 // dotnet run --project host -- [--debug] [--server URL] [script]
 using System;
 using System.IO;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -14,7 +15,7 @@ public static class Program
 
 	// Managers the code reaches through Ref / FindObjectOfType that no scene makes: each a blank placeholder carrying its script.
 	static readonly string[] Residents = { "CriSoundManager", "CommonMessageDialogScript", "GenericMessage", "HintMessage", "LoadingManager",
-		"GlobalBackGroundManager", "ResidentUIManager", "ShortCutKeys", "ScreenSwitchingDirecting", "ScreenEffectScript", "BillingManager", "RegularUpdateAccess",
+		"GlobalBackGroundManager", "ResidentUIManager", "ShortCutKeys", "Bulletins", "ScreenSwitchingDirecting", "ScreenEffectScript", "BillingManager", "RegularUpdateAccess",
 		"UIWebViewScript", "PhotonRoomManager" };
 
 	// What prefabs hold that a blank placeholder cannot guess: "path: scripts" (a scene gets a child for each script),
@@ -183,6 +184,13 @@ public static class Program
 		// the multiplay menu sits beside the multiplay manager on the sortie screen (not inside it: the menu hides the manager)
 		SortieConfirmation sortie = Resources.Load<GameObject>("Scene/SortieConfirmationScene").GetComponent<SortieConfirmation>();
 		sortie.multiSelect.transform.parent.SetParent(sortie.transform, false);
+		// the home screen's 3D menu buttons and their labels (Select3DButton's cases)
+		MyPage home = Resources.Load<GameObject>("Scene/MyPageScene").GetComponent<MyPage>();
+		home.m_buttonText = new[] { "クエスト", "チーム編成", "プレゼント", "ガシャ", "ショップ", "アイテム" };
+		home.m_buttonTextPos = new Vector3[home.m_buttonText.Length];
+		home.m_button3DIconObj = home.m_buttonText.Select(l => new GameObject("m_button3DIcon " + l)).ToArray();
+		foreach (GameObject go in home.m_button3DIconObj) go.transform.parent = home.m_3dCameraObj.transform;
+		new GameObject("SpecialEffect").transform.parent = home.m_teamIconPrefab.transform;	// the unit icon's effect child
 	}
 
 	// A prefab by its Resources path; "path/m_field" is what that field of the prefab's script holds: a GameObject field
@@ -215,7 +223,29 @@ public static class Program
 			((UIToggle)typeof(DebugGameStartScene).GetField(p[0]).GetValue(d)).onChange.Add(new EventDelegate(d, p[1]));
 	}
 
-	// One script line: frames N | click Type.Method | tap Name [N] | type Name text | gui Label | screen.
+	// What the test scenes hold that a blank placeholder cannot guess: the lists their code indexes by hand, the scene's other scripts.
+	static readonly Dictionary<string, Action<Component>> TestSceneData = new Dictionary<string, Action<Component>> {
+		{ "TestScript", c => ((TestScript)c).m_products = new[] { "coin_100", "coin_500", "coin_1200", "coin_2500", "coin_5000" } },
+		{ "TestBattleScript", c => ((TestBattleScript)c).m_uiPilotTextureArray = ((TestBattleScript)c).m_uiPilotTextureArray.Take(3).ToArray() },
+		{ "AssetBundleTestScript", c => new GameObject("AssetBundleLoadWrapper").AddComponent<AssetBundleLoadWrapperScript>() },	// the scene's loader
+		{ "OnlineTestMenu", c => Placeholder("PhotonRoomManager", c.transform).AddComponent<PhotonRoomManager>() },	// the scene's room manager
+		{ "TestBattle2Script", c => ((TestBattle2Script)c).m_uiPilotTextureArray = ((TestBattle2Script)c).m_uiPilotTextureArray.Take(3).ToArray() },
+	};
+
+	// A test scene that no SceneNo reaches (a scene file of its own): a fresh level whose root carries the game's script of that name.
+	static bool LoadTestScene(string name)
+	{
+		Type t = GameType(name);
+		if (t == null) return false;
+		EngineHost.AddScene(name, () => {
+			Component c = Placeholder("Scene/" + name, null).AddComponent(t);
+			if (TestSceneData.ContainsKey(name)) TestSceneData[name](c);
+		});
+		EngineHost.LoadScene(name);
+		return true;
+	}
+
+	// One script line: frames N | click Type.Method | tap Name [N] | type Name text | gui Label | screen | scene Type.
 	public static bool Run(string line)
 	{
 		line = line.Trim();
@@ -250,11 +280,14 @@ public static class Program
 		case "tap": return w.Length > 2 ? TapNth(w[1], int.Parse(w[2])) : EngineHost.Tap(rest);
 		case "type":
 			GameObject go = EngineHost.FindActive(w[1]);
-			UIInput input = go == null ? null : go.GetComponent<UIInput>();
+			UnityEngine.UI.Text text = go == null ? null : go.GetComponents<UnityEngine.UI.Text>().FirstOrDefault();	// a uGUI field
+			UIInput input = go == null || text != null ? null : go.GetComponent<UIInput>();
+			if (text != null) text.text = w.Length > 2 ? w[2] : "";
 			if (input != null) input.value = w.Length > 2 ? w[2] : "";
-			return input != null;
+			return input != null || text != null;
 		case "gui": EngineHost.PressGui(rest); return true;
 		case "screen": Console.Write(EngineHost.Screen()); return true;
+		case "scene": return LoadTestScene(rest);
 		}
 		return false;
 	}

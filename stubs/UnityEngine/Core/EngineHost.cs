@@ -91,7 +91,7 @@ namespace UnityEngine
 				if (under != null && !Under(go.transform, under)) continue;
 				foreach (Component c in go.m_components.ToArray()) {
 					if (c.m_destroyed || (c.GetType().Name != typeName && c.GetType().FullName != typeName)) continue;
-					MethodInfo m = Array.Find(c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public), x => x.Name == method && x.GetParameters().Length == args.Length);
+					MethodInfo m = Array.Find(c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic), x => x.Name == method && x.GetParameters().Length == args.Length);
 					if (m == null) continue;
 					m.Invoke(c, Array.ConvertAll(m.GetParameters(), p => Convert.ChangeType(args[p.Position], p.ParameterType)));
 					return true;
