@@ -24,7 +24,8 @@ public static class Program
 		"Scene/MyPageScene: FastUserInformation",
 		"Prefabs/Action/PhotonPlayerSet: PhotonPlayerSet", "Prefabs/Action/PhotonEnemySet: PhotonEnemySet",
 		"Prefabs/Action/PhotonStageObject: PhotonStageObject", "Prefabs/TeamRepair: TeamRepair", "Prefabs/TeamTop: TeamTop",
-		"Prefabs/OtherMenuTop: OtherMenuTop", "Scene/OptionScene: OptionSetting", "Scene/ItemListScene: OutGameItemList" };
+		"Prefabs/OtherMenuTop: OtherMenuTop", "Scene/OptionScene: OptionSetting", "Scene/ItemListScene: OutGameItemList",
+		"Prefabs/SelectListTypeB: SelectListTypeB" };
 
 	// Prefab fields a blank cannot stand for: "Owner.m_field: path" holds that prefab, "Owner.m_field: N" an array of N blanks
 	// ("Owner.*: N" every array of Owner).
@@ -32,7 +33,10 @@ public static class Program
 		"ShortCutKeys.m_teamTopPrefab: Prefabs/TeamTop", "ShortCutKeys.m_otherMenuTopPrefab: Prefabs/OtherMenuTop",
 		"TeamOrganization.m_arrowObj: 2", "TeamOrganization.m_listRoot: 2", "TeamOrganization.m_switchButtonText: 2",
 		"ArrowButton.m_button: 2", "ArrowButton.m_buttonBoxCol: 2", "ArrowButton.m_buttonCont: 2", "ArrowButton.m_dummySprite: 2",
-		"TeamListItem.*: 6" };
+		"TeamListItem.*: 6", "HaveList.m_listPrefab: Prefabs/SelectListTypeB", "SellList.m_listPrefab: Prefabs/SelectListTypeB",
+		"SelectListTypeB.m_arrowObj: 2", "SelectListTypeB.m_buttonSprite: 5", "SelectListTypeB.m_buttonLabel: 5", "SelectListTypeB.m_buttonSpriteName: 2",
+		"SelectListTypeB.m_buttonTextColor: 2",
+		"SelectListTypeB.m_2ButtonPos: 2", "SelectListTypeB.m_3ButtonPos: 3", "SelectListTypeB.m_4ButtonPos: 4", "SelectListTypeB.m_5ButtonPos: 5", "TeamRepair.*: 3" };
 
 	// The debug screen's toggles and the handlers its prefab wires to them (field:method).
 	static readonly string[] DebugToggles = { "m_toggleOnMemoryModel:OnCheckOnmemoryModel", "m_toggleOnMemoryCsvb:OnCheckDBAccess",
@@ -91,6 +95,8 @@ public static class Program
 
 	static void Dress()
 	{
+		EngineHost.PrefabFields.Clear();
+		foreach (string[] f in PrefabFields.Select(l => l.Split(':'))) EngineHost.PrefabFields[f[0]] = f[1].Trim();
 		foreach (string[] p in Prefabs.Select(l => l.Split(':'))) {
 			GameObject prefab = Resources.Load<GameObject>(p[0]);
 			foreach (Type t in p[1].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(GameType).Where(t => t != null)) {
@@ -100,8 +106,6 @@ public static class Program
 				child.AddComponent(t);
 			}
 		}
-		EngineHost.PrefabFields.Clear();
-		foreach (string[] p in PrefabFields.Select(l => l.Split(':'))) EngineHost.PrefabFields[p[0]] = p[1].Trim();
 		// the footer menus' rows (the handlers go by these labels)
 		TeamTop team = Resources.Load<GameObject>("Prefabs/TeamTop").GetComponent<TeamTop>();
 		team.m_listMenu = new[] { "チーム編成", "強化", "開発", "リスト", "売却" };

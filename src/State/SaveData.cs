@@ -52,23 +52,23 @@ public class SaveData
 		// 並び順
 		public string m_giftBoxSortStr = string.Empty;
 		public string m_developSelectSortStr = string.Empty;
-		public string m_listSelectSortStr_MS = string.Empty;
-		public string m_listSelectSortStr_PI = string.Empty;
-		public string m_listSelectSortStr_PR = string.Empty;
-		public string m_listSelectSortStr_BL = string.Empty;
-		public string m_listSelectSortStr_BUPR = string.Empty;
-		public string m_sellSelectSortStr_MS = string.Empty;
-		public string m_sellSelectSortStr_PI = string.Empty;
-		public string m_sellSelectSortStr_PR = string.Empty;
-		public string m_sellSelectSortStr_BUPR = string.Empty;
-		public string m_enhanceBSelectSortStr_MS = string.Empty;
-		public string m_enhanceBSelectSortStr_PI = string.Empty;
-		public string m_enhanceMSelectSortStr_MS = string.Empty;
-		public string m_enhanceMSelectSortStr_PI = string.Empty;
-		public string m_enhanceMSelectSortStr_PR = string.Empty;
-		public string m_enhanceMSelectSortStr_BUPR = string.Empty;
-		public string m_customizeBSelectSortStr_MS = string.Empty;
-		public string m_customizeBSelectSortStr_PI = string.Empty;
+		public string m_listSelectSortStr_MS = "ID順";
+		public string m_listSelectSortStr_PI = "ID順";
+		public string m_listSelectSortStr_PR = "ID順";
+		public string m_listSelectSortStr_BL = "ID順";
+		public string m_listSelectSortStr_BUPR = "ID順";
+		public string m_sellSelectSortStr_MS = "ID順";
+		public string m_sellSelectSortStr_PI = "ID順";
+		public string m_sellSelectSortStr_PR = "ID順";
+		public string m_sellSelectSortStr_BUPR = "ID順";
+		public string m_enhanceBSelectSortStr_MS = "ID順";
+		public string m_enhanceBSelectSortStr_PI = "ID順";
+		public string m_enhanceMSelectSortStr_MS = "ID順";
+		public string m_enhanceMSelectSortStr_PI = "ID順";
+		public string m_enhanceMSelectSortStr_PR = "ID順";
+		public string m_enhanceMSelectSortStr_BUPR = "ID順";
+		public string m_customizeBSelectSortStr_MS = "ID順";
+		public string m_customizeBSelectSortStr_PI = "ID順";
 
 		// MyCard決済中の情報
 		public int m_CurTransMyCardShopID = -1;

@@ -435,6 +435,13 @@ public partial class StorageData
 		m_pilotSaveDataList = ToList( data.pilot_save_array );
 		m_partSaveDataList = ToList( data.part_save_array );
 		m_itemSaveDataList = ToList( data.item_save_array );
+		// 設計図・強化パーツは別の通信で届く(届くまでは空)
+		if ( m_blueprintSaveDataList == null ) {
+			m_blueprintSaveDataList = new List<s_blueprint_save_data>();
+		}
+		if ( m_buildupPartSaveDataList == null ) {
+			m_buildupPartSaveDataList = new List<s_buildup_part_save_data>();
+		}
 		RecoveryTeamBuffer();
 	}
 
