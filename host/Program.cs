@@ -112,6 +112,12 @@ public static class Program
 		OtherMenuTop other = Resources.Load<GameObject>("Prefabs/OtherMenuTop").GetComponent<OtherMenuTop>();
 		other.m_listMenu = new[] { "図鑑", "オプション", "アイテム一覧", "ユーザー情報", "フレンド", "引き継ぎ情報", "リスト", "Language" };
 		other.m_listNum = other.m_listMenu.Length;
+		// the owned list's tab-change slide (a tween each way; its end builds the next tab)
+		SelectListTypeB list = Resources.Load<GameObject>("Prefabs/SelectListTypeB").GetComponent<SelectListTypeB>();
+		GameObject slide = new GameObject("m_tabChangeMoveObj");
+		slide.transform.parent = list.transform;
+		foreach (int g in new[] { 0, 1 }) { TweenPosition tw = slide.AddComponent<TweenPosition>(); tw.tweenGroup = g; tw.enabled = false; }
+		list.m_tabChangeMoveObj = new[] { slide };
 		// the title's four "touch" texts
 		Title title = Resources.Load<GameObject>("Scene/TitleScene").GetComponent<Title>();
 		title.m_touchTextObj = Enumerable.Range(0, 4).Select(i => new GameObject("m_touchText" + i)).ToArray();

@@ -45,7 +45,7 @@ namespace GameServer
 			return o;
 		}
 
-		static string Now() { return DateTime.Now.ToString("yyyyMMddHHmmss"); }
+		static string Now() { return DateTime.UtcNow.AddHours(9).ToString("yyyyMMddHHmmss"); }	// the game reads server times as JST
 
 		static int Cmp(string a, string b)
 		{

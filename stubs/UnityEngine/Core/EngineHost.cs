@@ -93,13 +93,17 @@ namespace UnityEngine
 			return true;
 		}
 
-		// With no object of that name: the nearest object up from a label reading that text that takes OnClick (a list row).
+		// With no object of that name: the nearest object up from a label reading that text that takes OnClick, or a button
+		// right under it (a list row).
 		static GameObject Labelled(string text)
 		{
 			foreach (GameObject g in Engine.Objects.ToArray()) {
 				if (!Object.Alive(g) || !g.activeInHierarchy || !g.m_components.Exists(c => c is IScreenText && ((IScreenText)c).ScreenText == text)) continue;
-				for (Transform t = g.transform; t != null; t = t.m_parent)
+				for (Transform t = g.transform; t != null; t = t.m_parent) {
 					if (t.gameObject.m_components.Exists(TakesClick)) return t.gameObject;
+					Transform b = t.m_children.Find(x => x.gameObject.activeInHierarchy && x.gameObject.m_components.Exists(TakesClick));
+					if (b != null) return b.gameObject;
+				}
 			}
 			return null;
 		}
