@@ -1,8 +1,43 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
 public class OwnedOptionsTests
 {
+	static GameServer.Player Player(GameRun run) { return run.Server.Player(StorageData.MyUserId); }
+
+	[Fact]
+	public void TheOwnedListShowsTheUnitsAndASalePaysAndRemoves()
+	{
+		using (GameRun run = GameRun.ToMyPage("Amuro")) {
+			run.Do("click ShortCutKeys.OnTeamButton", "frames 30", "tap リスト", "frames 60");
+			Assert.Equal(SceneNo.HaveList, SceneManager.currentSceneNo);
+			Assert.Contains("m_titleLable: 所有リスト", run.Screen);
+			Assert.Contains("m_possessionValue: 2/100", run.Screen);
+
+			int gold = Player(run).gold;
+			run.Do("click ShortCutKeys.OnTeamButton", "frames 30", "tap 売却", "frames 60", "click SelectListTypeB.ChangePartsButton", "frames 30",
+				"tap ×10", "frames 10", "tap 3", "click SortWindow.OnOKButton", "frames 10", "click SelectListTypeB.OKButton", "frames 10");
+			Assert.Contains("m_messageLabel: 売却をしますか？", run.Screen);
+			run.Do("tap OK", "frames 60");
+			Assert.Equal(gold + 30, Player(run).gold);
+			Assert.Equal(7, Player(run).parts.Single(p => p.part_mst_id == 3001).num);
+			Assert.Equal(gold + 30, StorageData.m_userData.player_data[0].gold);
+			Assert.Contains("m_infoLabel: ×7", run.Screen);
+		}
+	}
+
+	[Fact]
+	public void AUnitInATeamIsNotPutUpForSale()
+	{
+		using (GameRun run = GameRun.ToMyPage("Amuro")) {
+			run.Do("click ShortCutKeys.OnTeamButton", "frames 30", "tap 売却", "frames 60", "tap Lv.1", "frames 10");
+			Assert.Contains("m_bottomInfoValue: 0/20", run.Screen);	// both units are in the first team: the tap picks nothing
+			Assert.DoesNotContain("m_checkLabel: CHECK", run.Screen);
+			Assert.Equal(2, Player(run).ms.Count);
+		}
+	}
+
 	static readonly string[] OpenOptions = { "click ShortCutKeys.OnMenuButton", "frames 30", "tap オプション", "frames 60" };
 
 	[Fact]
