@@ -36,7 +36,7 @@ public static class Program
 		"TeamListItem.*: 6", "HaveList.m_listPrefab: Prefabs/SelectListTypeB", "SellList.m_listPrefab: Prefabs/SelectListTypeB",
 		"SelectListTypeB.m_arrowObj: 2", "SelectListTypeB.m_buttonSprite: 5", "SelectListTypeB.m_buttonLabel: 5", "SelectListTypeB.m_buttonSpriteName: 2",
 		"SelectListTypeB.m_buttonTextColor: 2",
-		"SelectListTypeB.m_2ButtonPos: 2", "SelectListTypeB.m_3ButtonPos: 3", "SelectListTypeB.m_4ButtonPos: 4", "SelectListTypeB.m_5ButtonPos: 5", "TeamRepair.*: 3" };
+		"SelectListTypeB.m_2ButtonPos: 2", "SelectListTypeB.m_3ButtonPos: 3", "SelectListTypeB.m_4ButtonPos: 4", "SelectListTypeB.m_5ButtonPos: 5", "TeamRepair.*: 3", "TeamRepair.m_itemUseNumLabel: 9" };
 
 	// The debug screen's toggles and the handlers its prefab wires to them (field:method).
 	static readonly string[] DebugToggles = { "m_toggleOnMemoryModel:OnCheckOnmemoryModel", "m_toggleOnMemoryCsvb:OnCheckDBAccess",

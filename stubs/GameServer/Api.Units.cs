@@ -426,27 +426,38 @@ namespace GameServer
 			return P.items.FirstOrDefault(x => x.item_mst_id == id);
 		}
 
+		// HP an item gives a unit (item_effect_type: 1 full, 5 a percentage of max HP, 6 a number), up to its max.
+		void Repair(s_ms_save_data ms, int itemId, int num)
+		{
+			s_item_base_param b = M.item.First(x => x.item_mst_id == itemId);
+			for (int i = 0; i < b.item_effect_type.Length; i++) {
+				int v = b.item_effect_volume[i];
+				ms.hp += num * (b.item_effect_type[i] == 1 ? ms.max_hp : b.item_effect_type[i] == 5 ? ms.max_hp * v / 100 : b.item_effect_type[i] == 6 ? v : 0);
+			}
+			ms.hp = Math.Min(ms.hp, ms.max_hp);
+			ms.hp_update_time = Now();
+		}
+
 		public object ms_hp_potion(ms_hp_potion_Q q)
 		{
 			s_ms_save_data ms = HeldMs(q.user_ms_id);
 			s_item_save_data left = UseItem(q.item_mst_id, 1);
-			ms.hp = ms.max_hp;
-			ms.hp_update_time = Now();
+			Repair(ms, q.item_mst_id, 1);
 			return new ms_hp_potion_R { result = 1, hp = ms.hp, item_num = left == null ? 0 : left.num };
 		}
 
 		public object ms_hp_potion_multi(ms_hp_potion_multi_Q q)
 		{
 			List<s_ms_save_data> list = (q.user_ms_id ?? new string[0]).Take(q.num).Select(HeldMs).ToList();
-			foreach (s_use_item_data use in (q.user_item_list ?? new s_use_item_data[0]).Take(q.num)) {
+			s_use_item_data[] uses = (q.user_item_list ?? new s_use_item_data[0]).Take(list.Count).ToArray();
+			foreach (s_use_item_data use in uses) {
 				TakeItems(use.item_mst_id, use.use_num.Select(n => (int)n).ToArray(), Math.Min(use.item_mst_id.Length, use.use_num.Length));
 			}
-			foreach (s_ms_save_data ms in list) {
-				ms.hp = ms.max_hp;
-				ms.hp_update_time = Now();
+			for (int u = 0; u < uses.Length; u++) {
+				for (int i = 0; i < Math.Min(uses[u].item_mst_id.Length, uses[u].use_num.Length); i++) Repair(list[u], uses[u].item_mst_id[i], uses[u].use_num[i]);
 			}
 			return new ms_hp_potion_multi_R { user_ms_id = list.Select(m => m.user_ms_id).ToArray(), hp = list.Select(m => m.hp).ToArray(),
-				hp_update_time = list.Select(m => m.hp_update_time).ToArray(), max_hp_estimated_time = list.Select(m => Now()).ToArray() };
+				hp_update_time = list.Select(m => m.hp_update_time).ToArray(), max_hp_estimated_time = list.Select(m => m.max_hp_estimated_time).ToArray() };
 		}
 
 		public object use_quest_en_potion(use_quest_en_potion_Q q)

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using GssSiteSystem.GameConnectProt;
 using Xunit;
@@ -41,6 +42,50 @@ public class TeamTests
 			Assert.All(TeamOrganization.GetTeamAllData()[1].user_ms_ids, id => Assert.Equal("0", id));
 			Assert.All(StorageData.m_userData.team_data[1].user_ms_ids, id => Assert.Equal("0", id));
 			SceneManager.Clear();	// the refused save leaves its MyPage push waiting in the game's statics; the next run starts afresh
+		}
+	}
+
+	// A unit back from a battle at 100 of its HP, recovering until five hours from now: as the server and the game both hold it.
+	static string Damage(GameRun run)
+	{
+		s_ms_save_data held = Player(run).ms[0], local = StorageData.GetSaveDataMsm(held.user_ms_id);
+		DateTime jst = DateTime.UtcNow.AddHours(9);
+		foreach (s_ms_save_data ms in new[] { held, local }) {
+			ms.hp = 100;
+			ms.hp_update_time = jst.ToString("yyyyMMddHHmmss");
+			ms.max_hp_estimated_time = jst.AddHours(5).ToString("yyyyMMddHHmmss");
+		}
+		return held.user_ms_id;
+	}
+
+	// The header's item button opens the repair dialog; the first unit's repair button, then use, then OK in the check dialog.
+	static readonly string[] RepairFirstUnit = { "click TitleBoard.OnItemButton", "frames 30", "click TeamRepair.RepairButtonCB", "frames 30",
+		"click TeamRepair.RepairUseButtonCB", "frames 10", "click TeamRepair.CheckDialogOkButtunCB", "frames 60" };
+
+	[Fact]
+	public void ARepairUsesTheItemAndRestoresHp()
+	{
+		using (GameRun run = GameRun.ToMyPage("Amuro")) {
+			string id = Damage(run);
+			run.Do(RepairFirstUnit);
+			Assert.Equal(250, Player(run).ms.Single(m => m.user_ms_id == id).hp);	// the pack restores half of 300
+			Assert.DoesNotContain(Player(run).items, i => i.item_mst_id == 4005);
+			Assert.Equal(250, StorageData.GetSaveDataMsm(id).hp);
+			Assert.Equal(0, StorageData.GetSaveDataItem(4005).num);
+			Assert.Null(TeamRepair.Ref);	// the dialog closed
+		}
+	}
+
+	[Fact]
+	public void ARepairWithoutTheItemIsRefusedAndChangesNothing()
+	{
+		using (GameRun run = GameRun.ToMyPage("Amuro")) {
+			string id = Damage(run);
+			Player(run).items.RemoveAll(i => i.item_mst_id == 4005);	// used up elsewhere meanwhile
+			run.Do(RepairFirstUnit);
+			Assert.Equal(100, Player(run).ms.Single(m => m.user_ms_id == id).hp);
+			Assert.Equal(100, StorageData.GetSaveDataMsm(id).hp);
+			Assert.Equal(1, StorageData.GetSaveDataItem(4005).num);
 		}
 	}
 }
