@@ -14,7 +14,8 @@ public static class Program
 
 	// Managers the code reaches through Ref / FindObjectOfType that no scene makes: each a blank placeholder carrying its script.
 	static readonly string[] Residents = { "CriSoundManager", "CommonMessageDialogScript", "GenericMessage", "HintMessage", "LoadingManager",
-		"GlobalBackGroundManager", "ResidentUIManager", "ScreenSwitchingDirecting", "ScreenEffectScript", "BillingManager", "RegularUpdateAccess" };
+		"GlobalBackGroundManager", "ResidentUIManager", "ScreenSwitchingDirecting", "ScreenEffectScript", "BillingManager", "RegularUpdateAccess",
+		"UIWebViewScript" };
 
 	// What prefabs hold that a blank placeholder cannot guess: "path: scripts" (a scene gets a child for each script).
 	static readonly string[] Prefabs = {
@@ -25,6 +26,7 @@ public static class Program
 		"Prefabs/Action/PhotonPlayerSet: PhotonPlayerSet", "Prefabs/Action/PhotonEnemySet: PhotonEnemySet",
 		"Prefabs/Action/PhotonStageObject: PhotonStageObject", "Prefabs/TeamRepair: TeamRepair", "Prefabs/TeamTop: TeamTop",
 		"Prefabs/OtherMenuTop: OtherMenuTop", "Scene/OptionScene: OptionSetting", "Scene/ItemListScene: OutGameItemList",
+		"Scene/EnhanceBaseListScene/m_listPrefab: SelectListTypeB",
 		"Prefabs/SelectListTypeB: SelectListTypeB" };
 
 	// Prefab fields a blank cannot stand for: "Owner.m_field: path" holds that prefab, "Owner.m_field: N" an array of N blanks
@@ -35,8 +37,8 @@ public static class Program
 		"ArrowButton.m_button: 2", "ArrowButton.m_buttonBoxCol: 2", "ArrowButton.m_buttonCont: 2", "ArrowButton.m_dummySprite: 2",
 		"TeamListItem.*: 6", "HaveList.m_listPrefab: Prefabs/SelectListTypeB", "SellList.m_listPrefab: Prefabs/SelectListTypeB",
 		"SelectListTypeB.m_arrowObj: 2", "SelectListTypeB.m_buttonSprite: 5", "SelectListTypeB.m_buttonLabel: 5", "SelectListTypeB.m_buttonSpriteName: 2",
-		"SelectListTypeB.m_buttonTextColor: 2",
-		"SelectListTypeB.m_2ButtonPos: 2", "SelectListTypeB.m_3ButtonPos: 3", "SelectListTypeB.m_4ButtonPos: 4", "SelectListTypeB.m_5ButtonPos: 5", "TeamRepair.*: 3", "TeamRepair.m_itemUseNumLabel: 9" };
+		"SelectListTypeB.m_buttonTextColor: 2", "SelectListTypeB.m_2ButtonPos: 2", "SelectListTypeB.m_3ButtonPos: 3", "SelectListTypeB.m_4ButtonPos: 4",
+		"SelectListTypeB.m_5ButtonPos: 5", "TeamRepair.*: 3", "TeamRepair.m_itemUseNumLabel: 9" };
 
 	// The debug screen's toggles and the handlers its prefab wires to them (field:method).
 	static readonly string[] DebugToggles = { "m_toggleOnMemoryModel:OnCheckOnmemoryModel", "m_toggleOnMemoryCsvb:OnCheckDBAccess",
@@ -72,10 +74,35 @@ public static class Program
 			root.AddComponent<SetDefaultServerURL>().m_defaultURL = serverUrl;
 			root.SetActive(true);
 			foreach (Type t in Residents.Select(GameType).Where(t => t != null)) Placeholder("Resident/" + t.Name, root.transform).AddComponent(t);
+			// the web view's root (its child 0) with the "NowLoading" widgets
+			new GameObject("NowLoading").transform.parent = Object.FindObjectOfType<UIWebViewScript>().transform;
 			if (debug) DebugStart();
 		});
 		Dress();
+		DressGasha();
 		EngineHost.LoadScene("Boot");
+	}
+
+	// The gacha prefabs' counted parts: one capsule in the single-draw rig and ten in the ten-draw rig (one a result item),
+	// a name plate a rarity (GashaGetPlay.Rare) and ten stars on the card, the rarity marks' sprite names.
+	static void DressGasha()
+	{
+		GashaDirecting d = Resources.Load<GameObject>("Scene/GashaDirectingScene").GetComponent<GashaDirecting>();
+		d.m_capsuleHalf = Blanks(d, "m_capsuleHalf", 1);
+		d.m_capsuleHalf10 = Blanks(d, "m_capsuleHalf10", 10);
+		d.m_gashaGetPlay.m_rarityNameObj = Blanks(d.m_gashaGetPlay, "m_rarityNameObj", Enum.GetValues(typeof(GashaGetPlay.Rare)).Length);
+		d.m_gashaGetPlay.m_starObjects = Blanks(d.m_gashaGetPlay, "m_starObjects", 10);
+		d.m_gashaGetPlay.m_rarityTexNameBottom = new[] { "1", "2", "3", "4", "5", "6" };
+	}
+
+	static GameObject[] Blanks(Component owner, string name, int n)
+	{
+		return Enumerable.Range(0, n).Select(i => {
+			GameObject go = Resources.Load<GameObject>("Blank/" + name + i);
+			go.name = name + i;
+			go.transform.parent = owner.transform;
+			return go;
+		}).ToArray();
 	}
 
 	static Type GameType(string name)
@@ -95,12 +122,12 @@ public static class Program
 
 	static void Dress()
 	{
-		EngineHost.PrefabFields.Clear();
+		EngineHost.PrefabFields.Clear();	// before the prefabs get their scripts, whose blank fields follow these
 		foreach (string[] f in PrefabFields.Select(l => l.Split(':'))) EngineHost.PrefabFields[f[0]] = f[1].Trim();
 		foreach (string[] p in Prefabs.Select(l => l.Split(':'))) {
-			GameObject prefab = Resources.Load<GameObject>(p[0]);
+			GameObject prefab = Asset(p[0]);
 			foreach (Type t in p[1].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(GameType).Where(t => t != null)) {
-				if (!p[0].StartsWith("Scene/")) { prefab.AddComponent(t); continue; }
+				if (!p[0].StartsWith("Scene/") || !p[0].EndsWith("Scene")) { prefab.AddComponent(t); continue; }
 				GameObject child = Resources.Load<GameObject>(p[0] + "/" + t.Name);
 				child.transform.parent = prefab.transform;
 				child.AddComponent(t);
@@ -124,6 +151,18 @@ public static class Program
 		foreach (GameObject go in title.m_touchTextObj) go.transform.parent = title.transform;
 	}
 
+	// A prefab by its Resources path; "path/m_field" is the prefab held in that field of the prefab's script (a prefab of its own, not a child).
+	static GameObject Asset(string path)
+	{
+		int i = path.LastIndexOf("/m_");
+		if (i < 0) return Resources.Load<GameObject>(path);
+		string name = path.Substring(i + 1);
+		GameObject field = Asset(path.Substring(0, i)).GetComponents<MonoBehaviour>().Select(c => c.GetType().GetField(name) == null ? null : c.GetType().GetField(name).GetValue(c))
+			.OfType<Object>().Select(o => o as GameObject ?? ((Component)o).gameObject).First();
+		field.transform.parent = null;
+		return field;
+	}
+
 	static void DebugStart()
 	{
 		DebugGameStartScene d = Placeholder("DebugGameStart", null).AddComponent<DebugGameStartScene>();
@@ -132,7 +171,7 @@ public static class Program
 			((UIToggle)typeof(DebugGameStartScene).GetField(p[0]).GetValue(d)).onChange.Add(new EventDelegate(d, p[1]));
 	}
 
-	// One script line: frames N | click Type.Method | tap Name | type Name text | gui Label | screen.
+	// One script line: frames N | click Type.Method | tap Name [N] | type Name text | gui Label | screen.
 	public static bool Run(string line)
 	{
 		line = line.Trim();
@@ -145,6 +184,17 @@ public static class Program
 		return ok;
 	}
 
+	// tap Name N: the N-th (from 1, in the order made) active object of that name, as a touch on it would.
+	static bool TapNth(string name, int n)
+	{
+		GameObject go = Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).Where(g => g.name == name).Skip(n - 1).FirstOrDefault();
+		if (go == null) return false;
+		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+		go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+		return true;
+	}
+
 	static bool Do(string[] w)
 	{
 		string rest = w.Length > 1 ? string.Join(" ", w, 1, w.Length - 1) : "";
@@ -153,7 +203,7 @@ public static class Program
 		case "click":
 			string[] a = rest.Split(' ');	// click Type.Method [argument...]: a handler the prefab wires with arguments
 			return EngineHost.Click(a[0].Substring(0, a[0].LastIndexOf('.')), a[0].Substring(a[0].LastIndexOf('.') + 1), a.Skip(1).ToArray());
-		case "tap": return EngineHost.Tap(rest);
+		case "tap": return w.Length > 2 ? TapNth(w[1], int.Parse(w[2])) : EngineHost.Tap(rest);
 		case "type":
 			GameObject go = EngineHost.FindActive(w[1]);
 			UIInput input = go == null ? null : go.GetComponent<UIInput>();

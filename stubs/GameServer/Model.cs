@@ -27,7 +27,7 @@ namespace GameServer
 	{
 		public int gold, haro_coin, quest_en;
 		public int[] ms, pilots;
-		public s_result_data[] things;
+		public s_result_data[] things, presents;	// presents: waiting in the present box
 	}
 
 	public class Master
@@ -52,6 +52,7 @@ namespace GameServer
 		public s_area_base_param[] area;
 		public s_story_base_param[] story;
 		public s_mission_base_param[] mission;
+		public s_mission_multi_base_param[] mission_multi;
 		public s_shop_data[] shop;
 		public Gasha[] gasha;
 		public StartKit start;
@@ -95,7 +96,7 @@ namespace GameServer
 		public Dictionary<int, int> mini_game = new Dictionary<int, int>();
 		public Dictionary<int, long> customize_end = new Dictionary<int, long>();
 
-		public string NextId() { serial++; return user_id + "_" + serial; }
+		public string NextId() { serial++; return (user_id * 100000 + serial).ToString(); }	// numeric: the client int.Parses unit ids
 	}
 
 	// Every player, kept in the state file (when one is given) after each request.

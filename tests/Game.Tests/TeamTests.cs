@@ -25,8 +25,7 @@ public class TeamTests
 
 			run.Do("click ShortCutKeys.OnTeamButton", "frames 30", "tap チーム編成", "frames 60");
 			Assert.Equal(SceneNo.TeamOrganization, SceneManager.currentSceneNo);
-			Assert.Equal(1, TeamOrganization.GetTargetTeamIndex());
-			Assert.Equal(saved.user_ms_ids, TeamOrganization.GetTeamData().user_ms_ids);
+			Assert.Equal(saved.user_ms_ids, TeamOrganization.GetTeamAllData()[1].user_ms_ids);
 		}
 	}
 

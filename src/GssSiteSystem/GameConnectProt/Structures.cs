@@ -382,6 +382,8 @@ namespace GssSiteSystem.GameConnectProt
 		public int pilot_num;
 		public int part_num;
 		public int item_num;
+		public s_blueprint_save_data[] blueprint_save_array;
+		public s_buildup_part_save_data[] buildup_part_save_array;
 
 		public void make_team_data(int n)
 		{
@@ -465,8 +467,8 @@ namespace GssSiteSystem.GameConnectProt
 
 	public class s_team_save_data
 	{
-		public string[] user_ms_ids;
-		public string[] user_pilot_ids;
+		public string[] user_ms_ids = new string[3];		// a new team has its three slots (SortieConfirmation fills them in place)
+		public string[] user_pilot_ids = new string[3];
 		public string[] support_user_ms_ids;
 		public string[] support_user_pilot_ids;
 		public byte team_index;

@@ -286,6 +286,12 @@ namespace UnityEngine
 			GameObject root = CopyTree(src, null, map);
 			foreach (KeyValuePair<object, object> p in new List<KeyValuePair<object, object>>(map))
 				if (p.Key is Component && !(p.Key is Transform)) CopyFields((Component)p.Key, (Component)p.Value, map);
+			// A copy of blank art is a prefab of its own: its blanks' null fields get blanks two levels down.
+			foreach (GameObject g in Subtree(root))
+				if (g.m_placeholder) {
+					g.m_fill = Math.Max(g.m_fill, 2);
+					foreach (Component c in g.m_components.ToArray()) if (!(c is Transform)) FillPlaceholder(c);
+				}
 			root.name = src.name + "(Clone)";
 			if (position.HasValue) root.transform.position = position.Value;
 			if (rotation.HasValue) root.transform.rotation = rotation.Value;
@@ -397,7 +403,8 @@ namespace UnityEngine
 		internal static void FillPlaceholder(Component c)
 		{
 			int levels = c.gameObject.m_fill;
-			if (levels <= 0 || IsStub(c.GetType())) return;
+			if (c is Renderer && ((Renderer)c).sharedMaterial == null) ((Renderer)c).sharedMaterial = new Material((Shader)null);	// blank art has a blank material
+			if (IsStub(c.GetType())) return;
 			for (Type t = c.GetType(); t != null && !IsStub(t); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
 					if (!Serialized(f)) continue;
@@ -405,27 +412,57 @@ namespace UnityEngine
 					Type ft = f.FieldType;
 					string path;
 					bool dressed = EngineHost.PrefabFields.TryGetValue(t.Name + "." + f.Name, out path) || (ft.IsArray && EngineHost.PrefabFields.TryGetValue(t.Name + ".*", out path));
+					// Strings and arrays are never null (as serialized); past the last level only widgets (stand-in components) are still given.
 					if (v == null && ft == typeof(string)) f.SetValue(c, "");
-					else if (v == null && ft.IsArray && ft.GetArrayRank() == 1) {
-						Type et = ft.GetElementType();
-						Array a = Array.CreateInstance(et, dressed ? int.Parse(path) : 0);
-						for (int i = 0; i < a.Length; i++) a.SetValue(et == typeof(string) ? "" : typeof(Object).IsAssignableFrom(et) ? Blank(et, f.Name + i, c.gameObject, levels - 1) : null, i);
-						f.SetValue(c, a);
-					}
+					else if (v == null && ft.IsArray && ft.GetArrayRank() == 1) f.SetValue(c, levels > 0 ? BlankArray(ft.GetElementType(), f.Name, c.gameObject, levels - 1, dressed ? int.Parse(path) : 6) : Array.CreateInstance(ft.GetElementType(), 0));
+					else if (levels <= 0 && !(typeof(Component).IsAssignableFrom(ft) && IsStub(ft))) continue;
 					else if (v == null && ft.IsGenericType) f.SetValue(c, Activator.CreateInstance(ft));
-					else if ((v == null || (v is Object && !Object.Alive((Object)v))) && typeof(Object).IsAssignableFrom(ft))
-						f.SetValue(c, dressed ? Resources.Load(path, ft) : Blank(ft, f.Name, c.gameObject, levels - 1));
+					else if ((v == null || (v is Object && !Object.Alive((Object)v))) && typeof(Object).IsAssignableFrom(ft)) f.SetValue(c, dressed ? Resources.Load(path, ft) : Owner(ft, c.gameObject) ?? Sibling(ft, c.transform.root, c) ?? Blank(ft, f.Name, c.gameObject, levels - 1));
 				}
+		}
+
+		// A field of one of the game's scripts that this object or one above it carries points at that one, as a prefab's would.
+		static object Owner(Type type, GameObject go)
+		{
+			if (!typeof(Component).IsAssignableFrom(type) || IsStub(type)) return null;
+			for (Transform t = go.transform; t != null; t = t.m_parent) {
+				Component c = t.gameObject.Find(type);
+				if (c != null) return c;
+			}
+			return null;
+		}
+
+		// A game script the same prefab already holds: a prefab's scripts point at one another (a screen and its managers).
+		static Component Sibling(Type type, Transform t, Component self)
+		{
+			if (IsStub(type) || !typeof(MonoBehaviour).IsAssignableFrom(type)) return null;
+			foreach (Component c in t.gameObject.m_components) if (c != self && !c.m_destroyed && type.IsInstanceOfType(c)) return c;
+			foreach (Transform child in t.m_children) { Component c = Sibling(type, child, self); if (c != null) return c; }
+			return null;
+		}
+
+		// A blank array holds a few blanks, as a prefab's list would (Unity objects, "" strings, default values): the game indexes up to [5] by hand.
+		static Array BlankArray(Type type, string name, GameObject owner, int levels, int count)
+		{
+			Array a = Array.CreateInstance(type, count);
+			for (int i = 0; i < a.Length; i++)
+				if (typeof(Object).IsAssignableFrom(type)) a.SetValue(type.IsAbstract ? null : Blank(type, name + i, owner, levels), i);
+				else if (type == typeof(string)) a.SetValue("", i);
+			return a;
 		}
 
 		static object Blank(Type type, string name, GameObject owner, int levels)
 		{
 			if (type == typeof(GameObject) || type == typeof(Object) || typeof(Component).IsAssignableFrom(type)) {
 				if (type.IsAbstract && type != typeof(Object)) return null;
+				// Each blank sits in a blank frame of its own, as prefab widgets sit in their panels: code that hides a widget's parent hides only it.
+				GameObject frame = new GameObject("frame", owner.m_asset);
+				frame.m_placeholder = true;
+				frame.transform.SetParent(owner.transform, false);
 				GameObject go = new GameObject(name, owner.m_asset);
 				go.m_placeholder = true;
 				go.m_fill = levels;
-				go.transform.SetParent(owner.transform, false);
+				go.transform.SetParent(frame.transform, false);
 				if (type == typeof(GameObject) || type == typeof(Object)) return go;
 				if (type == typeof(Transform)) return go.transform;
 				return go.AddComponent(type);
