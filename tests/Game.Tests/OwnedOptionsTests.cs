@@ -14,6 +14,9 @@ public class OwnedOptionsTests
 			Assert.Equal(SceneNo.HaveList, SceneManager.currentSceneNo);
 			Assert.Contains("m_titleLable: 所有リスト", run.Screen);
 			Assert.Contains("m_possessionValue: 2/100", run.Screen);
+			run.Do("click ShortCutKeys.OnMenuButton", "frames 30", "tap アイテム一覧", "frames 60");
+			Assert.Equal(SceneNo.ItemList, SceneManager.currentSceneNo);
+			Assert.Matches(@"m_titleLabel: Repair patch\s+m_numLabel: 3", run.Screen);
 
 			int gold = Player(run).gold;
 			run.Do("click ShortCutKeys.OnTeamButton", "frames 30", "tap 売却", "frames 60", "click SelectListTypeB.ChangePartsButton", "frames 30",
