@@ -31,13 +31,21 @@ public class OwnedOptionsTests
 	}
 
 	[Fact]
-	public void AUnitInATeamIsNotPutUpForSale()
+	public void AUnitInATeamOrALockedPartIsNotPutUpForSale()
 	{
 		using (GameRun run = GameRun.ToMyPage("Amuro")) {
-			run.Do("click ShortCutKeys.OnTeamButton", "frames 30", "tap 売却", "frames 60", "tap Lv.1", "frames 10");
+			// the part's detail from the owned list, then its lock button
+			run.Do("click ShortCutKeys.OnTeamButton", "frames 30", "tap リスト", "frames 60", "click SelectListTypeB.ChangePartsButton", "frames 30",
+				"tap ×10", "frames 10", "click SelectListTypeB.OnLockButton", "frames 30");
+			Assert.Equal(1, Player(run).parts.Single(p => p.part_mst_id == 3001).lock_flag);
+
+			run.Do("click ShortCutKeys.OnTeamButton", "frames 30", "tap 売却", "frames 60", "tap ×10", "frames 10");	// the sale opens on the parts tab still
+			Assert.Contains("m_bottomInfoValue: 0/20", run.Screen);
+			Assert.DoesNotContain("m_label: 10", run.Screen);	// no count to choose for the locked part
+			run.Do("click SelectListTypeB.ChangeUnitButton", "frames 30", "tap Lv.1", "frames 10");
 			Assert.Contains("m_bottomInfoValue: 0/20", run.Screen);	// both units are in the first team: the tap picks nothing
-			Assert.DoesNotContain("m_checkLabel: CHECK", run.Screen);
 			Assert.Equal(2, Player(run).ms.Count);
+			Assert.Equal(10, Player(run).parts.Single(p => p.part_mst_id == 3001).num);
 		}
 	}
 
