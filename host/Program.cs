@@ -48,7 +48,7 @@ public static class Program
 		"Scene/EnhanceBaseListScene/m_listPrefab: SelectListTypeB", "Scene/EnhanceMaterialListScene: SelectListTypeB",
 		"Scene/CustomizeBaseListScene/m_listPrefab: SelectListTypeB", "Scene/CustomizeScene: CustomizeScene",
 		"Scene/CustomizeScene/m_partslist/m_listPrefab: CustomPartsWindow", "Scene/CustomizeScene/m_shortening: inactive",
-		"Scene/CustomizeScene/m_shortening/m_dialog: outside" };
+		"Scene/CustomizeScene/m_shortening/m_dialog: outside", "Prefabs/SelectListTypeB: SelectListTypeB" };
 
 	// Prefab fields a blank cannot stand for: "Owner.m_field: path" holds that prefab, "Owner.m_field: N" an array of N blanks
 	// ("Owner.*: N" every array of Owner), "Owner.m_field: -" left empty for the code to set.
@@ -56,7 +56,10 @@ public static class Program
 		"ShortCutKeys.m_teamTopPrefab: Prefabs/TeamTop", "ShortCutKeys.m_otherMenuTopPrefab: Prefabs/OtherMenuTop",
 		"TeamOrganization.m_arrowObj: 2", "TeamOrganization.m_listRoot: 2", "TeamOrganization.m_switchButtonText: 2",
 		"ArrowButton.m_button: 2", "ArrowButton.m_buttonBoxCol: 2", "ArrowButton.m_buttonCont: 2", "ArrowButton.m_dummySprite: 2",
-		"TeamListItem.*: 6", "CustomizeScene.m_shorteningTemp: -" };
+		"TeamListItem.*: 6", "HaveList.m_listPrefab: Prefabs/SelectListTypeB", "SellList.m_listPrefab: Prefabs/SelectListTypeB",
+		"SelectListTypeB.m_arrowObj: 2", "SelectListTypeB.m_buttonSprite: 5", "SelectListTypeB.m_buttonLabel: 5", "SelectListTypeB.m_buttonSpriteName: 2",
+		"SelectListTypeB.m_buttonTextColor: 2", "SelectListTypeB.m_2ButtonPos: 2", "SelectListTypeB.m_3ButtonPos: 3", "SelectListTypeB.m_4ButtonPos: 4",
+		"SelectListTypeB.m_5ButtonPos: 5", "TeamRepair.*: 3", "TeamRepair.m_itemUseNumLabel: 9", "CustomizeScene.m_shorteningTemp: -" };
 
 	// The debug screen's toggles and the handlers its prefab wires to them (field:method).
 	static readonly string[] DebugToggles = { "m_toggleOnMemoryModel:OnCheckOnmemoryModel", "m_toggleOnMemoryCsvb:OnCheckDBAccess",
@@ -147,8 +150,8 @@ public static class Program
 	{
 		// unit models and cameras: the code adds the scripts they get (and asks for others only to see they are not there)
 		EngineHost.BarePaths.AddRange(new[] { "AssetBundle/MSM", "Scene/OfflineActionScene/GameCamera", "Prefabs/Action/GameCameraDirectional" });
-		EngineHost.PrefabFields.Clear();
-		foreach (string[] p in PrefabFields.Select(l => l.Split(':')).Where(p => p[1].Trim() == "-")) EngineHost.PrefabFields[p[0]] = "-";
+		EngineHost.PrefabFields.Clear();	// before the prefabs get their scripts, whose blank fields follow these
+		foreach (string[] f in PrefabFields.Select(l => l.Split(':'))) EngineHost.PrefabFields[f[0]] = f[1].Trim();
 		foreach (string[] p in Prefabs.Select(l => l.Split(':'))) {
 			string[] path = p[0].Split('|', '#');
 			GameObject prefab = Asset(path[0]), node = prefab;
@@ -174,7 +177,6 @@ public static class Program
 				child.AddComponent(t);
 			}
 		}
-		foreach (string[] p in PrefabFields.Select(l => l.Split(':'))) EngineHost.PrefabFields[p[0]] = p[1].Trim();
 		// the footer menus' rows (the handlers go by these labels)
 		TeamTop team = Resources.Load<GameObject>("Prefabs/TeamTop").GetComponent<TeamTop>();
 		team.m_listMenu = new[] { "チーム編成", "強化", "開発", "リスト", "売却" };
@@ -191,6 +193,12 @@ public static class Program
 		home.m_button3DIconObj = home.m_buttonText.Select(l => new GameObject("m_button3DIcon " + l)).ToArray();
 		foreach (GameObject go in home.m_button3DIconObj) go.transform.parent = home.m_3dCameraObj.transform;
 		new GameObject("SpecialEffect").transform.parent = home.m_teamIconPrefab.transform;	// the unit icon's effect child
+		// the owned list's tab-change slide (a tween each way; its end builds the next tab)
+		SelectListTypeB list = Resources.Load<GameObject>("Prefabs/SelectListTypeB").GetComponent<SelectListTypeB>();
+		GameObject slide = new GameObject("m_tabChangeMoveObj");
+		slide.transform.parent = list.transform;
+		foreach (int g in new[] { 0, 1 }) { TweenPosition tw = slide.AddComponent<TweenPosition>(); tw.tweenGroup = g; tw.enabled = false; }
+		list.m_tabChangeMoveObj = new[] { slide };
 	}
 
 	// A prefab by its Resources path; "path/m_field" is what that field of the prefab's script holds: a GameObject field
