@@ -6,11 +6,10 @@ public class EnhanceDevelopTests
 {
 	static Player P(GameRun run) { return run.Server.Store.players[0]; }
 
-	// MyPage's 強化 button, the first unit as the base, the easy fill (enhance parts), up to the enhance button.
+	// The footer's team menu, 強化, the first unit as the base, the easy fill (enhance parts), up to the enhance button.
 	static void ToEnhanceButton(GameRun run)
 	{
-		run.MyPageButton("強化");
-		run.Do("frames 60", "tap m_unitListItemPrefab(Clone)", "frames 100", "click EnhanceConf.OnTapEasyButton", "frames 100");
+		run.Do("click ShortCutKeys.OnTeamButton", "frames 30", "tap 強化", "frames 60", "tap m_unitListItemPrefab(Clone)", "frames 100", "click EnhanceConf.OnTapEasyButton", "frames 100");
 		Assert.Equal(SceneNo.EnhanceConf, SceneManager.currentSceneNo);
 	}
 
@@ -62,11 +61,10 @@ public class EnhanceDevelopTests
 		}
 	}
 
-	// MyPage's 開発 button, the blueprint (the start kit's), its screen's develop button.
+	// The footer's team menu, 開発, the blueprint (the start kit's), its screen's develop button.
 	static void Develop(GameRun run)
 	{
-		run.MyPageButton("開発");
-		run.Do("frames 60", "tap m_unitIconListItemPrefab(Clone)", "frames 100", "click UnitDevelopmentConf.GotoDevelop", "frames 300");
+		run.Do("click ShortCutKeys.OnTeamButton", "frames 30", "tap 開発", "frames 60", "tap m_unitIconListItemPrefab(Clone)", "frames 100", "click UnitDevelopmentConf.GotoDevelop", "frames 300");
 	}
 
 	[Fact]
