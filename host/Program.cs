@@ -15,16 +15,32 @@ public static class Program
 	// Managers the code reaches through Ref / FindObjectOfType that no scene makes: each a blank placeholder carrying its script.
 	static readonly string[] Residents = { "CriSoundManager", "CommonMessageDialogScript", "GenericMessage", "HintMessage", "LoadingManager",
 		"GlobalBackGroundManager", "ResidentUIManager", "ScreenSwitchingDirecting", "ScreenEffectScript", "BillingManager", "RegularUpdateAccess",
-		"UIWebViewScript" };
+		"UIWebViewScript", "PhotonRoomManager" };
 
-	// What prefabs hold that a blank placeholder cannot guess: "path: scripts" (a scene gets a child for each script), "path: inactive"
-	// or "path: outside" (in the prefab's root, not inside its owner).
-	// "path/m_field" is what that field of the script on path holds.
+	// What prefabs hold that a blank placeholder cannot guess: "path: scripts" (a scene gets a child for each script),
+	// "path|child/path#Tag: components" for a named (and tagged) object inside it that the code finds by name or tag
+	// ("path|child/path/: scripts": a child of it for each script), "path: inactive" or "path: outside" (in the prefab's
+	// root, not inside its owner). "path/m_field" is what that field of the script on path holds.
 	static readonly string[] Prefabs = {
-		"Scene/OfflineActionScene: MissionManager PhotonStageManager PhotonRoomManager PauseSwitch SpecialPause ChronicleManager ControlSwitch"
-			+ " QuestGuide StartProcess ClearProcess FailedProcess TimeOverProcess DropItemManager GlobalGameTimeManager GlobalReferenceManager"
-			+ " EffectManager SPAttackInfoManager",
+		"Scene/OfflineActionScene: PhotonStageManager MissionManager PauseSwitch SpecialPause ChronicleManager ControlSwitch"
+			+ " DropItemManager GlobalGameTimeManager GlobalReferenceManager EffectManager SPAttackInfoManager TargetMarkerManager",
+		"Scene/OfflineActionScene|GameCamera#GameCamera: PlayerCamera", "Scene/OfflineActionScene|GameCamera/MainCamera#MainCamera: Camera",
+		"Scene/OfflineActionScene|CharacterManager: ", "Scene/OfflineActionScene|EnemyCharacter: ", "Scene/OfflineActionScene|SimpleInformations: ",
+		"Scene/OfflineActionScene|UIRoot/Camera#UICamera: Camera UICamera", "Scene/OfflineActionScene|Canvas#Canvas: UI.CanvasScaler",
+		"Scene/OfflineActionScene|Canvas/CanvasCamera#CanvasCamera: Camera",
+		"Scene/OfflineActionScene|UIRoot/Camera/Anchor/: QuestGuide StartProcess ClearProcess FailedProcess TimeOverProcess PauseMenu"
+			+ " QuickRepairCapsule SupportAttack RareEnemyCheckBox DamageInscription SPButton MSChangeScript",
+		"Scene/OfflineActionScene|UIRoot/Camera/Anchor/MovePad/FirstMovePad: UISprite",
+		"Scene/OfflineActionScene|UIRoot/Camera/Anchor/MovePad/SecondMovePad: UISprite",
+		"Scene/OfflineActionScene|UIRoot/Camera/Anchor/AttackPad/FirstAttackPad: UISprite",
+		"Scene/OfflineActionScene|UIRoot/Camera/Anchor/AttackPad/SecondAttackPad: UISprite",
 		"Scene/MyPageScene: FastUserInformation",
+		"Prefabs/Action/GameCameraDirectional|Pivot/Camera: Camera Animator",
+		"Room|Map01_Floor: MeshRenderer BoxCollider",	// the random map's floor chip (the quest's map type names the prefab)
+		"Scene/OfflineActionScene|PlayersInformation: ",
+		// the units mission zero uses: a model carries its animator and aiming script (the code adds the rest)
+		"AssetBundle/MSM200302: Animator ActionAiming FastShadow", "AssetBundle/MSM200308: Animator ActionAiming FastShadow",
+		"AssetBundle/MSM900001: Animator ActionAiming FastShadow", "AssetBundle/MSM900002: Animator ActionAiming FastShadow",
 		"Prefabs/Action/PhotonPlayerSet: PhotonPlayerSet", "Prefabs/Action/PhotonEnemySet: PhotonEnemySet",
 		"Prefabs/Action/PhotonStageObject: PhotonStageObject", "Prefabs/TeamRepair: TeamRepair", "Prefabs/TeamTop: TeamTop",
 		"Prefabs/OtherMenuTop: OtherMenuTop", "Scene/OptionScene: OptionSetting", "Scene/ItemListScene: OutGameItemList",
@@ -34,12 +50,12 @@ public static class Program
 		"Scene/CustomizeScene/m_shortening/m_dialog: outside" };
 
 	// Prefab fields a blank cannot stand for: "Owner.m_field: path" holds that prefab, "Owner.m_field: N" an array of N blanks
-	// ("Owner.*: N" every array of Owner), "Owner.m_field: none" stays empty.
-	static readonly string[] PrefabFields = { "TitleBoard.m_teamRepairDialogPrefab: Prefabs/TeamRepair",
+	// ("Owner.*: N" every array of Owner), "Owner.m_field: -" left empty for the code to set.
+	static readonly string[] PrefabFields = { "PlayerCamera.m_player: -", "PlayerCamera.m_lookObjects: -", "PlayerCamera.m_cameraDirectional: -", "TitleBoard.m_teamRepairDialogPrefab: Prefabs/TeamRepair",
 		"ShortCutKeys.m_teamTopPrefab: Prefabs/TeamTop", "ShortCutKeys.m_otherMenuTopPrefab: Prefabs/OtherMenuTop",
 		"TeamOrganization.m_arrowObj: 2", "TeamOrganization.m_listRoot: 2", "TeamOrganization.m_switchButtonText: 2",
 		"ArrowButton.m_button: 2", "ArrowButton.m_buttonBoxCol: 2", "ArrowButton.m_buttonCont: 2", "ArrowButton.m_dummySprite: 2",
-		"TeamListItem.*: 6", "CustomizeScene.m_shorteningTemp: none" };
+		"TeamListItem.*: 6", "CustomizeScene.m_shorteningTemp: -" };
 
 	// The debug screen's toggles and the handlers its prefab wires to them (field:method).
 	static readonly string[] DebugToggles = { "m_toggleOnMemoryModel:OnCheckOnmemoryModel", "m_toggleOnMemoryCsvb:OnCheckDBAccess",
@@ -85,7 +101,8 @@ public static class Program
 	}
 
 	// The gacha prefabs' counted parts: one capsule in the single-draw rig and ten in the ten-draw rig (one a result item),
-	// a name plate a rarity (GashaGetPlay.Rare) and ten stars on the card, the rarity marks' sprite names.
+	// a name plate a rarity (GashaGetPlay.Rare) and ten stars on the card, the rarity (and range) marks' sprite names, also
+	// on the result's unit and pilot panels.
 	static void DressGasha()
 	{
 		GashaDirecting d = Resources.Load<GameObject>("Scene/GashaDirectingScene").GetComponent<GashaDirecting>();
@@ -93,7 +110,11 @@ public static class Program
 		d.m_capsuleHalf10 = Blanks(d, "m_capsuleHalf10", 10);
 		d.m_gashaGetPlay.m_rarityNameObj = Blanks(d.m_gashaGetPlay, "m_rarityNameObj", Enum.GetValues(typeof(GashaGetPlay.Rare)).Length);
 		d.m_gashaGetPlay.m_starObjects = Blanks(d.m_gashaGetPlay, "m_starObjects", 10);
-		d.m_gashaGetPlay.m_rarityTexNameBottom = new[] { "1", "2", "3", "4", "5", "6" };
+		string[] names = { "1", "2", "3", "4", "5", "6" };
+		d.m_gashaGetPlay.m_rarityTexNameBottom = names;
+		GashaResultInfo r = Resources.Load<GameObject>("Scene/GashaResultInfoScene").GetComponent<GashaResultInfo>();
+		foreach (Component panel in new Component[] { r.m_unitInfoPrefab.GetComponent<UnitInfo>(), r.m_pilotInfoPrefab.GetComponent<PilotInfo>() })
+			foreach (FieldInfo f in panel.GetType().GetFields().Where(f => f.Name.EndsWith("TexNameBottom"))) f.SetValue(panel, names);
 	}
 
 	static GameObject[] Blanks(Component owner, string name, int n)
@@ -108,7 +129,7 @@ public static class Program
 
 	static Type GameType(string name)
 	{
-		Type t = Type.GetType(name + ", Game");
+		Type t = Type.GetType(name + ", Game") ?? Type.GetType(name + ", Stubs") ?? Type.GetType("UnityEngine." + name + ", Stubs");
 		if (t == null) Debug.LogWarning("host: the game has no " + name);
 		return t;
 	}
@@ -123,29 +144,45 @@ public static class Program
 
 	static void Dress()
 	{
+		// unit models and cameras: the code adds the scripts they get (and asks for others only to see they are not there)
+		EngineHost.BarePaths.AddRange(new[] { "AssetBundle/MSM", "Scene/OfflineActionScene/GameCamera", "Prefabs/Action/GameCameraDirectional" });
 		EngineHost.PrefabFields.Clear();
-		foreach (string[] p in PrefabFields.Select(l => l.Split(':'))) EngineHost.PrefabFields[p[0]] = p[1].Trim();
+		foreach (string[] p in PrefabFields.Select(l => l.Split(':')).Where(p => p[1].Trim() == "-")) EngineHost.PrefabFields[p[0]] = "-";
 		foreach (string[] p in Prefabs.Select(l => l.Split(':'))) {
-			GameObject prefab = Asset(p[0]);
+			string[] path = p[0].Split('|', '#');
+			GameObject prefab = Asset(path[0]), node = prefab;
 			if (p[1].Trim() == "inactive") { prefab.SetActive(false); continue; }	// a template the code shows when needed
 			if (p[1].Trim() == "outside") { prefab.transform.parent = Asset(p[0].Substring(0, p[0].IndexOf("/m_"))).transform; continue; }	// not inside its owner: in the prefab's root
+			string at = path[0];
+			if (p[0].Contains("|"))
+				foreach (string name in path[1].TrimEnd('/').Split('/')) {
+					Transform t = node.transform.Cast<Transform>().FirstOrDefault(c => c.name == name);
+					at += "/" + name;
+					if (t == null) {
+						t = Resources.Load<GameObject>(at).transform;
+						t.name = name;
+						t.parent = node.transform;
+					}
+					node = t.gameObject;
+				}
+			if (p[0].Contains("#")) node.tag = path[2];
 			foreach (Type t in p[1].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(GameType).Where(t => t != null)) {
-				if (!p[0].StartsWith("Scene/") || !p[0].EndsWith("Scene")) { prefab.AddComponent(t); continue; }
-				GameObject child = Resources.Load<GameObject>(p[0] + "/" + t.Name);
-				child.transform.parent = prefab.transform;
+				if (!path[0].StartsWith("Scene/") || !path[0].EndsWith("Scene") || (p[0].Contains("|") && !path[1].EndsWith("/"))) { node.AddComponent(t); continue; }
+				GameObject child = Resources.Load<GameObject>(at + "/" + t.Name);
+				child.transform.parent = node.transform;
 				child.AddComponent(t);
 			}
 		}
+		foreach (string[] p in PrefabFields.Select(l => l.Split(':'))) EngineHost.PrefabFields[p[0]] = p[1].Trim();
 		// the footer menus' rows (the handlers go by these labels)
 		TeamTop team = Resources.Load<GameObject>("Prefabs/TeamTop").GetComponent<TeamTop>();
 		team.m_listMenu = new[] { "チーム編成", "強化", "開発", "リスト", "売却" };
 		OtherMenuTop other = Resources.Load<GameObject>("Prefabs/OtherMenuTop").GetComponent<OtherMenuTop>();
 		other.m_listMenu = new[] { "図鑑", "オプション", "アイテム一覧", "ユーザー情報", "フレンド", "引き継ぎ情報", "リスト", "Language" };
 		other.m_listNum = other.m_listMenu.Length;
-		// the title's four "touch" texts
-		Title title = Resources.Load<GameObject>("Scene/TitleScene").GetComponent<Title>();
-		title.m_touchTextObj = Enumerable.Range(0, 4).Select(i => new GameObject("m_touchText" + i)).ToArray();
-		foreach (GameObject go in title.m_touchTextObj) go.transform.parent = title.transform;
+		// the multiplay menu sits beside the multiplay manager on the sortie screen (not inside it: the menu hides the manager)
+		SortieConfirmation sortie = Resources.Load<GameObject>("Scene/SortieConfirmationScene").GetComponent<SortieConfirmation>();
+		sortie.multiSelect.transform.parent.SetParent(sortie.transform, false);
 	}
 
 	// A prefab by its Resources path; "path/m_field" is what that field of the prefab's script holds: a GameObject field

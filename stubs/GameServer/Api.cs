@@ -335,10 +335,26 @@ namespace GameServer
 			return new get_present_list_R { result = 1, present_data = P.presents.ToArray(), num = (short)P.presents.Count };
 		}
 
+		// The gift box's categories (target_type): 0 all, 1 units, 2 pilots, 3 parts, 4 blueprints, 5 items, 6 gold and coins.
+		bool InCategory(s_present_data p, int target)
+		{
+			switch (target) {
+			case 0: return true;
+			case 1: return p.common_type == Kind.Ms;
+			case 2: return p.common_type == Kind.Pilot;
+			case 3: return p.common_type == Kind.Part;
+			case 4: return p.common_type == Kind.Blueprint;
+			case 5: return M.item.Any(i => i.common_type == p.common_type);
+			case 6: return p.common_type == Kind.Gold || p.common_type == Kind.Coin;
+			}
+			return false;
+		}
+
 		public object get_present_list_limited(get_present_list_limited_Q q)
 		{
-			return new get_present_list_limited_R { present_data = P.presents.Skip(q.offset).Take(q.limit > 0 ? q.limit : int.MaxValue).ToArray(),
-				all_num = P.presents.Count };
+			List<s_present_data> shown = P.presents.Where(p => InCategory(p, q.target_type)).ToList();
+			return new get_present_list_limited_R { present_data = shown.Skip(q.offset).Take(q.limit > 0 ? q.limit : int.MaxValue).ToArray(),
+				all_num = shown.Count };
 		}
 
 		public object update_present(update_present_Q q)
@@ -484,6 +500,19 @@ namespace GameServer
 		}
 
 		public object call_for_support_arms(call_for_support_arms_Q q) { return new call_for_support_arms_R { num = P.friends.Count }; }
+
+		// ---- the item shop (the web-view page /wv/shop/...?item_id=N): one item for its price in haro coins ----
+
+		internal string BuyItem(int itemId)
+		{
+			s_item_base_param b = M.item.FirstOrDefault(x => x.item_mst_id == itemId);
+			if (b == null) {
+				throw new ApiError(E_BAD);
+			}
+			PayCoin(b.price);
+			Give(b.common_type, itemId, 1);
+			return "dataReload";
+		}
 
 		// ---- gasha (drawn from the web-view page /wv/gasha/...?gasha_id=N) ----
 

@@ -314,6 +314,7 @@ namespace UnityEngine
 			go.isStatic = src.isStatic;
 			go.m_placeholder = src.m_placeholder;
 			go.m_fill = src.m_fill;
+			go.m_bare = src.m_bare;
 			Transform st = src.transform, t = go.transform;
 			if (st.GetType() != typeof(Transform)) {
 				go.m_components.Clear();
@@ -399,11 +400,14 @@ namespace UnityEngine
 
 		// ---- blank placeholders ----------------------------------------------------------------------
 
-		// Null serialized fields of Unity object types get blank stand-ins (child GameObjects named after the field).
+		// Null serialized fields of Unity object types get blank stand-ins (child GameObjects named after the field); arrays get a
+		// few blanks and null entries a blank; a field named after a prefab gets a blank prefab asset outside the scene; fields and
+		// arrays the game's code sets itself are left to the code (as the prefab would have left them empty).
 		internal static void FillPlaceholder(Component c)
 		{
 			int levels = c.gameObject.m_fill;
-			if (c is Renderer && ((Renderer)c).sharedMaterial == null) ((Renderer)c).sharedMaterial = new Material((Shader)null);	// blank art has a blank material and mesh
+			if (c is Renderer && ((Renderer)c).sharedMaterial == null) ((Renderer)c).sharedMaterial = new Material((Shader)null);	// blank art has a blank material
+			if (c is Animator) ((Animator)c).runtimeAnimatorController = new RuntimeAnimatorController();	// blank art animates
 			if (c is SkinnedMeshRenderer && ((SkinnedMeshRenderer)c).sharedMesh == null) ((SkinnedMeshRenderer)c).sharedMesh = new Mesh();
 			if (IsStub(c.GetType())) return;
 			for (Type t = c.GetType(); t != null && !IsStub(t); t = t.BaseType)
@@ -414,11 +418,15 @@ namespace UnityEngine
 					string path;
 					bool dressed = EngineHost.PrefabFields.TryGetValue(t.Name + "." + f.Name, out path) || (ft.IsArray && EngineHost.PrefabFields.TryGetValue(t.Name + ".*", out path));
 					// Strings and arrays are never null (as serialized); past the last level only widgets (stand-in components) are still given.
-					if (dressed && path == "none") continue;	// a field the prefab leaves empty (the code fills it)
 					if (v == null && ft == typeof(string)) f.SetValue(c, "");
+					else if (dressed && path == "-") { if (ft.IsArray) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0)); }	// the prefab leaves it empty
+					else if (ft.IsArray && ft.GetArrayRank() == 1 && SetByCode(f)) { if (v == null) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0)); }
 					else if (v == null && ft.IsArray && ft.GetArrayRank() == 1) f.SetValue(c, levels > 0 ? BlankArray(ft.GetElementType(), f.Name, c.gameObject, levels - 1, dressed ? int.Parse(path) : 6) : Array.CreateInstance(ft.GetElementType(), 0));
+					else if (ft.IsArray && ft.GetArrayRank() == 1 && levels > 0 && (ft.GetElementType() == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft.GetElementType())) && !ft.GetElementType().IsAbstract)
+						for (int i = 0; i < ((Array)v).Length; i++) { if (!Object.Alive((Object)((Array)v).GetValue(i))) ((Array)v).SetValue(Blank(ft.GetElementType(), f.Name + i, c.gameObject, levels - 1), i); }
 					else if (levels <= 0 && !(typeof(Component).IsAssignableFrom(ft) && IsStub(ft))) continue;
 					else if (v == null && ft.IsGenericType) f.SetValue(c, Activator.CreateInstance(ft));
+					else if (typeof(Component).IsAssignableFrom(ft) && !IsStub(ft) && SetByCode(f)) continue;
 					else if ((v == null || (v is Object && !Object.Alive((Object)v))) && typeof(Object).IsAssignableFrom(ft)) f.SetValue(c, dressed ? Resources.Load(path, ft) : Owner(ft, c.gameObject) ?? Sibling(ft, c.transform.root, c) ?? Blank(ft, f.Name, c.gameObject, levels - 1));
 				}
 		}
@@ -446,6 +454,7 @@ namespace UnityEngine
 		// A blank array holds a few blanks, as a prefab's list would (Unity objects, "" strings, default values): the game indexes up to [5] by hand.
 		static Array BlankArray(Type type, string name, GameObject owner, int levels, int count)
 		{
+			if (type == typeof(TextAsset)) count = 0;	// a data file the game lacks is missing, not blank
 			Array a = Array.CreateInstance(type, count);
 			for (int i = 0; i < a.Length; i++)
 				if (typeof(Object).IsAssignableFrom(type)) a.SetValue(type.IsAbstract ? null : Blank(type, name + i, owner, levels), i);
@@ -459,6 +468,15 @@ namespace UnityEngine
 		{
 			if (type == typeof(GameObject) || type == typeof(Object) || typeof(Component).IsAssignableFrom(type)) {
 				if (type.IsAbstract && type != typeof(Object)) return null;
+				// A field named after a prefab holds a blank prefab asset outside the scene (no life cycle until instantiated).
+				if (name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0) {
+					GameObject asset = new GameObject(name, true);
+					asset.m_placeholder = true;
+					asset.m_fill = levels;
+					if (type == typeof(GameObject) || type == typeof(Object)) return asset;
+					if (type == typeof(Transform)) return asset.transform;
+					return asset.AddComponent(type);
+				}
 				// Each blank sits in a blank frame of its own, as prefab widgets sit in their panels: code that hides a widget's parent hides only it.
 				GameObject frame = new GameObject("frame", owner.m_asset);
 				frame.m_placeholder = true;
@@ -472,6 +490,24 @@ namespace UnityEngine
 				return go.AddComponent(type);
 			}
 			return BlankAsset(type, name);
+		}
+
+		// A field the game's code stores into (outside constructors) is the code's to set: no blank (game script fields, arrays).
+		static Dictionary<Module, HashSet<int>> s_stored = new Dictionary<Module, HashSet<int>>();
+		static bool SetByCode(FieldInfo f)
+		{
+			HashSet<int> tokens;
+			if (!s_stored.TryGetValue(f.Module, out tokens)) {
+				s_stored[f.Module] = tokens = new HashSet<int>();
+				Type[] types;
+				try { types = f.Module.GetTypes(); } catch (ReflectionTypeLoadException e) { types = Array.FindAll(e.Types, t => t != null); }
+				foreach (Type t in types)
+					foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
+						byte[] il = m.GetMethodBody() == null ? null : m.GetMethodBody().GetILAsByteArray();
+						for (int i = 0; il != null && i + 4 < il.Length; i++) if (il[i] == 0x7D) tokens.Add(BitConverter.ToInt32(il, i + 1));	// stfld
+					}
+			}
+			return tokens.Contains(f.MetadataToken);
 		}
 
 		internal static Object BlankAsset(Type type, string name)

@@ -38,10 +38,14 @@ namespace UnityEngine
 			set { s_dataPath = value; PlayerPrefs.Reset(); }
 		}
 
+		// Resources folders of bare art (models): their placeholders never guess game scripts; the code adds its own.
+		public static List<string> BarePaths = new List<string>();
+
 		// Forgets every object and all static engine state.
 		public static void Reset()
 		{
 			Engine.Reset();
+			BarePaths.Clear();
 			Time.Reset();
 			Input.Reset();
 			Application.Reset();
@@ -77,10 +81,14 @@ namespace UnityEngine
 		}
 		static string HierarchyPath(Transform t) { return t.m_parent == null ? t.name : HierarchyPath(t.m_parent) + "/" + t.name; }
 
+		// typeName may be "Ancestor/Type": the instance under an active object of that name.
 		public static bool Click(string typeName, string method, params string[] args)
 		{
+			string under = typeName.Contains("/") ? typeName.Substring(0, typeName.LastIndexOf('/')) : null;
+			if (under != null) typeName = typeName.Substring(under.Length + 1);
 			foreach (GameObject go in Engine.Objects.ToArray()) {
 				if (!Object.Alive(go) || !go.activeInHierarchy) continue;
+				if (under != null && !Under(go.transform, under)) continue;
 				foreach (Component c in go.m_components.ToArray()) {
 					if (c.m_destroyed || (c.GetType().Name != typeName && c.GetType().FullName != typeName)) continue;
 					MethodInfo m = Array.Find(c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public), x => x.Name == method && x.GetParameters().Length == args.Length);
@@ -89,6 +97,12 @@ namespace UnityEngine
 					return true;
 				}
 			}
+			return false;
+		}
+
+		static bool Under(Transform t, string name)
+		{
+			for (; t != null; t = t.m_parent) if (t.name == name) return true;
 			return false;
 		}
 
