@@ -25,7 +25,7 @@ public static class Program
 		"Scene/MyPageScene: FastUserInformation",
 		"Prefabs/Action/PhotonPlayerSet: PhotonPlayerSet", "Prefabs/Action/PhotonEnemySet: PhotonEnemySet",
 		"Prefabs/Action/PhotonStageObject: PhotonStageObject", "Prefabs/TeamRepair: TeamRepair", "Prefabs/TeamTop: TeamTop",
-		"Prefabs/OtherMenuTop: OtherMenuTop", "Scene/OptionScene: OptionSetting", "Scene/ItemListScene: OutGameItemList",
+		"Prefabs/OtherMenuTop: OtherMenuTop", "Prefabs/ShopTop: ShopTop", "Scene/OptionScene: OptionSetting", "Scene/ItemListScene: OutGameItemList",
 		"Scene/EnhanceBaseListScene/m_listPrefab: SelectListTypeB" };
 
 	// Prefab fields a blank cannot stand for: "Owner.m_field: path" holds that prefab, "Owner.m_field: N" an array of N blanks
@@ -34,7 +34,11 @@ public static class Program
 		"ShortCutKeys.m_teamTopPrefab: Prefabs/TeamTop", "ShortCutKeys.m_otherMenuTopPrefab: Prefabs/OtherMenuTop",
 		"TeamOrganization.m_arrowObj: 2", "TeamOrganization.m_listRoot: 2", "TeamOrganization.m_switchButtonText: 2",
 		"ArrowButton.m_button: 2", "ArrowButton.m_buttonBoxCol: 2", "ArrowButton.m_buttonCont: 2", "ArrowButton.m_dummySprite: 2",
-		"TeamListItem.*: 6" };
+		"TeamListItem.*: 6", "ShortCutKeys.m_shopTopPrefab: Prefabs/ShopTop",
+		// the gacha: a capsule a result item (one in the single-draw rig, ten in the other), a name plate a rarity
+		// (GashaGetPlay.Rare), ten stars on the card; the rarity (and range) marks' sprite names by rarity (battle type)
+		"GashaDirecting.m_capsuleHalf: 1", "GashaDirecting.m_capsuleHalf10: 10", "GashaGetPlay.m_rarityNameObj: 5", "GashaGetPlay.m_starObjects: 10",
+		"GashaGetPlay.m_rarityTexNameBottom: 6", "UnitInfo.m_rarityTexNameBottom: 6", "UnitInfo.m_rangeTexNameBottom: 4", "PilotInfo.m_rarityTexNameBottom: 6" };
 
 	// The debug screen's toggles and the handlers its prefab wires to them (field:method).
 	static readonly string[] DebugToggles = { "m_toggleOnMemoryModel:OnCheckOnmemoryModel", "m_toggleOnMemoryCsvb:OnCheckDBAccess",
@@ -75,35 +79,7 @@ public static class Program
 			if (debug) DebugStart();
 		});
 		Dress();
-		DressGasha();
 		EngineHost.LoadScene("Boot");
-	}
-
-	// The gacha prefabs' counted parts: one capsule in the single-draw rig and ten in the ten-draw rig (one a result item),
-	// a name plate a rarity (GashaGetPlay.Rare) and ten stars on the card, the rarity (and range) marks' sprite names, also
-	// on the result's unit and pilot panels.
-	static void DressGasha()
-	{
-		GashaDirecting d = Resources.Load<GameObject>("Scene/GashaDirectingScene").GetComponent<GashaDirecting>();
-		d.m_capsuleHalf = Blanks(d, "m_capsuleHalf", 1);
-		d.m_capsuleHalf10 = Blanks(d, "m_capsuleHalf10", 10);
-		d.m_gashaGetPlay.m_rarityNameObj = Blanks(d.m_gashaGetPlay, "m_rarityNameObj", Enum.GetValues(typeof(GashaGetPlay.Rare)).Length);
-		d.m_gashaGetPlay.m_starObjects = Blanks(d.m_gashaGetPlay, "m_starObjects", 10);
-		string[] names = { "1", "2", "3", "4", "5", "6" };
-		d.m_gashaGetPlay.m_rarityTexNameBottom = names;
-		GashaResultInfo r = Resources.Load<GameObject>("Scene/GashaResultInfoScene").GetComponent<GashaResultInfo>();
-		foreach (Component panel in new Component[] { r.m_unitInfoPrefab.GetComponent<UnitInfo>(), r.m_pilotInfoPrefab.GetComponent<PilotInfo>() })
-			foreach (FieldInfo f in panel.GetType().GetFields().Where(f => f.Name.EndsWith("TexNameBottom"))) f.SetValue(panel, names);
-	}
-
-	static GameObject[] Blanks(Component owner, string name, int n)
-	{
-		return Enumerable.Range(0, n).Select(i => {
-			GameObject go = Resources.Load<GameObject>("Blank/" + name + i);
-			go.name = name + i;
-			go.transform.parent = owner.transform;
-			return go;
-		}).ToArray();
 	}
 
 	static Type GameType(string name)
@@ -140,6 +116,7 @@ public static class Program
 		OtherMenuTop other = Resources.Load<GameObject>("Prefabs/OtherMenuTop").GetComponent<OtherMenuTop>();
 		other.m_listMenu = new[] { "図鑑", "オプション", "アイテム一覧", "ユーザー情報", "フレンド", "引き継ぎ情報", "リスト", "Language" };
 		other.m_listNum = other.m_listMenu.Length;
+		Resources.Load<GameObject>("Prefabs/ShopTop").GetComponent<ShopTop>().m_listMenu = new[] { "ガシャ", "ハロコイン購入", "アイテム購入", "プレゼントBOX", "交換所" };
 		// the title's four "touch" texts
 		Title title = Resources.Load<GameObject>("Scene/TitleScene").GetComponent<Title>();
 		title.m_touchTextObj = Enumerable.Range(0, 4).Select(i => new GameObject("m_touchText" + i)).ToArray();
