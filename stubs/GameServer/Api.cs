@@ -204,7 +204,7 @@ namespace GameServer
 			}
 			string[] info = M.information ?? new string[0];
 			return With(new regular_updates_R {
-				result = 1, time = Now(), photon_connect_url = "", resource_latest_version = M.resource_version,
+				result = 1, time = DateTime.UtcNow.AddHours(9).ToString("yyyyMMddHHmmss"), photon_connect_url = "", resource_latest_version = M.resource_version,
 				resource_latest_version_url = M.resource_url ?? Base + "/res/",
 				first_login_flag = P.last_login_day == DateTime.Now.ToString("yyyy-MM-dd") ? 0 : 1, special_login_bonus_flag = 0,
 				info_num = info.Length, information = info,
@@ -295,6 +295,7 @@ namespace GameServer
 				ms_save_array = P.ms.ToArray(), ms_num = P.ms.Count, pilot_save_array = P.pilots.ToArray(), pilot_num = P.pilots.Count,
 				part_save_array = P.parts.ToArray(), part_num = P.parts.Count, item_save_array = P.items.ToArray(), item_num = P.items.Count,
 				blueprint_save_array = P.blueprints.ToArray(), buildup_part_save_array = BuildupParts(),
+				custom_parts_save_array = P.custom_parts.Select(id => new s_custom_parts_save_data { custom_parts_mst_id = id }).ToArray(),
 			};
 		}
 
