@@ -1,3 +1,4 @@
+using System.Linq;
 using Xunit;
 
 // From MyPage: the quest list, the sortie, the single-player battle and its result.
@@ -8,6 +9,13 @@ public class QuestBattleTests
 	static readonly string[] ToMissions = { "tap m_areaListItem(Clone)", "frames 60" };
 	static readonly string[] ToSortie = { "tap m_areaListItem(Clone)", "frames 90", "click SortieConfirmation.OnSortie", "frames 30" };
 	static readonly string[] Sortie = { "click SortieConfirmation.ConfirmOkButtonCB", "frames 120" };
+	// The battle's opening (as the prefabs' tweens and animation events would end it), until the player can move.
+	static readonly string[] Opening = { "frames 120", "click ConditionsPresented.ConditionsMoveEnd", "frames 90",
+		"click StartProcess/PilotAndWords.LeaderWordsMoveEnd", "click ConditionsPresented.NextProgress", "frames 10",
+		"click StartProcess/PilotAndWords.LeaderWordsHideEnd", "frames 10", "click MissionStartPanel.OpenWindowFinish", "frames 30",
+		"click MissionStartPanel.WindowFadeOut", "frames 120" };
+	// The game's own debug clear, then the clear's count-down and fades until the result screen has the server's answer.
+	static readonly string[] Clear = { "click MissionManager.ForceMissionClear", "frames 900" };
 
 	static GameServer.Player Player(GameRun run) { return run.Server.Player(StorageData.MyUserId); }
 
@@ -50,6 +58,53 @@ public class QuestBattleTests
 			Assert.Equal(2, Player(run).quest_en);
 			Assert.Equal(0, Player(run).playing_mission);
 			Assert.NotEqual(SceneNo.OfflineAction, SceneManager.currentSceneNo);
+		}
+	}
+
+	static GameRun ToBattle()
+	{
+		GameRun run = GameRun.ToMyPage("Amuro");
+		run.Do(ToQuests); run.Do(ToMissions); run.Do(ToSortie); run.Do(Sortie); run.Do(Opening);
+		return run;
+	}
+
+	[Fact]
+	public void ASingleBattleRunsWithTheTeamAndEndsInTheResult()
+	{
+		using (GameRun run = ToBattle()) {
+			Assert.Equal(SceneNo.OfflineAction, SceneManager.currentSceneNo);
+			Assert.Equal(10010001, PhotonStageManager.Ref.m_questData.m_no);
+			Assert.NotNull(PilotPlayer.PlayerController);	// the leader's unit, spawned and under the player's control
+			Assert.False(SpecialPause.Ref.IsPause);
+			run.Do(Clear);
+			Assert.Equal(1, StorageData.m_missionResultInfo.clear);
+			Assert.Equal(SceneNo.MissionResult, SceneManager.currentSceneNo);
+		}
+	}
+
+	[Fact]
+	public void TheResultAppliesTheRewardsAndOpensTheNextMission()
+	{
+		using (GameRun run = ToBattle()) {
+			GameServer.Player p = Player(run);
+			int gold = p.gold, parts = p.parts.Single(x => x.part_mst_id == 3001).num;
+			run.Do(Clear);
+			Assert.Equal(0, p.playing_mission);	// mission_end taken
+			Assert.Equal(gold + 300, p.gold);
+			Assert.Equal(parts + 2, p.parts.Single(x => x.part_mst_id == 3001).num);	// the clear reward
+			Assert.Contains(p.blueprints, b => b.blueprint_mst_id == 5001);	// the first-clear reward
+			Assert.Equal(3, p.missions.Single(m => m.mission_id == 10010001).mission_status);
+			Assert.Equal(2, p.missions.Single(m => m.mission_id == 10010002).mission_status);
+			Assert.Contains("クリア報酬", run.Screen);
+			// OK, then the new mission's notice: its button leads to the quest list, where the next mission is open
+			run.Do("click MissionResult.OnSkip", "frames 120");
+			Assert.Contains("Second Sortie", run.Screen);
+			run.Do("tap m_buttonPrefab(Clone)", "frames 150");
+			Assert.Equal(SceneNo.QuestSelection, SceneManager.currentSceneNo);
+			Assert.Equal(2, StorageData.GetMissionSaveData(10010002).mission_status);
+			run.Do("click ShortCutKeys.OnMyPageButton", "frames 150");
+			Assert.Equal(SceneNo.MyPage, SceneManager.currentSceneNo);
+			Assert.Contains("m_gameMoney: " + (gold + 300), run.Screen);
 		}
 	}
 }
