@@ -15,27 +15,48 @@ public static class Program
 
 	// Managers the code reaches through Ref / FindObjectOfType that no scene makes: each a blank placeholder carrying its script.
 	static readonly string[] Residents = { "CriSoundManager", "CommonMessageDialogScript", "GenericMessage", "HintMessage", "LoadingManager",
-		"GlobalBackGroundManager", "ResidentUIManager", "Bulletins", "ScreenSwitchingDirecting", "ScreenEffectScript", "BillingManager", "RegularUpdateAccess",
-		"UIWebViewScript" };
+		"GlobalBackGroundManager", "ResidentUIManager", "ShortCutKeys", "Bulletins", "ScreenSwitchingDirecting", "ScreenEffectScript", "BillingManager", "RegularUpdateAccess",
+		"UIWebViewScript", "PhotonRoomManager" };
 
-	// What prefabs hold that a blank placeholder cannot guess: "path: scripts" (a scene gets a child for each script).
+	// What prefabs hold that a blank placeholder cannot guess: "path: scripts" (a scene gets a child for each script),
+	// "path|child/path#Tag: components" for a named (and tagged) object inside it that the code finds by name or tag
+	// ("path|child/path/: scripts": a child of it for each script), "path: inactive" or "path: outside" (in the prefab's
+	// root, not inside its owner). "path/m_field" is what that field of the script on path holds.
 	static readonly string[] Prefabs = {
-		"Scene/OfflineActionScene: MissionManager PhotonStageManager PhotonRoomManager PauseSwitch SpecialPause ChronicleManager ControlSwitch"
-			+ " QuestGuide StartProcess ClearProcess FailedProcess TimeOverProcess DropItemManager GlobalGameTimeManager GlobalReferenceManager"
-			+ " EffectManager SPAttackInfoManager",
+		"Scene/OfflineActionScene: PhotonStageManager MissionManager PauseSwitch SpecialPause ChronicleManager ControlSwitch"
+			+ " DropItemManager GlobalGameTimeManager GlobalReferenceManager EffectManager SPAttackInfoManager TargetMarkerManager",
+		"Scene/OfflineActionScene|GameCamera#GameCamera: PlayerCamera", "Scene/OfflineActionScene|GameCamera/MainCamera#MainCamera: Camera",
+		"Scene/OfflineActionScene|CharacterManager: ", "Scene/OfflineActionScene|EnemyCharacter: ", "Scene/OfflineActionScene|SimpleInformations: ",
+		"Scene/OfflineActionScene|UIRoot/Camera#UICamera: Camera UICamera", "Scene/OfflineActionScene|Canvas#Canvas: UI.CanvasScaler",
+		"Scene/OfflineActionScene|Canvas/CanvasCamera#CanvasCamera: Camera",
+		"Scene/OfflineActionScene|UIRoot/Camera/Anchor/: QuestGuide StartProcess ClearProcess FailedProcess TimeOverProcess PauseMenu"
+			+ " QuickRepairCapsule SupportAttack RareEnemyCheckBox DamageInscription SPButton MSChangeScript",
+		"Scene/OfflineActionScene|UIRoot/Camera/Anchor/MovePad/FirstMovePad: UISprite",
+		"Scene/OfflineActionScene|UIRoot/Camera/Anchor/MovePad/SecondMovePad: UISprite",
+		"Scene/OfflineActionScene|UIRoot/Camera/Anchor/AttackPad/FirstAttackPad: UISprite",
+		"Scene/OfflineActionScene|UIRoot/Camera/Anchor/AttackPad/SecondAttackPad: UISprite",
 		"Scene/MyPageScene: FastUserInformation",
+		"Prefabs/Action/GameCameraDirectional|Pivot/Camera: Camera Animator",
+		"Room|Map01_Floor: MeshRenderer BoxCollider",	// the random map's floor chip (the quest's map type names the prefab)
+		"Scene/OfflineActionScene|PlayersInformation: ",
+		// the units mission zero uses: a model carries its animator and aiming script (the code adds the rest)
+		"AssetBundle/MSM200302: Animator ActionAiming FastShadow", "AssetBundle/MSM200308: Animator ActionAiming FastShadow",
+		"AssetBundle/MSM900001: Animator ActionAiming FastShadow", "AssetBundle/MSM900002: Animator ActionAiming FastShadow",
 		"Prefabs/Action/PhotonPlayerSet: PhotonPlayerSet", "Prefabs/Action/PhotonEnemySet: PhotonEnemySet",
 		"Prefabs/Action/PhotonStageObject: PhotonStageObject", "Prefabs/TeamRepair: TeamRepair", "Prefabs/TeamTop: TeamTop",
 		"Prefabs/OtherMenuTop: OtherMenuTop", "Scene/OptionScene: OptionSetting", "Scene/ItemListScene: OutGameItemList",
-		"Scene/EnhanceBaseListScene/m_listPrefab: SelectListTypeB" };
+		"Scene/EnhanceBaseListScene/m_listPrefab: SelectListTypeB", "Scene/EnhanceMaterialListScene: SelectListTypeB",
+		"Scene/CustomizeBaseListScene/m_listPrefab: SelectListTypeB", "Scene/CustomizeScene: CustomizeScene",
+		"Scene/CustomizeScene/m_partslist/m_listPrefab: CustomPartsWindow", "Scene/CustomizeScene/m_shortening: inactive",
+		"Scene/CustomizeScene/m_shortening/m_dialog: outside" };
 
 	// Prefab fields a blank cannot stand for: "Owner.m_field: path" holds that prefab, "Owner.m_field: N" an array of N blanks
-	// ("Owner.*: N" every array of Owner).
-	static readonly string[] PrefabFields = { "TitleBoard.m_teamRepairDialogPrefab: Prefabs/TeamRepair",
+	// ("Owner.*: N" every array of Owner), "Owner.m_field: -" left empty for the code to set.
+	static readonly string[] PrefabFields = { "PlayerCamera.m_player: -", "PlayerCamera.m_lookObjects: -", "PlayerCamera.m_cameraDirectional: -", "TitleBoard.m_teamRepairDialogPrefab: Prefabs/TeamRepair",
 		"ShortCutKeys.m_teamTopPrefab: Prefabs/TeamTop", "ShortCutKeys.m_otherMenuTopPrefab: Prefabs/OtherMenuTop",
 		"TeamOrganization.m_arrowObj: 2", "TeamOrganization.m_listRoot: 2", "TeamOrganization.m_switchButtonText: 2",
 		"ArrowButton.m_button: 2", "ArrowButton.m_buttonBoxCol: 2", "ArrowButton.m_buttonCont: 2", "ArrowButton.m_dummySprite: 2",
-		"TeamListItem.*: 6" };
+		"TeamListItem.*: 6", "CustomizeScene.m_shorteningTemp: -" };
 
 	// The debug screen's toggles and the handlers its prefab wires to them (field:method).
 	static readonly string[] DebugToggles = { "m_toggleOnMemoryModel:OnCheckOnmemoryModel", "m_toggleOnMemoryCsvb:OnCheckDBAccess",
@@ -81,7 +102,8 @@ public static class Program
 	}
 
 	// The gacha prefabs' counted parts: one capsule in the single-draw rig and ten in the ten-draw rig (one a result item),
-	// a name plate a rarity (GashaGetPlay.Rare) and ten stars on the card, the rarity marks' sprite names.
+	// a name plate a rarity (GashaGetPlay.Rare) and ten stars on the card, the rarity (and range) marks' sprite names, also
+	// on the result's unit and pilot panels.
 	static void DressGasha()
 	{
 		GashaDirecting d = Resources.Load<GameObject>("Scene/GashaDirectingScene").GetComponent<GashaDirecting>();
@@ -89,7 +111,11 @@ public static class Program
 		d.m_capsuleHalf10 = Blanks(d, "m_capsuleHalf10", 10);
 		d.m_gashaGetPlay.m_rarityNameObj = Blanks(d.m_gashaGetPlay, "m_rarityNameObj", Enum.GetValues(typeof(GashaGetPlay.Rare)).Length);
 		d.m_gashaGetPlay.m_starObjects = Blanks(d.m_gashaGetPlay, "m_starObjects", 10);
-		d.m_gashaGetPlay.m_rarityTexNameBottom = new[] { "1", "2", "3", "4", "5", "6" };
+		string[] names = { "1", "2", "3", "4", "5", "6" };
+		d.m_gashaGetPlay.m_rarityTexNameBottom = names;
+		GashaResultInfo r = Resources.Load<GameObject>("Scene/GashaResultInfoScene").GetComponent<GashaResultInfo>();
+		foreach (Component panel in new Component[] { r.m_unitInfoPrefab.GetComponent<UnitInfo>(), r.m_pilotInfoPrefab.GetComponent<PilotInfo>() })
+			foreach (FieldInfo f in panel.GetType().GetFields().Where(f => f.Name.EndsWith("TexNameBottom"))) f.SetValue(panel, names);
 	}
 
 	static GameObject[] Blanks(Component owner, string name, int n)
@@ -104,7 +130,7 @@ public static class Program
 
 	static Type GameType(string name)
 	{
-		Type t = Type.GetType(name + ", Game");
+		Type t = Type.GetType(name + ", Game") ?? Type.GetType(name + ", Stubs") ?? Type.GetType("UnityEngine." + name + ", Stubs");
 		if (t == null) Debug.LogWarning("host: the game has no " + name);
 		return t;
 	}
@@ -119,16 +145,35 @@ public static class Program
 
 	static void Dress()
 	{
+		// unit models and cameras: the code adds the scripts they get (and asks for others only to see they are not there)
+		EngineHost.BarePaths.AddRange(new[] { "AssetBundle/MSM", "Scene/OfflineActionScene/GameCamera", "Prefabs/Action/GameCameraDirectional" });
+		EngineHost.PrefabFields.Clear();
+		foreach (string[] p in PrefabFields.Select(l => l.Split(':')).Where(p => p[1].Trim() == "-")) EngineHost.PrefabFields[p[0]] = "-";
 		foreach (string[] p in Prefabs.Select(l => l.Split(':'))) {
-			GameObject prefab = Asset(p[0]);
+			string[] path = p[0].Split('|', '#');
+			GameObject prefab = Asset(path[0]), node = prefab;
+			if (p[1].Trim() == "inactive") { prefab.SetActive(false); continue; }	// a template the code shows when needed
+			if (p[1].Trim() == "outside") { prefab.transform.parent = Asset(p[0].Substring(0, p[0].IndexOf("/m_"))).transform; continue; }	// not inside its owner: in the prefab's root
+			string at = path[0];
+			if (p[0].Contains("|"))
+				foreach (string name in path[1].TrimEnd('/').Split('/')) {
+					Transform t = node.transform.Cast<Transform>().FirstOrDefault(c => c.name == name);
+					at += "/" + name;
+					if (t == null) {
+						t = Resources.Load<GameObject>(at).transform;
+						t.name = name;
+						t.parent = node.transform;
+					}
+					node = t.gameObject;
+				}
+			if (p[0].Contains("#")) node.tag = path[2];
 			foreach (Type t in p[1].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(GameType).Where(t => t != null)) {
-				if (!p[0].StartsWith("Scene/") || !p[0].EndsWith("Scene")) { prefab.AddComponent(t); continue; }
-				GameObject child = Resources.Load<GameObject>(p[0] + "/" + t.Name);
-				child.transform.parent = prefab.transform;
+				if (!path[0].StartsWith("Scene/") || !path[0].EndsWith("Scene") || (p[0].Contains("|") && !path[1].EndsWith("/"))) { node.AddComponent(t); continue; }
+				GameObject child = Resources.Load<GameObject>(at + "/" + t.Name);
+				child.transform.parent = node.transform;
 				child.AddComponent(t);
 			}
 		}
-		EngineHost.PrefabFields.Clear();
 		foreach (string[] p in PrefabFields.Select(l => l.Split(':'))) EngineHost.PrefabFields[p[0]] = p[1].Trim();
 		// the footer menus' rows (the handlers go by these labels)
 		TeamTop team = Resources.Load<GameObject>("Prefabs/TeamTop").GetComponent<TeamTop>();
@@ -147,18 +192,31 @@ public static class Program
 		home.m_button3DIconObj = home.m_buttonText.Select(l => new GameObject("m_button3DIcon " + l)).ToArray();
 		foreach (GameObject go in home.m_button3DIconObj) go.transform.parent = home.m_3dCameraObj.transform;
 		new GameObject("SpecialEffect").transform.parent = home.m_teamIconPrefab.transform;	// the unit icon's effect child
+		// the multiplay menu sits beside the multiplay manager on the sortie screen (not inside it: the menu hides the manager)
+		SortieConfirmation sortie = Resources.Load<GameObject>("Scene/SortieConfirmationScene").GetComponent<SortieConfirmation>();
+		sortie.multiSelect.transform.parent.SetParent(sortie.transform, false);
 	}
 
-	// A prefab by its Resources path; "path/m_field" is the prefab held in that field of the prefab's script (a prefab of its own, not a child).
+	// A prefab by its Resources path; "path/m_field" is what that field of the prefab's script holds: a GameObject field
+	// holds a prefab of its own (not a child), a script field an object inside the prefab.
 	static GameObject Asset(string path)
 	{
 		int i = path.LastIndexOf("/m_");
 		if (i < 0) return Resources.Load<GameObject>(path);
+		MonoBehaviour owner;
+		FieldInfo f = Field(path, out owner);
+		object v = f.GetValue(owner);
+		GameObject go = v as GameObject ?? ((Component)v).gameObject;
+		if (f.FieldType == typeof(GameObject)) go.transform.parent = null;
+		return go;
+	}
+
+	static FieldInfo Field(string path, out MonoBehaviour owner)
+	{
+		int i = path.LastIndexOf("/m_");
 		string name = path.Substring(i + 1);
-		GameObject field = Asset(path.Substring(0, i)).GetComponents<MonoBehaviour>().Select(c => c.GetType().GetField(name) == null ? null : c.GetType().GetField(name).GetValue(c))
-			.OfType<Object>().Select(o => o as GameObject ?? ((Component)o).gameObject).First();
-		field.transform.parent = null;
-		return field;
+		owner = Asset(path.Substring(0, i)).GetComponentsInChildren<MonoBehaviour>(true).First(c => c.GetType().GetField(name) != null);
+		return owner.GetType().GetField(name);
 	}
 
 	static void DebugStart()
@@ -174,7 +232,6 @@ public static class Program
 		{ "TestScript", c => ((TestScript)c).m_products = new[] { "coin_100", "coin_500", "coin_1200", "coin_2500", "coin_5000" } },
 		{ "TestBattleScript", c => ((TestBattleScript)c).m_uiPilotTextureArray = ((TestBattleScript)c).m_uiPilotTextureArray.Take(3).ToArray() },
 		{ "AssetBundleTestScript", c => new GameObject("AssetBundleLoadWrapper").AddComponent<AssetBundleLoadWrapperScript>() },	// the scene's loader
-		{ "OnlineTestMenu", c => Placeholder("PhotonRoomManager", c.transform).AddComponent<PhotonRoomManager>() },	// the scene's room manager
 		{ "TestBattle2Script", c => ((TestBattle2Script)c).m_uiPilotTextureArray = ((TestBattle2Script)c).m_uiPilotTextureArray.Take(3).ToArray() },
 	};
 

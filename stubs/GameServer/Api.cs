@@ -204,7 +204,7 @@ namespace GameServer
 			}
 			string[] info = M.information ?? new string[0];
 			return With(new regular_updates_R {
-				result = 1, time = Now(), photon_connect_url = "", resource_latest_version = M.resource_version,
+				result = 1, time = DateTime.UtcNow.AddHours(9).ToString("yyyyMMddHHmmss"), photon_connect_url = "", resource_latest_version = M.resource_version,
 				resource_latest_version_url = M.resource_url ?? Base + "/res/",
 				first_login_flag = P.last_login_day == Jst.ToString("yyyy-MM-dd") ? 0 : 1, special_login_bonus_flag = 0,
 				info_num = info.Length, information = info,
@@ -295,6 +295,7 @@ namespace GameServer
 				ms_save_array = P.ms.ToArray(), ms_num = P.ms.Count, pilot_save_array = P.pilots.ToArray(), pilot_num = P.pilots.Count,
 				part_save_array = P.parts.ToArray(), part_num = P.parts.Count, item_save_array = P.items.ToArray(), item_num = P.items.Count,
 				blueprint_save_array = P.blueprints.ToArray(), buildup_part_save_array = BuildupParts(),
+				custom_parts_save_array = P.custom_parts.Select(id => new s_custom_parts_save_data { custom_parts_mst_id = id }).ToArray(),
 			};
 		}
 
@@ -334,10 +335,26 @@ namespace GameServer
 			return new get_present_list_R { result = 1, present_data = P.presents.ToArray(), num = (short)P.presents.Count };
 		}
 
+		// The gift box's categories (target_type): 0 all, 1 units, 2 pilots, 3 parts, 4 blueprints, 5 items, 6 gold and coins.
+		bool InCategory(s_present_data p, int target)
+		{
+			switch (target) {
+			case 0: return true;
+			case 1: return p.common_type == Kind.Ms;
+			case 2: return p.common_type == Kind.Pilot;
+			case 3: return p.common_type == Kind.Part;
+			case 4: return p.common_type == Kind.Blueprint;
+			case 5: return M.item.Any(i => i.common_type == p.common_type);
+			case 6: return p.common_type == Kind.Gold || p.common_type == Kind.Coin;
+			}
+			return false;
+		}
+
 		public object get_present_list_limited(get_present_list_limited_Q q)
 		{
-			return new get_present_list_limited_R { present_data = P.presents.Skip(q.offset).Take(q.limit > 0 ? q.limit : int.MaxValue).ToArray(),
-				all_num = P.presents.Count };
+			List<s_present_data> shown = P.presents.Where(p => InCategory(p, q.target_type)).ToList();
+			return new get_present_list_limited_R { present_data = shown.Skip(q.offset).Take(q.limit > 0 ? q.limit : int.MaxValue).ToArray(),
+				all_num = shown.Count };
 		}
 
 		public object update_present(update_present_Q q)
@@ -483,6 +500,19 @@ namespace GameServer
 		}
 
 		public object call_for_support_arms(call_for_support_arms_Q q) { return new call_for_support_arms_R { num = P.friends.Count }; }
+
+		// ---- the item shop (the web-view page /wv/shop/...?item_id=N): one item for its price in haro coins ----
+
+		internal string BuyItem(int itemId)
+		{
+			s_item_base_param b = M.item.FirstOrDefault(x => x.item_mst_id == itemId);
+			if (b == null) {
+				throw new ApiError(E_BAD);
+			}
+			PayCoin(b.price);
+			Give(b.common_type, itemId, 1);
+			return "dataReload";
+		}
 
 		// ---- gasha (drawn from the web-view page /wv/gasha/...?gasha_id=N) ----
 

@@ -83,6 +83,21 @@ namespace GameServer
 			string body = new StreamReader(ctx.Request.InputStream, Encoding.UTF8).ReadToEnd();
 			int userId;
 			int.TryParse(ctx.Request.QueryString["user_id"], out userId);
+			Write(ctx, 200, "application/json", Handle(handler, userId, body));
+		}
+
+		// The in-process API: one protocol asked as user userId (0: none), answered as over HTTP.
+		public string Call(string protocol, int userId, string body)
+		{
+			MethodInfo handler = typeof(Api).GetMethod(protocol, BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly);
+			lock (m_gate) {
+				return Handle(handler, userId, body);
+			}
+		}
+
+		string Handle(MethodInfo handler, int userId, string body)
+		{
+			string name = handler.Name;
 			Api api = new Api(m_store, m_master, m_random, userId, Url.TrimEnd('/'));
 			object[] args = new object[0];
 			ParameterInfo[] ps = handler.GetParameters();
@@ -94,41 +109,47 @@ namespace GameServer
 			if (!api.NeedsNoPlayer(name) && api.P == null) {
 				answer = new ApiError(Api.E_NO_USER);
 			} else {
+				string before = api.P == null ? null : JsonConvert.SerializeObject(api.P);
 				try {
 					answer = handler.Invoke(api, args);
 				} catch (TargetInvocationException e) when (e.InnerException is ApiError) {
 					answer = e.InnerException;
+					if (before != null) m_store.players[m_store.players.IndexOf(api.P)] = JsonConvert.DeserializeObject<Player>(before);	// a refusal changes nothing
 				}
 			}
 			string json = answer is ApiError err
 				? "{\"_error_num\":" + err.Number + "}"
 				: JsonConvert.SerializeObject(answer, new JsonSerializerSettings { NullValueHandling = NullValueHandling.Ignore });
 			m_store.Save();
-			Write(ctx, 200, "application/json", json);
+			return json;
 		}
 
-		// A web-view page or a downloaded file: a plain page naming what was asked for. The gasha
-		// page lists the draws as links (the same page with gasha_id); asked with gasha_id it draws,
-		// and its script hands the game its gashaResult call (Unity.call, as the web view passes it on).
+		// A web-view page or a downloaded file: a plain page naming what was asked for. The gasha and
+		// item shop pages list their offers as links (the same page with gasha_id / item_id); asked with
+		// one they draw or sell, and the page's script hands the game its call (Unity.call, as the web
+		// view passes it on): gashaResult, or dataReload after a purchase.
 		string Page(string path, HttpListenerRequest req)
 		{
 			string text = "page " + path, script = "";
-			if (path.Contains("/wv/gasha/")) {
-				int userId, gashaId;
+			bool gasha = path.Contains("/wv/gasha/");
+			if (gasha || path.Contains("/wv/shop/")) {
+				int userId, id;
 				int.TryParse(req.QueryString["user_id"], out userId);
 				Api api = new Api(m_store, m_master, m_random, userId, Url.TrimEnd('/'));
-				if (int.TryParse(req.QueryString["gasha_id"], out gashaId) && api.P != null) {
+				if (int.TryParse(req.QueryString[gasha ? "gasha_id" : "item_id"], out id) && api.P != null) {
 					try {
-						script = "<script>Unity.call(\"" + api.DrawGasha(gashaId, req.Url.GetLeftPart(UriPartial.Path)) + "\");</script>";
-						text = "drawn";
+						script = "<script>Unity.call(\"" + (gasha ? api.DrawGasha(id, req.Url.GetLeftPart(UriPartial.Path)) : api.BuyItem(id)) + "\");</script>";
+						text = "done";
 					} catch (ApiError e) {
 						text = "error " + e.Number + (e.Number == Api.E_COIN ? ": not enough coins" : "");
 					}
 					m_store.Save();
 				} else {
-					string self = req.Url.GetLeftPart(UriPartial.Path) + "?" + req.Url.Query.TrimStart('?');
-					return "<html><body>" + string.Join("\n", m_master.gasha.Select(g => "<a href=\"" + WebUtility.HtmlEncode(self + "&gasha_id=" + g.gasha_id)
-						+ "\">" + WebUtility.HtmlEncode(g.name + " " + g.price) + "</a>")) + "</body></html>";
+					string self = req.Url.GetLeftPart(UriPartial.Path) + "?" + req.Url.Query.TrimStart('?') + (gasha ? "&gasha_id=" : "&item_id=");
+					string[][] offers = gasha ? m_master.gasha.Select(g => new[] { g.gasha_id.ToString(), g.name + " " + g.price }).ToArray()
+						: m_master.item.Select(i => new[] { i.item_mst_id.ToString(), i.name + " " + i.price }).ToArray();
+					return "<html><body>" + string.Join("\n", offers.Select(o => "<a href=\"" + WebUtility.HtmlEncode(self + o[0]) + "\">"
+						+ WebUtility.HtmlEncode(o[1]) + "</a>")) + "</body></html>";
 				}
 			}
 			return "<html><body><pre>" + WebUtility.HtmlEncode(text) + "</pre>" + script + "</body></html>";
