@@ -116,14 +116,24 @@ namespace UnityEngine
 			return true;
 		}
 
-		// With no object of that name: the nearest object up from a label reading that text that takes OnClick (a list row).
+		// With no object of that name: the nearest object up from a label reading that text that takes OnClick, or the first
+		// one under it (a list row and its button).
 		static GameObject Labelled(string text)
 		{
 			foreach (GameObject g in Engine.Objects.ToArray()) {
 				if (!Object.Alive(g) || !g.activeInHierarchy || !g.m_components.Exists(c => c is IScreenText && ((IScreenText)c).ScreenText == text)) continue;
-				for (Transform t = g.transform; t != null; t = t.m_parent)
-					if (t.gameObject.m_components.Exists(TakesClick)) return t.gameObject;
+				for (Transform t = g.transform; t != null; t = t.m_parent) {
+					GameObject b = Clicker(t);
+					if (b != null) return b;
+				}
 			}
+			return null;
+		}
+		static GameObject Clicker(Transform t)
+		{
+			if (!t.gameObject.activeInHierarchy) return null;
+			if (t.gameObject.m_components.Exists(TakesClick)) return t.gameObject;
+			foreach (Transform c in t.m_children) { GameObject b = Clicker(c); if (b != null) return b; }
 			return null;
 		}
 
