@@ -2,6 +2,7 @@
 // dotnet run --project host -- [--debug] [--server URL] [script]
 using System;
 using System.IO;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -14,12 +15,13 @@ public static class Program
 
 	// Managers the code reaches through Ref / FindObjectOfType that no scene makes: each a blank placeholder carrying its script.
 	static readonly string[] Residents = { "CriSoundManager", "CommonMessageDialogScript", "GenericMessage", "HintMessage", "LoadingManager",
-		"GlobalBackGroundManager", "ResidentUIManager", "ScreenSwitchingDirecting", "ScreenEffectScript", "BillingManager", "RegularUpdateAccess",
-		"UIWebViewScript", "PhotonRoomManager", "ShortCutKeys" };
+		"GlobalBackGroundManager", "ResidentUIManager", "ShortCutKeys", "Bulletins", "ScreenSwitchingDirecting", "ScreenEffectScript", "BillingManager", "RegularUpdateAccess",
+		"UIWebViewScript", "PhotonRoomManager" };
 
-	// What prefabs hold that a blank placeholder cannot guess: "path: scripts" (a scene gets a child for each script), or
+	// What prefabs hold that a blank placeholder cannot guess: "path: scripts" (a scene gets a child for each script),
 	// "path|child/path#Tag: components" for a named (and tagged) object inside it that the code finds by name or tag
-	// ("path|child/path/: scripts": a child of it for each script).
+	// ("path|child/path/: scripts": a child of it for each script), "path: inactive" or "path: outside" (in the prefab's
+	// root, not inside its owner). "path/m_field" is what that field of the script on path holds.
 	static readonly string[] Prefabs = {
 		"Scene/OfflineActionScene: PhotonStageManager MissionManager PauseSwitch SpecialPause ChronicleManager ControlSwitch"
 			+ " DropItemManager GlobalGameTimeManager GlobalReferenceManager EffectManager SPAttackInfoManager TargetMarkerManager",
@@ -42,8 +44,11 @@ public static class Program
 		"AssetBundle/MSM900001: Animator ActionAiming FastShadow", "AssetBundle/MSM900002: Animator ActionAiming FastShadow",
 		"Prefabs/Action/PhotonPlayerSet: PhotonPlayerSet", "Prefabs/Action/PhotonEnemySet: PhotonEnemySet",
 		"Prefabs/Action/PhotonStageObject: PhotonStageObject", "Prefabs/TeamRepair: TeamRepair", "Prefabs/TeamTop: TeamTop",
-		"Prefabs/OtherMenuTop: OtherMenuTop", "Scene/OptionScene: OptionSetting", "Scene/ItemListScene: OutGameItemList",
-		"Scene/EnhanceBaseListScene/m_listPrefab: SelectListTypeB" };
+		"Prefabs/OtherMenuTop: OtherMenuTop", "Prefabs/ShopTop: ShopTop", "Scene/OptionScene: OptionSetting", "Scene/ItemListScene: OutGameItemList",
+		"Scene/EnhanceBaseListScene/m_listPrefab: SelectListTypeB", "Scene/EnhanceMaterialListScene: SelectListTypeB",
+		"Scene/CustomizeBaseListScene/m_listPrefab: SelectListTypeB", "Scene/CustomizeScene: CustomizeScene",
+		"Scene/CustomizeScene/m_partslist/m_listPrefab: CustomPartsWindow", "Scene/CustomizeScene/m_shortening: inactive",
+		"Scene/CustomizeScene/m_shortening/m_dialog: outside", "Prefabs/SelectListTypeB: SelectListTypeB" };
 
 	// Prefab fields a blank cannot stand for: "Owner.m_field: path" holds that prefab, "Owner.m_field: N" an array of N blanks
 	// ("Owner.*: N" every array of Owner), "Owner.m_field: -" left empty for the code to set.
@@ -51,7 +56,15 @@ public static class Program
 		"ShortCutKeys.m_teamTopPrefab: Prefabs/TeamTop", "ShortCutKeys.m_otherMenuTopPrefab: Prefabs/OtherMenuTop",
 		"TeamOrganization.m_arrowObj: 2", "TeamOrganization.m_listRoot: 2", "TeamOrganization.m_switchButtonText: 2",
 		"ArrowButton.m_button: 2", "ArrowButton.m_buttonBoxCol: 2", "ArrowButton.m_buttonCont: 2", "ArrowButton.m_dummySprite: 2",
-		"TeamListItem.*: 6" };
+		"TeamListItem.*: 6", "HaveList.m_listPrefab: Prefabs/SelectListTypeB", "SellList.m_listPrefab: Prefabs/SelectListTypeB",
+		"SelectListTypeB.m_arrowObj: 2", "SelectListTypeB.m_buttonSprite: 5", "SelectListTypeB.m_buttonLabel: 5", "SelectListTypeB.m_buttonSpriteName: 2",
+		"SelectListTypeB.m_buttonTextColor: 2", "SelectListTypeB.m_2ButtonPos: 2", "SelectListTypeB.m_3ButtonPos: 3", "SelectListTypeB.m_4ButtonPos: 4",
+		"SelectListTypeB.m_5ButtonPos: 5", "TeamRepair.*: 3", "TeamRepair.m_itemUseNumLabel: 9", "CustomizeScene.m_shorteningTemp: -",
+		"ShortCutKeys.m_shopTopPrefab: Prefabs/ShopTop",
+		// the gacha: a capsule a result item (one in the single-draw rig, ten in the other), a name plate a rarity
+		// (GashaGetPlay.Rare), ten stars on the card; the rarity (and range) marks' sprite names by rarity (battle type)
+		"GashaDirecting.m_capsuleHalf: 1", "GashaDirecting.m_capsuleHalf10: 10", "GashaGetPlay.m_rarityNameObj: 5", "GashaGetPlay.m_starObjects: 10",
+		"GashaGetPlay.m_rarityTexNameBottom: 6", "UnitInfo.m_rarityTexNameBottom: 6", "UnitInfo.m_rangeTexNameBottom: 4", "PilotInfo.m_rarityTexNameBottom: 6" };
 
 	// The debug screen's toggles and the handlers its prefab wires to them (field:method).
 	static readonly string[] DebugToggles = { "m_toggleOnMemoryModel:OnCheckOnmemoryModel", "m_toggleOnMemoryCsvb:OnCheckDBAccess",
@@ -92,30 +105,7 @@ public static class Program
 			if (debug) DebugStart();
 		});
 		Dress();
-		DressGasha();
 		EngineHost.LoadScene("Boot");
-	}
-
-	// The gacha prefabs' counted parts: one capsule in the single-draw rig and ten in the ten-draw rig (one a result item),
-	// a name plate a rarity (GashaGetPlay.Rare) and ten stars on the card, the rarity marks' sprite names.
-	static void DressGasha()
-	{
-		GashaDirecting d = Resources.Load<GameObject>("Scene/GashaDirectingScene").GetComponent<GashaDirecting>();
-		d.m_capsuleHalf = Blanks(d, "m_capsuleHalf", 1);
-		d.m_capsuleHalf10 = Blanks(d, "m_capsuleHalf10", 10);
-		d.m_gashaGetPlay.m_rarityNameObj = Blanks(d.m_gashaGetPlay, "m_rarityNameObj", Enum.GetValues(typeof(GashaGetPlay.Rare)).Length);
-		d.m_gashaGetPlay.m_starObjects = Blanks(d.m_gashaGetPlay, "m_starObjects", 10);
-		d.m_gashaGetPlay.m_rarityTexNameBottom = new[] { "1", "2", "3", "4", "5", "6" };
-	}
-
-	static GameObject[] Blanks(Component owner, string name, int n)
-	{
-		return Enumerable.Range(0, n).Select(i => {
-			GameObject go = Resources.Load<GameObject>("Blank/" + name + i);
-			go.name = name + i;
-			go.transform.parent = owner.transform;
-			return go;
-		}).ToArray();
 	}
 
 	static Type GameType(string name)
@@ -137,11 +127,13 @@ public static class Program
 	{
 		// unit models and cameras: the code adds the scripts they get (and asks for others only to see they are not there)
 		EngineHost.BarePaths.AddRange(new[] { "AssetBundle/MSM", "Scene/OfflineActionScene/GameCamera", "Prefabs/Action/GameCameraDirectional" });
-		EngineHost.PrefabFields.Clear();
-		foreach (string[] p in PrefabFields.Select(l => l.Split(':')).Where(p => p[1].Trim() == "-")) EngineHost.PrefabFields[p[0]] = "-";
+		EngineHost.PrefabFields.Clear();	// before the prefabs get their scripts, whose blank fields follow these
+		foreach (string[] f in PrefabFields.Select(l => l.Split(':'))) EngineHost.PrefabFields[f[0]] = f[1].Trim();
 		foreach (string[] p in Prefabs.Select(l => l.Split(':'))) {
 			string[] path = p[0].Split('|', '#');
 			GameObject prefab = Asset(path[0]), node = prefab;
+			if (p[1].Trim() == "inactive") { prefab.SetActive(false); continue; }	// a template the code shows when needed
+			if (p[1].Trim() == "outside") { prefab.transform.parent = Asset(p[0].Substring(0, p[0].IndexOf("/m_"))).transform; continue; }	// not inside its owner: in the prefab's root
 			string at = path[0];
 			if (p[0].Contains("|"))
 				foreach (string name in path[1].TrimEnd('/').Split('/')) {
@@ -162,28 +154,51 @@ public static class Program
 				child.AddComponent(t);
 			}
 		}
-		foreach (string[] p in PrefabFields.Select(l => l.Split(':'))) EngineHost.PrefabFields[p[0]] = p[1].Trim();
 		// the footer menus' rows (the handlers go by these labels)
 		TeamTop team = Resources.Load<GameObject>("Prefabs/TeamTop").GetComponent<TeamTop>();
 		team.m_listMenu = new[] { "チーム編成", "強化", "開発", "リスト", "売却" };
 		OtherMenuTop other = Resources.Load<GameObject>("Prefabs/OtherMenuTop").GetComponent<OtherMenuTop>();
 		other.m_listMenu = new[] { "図鑑", "オプション", "アイテム一覧", "ユーザー情報", "フレンド", "引き継ぎ情報", "リスト", "Language" };
 		other.m_listNum = other.m_listMenu.Length;
+		Resources.Load<GameObject>("Prefabs/ShopTop").GetComponent<ShopTop>().m_listMenu = new[] { "ガシャ", "ハロコイン購入", "アイテム購入", "プレゼントBOX", "交換所" };
 		// the multiplay menu sits beside the multiplay manager on the sortie screen (not inside it: the menu hides the manager)
 		SortieConfirmation sortie = Resources.Load<GameObject>("Scene/SortieConfirmationScene").GetComponent<SortieConfirmation>();
 		sortie.multiSelect.transform.parent.SetParent(sortie.transform, false);
+		// the home screen's 3D menu buttons and their labels (Select3DButton's cases)
+		MyPage home = Resources.Load<GameObject>("Scene/MyPageScene").GetComponent<MyPage>();
+		home.m_buttonText = new[] { "クエスト", "チーム編成", "プレゼント", "ガシャ", "ショップ", "アイテム" };
+		home.m_buttonTextPos = new Vector3[home.m_buttonText.Length];
+		home.m_button3DIconObj = home.m_buttonText.Select(l => new GameObject("m_button3DIcon " + l)).ToArray();
+		foreach (GameObject go in home.m_button3DIconObj) go.transform.parent = home.m_3dCameraObj.transform;
+		new GameObject("SpecialEffect").transform.parent = home.m_teamIconPrefab.transform;	// the unit icon's effect child
+		// the owned list's tab-change slide (a tween each way; its end builds the next tab)
+		SelectListTypeB list = Resources.Load<GameObject>("Prefabs/SelectListTypeB").GetComponent<SelectListTypeB>();
+		GameObject slide = new GameObject("m_tabChangeMoveObj");
+		slide.transform.parent = list.transform;
+		foreach (int g in new[] { 0, 1 }) { TweenPosition tw = slide.AddComponent<TweenPosition>(); tw.tweenGroup = g; tw.enabled = false; }
+		list.m_tabChangeMoveObj = new[] { slide };
 	}
 
-	// A prefab by its Resources path; "path/m_field" is the prefab held in that field of the prefab's script (a prefab of its own, not a child).
+	// A prefab by its Resources path; "path/m_field" is what that field of the prefab's script holds: a GameObject field
+	// holds a prefab of its own (not a child), a script field an object inside the prefab.
 	static GameObject Asset(string path)
 	{
 		int i = path.LastIndexOf("/m_");
 		if (i < 0) return Resources.Load<GameObject>(path);
+		MonoBehaviour owner;
+		FieldInfo f = Field(path, out owner);
+		object v = f.GetValue(owner);
+		GameObject go = v as GameObject ?? ((Component)v).gameObject;
+		if (f.FieldType == typeof(GameObject)) go.transform.parent = null;
+		return go;
+	}
+
+	static FieldInfo Field(string path, out MonoBehaviour owner)
+	{
+		int i = path.LastIndexOf("/m_");
 		string name = path.Substring(i + 1);
-		GameObject field = Asset(path.Substring(0, i)).GetComponents<MonoBehaviour>().Select(c => c.GetType().GetField(name) == null ? null : c.GetType().GetField(name).GetValue(c))
-			.OfType<Object>().Select(o => o as GameObject ?? ((Component)o).gameObject).First();
-		field.transform.parent = null;
-		return field;
+		owner = Asset(path.Substring(0, i)).GetComponentsInChildren<MonoBehaviour>(true).First(c => c.GetType().GetField(name) != null);
+		return owner.GetType().GetField(name);
 	}
 
 	static void DebugStart()
@@ -194,7 +209,28 @@ public static class Program
 			((UIToggle)typeof(DebugGameStartScene).GetField(p[0]).GetValue(d)).onChange.Add(new EventDelegate(d, p[1]));
 	}
 
-	// One script line: frames N | click Type.Method | tap Name [N] | type Name text | gui Label | screen.
+	// What the test scenes hold that a blank placeholder cannot guess: the lists their code indexes by hand, the scene's other scripts.
+	static readonly Dictionary<string, Action<Component>> TestSceneData = new Dictionary<string, Action<Component>> {
+		{ "TestScript", c => ((TestScript)c).m_products = new[] { "coin_100", "coin_500", "coin_1200", "coin_2500", "coin_5000" } },
+		{ "TestBattleScript", c => ((TestBattleScript)c).m_uiPilotTextureArray = ((TestBattleScript)c).m_uiPilotTextureArray.Take(3).ToArray() },
+		{ "AssetBundleTestScript", c => new GameObject("AssetBundleLoadWrapper").AddComponent<AssetBundleLoadWrapperScript>() },	// the scene's loader
+		{ "TestBattle2Script", c => ((TestBattle2Script)c).m_uiPilotTextureArray = ((TestBattle2Script)c).m_uiPilotTextureArray.Take(3).ToArray() },
+	};
+
+	// A test scene that no SceneNo reaches (a scene file of its own): a fresh level whose root carries the game's script of that name.
+	static bool LoadTestScene(string name)
+	{
+		Type t = GameType(name);
+		if (t == null) return false;
+		EngineHost.AddScene(name, () => {
+			Component c = Placeholder("Scene/" + name, null).AddComponent(t);
+			if (TestSceneData.ContainsKey(name)) TestSceneData[name](c);
+		});
+		EngineHost.LoadScene(name);
+		return true;
+	}
+
+	// One script line: frames N | click Type.Method | tap Name [N] | type Name text | gui Label | screen | scene Type.
 	public static bool Run(string line)
 	{
 		line = line.Trim();
@@ -242,11 +278,14 @@ public static class Program
 		case "tap": return w.Length > 2 ? TapNth(w[1], int.Parse(w[2])) : EngineHost.Tap(rest);
 		case "type":
 			GameObject go = EngineHost.FindActive(w[1]);
-			UIInput input = go == null ? null : go.GetComponent<UIInput>();
+			UnityEngine.UI.Text text = go == null ? null : go.GetComponents<UnityEngine.UI.Text>().FirstOrDefault();	// a uGUI field
+			UIInput input = go == null || text != null ? null : go.GetComponent<UIInput>();
+			if (text != null) text.text = w.Length > 2 ? w[2] : "";
 			if (input != null) input.value = w.Length > 2 ? w[2] : "";
-			return input != null;
+			return input != null || text != null;
 		case "gui": EngineHost.PressGui(rest); return true;
 		case "screen": Console.Write(EngineHost.Screen()); return true;
+		case "scene": return LoadTestScene(rest);
 		}
 		return false;
 	}
