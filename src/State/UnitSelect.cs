@@ -79,7 +79,10 @@ public class UnitSelect : MonoBehaviour
 		public PilotStatus( s_pilot_save_data saveData )
 		{
 			m_saveData = saveData;
-			m_baseParam = StorageData.m_pilotBaseParamDict[ saveData.pilot_mst_id ];
+			// An empty slot (no pilot, id 0) keeps its place in the lists with no stats.
+			if ( !StorageData.m_pilotBaseParamDict.TryGetValue( saveData.pilot_mst_id, out m_baseParam ) ) {
+				return;
+			}
 			int lv = saveData.level;
 			m_atkS = StorageData.GrowthCurveCalculationTotal( "atk_s", lv, m_baseParam );
 			m_atkM = StorageData.GrowthCurveCalculationTotal( "atk_m", lv, m_baseParam );

@@ -232,10 +232,8 @@ namespace GameServer
 				UseItem(Math.Abs(q.item_mst_id), 1);
 			}
 			SpendQuestEn(m);
-			// The attackers only (the members the room sent, the rest of the three slots left out).
-			int members = Math.Max(1, (int)q.atk_member_num);
-			s_ms_save_data[] ms = (q.atk_ms_list ?? new s_ms_save_data[0]).Take(members).Select(x => x ?? new s_ms_save_data()).ToArray();
-			s_pilot_save_data[] pilots = (q.atk_pilot_list ?? new s_pilot_save_data[0]).Take(members).Select(x => x ?? new s_pilot_save_data()).ToArray();
+			s_ms_save_data[] ms = (q.atk_ms_list ?? new s_ms_save_data[0]).Select(x => x ?? new s_ms_save_data()).ToArray();
+			s_pilot_save_data[] pilots = (q.atk_pilot_list ?? new s_pilot_save_data[0]).Select(x => x ?? new s_pilot_save_data()).ToArray();
 			P.playing_mission = m.mission_id;
 			P.playing_team = q.team_index;
 			return new mission_multiplay_start_R { ms_list = ms, pilot_list = pilots, param_list = Params(ms), limit_time = m.time_limit,
