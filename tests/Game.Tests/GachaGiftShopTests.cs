@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Net.Http;
 using GssSiteSystem.GameConnectProt;
@@ -28,10 +27,10 @@ public class GachaGiftShopTests
 		}
 	}
 
-	// A touch on MyPage's 3D menu icon with that label (its raycast hands the label to Select3DButton).
-	static void TouchIcon(string label)
+	// MyPage's footer shop menu, then its row with that label.
+	static void Shop(GameRun run, string row)
 	{
-		typeof(MyPage).GetMethod("Select3DButton", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(MyPage.Ref, new object[] { label });
+		run.Do("click ShortCutKeys.OnShopButton", "frames 30", "tap " + row);
 	}
 
 	// A tap on the link in the page the web view shows whose address ends so (the draw's gasha_id=N, the item's item_id=N).
@@ -49,7 +48,7 @@ public class GachaGiftShopTests
 	{
 		using (GameRun run = GameRun.ToMyPage("Amuro")) {
 			s_player_save_data before = Saved(run);
-			TouchIcon("ガシャ");
+			Shop(run, "ガシャ");
 			run.Do("frames 5");
 			TapLink("gasha_id=1");	// the 50-coin single draw
 			run.Do("frames 60");
@@ -78,7 +77,7 @@ public class GachaGiftShopTests
 	{
 		using (GameRun run = GameRun.ToMyPage("Amuro")) {
 			run.Server.Player(StorageData.MyUserId).haro_coin = 1000;
-			TouchIcon("ガシャ");
+			Shop(run, "ガシャ");
 			run.Do("frames 5");
 			TapLink("gasha_id=2");	// 450 coins, ten things
 			run.Do("frames 60", "click GashaDirecting.OnSkipButton", "frames 120", "click GashaGetPlay.ResultButton", "frames 120");
@@ -98,7 +97,7 @@ public class GachaGiftShopTests
 		using (GameRun run = GameRun.ToMyPage("Amuro")) {
 			s_player_save_data before = Saved(run);
 			Assert.True(before.player_data[0].haro_coin < 450);
-			TouchIcon("ガシャ");
+			Shop(run, "ガシャ");
 			run.Do("frames 5");
 			TapLink("gasha_id=2");	// the 450-coin ten draw
 			run.Do("frames 60");
@@ -115,7 +114,7 @@ public class GachaGiftShopTests
 	{
 		using (GameRun run = GameRun.ToMyPage("Amuro")) {
 			int coins = Saved(run).player_data[0].haro_coin;
-			TouchIcon("ハロコイン購入");
+			Shop(run, "ハロコイン購入");
 			run.Do("frames 60", "tap m_buttonPrefab(Clone)", "frames 10");	// no birth date yet: the age check first
 			Assert.Equal(SceneNo.AgeVerification, SceneManager.currentSceneNo);
 			run.Do("type m_year 1990", "type m_month 4", "type m_day 1", "click AgeVerification.OnOkButton", "frames 30",
@@ -136,7 +135,7 @@ public class GachaGiftShopTests
 	{
 		using (GameRun run = GameRun.ToMyPage("Amuro")) {
 			s_player_save_data before = Saved(run);
-			TouchIcon("アイテム購入");
+			Shop(run, "アイテム購入");
 			run.Do("frames 5");
 			TapLink("item_id=4001");	// a repair kit, 50 coins
 			run.Do("frames 30");
