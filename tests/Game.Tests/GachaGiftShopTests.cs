@@ -30,7 +30,8 @@ public class GachaGiftShopTests
 	// MyPage's footer shop menu, then its row with that label.
 	static void Shop(GameRun run, string row)
 	{
-		run.Do("click ShortCutKeys.OnShopButton", "frames 30", "tap " + row);
+		run.Do("click ShortCutKeys.OnShopButton", "frames 30");
+		UnityEngine.Object.FindObjectsOfType<TopMenuListItem>().First(i => i.m_label.text == row).SendMessage("OnClick");	// a tap on that row
 	}
 
 	// A tap on the link in the page the web view shows whose address ends so (the draw's gasha_id=N, the item's item_id=N).
