@@ -1,6 +1,7 @@
 // Stand-in for the Unity player's own start-up: the entry the host example and tests use to build scenes, run frames and poke the UI.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.IO;
 using System.Reflection;
 using System.Text;
@@ -117,10 +118,10 @@ namespace UnityEngine
 		}
 
 		// With no object of that name: the nearest object up from a label reading that text that takes OnClick, or the first
-		// one under it (a list row and its button).
+		// one under it (a list row and its button); the newest such label (what opened last lies on top).
 		static GameObject Labelled(string text)
 		{
-			foreach (GameObject g in Engine.Objects.ToArray()) {
+			foreach (GameObject g in Engine.Objects.ToArray().Reverse()) {
 				if (!Object.Alive(g) || !g.activeInHierarchy || !g.m_components.Exists(c => c is IScreenText && ((IScreenText)c).ScreenText == text)) continue;
 				for (Transform t = g.transform; t != null; t = t.m_parent) {
 					GameObject b = Clicker(t);
