@@ -86,6 +86,22 @@ public class MultiFriendTests
 		}
 	}
 
+	[Fact]
+	public void ARandomJoinMakesARoomWhenNoneIsOpenAndJoinsAnOpenOne()
+	{
+		using (GameRun run = ToMultiLobby("Amuro")) {
+			Assert.Empty(PhotonNetwork.GetRoomList());
+			run.Do("click QuestMultiManager.setupStart", "click MultiQuestSelect.callRoomRandom", "frames 30");
+			Assert.True(PhotonNetwork.inRoom);	// no match: the game made one
+			string made = PhotonNetwork.room.name;
+			run.Do("click QuestMultiManager.cancelConnect", "frames 30", "click SortieConfirmation.OnSortieMulti", "frames 30",
+				"click QuestMultiManager.setupStart", "click MultiQuestSelect.callRoomRandom", "frames 30");
+			Assert.True(PhotonNetwork.inRoom);
+			Assert.Equal(made, PhotonNetwork.room.name);	// the open room of the same mission is found
+			Assert.Single(PhotonNetwork.GetRoomList());
+		}
+	}
+
 	// A second player, made on the server as the game's own registration would.
 	static int NewPlayer(GameRun run, string name)
 	{
