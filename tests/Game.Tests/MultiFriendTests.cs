@@ -37,12 +37,12 @@ public class MultiFriendTests
 			Assert.True(PhotonNetwork.inRoom);
 			Assert.Equal(made, PhotonNetwork.room.name);
 			// no other player comes: leave and sortie alone in the multiplay mission
-			int en = (int)Ask(run, "load_user_info", StorageData.MyUserId)["info_data"][0]["quest_en"];
+			int en = run.Server.Player(StorageData.MyUserId).quest_en;
 			run.Do("click QuestMultiManager.cancelConnect", "frames 30", "click SortieConfirmation.OnSortie", "frames 30",
 				"click SortieConfirmation.ConfirmOkButtonCB", "frames 120");
 			Assert.Equal(SceneNo.OfflineAction, SceneManager.currentSceneNo);
 			Assert.NotNull(StorageData.m_missionStartInfo.m_mission_multiplay_start_R);
-			Assert.Equal(en - 3, (int)Ask(run, "load_user_info", StorageData.MyUserId)["info_data"][0]["quest_en"]);
+			Assert.Equal(en - 3, run.Server.Player(StorageData.MyUserId).quest_en);
 			Assert.Equal(10010003, run.Server.Player(StorageData.MyUserId).playing_mission);
 			// the battle's opening and the game's debug clear (as QuestBattleTests): the result goes back as mission_multiplay_end
 			run.Do("frames 120", "click ConditionsPresented.ConditionsMoveEnd", "frames 90", "click StartProcess/PilotAndWords.LeaderWordsMoveEnd",
