@@ -107,4 +107,25 @@ public class QuestBattleTests
 			Assert.Contains("m_gameMoney: " + (gold + 300), run.Screen);
 		}
 	}
+
+	[Fact]
+	public void AFailedMissionEndsWithoutClearRewards()
+	{
+		using (GameRun run = ToBattle()) {
+			GameServer.Player p = Player(run);
+			int gold = p.gold, parts = p.parts.Single(x => x.part_mst_id == 3001).num;
+			// the time runs out (the request the state machine makes at zero), its notice closes, a touch opens the continue question
+			run.Do("click MissionManager.RequestMissionTimeOver", "frames 360");
+			UnityEngine.Input.SetMouseButton(0, true); run.Do("frames 1"); UnityEngine.Input.SetMouseButton(0, false);
+			run.Do("frames 5", "tap Button1", "frames 10", "tap Button0", "frames 300");	// no continue, then give up
+			Assert.Equal(SceneNo.MissionResult, SceneManager.currentSceneNo);
+			Assert.Equal(0, StorageData.m_missionResultInfo.clear);
+			Assert.Equal(0, p.playing_mission);	// mission_end taken
+			Assert.Equal(gold, p.gold);
+			Assert.Equal(parts, p.parts.Single(x => x.part_mst_id == 3001).num);
+			Assert.DoesNotContain(p.blueprints, b => b.blueprint_mst_id == 5001);
+			Assert.Equal(2, p.missions.Single(m => m.mission_id == 10010001).mission_status);	// not cleared
+			Assert.Equal(0, p.missions.Single(m => m.mission_id == 10010002).mission_status);	// the next stays closed
+		}
+	}
 }
