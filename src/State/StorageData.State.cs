@@ -47,14 +47,14 @@ public partial class StorageData
 	{
 	}
 
-	// 報酬・素材・所持アイテムの種類(common_type)
+	// 報酬・素材・所持アイテムの種類(common_type: ユニット10・キャラ11はGiftBox/GetEffectivenessData、資金31はMissionResultと同じ値)
 	public enum GiftType
 	{
 		None = 0,
 		none = None,
 		Parts = 4,
-		MS = 21,
-		Pilot = 22,
+		MS = 10,
+		Pilot = 11,
 		BluePrint = 23,
 		Ticket = 31,
 		HiddenItems = 32,
@@ -435,6 +435,9 @@ public partial class StorageData
 		m_pilotSaveDataList = ToList( data.pilot_save_array );
 		m_partSaveDataList = ToList( data.part_save_array );
 		m_itemSaveDataList = ToList( data.item_save_array );
+		m_blueprintSaveDataList = ToList( data.blueprint_save_array );
+		m_buildupPartSaveDataList = ToList( data.buildup_part_save_array );
+		m_custompartsSaveDataList = ToList( data.custom_parts_save_array );
 		RecoveryTeamBuffer();
 	}
 

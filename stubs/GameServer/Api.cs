@@ -117,8 +117,8 @@ namespace GameServer
 				s_team_save_data team = new s_team_save_data { team_index = (byte)t };
 				team.user_ms_ids = Enumerable.Range(0, 3).Select(i => t == 0 && i < ms.Count ? ms[i] : "0").ToArray();
 				team.user_pilot_ids = Enumerable.Range(0, 3).Select(i => t == 0 && i < pilots.Count ? pilots[i] : "0").ToArray();
-				team.support_user_ms_ids = Enumerable.Repeat("0", 6).ToArray();
-				team.support_user_pilot_ids = Enumerable.Repeat("0", 6).ToArray();
+				team.support_user_ms_ids = Enumerable.Repeat("0", 12).ToArray();
+				team.support_user_pilot_ids = Enumerable.Repeat("0", 12).ToArray();
 				P.teams[t] = team;
 			}
 			foreach (s_result_data r in M.start.things ?? new s_result_data[0]) {
@@ -129,7 +129,9 @@ namespace GameServer
 			foreach (s_mission_base_param m in M.mission) {
 				MissionState(m.mission_id).mission_status = (byte)(released.Contains(m.mission_id) ? 0 : 2);
 			}
-			Present(Kind.Gold, 0, 1000, "welcome");
+			foreach (s_result_data r in M.start.presents ?? new s_result_data[0]) {
+				Present(r.common_type, r.common_mst_id, r.num, "welcome");
+			}
 		}
 
 		public object user_check()
@@ -204,7 +206,7 @@ namespace GameServer
 			return With(new regular_updates_R {
 				result = 1, time = DateTime.UtcNow.AddHours(9).ToString("yyyyMMddHHmmss"), photon_connect_url = "", resource_latest_version = M.resource_version,
 				resource_latest_version_url = M.resource_url ?? Base + "/res/",
-				first_login_flag = P.last_login_day == DateTime.Now.ToString("yyyy-MM-dd") ? 0 : 1, special_login_bonus_flag = 0,
+				first_login_flag = P.last_login_day == Jst.ToString("yyyy-MM-dd") ? 0 : 1, special_login_bonus_flag = 0,
 				info_num = info.Length, information = info,
 			}, "data_version_flag", q.data_current_version == null || q.data_current_version == M.data_version ? 0 : 1);
 		}
@@ -212,7 +214,7 @@ namespace GameServer
 		public object update_login_bonus()
 		{
 			s_result_data[] stamps = M.login_bonus ?? new s_result_data[0];
-			string today = DateTime.Now.ToString("yyyy-MM-dd");
+			string today = Jst.ToString("yyyy-MM-dd");
 			if (P.last_login_day != today && stamps.Length > 0) {
 				s_result_data r = stamps[P.stamp_total % stamps.Length];
 				Give(r.common_type, r.common_mst_id, r.num);
@@ -241,8 +243,8 @@ namespace GameServer
 		public object get_badges()
 		{
 			return new get_badges_R { result = 1, badge_data = new[] {
-				new s_badge_data { badge_type = 1, num = P.presents.Count },
-				new s_badge_data { badge_type = 2, num = P.offers_in.Count },
+				new s_badge_data { badge_type = 2, num = P.presents.Count },
+				new s_badge_data { badge_type = 4, num = P.offers_in.Count },
 			} };
 		}
 
@@ -292,7 +294,16 @@ namespace GameServer
 				player_data = new[] { Info() }, team_data = P.teams, team_num = P.teams.Length,
 				ms_save_array = P.ms.ToArray(), ms_num = P.ms.Count, pilot_save_array = P.pilots.ToArray(), pilot_num = P.pilots.Count,
 				part_save_array = P.parts.ToArray(), part_num = P.parts.Count, item_save_array = P.items.ToArray(), item_num = P.items.Count,
+				blueprint_save_array = P.blueprints.ToArray(), buildup_part_save_array = BuildupParts(),
+				custom_parts_save_array = P.custom_parts.Select(id => new s_custom_parts_save_data { custom_parts_mst_id = id }).ToArray(),
 			};
+		}
+
+		// The held parts that enhance (buildup_part_type set), as the enhance lists see them.
+		s_buildup_part_save_data[] BuildupParts()
+		{
+			return P.parts.Where(p => M.part.Any(b => b.part_mst_id == p.part_mst_id && b.buildup_part_type != 0))
+				.Select(p => new s_buildup_part_save_data { part_mst_id = p.part_mst_id, lock_flag = p.lock_flag, num = p.num, first_get_date = p.first_get_date }).ToArray();
 		}
 
 		public object load_save_data() { return new load_save_data_R { result = 1, save_data = new[] { SaveData() } }; }
@@ -301,7 +312,7 @@ namespace GameServer
 		public object load_all_pilot_list() { return new load_all_pilot_list_R { result = 1, pilot_array = P.pilots.ToArray() }; }
 		public object load_all_part_list() { return new load_all_part_list_R { result = 1, part_array = P.parts.ToArray() }; }
 		public object load_all_item_list() { return new load_all_item_list_R { result = 1, item_array = P.items.ToArray() }; }
-		public object load_all_blueprint_list() { return new load_all_blueprint_list_R { result = 1 }; }
+		public object load_all_blueprint_list() { return new load_all_blueprint_list_R { result = 1, blueprint_array = P.blueprints.ToArray() }; }
 		public object load_team() { return new load_team_R { result = 1 }; }
 		public object load_event_mission_state() { return new load_event_mission_state_R { result = 1 }; }
 
@@ -324,10 +335,26 @@ namespace GameServer
 			return new get_present_list_R { result = 1, present_data = P.presents.ToArray(), num = (short)P.presents.Count };
 		}
 
+		// The gift box's categories (target_type): 0 all, 1 units, 2 pilots, 3 parts, 4 blueprints, 5 items, 6 gold and coins.
+		bool InCategory(s_present_data p, int target)
+		{
+			switch (target) {
+			case 0: return true;
+			case 1: return p.common_type == Kind.Ms;
+			case 2: return p.common_type == Kind.Pilot;
+			case 3: return p.common_type == Kind.Part;
+			case 4: return p.common_type == Kind.Blueprint;
+			case 5: return M.item.Any(i => i.common_type == p.common_type);
+			case 6: return p.common_type == Kind.Gold || p.common_type == Kind.Coin;
+			}
+			return false;
+		}
+
 		public object get_present_list_limited(get_present_list_limited_Q q)
 		{
-			return new get_present_list_limited_R { present_data = P.presents.Skip(q.offset).Take(q.limit > 0 ? q.limit : int.MaxValue).ToArray(),
-				all_num = P.presents.Count };
+			List<s_present_data> shown = P.presents.Where(p => InCategory(p, q.target_type)).ToList();
+			return new get_present_list_limited_R { present_data = shown.Skip(q.offset).Take(q.limit > 0 ? q.limit : int.MaxValue).ToArray(),
+				all_num = shown.Count };
 		}
 
 		public object update_present(update_present_Q q)
@@ -474,10 +501,24 @@ namespace GameServer
 
 		public object call_for_support_arms(call_for_support_arms_Q q) { return new call_for_support_arms_R { num = P.friends.Count }; }
 
+		// ---- the item shop (the web-view page /wv/shop/...?item_id=N): one item for its price in haro coins ----
+
+		internal string BuyItem(int itemId)
+		{
+			s_item_base_param b = M.item.FirstOrDefault(x => x.item_mst_id == itemId);
+			if (b == null) {
+				throw new ApiError(E_BAD);
+			}
+			PayCoin(b.price);
+			Give(b.common_type, itemId, 1);
+			return "dataReload";
+		}
+
 		// ---- gasha (drawn from the web-view page /wv/gasha/...?gasha_id=N) ----
 
-		// Draws, stores what was drawn and returns the game's "gashaResult" call (values at every second token).
-		internal string DrawGasha(int gashaId)
+		// Draws, stores what was drawn and returns the game's "gashaResult" call (values at every second token; the url: the
+		// gacha page, which the game opens again after the result).
+		internal string DrawGasha(int gashaId, string pageUrl)
 		{
 			Gasha g = M.gasha.FirstOrDefault(x => x.gasha_id == gashaId);
 			if (g == null) {
@@ -494,7 +535,7 @@ namespace GameServer
 				int kind = r.common_type == Kind.Ms ? 0 : r.common_type == Kind.Pilot ? 1 : 2;
 				call.AddRange(new[] { "kind", kind.ToString(), "mst", r.common_mst_id.ToString(), "cnt", r.num.ToString() });
 			}
-			call.AddRange(new[] { "next", "False", "add", "0", "url", Uri.EscapeDataString(Base + "/wv/gasha/index.php/") });
+			call.AddRange(new[] { "next", "False", "add", "0", "url", Uri.EscapeDataString(pageUrl) });
 			return string.Join(",", call);
 		}
 	}

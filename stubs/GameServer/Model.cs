@@ -11,7 +11,7 @@ namespace GameServer
 	// What the reward and present lists call each kind of thing (common_type).
 	public static class Kind
 	{
-		public const int Part = 4, Ms = 10, Pilot = 11, Blueprint = 23, Gold = 31, Coin = 30, ContinueItem = 34;
+		public const int Part = 4, Ms = 10, CustomPart = 13, Pilot = 11, Blueprint = 23, Gold = 31, Coin = 30, ContinueItem = 34;
 	}
 
 	public class Gasha
@@ -27,7 +27,7 @@ namespace GameServer
 	{
 		public int gold, haro_coin, quest_en;
 		public int[] ms, pilots;
-		public s_result_data[] things;
+		public s_result_data[] things, presents;	// presents: waiting in the present box
 	}
 
 	public class Master
@@ -52,6 +52,7 @@ namespace GameServer
 		public s_area_base_param[] area;
 		public s_story_base_param[] story;
 		public s_mission_base_param[] mission;
+		public s_mission_multi_base_param[] mission_multi;
 		public s_shop_data[] shop;
 		public Gasha[] gasha;
 		public StartKit start;
@@ -87,6 +88,7 @@ namespace GameServer
 		public List<s_part_save_data> parts = new List<s_part_save_data>();
 		public List<s_item_save_data> items = new List<s_item_save_data>();
 		public List<s_blueprint_save_data> blueprints = new List<s_blueprint_save_data>();
+		public List<int> custom_parts = new List<int>();	// the custom part designs the player has (open to fit)
 		public s_team_save_data[] teams;
 		public List<s_mission_save_data> missions = new List<s_mission_save_data>();
 		public List<s_present_data> presents = new List<s_present_data>();
@@ -95,7 +97,7 @@ namespace GameServer
 		public Dictionary<int, int> mini_game = new Dictionary<int, int>();
 		public Dictionary<int, long> customize_end = new Dictionary<int, long>();
 
-		public string NextId() { serial++; return user_id + "_" + serial; }
+		public string NextId() { serial++; return (user_id * 100000 + serial).ToString(); }	// numeric: the client int.Parses unit ids
 	}
 
 	// Every player, kept in the state file (when one is given) after each request.

@@ -25,6 +25,18 @@ public sealed class GameRun : IDisposable
 	// The debug start with mission zero marked cleared: a new player registers and lands on MyPage.
 	public static GameRun ToMyPage(string name)
 	{
+		GameRun run = ToLoginBonus(name);
+		run.Do(CloseLoginBonus);
+		return run;
+	}
+
+	// The first day's login bonus window, as the prefab's dialog, OK button and hide tween would close it.
+	public static readonly string[] CloseLoginBonus = { "click LoginBonus.DiaLogOKButtonCB", "frames 30", "click LoginBonus.OnOKButton", "frames 30",
+		"click LoginBonus.HideFinish", "frames 60" };
+
+	// As ToMyPage, up to the login bonus that MyPage shows a new player on the first day.
+	public static GameRun ToLoginBonus(string name)
+	{
 		GameRun run = new GameRun(true);
 		run.Do("frames 5", "tap m_toggleMissionZero", "click DebugGameStartScene.OnPushStart", "frames 30",
 			"click Title.GARRIREXLogoFadeEnd", "click Title.TouchScreen", "click Title.TouchScreen", "frames 30",
@@ -33,9 +45,28 @@ public sealed class GameRun : IDisposable
 		return run;
 	}
 
+	// The player starts the game again (debug start, mission zero toggled on) on the same data folder and server, through the title.
+	public void Restart()
+	{
+		EngineHost.Reset();
+		Program.Boot(true, Server.Url);
+		Do("frames 5");
+		if (!StorageData.m_missionZeroClear) Do("tap m_toggleMissionZero");
+		Do("click DebugGameStartScene.OnPushStart", "frames 30", "click Title.GARRIREXLogoFadeEnd", "click Title.TouchScreen",
+			"click Title.TouchScreen", "frames 30", "click Title.TouchScreen", "click Title.TouchAnimeEnd", "frames 300");
+	}
+
 	public void Do(params string[] lines)
 	{
 		foreach (string line in lines) Assert.True(Program.Run(line), line);
+	}
+
+	// A touch on one of MyPage's 3D menu buttons (the label is the button's text), as its raycast handler passes it on.
+	public void MyPageButton(string label)
+	{
+		MyPage page = UnityEngine.Object.FindObjectOfType<MyPage>();
+		Assert.NotNull(page);
+		typeof(MyPage).GetMethod("Select3DButton", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(page, new object[] { label });
 	}
 
 	public string Screen { get { return EngineHost.Screen(); } }

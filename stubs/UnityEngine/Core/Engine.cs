@@ -22,8 +22,7 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
-			// The old world's objects count as destroyed: static references the game keeps to them (singletons) read as null.
-			foreach (GameObject go in Objects) {
+			foreach (GameObject go in Objects) {	// what the last world left in statics now reads as destroyed (== null)
 				go.m_destroyed = true;
 				foreach (Component c in go.m_components) c.m_destroyed = true;
 			}
@@ -401,31 +400,34 @@ namespace UnityEngine
 
 		// ---- blank placeholders ----------------------------------------------------------------------
 
-		// Null serialized fields of Unity object types get blank stand-ins (child GameObjects named after the field); null or
-		// empty arrays of GameObjects, components or Unity values (positions, colours) get a few, and null entries a blank, unless
-		// the code sets the array itself; a field named after a prefab gets a blank prefab asset outside the scene.
-		const int BlankArrayLength = 6;	// the most the code indexes by hand (SortieConfirmation's labels)
+		// Null serialized fields of Unity object types get blank stand-ins (child GameObjects named after the field); arrays get a
+		// few blanks and null entries a blank; a field named after a prefab gets a blank prefab asset outside the scene; fields and
+		// arrays the game's code sets itself are left to the code (as the prefab would have left them empty).
 		internal static void FillPlaceholder(Component c)
 		{
 			int levels = c.gameObject.m_fill;
+			if (c is Renderer && ((Renderer)c).sharedMaterial == null) ((Renderer)c).sharedMaterial = new Material((Shader)null);	// blank art has a blank material
 			if (c is Animator) ((Animator)c).runtimeAnimatorController = new RuntimeAnimatorController();	// blank art animates
-			if (levels <= 0 || IsStub(c.GetType())) return;
+			if (c is SkinnedMeshRenderer && ((SkinnedMeshRenderer)c).sharedMesh == null) ((SkinnedMeshRenderer)c).sharedMesh = new Mesh();
+			if (IsStub(c.GetType())) return;
 			for (Type t = c.GetType(); t != null && !IsStub(t); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
 					if (!Serialized(f)) continue;
 					object v = f.GetValue(c);
 					Type ft = f.FieldType;
+					string path;
+					bool dressed = EngineHost.PrefabFields.TryGetValue(t.Name + "." + f.Name, out path) || (ft.IsArray && EngineHost.PrefabFields.TryGetValue(t.Name + ".*", out path));
+					// Strings and arrays are never null (as serialized); past the last level only widgets (stand-in components) are still given.
 					if (v == null && ft == typeof(string)) f.SetValue(c, "");
-					else if (ft.IsArray && ft.GetArrayRank() == 1) {
-						Type et = ft.GetElementType();
-						bool blank = (et == typeof(GameObject) || typeof(Component).IsAssignableFrom(et) || (IsStub(et) && et.IsValueType && !et.IsEnum)) && !et.IsAbstract && !SetByCode(f);
-						Array a = v == null || (((Array)v).Length == 0 && blank) ? Array.CreateInstance(et, blank ? BlankArrayLength : 0) : (Array)v;
-						for (int i = 0; i < a.Length && blank && !et.IsValueType; i++) if (!Object.Alive((Object)a.GetValue(i))) a.SetValue(Blank(et, f.Name + i, c.gameObject, levels - 1), i);
-						f.SetValue(c, a);
-					}
+					else if (dressed && path == "-") { if (ft.IsArray) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0)); }	// the prefab leaves it empty
+					else if (ft.IsArray && ft.GetArrayRank() == 1 && SetByCode(f)) { if (v == null) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0)); }
+					else if (v == null && ft.IsArray && ft.GetArrayRank() == 1) f.SetValue(c, levels > 0 ? BlankArray(ft.GetElementType(), f.Name, c.gameObject, levels - 1, dressed ? int.Parse(path) : 6) : Array.CreateInstance(ft.GetElementType(), 0));
+					else if (ft.IsArray && ft.GetArrayRank() == 1 && levels > 0 && (ft.GetElementType() == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft.GetElementType())) && !ft.GetElementType().IsAbstract)
+						for (int i = 0; i < ((Array)v).Length; i++) { if (!Object.Alive((Object)((Array)v).GetValue(i))) ((Array)v).SetValue(Blank(ft.GetElementType(), f.Name + i, c.gameObject, levels - 1), i); }
+					else if (levels <= 0 && !(typeof(Component).IsAssignableFrom(ft) && IsStub(ft))) continue;
 					else if (v == null && ft.IsGenericType) f.SetValue(c, Activator.CreateInstance(ft));
-					else if ((v == null || (v is Object && !Object.Alive((Object)v))) && typeof(Object).IsAssignableFrom(ft) && !(typeof(Component).IsAssignableFrom(ft) && !IsStub(ft) && SetByCode(f)))
-						f.SetValue(c, Owner(ft, c.gameObject) ?? Blank(ft, f.Name, c.gameObject, levels - 1));
+					else if (typeof(Component).IsAssignableFrom(ft) && !IsStub(ft) && SetByCode(f)) continue;
+					else if ((v == null || (v is Object && !Object.Alive((Object)v))) && typeof(Object).IsAssignableFrom(ft)) f.SetValue(c, dressed ? Resources.Load(path, ft) : Owner(ft, c.gameObject) ?? Sibling(ft, c.transform.root, c) ?? Blank(ft, f.Name, c.gameObject, levels - 1));
 				}
 		}
 
@@ -440,21 +442,49 @@ namespace UnityEngine
 			return null;
 		}
 
+		// A game script the same prefab already holds: a prefab's scripts point at one another (a screen and its managers).
+		static Component Sibling(Type type, Transform t, Component self)
+		{
+			if (IsStub(type) || !typeof(MonoBehaviour).IsAssignableFrom(type)) return null;
+			foreach (Component c in t.gameObject.m_components) if (c != self && !c.m_destroyed && type.IsInstanceOfType(c)) return c;
+			foreach (Transform child in t.m_children) { Component c = Sibling(type, child, self); if (c != null) return c; }
+			return null;
+		}
+
+		// A blank array holds a few blanks, as a prefab's list would (Unity objects, "" strings, default values): the game indexes up to [5] by hand.
+		static Array BlankArray(Type type, string name, GameObject owner, int levels, int count)
+		{
+			if (type == typeof(TextAsset)) count = 0;	// a data file the game lacks is missing, not blank
+			Array a = Array.CreateInstance(type, count);
+			for (int i = 0; i < a.Length; i++)
+				if (typeof(Object).IsAssignableFrom(type)) a.SetValue(type.IsAbstract ? null : Blank(type, name + i, owner, levels), i);
+				else if (type == typeof(string)) a.SetValue("", i);
+			return a;
+		}
+
+		internal const int PrefabLevels = 3;
+
 		static object Blank(Type type, string name, GameObject owner, int levels)
 		{
 			if (type == typeof(GameObject) || type == typeof(Object) || typeof(Component).IsAssignableFrom(type)) {
 				if (type.IsAbstract && type != typeof(Object)) return null;
-				Component single = Singleton(type);
-				if (single != null) return single;
-				bool prefab = name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0;
-				GameObject go = new GameObject(name, owner.m_asset || prefab);
-				go.m_placeholder = true;
-				go.m_fill = levels;
-				if (!prefab) {	// in its own holder, so that code moving or hiding the referenced object's parent leaves the owner alone
-					GameObject holder = new GameObject(name + "Root", owner.m_asset);
-					holder.transform.SetParent(owner.transform, false);
-					go.transform.SetParent(holder.transform, false);
+				// A field named after a prefab holds a blank prefab asset outside the scene (no life cycle until instantiated).
+				if (name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0) {
+					GameObject asset = new GameObject(name, true);
+					asset.m_placeholder = true;
+					asset.m_fill = levels;
+					if (type == typeof(GameObject) || type == typeof(Object)) return asset;
+					if (type == typeof(Transform)) return asset.transform;
+					return asset.AddComponent(type);
 				}
+				// Each blank sits in a blank frame of its own, as prefab widgets sit in their panels: code that hides a widget's parent hides only it.
+				GameObject frame = new GameObject("frame", owner.m_asset);
+				frame.m_placeholder = true;
+				frame.transform.SetParent(owner.transform, false);
+				GameObject go = new GameObject(name, owner.m_asset);
+				go.m_placeholder = true;
+				go.m_fill = type == typeof(GameObject) ? PrefabLevels : levels;	// a GameObject field holds a prefab or object of its own: blank to full depth (filled only as scripts are asked for)
+				go.transform.SetParent(frame.transform, false);
 				if (type == typeof(GameObject) || type == typeof(Object)) return go;
 				if (type == typeof(Transform)) return go.transform;
 				return go.AddComponent(type);
@@ -478,14 +508,6 @@ namespace UnityEngine
 					}
 			}
 			return tokens.Contains(f.MetadataToken);
-		}
-
-		// A field typed as a singleton script (a class holding a static instance of itself) refers to the live one.
-		static Component Singleton(Type type)
-		{
-			if (IsStub(type) || !Array.Exists(type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic), f => f.FieldType == type)) return null;
-			foreach (GameObject go in Objects) if (Object.Alive(go) && !go.m_asset && go.Find(type) != null) return go.Find(type);
-			return null;
 		}
 
 		internal static Object BlankAsset(Type type, string name)

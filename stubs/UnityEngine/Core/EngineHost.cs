@@ -15,6 +15,8 @@ namespace UnityEngine
 	public static class EngineHost
 	{
 		static string s_resourcesPath, s_dataPath;
+		// What the host knows of prefab fields ("Owner.m_field" -> value): a Resources path for an object, a length for an array.
+		public static readonly Dictionary<string, string> PrefabFields = new Dictionary<string, string>();
 
 		public static string ResourcesPath
 		{
@@ -68,10 +70,19 @@ namespace UnityEngine
 			}
 		}
 
-		public static GameObject FindActive(string name) { return GameObject.Find(name); }
+		// By name, or by the end of its path ("row/m_button": the first active m_button under an object named row).
+		public static GameObject FindActive(string name)
+		{
+			GameObject found = GameObject.Find(name);
+			if (found != null || !name.Contains("/")) return found;
+			foreach (GameObject go in Engine.Objects)
+				if (Object.Alive(go) && go.activeInHierarchy && ("/" + HierarchyPath(go.transform)).EndsWith("/" + name)) return go;
+			return null;
+		}
+		static string HierarchyPath(Transform t) { return t.m_parent == null ? t.name : HierarchyPath(t.m_parent) + "/" + t.name; }
 
 		// typeName may be "Ancestor/Type": the instance under an active object of that name.
-		public static bool Click(string typeName, string method)
+		public static bool Click(string typeName, string method, params string[] args)
 		{
 			string under = typeName.Contains("/") ? typeName.Substring(0, typeName.LastIndexOf('/')) : null;
 			if (under != null) typeName = typeName.Substring(under.Length + 1);
@@ -80,9 +91,9 @@ namespace UnityEngine
 				if (under != null && !Under(go.transform, under)) continue;
 				foreach (Component c in go.m_components.ToArray()) {
 					if (c.m_destroyed || (c.GetType().Name != typeName && c.GetType().FullName != typeName)) continue;
-					MethodInfo m = c.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public, null, Type.EmptyTypes, null);
+					MethodInfo m = Array.Find(c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic), x => x.Name == method && x.GetParameters().Length == args.Length);
 					if (m == null) continue;
-					m.Invoke(c, null);
+					m.Invoke(c, Array.ConvertAll(m.GetParameters(), p => Convert.ChangeType(args[p.Position], p.ParameterType)));
 					return true;
 				}
 			}
@@ -97,12 +108,40 @@ namespace UnityEngine
 
 		public static bool Tap(string name)
 		{
-			GameObject go = FindActive(name);
+			GameObject go = FindActive(name) ?? Labelled(name);
 			if (go == null) return false;
 			go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
 			go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
 			go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 			return true;
+		}
+
+		// With no object of that name: the nearest object up from a label reading that text that takes OnClick, or the first
+		// one under it (a list row and its button).
+		static GameObject Labelled(string text)
+		{
+			foreach (GameObject g in Engine.Objects.ToArray()) {
+				if (!Object.Alive(g) || !g.activeInHierarchy || !g.m_components.Exists(c => c is IScreenText && ((IScreenText)c).ScreenText == text)) continue;
+				for (Transform t = g.transform; t != null; t = t.m_parent) {
+					GameObject b = Clicker(t);
+					if (b != null) return b;
+				}
+			}
+			return null;
+		}
+		static GameObject Clicker(Transform t)
+		{
+			if (!t.gameObject.activeInHierarchy) return null;
+			if (t.gameObject.m_components.Exists(TakesClick)) return t.gameObject;
+			foreach (Transform c in t.m_children) { GameObject b = Clicker(c); if (b != null) return b; }
+			return null;
+		}
+
+		static bool TakesClick(Component c)
+		{
+			for (Type t = c.GetType(); t != null && c is MonoBehaviour; t = t.BaseType)
+				if (t.GetMethod("OnClick", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null) != null) return true;
+			return false;
 		}
 
 		public static void PressGui(string label) { GUI.Press(label); }

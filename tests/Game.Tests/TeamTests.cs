@@ -1,0 +1,90 @@
+using System;
+using System.Linq;
+using GssSiteSystem.GameConnectProt;
+using Xunit;
+
+public class TeamTests
+{
+	// MyPage's footer team menu, its team row, then the arrow to the second (empty) team and the auto set ("バランス").
+	static readonly string[] AutoSetSecondTeam = { "click ShortCutKeys.OnTeamButton", "frames 30", "tap チーム編成", "frames 60",
+		"tap m_button1", "frames 10", "click TeamOrganization.OnAutoTeamSetButton 0", "frames 10", "click SortWindow.OnOKButton", "frames 10" };
+
+	static GameServer.Player Player(GameRun run) { return run.Server.Player(StorageData.MyUserId); }
+
+	[Fact]
+	public void ASavedTeamIsOnTheServerAndShownAgain()
+	{
+		using (GameRun run = GameRun.ToMyPage("Amuro")) {
+			string[] held = Player(run).ms.Select(m => m.user_ms_id).ToArray();
+			run.Do(AutoSetSecondTeam);
+			run.Do("click TeamOrganization.OnBackButton", "frames 60");
+			Assert.Equal(SceneNo.MyPage, SceneManager.currentSceneNo);
+			s_team_save_data saved = Player(run).teams[1];
+			Assert.Equal(held, saved.user_ms_ids.Where(id => id != "0").OrderBy(id => id).ToArray());
+			Assert.Equal(1, StorageData.m_battleTeamId);
+
+			run.Do("click ShortCutKeys.OnTeamButton", "frames 30", "tap チーム編成", "frames 60");
+			Assert.Equal(SceneNo.TeamOrganization, SceneManager.currentSceneNo);
+			Assert.Equal(saved.user_ms_ids, TeamOrganization.GetTeamAllData()[1].user_ms_ids);
+		}
+	}
+
+	[Fact]
+	public void ATeamWithAUnitNoLongerHeldIsRefusedAndRolledBack()
+	{
+		using (GameRun run = GameRun.ToMyPage("Amuro")) {
+			run.Do(AutoSetSecondTeam);
+			Assert.NotEqual("0", TeamOrganization.GetTeamData().user_ms_ids[0]);
+			Player(run).ms.RemoveAt(1);	// sold elsewhere meanwhile: the server no longer holds it
+			run.Do("click TeamOrganization.OnBackButton", "frames 60");
+			Assert.All(Player(run).teams[1].user_ms_ids, id => Assert.Equal("0", id));
+			Assert.All(TeamOrganization.GetTeamAllData()[1].user_ms_ids, id => Assert.Equal("0", id));
+			Assert.All(StorageData.m_userData.team_data[1].user_ms_ids, id => Assert.Equal("0", id));
+			SceneManager.Clear();	// the refused save leaves its MyPage push waiting in the game's statics; the next run starts afresh
+		}
+	}
+
+	// A unit back from a battle at 100 of its HP, recovering until five hours from now: as the server and the game both hold it.
+	static string Damage(GameRun run)
+	{
+		s_ms_save_data held = Player(run).ms[0], local = StorageData.GetSaveDataMsm(held.user_ms_id);
+		DateTime jst = DateTime.UtcNow.AddHours(9);
+		foreach (s_ms_save_data ms in new[] { held, local }) {
+			ms.hp = 100;
+			ms.hp_update_time = jst.ToString("yyyyMMddHHmmss");
+			ms.max_hp_estimated_time = jst.AddHours(5).ToString("yyyyMMddHHmmss");
+		}
+		return held.user_ms_id;
+	}
+
+	// The header's item button opens the repair dialog; the first unit's repair button, then use, then OK in the check dialog.
+	static readonly string[] RepairFirstUnit = { "click TitleBoard.OnItemButton", "frames 30", "click TeamRepair.RepairButtonCB", "frames 30",
+		"click TeamRepair.RepairUseButtonCB", "frames 10", "click TeamRepair.CheckDialogOkButtunCB", "frames 60" };
+
+	[Fact]
+	public void ARepairUsesTheItemAndRestoresHp()
+	{
+		using (GameRun run = GameRun.ToMyPage("Amuro")) {
+			string id = Damage(run);
+			run.Do(RepairFirstUnit);
+			Assert.Equal(250, Player(run).ms.Single(m => m.user_ms_id == id).hp);	// the pack restores half of 300
+			Assert.DoesNotContain(Player(run).items, i => i.item_mst_id == 4005);
+			Assert.Equal(250, StorageData.GetSaveDataMsm(id).hp);
+			Assert.Equal(0, StorageData.GetSaveDataItem(4005).num);
+			Assert.Null(TeamRepair.Ref);	// the dialog closed
+		}
+	}
+
+	[Fact]
+	public void ARepairWithoutTheItemIsRefusedAndChangesNothing()
+	{
+		using (GameRun run = GameRun.ToMyPage("Amuro")) {
+			string id = Damage(run);
+			Player(run).items.RemoveAll(i => i.item_mst_id == 4005);	// used up elsewhere meanwhile
+			run.Do(RepairFirstUnit);
+			Assert.Equal(100, Player(run).ms.Single(m => m.user_ms_id == id).hp);
+			Assert.Equal(100, StorageData.GetSaveDataMsm(id).hp);
+			Assert.Equal(1, StorageData.GetSaveDataItem(4005).num);
+		}
+	}
+}
