@@ -42,6 +42,9 @@ public static class Program
 		// the units mission zero uses: a model carries its animator and aiming script (the code adds the rest)
 		"AssetBundle/MSM200302: Animator ActionAiming FastShadow", "AssetBundle/MSM200308: Animator ActionAiming FastShadow",
 		"AssetBundle/MSM900001: Animator ActionAiming FastShadow", "AssetBundle/MSM900002: Animator ActionAiming FastShadow",
+		// the player's own units (the start team and the second mission's reward)
+		"AssetBundle/MSM010001: Animator ActionAiming FastShadow", "AssetBundle/MSM010002: Animator ActionAiming FastShadow",
+		"AssetBundle/MSM010003: Animator ActionAiming FastShadow",
 		"Prefabs/Action/PhotonPlayerSet: PhotonPlayerSet", "Prefabs/Action/PhotonEnemySet: PhotonEnemySet",
 		"Prefabs/Action/PhotonStageObject: PhotonStageObject", "Prefabs/TeamRepair: TeamRepair", "Prefabs/TeamTop: TeamTop",
 		"Prefabs/OtherMenuTop: OtherMenuTop", "Prefabs/ShopTop: ShopTop", "Scene/OptionScene: OptionSetting", "Scene/ItemListScene: OutGameItemList",

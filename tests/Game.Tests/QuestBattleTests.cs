@@ -18,6 +18,7 @@ public class QuestBattleTests
 	static readonly string[] Clear = { "click MissionManager.ForceMissionClear", "frames 900" };
 
 	static GameServer.Player Player(GameRun run) { return run.Server.Player(StorageData.MyUserId); }
+	static int Blueprints(GameServer.Player p) { return p.blueprints.Where(b => b.blueprint_mst_id == 5001).Sum(b => b.num); }
 
 	[Fact]
 	public void QuestListShowsTheAreaAndItsOpenMissions()
@@ -74,8 +75,11 @@ public class QuestBattleTests
 		using (GameRun run = ToBattle()) {
 			Assert.Equal(SceneNo.OfflineAction, SceneManager.currentSceneNo);
 			Assert.Equal(10010001, PhotonStageManager.Ref.m_questData.m_no);
-			Assert.NotNull(PilotPlayer.PlayerController);	// the leader's unit, spawned and under the player's control
-			Assert.False(SpecialPause.Ref.IsPause);
+			Assert.Equal(MissionManager.MissionState.Action, MissionManager.Ref.missionState);
+			// the team's two units (the leader under the player's control), on the ground
+			Assert.Equal(new[] { "MSM010001", "MSM010002" }, MissionManager.Ref.PlayersList.Select(ac => ac.name).OrderBy(n => n).ToArray());
+			Assert.Equal("MSM010001", PilotPlayer.PlayerController.name);
+			Assert.All(MissionManager.Ref.PlayersList, ac => Assert.True(ac.IsGrounded));
 			run.Do(Clear);
 			Assert.Equal(1, StorageData.m_missionResultInfo.clear);
 			Assert.Equal(SceneNo.MissionResult, SceneManager.currentSceneNo);
@@ -87,14 +91,15 @@ public class QuestBattleTests
 	{
 		using (GameRun run = ToBattle()) {
 			GameServer.Player p = Player(run);
-			int gold = p.gold, parts = p.parts.Single(x => x.part_mst_id == 3001).num;
+			int gold = p.gold, parts = p.parts.Single(x => x.part_mst_id == 3001).num, blueprints = Blueprints(p);
 			run.Do(Clear);
 			Assert.Equal(0, p.playing_mission);	// mission_end taken
 			Assert.Equal(gold + 300, p.gold);
 			Assert.Equal(parts + 2, p.parts.Single(x => x.part_mst_id == 3001).num);	// the clear reward
-			Assert.Contains(p.blueprints, b => b.blueprint_mst_id == 5001);	// the first-clear reward
+			Assert.Equal(blueprints + 1, Blueprints(p));	// the first-clear reward
 			Assert.Equal(3, p.missions.Single(m => m.mission_id == 10010001).mission_status);
 			Assert.Equal(2, p.missions.Single(m => m.mission_id == 10010002).mission_status);
+			Assert.All(p.ms, m => Assert.True(m.hp > 0));	// the units come back with the HP they had
 			Assert.Contains("クリア報酬", run.Screen);
 			// OK, then the new mission's notice: its button leads to the quest list, where the next mission is open
 			run.Do("click MissionResult.OnSkip", "frames 120");
@@ -113,7 +118,7 @@ public class QuestBattleTests
 	{
 		using (GameRun run = ToBattle()) {
 			GameServer.Player p = Player(run);
-			int gold = p.gold, parts = p.parts.Single(x => x.part_mst_id == 3001).num;
+			int gold = p.gold, parts = p.parts.Single(x => x.part_mst_id == 3001).num, blueprints = Blueprints(p);
 			// the time runs out (the request the state machine makes at zero), its notice closes, a touch opens the continue question
 			run.Do("click MissionManager.RequestMissionTimeOver", "frames 360");
 			UnityEngine.Input.SetMouseButton(0, true); run.Do("frames 1"); UnityEngine.Input.SetMouseButton(0, false);
@@ -123,7 +128,7 @@ public class QuestBattleTests
 			Assert.Equal(0, p.playing_mission);	// mission_end taken
 			Assert.Equal(gold, p.gold);
 			Assert.Equal(parts, p.parts.Single(x => x.part_mst_id == 3001).num);
-			Assert.DoesNotContain(p.blueprints, b => b.blueprint_mst_id == 5001);
+			Assert.Equal(blueprints, Blueprints(p));
 			Assert.Equal(2, p.missions.Single(m => m.mission_id == 10010001).mission_status);	// not cleared
 			Assert.Equal(0, p.missions.Single(m => m.mission_id == 10010002).mission_status);	// the next stays closed
 		}
