@@ -11,9 +11,10 @@ public class DebugSceneTests
 			run.Do("scene DiaLogTestScript", "frames 3");
 			Assert.Contains("[gui] ButtonDLYesWindow", run.Screen);
 			run.Do("gui ButtonDLYesWindow", "frames 3");
-			Assert.Contains("m_buttons1: [button]", run.Screen);
+			Assert.Contains("Button1: [button]", run.Screen);
 			Assert.DoesNotContain("[gui] ButtonDLYesWindow", run.Screen);	// no second dialog over the first
-			run.Do("tap m_buttons0", "frames 3");
+			run.Do("tap Button0", "frames 3");
+			Assert.DoesNotContain("Button1: [button]", run.Screen);
 			Assert.Contains("[gui] WindowMiniFrame", run.Screen);
 		}
 	}
