@@ -401,8 +401,8 @@ namespace UnityEngine
 		// ---- blank placeholders ----------------------------------------------------------------------
 
 		// Null serialized fields of Unity object types get blank stand-ins (child GameObjects named after the field); arrays get a
-		// few blanks and null entries a blank; a field named after a prefab gets a blank prefab asset outside the scene; fields and
-		// arrays the game's code sets itself are left to the code (as the prefab would have left them empty).
+		// few blanks and null entries a blank (unless the code makes the array itself); a field named after a prefab gets a blank
+		// prefab asset outside the scene.
 		internal static void FillPlaceholder(Component c)
 		{
 			int levels = c.gameObject.m_fill;
@@ -425,7 +425,6 @@ namespace UnityEngine
 						for (int i = 0; i < ((Array)v).Length; i++) { if (!Object.Alive((Object)((Array)v).GetValue(i))) ((Array)v).SetValue(Blank(ft.GetElementType(), f.Name + i, c.gameObject, levels - 1), i); }
 					else if (levels <= 0 && !(typeof(Component).IsAssignableFrom(ft) && IsStub(ft))) continue;
 					else if (v == null && ft.IsGenericType) f.SetValue(c, Activator.CreateInstance(ft));
-					else if (typeof(Component).IsAssignableFrom(ft) && !IsStub(ft) && SetByCode(f)) continue;
 					else if ((v == null || (v is Object && !Object.Alive((Object)v))) && typeof(Object).IsAssignableFrom(ft)) f.SetValue(c, dressed ? Resources.Load(path, ft) : Owner(ft, c.gameObject) ?? Sibling(ft, c.transform.root, c) ?? Blank(ft, f.Name, c.gameObject, levels - 1));
 				}
 		}
@@ -489,7 +488,7 @@ namespace UnityEngine
 			return BlankAsset(type, name);
 		}
 
-		// A field the game's code stores into (outside constructors) is the code's to set: no blank (game script fields, arrays).
+		// An array the game's code stores into (outside constructors) is the code's to make: no blanks there.
 		static Dictionary<Module, HashSet<int>> s_stored = new Dictionary<Module, HashSet<int>>();
 		static bool SetByCode(FieldInfo f)
 		{

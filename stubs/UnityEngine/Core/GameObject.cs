@@ -84,7 +84,7 @@ namespace UnityEngine
 				return t;
 			}
 			Attach(c);
-			if (m_placeholder) Engine.FillPlaceholder(c);
+			if (m_placeholder && !(m_bare && !m_asset && type.Assembly != typeof(GameObject).Assembly)) Engine.FillPlaceholder(c);	// scripts the code adds to bare art start as the code makes them
 			if (activeInHierarchy) Engine.Awaken(c);
 			return c;
 		}

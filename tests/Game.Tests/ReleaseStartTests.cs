@@ -1,0 +1,95 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using Xunit;
+
+public class ReleaseStartTests
+{
+	// host/example.txt's lines: the title, its checks, a new player's registration, then mission zero's opening until the battle runs.
+	static readonly string[] Title = { "frames 30", "click Title.GARRIREXLogoFadeEnd", "click Title.TouchScreen", "click Title.TouchScreen",
+		"frames 30", "click Title.TouchScreen", "click Title.TouchAnimeEnd", "frames 60" };
+	static readonly string[] Register = { "click StartMenu.SwitchRegistration", "frames 30", "type m_userNameInput Amuro",
+		"click StartMenu.SwitchConfirmation", "frames 60", "click StartMenu.RegistrationComp", "frames 240" };
+	static readonly string[] Opening = { "click ConditionsPresented.ConditionsMoveEnd", "frames 90",
+		"click StartProcess/PilotAndWords.LeaderWordsMoveEnd", "click ConditionsPresented.NextProgress", "frames 10",
+		"click StartProcess/PilotAndWords.LeaderWordsHideEnd", "frames 10", "click MissionStartPanel.OpenWindowFinish", "frames 30",
+		"click MissionStartPanel.WindowFadeOut", "frames 120" };
+
+	[Fact]
+	public void ANewPlayerRegistersAndMissionZerosBattleRuns()
+	{
+		using (GameRun run = new GameRun(false)) {
+			run.Do(Title);
+			run.Do(Register);
+			run.Do(Opening);
+			GameServer.Player p = run.Server.Player(StorageData.MyUserId);
+			Assert.Equal("Amuro", p.nickname);
+			Assert.Equal(10, p.tutorial);	// mission zero under way
+			Assert.Equal(SceneNo.OfflineAction, SceneManager.currentSceneNo);
+			Assert.Equal(10020000, PhotonStageManager.Ref.m_questData.m_no);
+			Assert.Equal(MissionManager.MissionState.Action, MissionManager.Ref.missionState);
+			// the tutorial's leader and wing units, spawned and on the ground
+			Assert.Equal(new[] { "MSM200302", "MSM200308" }, MissionManager.Ref.PlayersList.Select(ac => ac.name).OrderBy(n => n).ToArray());
+			Assert.All(MissionManager.Ref.PlayersList, ac => Assert.True(ac.IsGrounded));
+			Assert.False(SpecialPause.Ref.IsPause);
+		}
+	}
+
+	[Fact]
+	public void AReturningPlayerSignsInAgainWithoutRegisteringAndResumesMissionZero()
+	{
+		using (GameRun run = new GameRun(false)) {
+			run.Do(Title);
+			run.Do(Register);
+			int id = StorageData.MyUserId;
+			string data = EngineHost.DataPath;
+			EngineHost.Reset();	// the app starts again on the same device
+			EngineHost.DataPath = data;
+			Program.Boot(false, run.Server.Url);
+			run.Do(Title);
+			Assert.Equal(SceneNo.OfflineAction, SceneManager.currentSceneNo);
+			Assert.Equal(id, StorageData.MyUserId);
+			Assert.Single(run.Server.Store.players);
+		}
+	}
+
+	// The server's version answers: a newer app on the server stops the start at the title; maintenance keeps a new player out.
+	[Fact]
+	public void TheVersionAndResourceChecksStopTheStart()
+	{
+		foreach (string change in new[] { "app_version:990000", "maintenance:1" }) {
+			using (GameServer.Server server = Boot(change.Split(':'))) {
+				foreach (string line in Title) Assert.True(Program.Run(line), line);
+				Assert.NotEqual(SceneNo.StartMenu, SceneManager.currentSceneNo);
+				Assert.Null(EngineHost.FindActive("m_userNameInput"));
+				Assert.Empty(server.Store.players);
+			}
+		}
+		using (GameServer.Server server = Boot(new[] { "app_version", "000001" })) {	// an older app on the server (under review) goes on
+			foreach (string line in Title) Assert.True(Program.Run(line), line);
+			Assert.Equal(SceneNo.StartMenu, SceneManager.currentSceneNo);
+		}
+	}
+
+	// The release start against a server stand-in whose master data has one value changed.
+	static GameServer.Server Boot(string[] change)
+	{
+		EngineHost.Reset();
+		EngineHost.DataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+		JObject master = JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "master.json")));
+		master[change[0]] = JToken.FromObject(change[0] == "maintenance" ? (object)int.Parse(change[1]) : change[1]);
+		string path = Path.Combine(EngineHost.DataPath, "master.json");
+		File.WriteAllText(path, master.ToString());
+		TcpListener l = new TcpListener(IPAddress.Loopback, 0);
+		l.Start();
+		int port = ((IPEndPoint)l.LocalEndpoint).Port;
+		l.Stop();
+		GameServer.Server server = GameServer.Server.Start(port, null, path);
+		Program.Boot(false, server.Url);
+		return server;
+	}
+}
