@@ -22,12 +22,12 @@ namespace GameServer
 		// The three units and pilots of a team (an empty slot: a blank entry).
 		s_ms_save_data[] TeamMs(s_team_save_data t)
 		{
-			return t.user_ms_ids.Take(3).Select(id => P.ms.FirstOrDefault(m => m.user_ms_id == id) ?? new s_ms_save_data { user_ms_id = "0" }).ToArray();
+			return t.user_ms_ids.Take(3).Select(id => P.ms.FirstOrDefault(m => m.user_ms_id == id) ?? new s_ms_save_data { user_ms_id = "" }).ToArray();
 		}
 
 		s_pilot_save_data[] TeamPilots(s_team_save_data t)
 		{
-			return t.user_pilot_ids.Take(3).Select(id => P.pilots.FirstOrDefault(m => m.user_pilot_id == id) ?? new s_pilot_save_data { user_pilot_id = "0" }).ToArray();
+			return t.user_pilot_ids.Take(3).Select(id => P.pilots.FirstOrDefault(m => m.user_pilot_id == id) ?? new s_pilot_save_data { user_pilot_id = "" }).ToArray();
 		}
 
 		s_mission_unit_data[] Params(s_ms_save_data[] list)
@@ -232,8 +232,10 @@ namespace GameServer
 				UseItem(Math.Abs(q.item_mst_id), 1);
 			}
 			SpendQuestEn(m);
-			s_ms_save_data[] ms = (q.atk_ms_list ?? new s_ms_save_data[0]).Select(x => x ?? new s_ms_save_data()).ToArray();
-			s_pilot_save_data[] pilots = (q.atk_pilot_list ?? new s_pilot_save_data[0]).Select(x => x ?? new s_pilot_save_data()).ToArray();
+			// The attackers only (the members the room sent, the rest of the three slots left out).
+			int members = Math.Max(1, (int)q.atk_member_num);
+			s_ms_save_data[] ms = (q.atk_ms_list ?? new s_ms_save_data[0]).Take(members).Select(x => x ?? new s_ms_save_data()).ToArray();
+			s_pilot_save_data[] pilots = (q.atk_pilot_list ?? new s_pilot_save_data[0]).Take(members).Select(x => x ?? new s_pilot_save_data()).ToArray();
 			P.playing_mission = m.mission_id;
 			P.playing_team = q.team_index;
 			return new mission_multiplay_start_R { ms_list = ms, pilot_list = pilots, param_list = Params(ms), limit_time = m.time_limit,

@@ -1,8 +1,54 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
 public class OwnedOptionsTests
 {
+	static GameServer.Player Player(GameRun run) { return run.Server.Player(StorageData.MyUserId); }
+
+	[Fact]
+	public void TheOwnedListShowsTheUnitsAndASalePaysAndRemoves()
+	{
+		using (GameRun run = GameRun.ToMyPage("Amuro")) {
+			run.Do("click ShortCutKeys.OnTeamButton", "frames 30", "tap リスト", "frames 60");
+			Assert.Equal(SceneNo.HaveList, SceneManager.currentSceneNo);
+			Assert.Contains("m_titleLable: 所有リスト", run.Screen);
+			Assert.Contains("m_possessionValue: 2/100", run.Screen);
+			run.Do("click ShortCutKeys.OnMenuButton", "frames 30", "tap アイテム一覧", "frames 60");
+			Assert.Equal(SceneNo.ItemList, SceneManager.currentSceneNo);
+			Assert.Matches(@"m_titleLabel: Repair patch\s+m_numLabel: 3", run.Screen);
+
+			int gold = Player(run).gold;
+			run.Do("click ShortCutKeys.OnTeamButton", "frames 30", "tap 売却", "frames 60", "click SelectListTypeB.ChangePartsButton", "frames 30",
+				"tap ×10", "frames 10", "tap 3", "click SortWindow.OnOKButton", "frames 10", "click SelectListTypeB.OKButton", "frames 10");
+			Assert.Contains("m_messageLabel: 売却をしますか？", run.Screen);
+			run.Do("tap OK", "frames 60");
+			Assert.Equal(gold + 30, Player(run).gold);
+			Assert.Equal(7, Player(run).parts.Single(p => p.part_mst_id == 3001).num);
+			Assert.Equal(gold + 30, StorageData.m_userData.player_data[0].gold);
+			Assert.Contains("m_infoLabel: ×7", run.Screen);
+		}
+	}
+
+	[Fact]
+	public void AUnitInATeamOrALockedPartIsNotPutUpForSale()
+	{
+		using (GameRun run = GameRun.ToMyPage("Amuro")) {
+			// the part's detail from the owned list, then its lock button
+			run.Do("click ShortCutKeys.OnTeamButton", "frames 30", "tap リスト", "frames 60", "click SelectListTypeB.ChangePartsButton", "frames 30",
+				"tap ×10", "frames 10", "click SelectListTypeB.OnLockButton", "frames 30");
+			Assert.Equal(1, Player(run).parts.Single(p => p.part_mst_id == 3001).lock_flag);
+
+			run.Do("click ShortCutKeys.OnTeamButton", "frames 30", "tap 売却", "frames 60", "tap ×10", "frames 10");	// the sale opens on the parts tab still
+			Assert.Contains("m_bottomInfoValue: 0/20", run.Screen);
+			Assert.DoesNotContain("m_label: 10", run.Screen);	// no count to choose for the locked part
+			run.Do("click SelectListTypeB.ChangeUnitButton", "frames 30", "tap Lv.1", "frames 10");
+			Assert.Contains("m_bottomInfoValue: 0/20", run.Screen);	// both units are in the first team: the tap picks nothing
+			Assert.Equal(2, Player(run).ms.Count);
+			Assert.Equal(10, Player(run).parts.Single(p => p.part_mst_id == 3001).num);
+		}
+	}
+
 	static readonly string[] OpenOptions = { "click ShortCutKeys.OnMenuButton", "frames 30", "tap オプション", "frames 60" };
 
 	[Fact]

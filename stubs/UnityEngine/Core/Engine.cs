@@ -288,8 +288,8 @@ namespace UnityEngine
 				if (p.Key is Component && !(p.Key is Transform)) CopyFields((Component)p.Key, (Component)p.Value, map);
 			// A copy of blank art is a prefab of its own: its blanks' null fields get blanks two levels down.
 			foreach (GameObject g in Subtree(root))
-				if (g.m_placeholder) {
-					g.m_fill = Math.Max(g.m_fill, 2);
+				if (g.m_placeholder && g.m_fill < 2) {	// (those filled deeper already keep what the host cleared)
+					g.m_fill = 2;
 					foreach (Component c in g.m_components.ToArray()) if (!(c is Transform)) FillPlaceholder(c);
 				}
 			root.name = src.name + "(Clone)";
@@ -408,6 +408,7 @@ namespace UnityEngine
 			int levels = c.gameObject.m_fill;
 			if (c is Renderer && ((Renderer)c).sharedMaterial == null) ((Renderer)c).sharedMaterial = new Material((Shader)null);	// blank art has a blank material
 			if (c is Animator) ((Animator)c).runtimeAnimatorController = new RuntimeAnimatorController();	// blank art animates
+			if (c is SkinnedMeshRenderer && ((SkinnedMeshRenderer)c).sharedMesh == null) ((SkinnedMeshRenderer)c).sharedMesh = new Mesh();
 			if (IsStub(c.GetType())) return;
 			for (Type t = c.GetType(); t != null && !IsStub(t); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
@@ -460,6 +461,8 @@ namespace UnityEngine
 			return a;
 		}
 
+		internal const int PrefabLevels = 3;
+
 		static object Blank(Type type, string name, GameObject owner, int levels)
 		{
 			if (type == typeof(GameObject) || type == typeof(Object) || typeof(Component).IsAssignableFrom(type)) {
@@ -479,7 +482,7 @@ namespace UnityEngine
 				frame.transform.SetParent(owner.transform, false);
 				GameObject go = new GameObject(name, owner.m_asset);
 				go.m_placeholder = true;
-				go.m_fill = levels;
+				go.m_fill = type == typeof(GameObject) ? PrefabLevels : levels;	// a GameObject field holds a prefab or object of its own: blank to full depth (filled only as scripts are asked for)
 				go.transform.SetParent(frame.transform, false);
 				if (type == typeof(GameObject) || type == typeof(Object)) return go;
 				if (type == typeof(Transform)) return go.transform;

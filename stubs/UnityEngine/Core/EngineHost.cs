@@ -70,7 +70,16 @@ namespace UnityEngine
 			}
 		}
 
-		public static GameObject FindActive(string name) { return GameObject.Find(name); }
+		// By name, or by the end of its path ("row/m_button": the first active m_button under an object named row).
+		public static GameObject FindActive(string name)
+		{
+			GameObject found = GameObject.Find(name);
+			if (found != null || !name.Contains("/")) return found;
+			foreach (GameObject go in Engine.Objects)
+				if (Object.Alive(go) && go.activeInHierarchy && ("/" + HierarchyPath(go.transform)).EndsWith("/" + name)) return go;
+			return null;
+		}
+		static string HierarchyPath(Transform t) { return t.m_parent == null ? t.name : HierarchyPath(t.m_parent) + "/" + t.name; }
 
 		// typeName may be "Ancestor/Type": the instance under an active object of that name.
 		public static bool Click(string typeName, string method, params string[] args)
@@ -82,7 +91,7 @@ namespace UnityEngine
 				if (under != null && !Under(go.transform, under)) continue;
 				foreach (Component c in go.m_components.ToArray()) {
 					if (c.m_destroyed || (c.GetType().Name != typeName && c.GetType().FullName != typeName)) continue;
-					MethodInfo m = Array.Find(c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public), x => x.Name == method && x.GetParameters().Length == args.Length);
+					MethodInfo m = Array.Find(c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic), x => x.Name == method && x.GetParameters().Length == args.Length);
 					if (m == null) continue;
 					m.Invoke(c, Array.ConvertAll(m.GetParameters(), p => Convert.ChangeType(args[p.Position], p.ParameterType)));
 					return true;
@@ -107,14 +116,24 @@ namespace UnityEngine
 			return true;
 		}
 
-		// With no object of that name: the nearest object up from a label reading that text that takes OnClick (a list row).
+		// With no object of that name: the nearest object up from a label reading that text that takes OnClick, or the first
+		// one under it (a list row and its button).
 		static GameObject Labelled(string text)
 		{
 			foreach (GameObject g in Engine.Objects.ToArray()) {
 				if (!Object.Alive(g) || !g.activeInHierarchy || !g.m_components.Exists(c => c is IScreenText && ((IScreenText)c).ScreenText == text)) continue;
-				for (Transform t = g.transform; t != null; t = t.m_parent)
-					if (t.gameObject.m_components.Exists(TakesClick)) return t.gameObject;
+				for (Transform t = g.transform; t != null; t = t.m_parent) {
+					GameObject b = Clicker(t);
+					if (b != null) return b;
+				}
 			}
+			return null;
+		}
+		static GameObject Clicker(Transform t)
+		{
+			if (!t.gameObject.activeInHierarchy) return null;
+			if (t.gameObject.m_components.Exists(TakesClick)) return t.gameObject;
+			foreach (Transform c in t.m_children) { GameObject b = Clicker(c); if (b != null) return b; }
 			return null;
 		}
 
