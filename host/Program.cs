@@ -39,9 +39,11 @@ public static class Program
 		"Prefabs/Action/GameCameraDirectional|Pivot/Camera: Camera Animator",
 		"Room|Map01_Floor: MeshRenderer BoxCollider",	// the random map's floor chip (the quest's map type names the prefab)
 		"Scene/OfflineActionScene|PlayersInformation: ",
-		// the units mission zero uses: a model carries its animator and aiming script (the code adds the rest)
+		// the units (UnitParameter's models): a model carries its animator, aiming and shadow scripts (the code adds the rest)
 		"AssetBundle/MSM200302: Animator ActionAiming FastShadow", "AssetBundle/MSM200308: Animator ActionAiming FastShadow",
 		"AssetBundle/MSM900001: Animator ActionAiming FastShadow", "AssetBundle/MSM900002: Animator ActionAiming FastShadow",
+		"AssetBundle/MSM010001: Animator ActionAiming FastShadow", "AssetBundle/MSM010002: Animator ActionAiming FastShadow",
+		"AssetBundle/MSM010003: Animator ActionAiming FastShadow",
 		"Prefabs/Action/PhotonPlayerSet: PhotonPlayerSet", "Prefabs/Action/PhotonEnemySet: PhotonEnemySet",
 		"Prefabs/Action/PhotonStageObject: PhotonStageObject", "Prefabs/TeamRepair: TeamRepair", "Prefabs/TeamTop: TeamTop",
 		"Prefabs/OtherMenuTop: OtherMenuTop", "Prefabs/ShopTop: ShopTop", "Scene/OptionScene: OptionSetting", "Scene/ItemListScene: OutGameItemList",

@@ -47,6 +47,7 @@ namespace UnityEngine
 			Engine.Reset();
 			BarePaths.Clear();
 			Time.Reset();
+			Random.Reset();
 			Input.Reset();
 			Application.Reset();
 			Resources.Reset();

@@ -23,7 +23,7 @@ namespace UnityEngine
 		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 		public static Object Load(string path, Type type)
 		{
-			string key = path + "|" + type.FullName;
+			string key = path.ToLowerInvariant() + "|" + type.FullName;	// paths are not case-sensitive in the engine
 			Object o;
 			if (s_cache.TryGetValue(key, out o) && Object.Alive(o)) return o;
 			o = LoadFile(path, type) ?? Placeholder(path, type);
@@ -51,7 +51,7 @@ namespace UnityEngine
 			GameObject go = new GameObject(name, true);
 			go.m_placeholder = true;
 			go.m_fill = Engine.PrefabLevels;
-			go.m_bare = EngineHost.BarePaths.Exists(path.StartsWith);
+			go.m_bare = EngineHost.BarePaths.Exists(p => path.StartsWith(p, StringComparison.OrdinalIgnoreCase));
 			if (path.StartsWith("Scene/") && name.EndsWith("Scene")) {
 				Type script = EngineHost.FindType(name.Substring(0, name.Length - 5), typeof(MonoBehaviour));
 				if (script != null) go.AddComponent(script);

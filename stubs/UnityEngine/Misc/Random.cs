@@ -4,6 +4,7 @@ namespace UnityEngine
 	public static class Random
 	{
 		static System.Random s_rng = new System.Random(0);
+		internal static void Reset() { s_rng = new System.Random(0); }	// each engine start draws the same sequence
 		public static float value { get { return (float)s_rng.NextDouble(); } }
 		public static float Range(float min, float max) { return min + (max - min) * (float)s_rng.NextDouble(); }
 		public static int Range(int min, int max) { return max <= min ? min : s_rng.Next(min, max); }
