@@ -26,12 +26,11 @@ public class ReleaseStartTests
 			run.Do(Title);
 			run.Do(Register);
 			run.Do(Opening);
+			Assert.Equal("OfflineAction Action", SceneManager.currentSceneNo + " " + (MissionManager.Ref == null ? "-" : MissionManager.Ref.missionState.ToString()));
 			GameServer.Player p = run.Server.Player(StorageData.MyUserId);
 			Assert.Equal("Amuro", p.nickname);
 			Assert.Equal(10, p.tutorial);	// mission zero under way
-			Assert.Equal(SceneNo.OfflineAction, SceneManager.currentSceneNo);
 			Assert.Equal(10020000, PhotonStageManager.Ref.m_questData.m_no);
-			Assert.Equal(MissionManager.MissionState.Action, MissionManager.Ref.missionState);
 			// the tutorial's leader and wing units, spawned and on the ground
 			Assert.Equal(new[] { "MSM200302", "MSM200308" }, MissionManager.Ref.PlayersList.Select(ac => ac.name).OrderBy(n => n).ToArray());
 			Assert.All(MissionManager.Ref.PlayersList, ac => Assert.True(ac.IsGrounded));
