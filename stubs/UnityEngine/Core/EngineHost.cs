@@ -48,6 +48,7 @@ namespace UnityEngine
 			Engine.Reset();
 			BarePaths.Clear();
 			Time.Reset();
+			Random.Reset();
 			Input.Reset();
 			Application.Reset();
 			Resources.Reset();
