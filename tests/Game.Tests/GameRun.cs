@@ -1,7 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -13,6 +16,7 @@ public sealed class GameRun : IDisposable
 	public GameRun(bool debug)
 	{
 		EngineHost.Reset();
+		FreshGameStatics();
 		EngineHost.DataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 		TcpListener l = new TcpListener(IPAddress.Loopback, 0);
 		l.Start();
@@ -54,6 +58,37 @@ public sealed class GameRun : IDisposable
 		if (!StorageData.m_missionZeroClear) Do("tap m_toggleMissionZero");
 		Do("click DebugGameStartScene.OnPushStart", "frames 30", "click Title.GARRIREXLogoFadeEnd", "click Title.TouchScreen",
 			"click Title.TouchScreen", "frames 30", "click Title.TouchScreen", "click Title.TouchAnimeEnd", "frames 300");
+	}
+
+	// A new process: the game's own static fields as their initialisers left them when the test assembly was loaded
+	// (taken before any test ran), made again for each run: fresh empty collections and objects, copies of arrays;
+	// read-only fields keep their object, emptied if it is a collection.
+	static List<KeyValuePair<FieldInfo, Func<object>>> s_freshStatics;
+
+	[System.Runtime.CompilerServices.ModuleInitializer]
+	internal static void TakeFreshStatics()
+	{
+		s_freshStatics = new List<KeyValuePair<FieldInfo, Func<object>>>();
+		foreach (Type t in typeof(StorageData).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters)) {
+			System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(t.TypeHandle);
+			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).Where(f => !f.IsLiteral)) {
+				object v = f.GetValue(null);
+				Func<object> fresh = () => v;
+				if (v is Array a) { Array kept = (Array)a.Clone(); fresh = () => kept.Clone(); }
+				else if (v != null && !(v is string) && !v.GetType().IsValueType && v.GetType().GetConstructor(Type.EmptyTypes) != null
+					&& !(v is System.Collections.ICollection c && c.Count > 0)) fresh = () => Activator.CreateInstance(v.GetType());
+				if (f.IsInitOnly) fresh = () => { v?.GetType().GetMethod("Clear", Type.EmptyTypes)?.Invoke(v, null); return v; };
+				s_freshStatics.Add(new KeyValuePair<FieldInfo, Func<object>>(f, fresh));
+			}
+		}
+	}
+
+	static void FreshGameStatics()
+	{
+		foreach (KeyValuePair<FieldInfo, Func<object>> f in s_freshStatics) {
+			object v = f.Value();
+			if (!f.Key.IsInitOnly) f.Key.SetValue(null, v);
+		}
 	}
 
 	public void Do(params string[] lines)

@@ -39,7 +39,8 @@ public class OwnedOptionsTests
 				"tap ×10", "frames 10", "click SelectListTypeB.OnLockButton", "frames 30");
 			Assert.Equal(1, Player(run).parts.Single(p => p.part_mst_id == 3001).lock_flag);
 
-			run.Do("click ShortCutKeys.OnTeamButton", "frames 30", "tap 売却", "frames 60", "tap ×10", "frames 10");	// the sale opens on the parts tab still
+			run.Do("click ShortCutKeys.OnTeamButton", "frames 30", "tap 売却", "frames 60", "click SelectListTypeB.ChangePartsButton", "frames 30",
+				"tap ×10", "frames 10");	// the sale keeps its own tab: the parts tab chosen
 			Assert.Contains("m_bottomInfoValue: 0/20", run.Screen);
 			Assert.DoesNotContain("m_label: 10", run.Screen);	// no count to choose for the locked part
 			run.Do("click SelectListTypeB.ChangeUnitButton", "frames 30", "tap Lv.1", "frames 10");
