@@ -1,25 +1,10 @@
-using System;
-using System.Collections.Generic;
-
 /// <summary>
-/// Zip work done off the main thread. UpdateManager runs, on the main thread, what the finished jobs
-/// left to do (SceneManager calls it once a frame).
+/// Zip work done off the main thread; SceneManager calls UpdateManager once a frame to finish them on the main thread.
+/// Nothing in the code hands this class any work, so there is nothing to finish.
 /// </summary>
 public static class Zip
 {
-	private static readonly Queue<Action> s_finished = new Queue<Action>();
-
 	public static void UpdateManager()
 	{
-		while (true) {
-			Action action;
-			lock (s_finished) {
-				if (s_finished.Count == 0) {
-					return;
-				}
-				action = s_finished.Dequeue();
-			}
-			action();
-		}
 	}
 }
