@@ -33,9 +33,10 @@ public static class Program
 			+ " QuickRepairCapsule SupportAttack RareEnemyCheckBox DamageInscription SPButton MSChangeScript",
 		"Scene/OfflineActionScene|UIRoot/Camera/Anchor/MovePad/FirstMovePad: UISprite",
 		"Scene/OfflineActionScene|UIRoot/Camera/Anchor/MovePad/SecondMovePad: UISprite",
+		"Scene/OfflineActionScene|UIRoot/Camera/Anchor/MovePad/SecondMovePad/line: UISprite",	// the pad's direction arrow
 		"Scene/OfflineActionScene|UIRoot/Camera/Anchor/AttackPad/FirstAttackPad: UISprite",
 		"Scene/OfflineActionScene|UIRoot/Camera/Anchor/AttackPad/SecondAttackPad: UISprite",
-		"Scene/MyPageScene: FastUserInformation",
+		"Scene/MyPageScene: FastUserInformation", "Scene/MyPageScene|UIRoot/Camera: Camera UICamera",
 		"Prefabs/Action/GameCameraDirectional|Pivot/Camera: Camera Animator",
 		"Room|Map01_Floor: MeshRenderer BoxCollider",	// the random map's floor chip (the quest's map type names the prefab)
 		"Scene/OfflineActionScene|PlayersInformation: ",
@@ -168,10 +169,32 @@ public static class Program
 		sortie.multiSelect.transform.parent.SetParent(sortie.transform, false);
 		// the home screen's 3D menu buttons and their labels (Select3DButton's cases)
 		MyPage home = Resources.Load<GameObject>("Scene/MyPageScene").GetComponent<MyPage>();
-		home.m_buttonText = new[] { "クエスト", "チーム編成", "プレゼント", "ガシャ", "ショップ", "アイテム" };
+		home.m_buttonText = new[] { "クエスト", "チーム編成", "プレゼント", "ガシャ", "ショップ", "アイテム", "カスタマイズ" };
 		home.m_buttonTextPos = new Vector3[home.m_buttonText.Length];
-		home.m_button3DIconObj = home.m_buttonText.Select(l => new GameObject("m_button3DIcon " + l)).ToArray();
+		home.m_button3DIconObj = home.m_buttonText.Select(l => new GameObject("m_button3DIcon_" + l)).ToArray();
 		foreach (GameObject go in home.m_button3DIconObj) go.transform.parent = home.m_3dCameraObj.transform;
+		// the 3D map lies apart from the widgets, its camera facing the buttons (each with its collider and press tween, in a
+		// row); the map's full-screen drag area lies in front of the widgets, and a touch through it reaches the map (MyPage's raycasts)
+		home.m_3dCameraObj.transform.localPosition = home.m_3dCamera.transform.localPosition = new Vector3(0f, 0f, 1000f);
+		for (int i = 0; i < home.m_button3DIconObj.Length; i++) {
+			home.m_button3DIconObj[i].transform.localPosition = new Vector3(2f * i - home.m_button3DIconObj.Length + 1f, 0f, 10f);
+			home.m_button3DIconObj[i].AddComponent<BoxCollider>();
+			home.m_button3DIconObj[i].AddComponent<TweenScale>().enabled = false;	// the press's shrink
+		}
+		BoxCollider drag = home.m_3dDragScrollObj.AddComponent<BoxCollider>();
+		drag.center = new Vector3(0f, 0f, -1f);
+		drag.size = new Vector3(Screen.width, Screen.height, 1f);
+		// NGUI's UI cameras: orthographic, the screen two units high, seeing ten units either side of the widgets
+		foreach (string scene in new[] { "Scene/OfflineActionScene", "Scene/MyPageScene" })
+			foreach (UICamera ui in Resources.Load<GameObject>(scene).GetComponentsInChildren<UICamera>(true)) {
+				Camera c = ui.GetComponent<Camera>();
+				c.orthographic = true;
+				c.orthographicSize = 1f;
+				c.nearClipPlane = -10f;
+				c.farClipPlane = 10f;
+			}
+		// the battle's UI root at NGUI's scale for a 720-high UI (its widgets sized in pixels, the screen two units high)
+		Resources.Load<GameObject>("Scene/OfflineActionScene").transform.Find("UIRoot").localScale = Vector3.one * (2f / 720f);
 		new GameObject("SpecialEffect").transform.parent = home.m_teamIconPrefab.transform;	// the unit icon's effect child
 		// the owned list's tab-change slide (a tween each way; its end builds the next tab)
 		SelectListTypeB list = Resources.Load<GameObject>("Prefabs/SelectListTypeB").GetComponent<SelectListTypeB>();
@@ -232,7 +255,8 @@ public static class Program
 		return true;
 	}
 
-	// One script line: frames N | click Type.Method | tap Name [N] | type Name text | gui Label | screen | scene Type.
+	// One script line: frames N | click Type.Method | tap Name [N] | touch X Y [N] [X2 Y2] | touch Name [N] [DX DY] | type Name text | gui Label
+	// | screen | scene Type.
 	public static bool Run(string line)
 	{
 		line = line.Trim();
@@ -268,6 +292,20 @@ public static class Program
 		return true;
 	}
 
+	// touch X Y [N] [X2 Y2] | touch Name [N] [DX DY]: a finger pressed at that point (or on that object), held N frames
+	// (moving to X2 Y2, or by DX DY), then lifted.
+	static bool Touch(string[] a)
+	{
+		float x, y;
+		bool point = a.Length >= 2 && float.TryParse(a[0], out x) && float.TryParse(a[1], out y);
+		float[] n = a.Skip(point ? 0 : 1).Select(float.Parse).ToArray();
+		int at = point ? 2 : 0, frames = n.Length - at == 1 || n.Length - at == 3 ? (int)n[at++] : 1;
+		if (!point) return EngineHost.Touch(a[0], frames, n.Length > at ? new Vector2(n[at], n[at + 1]) : Vector2.zero);
+		Vector2 from = new Vector2(n[0], n[1]);
+		EngineHost.Touch(from, n.Length > at ? new Vector2(n[at], n[at + 1]) : from, frames);
+		return true;
+	}
+
 	static bool Do(string[] w)
 	{
 		string rest = w.Length > 1 ? string.Join(" ", w, 1, w.Length - 1) : "";
@@ -285,6 +323,7 @@ public static class Program
 			if (text != null) text.text = w.Length > 2 ? w[2] : "";
 			if (input != null) input.value = w.Length > 2 ? w[2] : "";
 			return input != null || text != null;
+		case "touch": return Touch(rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
 		case "gui": EngineHost.PressGui(rest); return true;
 		case "screen": Console.Write(EngineHost.Screen()); return true;
 		case "scene": return LoadTestScene(rest);

@@ -1,4 +1,4 @@
-// Stand-in for NGUI's event receivers (UIButtonColor, UIButton, UIButtonMessage, UIEventTrigger, UIPlaySound...) and UICamera.
+// Stand-in for NGUI's event receivers (UIButtonColor, UIButton, UIButtonMessage, UIEventTrigger, UIPlaySound...) and UICamera (touch events).
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -137,4 +137,56 @@ public class UICamera : MonoBehaviour
 
 	protected virtual void OnEnable() { sList.Add(this); }
 	protected virtual void OnDisable() { sList.Remove(this); }
+
+	static int sFrame = -1;
+	static GameObject sPressed;
+	static Vector2 sPressPos;
+	static bool sDragged;
+
+	// The touches, once a frame: the object a touch begins on (the nearest collider under it through the UI cameras, the top
+	// one first) gets OnPress(true), OnDrag(delta) while it moves, then OnPress(false) and, unless it was dragged away
+	// (40 pixels), OnClick when it ends over the same object.
+	protected virtual void Update()
+	{
+		if (sFrame == Time.frameCount || Input.touchCount == 0) return;
+		sFrame = Time.frameCount;
+		Touch t = Input.GetTouch(0);
+		Vector2 delta = t.position - currentTouch.pos;
+		currentTouch.pos = t.position;
+		if (t.phase == TouchPhase.Began)
+		{
+			sPressed = Hit(t.position);
+			sPressPos = t.position;
+			sDragged = false;
+			if (sPressed != null) sPressed.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+		}
+		else if (sPressed == null) return;
+		else if (t.phase == TouchPhase.Moved)
+		{
+			sDragged |= (t.position - sPressPos).magnitude > 40f;
+			sPressed.SendMessage("OnDrag", delta, SendMessageOptions.DontRequireReceiver);
+		}
+		else if (t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled)
+		{
+			GameObject pressed = sPressed;
+			sPressed = null;
+			pressed.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+			if (!sDragged && t.phase == TouchPhase.Ended && Hit(t.position) == pressed) pressed.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+		}
+	}
+
+	static GameObject Hit(Vector2 pos)
+	{
+		sList.RemoveAll(c => c == null);
+		List<UICamera> cams = sList.FindAll(u => NGUITools.Find<Camera>(u.gameObject) != null);
+		cams.Sort((a, b) => NGUITools.Find<Camera>(b.gameObject).depth.CompareTo(NGUITools.Find<Camera>(a.gameObject).depth));
+		foreach (UICamera u in cams)
+		{
+			Camera c = NGUITools.Find<Camera>(u.gameObject);
+			RaycastHit hit;
+			if (c.enabled && Physics.Raycast(c.ScreenPointToRay(pos), out hit, c.farClipPlane - c.nearClipPlane, c.cullingMask & u.eventReceiverMask))
+				return hit.collider.gameObject;
+		}
+		return null;
+	}
 }

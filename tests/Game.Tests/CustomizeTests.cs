@@ -12,8 +12,7 @@ public class CustomizeTests
 	// MyPage's カスタマイズ button, the first unit into dock 1, a part from the open designs (0 Booster: 1 s, 1 Armor: 60 s), OK.
 	static void StartJob(GameRun run, int part)
 	{
-		run.MyPageButton("カスタマイズ");
-		run.Do("frames 60", "click CustomizeScene.selectUnit", "frames 60", "tap m_unitListItemPrefab(Clone)", "frames 100",
+		run.Do("touch m_button3DIcon_カスタマイズ", "frames 60", "click CustomizeScene.selectUnit", "frames 60", "tap m_unitListItemPrefab(Clone)", "frames 100",
 			"click CustomizePartsIcon.touchAction", "frames 30", "click CustomPartsWindow.selectItem " + part, "frames 30",
 			"click CustomizeDialog.OKButton", "frames 30");
 		Assert.Equal(1, P(run).customize[0].status);

@@ -96,14 +96,6 @@ public sealed class GameRun : IDisposable
 		foreach (string line in lines) Assert.True(Program.Run(line), line);
 	}
 
-	// A touch on one of MyPage's 3D menu buttons (the label is the button's text), as its raycast handler passes it on.
-	public void MyPageButton(string label)
-	{
-		MyPage page = UnityEngine.Object.FindObjectOfType<MyPage>();
-		Assert.NotNull(page);
-		typeof(MyPage).GetMethod("Select3DButton", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(page, new object[] { label });
-	}
-
 	public string Screen { get { return EngineHost.Screen(); } }
 
 	public void Dispose()

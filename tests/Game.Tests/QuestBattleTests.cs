@@ -114,6 +114,17 @@ public class QuestBattleTests
 	}
 
 	[Fact]
+	public void ADragOnTheMovePadMovesTheLeaderThatWay()
+	{
+		using (GameRun run = ToBattle()) {
+			UnityEngine.Vector3 before = PilotPlayer.PlayerController.transform.position;
+			run.Do("touch 300 300 20 700 300");	// a finger on the left half, dragged to the right
+			UnityEngine.Vector3 moved = PilotPlayer.PlayerController.transform.position - before;
+			Assert.True(UnityEngine.Vector3.Dot(moved, PlayerCamera.GetCamera().transform.right) > 1f, moved.ToString());
+		}
+	}
+
+	[Fact]
 	public void AFailedMissionEndsWithoutClearRewards()
 	{
 		using (GameRun run = ToBattle()) {

@@ -118,6 +118,56 @@ namespace UnityEngine
 			return true;
 		}
 
+		// A finger on the screen (pixels from the bottom left): pressed at from, held for frames frames while it moves
+		// linearly to to, then lifted (one more frame). Input reports it as touch 0 and as the left mouse button, as a handheld does.
+		public static void Touch(Vector2 from, Vector2 to, int frames)
+		{
+			Vector2 last = from;
+			for (int i = 0; i <= frames; i++) {
+				Vector2 p = i == frames ? to : frames > 1 ? from + (to - from) * ((float)i / (frames - 1)) : from;
+				TouchPhase phase = i == 0 ? TouchPhase.Began : i == frames ? TouchPhase.Ended : p == last ? TouchPhase.Stationary : TouchPhase.Moved;
+				Input.SetTouches(new Touch { fingerId = 0, position = p, phase = phase });
+				Input.mousePosition = p;
+				Input.SetMouseButton(0, i < frames);
+				RunFrames(1);
+				last = p;
+			}
+			Input.SetTouches();
+		}
+
+		// The same on the centre of the active object of that name (its collider's, else its own), seen through the camera
+		// that shows it, dragged by drag pixels.
+		public static bool Touch(string name, int frames, Vector2 drag)
+		{
+			GameObject go = FindActive(name);
+			if (go == null) return false;
+			Collider c = Array.Find(go.GetComponents<Collider>(), x => x.enabled);
+			Vector3 centre = c != null ? c.bounds.center : go.transform.position;
+			Camera cam = ShownBy(go, centre);
+			if (cam == null) return false;
+			Vector2 p = cam.WorldToScreenPoint(centre);
+			Touch(p, p + drag, frames);
+			return true;
+		}
+
+		// The camera an object sits under (NGUI's UI), else the main camera or, failing that, the one drawn last of those that
+		// draw its layer and have the point in view.
+		static Camera ShownBy(GameObject go, Vector3 point)
+		{
+			for (Transform t = go.transform; t != null; t = t.m_parent) {
+				Camera c = Array.Find(t.gameObject.GetComponents<Camera>(), x => x.enabled);
+				if (c != null) return c;
+			}
+			List<Camera> cams = Camera.allCameras.Reverse().ToList();
+			if (Camera.main != null) cams.Insert(0, Camera.main);
+			return cams.FirstOrDefault(c => (c.cullingMask & (1 << go.layer)) != 0 && InView(c, point));
+		}
+		static bool InView(Camera c, Vector3 point)
+		{
+			Vector3 v = c.WorldToViewportPoint(point);
+			return v.x >= 0f && v.x <= 1f && v.y >= 0f && v.y <= 1f && v.z >= c.nearClipPlane && v.z <= c.farClipPlane;
+		}
+
 		// With no object of that name: the nearest object up from a label reading that text that takes OnClick, or the first
 		// one under it (a list row and its button); the newest such label (what opened last lies on top).
 		static GameObject Labelled(string text)
