@@ -193,8 +193,11 @@ public static class Program
 				c.nearClipPlane = -10f;
 				c.farClipPlane = 10f;
 			}
-		// the battle's UI root at NGUI's scale for a 720-high UI (its widgets sized in pixels, the screen two units high)
-		Resources.Load<GameObject>("Scene/OfflineActionScene").transform.Find("UIRoot").localScale = Vector3.one * (2f / 720f);
+		// the battle's UI root at NGUI's scale for a 720-high UI (its widgets sized in pixels, the screen two units high), apart
+		// from the map, so that what its camera shows and touches is the UI alone
+		Transform uiRoot = Resources.Load<GameObject>("Scene/OfflineActionScene").transform.Find("UIRoot");
+		uiRoot.localScale = Vector3.one * (2f / 720f);
+		uiRoot.localPosition = new Vector3(0f, -10000f, 0f);
 		new GameObject("SpecialEffect").transform.parent = home.m_teamIconPrefab.transform;	// the unit icon's effect child
 		// the owned list's tab-change slide (a tween each way; its end builds the next tab)
 		SelectListTypeB list = Resources.Load<GameObject>("Prefabs/SelectListTypeB").GetComponent<SelectListTypeB>();

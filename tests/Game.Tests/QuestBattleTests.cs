@@ -131,8 +131,7 @@ public class QuestBattleTests
 			GameServer.Player p = Player(run);
 			int gold = p.gold, parts = p.parts.Single(x => x.part_mst_id == 3001).num, blueprints = Blueprints(p);
 			// the time runs out (the request the state machine makes at zero), its notice closes, a touch opens the continue question
-			run.Do("click MissionManager.RequestMissionTimeOver", "frames 360");
-			UnityEngine.Input.SetMouseButton(0, true); run.Do("frames 1"); UnityEngine.Input.SetMouseButton(0, false);
+			run.Do("click MissionManager.RequestMissionTimeOver", "frames 360", "touch 568 320");
 			run.Do("frames 5", "tap Button1", "frames 10", "tap Button0", "frames 300");	// no continue, then give up
 			Assert.Equal(SceneNo.MissionResult, SceneManager.currentSceneNo);
 			Assert.Equal(0, StorageData.m_missionResultInfo.clear);
