@@ -50,7 +50,8 @@ public static class Program
 		"Scene/EnhanceBaseListScene/m_listPrefab: SelectListTypeB", "Scene/EnhanceMaterialListScene: SelectListTypeB",
 		"Scene/CustomizeBaseListScene/m_listPrefab: SelectListTypeB", "Scene/CustomizeScene: CustomizeScene",
 		"Scene/CustomizeScene/m_partslist/m_listPrefab: CustomPartsWindow", "Scene/CustomizeScene/m_shortening: inactive",
-		"Scene/CustomizeScene/m_shortening/m_dialog: outside", "Prefabs/SelectListTypeB: SelectListTypeB" };
+		"Scene/CustomizeScene/m_shortening/m_dialog: outside", "Prefabs/SelectListTypeB: SelectListTypeB",
+		"Prefabs/TitleMenu: TitleMenu", "Prefabs/LocalizeMenu: LocalizeMenu" };
 
 	// Prefab fields a blank cannot stand for: "Owner.m_field: path" holds that prefab, "Owner.m_field: N" an array of N blanks
 	// ("Owner.*: N" every array of Owner), "Owner.m_field: -" left empty for the code to set.
@@ -66,7 +67,8 @@ public static class Program
 		// the gacha: a capsule a result item (one in the single-draw rig, ten in the other), a name plate a rarity
 		// (GashaGetPlay.Rare), ten stars on the card; the rarity (and range) marks' sprite names by rarity (battle type)
 		"GashaDirecting.m_capsuleHalf: 1", "GashaDirecting.m_capsuleHalf10: 10", "GashaGetPlay.m_rarityNameObj: 5", "GashaGetPlay.m_starObjects: 10",
-		"GashaGetPlay.m_rarityTexNameBottom: 6", "UnitInfo.m_rarityTexNameBottom: 6", "UnitInfo.m_rangeTexNameBottom: 4", "PilotInfo.m_rarityTexNameBottom: 6" };
+		"GashaGetPlay.m_rarityTexNameBottom: 6", "UnitInfo.m_rarityTexNameBottom: 6", "UnitInfo.m_rangeTexNameBottom: 4", "PilotInfo.m_rarityTexNameBottom: 6",
+		"Title.MenuObject: Prefabs/TitleMenu", "TitleMenu.m_localizeMenu: Prefabs/LocalizeMenu" };
 
 	// The debug screen's toggles and the handlers its prefab wires to them (field:method).
 	static readonly string[] DebugToggles = { "m_toggleOnMemoryModel:OnCheckOnmemoryModel", "m_toggleOnMemoryCsvb:OnCheckDBAccess",
@@ -163,6 +165,8 @@ public static class Program
 		other.m_listMenu = new[] { "図鑑", "オプション", "アイテム一覧", "ユーザー情報", "フレンド", "引き継ぎ情報", "リスト", "Language" };
 		other.m_listNum = other.m_listMenu.Length;
 		Resources.Load<GameObject>("Prefabs/ShopTop").GetComponent<ShopTop>().m_listMenu = new[] { "ガシャ", "ハロコイン購入", "アイテム購入", "プレゼントBOX", "交換所" };
+		// the title menu's rows in TitleMenuId order (the build drops the ones it does not offer)
+		Resources.Load<GameObject>("Prefabs/TitleMenu").GetComponent<TitleMenu>().list = new[] { "Language", "（D）低負荷モード", "コミュニティ", "お問い合わせ" };
 		// the multiplay menu sits beside the multiplay manager on the sortie screen (not inside it: the menu hides the manager)
 		SortieConfirmation sortie = Resources.Load<GameObject>("Scene/SortieConfirmationScene").GetComponent<SortieConfirmation>();
 		sortie.multiSelect.transform.parent.SetParent(sortie.transform, false);

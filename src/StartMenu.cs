@@ -738,6 +738,8 @@ public class StartMenu : MonoBehaviour
 				Debug.Log("Success! : " + _result.result);
 
 				StorageData.MyUserId = _result.user_id;
+				// the name as a registration keeps it: without it SaveApp refuses to save the taken-over player
+				StorageData.MyUserName = _result.nickname;
 				
 				//引き継ぎ情報を保存し、再起動する
 				StorageData.saveData.m_appData.m_toralPlayTime = _result.total_play_sec;

@@ -16,7 +16,8 @@ using GssSiteSystem.GameConnectSys;
 /// The game server client (GameConnectServer). Each request is posted as JSON to
 /// Base_URL + "/" + the protocol name without "_Q" (user_id, and the auth key as ticket, in the query).
 /// The answer is parsed into the request's "_R" class; an answer holding "_error_num" comes back as a
-/// GssProtocolError with GameProtocolError, a failed request as a GssProtocolError with NetworkError.
+/// GssProtocolError with GameProtocolError (shown first by CommonMessageDialogScript.OpenSystemErrorDialog, and
+/// handed on only where that leaves it to the caller), a failed request as a GssProtocolError with NetworkError.
 /// </summary>
 public static class GssSiteServer
 {
@@ -187,6 +188,12 @@ public static class GssSiteServer
 			answer = err;
 			Debug.LogWarning("GssSiteServer: " + url + " " + www.error);
 		}
+		// A refusal: the game's error dialog shows its ErrorMessage row and leads where the row says; a row the
+		// system does not handle (m_isUseSystem 0) goes to the caller.
+		if (answer._error == GameConnectError.GameProtocolError && CommonMessageDialogScript.Ref != null
+			&& CommonMessageDialogScript.Ref.OpenSystemErrorDialog(((GssProtocolError)answer)._error_num)) {
+			yield break;
+		}
 
 		if (callback != null) {
 			callback(answer);
@@ -236,6 +243,10 @@ public static class GssSiteServer
 			AppVersionCheckResult result = AppVersionCheckResult.Error;
 			if (cR._error == GameConnectError.NONE) {
 				result = (AppVersionCheckResult)((app_version_check_R)cR).version_flag;
+			}
+			// a newer app: the update notice (as the regular update does), whose OK opens the version-up page at the title
+			if (result == AppVersionCheckResult.VersionUp) {
+				Title.VersionUpInfo();
 			}
 			callback(result);
 		});

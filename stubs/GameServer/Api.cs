@@ -8,9 +8,12 @@ namespace GameServer
 {
 	public partial class Api
 	{
-		// Refusals (_error_num). 4901 and 4424 are the numbers the game itself reacts to.
+		// Refusals (_error_num), each with its row in the game's ErrorMessage table. 4901 and 4424 are the numbers the game itself reacts to.
+		// E_TICKET: an auth key the player has left (a takeover gave another device a new one); E_MAINTENANCE, E_CLOSED: a
+		// registered player's requests during maintenance (master "maintenance") or after the service closed (master "close").
 		public const int E_NO_USER = 9001, E_GOLD = 9002, E_COIN = 9003, E_QUEST_EN = 9004, E_NOT_HELD = 9005,
-			E_PAYMENT = 9006, E_LOGIN = 9007, E_BAD = 9008, E_TEAM = 4901, E_CUSTOMIZE_DONE = 4424;
+			E_PAYMENT = 9006, E_LOGIN = 9007, E_BAD = 9008, E_TICKET = 9009, E_MAINTENANCE = 9010, E_CLOSED = 9011,
+			E_TEAM = 4901, E_CUSTOMIZE_DONE = 4424;
 
 		static readonly string[] s_noPlayer = {
 			"app_version_check", "resource_version_check", "data_version_check", "generate_auth_key", "user_entry",
@@ -85,7 +88,7 @@ namespace GameServer
 
 		public object user_entry(user_entry_Q q)
 		{
-			if (string.IsNullOrWhiteSpace(q.nick_name)) {
+			if (string.IsNullOrWhiteSpace(q.nick_name) || q.nick_name.Length > 10) {	// a name as the name search takes it: 10 characters at most
 				throw new ApiError(E_BAD);
 			}
 			if (q.dry_run == 1) {
@@ -149,7 +152,7 @@ namespace GameServer
 				p.auth_key = S.pending_auth_key ?? p.auth_key;
 				S.pending_auth_key = null;
 			}
-			return new user_model_change_R { result = 1, user_id = p.user_id, total_play_sec = p.total_play_sec };
+			return new user_model_change_R { result = 1, user_id = p.user_id, nickname = p.nickname, total_play_sec = p.total_play_sec };
 		}
 
 		public object get_user_id_after_entry() { return new get_user_id_after_entry_R { result = 1 }; }
@@ -160,7 +163,7 @@ namespace GameServer
 			return new change_password_R { result = 1 };
 		}
 
-		public object get_password() { return new get_password_R { result = 1 }; }
+		public object get_password() { return new get_password_R { result = 1, password = P.password, security_id = P.security_id }; }
 
 		public object ticket() { return new ticket_R { result = 1 }; }
 

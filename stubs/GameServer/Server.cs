@@ -21,6 +21,7 @@ namespace GameServer
 		readonly Random m_random = new Random();
 		public readonly string Url;
 		public Store Store { get { return m_store; } }	// the players, for tests to look at
+		public Master Master { get { return m_master; } }	// the master data, for tests to change (maintenance, close)
 
 		// Starts listening on 127.0.0.1:port; players are kept in statePath (none: in memory only).
 		public static Server Start(int port, string statePath, string masterPath = null)
@@ -83,7 +84,7 @@ namespace GameServer
 			string body = new StreamReader(ctx.Request.InputStream, Encoding.UTF8).ReadToEnd();
 			int userId;
 			int.TryParse(ctx.Request.QueryString["user_id"], out userId);
-			Write(ctx, 200, "application/json", Handle(handler, userId, body));
+			Write(ctx, 200, "application/json", Handle(handler, userId, body, ctx.Request.QueryString["ticket"]));
 		}
 
 		// The in-process API: one protocol asked as user userId (0: none), answered as over HTTP.
@@ -95,7 +96,7 @@ namespace GameServer
 			}
 		}
 
-		string Handle(MethodInfo handler, int userId, string body)
+		string Handle(MethodInfo handler, int userId, string body, string ticket = null)
 		{
 			string name = handler.Name;
 			Api api = new Api(m_store, m_master, m_random, userId, Url.TrimEnd('/'));
@@ -108,6 +109,10 @@ namespace GameServer
 			object answer;
 			if (!api.NeedsNoPlayer(name) && api.P == null) {
 				answer = new ApiError(Api.E_NO_USER);
+			} else if (!api.NeedsNoPlayer(name) && (m_master.maintenance == 1 || m_master.close == 1)) {
+				answer = new ApiError(m_master.maintenance == 1 ? Api.E_MAINTENANCE : Api.E_CLOSED);
+			} else if (ticket != null && api.P != null && ticket != api.P.auth_key) {
+				answer = new ApiError(Api.E_TICKET);
 			} else {
 				string before = api.P == null ? null : JsonConvert.SerializeObject(api.P);
 				try {

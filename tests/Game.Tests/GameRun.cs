@@ -60,6 +60,16 @@ public sealed class GameRun : IDisposable
 			"click Title.TouchScreen", "frames 30", "click Title.TouchScreen", "click Title.TouchAnimeEnd", "frames 300");
 	}
 
+	// The app started again, as a new process, on the device whose saved data is in dataPath (another folder: another
+	// device), the release start against the same server; the title's lines follow (ReleaseStartTests.Title).
+	public void StartApp(string dataPath)
+	{
+		EngineHost.Reset();
+		FreshGameStatics();
+		EngineHost.DataPath = dataPath;
+		Program.Boot(false, Server.Url);
+	}
+
 	// A new process: the game's own static fields as their initialisers left them when the test assembly was loaded
 	// (taken before any test ran), made again for each run: fresh empty collections and objects, copies of arrays;
 	// read-only fields keep their object, emptied if it is a collection.

@@ -10,7 +10,7 @@ using Xunit;
 public class ReleaseStartTests
 {
 	// host/example.txt's lines: the title, its checks, a new player's registration, then mission zero's opening until the battle runs.
-	static readonly string[] Title = { "frames 30", "click Title.GARRIREXLogoFadeEnd", "click Title.TouchScreen", "click Title.TouchScreen",
+	internal static readonly string[] Title = { "frames 30", "click Title.GARRIREXLogoFadeEnd", "click Title.TouchScreen", "click Title.TouchScreen",
 		"frames 30", "click Title.TouchScreen", "click Title.TouchAnimeEnd", "frames 60" };
 	static readonly string[] Register = { "click StartMenu.SwitchRegistration", "frames 30", "type m_userNameInput Amuro",
 		"click StartMenu.SwitchConfirmation", "frames 60", "click StartMenu.RegistrationComp", "frames 240" };
@@ -75,7 +75,7 @@ public class ReleaseStartTests
 	}
 
 	// The release start against a server stand-in whose master data has one value changed.
-	static GameServer.Server Boot(string[] change)
+	internal static GameServer.Server Boot(string[] change)
 	{
 		EngineHost.Reset();
 		EngineHost.DataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));

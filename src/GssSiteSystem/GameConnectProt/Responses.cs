@@ -341,6 +341,8 @@ namespace GssSiteSystem.GameConnectProt
 	public class get_password_R : GssProtocolBase
 	{
 		public int result;
+		public string password;		// what the takeover asks for (TransferInfo shows them)
+		public string security_id;
 	}
 
 	public class get_present_list_R : GssProtocolBase
@@ -757,6 +759,7 @@ namespace GssSiteSystem.GameConnectProt
 	{
 		public int result;
 		public int user_id;
+		public string nickname;		// the player's name, kept in the save data as a registration keeps it
 		public int gpu_rendering_flag;
 		public int total_play_sec;
 	}
