@@ -26,7 +26,7 @@ public static class Program
 		"Scene/OfflineActionScene: PhotonStageManager MissionManager PauseSwitch SpecialPause ChronicleManager ControlSwitch"
 			+ " DropItemManager GlobalGameTimeManager GlobalReferenceManager EffectManager SPAttackInfoManager TargetMarkerManager",
 		"Scene/OfflineActionScene|GameCamera#GameCamera: PlayerCamera", "Scene/OfflineActionScene|GameCamera/MainCamera#MainCamera: Camera",
-		"Scene/OfflineActionScene|CharacterManager: ", "Scene/OfflineActionScene|EnemyCharacter: ", "Scene/OfflineActionScene|SimpleInformations: ",
+		"Scene/OfflineActionScene|CharacterManager: ", "Scene/OfflineActionScene|CharacterManager/EnemyCharacter: ", "Scene/OfflineActionScene|SimpleInformations: ",
 		"Scene/OfflineActionScene|UIRoot/Camera#UICamera: Camera UICamera", "Scene/OfflineActionScene|Canvas#Canvas: UI.CanvasScaler",
 		"Scene/OfflineActionScene|Canvas/CanvasCamera#CanvasCamera: Camera",
 		"Scene/OfflineActionScene|UIRoot/Camera/Anchor/: QuestGuide StartProcess ClearProcess FailedProcess TimeOverProcess PauseMenu"
@@ -37,7 +37,13 @@ public static class Program
 		"Scene/OfflineActionScene|UIRoot/Camera/Anchor/AttackPad/SecondAttackPad: UISprite",
 		"Scene/MyPageScene: FastUserInformation",
 		"Prefabs/Action/GameCameraDirectional|Pivot/Camera: Camera Animator",
-		"Room|Map01_Floor: MeshRenderer BoxCollider",	// the random map's floor chip (the quest's map type names the prefab)
+		// the random map's chips (the quest's map type names the prefab): a floor (Map) and its collision (Hit) for each chip
+		// number SetChip places, an obstacle (Obj), and the generator model the quest's gen name finds, with its spawn point
+		"Room|Map01_Floor: MeshRenderer BoxCollider", "Room|Hit01_Floor: ", "Room|Map02_Side: MeshRenderer BoxCollider", "Room|Hit02_Side: ",
+		"Room|Map03_Corner: MeshRenderer BoxCollider", "Room|Hit03_Corner: ", "Room|Map04_Inner: MeshRenderer BoxCollider", "Room|Hit04_Inner: ",
+		"Room|Map05_Door: MeshRenderer BoxCollider", "Room|Hit05_Door: ", "Room|Map08_Path: MeshRenderer BoxCollider", "Room|Hit08_Path: ",
+		"Room|Map09_Cross: MeshRenderer BoxCollider", "Room|Hit09_Cross: ", "Room|Map10_Turn: MeshRenderer BoxCollider", "Room|Hit10_Turn: ",
+		"Room|Map11_End: MeshRenderer BoxCollider", "Room|Hit11_End: ", "Room|Obj01_Rock: MeshRenderer", "Room|GEN_1/GEN_1_gen_01: ",
 		"Scene/OfflineActionScene|PlayersInformation: ",
 		// the units (UnitParameter's models): a model carries its animator, aiming and shadow scripts (the code adds the rest)
 		"AssetBundle/MSM200302: Animator ActionAiming FastShadow", "AssetBundle/MSM200308: Animator ActionAiming FastShadow",
@@ -128,7 +134,8 @@ public static class Program
 	static void Dress()
 	{
 		// unit models and cameras: the code adds the scripts they get (and asks for others only to see they are not there)
-		EngineHost.BarePaths.AddRange(new[] { "AssetBundle/MSM", "Scene/OfflineActionScene/GameCamera", "Prefabs/Action/GameCameraDirectional" });
+		EngineHost.BarePaths.AddRange(new[] { "AssetBundle/MSM", "Scene/OfflineActionScene/GameCamera", "Prefabs/Action/GameCameraDirectional",
+			"Prefabs/Action/PhotonStageObject" });
 		EngineHost.PrefabFields.Clear();	// before the prefabs get their scripts, whose blank fields follow these
 		foreach (string[] f in PrefabFields.Select(l => l.Split(':'))) EngineHost.PrefabFields[f[0]] = f[1].Trim();
 		foreach (string[] p in Prefabs.Select(l => l.Split(':'))) {
@@ -155,6 +162,14 @@ public static class Program
 				child.transform.parent = node.transform;
 				child.AddComponent(t);
 			}
+		}
+		// the battle scene's root script (it finds CharacterManager among its children and hands the stage manager its generator,
+		// character root and spawn points)
+		Resources.Load<GameObject>("Scene/OfflineActionScene").AddComponent<SingleMissionManager>();
+		// the map chips are modelled z-up (SetChip turns them about z): a chip's floor box lies under its top face
+		foreach (Transform chip in Resources.Load<GameObject>("Room").transform.Cast<Transform>().Where(c => !c.name.StartsWith("GEN"))) {
+			chip.localRotation = Quaternion.Euler(270f, 0f, 0f);
+			foreach (BoxCollider box in chip.GetComponents<BoxCollider>()) box.center = new Vector3(0f, 0f, -0.5f);
 		}
 		// the footer menus' rows (the handlers go by these labels)
 		TeamTop team = Resources.Load<GameObject>("Prefabs/TeamTop").GetComponent<TeamTop>();

@@ -791,7 +791,8 @@ public partial class PilotPlayer : Pilot
 			m_npcPatrolAI = new NPCAIScript();
 		}
 		
-		m_npcPatrolAI.Init( m_actionController, m_structure, null );
+		// the follow task's stall check measures from its nav target (TaskFollow reads it): the unit itself, none other is made
+		m_npcPatrolAI.Init( m_actionController, m_structure, transform );
 		
 		switch( m_npcPatrolAIPattern )
 		{

@@ -23,11 +23,16 @@ namespace UnityEngine
 		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 		public static Object Load(string path, Type type)
 		{
-			string key = path.ToLowerInvariant() + "|" + type.FullName;	// paths are not case-sensitive in the engine
+			string key = path.ToLowerInvariant();	// one asset a path, whatever type it is asked with (paths are not case-sensitive in the engine)
 			Object o;
-			if (s_cache.TryGetValue(key, out o) && Object.Alive(o)) return o;
+			if (s_cache.TryGetValue(key, out o) && Object.Alive(o)) {
+				if (type.IsInstanceOfType(o)) return o;
+				if (o is GameObject && typeof(Component).IsAssignableFrom(type)) return ((GameObject)o).GetComponent(type);
+			}
 			o = LoadFile(path, type) ?? Placeholder(path, type);
-			if (o != null) s_cache[key] = o;
+			if (o == null) return null;
+			Object asset = o is Component ? ((Component)o).gameObject : o;
+			if (!s_cache.ContainsKey(key) || !Object.Alive(s_cache[key]) || !(s_cache[key] is GameObject)) s_cache[key] = asset;
 			return o;
 		}
 

@@ -24,6 +24,8 @@ namespace UnityEngine
 			b.extents += Vector3.one * radius;
 			float d;
 			if (!b.IntersectRay(ray, out d) || d > maxDistance) return false;
+			Vector3 o = ray.origin, lo = b.min, hi = b.max;	// as in the engine, a ray that starts inside a collider does not hit it
+			if (o.x > lo.x && o.x < hi.x && o.y > lo.y && o.y < hi.y && o.z > lo.z && o.z < hi.z) return false;
 			Vector3 p = ray.GetPoint(d);
 			Vector3 n = Vector3.zero;
 			Vector3 rel = p - b.center;
@@ -40,12 +42,12 @@ namespace UnityEngine
 			return true;
 		}
 
-		static List<RaycastHit> Cast(Collider ignore, Ray ray, float radius, float maxDistance, int mask)
+		static List<RaycastHit> Cast(Collider ignore, Ray ray, float radius, float maxDistance, int mask, bool solidOnly = false)
 		{
 			List<RaycastHit> hits = new List<RaycastHit>();
 			foreach (Collider c in Object.FindObjectsOfType<Collider>())
 			{
-				if (c == ignore || !c.enabled || !c.gameObject.activeInHierarchy || ((1 << c.gameObject.layer) & mask) == 0) continue;
+				if (c == ignore || !c.enabled || !c.gameObject.activeInHierarchy || ((1 << c.gameObject.layer) & mask) == 0 || (solidOnly && c.isTrigger)) continue;
 				RaycastHit h;
 				if (Hit(c, ray, radius, maxDistance, out h)) hits.Add(h);
 			}
@@ -57,9 +59,10 @@ namespace UnityEngine
 			hit = hits.Count > 0 ? hits[0] : new RaycastHit();
 			return hits.Count > 0;
 		}
+		// What a character controller stands on: solid colliders only (triggers are not ground).
 		internal static bool RaycastIgnoring(Collider self, Ray ray, float maxDistance, out RaycastHit hit)
 		{
-			return First(Cast(self, ray, 0f, maxDistance, DefaultRaycastLayers), out hit);
+			return First(Cast(self, ray, 0f, maxDistance, DefaultRaycastLayers, true), out hit);
 		}
 
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
