@@ -166,6 +166,9 @@ public static class Program
 		// the multiplay menu sits beside the multiplay manager on the sortie screen (not inside it: the menu hides the manager)
 		SortieConfirmation sortie = Resources.Load<GameObject>("Scene/SortieConfirmationScene").GetComponent<SortieConfirmation>();
 		sortie.multiSelect.transform.parent.SetParent(sortie.transform, false);
+		// the team screen's panels sit in its scroll view (which the view resets to the current team and centres on)
+		TeamOrganization teams = Resources.Load<GameObject>("Scene/TeamOrganizationScene").GetComponent<TeamOrganization>();
+		teams.m_teamTotalObjGrid.SetParent(teams.m_scrollView.transform, false);
 		// the home screen's 3D menu buttons and their labels (Select3DButton's cases)
 		MyPage home = Resources.Load<GameObject>("Scene/MyPageScene").GetComponent<MyPage>();
 		home.m_buttonText = new[] { "クエスト", "チーム編成", "プレゼント", "ガシャ", "ショップ", "アイテム" };

@@ -47,7 +47,8 @@ public partial class StorageData
 	{
 	}
 
-	// 報酬・素材・所持アイテムの種類(common_type: ユニット10・キャラ11はGiftBox/GetEffectivenessData、資金31はMissionResultと同じ値)
+	// 報酬・素材・所持アイテムの種類(common_type: ユニット10・キャラ11はGiftBox/GetEffectivenessData、パーツ4はCustomPartsList、回復アイテム2はTeamRepairと同じ値;
+	// 資金31(MissionResult)と出撃アイテム1(SortieItemList)はここにない値)
 	public enum GiftType
 	{
 		None = 0,
@@ -56,9 +57,9 @@ public partial class StorageData
 		MS = 10,
 		Pilot = 11,
 		BluePrint = 23,
-		Ticket = 31,
+		Ticket = 3,
 		HiddenItems = 32,
-		RepairHP = 33,
+		RepairHP = 2,
 		Continue = 34,
 		CapacityUp = 35,
 	}

@@ -44,6 +44,23 @@ public class TeamTests
 		}
 	}
 
+	[Fact]
+	public void AUnitAndAPilotPutInByHandAreSavedOnTheServer()
+	{
+		using (GameRun run = GameRun.ToMyPage("Amuro")) {
+			GameServer.Player p = Player(run);
+			// the second team's first unit slot: Starter A (in team 1) and Starter B are offered, a pick goes back to the team
+			run.Do("click ShortCutKeys.OnTeamButton", "frames 30", "tap チーム編成", "frames 60", "tap m_button1", "frames 10",
+				"click TeamListItem.OnUnit1Button", "frames 60", "tap m_unitListItemPrefab(Clone) 2", "frames 60");
+			Assert.Equal(SceneNo.TeamOrganization, SceneManager.currentSceneNo);
+			run.Do("click TeamListItem.OnPilot1Button", "frames 60", "tap m_unitListItemPrefab(Clone) 1", "frames 60");
+			run.Do("click TeamOrganization.OnBackButton", "frames 60");
+			Assert.Equal(SceneNo.MyPage, SceneManager.currentSceneNo);
+			Assert.Equal(new[] { p.ms[1].user_ms_id, "0", "0" }, p.teams[1].user_ms_ids);
+			Assert.Equal(new[] { p.pilots[0].user_pilot_id, "0", "0" }, p.teams[1].user_pilot_ids);
+		}
+	}
+
 	// A unit back from a battle at 100 of its HP, recovering until five hours from now: as the server and the game both hold it.
 	static string Damage(GameRun run)
 	{
