@@ -176,12 +176,16 @@ public static class Program
 		home.m_button3DIconObj = home.m_buttonText.Select(l => new GameObject("m_button3DIcon " + l)).ToArray();
 		foreach (GameObject go in home.m_button3DIconObj) go.transform.parent = home.m_3dCameraObj.transform;
 		new GameObject("SpecialEffect").transform.parent = home.m_teamIconPrefab.transform;	// the unit icon's effect child
-		// the owned list's tab-change slide (a tween each way; its end builds the next tab)
-		SelectListTypeB list = Resources.Load<GameObject>("Prefabs/SelectListTypeB").GetComponent<SelectListTypeB>();
-		GameObject slide = new GameObject("m_tabChangeMoveObj");
-		slide.transform.parent = list.transform;
-		foreach (int g in new[] { 0, 1 }) { TweenPosition tw = slide.AddComponent<TweenPosition>(); tw.tweenGroup = g; tw.enabled = false; }
-		list.m_tabChangeMoveObj = new[] { slide };
+		// each list's tab-change slide (a tween each way; its end builds the next tab): the owned and sale lists, the enhance
+		// base and material lists, the customize base list
+		foreach (string path in new[] { "Prefabs/SelectListTypeB", "Scene/EnhanceBaseListScene/m_listPrefab", "Scene/EnhanceMaterialListScene",
+			"Scene/CustomizeBaseListScene/m_listPrefab" }) {
+			SelectListTypeB list = Asset(path).GetComponentsInChildren<SelectListTypeB>(true)[0];
+			GameObject slide = new GameObject("m_tabChangeMoveObj");
+			slide.transform.parent = list.transform;
+			foreach (int g in new[] { 0, 1 }) { TweenPosition tw = slide.AddComponent<TweenPosition>(); tw.tweenGroup = g; tw.enabled = false; }
+			list.m_tabChangeMoveObj = new[] { slide };
+		}
 	}
 
 	// A prefab by its Resources path; "path/m_field" is what that field of the prefab's script holds: a GameObject field

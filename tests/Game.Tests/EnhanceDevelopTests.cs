@@ -61,6 +61,27 @@ public class EnhanceDevelopTests
 		}
 	}
 
+	[Fact]
+	public void APilotIsEnhancedWithAPilot()
+	{
+		using (GameRun run = GameRun.ToMyPage("Amuro")) {
+			// the welcome presents bring Pilot C, in no team; the base list's character tab, Pilot A as the base, its material
+			// list's character tab (Pilot A is the base, Pilot B in the team: Pilot C is the one that can be taken)
+			run.Do("click MyPage.OnGiftButton", "frames 90", "click GiftBox.BulkReceives", "frames 30", "tap m_buttonPrefab(Clone)", "frames 90",
+				"click GiftBox.OnBackButton", "frames 90", "click ShortCutKeys.OnTeamButton", "frames 30", "tap 強化", "frames 60",
+				"click SelectListTypeB.ChangePilotButton", "frames 60", "tap m_unitListItemPrefab(Clone) 1", "frames 100",
+				"tap m_iconItemPrefab(Clone)", "frames 100", "click SelectListTypeB.ChangePilotButton", "frames 60");
+			Assert.Equal(3, UnityEngine.Object.FindObjectsOfType<UnitIconListItem>().Length);
+			run.Do("tap m_unitListItemPrefab(Clone) 2", "tap m_unitListItemPrefab(Clone) 3", "frames 10", "click SelectListTypeB.OKButton", "frames 100",
+				"click EnhanceConf.EnhanceButton", "frames 300");
+			string baseId = StorageData.m_pilotSaveDataList.Single(p => p.pilot_mst_id == 101).user_pilot_id;
+			Assert.True(P(run).pilots.Single(p => p.user_pilot_id == baseId).exp > 0);
+			Assert.DoesNotContain(P(run).pilots, p => p.pilot_mst_id == 103);	// used up as material; Pilot B, in the team, was refused
+			Assert.Contains(P(run).pilots, p => p.pilot_mst_id == 102);
+			Assert.DoesNotContain(StorageData.m_pilotSaveDataList, p => p.pilot_mst_id == 103);
+		}
+	}
+
 	// The footer's team menu, 開発, the blueprint (the start kit's), its screen's develop button.
 	static void Develop(GameRun run)
 	{
