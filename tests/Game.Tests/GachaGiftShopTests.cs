@@ -28,14 +28,14 @@ public class GachaGiftShopTests
 	}
 
 	// MyPage's footer shop menu, then its row with that label.
-	static void Shop(GameRun run, string row)
+	internal static void Shop(GameRun run, string row)
 	{
 		run.Do("click ShortCutKeys.OnShopButton", "frames 30");
 		UnityEngine.Object.FindObjectsOfType<TopMenuListItem>().First(i => i.m_label.text == row).SendMessage("OnClick");	// a tap on that row
 	}
 
 	// A tap on the link in the page the web view shows whose address ends so (the draw's gasha_id=N, the item's item_id=N).
-	static void TapLink(string end)
+	internal static void TapLink(string end)
 	{
 		WebViewObject web = UnityEngine.Object.FindObjectOfType<WebViewObject>();
 		string href = Regex.Matches(web.page, "href=\"([^\"]*)\"").Select(m => System.Net.WebUtility.HtmlDecode(m.Groups[1].Value)).First(h => h.EndsWith(end));
