@@ -158,7 +158,8 @@ public static class Program
 		}
 		// the footer menus' rows (the handlers go by these labels)
 		TeamTop team = Resources.Load<GameObject>("Prefabs/TeamTop").GetComponent<TeamTop>();
-		team.m_listMenu = new[] { "チーム編成", "強化", "開発", "リスト", "売却" };
+		team.m_listMenu = new[] { "チーム編成", "強化", "開発", "リスト", "売却", "カスタマイズ" };
+		team.m_listNum = team.m_listMenu.Length;
 		OtherMenuTop other = Resources.Load<GameObject>("Prefabs/OtherMenuTop").GetComponent<OtherMenuTop>();
 		other.m_listMenu = new[] { "図鑑", "オプション", "アイテム一覧", "ユーザー情報", "フレンド", "引き継ぎ情報", "リスト", "Language" };
 		other.m_listNum = other.m_listMenu.Length;
@@ -166,6 +167,12 @@ public static class Program
 		// the multiplay menu sits beside the multiplay manager on the sortie screen (not inside it: the menu hides the manager)
 		SortieConfirmation sortie = Resources.Load<GameObject>("Scene/SortieConfirmationScene").GetComponent<SortieConfirmation>();
 		sortie.multiSelect.transform.parent.SetParent(sortie.transform, false);
+		// the customize screen's completion animation (a clip it waits to end before the dialog and the refresh)
+		// and its time panel and customize button holding their labels (hidden with them when the dock has no job)
+		CustomizeScene customize = Asset("Scene/CustomizeScene").GetComponentsInChildren<CustomizeScene>(true)[0];
+		customize.m_anim.runtimeAnimatorController = new RuntimeAnimatorController { name = "CustomizeComplete" };
+		customize.m_timeLabel.transform.SetParent(customize.m_customTimeTween.transform, false);
+		customize.m_customizeButtonLabel.transform.SetParent(customize.m_customizeButton.transform, false);
 		// the team screen's panels sit in its scroll view (which the view resets to the current team and centres on)
 		TeamOrganization teams = Resources.Load<GameObject>("Scene/TeamOrganizationScene").GetComponent<TeamOrganization>();
 		teams.m_teamTotalObjGrid.SetParent(teams.m_scrollView.transform, false);

@@ -9,11 +9,10 @@ public class CustomizeTests
 	static Player P(GameRun run) { return run.Server.Store.players[0]; }
 	static s_ms_save_data Unit(GameRun run) { return P(run).ms.First(); }
 
-	// MyPage's カスタマイズ button, the first unit into dock 1, a part from the open designs (0 Booster: 1 s, 1 Armor: 60 s), OK.
+	// The team menu's カスタマイズ row, the first unit into dock 1, a part from the open designs (0 Booster: 1 s, 1 Armor: 60 s), OK.
 	static void StartJob(GameRun run, int part)
 	{
-		run.MyPageButton("カスタマイズ");
-		run.Do("frames 60", "click CustomizeScene.selectUnit", "frames 60", "tap m_unitListItemPrefab(Clone)", "frames 100",
+		run.Do("click ShortCutKeys.OnTeamButton", "frames 30", "tap カスタマイズ", "frames 60", "click CustomizeScene.selectUnit", "frames 60", "tap m_unitListItemPrefab(Clone)", "frames 100",
 			"click CustomizePartsIcon.touchAction", "frames 30", "click CustomPartsWindow.selectItem " + part, "frames 30",
 			"click CustomizeDialog.OKButton", "frames 30");
 		Assert.Equal(1, P(run).customize[0].status);
@@ -52,6 +51,10 @@ public class CustomizeTests
 			run.Do("click CustomizeScene.shorteningButton", "frames 30", "click CustomizeShortening.HCButton", "frames 10",
 				"click CustomizeShorteningDialog.OKButton", "frames 100");
 			Fitted(run, 6002);
+			Assert.Contains("カスタマイズが完了しました", run.Screen);	// after the completion animation
+			run.Do("tap m_buttonPrefab(Clone)", "frames 30");
+			Assert.DoesNotContain("開発中", run.Screen);
+			Assert.DoesNotContain("m_timeLabel", run.Screen);
 			Assert.Equal(90, P(run).haro_coin);
 			Assert.Equal(90, StorageData.playerSaveData.haro_coin);
 		}

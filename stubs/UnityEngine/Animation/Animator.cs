@@ -67,7 +67,11 @@ namespace UnityEngine
 		LayerState Layer(int layer)
 		{
 			if (layer < 0) layer = 0;
+			bool fresh = m_Layers.Count == 0;
 			while (m_Layers.Count <= layer) m_Layers.Add(new LayerState { weight = m_Layers.Count == 0 ? 1f : 0f, last = Time.time });
+			// a controller named after its clip starts in that state (its default state), as an animator with a controller does
+			if (fresh && runtimeAnimatorController != null && !string.IsNullOrEmpty(runtimeAnimatorController.name))
+				Start(m_Layers[0], runtimeAnimatorController.name, StringToHash(runtimeAnimatorController.name), 0f);
 			return m_Layers[layer];
 		}
 		void Advance(LayerState l) { l.time += (Time.time - l.last) * m_Speed; l.last = Time.time; }

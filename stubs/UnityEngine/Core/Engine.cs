@@ -407,7 +407,7 @@ namespace UnityEngine
 		{
 			int levels = c.gameObject.m_fill;
 			if (c is Renderer && ((Renderer)c).sharedMaterial == null) ((Renderer)c).sharedMaterial = new Material((Shader)null);	// blank art has a blank material
-			if (c is Animator) ((Animator)c).runtimeAnimatorController = new RuntimeAnimatorController();	// blank art animates
+			if (c is Animator && ((Animator)c).runtimeAnimatorController == null) ((Animator)c).runtimeAnimatorController = new RuntimeAnimatorController();	// blank art animates
 			if (c is SkinnedMeshRenderer && ((SkinnedMeshRenderer)c).sharedMesh == null) ((SkinnedMeshRenderer)c).sharedMesh = new Mesh();
 			if (IsStub(c.GetType())) return;
 			for (Type t = c.GetType(); t != null && !IsStub(t); t = t.BaseType)
