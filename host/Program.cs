@@ -176,7 +176,8 @@ public static class Program
 		}
 		// the footer menus' rows (the handlers go by these labels)
 		TeamTop team = Resources.Load<GameObject>("Prefabs/TeamTop").GetComponent<TeamTop>();
-		team.m_listMenu = new[] { "チーム編成", "強化", "開発", "リスト", "売却" };
+		team.m_listMenu = new[] { "チーム編成", "強化", "開発", "リスト", "売却", "カスタマイズ" };
+		team.m_listNum = team.m_listMenu.Length;
 		OtherMenuTop other = Resources.Load<GameObject>("Prefabs/OtherMenuTop").GetComponent<OtherMenuTop>();
 		other.m_listMenu = new[] { "図鑑", "オプション", "アイテム一覧", "ユーザー情報", "フレンド", "引き継ぎ情報", "リスト", "Language" };
 		other.m_listNum = other.m_listMenu.Length;
@@ -186,6 +187,15 @@ public static class Program
 		// the multiplay menu sits beside the multiplay manager on the sortie screen (not inside it: the menu hides the manager)
 		SortieConfirmation sortie = Resources.Load<GameObject>("Scene/SortieConfirmationScene").GetComponent<SortieConfirmation>();
 		sortie.multiSelect.transform.parent.SetParent(sortie.transform, false);
+		// the customize screen's completion animation (a clip it waits to end before the dialog and the refresh)
+		// and its time panel and customize button holding their labels (hidden with them when the dock has no job)
+		CustomizeScene customize = Asset("Scene/CustomizeScene").GetComponentsInChildren<CustomizeScene>(true)[0];
+		customize.m_anim.runtimeAnimatorController = new RuntimeAnimatorController { name = "CustomizeComplete" };
+		customize.m_timeLabel.transform.SetParent(customize.m_customTimeTween.transform, false);
+		customize.m_customizeButtonLabel.transform.SetParent(customize.m_customizeButton.transform, false);
+		// the team screen's panels sit in its scroll view (which the view resets to the current team and centres on)
+		TeamOrganization teams = Resources.Load<GameObject>("Scene/TeamOrganizationScene").GetComponent<TeamOrganization>();
+		teams.m_teamTotalObjGrid.SetParent(teams.m_scrollView.transform, false);
 		// the home screen's 3D menu buttons and their labels (Select3DButton's cases)
 		MyPage home = Resources.Load<GameObject>("Scene/MyPageScene").GetComponent<MyPage>();
 		home.m_buttonText = new[] { "クエスト", "チーム編成", "プレゼント", "ガシャ", "ショップ", "アイテム", "カスタマイズ" };
@@ -215,12 +225,16 @@ public static class Program
 		// the battle's UI root at NGUI's scale for a 720-high UI (its widgets sized in pixels, the screen two units high)
 		Resources.Load<GameObject>("Scene/OfflineActionScene").transform.Find("UIRoot").localScale = Vector3.one * (2f / 720f);
 		new GameObject("SpecialEffect").transform.parent = home.m_teamIconPrefab.transform;	// the unit icon's effect child
-		// the owned list's tab-change slide (a tween each way; its end builds the next tab)
-		SelectListTypeB list = Resources.Load<GameObject>("Prefabs/SelectListTypeB").GetComponent<SelectListTypeB>();
-		GameObject slide = new GameObject("m_tabChangeMoveObj");
-		slide.transform.parent = list.transform;
-		foreach (int g in new[] { 0, 1 }) { TweenPosition tw = slide.AddComponent<TweenPosition>(); tw.tweenGroup = g; tw.enabled = false; }
-		list.m_tabChangeMoveObj = new[] { slide };
+		// each list's tab-change slide (a tween each way; its end builds the next tab): the owned and sale lists, the enhance
+		// base and material lists, the customize base list
+		foreach (string path in new[] { "Prefabs/SelectListTypeB", "Scene/EnhanceBaseListScene/m_listPrefab", "Scene/EnhanceMaterialListScene",
+			"Scene/CustomizeBaseListScene/m_listPrefab" }) {
+			SelectListTypeB list = Asset(path).GetComponentsInChildren<SelectListTypeB>(true)[0];
+			GameObject slide = new GameObject("m_tabChangeMoveObj");
+			slide.transform.parent = list.transform;
+			foreach (int g in new[] { 0, 1 }) { TweenPosition tw = slide.AddComponent<TweenPosition>(); tw.tweenGroup = g; tw.enabled = false; }
+			list.m_tabChangeMoveObj = new[] { slide };
+		}
 	}
 
 	// A prefab by its Resources path; "path/m_field" is what that field of the prefab's script holds: a GameObject field

@@ -44,6 +44,23 @@ public class TeamTests
 		}
 	}
 
+	[Fact]
+	public void AUnitAndAPilotPutInByHandAreSavedOnTheServer()
+	{
+		using (GameRun run = GameRun.ToMyPage("Amuro")) {
+			GameServer.Player p = Player(run);
+			// the second team's first unit slot: Starter A (in team 1) and Starter B are offered, a pick goes back to the team
+			run.Do("click ShortCutKeys.OnTeamButton", "frames 30", "tap チーム編成", "frames 60", "tap m_button1", "frames 10",
+				"click TeamListItem.OnUnit1Button", "frames 60", "tap m_unitListItemPrefab(Clone) 2", "frames 60");
+			Assert.Equal(SceneNo.TeamOrganization, SceneManager.currentSceneNo);
+			run.Do("click TeamListItem.OnPilot1Button", "frames 60", "tap m_unitListItemPrefab(Clone) 1", "frames 60");
+			run.Do("click TeamOrganization.OnBackButton", "frames 60");
+			Assert.Equal(SceneNo.MyPage, SceneManager.currentSceneNo);
+			Assert.Equal(new[] { p.ms[1].user_ms_id, "0", "0" }, p.teams[1].user_ms_ids);
+			Assert.Equal(new[] { p.pilots[0].user_pilot_id, "0", "0" }, p.teams[1].user_pilot_ids);
+		}
+	}
+
 	// A unit back from a battle at 100 of its HP, recovering until five hours from now: as the server and the game both hold it.
 	static string Damage(GameRun run)
 	{
@@ -72,6 +89,26 @@ public class TeamTests
 			Assert.Equal(250, StorageData.GetSaveDataMsm(id).hp);
 			Assert.Equal(0, StorageData.GetSaveDataItem(4005).num);
 			Assert.Null(TeamRepair.Ref);	// the dialog closed
+		}
+	}
+
+	[Fact]
+	public void ARepairKitBoughtInTheShopRepairsAUnit()
+	{
+		using (GameRun run = GameRun.ToMyPage("Amuro")) {
+			GachaGiftShopTests.Shop(run, "アイテム購入");
+			run.Do("frames 5");
+			GachaGiftShopTests.TapLink("item_id=4001");	// a repair kit (full repair), 50 coins
+			run.Do("frames 30");
+			int kits = Player(run).items.Single(i => i.item_mst_id == 4001).num;
+			string id = Damage(run);
+			// the repair dialog's columns hold the repair items from the last master entry (pack, patch, kit): the kit's is the third
+			run.Do("click TitleBoard.OnItemButton", "frames 30", "click TeamRepair.RepairEVENTButtonCB", "frames 30", "click TeamRepair.RepairUseButtonCB",
+				"frames 10", "click TeamRepair.CheckDialogOkButtunCB", "frames 60");
+			Assert.Equal(300, Player(run).ms.Single(m => m.user_ms_id == id).hp);
+			Assert.Equal(kits - 1, Player(run).items.Single(i => i.item_mst_id == 4001).num);
+			Assert.Equal(300, StorageData.GetSaveDataMsm(id).hp);
+			Assert.Equal(kits - 1, StorageData.GetSaveDataItem(4001).num);
 		}
 	}
 
