@@ -50,7 +50,8 @@ public static class Program
 		"Scene/EnhanceBaseListScene/m_listPrefab: SelectListTypeB", "Scene/EnhanceMaterialListScene: SelectListTypeB",
 		"Scene/CustomizeBaseListScene/m_listPrefab: SelectListTypeB", "Scene/CustomizeScene: CustomizeScene",
 		"Scene/CustomizeScene/m_partslist/m_listPrefab: CustomPartsWindow", "Scene/CustomizeScene/m_shortening: inactive",
-		"Scene/CustomizeScene/m_shortening/m_dialog: outside", "Prefabs/SelectListTypeB: SelectListTypeB" };
+		"Scene/CustomizeScene/m_shortening/m_dialog: outside", "Prefabs/SelectListTypeB: SelectListTypeB",
+		"Prefabs/SortWindow: SortWindow" };
 
 	// Prefab fields a blank cannot stand for: "Owner.m_field: path" holds that prefab, "Owner.m_field: N" an array of N blanks
 	// ("Owner.*: N" every array of Owner), "Owner.m_field: -" left empty for the code to set.
@@ -63,10 +64,12 @@ public static class Program
 		"SelectListTypeB.m_buttonTextColor: 2", "SelectListTypeB.m_2ButtonPos: 2", "SelectListTypeB.m_3ButtonPos: 3", "SelectListTypeB.m_4ButtonPos: 4",
 		"SelectListTypeB.m_5ButtonPos: 5", "TeamRepair.*: 3", "TeamRepair.m_itemUseNumLabel: 9", "CustomizeScene.m_shorteningTemp: -",
 		"ShortCutKeys.m_shopTopPrefab: Prefabs/ShopTop",
-		// the gacha: a capsule a result item (one in the single-draw rig, ten in the other), a name plate a rarity
-		// (GashaGetPlay.Rare), ten stars on the card; the rarity (and range) marks' sprite names by rarity (battle type)
-		"GashaDirecting.m_capsuleHalf: 1", "GashaDirecting.m_capsuleHalf10: 10", "GashaGetPlay.m_rarityNameObj: 5", "GashaGetPlay.m_starObjects: 10",
-		"GashaGetPlay.m_rarityTexNameBottom: 6", "UnitInfo.m_rarityTexNameBottom: 6", "UnitInfo.m_rangeTexNameBottom: 4", "PilotInfo.m_rarityTexNameBottom: 6" };
+		"GiftBox.m_sortWindowPrefab: Prefabs/SortWindow", "SelectListTypeB.m_sortWindowPrefab: Prefabs/SortWindow",
+		"TeamOrganization.m_sortWindowPrefab: Prefabs/SortWindow", "DevelopSelect.m_sortWindowPrefab: Prefabs/SortWindow",
+		// the gacha: a capsule a result item (one in the single-draw rig, ten in the other) and a colour template a capsule colour, a name plate a rarity
+		// (GashaGetPlay.Rare), ten stars on the card, ten icons on the ten-draw list; the rarity (and range) marks' sprite names by rarity (battle type)
+		"GashaDirecting.m_capsuleHalf: 1", "GashaDirecting.m_capsuleHalf10: 10", "GashaDirecting.m_capColors: 4", "GashaGetPlay.m_rarityNameObj: 5", "GashaGetPlay.m_starObjects: 10",
+		"GashaGetPlay.m_rarityTexNameBottom: 6", "GashaResultTen.*: 10", "UnitInfo.m_rarityTexNameBottom: 6", "UnitInfo.m_rangeTexNameBottom: 4", "PilotInfo.m_rarityTexNameBottom: 6" };
 
 	// The debug screen's toggles and the handlers its prefab wires to them (field:method).
 	static readonly string[] DebugToggles = { "m_toggleOnMemoryModel:OnCheckOnmemoryModel", "m_toggleOnMemoryCsvb:OnCheckDBAccess",
@@ -179,6 +182,12 @@ public static class Program
 		slide.transform.parent = list.transform;
 		foreach (int g in new[] { 0, 1 }) { TweenPosition tw = slide.AddComponent<TweenPosition>(); tw.tweenGroup = g; tw.enabled = false; }
 		list.m_tabChangeMoveObj = new[] { slide };
+		// the sort window's list: the grid of rows in the scroll view's panel, which sits the rows' offset (SortWindow.m_sc_offset)
+		// above the window; centring a row moves the panel, whose height tells the row chosen
+		SortWindow sort = Resources.Load<GameObject>("Prefabs/SortWindow").GetComponent<SortWindow>();
+		sort.m_listPanel.AddComponent<UIScrollView>().movement = UIScrollView.Movement.Vertical;
+		sort.m_listPanel.transform.localPosition = new Vector3(0f, 60f, 0f);
+		sort.m_listgrid.transform.SetParent(sort.m_listPanel.transform, false);
 	}
 
 	// A prefab by its Resources path; "path/m_field" is what that field of the prefab's script holds: a GameObject field

@@ -518,6 +518,12 @@ namespace GameServer
 
 		// Draws, stores what was drawn and returns the game's "gashaResult" call (values at every second token; the url: the
 		// gacha page, which the game opens again after the result).
+		// The game's item type of a reward: 0 unit, 1 pilot, 2 part.
+		static string ItemKind(int commonType)
+		{
+			return (commonType == Kind.Ms ? 0 : commonType == Kind.Pilot ? 1 : 2).ToString();
+		}
+
 		internal string DrawGasha(int gashaId, string pageUrl)
 		{
 			Gasha g = M.gasha.FirstOrDefault(x => x.gasha_id == gashaId);
@@ -532,10 +538,13 @@ namespace GameServer
 			for (int i = 0; i < g.count; i++) {
 				s_result_data r = g.pool[R.Next(g.pool.Length)];
 				Give(r.common_type, r.common_mst_id, r.num);
-				int kind = r.common_type == Kind.Ms ? 0 : r.common_type == Kind.Pilot ? 1 : 2;
-				call.AddRange(new[] { "kind", kind.ToString(), "mst", r.common_mst_id.ToString(), "cnt", r.num.ToString() });
+				call.AddRange(new[] { "kind", ItemKind(r.common_type), "mst", r.common_mst_id.ToString(), "cnt", r.num.ToString() });
 			}
-			call.AddRange(new[] { "next", "False", "add", "0", "url", Uri.EscapeDataString(pageUrl) });
+			call.AddRange(new[] { "next", (g.next != null).ToString() });
+			if (g.next != null) {
+				call.AddRange(new[] { "kind", ItemKind(g.next.common_type), "mst", g.next.common_mst_id.ToString(), "cnt", g.next.num.ToString() });
+			}
+			call.AddRange(new[] { "add", "0", "url", Uri.EscapeDataString(pageUrl) });
 			return string.Join(",", call);
 		}
 	}

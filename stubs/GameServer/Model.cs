@@ -21,6 +21,7 @@ namespace GameServer
 		public int price;				// haro coins a draw
 		public int count;				// things a draw gives
 		public s_result_data[] pool;	// drawn from at random
+		public s_result_data next;		// the reward it announces for the next draw (none: no announcement)
 	}
 
 	public class StartKit

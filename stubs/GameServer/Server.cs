@@ -126,8 +126,8 @@ namespace GameServer
 
 		// A web-view page or a downloaded file: a plain page naming what was asked for. The gasha and
 		// item shop pages list their offers as links (the same page with gasha_id / item_id); asked with
-		// one they draw or sell, and the page's script hands the game its call (Unity.call, as the web
-		// view passes it on): gashaResult, or dataReload after a purchase.
+		// one they draw or sell, and the page's script hands the game its calls (Unity.call, as the web
+		// view passes them on): dataReload after a purchase or a draw, then the draw's gashaResult.
 		string Page(string path, HttpListenerRequest req)
 		{
 			string text = "page " + path, script = "";
@@ -138,7 +138,7 @@ namespace GameServer
 				Api api = new Api(m_store, m_master, m_random, userId, Url.TrimEnd('/'));
 				if (int.TryParse(req.QueryString[gasha ? "gasha_id" : "item_id"], out id) && api.P != null) {
 					try {
-						script = "<script>Unity.call(\"" + (gasha ? api.DrawGasha(id, req.Url.GetLeftPart(UriPartial.Path)) : api.BuyItem(id)) + "\");</script>";
+						script = "<script>Unity.call(\"" + (gasha ? "dataReload\");Unity.call(\"" + api.DrawGasha(id, req.Url.GetLeftPart(UriPartial.Path)) : api.BuyItem(id)) + "\");</script>";
 						text = "done";
 					} catch (ApiError e) {
 						text = "error " + e.Number + (e.Number == Api.E_COIN ? ": not enough coins" : "");

@@ -44,6 +44,12 @@ public class GachaGiftShopTests
 
 	static int Units(s_player_save_data d) { return d.ms_num + d.pilot_num; }
 
+	static string Thumbnail(StorageData.GashaResultItem i)
+	{
+		return i.m_type == StorageData.ItemType.Msm ? StorageData.GetMsmThumbnailName(i.m_id)
+			: i.m_type == StorageData.ItemType.Pilot ? StorageData.GetPilotThumbnailName(i.m_id) : StorageData.GetDevpsThumbnailName(i.m_id);
+	}
+
 	[Fact]
 	public void ADrawChargesCoinsAndAddsTheDrawnUnit()
 	{
@@ -69,7 +75,9 @@ public class GachaGiftShopTests
 				: StorageData.m_pilotSaveDataList.Count(p => p.pilot_mst_id == drawn.m_id) == after.pilot_save_array.Count(p => p.pilot_mst_id == drawn.m_id));
 			run.Do("click GashaResultInfo.OkButtonCB", "frames 60");	// home, with the gacha page open again
 			Assert.Equal(SceneNo.MyPage, SceneManager.currentSceneNo);
+			Assert.Contains("m_haroCoin: " + after.player_data[0].haro_coin + "\n", run.Screen);
 			Assert.Contains("/wv/gasha/index.php/?user_id=" + StorageData.MyUserId, UnityEngine.Object.FindObjectOfType<WebViewObject>().url);
+			run.NoExceptionLogged();
 		}
 	}
 
@@ -84,11 +92,31 @@ public class GachaGiftShopTests
 			run.Do("frames 60", "click GashaDirecting.OnSkipButton", "frames 120", "click GashaGetPlay.ResultButton", "frames 120");
 			Assert.Equal(SceneNo.GashaResultTen, SceneManager.currentSceneNo);
 			Assert.Contains("m_getNumLabel: 獲得個数　10個", run.Screen);
+			GashaResultTen ten = UnityEngine.Object.FindObjectOfType<GashaResultTen>();	// an icon a thing drawn, its thumbnail loaded
+			Assert.Equal(StorageData.m_gashaResult.m_items.Select(Thumbnail), ten.m_getGashaIconABtextureList.Select(a => a.GetComponent<UITexture>().mainTexture?.name));
 			s_player_save_data after = Saved(run);
 			Assert.Equal(550, after.player_data[0].haro_coin);
+			Assert.Equal(550, StorageData.m_userData.player_data[0].haro_coin);	// the header's (the page's dataReload)
 			Assert.Equal(after.ms_num, StorageData.m_msSaveDataList.Count);
 			Assert.Equal(after.pilot_num, StorageData.m_pilotSaveDataList.Count);
 			Assert.Equal(after.part_save_array.Sum(p => p.num), StorageData.m_partSaveDataList.Sum(p => p.num));
+			run.NoExceptionLogged();
+		}
+	}
+
+	[Fact]
+	public void AStepUpDrawShowsTheNextRewardItAnnounces()
+	{
+		using (GameRun run = GameRun.ToMyPage("Amuro")) {
+			Shop(run, "ガシャ");
+			run.Do("frames 5");
+			TapLink("gasha_id=3");	// a single draw that names the next one's unit
+			run.Do("frames 60", "click GashaDirecting.OnSkipButton", "frames 120", "click GashaGetPlay.OkButton", "frames 120");
+			Assert.Equal(SceneNo.GashaNextDecisionPlay, SceneManager.currentSceneNo);
+			Assert.Contains("m_unitNameLabel: " + StorageData.m_msBaseParamDict[10003].name, run.Screen);
+			run.Do("click GashaNextDecisionPlay.OkButton", "frames 120");
+			Assert.Equal(SceneNo.GashaResultInfo, SceneManager.currentSceneNo);
+			run.NoExceptionLogged();
 		}
 	}
 
@@ -154,7 +182,7 @@ public class GachaGiftShopTests
 		using (GameRun run = GameRun.ToMyPage("Amuro")) {
 			run.Do("click MyPage.OnGiftButton", "frames 90", "click GiftBox.OnFilterButton", "frames 5");
 			UnityEngine.Object.FindObjectsOfType<SortListItem>().First(i => i.m_label.text == "ユニット").m_button.SendMessage("OnClick");	// a tap on that row
-			run.Do("click SortWindow.OnOKButton", "frames 90");
+			run.Do("frames 30", "click SortWindow.OnOKButton", "frames 90");	// the choice holds until OK
 			Assert.Contains("m_sortlabel: ユニット", run.Screen);
 			Assert.Contains("m_giftValue: 1", run.Screen);
 			Assert.Contains("m_infolabel: Starter C", run.Screen);
@@ -162,6 +190,7 @@ public class GachaGiftShopTests
 			run.Do("click GiftBox.BulkReceives", "frames 30");
 			Assert.Contains("m_messageLabel: 1個受け取りました", run.Screen);
 			Assert.Equal(2, Presents(run));
+			run.NoExceptionLogged();
 		}
 	}
 

@@ -12,9 +12,11 @@ using Xunit;
 public sealed class GameRun : IDisposable
 {
 	public readonly GameServer.Server Server;
+	readonly LogTee m_log = new LogTee(Console.Out);
 
 	public GameRun(bool debug)
 	{
+		Console.SetOut(m_log);
 		EngineHost.Reset();
 		FreshGameStatics();
 		EngineHost.DataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
@@ -106,8 +108,32 @@ public sealed class GameRun : IDisposable
 
 	public string Screen { get { return EngineHost.Screen(); } }
 
+	// The run logged no exception (the engine's log of a script's, or a handler's, as the host prints it), but the first commit's own
+	// HintMessage.Start at each boot (its tween is set in the first Update); else the first, with its stack.
+	public void NoExceptionLogged()
+	{
+		string[] log = m_log.ToString().Split('\n');
+		int i = Array.FindIndex(log, l => l.Contains("Exception: "));
+		while (i >= 0 && i + 1 < log.Length && log[i + 1].Contains("at HintMessage.Start()")) i = Array.FindIndex(log, i + 1, l => l.Contains("Exception: "));
+		Assert.True(i < 0, i < 0 ? "" : string.Join("\n", log.Skip(i).Take(6)));
+	}
+
 	public void Dispose()
 	{
+		Console.SetOut(m_log.Out);
 		Server.Dispose();
+	}
+
+	// Standard output (where Debug.Log writes) passed on and kept.
+	sealed class LogTee : TextWriter
+	{
+		public readonly TextWriter Out;
+		readonly System.Text.StringBuilder m_text = new System.Text.StringBuilder();
+		public LogTee(TextWriter o) { Out = o; }
+		public override System.Text.Encoding Encoding { get { return Out.Encoding; } }
+		public override void Write(char c) { m_text.Append(c); Out.Write(c); }
+		public override void Write(char[] b, int i, int n) { m_text.Append(b, i, n); Out.Write(b, i, n); }
+		public override void Write(string s) { m_text.Append(s); Out.Write(s); }
+		public override string ToString() { return m_text.ToString(); }
 	}
 }
