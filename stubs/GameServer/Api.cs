@@ -10,7 +10,7 @@ namespace GameServer
 	{
 		// Refusals (_error_num). 4901 and 4424 are the numbers the game itself reacts to.
 		public const int E_NO_USER = 9001, E_GOLD = 9002, E_COIN = 9003, E_QUEST_EN = 9004, E_NOT_HELD = 9005,
-			E_PAYMENT = 9006, E_LOGIN = 9007, E_BAD = 9008, E_TEAM = 4901, E_CUSTOMIZE_DONE = 4424;
+			E_PAYMENT = 9006, E_LOGIN = 9007, E_BAD = 9008, E_AGE = 9009, E_TEAM = 4901, E_CUSTOMIZE_DONE = 4424;
 
 		static readonly string[] s_noPlayer = {
 			"app_version_check", "resource_version_check", "data_version_check", "generate_auth_key", "user_entry",
@@ -255,9 +255,25 @@ namespace GameServer
 			return new get_all_shop_master_R { shop_master = M.shop, num = M.shop.Length };
 		}
 
-		// ---- payments: always refused ----
+		// ---- payments: always refused (the age check passes or refuses) ----
 
-		public object age_restriction_check(age_restriction_check_Q q) { return new age_restriction_check_R { result = 1 }; }
+		// The price asked against the month's limit for the player's age (from the stored birth date, in Japan time).
+		public object age_restriction_check(age_restriction_check_Q q)
+		{
+			s_shop_data shop = M.shop.FirstOrDefault(x => x.shop_id == q.shop_id);
+			DateTime birth;
+			if (shop == null || !DateTime.TryParseExact(P.birth_date, "yyyyMMdd", null, System.Globalization.DateTimeStyles.None, out birth)) {
+				throw new ApiError(E_AGE);
+			}
+			DateTime today = Jst.Date;
+			int age = today.Year - birth.Year;
+			age -= birth > today.AddYears(-age) ? 1 : 0;
+			CoinLimit limit = (M.coin_limit ?? new CoinLimit[0]).OrderBy(l => l.age).FirstOrDefault(l => age < l.age);
+			if (limit != null && shop.show_price > limit.yen) {
+				throw new ApiError(E_AGE);
+			}
+			return new age_restriction_check_R { result = 1 };
+		}
 		public object payment_haro_coin_by_mycard(payment_haro_coin_by_mycard_Q q) { throw new ApiError(E_PAYMENT); }
 		public object payment_haro_coin_receipt_only(payment_haro_coin_receipt_only_Q q) { throw new ApiError(E_PAYMENT); }
 		public object get_mycard_auth_code(get_mycard_auth_code_Q q) { throw new ApiError(E_PAYMENT); }

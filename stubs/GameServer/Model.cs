@@ -24,6 +24,12 @@ namespace GameServer
 		public s_result_data next;		// the reward it announces for the next draw (none: no announcement)
 	}
 
+	// A month's coin purchases, in yen, for players under that age (the game's ActionConstData BuyHaroCoinLimit rows); older: no limit.
+	public class CoinLimit
+	{
+		public int age, yen;
+	}
+
 	public class StartKit
 	{
 		public int gold, haro_coin, quest_en;
@@ -55,6 +61,7 @@ namespace GameServer
 		public s_mission_base_param[] mission;
 		public s_mission_multi_base_param[] mission_multi;
 		public s_shop_data[] shop;
+		public CoinLimit[] coin_limit;
 		public Gasha[] gasha;
 		public StartKit start;
 		public s_result_data[] login_bonus;

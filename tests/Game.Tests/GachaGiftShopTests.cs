@@ -160,6 +160,26 @@ public class GachaGiftShopTests
 	}
 
 	[Fact]
+	public void TheAgeCheckShowsTheLimitsAndRefusesAnAmountOverTheLimitForTheAge()
+	{
+		using (GameRun run = GameRun.ToMyPage("Amuro")) {
+			DateTime born = DateTime.UtcNow.AddHours(9).AddYears(-15);	// fifteen in Japan today: 5,000 yen a month
+			Shop(run, "ハロコイン購入");
+			run.Do("frames 60", "tap m_buttonPrefab(Clone)", "frames 10");
+			Assert.Contains("16歳未満     5,000円\n16歳～19歳   10,000円\n20歳以上     上限なし", run.Screen);
+			run.Do("tap m_buttonPrefab(Clone)", "frames 10", "type m_year " + born.Year, "type m_month " + born.Month, "type m_day " + born.Day,
+				"click AgeVerification.OnOkButton", "frames 30", "click AgeVerification.OnOkButton", "frames 60", "click BuyHaroCoin.OnOkButton", "frames 60",
+				"tap m_listItem(Clone) 2", "frames 10", "tap m_buttonPrefab(Clone)", "frames 60");	// 600 yen: passed on to the store (unpaid)
+			Assert.Contains("年齢購入制限チェックを通過しました", run.Log);
+			Assert.DoesNotContain("年齢購入制限に該当する", run.Log);
+			run.Do("tap m_listItem(Clone) 3", "frames 10", "tap m_buttonPrefab(Clone)", "frames 60");	// 6,000 yen: over the limit
+			Assert.Contains("年齢購入制限に該当する", run.Log);
+			Assert.Equal(100, Saved(run).player_data[0].haro_coin);
+			run.NoExceptionLogged();
+		}
+	}
+
+	[Fact]
 	public void AShopItemBoughtForCoinsIsHeldByTheGame()
 	{
 		using (GameRun run = GameRun.ToMyPage("Amuro")) {

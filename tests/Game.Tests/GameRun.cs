@@ -108,11 +108,14 @@ public sealed class GameRun : IDisposable
 
 	public string Screen { get { return EngineHost.Screen(); } }
 
+	// What the run logged so far (standard output, where Debug.Log writes).
+	public string Log { get { return m_log.ToString(); } }
+
 	// The run logged no exception (the engine's log of a script's, or a handler's, as the host prints it), but the first commit's own
 	// HintMessage.Start at each boot (its tween is set in the first Update); else the first, with its stack.
 	public void NoExceptionLogged()
 	{
-		string[] log = m_log.ToString().Split('\n');
+		string[] log = Log.Split('\n');
 		int i = Array.FindIndex(log, l => l.Contains("Exception: "));
 		while (i >= 0 && i + 1 < log.Length && log[i + 1].Contains("at HintMessage.Start()")) i = Array.FindIndex(log, i + 1, l => l.Contains("Exception: "));
 		Assert.True(i < 0, i < 0 ? "" : string.Join("\n", log.Skip(i).Take(6)));
