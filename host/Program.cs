@@ -94,6 +94,9 @@ public static class Program
 	// The first scene: one root with the app's boot scripts and the residents, plus the debug screen in the debug start.
 	public static void Boot(bool debug, string serverUrl)
 	{
+		// the device keeps Japan time, as the game expects of it (it reads DateTime.Now against the server's Japan times)
+		Environment.SetEnvironmentVariable("TZ", "Asia/Tokyo");
+		TimeZoneInfo.ClearCachedData();
 		EngineHost.AddScene("Boot", () => {
 			GameObject root = new GameObject("Main");
 			root.SetActive(false);	// the inspector fields are set before Awake

@@ -97,6 +97,7 @@ namespace GameServer
 			p.nickname = q.nick_name;
 			p.password = q.password;
 			p.security_id = Guid.NewGuid().ToString("N").Substring(0, 10);
+			p.last_login = Now();
 			S.pending_auth_key = null;
 			S.players.Add(p);
 			Api api = new Api(S, M, R, p.user_id, Base);
@@ -136,6 +137,7 @@ namespace GameServer
 
 		public object user_check()
 		{
+			P.last_login = Now();
 			return new user_check_R { result = 1, flag = 1, gpu_rendering_flag = 0 };
 		}
 
@@ -395,7 +397,7 @@ namespace GameServer
 			s_pilot_save_data pilot = p.pilots.FirstOrDefault(m => m.user_pilot_id == p.teams[0].user_pilot_ids[0]) ?? new s_pilot_save_data();
 			return new s_user_public {
 				user_id = p.user_id, nickname = p.nickname, user_level = (short)p.level, friend_num = p.friends.Count, friend_max_num = 20,
-				last_login = Now(), ace_ms_mst_id = ace.ms_mst_id, ace_ms_level = ace.level, ace_ms_max_hp = ace.max_hp,
+				last_login = p.last_login, ace_ms_mst_id = ace.ms_mst_id, ace_ms_level = ace.level, ace_ms_max_hp = ace.max_hp,
 				ace_ms_equip_cp = ace.equip_cp_ids ?? new int[0], ace_ms_cp_num = ace.equip_cp_num,
 				ace_pilot_mst_id = pilot.pilot_mst_id, ace_pilot_level = pilot.level,
 			};

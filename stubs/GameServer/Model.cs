@@ -90,6 +90,7 @@ namespace GameServer
 		public string auth_key, nickname, password, security_id, birth_date = "";
 		public int level = 1, exp, gold, haro_coin, quest_en, tutorial, total_play_sec, mini_game_score = -1, serial, stamp_total;
 		public string last_login_day = "";
+		public string last_login = "";	// the last sign-in (registration or the title's user_check), Japan time yyyyMMddHHmmss
 		public int playing_mission, playing_team;
 		public List<s_ms_save_data> ms = new List<s_ms_save_data>();
 		public List<s_pilot_save_data> pilots = new List<s_pilot_save_data>();

@@ -131,6 +131,20 @@ public class MultiFriendTests
 	}
 
 	[Fact]
+	public void AFriendRowShowsTheTimeSinceThatPlayerSignedIn()
+	{
+		using (GameRun run = GameRun.ToMyPage("Amuro")) {
+			int me = StorageData.MyUserId, bob = NewPlayer(run, "Bob");
+			Ask(run, "friend_offer", bob, new { friend_id = me });
+			Ask(run, "friend_accept", me, new { friend_id = bob });
+			run.Server.Player(bob).last_login = DateTime.UtcNow.AddHours(9 - 3).ToString("yyyyMMddHHmmss");	// Bob signed in three hours ago (Japan time)
+			run.Do(ToFriendList);
+			Assert.Matches(@"m_userName: Bob\n(.*\n)*?\s*m_info2value: 3時間前\n", run.Screen);
+			run.NoExceptionLogged();
+		}
+	}
+
+	[Fact]
 	public void ARejectedOfferAddsNoFriendAndABreakEndsTheFriendshipOnBothSides()
 	{
 		using (GameRun run = GameRun.ToMyPage("Amuro")) {
