@@ -185,6 +185,12 @@ public static class Program
 		slide.transform.parent = list.transform;
 		foreach (int g in new[] { 0, 1 }) { TweenPosition tw = slide.AddComponent<TweenPosition>(); tw.tweenGroup = g; tw.enabled = false; }
 		list.m_tabChangeMoveObj = new[] { slide };
+		// the option screen's sliders call its handlers on a change; the quest cache slider has a step a cache level (0-3, MissionManager)
+		OptionSetting option = Resources.Load<GameObject>("Scene/OptionScene").GetComponentsInChildren<OptionSetting>(true).First();
+		option.m_bgmSlider.onChange.Add(new EventDelegate(option, "ChangeBgmVolume"));
+		option.m_seSlider.onChange.Add(new EventDelegate(option, "ChangeSeVolume"));
+		option.m_questCacheSlider.onChange.Add(new EventDelegate(option, "ChangeQuestCacheLevel"));
+		option.m_questCacheSlider.numberOfSteps = 4;
 		// the sort window's list: the grid of rows in the scroll view's panel, which sits the rows' offset (SortWindow.m_sc_offset)
 		// above the window; centring a row moves the panel, whose height tells the row chosen
 		SortWindow sort = Resources.Load<GameObject>("Prefabs/SortWindow").GetComponent<SortWindow>();
@@ -244,7 +250,7 @@ public static class Program
 		return true;
 	}
 
-	// One script line: frames N | click Type.Method | tap Name [N] | type Name text | gui Label | screen | scene Type.
+	// One script line: frames N | click Type.Method | tap Name [N] | type Name text (or a slider's value) | gui Label | screen | scene Type.
 	public static bool Run(string line)
 	{
 		line = line.Trim();
@@ -293,6 +299,8 @@ public static class Program
 		case "type":
 			GameObject go = EngineHost.FindActive(w[1]);
 			UnityEngine.UI.Text text = go == null ? null : go.GetComponents<UnityEngine.UI.Text>().FirstOrDefault();	// a uGUI field
+			UIProgressBar slider = go == null ? null : go.GetComponents<UIProgressBar>().FirstOrDefault();	// a slider dragged to that value
+			if (slider != null) { slider.value = float.Parse(w[2], System.Globalization.CultureInfo.InvariantCulture); return true; }
 			UIInput input = go == null || text != null ? null : go.GetComponent<UIInput>();
 			if (text != null) text.text = w.Length > 2 ? w[2] : "";
 			if (input != null) input.value = w.Length > 2 ? w[2] : "";

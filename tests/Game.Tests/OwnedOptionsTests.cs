@@ -58,7 +58,7 @@ public class OwnedOptionsTests
 		using (GameRun run = GameRun.ToMyPage("Amuro")) {
 			run.Do(OpenOptions);
 			Assert.Contains("m_pushButtonLabel: ON", run.Screen);
-			run.Do("click OptionSetting.PushCB", "frames 10", "click OptionSetting.OnBackButton", "frames 60");
+			run.Do("click OptionSetting.PushCB", "frames 10", "type m_bgmSlider 0.3", "type m_questCacheSlider 0.7", "click OptionSetting.OnBackButton", "frames 60");
 			Assert.Equal(SceneNo.MyPage, SceneManager.currentSceneNo);
 
 			// a fresh start on the same device: a new engine on the kept data folder, the app's memory back to its defaults
@@ -67,13 +67,19 @@ public class OwnedOptionsTests
 			EngineHost.DataPath = data;
 			SceneManager.Clear();
 			StorageData.saveData.m_appData.m_optionEnablePushNotice = true;
+			StorageData.saveData.m_appData.m_optionBgmVolume = 1f;
+			StorageData.saveData.m_appData.m_optionQuestCacheLevel = 0;
 			Program.Boot(true, run.Server.Url);
 			run.Do("frames 5", "click DebugGameStartScene.OnPushStart", "frames 30", "click Title.GARRIREXLogoFadeEnd", "click Title.TouchScreen",
 				"click Title.TouchScreen", "frames 30", "click Title.TouchScreen", "click Title.TouchAnimeEnd", "frames 300");
 			Assert.Equal(SceneNo.MyPage, SceneManager.currentSceneNo);
 			Assert.False(StorageData.saveData.m_appData.m_optionEnablePushNotice);
+			Assert.Equal(0.3f, StorageData.saveData.m_appData.m_optionBgmVolume);
 			run.Do(OpenOptions);
 			Assert.Contains("m_pushButtonLabel: OFF", run.Screen);
+			Assert.Contains("m_bgmNumLabel: 30\n", run.Screen);
+			Assert.Contains("m_questCacheNumLabel: 2\n", run.Screen);
+			run.NoExceptionLogged();
 		}
 	}
 }
