@@ -236,7 +236,9 @@ namespace GameServer
 
 		public object mypage_bnr()
 		{
-			s_mypage_bnr_data[] b = M.banner ?? new s_mypage_bnr_data[0];
+			// a page of this server (a path in the master data) at this server's address
+			s_mypage_bnr_data[] b = (M.banner ?? new s_mypage_bnr_data[0]).Select(x => new s_mypage_bnr_data { bnr_id = x.bnr_id, type = x.type,
+				param = x.param != null && x.param.StartsWith("/") ? Base + x.param : x.param }).ToArray();
 			return new mypage_bnr_R { result = 1, mypage_bnr_data = b, bnr_num = b.Length };
 		}
 

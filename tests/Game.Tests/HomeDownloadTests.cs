@@ -74,6 +74,8 @@ public class HomeDownloadTests
 		using (GameRun run = GameRun.ToMyPage("Char")) {
 			Assert.Contains("m_infolabel: The game-server stand-in is running.", run.Screen);
 			Assert.Equal(2, Object.FindObjectsOfType<BannerListItem>().Length);
+			run.Do("tap m_bannerListItemPrefab(Clone) 2", "frames 10");	// the news page, on the server the game was started with
+			Assert.Equal(run.Server.Url + "site/news", Application.OpenedURLs[Application.OpenedURLs.Count - 1]);
 			run.Do("tap m_bannerListItemPrefab(Clone)", "frames 60");
 			Assert.Equal(SceneNo.QuestSelection, SceneManager.currentSceneNo);
 			run.Do("click ShortCutKeys.OnMyPageButton", "frames 120");
@@ -82,6 +84,7 @@ public class HomeDownloadTests
 			Assert.Equal(SceneNo.GiftBox, SceneManager.currentSceneNo);
 			run.Do("click ShortCutKeys.OnQuestButton", "frames 60");
 			Assert.Equal(SceneNo.QuestSelection, SceneManager.currentSceneNo);
+			run.NoExceptionLogged();
 		}
 	}
 }
