@@ -58,7 +58,7 @@ public static class Program
 		"Scene/CustomizeBaseListScene/m_listPrefab: SelectListTypeB", "Scene/CustomizeScene: CustomizeScene",
 		"Scene/CustomizeScene/m_partslist/m_listPrefab: CustomPartsWindow", "Scene/CustomizeScene/m_shortening: inactive",
 		"Scene/CustomizeScene/m_shortening/m_dialog: outside", "Prefabs/SelectListTypeB: SelectListTypeB",
-		"Prefabs/TitleMenu: TitleMenu", "Prefabs/LocalizeMenu: LocalizeMenu" };
+		"Prefabs/SortWindow: SortWindow", "Prefabs/TitleMenu: TitleMenu", "Prefabs/LocalizeMenu: LocalizeMenu" };
 
 	// Prefab fields a blank cannot stand for: "Owner.m_field: path" holds that prefab, "Owner.m_field: N" an array of N blanks
 	// ("Owner.*: N" every array of Owner), "Owner.m_field: -" left empty for the code to set.
@@ -71,10 +71,12 @@ public static class Program
 		"SelectListTypeB.m_buttonTextColor: 2", "SelectListTypeB.m_2ButtonPos: 2", "SelectListTypeB.m_3ButtonPos: 3", "SelectListTypeB.m_4ButtonPos: 4",
 		"SelectListTypeB.m_5ButtonPos: 5", "TeamRepair.*: 3", "TeamRepair.m_itemUseNumLabel: 9", "CustomizeScene.m_shorteningTemp: -",
 		"ShortCutKeys.m_shopTopPrefab: Prefabs/ShopTop",
-		// the gacha: a capsule a result item (one in the single-draw rig, ten in the other), a name plate a rarity
-		// (GashaGetPlay.Rare), ten stars on the card; the rarity (and range) marks' sprite names by rarity (battle type)
-		"GashaDirecting.m_capsuleHalf: 1", "GashaDirecting.m_capsuleHalf10: 10", "GashaGetPlay.m_rarityNameObj: 5", "GashaGetPlay.m_starObjects: 10",
-		"GashaGetPlay.m_rarityTexNameBottom: 6", "UnitInfo.m_rarityTexNameBottom: 6", "UnitInfo.m_rangeTexNameBottom: 4", "PilotInfo.m_rarityTexNameBottom: 6",
+		"GiftBox.m_sortWindowPrefab: Prefabs/SortWindow", "SelectListTypeB.m_sortWindowPrefab: Prefabs/SortWindow",
+		"TeamOrganization.m_sortWindowPrefab: Prefabs/SortWindow", "DevelopSelect.m_sortWindowPrefab: Prefabs/SortWindow",
+		// the gacha: a capsule a result item (one in the single-draw rig, ten in the other) and a colour template a capsule colour, a name plate a rarity
+		// (GashaGetPlay.Rare), ten stars on the card, ten icons on the ten-draw list; the rarity (and range) marks' sprite names by rarity (battle type)
+		"GashaDirecting.m_capsuleHalf: 1", "GashaDirecting.m_capsuleHalf10: 10", "GashaDirecting.m_capColors: 4", "GashaGetPlay.m_rarityNameObj: 5", "GashaGetPlay.m_starObjects: 10",
+		"GashaGetPlay.m_rarityTexNameBottom: 6", "GashaResultTen.*: 10", "UnitInfo.m_rarityTexNameBottom: 6", "UnitInfo.m_rangeTexNameBottom: 4", "PilotInfo.m_rarityTexNameBottom: 6",
 		"Title.MenuObject: Prefabs/TitleMenu", "TitleMenu.m_localizeMenu: Prefabs/LocalizeMenu" };
 
 	// The debug screen's toggles and the handlers its prefab wires to them (field:method).
@@ -100,6 +102,9 @@ public static class Program
 	// The first scene: one root with the app's boot scripts and the residents, plus the debug screen in the debug start.
 	public static void Boot(bool debug, string serverUrl)
 	{
+		// the device keeps Japan time, as the game expects of it (it reads DateTime.Now against the server's Japan times)
+		Environment.SetEnvironmentVariable("TZ", "Asia/Tokyo");
+		TimeZoneInfo.ClearCachedData();
 		EngineHost.AddScene("Boot", () => {
 			GameObject root = new GameObject("Main");
 			root.SetActive(false);	// the inspector fields are set before Awake
@@ -235,6 +240,18 @@ public static class Program
 			foreach (int g in new[] { 0, 1 }) { TweenPosition tw = slide.AddComponent<TweenPosition>(); tw.tweenGroup = g; tw.enabled = false; }
 			list.m_tabChangeMoveObj = new[] { slide };
 		}
+		// the option screen's sliders call its handlers on a change; the quest cache slider has a step a cache level (0-3, MissionManager)
+		OptionSetting option = Resources.Load<GameObject>("Scene/OptionScene").GetComponentsInChildren<OptionSetting>(true).First();
+		option.m_bgmSlider.onChange.Add(new EventDelegate(option, "ChangeBgmVolume"));
+		option.m_seSlider.onChange.Add(new EventDelegate(option, "ChangeSeVolume"));
+		option.m_questCacheSlider.onChange.Add(new EventDelegate(option, "ChangeQuestCacheLevel"));
+		option.m_questCacheSlider.numberOfSteps = 4;
+		// the sort window's list: the grid of rows in the scroll view's panel, which sits the rows' offset (SortWindow.m_sc_offset)
+		// above the window; centring a row moves the panel, whose height tells the row chosen
+		SortWindow sort = Resources.Load<GameObject>("Prefabs/SortWindow").GetComponent<SortWindow>();
+		sort.m_listPanel.AddComponent<UIScrollView>().movement = UIScrollView.Movement.Vertical;
+		sort.m_listPanel.transform.localPosition = new Vector3(0f, 60f, 0f);
+		sort.m_listgrid.transform.SetParent(sort.m_listPanel.transform, false);
 	}
 
 	// A prefab by its Resources path; "path/m_field" is what that field of the prefab's script holds: a GameObject field
@@ -288,8 +305,8 @@ public static class Program
 		return true;
 	}
 
-	// One script line: frames N | click Type.Method | tap Name [N] | touch X Y [N] [X2 Y2] | touch Name [N] [DX DY] | type Name text | gui Label
-	// | screen | scene Type.
+	// One script line: frames N | click Type.Method | tap Name [N] | touch X Y [N] [X2 Y2] | touch Name [N] [DX DY] | type Name text
+	// (or a slider's value) | gui Label | screen | scene Type.
 	public static bool Run(string line)
 	{
 		line = line.Trim();
@@ -352,6 +369,8 @@ public static class Program
 		case "type":
 			GameObject go = EngineHost.FindActive(w[1]);
 			UnityEngine.UI.Text text = go == null ? null : go.GetComponents<UnityEngine.UI.Text>().FirstOrDefault();	// a uGUI field
+			UIProgressBar slider = go == null ? null : go.GetComponents<UIProgressBar>().FirstOrDefault();	// a slider dragged to that value
+			if (slider != null) { slider.value = float.Parse(w[2], System.Globalization.CultureInfo.InvariantCulture); return true; }
 			UIInput input = go == null || text != null ? null : go.GetComponent<UIInput>();
 			if (text != null) text.text = w.Length > 2 ? w[2] : "";
 			if (input != null) input.value = w.Length > 2 ? w[2] : "";

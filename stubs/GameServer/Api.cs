@@ -12,7 +12,7 @@ namespace GameServer
 		// E_TICKET: an auth key the player has left (a takeover gave another device a new one); E_MAINTENANCE, E_CLOSED: a
 		// registered player's requests during maintenance (master "maintenance") or after the service closed (master "close").
 		public const int E_NO_USER = 9001, E_GOLD = 9002, E_COIN = 9003, E_QUEST_EN = 9004, E_NOT_HELD = 9005,
-			E_PAYMENT = 9006, E_LOGIN = 9007, E_BAD = 9008, E_TICKET = 9009, E_MAINTENANCE = 9010, E_CLOSED = 9011,
+			E_PAYMENT = 9006, E_LOGIN = 9007, E_BAD = 9008, E_TICKET = 9009, E_MAINTENANCE = 9010, E_CLOSED = 9011, E_AGE = 9012,
 			E_TEAM = 4901, E_CUSTOMIZE_DONE = 4424;
 
 		static readonly string[] s_noPlayer = {
@@ -100,6 +100,7 @@ namespace GameServer
 			p.nickname = q.nick_name;
 			p.password = q.password;
 			p.security_id = Guid.NewGuid().ToString("N").Substring(0, 10);
+			p.last_login = Now();
 			S.pending_auth_key = null;
 			S.players.Add(p);
 			Api api = new Api(S, M, R, p.user_id, Base);
@@ -139,6 +140,7 @@ namespace GameServer
 
 		public object user_check()
 		{
+			P.last_login = Now();
 			return new user_check_R { result = 1, flag = 1, gpu_rendering_flag = 0 };
 		}
 
@@ -237,7 +239,9 @@ namespace GameServer
 
 		public object mypage_bnr()
 		{
-			s_mypage_bnr_data[] b = M.banner ?? new s_mypage_bnr_data[0];
+			// a page of this server (a path in the master data) at this server's address
+			s_mypage_bnr_data[] b = (M.banner ?? new s_mypage_bnr_data[0]).Select(x => new s_mypage_bnr_data { bnr_id = x.bnr_id, type = x.type,
+				param = x.param != null && x.param.StartsWith("/") ? Base + x.param : x.param }).ToArray();
 			return new mypage_bnr_R { result = 1, mypage_bnr_data = b, bnr_num = b.Length };
 		}
 
@@ -258,9 +262,25 @@ namespace GameServer
 			return new get_all_shop_master_R { shop_master = M.shop, num = M.shop.Length };
 		}
 
-		// ---- payments: always refused ----
+		// ---- payments: always refused (the age check passes or refuses) ----
 
-		public object age_restriction_check(age_restriction_check_Q q) { return new age_restriction_check_R { result = 1 }; }
+		// The price asked against the month's limit for the player's age (from the stored birth date, in Japan time).
+		public object age_restriction_check(age_restriction_check_Q q)
+		{
+			s_shop_data shop = M.shop.FirstOrDefault(x => x.shop_id == q.shop_id);
+			DateTime birth;
+			if (shop == null || !DateTime.TryParseExact(P.birth_date, "yyyyMMdd", null, System.Globalization.DateTimeStyles.None, out birth)) {
+				throw new ApiError(E_AGE);
+			}
+			DateTime today = Jst.Date;
+			int age = today.Year - birth.Year;
+			age -= birth > today.AddYears(-age) ? 1 : 0;
+			CoinLimit limit = (M.coin_limit ?? new CoinLimit[0]).OrderBy(l => l.age).FirstOrDefault(l => age < l.age);
+			if (limit != null && shop.show_price > limit.yen) {
+				throw new ApiError(E_AGE);
+			}
+			return new age_restriction_check_R { result = 1 };
+		}
 		public object payment_haro_coin_by_mycard(payment_haro_coin_by_mycard_Q q) { throw new ApiError(E_PAYMENT); }
 		public object payment_haro_coin_receipt_only(payment_haro_coin_receipt_only_Q q) { throw new ApiError(E_PAYMENT); }
 		public object get_mycard_auth_code(get_mycard_auth_code_Q q) { throw new ApiError(E_PAYMENT); }
@@ -382,7 +402,7 @@ namespace GameServer
 			s_pilot_save_data pilot = p.pilots.FirstOrDefault(m => m.user_pilot_id == p.teams[0].user_pilot_ids[0]) ?? new s_pilot_save_data();
 			return new s_user_public {
 				user_id = p.user_id, nickname = p.nickname, user_level = (short)p.level, friend_num = p.friends.Count, friend_max_num = 20,
-				last_login = Now(), ace_ms_mst_id = ace.ms_mst_id, ace_ms_level = ace.level, ace_ms_max_hp = ace.max_hp,
+				last_login = p.last_login, ace_ms_mst_id = ace.ms_mst_id, ace_ms_level = ace.level, ace_ms_max_hp = ace.max_hp,
 				ace_ms_equip_cp = ace.equip_cp_ids ?? new int[0], ace_ms_cp_num = ace.equip_cp_num,
 				ace_pilot_mst_id = pilot.pilot_mst_id, ace_pilot_level = pilot.level,
 			};
@@ -521,6 +541,12 @@ namespace GameServer
 
 		// Draws, stores what was drawn and returns the game's "gashaResult" call (values at every second token; the url: the
 		// gacha page, which the game opens again after the result).
+		// The game's item type of a reward: 0 unit, 1 pilot, 2 part.
+		static string ItemKind(int commonType)
+		{
+			return (commonType == Kind.Ms ? 0 : commonType == Kind.Pilot ? 1 : 2).ToString();
+		}
+
 		internal string DrawGasha(int gashaId, string pageUrl)
 		{
 			Gasha g = M.gasha.FirstOrDefault(x => x.gasha_id == gashaId);
@@ -535,10 +561,13 @@ namespace GameServer
 			for (int i = 0; i < g.count; i++) {
 				s_result_data r = g.pool[R.Next(g.pool.Length)];
 				Give(r.common_type, r.common_mst_id, r.num);
-				int kind = r.common_type == Kind.Ms ? 0 : r.common_type == Kind.Pilot ? 1 : 2;
-				call.AddRange(new[] { "kind", kind.ToString(), "mst", r.common_mst_id.ToString(), "cnt", r.num.ToString() });
+				call.AddRange(new[] { "kind", ItemKind(r.common_type), "mst", r.common_mst_id.ToString(), "cnt", r.num.ToString() });
 			}
-			call.AddRange(new[] { "next", "False", "add", "0", "url", Uri.EscapeDataString(pageUrl) });
+			call.AddRange(new[] { "next", (g.next != null).ToString() });
+			if (g.next != null) {
+				call.AddRange(new[] { "kind", ItemKind(g.next.common_type), "mst", g.next.common_mst_id.ToString(), "cnt", g.next.num.ToString() });
+			}
+			call.AddRange(new[] { "add", "0", "url", Uri.EscapeDataString(pageUrl) });
 			return string.Join(",", call);
 		}
 	}

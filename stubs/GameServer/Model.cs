@@ -21,6 +21,13 @@ namespace GameServer
 		public int price;				// haro coins a draw
 		public int count;				// things a draw gives
 		public s_result_data[] pool;	// drawn from at random
+		public s_result_data next;		// the reward it announces for the next draw (none: no announcement)
+	}
+
+	// A month's coin purchases, in yen, for players under that age (the game's ActionConstData BuyHaroCoinLimit rows); older: no limit.
+	public class CoinLimit
+	{
+		public int age, yen;
 	}
 
 	public class StartKit
@@ -54,6 +61,7 @@ namespace GameServer
 		public s_mission_base_param[] mission;
 		public s_mission_multi_base_param[] mission_multi;
 		public s_shop_data[] shop;
+		public CoinLimit[] coin_limit;
 		public Gasha[] gasha;
 		public StartKit start;
 		public s_result_data[] login_bonus;
@@ -82,6 +90,7 @@ namespace GameServer
 		public string auth_key, nickname, password, security_id, birth_date = "";
 		public int level = 1, exp, gold, haro_coin, quest_en, tutorial, total_play_sec, mini_game_score = -1, serial, stamp_total;
 		public string last_login_day = "";
+		public string last_login = "";	// the last sign-in (registration or the title's user_check), Japan time yyyyMMddHHmmss
 		public int playing_mission, playing_team;
 		public List<s_ms_save_data> ms = new List<s_ms_save_data>();
 		public List<s_pilot_save_data> pilots = new List<s_pilot_save_data>();
