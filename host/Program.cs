@@ -97,13 +97,14 @@ public static class Program
 			AppMainScript app = root.AddComponent<AppMainScript>();
 			foreach (FieldInfo f in typeof(AppMainScript).GetFields().Where(f => f.FieldType == typeof(Object) && f.Name.EndsWith("File")))
 				f.SetValue(app, Resources.Load<TextAsset>("AppSettings/" + f.Name.Substring(2, f.Name.Length - 6)));
-			root.AddComponent<CsvbManager>();
+			root.AddComponent<CsvbManager>().m_csvbPack = Resources.Load<GameObject>("AssetBundle/CsvbPack").GetComponent<FilePack>();	// the table pack asset
 			root.AddComponent<SceneManager>().m_startSceneNo = debug ? SceneNo.Invalid : SceneNo.Title;
 			root.AddComponent<SetDefaultServerURL>().m_defaultURL = serverUrl;
 			root.SetActive(true);
 			foreach (Type t in Residents.Select(GameType).Where(t => t != null)) Placeholder("Resident/" + t.Name, root.transform).AddComponent(t);
 			// the web view's root (its child 0) with the "NowLoading" widgets
 			new GameObject("NowLoading").transform.parent = Object.FindObjectOfType<UIWebViewScript>().transform;
+			GssSiteServer.ServerURLList = new[] { serverUrl };	// the servers the client library knows (the debug screen lists them in Awake)
 			if (debug) DebugStart();
 		});
 		Dress();
@@ -129,6 +130,9 @@ public static class Program
 	{
 		// unit models and cameras: the code adds the scripts they get (and asks for others only to see they are not there)
 		EngineHost.BarePaths.AddRange(new[] { "AssetBundle/MSM", "Scene/OfflineActionScene/GameCamera", "Prefabs/Action/GameCameraDirectional" });
+		// art that is not a prefab, which the code loads without a type: animator controllers, the units' card textures
+		EngineHost.AssetKinds.Add(new KeyValuePair<string, Type>("Anim/", typeof(RuntimeAnimatorController)));
+		EngineHost.AssetKinds.Add(new KeyValuePair<string, Type>("AssetBundle/card_", typeof(Texture2D)));
 		EngineHost.PrefabFields.Clear();	// before the prefabs get their scripts, whose blank fields follow these
 		foreach (string[] f in PrefabFields.Select(l => l.Split(':'))) EngineHost.PrefabFields[f[0]] = f[1].Trim();
 		foreach (string[] p in Prefabs.Select(l => l.Split(':'))) {
@@ -179,6 +183,12 @@ public static class Program
 		slide.transform.parent = list.transform;
 		foreach (int g in new[] { 0, 1 }) { TweenPosition tw = slide.AddComponent<TweenPosition>(); tw.tweenGroup = g; tw.enabled = false; }
 		list.m_tabChangeMoveObj = new[] { slide };
+		// the table packs, read with the DB on memory off: "CsvbPack" (the tables and the skill-name font, by name) and a
+		// "LocaleList<language>" pack a language (its table first)
+		Object[] tables = Directory.GetFiles(Path.Combine(EngineHost.ResourcesPath, "GameParameters"), "*.bytes").OrderBy(f => f)
+			.Select(f => (Object)Resources.Load<TextAsset>("GameParameters/" + Path.GetFileNameWithoutExtension(f))).ToArray();
+		Resources.Load<GameObject>("AssetBundle/CsvbPack").GetComponent<FilePack>().m_files = tables.Concat(new[] { Resources.Load<Font>(CsvbManager.m_spSkillNameFontPath) }).ToArray();
+		foreach (Object t in tables.Where(t => t.name.StartsWith("LocaleList"))) Resources.Load<GameObject>("AssetBundle/" + t.name).GetComponent<FilePack>().m_files = new[] { t };
 	}
 
 	// A prefab by its Resources path; "path/m_field" is what that field of the prefab's script holds: a GameObject field
@@ -207,6 +217,7 @@ public static class Program
 	{
 		DebugGameStartScene d = Placeholder("DebugGameStart", null).AddComponent<DebugGameStartScene>();
 		d.m_startScene = SceneNo.Title;
+		d.m_urlListPanel.transform.parent = d.m_urlListRoot.transform;	// the server list's panel sits in the root that opens and closes it
 		foreach (string[] p in DebugToggles.Select(t => t.Split(':')))
 			((UIToggle)typeof(DebugGameStartScene).GetField(p[0]).GetValue(d)).onChange.Add(new EventDelegate(d, p[1]));
 	}
@@ -216,6 +227,7 @@ public static class Program
 		{ "TestScript", c => ((TestScript)c).m_products = new[] { "coin_100", "coin_500", "coin_1200", "coin_2500", "coin_5000" } },
 		{ "TestBattleScript", c => ((TestBattleScript)c).m_uiPilotTextureArray = ((TestBattleScript)c).m_uiPilotTextureArray.Take(3).ToArray() },
 		{ "AssetBundleTestScript", c => new GameObject("AssetBundleLoadWrapper").AddComponent<AssetBundleLoadWrapperScript>() },	// the scene's loader
+		{ "SceneAttachTestScript", c => new GameObject("RuntimeAttachAnimation").AddComponent<RuntimeAttachAnimationScript>() },	// the animator cache the test asks
 		{ "TestBattle2Script", c => ((TestBattle2Script)c).m_uiPilotTextureArray = ((TestBattle2Script)c).m_uiPilotTextureArray.Take(3).ToArray() },
 	};
 

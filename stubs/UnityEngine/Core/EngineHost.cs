@@ -41,12 +41,15 @@ namespace UnityEngine
 
 		// Resources folders of bare art (models): their placeholders never guess game scripts; the code adds its own.
 		public static List<string> BarePaths = new List<string>();
+		// Resources folders (path prefixes) of art that is not a prefab: missing art there, loaded without a type, is a blank of that kind.
+		public static List<KeyValuePair<string, Type>> AssetKinds = new List<KeyValuePair<string, Type>>();
 
 		// Forgets every object and all static engine state.
 		public static void Reset()
 		{
 			Engine.Reset();
 			BarePaths.Clear();
+			AssetKinds.Clear();
 			Time.Reset();
 			Random.Reset();
 			Input.Reset();

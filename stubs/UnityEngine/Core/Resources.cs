@@ -47,6 +47,7 @@ namespace UnityEngine
 		{
 			string name = Path.GetFileName(path);
 			if (type == typeof(TextAsset)) return null;
+			if (type == typeof(Object)) type = EngineHost.AssetKinds.Find(k => path.StartsWith(k.Key, StringComparison.OrdinalIgnoreCase)).Value ?? type;
 			if (type != typeof(Object) && type != typeof(GameObject) && !typeof(Component).IsAssignableFrom(type)) return Engine.BlankAsset(type, name);
 			GameObject go = new GameObject(name, true);
 			go.m_placeholder = true;
