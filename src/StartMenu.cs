@@ -521,7 +521,8 @@ public class StartMenu : MonoBehaviour
 						StorageData.tutorialFlag = 10;
 						StorageData.SaveApp();
 						StorageData.ConnectTutorialUpdate(null,null);
-						StorageData.GoMissionZero();
+						// the new player's own data (the hints read its level in mission zero) before the mission
+						GssSiteServer.LoadUserInfo(StorageData.GoMissionZero);
 					}
 					else {
 						ScreenSwitchingDirecting.Ref.ScreenHide(GotoDataDownload);

@@ -794,7 +794,8 @@ public class Title : MonoBehaviour
                             StorageData.ConnectTutorialUpdate(null, null);
                         }
 
-                        StorageData.GoMissionZero();
+                        // the player's own data (the hints read its level in mission zero) before the mission
+                        GssSiteServer.LoadUserInfo(StorageData.GoMissionZero);
                         return;
                     }
                 }

@@ -267,6 +267,23 @@ public static class GssSiteServer
 		return s_serverClose;
 	}
 
+	// The player's own data alone (level, name, money), as the test screen's load_user_info stores it: what a new
+	// player has before the first data download (mission zero's hints read the level).
+	public static void LoadUserInfo(EventDelegate.Callback callback)
+	{
+		Connect<load_user_info_R>(new load_user_info_Q(), (GssProtocolBase cR) => {
+			if (cR._error == GameConnectError.NONE) {
+				load_user_info_R res = (load_user_info_R)cR;
+				if (res.result == 1) {
+					StorageData.m_userData.player_data = res.info_data;
+				}
+			}
+			if (callback != null) {
+				callback();
+			}
+		});
+	}
+
 	public static void LoadSaveData(EventDelegate.Callback callback)
 	{
 		Connect<load_save_data_R>(new load_save_data_Q(), (GssProtocolBase cR) => {

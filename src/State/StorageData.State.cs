@@ -678,9 +678,11 @@ public partial class StorageData
 		ConnectTutorialUpdate( callbackSuccess, null );
 	}
 
+	// The full (Haro) download with the mini-game: while the player has never played it (the title's
+	// get_mini_game_score answers -1, or a new player), or when the debug start asks for it.
 	public static bool CheckNeedHaroDownload()
 	{
-		return m_haroDownLoad;
+		return m_haroDownLoad || !m_haroNadeNadeGamePlay;
 	}
 
 	// ガシャ一覧に表示できるものがあるか

@@ -69,6 +69,10 @@ namespace GameServer
 			}
 			SpendQuestEn(m);
 			s_ms_save_data[] ms = TeamMs(P.teams[q.team_index]);
+			foreach (s_ms_save_data x in ms.Where(x => x.ms_mst_id != 0)) {
+				Settle(x);
+				RecoveryWindow(x);
+			}
 			s_pilot_save_data[] pilots = TeamPilots(P.teams[q.team_index]);
 			Player guest = q.guest_id != 0 ? S.Find(q.guest_id) : null;
 			if (guest != null && q.bench_index >= 0 && q.bench_index < 3) {
@@ -115,7 +119,7 @@ namespace GameServer
 			public s_result_data[] clear = new s_result_data[0], first = new s_result_data[0], lucky = new s_result_data[0];
 			public byte[] lucky_types = new byte[0];
 			public List<int> released = new List<int>();
-			public int gold, exp, level_up, new_flag;
+			public int gold, exp, level_up, new_flag, chance;
 		}
 
 		Outcome EndMission(int missionId, int clear, int[] hpList, int[] containers, s_ms_save_data[] ms, s_pilot_save_data[] pilots)
@@ -127,7 +131,10 @@ namespace GameServer
 			for (int i = 0; i < ms.Length; i++) {
 				if (ms[i].ms_mst_id != 0 && hpList != null && i < hpList.Length) {
 					ms[i].hp = Math.Max(0, Math.Min(ms[i].max_hp, hpList[i]));
+					RecoveryWindow(ms[i]);
 					o.ms[i].hp = ms[i].hp;
+					o.ms[i].hp_update_time = ms[i].hp_update_time;
+					o.ms[i].max_hp_estimated_time = ms[i].max_hp_estimated_time;
 				}
 			}
 			P.playing_mission = 0;
@@ -150,6 +157,15 @@ namespace GameServer
 			if (pool.Length > 0 && containers != null) {
 				o.lucky = Grant(containers.Select(c => pool[R.Next(pool.Length)]));
 				o.lucky_types = containers.Select(c => (byte)c).ToArray();
+			}
+			// the mission's chance reward: a thing drawn into each container, kept until the player opens them
+			ChanceReward chance = (M.chance_reward ?? new ChanceReward[0]).FirstOrDefault(c => c.mission_id == m.mission_id);
+			if (chance != null) {
+				P.chance = new ChanceState { mission_id = m.mission_id, slots = chance.types.Select(t => {
+					s_result_data[] pool = t == 2 ? chance.gold : t == 1 ? chance.silver : chance.bronze;
+					return Copy(pool[R.Next(pool.Length)]);
+				}).ToArray() };
+				o.chance = 1;
 			}
 			o.gold = m.clear_get_gold;
 			o.exp = m.clear_get_exp;
@@ -183,7 +199,7 @@ namespace GameServer
 				special_reward_data = new s_result_data[0], special_reward_id = new byte[0], special_reward_num = 0,
 				complete_reward_data = new s_result_data[0], complete_reward_num = 0,
 				release_mission_ids = o.released.ToArray(), release_mission_num = (short)o.released.Count, supply_squad_mission_id_array = new int[0],
-				exp = o.exp, gold = o.gold, user_level_up_flag = o.level_up, new_flag = (sbyte)o.new_flag,
+				exp = o.exp, gold = o.gold, user_level_up_flag = o.level_up, new_flag = (sbyte)o.new_flag, chance_reward_flag = o.chance,
 				get_ms_exp = o.ms_exp.Sum(), get_pilot_exp = o.pilot_exp.Sum(), get_fp_data_num = 0, get_fp_user_ids = new int[0], get_friend_point_array = new int[0],
 			};
 			return r;
@@ -205,15 +221,55 @@ namespace GameServer
 			return new get_continue_item_price_R { price = kit == null ? 0 : kit.price };
 		}
 
-		public object get_mission_chance_reward(get_mission_chance_reward_Q q)
+		// A continue kit bought with in-game coins at its master price; refused when the coins are short.
+		public object purchase_continue_item(purchase_continue_item_Q q)
 		{
-			return new get_mission_chance_reward_R { chance_reward_type_array = new int[0], gold_chance_reward = new s_result_data[0],
-				silver_chance_reward = new s_result_data[0], bronze_chance_reward = new s_result_data[0], hc_price = 0 };
+			s_item_base_param kit = M.item.FirstOrDefault(x => x.common_type == Kind.ContinueItem);
+			if (kit == null) {
+				throw new ApiError(E_BAD);
+			}
+			PayCoin(kit.price);
+			Give(kit.common_type, kit.item_mst_id, 1);
+			return new purchase_continue_item_R { haro_coin = P.haro_coin };
 		}
 
+		const int CHANCE_KEY = 28;	// the key item (ChanceRewardWindow.KEY_ID)
+
+		ChanceReward PendingChance(int missionId)
+		{
+			ChanceReward c = (M.chance_reward ?? new ChanceReward[0]).FirstOrDefault(x => x.mission_id == missionId);
+			return P.chance != null && P.chance.mission_id == missionId ? c : null;
+		}
+
+		// The containers the last clear left and what each kind can hold; none when nothing waits.
+		public object get_mission_chance_reward(get_mission_chance_reward_Q q)
+		{
+			ChanceReward c = PendingChance(q.mission_id);
+			if (c == null) {
+				return new get_mission_chance_reward_R { chance_reward_type_array = new int[0], gold_chance_reward = new s_result_data[0],
+					silver_chance_reward = new s_result_data[0], bronze_chance_reward = new s_result_data[0], hc_price = 0 };
+			}
+			return new get_mission_chance_reward_R { chance_reward_type_array = c.types, gold_chance_reward = c.gold, silver_chance_reward = c.silver,
+				bronze_chance_reward = c.bronze, hc_price = c.hc_price };
+		}
+
+		// Opened with a key (answer 1) or with coins (answer 2): one container at random is won and given; all are shown.
 		public object mission_chance_reward_result(mission_chance_reward_result_Q q)
 		{
-			return new mission_chance_reward_result_R { reward_info = new s_result_data[0], chance_reward_idx = new int[0], chance_reward = new s_result_data[0] };
+			ChanceReward c = PendingChance(q.mission_id);
+			if (c == null || q.answer != 1 && q.answer != 2) {
+				throw new ApiError(E_BAD);
+			}
+			if (q.answer == 1) {
+				UseItem(CHANCE_KEY, 1);
+			} else {
+				PayCoin(c.hc_price);
+			}
+			s_result_data[] slots = P.chance.slots;
+			int won = R.Next(slots.Length);
+			Give(slots[won].common_type, slots[won].common_mst_id, slots[won].num);
+			P.chance = null;
+			return new mission_chance_reward_result_R { reward_info = slots, chance_reward_idx = new[] { won }, chance_reward = new[] { slots[won] } };
 		}
 
 		public object get_ex_mission_info(get_ex_mission_info_Q q) { return new get_ex_mission_info_R { result = 1 }; }
@@ -254,7 +310,7 @@ namespace GameServer
 				lucky_reward_data = o.lucky, lucky_reward_num = (short)o.lucky.Length, lucky_reward_container_type = o.lucky_types,
 				special_reward_data = new s_result_data[0], special_reward_id = new byte[0], complete_reward_data = new s_result_data[0],
 				release_mission_ids = o.released.ToArray(), release_mission_num = (short)o.released.Count,
-				exp = o.exp, gold = o.gold, user_level_up_flag = o.level_up, new_flag = (sbyte)o.new_flag,
+				exp = o.exp, gold = o.gold, user_level_up_flag = o.level_up, new_flag = (sbyte)o.new_flag, chance_reward_flag = o.chance,
 				get_ms_exp = o.ms_exp.Sum(), get_pilot_exp = o.pilot_exp.Sum(), get_fp_user_ids = new int[0], get_friend_point_array = new int[0],
 			};
 		}

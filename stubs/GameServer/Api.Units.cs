@@ -428,16 +428,37 @@ namespace GameServer
 			return P.items.FirstOrDefault(x => x.item_mst_id == id);
 		}
 
+		// A damaged unit recovers by itself, HP_RECOVERY_PER_MINUTE HP a minute, linearly from hp_update_time until
+		// max_hp_estimated_time (as the client counts it: whole minutes). Settle stores what it has got back by now.
+		void Settle(s_ms_save_data ms)
+		{
+			DateTime from, to;
+			if (ms.hp < ms.max_hp && DateTime.TryParseExact(ms.hp_update_time, "yyyyMMddHHmmss", null, System.Globalization.DateTimeStyles.None, out from)
+				&& DateTime.TryParseExact(ms.max_hp_estimated_time, "yyyyMMddHHmmss", null, System.Globalization.DateTimeStyles.None, out to) && to > from) {
+				double minutes = Math.Max(0, Math.Floor((Jst - from).TotalMinutes));
+				ms.hp = Math.Min(ms.max_hp, ms.hp + (int)((ms.max_hp - ms.hp) * minutes / (to - from).TotalMinutes));
+			}
+		}
+
+		// The recovery window from now for the HP the unit lacks.
+		void RecoveryWindow(s_ms_save_data ms)
+		{
+			int perMinute = Math.Max(1, M.Define("HP_RECOVERY_PER_MINUTE", 10));
+			ms.hp_update_time = Now();
+			ms.max_hp_estimated_time = Jst.AddMinutes(Math.Ceiling(Math.Max(0, ms.max_hp - ms.hp) / (double)perMinute)).ToString("yyyyMMddHHmmss");
+		}
+
 		// HP an item gives a unit (item_effect_type: 1 full, 5 a percentage of max HP, 6 a number), up to its max.
 		void Repair(s_ms_save_data ms, int itemId, int num)
 		{
+			Settle(ms);
 			s_item_base_param b = M.item.First(x => x.item_mst_id == itemId);
 			for (int i = 0; i < b.item_effect_type.Length; i++) {
 				int v = b.item_effect_volume[i];
 				ms.hp += num * (b.item_effect_type[i] == 1 ? ms.max_hp : b.item_effect_type[i] == 5 ? ms.max_hp * v / 100 : b.item_effect_type[i] == 6 ? v : 0);
 			}
 			ms.hp = Math.Min(ms.hp, ms.max_hp);
-			ms.hp_update_time = Now();
+			RecoveryWindow(ms);
 		}
 
 		public object ms_hp_potion(ms_hp_potion_Q q)

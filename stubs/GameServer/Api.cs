@@ -194,7 +194,13 @@ namespace GameServer
 			if (!P.mini_game.TryGetValue(q.mini_game_id, out score) || q.score > score) {
 				P.mini_game[q.mini_game_id] = q.score;
 			}
-			return new update_mini_game_score_R { bonus_item_data = new s_result_data[0] };
+			// every rank the score reaches
+			s_result_data[] bonus = (M.mini_game ?? new MiniGameRank[0]).Where(r => q.score >= r.need_point)
+				.Select(r => new s_result_data { reward_id = "", common_type = (byte)r.common_type, common_mst_id = r.common_mst_id, num = r.num }).ToArray();
+			foreach (s_result_data r in bonus) {
+				Give(r.common_type, r.common_mst_id, r.num);
+			}
+			return new update_mini_game_score_R { bonus_item_data = bonus };
 		}
 
 		public object regular_updates(regular_updates_Q q)
@@ -206,7 +212,7 @@ namespace GameServer
 			return With(new regular_updates_R {
 				result = 1, time = DateTime.UtcNow.AddHours(9).ToString("yyyyMMddHHmmss"), photon_connect_url = "", resource_latest_version = M.resource_version,
 				resource_latest_version_url = M.resource_url ?? Base + "/res/",
-				first_login_flag = P.last_login_day == Jst.ToString("yyyy-MM-dd") ? 0 : 1, special_login_bonus_flag = 0,
+				first_login_flag = P.last_login_day == Jst.ToString("yyyy-MM-dd") ? 0 : 1, special_login_bonus_flag = SpecialStampDue() ? 1 : 0,
 				info_num = info.Length, information = info,
 			}, "data_version_flag", q.data_current_version == null || q.data_current_version == M.data_version ? 0 : 1);
 		}
@@ -225,9 +231,26 @@ namespace GameServer
 				stamp_total = P.stamp_total, stamp_img_id = 1, regular_bonus_item_data = new s_result_data[0], regular_bonus_num = 0, quest_en = P.quest_en };
 		}
 
+		// A special stamp is due on a day the player has not had one yet, from the campaign's day of the player's (the days
+		// stamped by the login bonus, today counted), while the campaign has stamps left.
+		bool SpecialStampDue()
+		{
+			string today = Jst.ToString("yyyy-MM-dd");
+			int days = P.stamp_total + (P.last_login_day == today ? 0 : 1);
+			return M.special_login_bonus != null && days >= M.special_login_bonus.from_day && P.sp_login_day != today
+				&& P.sp_stamp_total < M.special_login_bonus.stamps.Length;
+		}
+
 		public object update_special_login_bonus()
 		{
-			return new update_special_login_bonus_R { stamp_bonus_item_data = new s_result_data[0], stamp_pattern = 1, img_id = 1, stamp_total = 0 };
+			SpecialLoginBonus b = M.special_login_bonus ?? new SpecialLoginBonus { img_id = 1, stamps = new s_result_data[0] };
+			if (SpecialStampDue()) {
+				s_result_data r = b.stamps[P.sp_stamp_total];
+				Give(r.common_type, r.common_mst_id, r.num);
+				P.sp_stamp_total++;
+				P.sp_login_day = Jst.ToString("yyyy-MM-dd");
+			}
+			return new update_special_login_bonus_R { stamp_bonus_item_data = b.stamps, stamp_pattern = Math.Max(1, b.stamps.Length), img_id = b.img_id, stamp_total = P.sp_stamp_total };
 		}
 
 		public object server_information() { return new server_information_R { result = 1, information = M.information ?? new string[0] }; }
@@ -261,7 +284,6 @@ namespace GameServer
 		public object payment_haro_coin_by_mycard(payment_haro_coin_by_mycard_Q q) { throw new ApiError(E_PAYMENT); }
 		public object payment_haro_coin_receipt_only(payment_haro_coin_receipt_only_Q q) { throw new ApiError(E_PAYMENT); }
 		public object get_mycard_auth_code(get_mycard_auth_code_Q q) { throw new ApiError(E_PAYMENT); }
-		public object purchase_continue_item(purchase_continue_item_Q q) { throw new ApiError(E_PAYMENT); }
 
 		// ---- the player's data ----
 

@@ -23,6 +23,35 @@ namespace GameServer
 		public s_result_data[] pool;	// drawn from at random
 	}
 
+	// A rank of the download's mini-game (the HaroNadeGameParameter rows): the score it needs and what it gives.
+	public class MiniGameRank
+	{
+		public int need_point, common_type, common_mst_id, num;
+	}
+
+	// A special login bonus campaign: from the player's from_day-th day of signing in, one stamp a day, until the stamps run out.
+	public class SpecialLoginBonus
+	{
+		public int img_id, from_day;
+		public s_result_data[] stamps;
+	}
+
+	// A mission's chance reward: the containers shown after its clear (types: ContainerType, 0 bronze 1 silver 2 gold),
+	// each holding one thing drawn from the pool of its type, and the in-game coins that open them.
+	public class ChanceReward
+	{
+		public int mission_id, hc_price;
+		public int[] types;
+		public s_result_data[] gold, silver, bronze;
+	}
+
+	// The chance reward a cleared mission left for the player to open: its containers' contents.
+	public class ChanceState
+	{
+		public int mission_id;
+		public s_result_data[] slots;
+	}
+
 	public class StartKit
 	{
 		public int gold, haro_coin, quest_en;
@@ -57,6 +86,9 @@ namespace GameServer
 		public Gasha[] gasha;
 		public StartKit start;
 		public s_result_data[] login_bonus;
+		public SpecialLoginBonus special_login_bonus;
+		public MiniGameRank[] mini_game;
+		public ChanceReward[] chance_reward;
 		public string[] information;
 		public s_mypage_bnr_data[] banner;
 
@@ -82,6 +114,9 @@ namespace GameServer
 		public string auth_key, nickname, password, security_id, birth_date = "";
 		public int level = 1, exp, gold, haro_coin, quest_en, tutorial, total_play_sec, mini_game_score = -1, serial, stamp_total;
 		public string last_login_day = "";
+		public int sp_stamp_total;
+		public ChanceState chance;
+		public string sp_login_day = "";
 		public int playing_mission, playing_team;
 		public List<s_ms_save_data> ms = new List<s_ms_save_data>();
 		public List<s_pilot_save_data> pilots = new List<s_pilot_save_data>();
