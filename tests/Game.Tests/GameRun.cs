@@ -38,6 +38,10 @@ public sealed class GameRun : IDisposable
 	public static readonly string[] CloseLoginBonus = { "click LoginBonus.DiaLogOKButtonCB", "frames 30", "click LoginBonus.OnOKButton", "frames 30",
 		"click LoginBonus.HideFinish", "frames 60" };
 
+	// The first download after registration: the Haro mini-game's Next button, its jump tween's end, the completion dialog's OK.
+	public static readonly string[] HaroDownload = { "click LoadingHaro.PushNextButton", "frames 30", "click LoadingHaro.HAROJumpEnd", "frames 30",
+		"tap OK", "frames 300" };
+
 	// As ToMyPage, up to the login bonus that MyPage shows a new player on the first day.
 	public static GameRun ToLoginBonus(string name)
 	{
@@ -46,6 +50,7 @@ public sealed class GameRun : IDisposable
 			"click Title.GARRIREXLogoFadeEnd", "click Title.TouchScreen", "click Title.TouchScreen", "frames 30",
 			"click Title.TouchScreen", "click Title.TouchAnimeEnd", "frames 60", "click StartMenu.SwitchRegistration", "frames 30",
 			"type m_userNameInput " + name, "click StartMenu.SwitchConfirmation", "frames 60", "click StartMenu.RegistrationComp", "frames 300");
+		run.Do(HaroDownload);
 		return run;
 	}
 
