@@ -36,6 +36,9 @@ public static class Program
 		"Scene/OfflineActionScene|UIRoot/Camera/Anchor/AttackPad/FirstAttackPad: UISprite",
 		"Scene/OfflineActionScene|UIRoot/Camera/Anchor/AttackPad/SecondAttackPad: UISprite",
 		"Scene/MyPageScene: FastUserInformation",
+		// the hint's speaker window: its picture and window parts carry the open/close tweens PilotAndWords plays
+		"Prefabs/HintPilotAndWords: PilotAndWords", "Prefabs/HintPilotAndWords/m_leaderWords|Picture: TweenTransform TweenAlpha",
+		"Prefabs/HintPilotAndWords/m_leaderWords|Window: TweenTransform TweenAlpha",
 		"Prefabs/Action/GameCameraDirectional|Pivot/Camera: Camera Animator",
 		"Room|Map01_Floor: MeshRenderer BoxCollider",	// the random map's floor chip (the quest's map type names the prefab)
 		"Scene/OfflineActionScene|PlayersInformation: ",
@@ -63,6 +66,7 @@ public static class Program
 		"SelectListTypeB.m_buttonTextColor: 2", "SelectListTypeB.m_2ButtonPos: 2", "SelectListTypeB.m_3ButtonPos: 3", "SelectListTypeB.m_4ButtonPos: 4",
 		"SelectListTypeB.m_5ButtonPos: 5", "TeamRepair.*: 3", "TeamRepair.m_itemUseNumLabel: 9", "CustomizeScene.m_shorteningTemp: -",
 		"ShortCutKeys.m_shopTopPrefab: Prefabs/ShopTop",
+		"HintMessage.m_pilotWordPrefab: Prefabs/HintPilotAndWords",
 		// the gacha: a capsule a result item (one in the single-draw rig, ten in the other), a name plate a rarity
 		// (GashaGetPlay.Rare), ten stars on the card; the rarity (and range) marks' sprite names by rarity (battle type)
 		"GashaDirecting.m_capsuleHalf: 1", "GashaDirecting.m_capsuleHalf10: 10", "GashaGetPlay.m_rarityNameObj: 5", "GashaGetPlay.m_starObjects: 10",
@@ -173,6 +177,9 @@ public static class Program
 		home.m_button3DIconObj = home.m_buttonText.Select(l => new GameObject("m_button3DIcon " + l)).ToArray();
 		foreach (GameObject go in home.m_button3DIconObj) go.transform.parent = home.m_3dCameraObj.transform;
 		new GameObject("SpecialEffect").transform.parent = home.m_teamIconPrefab.transform;	// the unit icon's effect child
+		// the hint speaker's picture and window tweens start from a place of their own (PilotAndWords keeps the thumbnail at its scale)
+		foreach (TweenTransform tw in Asset("Prefabs/HintPilotAndWords/m_leaderWords").GetComponentsInChildren<TweenTransform>(true))
+			tw.from = Resources.Load<GameObject>("Prefabs/HintPilotAndWords/m_leaderWords/" + tw.name + "/from").transform;
 		// the owned list's tab-change slide (a tween each way; its end builds the next tab)
 		SelectListTypeB list = Resources.Load<GameObject>("Prefabs/SelectListTypeB").GetComponent<SelectListTypeB>();
 		GameObject slide = new GameObject("m_tabChangeMoveObj");

@@ -17,7 +17,8 @@ public class ReleaseStartTests
 	static readonly string[] Opening = { "click ConditionsPresented.ConditionsMoveEnd", "frames 90",
 		"click StartProcess/PilotAndWords.LeaderWordsMoveEnd", "click ConditionsPresented.NextProgress", "frames 10",
 		"click StartProcess/PilotAndWords.LeaderWordsHideEnd", "frames 10", "click MissionStartPanel.OpenWindowFinish", "frames 30",
-		"click MissionStartPanel.WindowFadeOut", "frames 120" };
+		"click MissionStartPanel.WindowFadeOut", "frames 120",
+		"click HintPilotAndWords(Clone)/PilotAndWords.LeaderWordsMoveEnd", "click HintMessage.NextHint", "frames 30" };	// the battle's first hint
 
 	[Fact]
 	public void ANewPlayerRegistersAndMissionZerosBattleRuns()
