@@ -37,6 +37,9 @@ public static class Program
 		"Scene/OfflineActionScene|UIRoot/Camera/Anchor/AttackPad/FirstAttackPad: UISprite",
 		"Scene/OfflineActionScene|UIRoot/Camera/Anchor/AttackPad/SecondAttackPad: UISprite",
 		"Scene/MyPageScene: FastUserInformation", "Scene/MyPageScene|UIRoot/Camera: Camera UICamera",
+		// the hint's speaker window: its picture and window parts carry the open/close tweens PilotAndWords plays
+		"Prefabs/HintPilotAndWords: PilotAndWords", "Prefabs/HintPilotAndWords/m_leaderWords|Picture: TweenTransform TweenAlpha",
+		"Prefabs/HintPilotAndWords/m_leaderWords|Window: TweenTransform TweenAlpha",
 		"Prefabs/Action/GameCameraDirectional|Pivot/Camera: Camera Animator",
 		// the random map's chips (the quest's map type names the prefab): a floor (Map) and its collision (Hit) for each chip
 		// number SetChip places, an obstacle (Obj), and the generator model the quest's gen name finds, with its spawn point
@@ -71,6 +74,7 @@ public static class Program
 		"SelectListTypeB.m_buttonTextColor: 2", "SelectListTypeB.m_2ButtonPos: 2", "SelectListTypeB.m_3ButtonPos: 3", "SelectListTypeB.m_4ButtonPos: 4",
 		"SelectListTypeB.m_5ButtonPos: 5", "TeamRepair.*: 3", "TeamRepair.m_itemUseNumLabel: 9", "CustomizeScene.m_shorteningTemp: -",
 		"ShortCutKeys.m_shopTopPrefab: Prefabs/ShopTop",
+		"HintMessage.m_pilotWordPrefab: Prefabs/HintPilotAndWords",
 		"GiftBox.m_sortWindowPrefab: Prefabs/SortWindow", "SelectListTypeB.m_sortWindowPrefab: Prefabs/SortWindow",
 		"TeamOrganization.m_sortWindowPrefab: Prefabs/SortWindow", "DevelopSelect.m_sortWindowPrefab: Prefabs/SortWindow",
 		// the gacha: a capsule a result item (one in the single-draw rig, ten in the other) and a colour template a capsule colour, a name plate a rarity
@@ -262,6 +266,9 @@ public static class Program
 			.Select(f => (Object)Resources.Load<TextAsset>("GameParameters/" + Path.GetFileNameWithoutExtension(f))).ToArray();
 		Resources.Load<GameObject>("AssetBundle/CsvbPack").GetComponent<FilePack>().m_files = tables.Concat(new[] { Resources.Load<Font>(CsvbManager.m_spSkillNameFontPath) }).ToArray();
 		foreach (Object t in tables.Where(t => t.name.StartsWith("LocaleList"))) Resources.Load<GameObject>("AssetBundle/" + t.name).GetComponent<FilePack>().m_files = new[] { t };
+		// the hint speaker's picture and window tweens start from a place of their own (PilotAndWords keeps the thumbnail at its scale)
+		foreach (TweenTransform tw in Asset("Prefabs/HintPilotAndWords/m_leaderWords").GetComponentsInChildren<TweenTransform>(true))
+			tw.from = Resources.Load<GameObject>("Prefabs/HintPilotAndWords/m_leaderWords/" + tw.name + "/from").transform;
 	}
 
 	// A prefab by its Resources path; "path/m_field" is what that field of the prefab's script holds: a GameObject field
