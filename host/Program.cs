@@ -36,6 +36,7 @@ public static class Program
 		"Scene/OfflineActionScene|UIRoot/Camera/Anchor/AttackPad/FirstAttackPad: UISprite",
 		"Scene/OfflineActionScene|UIRoot/Camera/Anchor/AttackPad/SecondAttackPad: UISprite",
 		"Scene/MyPageScene: FastUserInformation",
+		"Scene/MissionResultScene|UIRoot/Camera#UICamera: Camera UICamera",	// the result screen's UI camera (its drop item reads it by tag)
 		"Prefabs/Action/GameCameraDirectional|Pivot/Camera: Camera Animator",
 		"Room|Map01_Floor: MeshRenderer BoxCollider",	// the random map's floor chip (the quest's map type names the prefab)
 		"Scene/OfflineActionScene|PlayersInformation: ",

@@ -183,6 +183,7 @@ namespace UnityEngine
 					object r = Call(b, "Start", null, false);
 					if (r is IEnumerator) StartCoroutine(b, (IEnumerator)r, "Start");
 				}
+			Physics.Step();
 			foreach (MonoBehaviour b in Behaviours()) if (b.m_enabled && b.m_started && Live(b)) Call(b, "Update", null, false);
 			RunInvokes();
 			RunCoroutines(false);

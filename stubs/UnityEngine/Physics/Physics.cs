@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine's Physics and RaycastHit: ray, sphere and line tests against the world bounds of the active, enabled colliders.
+// Stand-in for UnityEngine's Physics and RaycastHit: ray, sphere and line tests against the world bounds of the active, enabled colliders,
+// and the trigger messages of overlapping colliders.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -82,6 +83,64 @@ namespace UnityEngine
 		{
 			return SphereCast(new Ray(origin, direction), radius, out hitInfo, maxDistance, layerMask);
 		}
+		// The physics step's trigger messages, once a frame before Update (as Unity sends them after FixedUpdate): two overlapping
+		// active, enabled colliders, one of them a trigger and one moved by a Rigidbody or a CharacterController, send
+		// OnTriggerEnter on their first frame together, OnTriggerStay while it lasts and OnTriggerExit when they part, each to the
+		// other collider's object and its Rigidbody's object. A collider switched off or destroyed leaves its pairs without a message.
+		static Dictionary<long, Collider[]> s_contacts = new Dictionary<long, Collider[]>();
+
+		static Rigidbody Body(Collider c)
+		{
+			for (Transform t = c.transform; t != null; t = t.parent)
+				foreach (Component r in t.gameObject.m_components) if (r is Rigidbody && !r.m_destroyed) return (Rigidbody)r;
+			return null;
+		}
+		static bool Live(Collider c) { return Object.Alive(c) && Object.Alive(c.gameObject) && c.enabled && c.gameObject.activeInHierarchy; }
+		static void Tell(Collider to, Collider other, string message)
+		{
+			Engine.Send(to.gameObject, message, other);
+			Rigidbody body = Body(to);
+			if (body != null && body.gameObject != to.gameObject) Engine.Send(body.gameObject, message, other);
+		}
+
+		static bool Overlap(Bounds a, Bounds b)
+		{
+			for (int k = 0; k < 3; k++) if (a.min[k] > b.max[k] || b.min[k] > a.max[k]) return false;
+			return true;
+		}
+
+		internal static void Step()
+		{
+			List<Collider> all = new List<Collider>();
+			foreach (Collider c in Object.FindObjectsOfType<Collider>()) if (c.enabled && !c.gameObject.m_asset) all.Add(c);
+			Bounds[] box = new Bounds[all.Count];
+			bool[] moved = new bool[all.Count];
+			for (int i = 0; i < all.Count; i++) { box[i] = all[i].bounds; moved[i] = all[i] is CharacterController || Body(all[i]) != null; }
+			Dictionary<long, Collider[]> now = new Dictionary<long, Collider[]>();
+			for (int i = 0; i < all.Count; i++) {
+				if (!moved[i]) continue;
+				for (int j = 0; j < all.Count; j++) {
+					if (i == j || (moved[j] && j < i) || !(all[i].isTrigger || all[j].isTrigger) || !Overlap(box[i], box[j])) continue;
+					if (Body(all[i]) != null && Body(all[i]) == Body(all[j])) continue;
+					Collider a = all[i].m_id < all[j].m_id ? all[i] : all[j], b = a == all[i] ? all[j] : all[i];
+					now[((long)a.m_id << 32) | (uint)b.m_id] = new[] { a, b };
+				}
+			}
+			foreach (KeyValuePair<long, Collider[]> pair in now) {
+				string message = s_contacts.ContainsKey(pair.Key) ? "OnTriggerStay" : "OnTriggerEnter";
+				Collider a = pair.Value[0], b = pair.Value[1];
+				if (Live(a) && Live(b)) Tell(a, b, message);
+				if (Live(a) && Live(b)) Tell(b, a, message);
+			}
+			foreach (KeyValuePair<long, Collider[]> pair in s_contacts) {
+				Collider a = pair.Value[0], b = pair.Value[1];
+				if (now.ContainsKey(pair.Key) || !Live(a) || !Live(b)) continue;
+				Tell(a, b, "OnTriggerExit");
+				if (Live(a) && Live(b)) Tell(b, a, "OnTriggerExit");
+			}
+			s_contacts = now;
+		}
+
 		public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask = DefaultRaycastLayers)
 		{
 			return Raycast(new Ray(start, end - start), out hitInfo, (end - start).magnitude, layerMask);
