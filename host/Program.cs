@@ -36,7 +36,6 @@ public static class Program
 		"Scene/OfflineActionScene|UIRoot/Camera/Anchor/AttackPad/FirstAttackPad: UISprite",
 		"Scene/OfflineActionScene|UIRoot/Camera/Anchor/AttackPad/SecondAttackPad: UISprite",
 		"Scene/MyPageScene: FastUserInformation",
-		"Scene/MissionResultScene|UIRoot/Camera#UICamera: Camera UICamera",	// the result screen's UI camera (its drop item reads it by tag)
 		"Prefabs/Action/GameCameraDirectional|Pivot/Camera: Camera Animator",
 		"Room|Map01_Floor: MeshRenderer BoxCollider",	// the random map's floor chip (the quest's map type names the prefab)
 		"Scene/OfflineActionScene|PlayersInformation: ",
@@ -47,6 +46,7 @@ public static class Program
 		"AssetBundle/MSM010003: Animator ActionAiming FastShadow",
 		"Prefabs/Action/PhotonPlayerSet: PhotonPlayerSet", "Prefabs/Action/PhotonEnemySet: PhotonEnemySet",
 		"Prefabs/Action/PhotonStageObject: PhotonStageObject", "Prefabs/TeamRepair: TeamRepair", "Prefabs/TeamTop: TeamTop",
+		"Scene/MissionResultScene|UIRoot/Camera#UICamera: Camera UICamera",	// the result screen's UI camera (its drop item reads it by tag)
 		"Prefabs/OtherMenuTop: OtherMenuTop", "Prefabs/ShopTop: ShopTop", "Scene/OptionScene: OptionSetting", "Scene/ItemListScene: OutGameItemList",
 		"Scene/EnhanceBaseListScene/m_listPrefab: SelectListTypeB", "Scene/EnhanceMaterialListScene: SelectListTypeB",
 		"Scene/CustomizeBaseListScene/m_listPrefab: SelectListTypeB", "Scene/CustomizeScene: CustomizeScene",
