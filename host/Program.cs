@@ -47,6 +47,7 @@ public static class Program
 		"Prefabs/Action/PhotonPlayerSet: PhotonPlayerSet", "Prefabs/Action/PhotonEnemySet: PhotonEnemySet",
 		"Prefabs/Action/PhotonStageObject: PhotonStageObject", "Prefabs/TeamRepair: TeamRepair", "Prefabs/TeamTop: TeamTop",
 		"Scene/MissionResultScene|UIRoot/Camera#UICamera: Camera UICamera",	// the result screen's UI camera (its drop item reads it by tag)
+		"Scene/OfflineActionScene/m_dropItemPrefab: DropItem",	// the battle's drop item (DropItemManager makes one where an enemy falls)
 		"Prefabs/OtherMenuTop: OtherMenuTop", "Prefabs/ShopTop: ShopTop", "Scene/OptionScene: OptionSetting", "Scene/ItemListScene: OutGameItemList",
 		"Scene/EnhanceBaseListScene/m_listPrefab: SelectListTypeB", "Scene/EnhanceMaterialListScene: SelectListTypeB",
 		"Scene/CustomizeBaseListScene/m_listPrefab: SelectListTypeB", "Scene/CustomizeScene: CustomizeScene",
@@ -67,7 +68,8 @@ public static class Program
 		// the gacha: a capsule a result item (one in the single-draw rig, ten in the other), a name plate a rarity
 		// (GashaGetPlay.Rare), ten stars on the card; the rarity (and range) marks' sprite names by rarity (battle type)
 		"GashaDirecting.m_capsuleHalf: 1", "GashaDirecting.m_capsuleHalf10: 10", "GashaGetPlay.m_rarityNameObj: 5", "GashaGetPlay.m_starObjects: 10",
-		"GashaGetPlay.m_rarityTexNameBottom: 6", "UnitInfo.m_rarityTexNameBottom: 6", "UnitInfo.m_rangeTexNameBottom: 4", "PilotInfo.m_rarityTexNameBottom: 6" };
+		"GashaGetPlay.m_rarityTexNameBottom: 6", "UnitInfo.m_rarityTexNameBottom: 6", "UnitInfo.m_rangeTexNameBottom: 4", "PilotInfo.m_rarityTexNameBottom: 6",
+		"DropItem.m_texturesName: 18" };	// a drop item's sprite name for each item type (DropItem.ITEM_TYPE)
 
 	// The debug screen's toggles and the handlers its prefab wires to them (field:method).
 	static readonly string[] DebugToggles = { "m_toggleOnMemoryModel:OnCheckOnmemoryModel", "m_toggleOnMemoryCsvb:OnCheckDBAccess",
@@ -174,6 +176,8 @@ public static class Program
 		home.m_button3DIconObj = home.m_buttonText.Select(l => new GameObject("m_button3DIcon " + l)).ToArray();
 		foreach (GameObject go in home.m_button3DIconObj) go.transform.parent = home.m_3dCameraObj.transform;
 		new GameObject("SpecialEffect").transform.parent = home.m_teamIconPrefab.transform;	// the unit icon's effect child
+		// the drop item's picture: its renderer's material holds the item atlas (DropItem.SetUV reads the texture's size)
+		Resources.Load<GameObject>("Scene/OfflineActionScene").GetComponentInChildren<DropItemManager>().m_dropItemPrefab.GetComponentInChildren<Renderer>().sharedMaterial.mainTexture = new Texture2D(256, 256);
 		// the owned list's tab-change slide (a tween each way; its end builds the next tab)
 		SelectListTypeB list = Resources.Load<GameObject>("Prefabs/SelectListTypeB").GetComponent<SelectListTypeB>();
 		GameObject slide = new GameObject("m_tabChangeMoveObj");
