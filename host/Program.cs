@@ -56,6 +56,8 @@ public static class Program
 		"AssetBundle/MSM010003: Animator ActionAiming FastShadow",
 		"Prefabs/Action/PhotonPlayerSet: PhotonPlayerSet", "Prefabs/Action/PhotonEnemySet: PhotonEnemySet",
 		"Prefabs/Action/PhotonStageObject: PhotonStageObject", "Prefabs/TeamRepair: TeamRepair", "Prefabs/TeamTop: TeamTop",
+		"Scene/MissionResultScene|UIRoot/Camera#UICamera: Camera UICamera",	// the result screen's UI camera (its drop item reads it by tag)
+		"Scene/OfflineActionScene/m_dropItemPrefab: DropItem",	// the battle's drop item (DropItemManager makes one where an enemy falls)
 		"Prefabs/OtherMenuTop: OtherMenuTop", "Prefabs/ShopTop: ShopTop", "Scene/OptionScene: OptionSetting", "Scene/ItemListScene: OutGameItemList",
 		"Scene/EnhanceBaseListScene/m_listPrefab: SelectListTypeB", "Scene/EnhanceMaterialListScene: SelectListTypeB",
 		"Scene/CustomizeBaseListScene/m_listPrefab: SelectListTypeB", "Scene/CustomizeScene: CustomizeScene",
@@ -81,7 +83,8 @@ public static class Program
 		// (GashaGetPlay.Rare), ten stars on the card, ten icons on the ten-draw list; the rarity (and range) marks' sprite names by rarity (battle type)
 		"GashaDirecting.m_capsuleHalf: 1", "GashaDirecting.m_capsuleHalf10: 10", "GashaDirecting.m_capColors: 4", "GashaGetPlay.m_rarityNameObj: 5", "GashaGetPlay.m_starObjects: 10",
 		"GashaGetPlay.m_rarityTexNameBottom: 6", "GashaResultTen.*: 10", "UnitInfo.m_rarityTexNameBottom: 6", "UnitInfo.m_rangeTexNameBottom: 4", "PilotInfo.m_rarityTexNameBottom: 6",
-		"Title.MenuObject: Prefabs/TitleMenu", "TitleMenu.m_localizeMenu: Prefabs/LocalizeMenu" };
+		"Title.MenuObject: Prefabs/TitleMenu", "TitleMenu.m_localizeMenu: Prefabs/LocalizeMenu",
+		"DropItem.m_texturesName: 18" };	// a drop item's sprite name for each item type (DropItem.ITEM_TYPE)
 
 	// The debug screen's toggles and the handlers its prefab wires to them (field:method).
 	static readonly string[] DebugToggles = { "m_toggleOnMemoryModel:OnCheckOnmemoryModel", "m_toggleOnMemoryCsvb:OnCheckDBAccess",
@@ -269,6 +272,8 @@ public static class Program
 		// the hint speaker's picture and window tweens start from a place of their own (PilotAndWords keeps the thumbnail at its scale)
 		foreach (TweenTransform tw in Asset("Prefabs/HintPilotAndWords/m_leaderWords").GetComponentsInChildren<TweenTransform>(true))
 			tw.from = Resources.Load<GameObject>("Prefabs/HintPilotAndWords/m_leaderWords/" + tw.name + "/from").transform;
+		// the drop item's picture: its renderer's material holds the item atlas (DropItem.SetUV reads the texture's size)
+		Resources.Load<GameObject>("Scene/OfflineActionScene").GetComponentInChildren<DropItemManager>().m_dropItemPrefab.GetComponentInChildren<Renderer>().sharedMaterial.mainTexture = new Texture2D(256, 256);
 	}
 
 	// A prefab by its Resources path; "path/m_field" is what that field of the prefab's script holds: a GameObject field
