@@ -8,9 +8,12 @@ namespace GameServer
 {
 	public partial class Api
 	{
-		// Refusals (_error_num). 4901 and 4424 are the numbers the game itself reacts to.
+		// Refusals (_error_num), each with its row in the game's ErrorMessage table. 4901 and 4424 are the numbers the game itself reacts to.
+		// E_TICKET: an auth key the player has left (a takeover gave another device a new one); E_MAINTENANCE, E_CLOSED: a
+		// registered player's requests during maintenance (master "maintenance") or after the service closed (master "close").
 		public const int E_NO_USER = 9001, E_GOLD = 9002, E_COIN = 9003, E_QUEST_EN = 9004, E_NOT_HELD = 9005,
-			E_PAYMENT = 9006, E_LOGIN = 9007, E_BAD = 9008, E_TEAM = 4901, E_CUSTOMIZE_DONE = 4424;
+			E_PAYMENT = 9006, E_LOGIN = 9007, E_BAD = 9008, E_TICKET = 9009, E_MAINTENANCE = 9010, E_CLOSED = 9011, E_AGE = 9012,
+			E_TEAM = 4901, E_CUSTOMIZE_DONE = 4424;
 
 		static readonly string[] s_noPlayer = {
 			"app_version_check", "resource_version_check", "data_version_check", "generate_auth_key", "user_entry",
@@ -85,7 +88,7 @@ namespace GameServer
 
 		public object user_entry(user_entry_Q q)
 		{
-			if (string.IsNullOrWhiteSpace(q.nick_name)) {
+			if (string.IsNullOrWhiteSpace(q.nick_name) || q.nick_name.Length > 10) {	// a name as the name search takes it: 10 characters at most
 				throw new ApiError(E_BAD);
 			}
 			if (q.dry_run == 1) {
@@ -97,6 +100,7 @@ namespace GameServer
 			p.nickname = q.nick_name;
 			p.password = q.password;
 			p.security_id = Guid.NewGuid().ToString("N").Substring(0, 10);
+			p.last_login = Now();
 			S.pending_auth_key = null;
 			S.players.Add(p);
 			Api api = new Api(S, M, R, p.user_id, Base);
@@ -136,6 +140,7 @@ namespace GameServer
 
 		public object user_check()
 		{
+			P.last_login = Now();
 			return new user_check_R { result = 1, flag = 1, gpu_rendering_flag = 0 };
 		}
 
@@ -149,7 +154,7 @@ namespace GameServer
 				p.auth_key = S.pending_auth_key ?? p.auth_key;
 				S.pending_auth_key = null;
 			}
-			return new user_model_change_R { result = 1, user_id = p.user_id, total_play_sec = p.total_play_sec };
+			return new user_model_change_R { result = 1, user_id = p.user_id, nickname = p.nickname, total_play_sec = p.total_play_sec };
 		}
 
 		public object get_user_id_after_entry() { return new get_user_id_after_entry_R { result = 1 }; }
@@ -160,7 +165,7 @@ namespace GameServer
 			return new change_password_R { result = 1 };
 		}
 
-		public object get_password() { return new get_password_R { result = 1 }; }
+		public object get_password() { return new get_password_R { result = 1, password = P.password, security_id = P.security_id }; }
 
 		public object ticket() { return new ticket_R { result = 1 }; }
 
@@ -194,7 +199,13 @@ namespace GameServer
 			if (!P.mini_game.TryGetValue(q.mini_game_id, out score) || q.score > score) {
 				P.mini_game[q.mini_game_id] = q.score;
 			}
-			return new update_mini_game_score_R { bonus_item_data = new s_result_data[0] };
+			// every rank the score reaches
+			s_result_data[] bonus = (M.mini_game ?? new MiniGameRank[0]).Where(r => q.score >= r.need_point)
+				.Select(r => new s_result_data { reward_id = "", common_type = (byte)r.common_type, common_mst_id = r.common_mst_id, num = r.num }).ToArray();
+			foreach (s_result_data r in bonus) {
+				Give(r.common_type, r.common_mst_id, r.num);
+			}
+			return new update_mini_game_score_R { bonus_item_data = bonus };
 		}
 
 		public object regular_updates(regular_updates_Q q)
@@ -206,7 +217,7 @@ namespace GameServer
 			return With(new regular_updates_R {
 				result = 1, time = DateTime.UtcNow.AddHours(9).ToString("yyyyMMddHHmmss"), photon_connect_url = "", resource_latest_version = M.resource_version,
 				resource_latest_version_url = M.resource_url ?? Base + "/res/",
-				first_login_flag = P.last_login_day == Jst.ToString("yyyy-MM-dd") ? 0 : 1, special_login_bonus_flag = 0,
+				first_login_flag = P.last_login_day == Jst.ToString("yyyy-MM-dd") ? 0 : 1, special_login_bonus_flag = SpecialStampDue() ? 1 : 0,
 				info_num = info.Length, information = info,
 			}, "data_version_flag", q.data_current_version == null || q.data_current_version == M.data_version ? 0 : 1);
 		}
@@ -225,16 +236,35 @@ namespace GameServer
 				stamp_total = P.stamp_total, stamp_img_id = 1, regular_bonus_item_data = new s_result_data[0], regular_bonus_num = 0, quest_en = P.quest_en };
 		}
 
+		// A special stamp is due on a day the player has not had one yet, from the campaign's day of the player's (the days
+		// stamped by the login bonus, today counted), while the campaign has stamps left.
+		bool SpecialStampDue()
+		{
+			string today = Jst.ToString("yyyy-MM-dd");
+			int days = P.stamp_total + (P.last_login_day == today ? 0 : 1);
+			return M.special_login_bonus != null && days >= M.special_login_bonus.from_day && P.sp_login_day != today
+				&& P.sp_stamp_total < M.special_login_bonus.stamps.Length;
+		}
+
 		public object update_special_login_bonus()
 		{
-			return new update_special_login_bonus_R { stamp_bonus_item_data = new s_result_data[0], stamp_pattern = 1, img_id = 1, stamp_total = 0 };
+			SpecialLoginBonus b = M.special_login_bonus ?? new SpecialLoginBonus { img_id = 1, stamps = new s_result_data[0] };
+			if (SpecialStampDue()) {
+				s_result_data r = b.stamps[P.sp_stamp_total];
+				Give(r.common_type, r.common_mst_id, r.num);
+				P.sp_stamp_total++;
+				P.sp_login_day = Jst.ToString("yyyy-MM-dd");
+			}
+			return new update_special_login_bonus_R { stamp_bonus_item_data = b.stamps, stamp_pattern = Math.Max(1, b.stamps.Length), img_id = b.img_id, stamp_total = P.sp_stamp_total };
 		}
 
 		public object server_information() { return new server_information_R { result = 1, information = M.information ?? new string[0] }; }
 
 		public object mypage_bnr()
 		{
-			s_mypage_bnr_data[] b = M.banner ?? new s_mypage_bnr_data[0];
+			// a page of this server (a path in the master data) at this server's address
+			s_mypage_bnr_data[] b = (M.banner ?? new s_mypage_bnr_data[0]).Select(x => new s_mypage_bnr_data { bnr_id = x.bnr_id, type = x.type,
+				param = x.param != null && x.param.StartsWith("/") ? Base + x.param : x.param }).ToArray();
 			return new mypage_bnr_R { result = 1, mypage_bnr_data = b, bnr_num = b.Length };
 		}
 
@@ -255,13 +285,28 @@ namespace GameServer
 			return new get_all_shop_master_R { shop_master = M.shop, num = M.shop.Length };
 		}
 
-		// ---- payments: always refused ----
+		// ---- payments: always refused (the age check passes or refuses) ----
 
-		public object age_restriction_check(age_restriction_check_Q q) { return new age_restriction_check_R { result = 1 }; }
+		// The price asked against the month's limit for the player's age (from the stored birth date, in Japan time).
+		public object age_restriction_check(age_restriction_check_Q q)
+		{
+			s_shop_data shop = M.shop.FirstOrDefault(x => x.shop_id == q.shop_id);
+			DateTime birth;
+			if (shop == null || !DateTime.TryParseExact(P.birth_date, "yyyyMMdd", null, System.Globalization.DateTimeStyles.None, out birth)) {
+				throw new ApiError(E_AGE);
+			}
+			DateTime today = Jst.Date;
+			int age = today.Year - birth.Year;
+			age -= birth > today.AddYears(-age) ? 1 : 0;
+			CoinLimit limit = (M.coin_limit ?? new CoinLimit[0]).OrderBy(l => l.age).FirstOrDefault(l => age < l.age);
+			if (limit != null && shop.show_price > limit.yen) {
+				throw new ApiError(E_AGE);
+			}
+			return new age_restriction_check_R { result = 1 };
+		}
 		public object payment_haro_coin_by_mycard(payment_haro_coin_by_mycard_Q q) { throw new ApiError(E_PAYMENT); }
 		public object payment_haro_coin_receipt_only(payment_haro_coin_receipt_only_Q q) { throw new ApiError(E_PAYMENT); }
 		public object get_mycard_auth_code(get_mycard_auth_code_Q q) { throw new ApiError(E_PAYMENT); }
-		public object purchase_continue_item(purchase_continue_item_Q q) { throw new ApiError(E_PAYMENT); }
 
 		// ---- the player's data ----
 
@@ -379,7 +424,7 @@ namespace GameServer
 			s_pilot_save_data pilot = p.pilots.FirstOrDefault(m => m.user_pilot_id == p.teams[0].user_pilot_ids[0]) ?? new s_pilot_save_data();
 			return new s_user_public {
 				user_id = p.user_id, nickname = p.nickname, user_level = (short)p.level, friend_num = p.friends.Count, friend_max_num = 20,
-				last_login = Now(), ace_ms_mst_id = ace.ms_mst_id, ace_ms_level = ace.level, ace_ms_max_hp = ace.max_hp,
+				last_login = p.last_login, ace_ms_mst_id = ace.ms_mst_id, ace_ms_level = ace.level, ace_ms_max_hp = ace.max_hp,
 				ace_ms_equip_cp = ace.equip_cp_ids ?? new int[0], ace_ms_cp_num = ace.equip_cp_num,
 				ace_pilot_mst_id = pilot.pilot_mst_id, ace_pilot_level = pilot.level,
 			};
@@ -518,6 +563,12 @@ namespace GameServer
 
 		// Draws, stores what was drawn and returns the game's "gashaResult" call (values at every second token; the url: the
 		// gacha page, which the game opens again after the result).
+		// The game's item type of a reward: 0 unit, 1 pilot, 2 part.
+		static string ItemKind(int commonType)
+		{
+			return (commonType == Kind.Ms ? 0 : commonType == Kind.Pilot ? 1 : 2).ToString();
+		}
+
 		internal string DrawGasha(int gashaId, string pageUrl)
 		{
 			Gasha g = M.gasha.FirstOrDefault(x => x.gasha_id == gashaId);
@@ -532,10 +583,13 @@ namespace GameServer
 			for (int i = 0; i < g.count; i++) {
 				s_result_data r = g.pool[R.Next(g.pool.Length)];
 				Give(r.common_type, r.common_mst_id, r.num);
-				int kind = r.common_type == Kind.Ms ? 0 : r.common_type == Kind.Pilot ? 1 : 2;
-				call.AddRange(new[] { "kind", kind.ToString(), "mst", r.common_mst_id.ToString(), "cnt", r.num.ToString() });
+				call.AddRange(new[] { "kind", ItemKind(r.common_type), "mst", r.common_mst_id.ToString(), "cnt", r.num.ToString() });
 			}
-			call.AddRange(new[] { "next", "False", "add", "0", "url", Uri.EscapeDataString(pageUrl) });
+			call.AddRange(new[] { "next", (g.next != null).ToString() });
+			if (g.next != null) {
+				call.AddRange(new[] { "kind", ItemKind(g.next.common_type), "mst", g.next.common_mst_id.ToString(), "cnt", g.next.num.ToString() });
+			}
+			call.AddRange(new[] { "add", "0", "url", Uri.EscapeDataString(pageUrl) });
 			return string.Join(",", call);
 		}
 	}

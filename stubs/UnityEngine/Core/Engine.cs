@@ -183,6 +183,7 @@ namespace UnityEngine
 					object r = Call(b, "Start", null, false);
 					if (r is IEnumerator) StartCoroutine(b, (IEnumerator)r, "Start");
 				}
+			Physics.Step();
 			foreach (MonoBehaviour b in Behaviours()) if (b.m_enabled && b.m_started && Live(b)) Call(b, "Update", null, false);
 			RunInvokes();
 			RunCoroutines(false);
@@ -401,13 +402,13 @@ namespace UnityEngine
 		// ---- blank placeholders ----------------------------------------------------------------------
 
 		// Null serialized fields of Unity object types get blank stand-ins (child GameObjects named after the field); arrays get a
-		// few blanks and null entries a blank (unless the code makes the array itself); a field named after a prefab gets a blank
+		// few blanks and null entries a blank (unless the code makes the array itself and the host gives no count); a field named after a prefab gets a blank
 		// prefab asset outside the scene.
 		internal static void FillPlaceholder(Component c)
 		{
 			int levels = c.gameObject.m_fill;
 			if (c is Renderer && ((Renderer)c).sharedMaterial == null) ((Renderer)c).sharedMaterial = new Material((Shader)null);	// blank art has a blank material
-			if (c is Animator) ((Animator)c).runtimeAnimatorController = new RuntimeAnimatorController();	// blank art animates
+			if (c is Animator && ((Animator)c).runtimeAnimatorController == null) ((Animator)c).runtimeAnimatorController = new RuntimeAnimatorController();	// blank art animates
 			if (c is SkinnedMeshRenderer && ((SkinnedMeshRenderer)c).sharedMesh == null) ((SkinnedMeshRenderer)c).sharedMesh = new Mesh();
 			if (IsStub(c.GetType())) return;
 			for (Type t = c.GetType(); t != null && !IsStub(t); t = t.BaseType)
@@ -420,7 +421,7 @@ namespace UnityEngine
 					// Strings and arrays are never null (as serialized); past the last level only widgets (stand-in components) are still given.
 					if (v == null && ft == typeof(string)) f.SetValue(c, "");
 					else if (dressed && path == "-") { if (ft.IsArray) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0)); }	// the prefab leaves it empty
-					else if (ft.IsArray && ft.GetArrayRank() == 1 && SetByCode(f)) { if (v == null) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0)); }
+					else if (ft.IsArray && ft.GetArrayRank() == 1 && !dressed && SetByCode(f)) { if (v == null) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0)); }
 					else if (v == null && ft.IsArray && ft.GetArrayRank() == 1) f.SetValue(c, levels > 0 ? BlankArray(ft.GetElementType(), f.Name, c.gameObject, levels - 1, dressed ? int.Parse(path) : 6) : Array.CreateInstance(ft.GetElementType(), 0));
 					else if (ft.IsArray && ft.GetArrayRank() == 1 && levels > 0 && (ft.GetElementType() == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft.GetElementType())) && !ft.GetElementType().IsAbstract)
 						for (int i = 0; i < ((Array)v).Length; i++) { if (!Object.Alive((Object)((Array)v).GetValue(i))) ((Array)v).SetValue(Blank(ft.GetElementType(), f.Name + i, c.gameObject, levels - 1), i); }
