@@ -214,7 +214,7 @@ public static class Program
 		teams.m_teamTotalObjGrid.SetParent(teams.m_scrollView.transform, false);
 		// the home screen's 3D menu buttons and their labels (Select3DButton's cases)
 		MyPage home = Resources.Load<GameObject>("Scene/MyPageScene").GetComponent<MyPage>();
-		home.m_buttonText = new[] { "クエスト", "チーム編成", "プレゼント", "ガシャ", "ショップ", "アイテム", "カスタマイズ" };
+		home.m_buttonText = new[] { "クエスト", "チーム編成", "プレゼント", "ガシャ", "ショップ", "アイテム" };
 		home.m_buttonTextPos = new Vector3[home.m_buttonText.Length];
 		home.m_button3DIconObj = home.m_buttonText.Select(l => new GameObject("m_button3DIcon_" + l)).ToArray();
 		foreach (GameObject go in home.m_button3DIconObj) go.transform.parent = home.m_3dCameraObj.transform;

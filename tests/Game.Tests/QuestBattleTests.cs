@@ -4,7 +4,7 @@ using Xunit;
 // From MyPage: the quest list, the sortie, the single-player battle and its result.
 public class QuestBattleTests
 {
-	static readonly string[] ToQuests = { "click ShortCutKeys.OnQuestButton", "frames 120" };
+	static readonly string[] ToQuests = { "touch m_button3DIcon_クエスト", "frames 120" };	// the home screen's 3D button
 	// The area's list item, then (the area list hidden) the mission's item of the same prefab.
 	static readonly string[] ToMissions = { "tap m_areaListItem(Clone)", "frames 60" };
 	static readonly string[] ToSortie = { "tap m_areaListItem(Clone)", "frames 90", "click SortieConfirmation.OnSortie", "frames 30" };
