@@ -125,6 +125,7 @@ namespace UnityEngine
 		// linearly to to, then lifted (one more frame). Input reports it as touch 0 and as the left mouse button, as a handheld does.
 		public static void Touch(Vector2 from, Vector2 to, int frames)
 		{
+			frames = Math.Max(frames, 1);
 			Vector2 last = from;
 			for (int i = 0; i <= frames; i++) {
 				Vector2 p = i == frames ? to : frames > 1 ? from + (to - from) * ((float)i / (frames - 1)) : from;
