@@ -10,7 +10,8 @@ namespace GameServer
 	{
 		// Refusals (_error_num), each with its row in the game's ErrorMessage table. 4901 and 4424 are the numbers the game itself reacts to.
 		// E_TICKET: an auth key the player has left (a takeover gave another device a new one); E_MAINTENANCE, E_CLOSED: a
-		// registered player's requests during maintenance (master "maintenance") or after the service closed (master "close").
+		// registered player's requests during maintenance (master "maintenance") or after the service closed (master "close");
+		// E_AGE: a coin purchase over the month's limit for the player's age (the game's billing handles it).
 		public const int E_NO_USER = 9001, E_GOLD = 9002, E_COIN = 9003, E_QUEST_EN = 9004, E_NOT_HELD = 9005,
 			E_PAYMENT = 9006, E_LOGIN = 9007, E_BAD = 9008, E_TICKET = 9009, E_MAINTENANCE = 9010, E_CLOSED = 9011, E_AGE = 9012,
 			E_TEAM = 4901, E_CUSTOMIZE_DONE = 4424;
