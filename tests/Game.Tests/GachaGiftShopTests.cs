@@ -135,6 +135,7 @@ public class GachaGiftShopTests
 			s_player_save_data after = Saved(run);
 			Assert.Equal(before.player_data[0].haro_coin, after.player_data[0].haro_coin);
 			Assert.Equal(Units(before), Units(after));
+			run.NoExceptionLogged();
 		}
 	}
 
@@ -156,6 +157,7 @@ public class GachaGiftShopTests
 			Assert.Equal(SceneNo.BuyHaroCoin, SceneManager.currentSceneNo);
 			Assert.Equal(coins, Saved(run).player_data[0].haro_coin);
 			Assert.Equal(coins, StorageData.m_userData.player_data[0].haro_coin);
+			run.NoExceptionLogged();
 		}
 	}
 
@@ -193,6 +195,7 @@ public class GachaGiftShopTests
 			Assert.Equal(before.item_save_array.Single(i => i.item_mst_id == 4001).num + 1, after.item_save_array.Single(i => i.item_mst_id == 4001).num);
 			Assert.Equal(after.player_data[0].haro_coin, StorageData.m_userData.player_data[0].haro_coin);	// the page's dataReload
 			Assert.Equal(after.item_save_array.Single(i => i.item_mst_id == 4001).num, StorageData.m_userData.item_save_array.Single(i => i.item_mst_id == 4001).num);
+			run.NoExceptionLogged();
 		}
 	}
 
@@ -229,6 +232,7 @@ public class GachaGiftShopTests
 			Assert.Equal(2, Presents(run));
 			Assert.DoesNotContain("m_infolabel: 資金", run.Screen);
 			Assert.Contains("m_giftValue: 2", run.Screen);
+			run.NoExceptionLogged();
 		}
 	}
 
@@ -245,6 +249,7 @@ public class GachaGiftShopTests
 			Assert.Equal(SceneNo.MyPage, SceneManager.currentSceneNo);
 			Assert.Contains(StorageData.m_msSaveDataList, m => m.ms_mst_id == 10003);
 			Assert.Contains(StorageData.m_pilotSaveDataList, p => p.pilot_mst_id == 103);
+			run.NoExceptionLogged();
 		}
 	}
 }

@@ -127,6 +127,7 @@ public class MultiFriendTests
 			Assert.Contains("m_userName: Bob", run.Screen);
 			Assert.Contains("m_Selected1Batch: 1/20", run.Screen);
 			Assert.Equal("Amuro", (string)Ask(run, "get_friend_list", bob)["user_public_array"][0]["nickname"]);
+			run.NoExceptionLogged();
 		}
 	}
 
@@ -165,6 +166,7 @@ public class MultiFriendTests
 			Assert.Empty(run.Server.Player(me).friends);
 			Assert.Empty(run.Server.Player(carol).friends);
 			Assert.Contains("m_Selected1Batch: 0/20", run.Screen);
+			run.NoExceptionLogged();
 		}
 	}
 
