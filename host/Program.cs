@@ -214,7 +214,7 @@ public static class Program
 		teams.m_teamTotalObjGrid.SetParent(teams.m_scrollView.transform, false);
 		// the home screen's 3D menu buttons and their labels (Select3DButton's cases)
 		MyPage home = Resources.Load<GameObject>("Scene/MyPageScene").GetComponent<MyPage>();
-		home.m_buttonText = new[] { "クエスト", "チーム編成", "プレゼント", "ガシャ", "ショップ", "アイテム", "カスタマイズ" };
+		home.m_buttonText = new[] { "クエスト", "チーム編成", "プレゼント", "ガシャ", "ショップ", "アイテム" };
 		home.m_buttonTextPos = new Vector3[home.m_buttonText.Length];
 		home.m_button3DIconObj = home.m_buttonText.Select(l => new GameObject("m_button3DIcon_" + l)).ToArray();
 		foreach (GameObject go in home.m_button3DIconObj) go.transform.parent = home.m_3dCameraObj.transform;
@@ -238,8 +238,11 @@ public static class Program
 				c.nearClipPlane = -10f;
 				c.farClipPlane = 10f;
 			}
-		// the battle's UI root at NGUI's scale for a 720-high UI (its widgets sized in pixels, the screen two units high)
-		Resources.Load<GameObject>("Scene/OfflineActionScene").transform.Find("UIRoot").localScale = Vector3.one * (2f / 720f);
+		// the battle's UI root at NGUI's scale for a 720-high UI (its widgets sized in pixels, the screen two units high), apart
+		// from the map, so that what its camera shows and touches is the UI alone
+		Transform uiRoot = Resources.Load<GameObject>("Scene/OfflineActionScene").transform.Find("UIRoot");
+		uiRoot.localScale = Vector3.one * (2f / 720f);
+		uiRoot.localPosition = new Vector3(0f, -10000f, 0f);
 		new GameObject("SpecialEffect").transform.parent = home.m_teamIconPrefab.transform;	// the unit icon's effect child
 		// each list's tab-change slide (a tween each way; its end builds the next tab): the owned and sale lists, the enhance
 		// base and material lists, the customize base list
