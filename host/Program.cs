@@ -16,7 +16,7 @@ public static class Program
 	// Managers the code reaches through Ref / FindObjectOfType that no scene makes: each a blank placeholder carrying its script.
 	static readonly string[] Residents = { "CriSoundManager", "CommonMessageDialogScript", "GenericMessage", "HintMessage", "LoadingManager",
 		"GlobalBackGroundManager", "ResidentUIManager", "ShortCutKeys", "Bulletins", "ScreenSwitchingDirecting", "ScreenEffectScript", "BillingManager", "RegularUpdateAccess",
-		"UIWebViewScript", "PhotonRoomManager" };
+		"UIWebViewScript", "PhotonRoomManager", "GlobalGameTimeManager" };	// the game's time scale (MissionSelection restarts it, effects read it outside battle)
 
 	// What prefabs hold that a blank placeholder cannot guess: "path: scripts" (a scene gets a child for each script),
 	// "path|child/path#Tag: components" for a named (and tagged) object inside it that the code finds by name or tag
@@ -24,7 +24,7 @@ public static class Program
 	// root, not inside its owner). "path/m_field" is what that field of the script on path holds.
 	static readonly string[] Prefabs = {
 		"Scene/OfflineActionScene: PhotonStageManager MissionManager PauseSwitch SpecialPause ChronicleManager ControlSwitch"
-			+ " DropItemManager GlobalGameTimeManager GlobalReferenceManager EffectManager SPAttackInfoManager TargetMarkerManager",
+			+ " DropItemManager GlobalReferenceManager EffectManager SPAttackInfoManager TargetMarkerManager",
 		"Scene/OfflineActionScene|GameCamera#GameCamera: PlayerCamera", "Scene/OfflineActionScene|GameCamera/MainCamera#MainCamera: Camera",
 		"Scene/OfflineActionScene|CharacterManager: ", "Scene/OfflineActionScene|CharacterManager/EnemyCharacter: ", "Scene/OfflineActionScene|SimpleInformations: ",
 		"Scene/OfflineActionScene|UIRoot/Camera#UICamera: Camera UICamera", "Scene/OfflineActionScene|Canvas#Canvas: UI.CanvasScaler",
@@ -44,6 +44,10 @@ public static class Program
 		"Room|Map05_Door: MeshRenderer BoxCollider", "Room|Hit05_Door: ", "Room|Map08_Path: MeshRenderer BoxCollider", "Room|Hit08_Path: ",
 		"Room|Map09_Cross: MeshRenderer BoxCollider", "Room|Hit09_Cross: ", "Room|Map10_Turn: MeshRenderer BoxCollider", "Room|Hit10_Turn: ",
 		"Room|Map11_End: MeshRenderer BoxCollider", "Room|Hit11_End: ", "Room|Obj01_Rock: MeshRenderer", "Room|GEN_1/GEN_1_gen_01: ",
+		// the fixed map (quest 10010004): its QuestSetting (the QS files in m_settingFiles), the terrain and its collision
+		// (COLI1's meshes), a barricade and the generator model
+		"MAP_F01: QuestSetting", "MAP_F01|MAP/TERR1: MeshRenderer", "MAP_F01|MAP/COLI1/Floor: MeshRenderer",
+		"MAP_F01|Barricade/Barricade1: MeshRenderer", "MAP_F01|GEN_1/GEN_1_gen_01: ",
 		"Scene/OfflineActionScene|PlayersInformation: ",
 		// the units (UnitParameter's models): a model carries its animator, aiming and shadow scripts (the code adds the rest)
 		"AssetBundle/MSM200302: Animator ActionAiming FastShadow", "AssetBundle/MSM200308: Animator ActionAiming FastShadow",
@@ -135,7 +139,7 @@ public static class Program
 	{
 		// unit models and cameras: the code adds the scripts they get (and asks for others only to see they are not there)
 		EngineHost.BarePaths.AddRange(new[] { "AssetBundle/MSM", "Scene/OfflineActionScene/GameCamera", "Prefabs/Action/GameCameraDirectional",
-			"Prefabs/Action/PhotonStageObject" });
+			"Prefabs/Action/PhotonStageObject", "Room" });	// (the random map carries no QuestSetting)
 		EngineHost.PrefabFields.Clear();	// before the prefabs get their scripts, whose blank fields follow these
 		foreach (string[] f in PrefabFields.Select(l => l.Split(':'))) EngineHost.PrefabFields[f[0]] = f[1].Trim();
 		foreach (string[] p in Prefabs.Select(l => l.Split(':'))) {
@@ -171,6 +175,15 @@ public static class Program
 			chip.localRotation = Quaternion.Euler(270f, 0f, 0f);
 			foreach (BoxCollider box in chip.GetComponents<BoxCollider>()) box.center = new Vector3(0f, 0f, -0.5f);
 		}
+		// a unit model aims through its animator's blend (not by turning the spine from LateUpdate, which needs the battle's
+		// ActionControllerScript: outside battle a model has none)
+		foreach (string model in Prefabs.Where(l => l.StartsWith("AssetBundle/MSM")).Select(l => l.Split(':')[0]))
+			Resources.Load<GameObject>(model).GetComponent<ActionAiming>().m_type = ActionAiming.AimingType.Human;
+		// the fixed map's setting files and floor (the collision mesh's box: 40 x 100 under the route, its top at 0)
+		Resources.Load<GameObject>("MAP_F01").GetComponent<QuestSetting>().m_settingFiles = new[] { Resources.Load<TextAsset>("QuestSetting/QS_10010004") };
+		Transform floor = Resources.Load<GameObject>("MAP_F01/MAP/COLI1/Floor").transform;
+		floor.localPosition = new Vector3(0f, -0.5f, 30f);
+		floor.localScale = new Vector3(40f, 1f, 100f);
 		// the footer menus' rows (the handlers go by these labels)
 		TeamTop team = Resources.Load<GameObject>("Prefabs/TeamTop").GetComponent<TeamTop>();
 		team.m_listMenu = new[] { "チーム編成", "強化", "開発", "リスト", "売却" };
@@ -292,7 +305,7 @@ public static class Program
 			string[] a = rest.Split(' ');	// click Type.Method [argument...]: a handler the prefab wires with arguments
 			return EngineHost.Click(a[0].Substring(0, a[0].LastIndexOf('.')), a[0].Substring(a[0].LastIndexOf('.') + 1), a.Skip(1).ToArray())
 				|| (a.Length == 1 && ClickHidden(a[0].Substring(0, a[0].LastIndexOf('.')), a[0].Substring(a[0].LastIndexOf('.') + 1)));
-		case "tap": return w.Length > 2 ? TapNth(w[1], int.Parse(w[2])) : EngineHost.Tap(rest);
+		case "tap": int nth; return w.Length > 2 && int.TryParse(w[2], out nth) ? TapNth(w[1], nth) : EngineHost.Tap(rest);	// (a label may hold spaces)
 		case "type":
 			GameObject go = EngineHost.FindActive(w[1]);
 			UnityEngine.UI.Text text = go == null ? null : go.GetComponents<UnityEngine.UI.Text>().FirstOrDefault();	// a uGUI field
