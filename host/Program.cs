@@ -33,9 +33,13 @@ public static class Program
 			+ " QuickRepairCapsule SupportAttack RareEnemyCheckBox DamageInscription SPButton MSChangeScript",
 		"Scene/OfflineActionScene|UIRoot/Camera/Anchor/MovePad/FirstMovePad: UISprite",
 		"Scene/OfflineActionScene|UIRoot/Camera/Anchor/MovePad/SecondMovePad: UISprite",
+		"Scene/OfflineActionScene|UIRoot/Camera/Anchor/MovePad/SecondMovePad/line: UISprite",	// the pad's direction arrow
 		"Scene/OfflineActionScene|UIRoot/Camera/Anchor/AttackPad/FirstAttackPad: UISprite",
 		"Scene/OfflineActionScene|UIRoot/Camera/Anchor/AttackPad/SecondAttackPad: UISprite",
-		"Scene/MyPageScene: FastUserInformation",
+		"Scene/MyPageScene: FastUserInformation", "Scene/MyPageScene|UIRoot/Camera: Camera UICamera",
+		// the hint's speaker window: its picture and window parts carry the open/close tweens PilotAndWords plays
+		"Prefabs/HintPilotAndWords: PilotAndWords", "Prefabs/HintPilotAndWords/m_leaderWords|Picture: TweenTransform TweenAlpha",
+		"Prefabs/HintPilotAndWords/m_leaderWords|Window: TweenTransform TweenAlpha",
 		"Prefabs/Action/GameCameraDirectional|Pivot/Camera: Camera Animator",
 		// the random map's chips (the quest's map type names the prefab): a floor (Map) and its collision (Hit) for each chip
 		// number SetChip places, an obstacle (Obj), and the generator model the quest's gen name finds, with its spawn point
@@ -56,11 +60,14 @@ public static class Program
 		"AssetBundle/MSM010003: Animator ActionAiming FastShadow",
 		"Prefabs/Action/PhotonPlayerSet: PhotonPlayerSet", "Prefabs/Action/PhotonEnemySet: PhotonEnemySet",
 		"Prefabs/Action/PhotonStageObject: PhotonStageObject", "Prefabs/TeamRepair: TeamRepair", "Prefabs/TeamTop: TeamTop",
+		"Scene/MissionResultScene|UIRoot/Camera#UICamera: Camera UICamera",	// the result screen's UI camera (its drop item reads it by tag)
+		"Scene/OfflineActionScene/m_dropItemPrefab: DropItem",	// the battle's drop item (DropItemManager makes one where an enemy falls)
 		"Prefabs/OtherMenuTop: OtherMenuTop", "Prefabs/ShopTop: ShopTop", "Scene/OptionScene: OptionSetting", "Scene/ItemListScene: OutGameItemList",
 		"Scene/EnhanceBaseListScene/m_listPrefab: SelectListTypeB", "Scene/EnhanceMaterialListScene: SelectListTypeB",
 		"Scene/CustomizeBaseListScene/m_listPrefab: SelectListTypeB", "Scene/CustomizeScene: CustomizeScene",
 		"Scene/CustomizeScene/m_partslist/m_listPrefab: CustomPartsWindow", "Scene/CustomizeScene/m_shortening: inactive",
-		"Scene/CustomizeScene/m_shortening/m_dialog: outside", "Prefabs/SelectListTypeB: SelectListTypeB" };
+		"Scene/CustomizeScene/m_shortening/m_dialog: outside", "Prefabs/SelectListTypeB: SelectListTypeB",
+		"Prefabs/SortWindow: SortWindow", "Prefabs/TitleMenu: TitleMenu", "Prefabs/LocalizeMenu: LocalizeMenu" };
 
 	// Prefab fields a blank cannot stand for: "Owner.m_field: path" holds that prefab, "Owner.m_field: N" an array of N blanks
 	// ("Owner.*: N" every array of Owner), "Owner.m_field: -" left empty for the code to set.
@@ -73,10 +80,15 @@ public static class Program
 		"SelectListTypeB.m_buttonTextColor: 2", "SelectListTypeB.m_2ButtonPos: 2", "SelectListTypeB.m_3ButtonPos: 3", "SelectListTypeB.m_4ButtonPos: 4",
 		"SelectListTypeB.m_5ButtonPos: 5", "TeamRepair.*: 3", "TeamRepair.m_itemUseNumLabel: 9", "CustomizeScene.m_shorteningTemp: -",
 		"ShortCutKeys.m_shopTopPrefab: Prefabs/ShopTop",
-		// the gacha: a capsule a result item (one in the single-draw rig, ten in the other), a name plate a rarity
-		// (GashaGetPlay.Rare), ten stars on the card; the rarity (and range) marks' sprite names by rarity (battle type)
-		"GashaDirecting.m_capsuleHalf: 1", "GashaDirecting.m_capsuleHalf10: 10", "GashaGetPlay.m_rarityNameObj: 5", "GashaGetPlay.m_starObjects: 10",
-		"GashaGetPlay.m_rarityTexNameBottom: 6", "UnitInfo.m_rarityTexNameBottom: 6", "UnitInfo.m_rangeTexNameBottom: 4", "PilotInfo.m_rarityTexNameBottom: 6" };
+		"HintMessage.m_pilotWordPrefab: Prefabs/HintPilotAndWords",
+		"GiftBox.m_sortWindowPrefab: Prefabs/SortWindow", "SelectListTypeB.m_sortWindowPrefab: Prefabs/SortWindow",
+		"TeamOrganization.m_sortWindowPrefab: Prefabs/SortWindow", "DevelopSelect.m_sortWindowPrefab: Prefabs/SortWindow",
+		// the gacha: a capsule a result item (one in the single-draw rig, ten in the other) and a colour template a capsule colour, a name plate a rarity
+		// (GashaGetPlay.Rare), ten stars on the card, ten icons on the ten-draw list; the rarity (and range) marks' sprite names by rarity (battle type)
+		"GashaDirecting.m_capsuleHalf: 1", "GashaDirecting.m_capsuleHalf10: 10", "GashaDirecting.m_capColors: 4", "GashaGetPlay.m_rarityNameObj: 5", "GashaGetPlay.m_starObjects: 10",
+		"GashaGetPlay.m_rarityTexNameBottom: 6", "GashaResultTen.*: 10", "UnitInfo.m_rarityTexNameBottom: 6", "UnitInfo.m_rangeTexNameBottom: 4", "PilotInfo.m_rarityTexNameBottom: 6",
+		"Title.MenuObject: Prefabs/TitleMenu", "TitleMenu.m_localizeMenu: Prefabs/LocalizeMenu",
+		"DropItem.m_texturesName: 18" };	// a drop item's sprite name for each item type (DropItem.ITEM_TYPE)
 
 	// The debug screen's toggles and the handlers its prefab wires to them (field:method).
 	static readonly string[] DebugToggles = { "m_toggleOnMemoryModel:OnCheckOnmemoryModel", "m_toggleOnMemoryCsvb:OnCheckDBAccess",
@@ -101,19 +113,23 @@ public static class Program
 	// The first scene: one root with the app's boot scripts and the residents, plus the debug screen in the debug start.
 	public static void Boot(bool debug, string serverUrl)
 	{
+		// the device keeps Japan time, as the game expects of it (it reads DateTime.Now against the server's Japan times)
+		Environment.SetEnvironmentVariable("TZ", "Asia/Tokyo");
+		TimeZoneInfo.ClearCachedData();
 		EngineHost.AddScene("Boot", () => {
 			GameObject root = new GameObject("Main");
 			root.SetActive(false);	// the inspector fields are set before Awake
 			AppMainScript app = root.AddComponent<AppMainScript>();
 			foreach (FieldInfo f in typeof(AppMainScript).GetFields().Where(f => f.FieldType == typeof(Object) && f.Name.EndsWith("File")))
 				f.SetValue(app, Resources.Load<TextAsset>("AppSettings/" + f.Name.Substring(2, f.Name.Length - 6)));
-			root.AddComponent<CsvbManager>();
+			root.AddComponent<CsvbManager>().m_csvbPack = Resources.Load<GameObject>("AssetBundle/CsvbPack").GetComponent<FilePack>();	// the table pack asset
 			root.AddComponent<SceneManager>().m_startSceneNo = debug ? SceneNo.Invalid : SceneNo.Title;
 			root.AddComponent<SetDefaultServerURL>().m_defaultURL = serverUrl;
 			root.SetActive(true);
 			foreach (Type t in Residents.Select(GameType).Where(t => t != null)) Placeholder("Resident/" + t.Name, root.transform).AddComponent(t);
 			// the web view's root (its child 0) with the "NowLoading" widgets
 			new GameObject("NowLoading").transform.parent = Object.FindObjectOfType<UIWebViewScript>().transform;
+			GssSiteServer.ServerURLList = new[] { serverUrl };	// the servers the client library knows (the debug screen lists them in Awake)
 			if (debug) DebugStart();
 		});
 		Dress();
@@ -140,6 +156,9 @@ public static class Program
 		// unit models and cameras: the code adds the scripts they get (and asks for others only to see they are not there)
 		EngineHost.BarePaths.AddRange(new[] { "AssetBundle/MSM", "Scene/OfflineActionScene/GameCamera", "Prefabs/Action/GameCameraDirectional",
 			"Prefabs/Action/PhotonStageObject", "Room" });	// (the random map carries no QuestSetting)
+		// art that is not a prefab, which the code loads without a type: animator controllers, the units' card textures
+		EngineHost.AssetKinds.Add(new KeyValuePair<string, Type>("Anim/", typeof(RuntimeAnimatorController)));
+		EngineHost.AssetKinds.Add(new KeyValuePair<string, Type>("AssetBundle/card_", typeof(Texture2D)));
 		EngineHost.PrefabFields.Clear();	// before the prefabs get their scripts, whose blank fields follow these
 		foreach (string[] f in PrefabFields.Select(l => l.Split(':'))) EngineHost.PrefabFields[f[0]] = f[1].Trim();
 		foreach (string[] p in Prefabs.Select(l => l.Split(':'))) {
@@ -186,27 +205,88 @@ public static class Program
 		floor.localScale = new Vector3(40f, 1f, 100f);
 		// the footer menus' rows (the handlers go by these labels)
 		TeamTop team = Resources.Load<GameObject>("Prefabs/TeamTop").GetComponent<TeamTop>();
-		team.m_listMenu = new[] { "チーム編成", "強化", "開発", "リスト", "売却" };
+		team.m_listMenu = new[] { "チーム編成", "強化", "開発", "リスト", "売却", "カスタマイズ" };
+		team.m_listNum = team.m_listMenu.Length;
 		OtherMenuTop other = Resources.Load<GameObject>("Prefabs/OtherMenuTop").GetComponent<OtherMenuTop>();
 		other.m_listMenu = new[] { "図鑑", "オプション", "アイテム一覧", "ユーザー情報", "フレンド", "引き継ぎ情報", "リスト", "Language" };
 		other.m_listNum = other.m_listMenu.Length;
 		Resources.Load<GameObject>("Prefabs/ShopTop").GetComponent<ShopTop>().m_listMenu = new[] { "ガシャ", "ハロコイン購入", "アイテム購入", "プレゼントBOX", "交換所" };
+		// the title menu's rows in TitleMenuId order (the build drops the ones it does not offer)
+		Resources.Load<GameObject>("Prefabs/TitleMenu").GetComponent<TitleMenu>().list = new[] { "Language", "（D）低負荷モード", "コミュニティ", "お問い合わせ" };
 		// the multiplay menu sits beside the multiplay manager on the sortie screen (not inside it: the menu hides the manager)
 		SortieConfirmation sortie = Resources.Load<GameObject>("Scene/SortieConfirmationScene").GetComponent<SortieConfirmation>();
 		sortie.multiSelect.transform.parent.SetParent(sortie.transform, false);
+		// the customize screen's completion animation (a clip it waits to end before the dialog and the refresh)
+		// and its time panel and customize button holding their labels (hidden with them when the dock has no job)
+		CustomizeScene customize = Asset("Scene/CustomizeScene").GetComponentsInChildren<CustomizeScene>(true)[0];
+		customize.m_anim.runtimeAnimatorController = new RuntimeAnimatorController { name = "CustomizeComplete" };
+		customize.m_timeLabel.transform.SetParent(customize.m_customTimeTween.transform, false);
+		customize.m_customizeButtonLabel.transform.SetParent(customize.m_customizeButton.transform, false);
+		// the team screen's panels sit in its scroll view (which the view resets to the current team and centres on)
+		TeamOrganization teams = Resources.Load<GameObject>("Scene/TeamOrganizationScene").GetComponent<TeamOrganization>();
+		teams.m_teamTotalObjGrid.SetParent(teams.m_scrollView.transform, false);
 		// the home screen's 3D menu buttons and their labels (Select3DButton's cases)
 		MyPage home = Resources.Load<GameObject>("Scene/MyPageScene").GetComponent<MyPage>();
-		home.m_buttonText = new[] { "クエスト", "チーム編成", "プレゼント", "ガシャ", "ショップ", "アイテム" };
+		home.m_buttonText = new[] { "クエスト", "チーム編成", "プレゼント", "ガシャ", "ショップ", "アイテム", "カスタマイズ" };
 		home.m_buttonTextPos = new Vector3[home.m_buttonText.Length];
-		home.m_button3DIconObj = home.m_buttonText.Select(l => new GameObject("m_button3DIcon " + l)).ToArray();
+		home.m_button3DIconObj = home.m_buttonText.Select(l => new GameObject("m_button3DIcon_" + l)).ToArray();
 		foreach (GameObject go in home.m_button3DIconObj) go.transform.parent = home.m_3dCameraObj.transform;
+		// the 3D map lies apart from the widgets, its camera facing the buttons (each with its collider and press tween, in a
+		// row); the map's full-screen drag area lies in front of the widgets, and a touch through it reaches the map (MyPage's raycasts)
+		home.m_3dCameraObj.transform.localPosition = home.m_3dCamera.transform.localPosition = new Vector3(0f, 0f, 1000f);
+		for (int i = 0; i < home.m_button3DIconObj.Length; i++) {
+			home.m_button3DIconObj[i].transform.localPosition = new Vector3(2f * i - home.m_button3DIconObj.Length + 1f, 0f, 10f);
+			home.m_button3DIconObj[i].AddComponent<BoxCollider>();
+			home.m_button3DIconObj[i].AddComponent<TweenScale>().enabled = false;	// the press's shrink
+		}
+		BoxCollider drag = home.m_3dDragScrollObj.AddComponent<BoxCollider>();
+		drag.center = new Vector3(0f, 0f, -1f);
+		drag.size = new Vector3(Screen.width, Screen.height, 1f);
+		// NGUI's UI cameras: orthographic, the screen two units high, seeing ten units either side of the widgets
+		foreach (string scene in new[] { "Scene/OfflineActionScene", "Scene/MyPageScene" })
+			foreach (UICamera ui in Resources.Load<GameObject>(scene).GetComponentsInChildren<UICamera>(true)) {
+				Camera c = ui.GetComponent<Camera>();
+				c.orthographic = true;
+				c.orthographicSize = 1f;
+				c.nearClipPlane = -10f;
+				c.farClipPlane = 10f;
+			}
+		// the battle's UI root at NGUI's scale for a 720-high UI (its widgets sized in pixels, the screen two units high)
+		Resources.Load<GameObject>("Scene/OfflineActionScene").transform.Find("UIRoot").localScale = Vector3.one * (2f / 720f);
 		new GameObject("SpecialEffect").transform.parent = home.m_teamIconPrefab.transform;	// the unit icon's effect child
-		// the owned list's tab-change slide (a tween each way; its end builds the next tab)
-		SelectListTypeB list = Resources.Load<GameObject>("Prefabs/SelectListTypeB").GetComponent<SelectListTypeB>();
-		GameObject slide = new GameObject("m_tabChangeMoveObj");
-		slide.transform.parent = list.transform;
-		foreach (int g in new[] { 0, 1 }) { TweenPosition tw = slide.AddComponent<TweenPosition>(); tw.tweenGroup = g; tw.enabled = false; }
-		list.m_tabChangeMoveObj = new[] { slide };
+		// each list's tab-change slide (a tween each way; its end builds the next tab): the owned and sale lists, the enhance
+		// base and material lists, the customize base list
+		foreach (string path in new[] { "Prefabs/SelectListTypeB", "Scene/EnhanceBaseListScene/m_listPrefab", "Scene/EnhanceMaterialListScene",
+			"Scene/CustomizeBaseListScene/m_listPrefab" }) {
+			SelectListTypeB list = Asset(path).GetComponentsInChildren<SelectListTypeB>(true)[0];
+			GameObject slide = new GameObject("m_tabChangeMoveObj");
+			slide.transform.parent = list.transform;
+			foreach (int g in new[] { 0, 1 }) { TweenPosition tw = slide.AddComponent<TweenPosition>(); tw.tweenGroup = g; tw.enabled = false; }
+			list.m_tabChangeMoveObj = new[] { slide };
+		}
+		// the option screen's sliders call its handlers on a change; the quest cache slider has a step a cache level (0-3, MissionManager)
+		OptionSetting option = Resources.Load<GameObject>("Scene/OptionScene").GetComponentsInChildren<OptionSetting>(true).First();
+		option.m_bgmSlider.onChange.Add(new EventDelegate(option, "ChangeBgmVolume"));
+		option.m_seSlider.onChange.Add(new EventDelegate(option, "ChangeSeVolume"));
+		option.m_questCacheSlider.onChange.Add(new EventDelegate(option, "ChangeQuestCacheLevel"));
+		option.m_questCacheSlider.numberOfSteps = 4;
+		// the sort window's list: the grid of rows in the scroll view's panel, which sits the rows' offset (SortWindow.m_sc_offset)
+		// above the window; centring a row moves the panel, whose height tells the row chosen
+		SortWindow sort = Resources.Load<GameObject>("Prefabs/SortWindow").GetComponent<SortWindow>();
+		sort.m_listPanel.AddComponent<UIScrollView>().movement = UIScrollView.Movement.Vertical;
+		sort.m_listPanel.transform.localPosition = new Vector3(0f, 60f, 0f);
+		sort.m_listgrid.transform.SetParent(sort.m_listPanel.transform, false);
+		// the table packs, read with the DB on memory off: "CsvbPack" (the tables and the skill-name font, by name) and a
+		// "LocaleList<language>" pack a language (its table first)
+		Object[] tables = Directory.GetFiles(Path.Combine(EngineHost.ResourcesPath, "GameParameters"), "*.bytes").OrderBy(f => f)
+			.Select(f => (Object)Resources.Load<TextAsset>("GameParameters/" + Path.GetFileNameWithoutExtension(f))).ToArray();
+		Resources.Load<GameObject>("AssetBundle/CsvbPack").GetComponent<FilePack>().m_files = tables.Concat(new[] { Resources.Load<Font>(CsvbManager.m_spSkillNameFontPath) }).ToArray();
+		foreach (Object t in tables.Where(t => t.name.StartsWith("LocaleList"))) Resources.Load<GameObject>("AssetBundle/" + t.name).GetComponent<FilePack>().m_files = new[] { t };
+		// the hint speaker's picture and window tweens start from a place of their own (PilotAndWords keeps the thumbnail at its scale)
+		foreach (TweenTransform tw in Asset("Prefabs/HintPilotAndWords/m_leaderWords").GetComponentsInChildren<TweenTransform>(true))
+			tw.from = Resources.Load<GameObject>("Prefabs/HintPilotAndWords/m_leaderWords/" + tw.name + "/from").transform;
+		// the drop item's picture: its renderer's material holds the item atlas (DropItem.SetUV reads the texture's size)
+		Resources.Load<GameObject>("Scene/OfflineActionScene").GetComponentInChildren<DropItemManager>().m_dropItemPrefab.GetComponentInChildren<Renderer>().sharedMaterial.mainTexture = new Texture2D(256, 256);
 	}
 
 	// A prefab by its Resources path; "path/m_field" is what that field of the prefab's script holds: a GameObject field
@@ -235,6 +315,7 @@ public static class Program
 	{
 		DebugGameStartScene d = Placeholder("DebugGameStart", null).AddComponent<DebugGameStartScene>();
 		d.m_startScene = SceneNo.Title;
+		d.m_urlListPanel.transform.parent = d.m_urlListRoot.transform;	// the server list's panel sits in the root that opens and closes it
 		foreach (string[] p in DebugToggles.Select(t => t.Split(':')))
 			((UIToggle)typeof(DebugGameStartScene).GetField(p[0]).GetValue(d)).onChange.Add(new EventDelegate(d, p[1]));
 	}
@@ -244,6 +325,7 @@ public static class Program
 		{ "TestScript", c => ((TestScript)c).m_products = new[] { "coin_100", "coin_500", "coin_1200", "coin_2500", "coin_5000" } },
 		{ "TestBattleScript", c => ((TestBattleScript)c).m_uiPilotTextureArray = ((TestBattleScript)c).m_uiPilotTextureArray.Take(3).ToArray() },
 		{ "AssetBundleTestScript", c => new GameObject("AssetBundleLoadWrapper").AddComponent<AssetBundleLoadWrapperScript>() },	// the scene's loader
+		{ "SceneAttachTestScript", c => new GameObject("RuntimeAttachAnimation").AddComponent<RuntimeAttachAnimationScript>() },	// the animator cache the test asks
 		{ "TestBattle2Script", c => ((TestBattle2Script)c).m_uiPilotTextureArray = ((TestBattle2Script)c).m_uiPilotTextureArray.Take(3).ToArray() },
 	};
 
@@ -260,7 +342,8 @@ public static class Program
 		return true;
 	}
 
-	// One script line: frames N | click Type.Method | tap Name [N] | type Name text | gui Label | screen | scene Type.
+	// One script line: frames N | click Type.Method | tap Name [N] | touch X Y [N] [X2 Y2] | touch Name [N] [DX DY] | type Name text
+	// (or a slider's value) | gui Label | screen | scene Type.
 	public static bool Run(string line)
 	{
 		line = line.Trim();
@@ -296,6 +379,20 @@ public static class Program
 		return true;
 	}
 
+	// touch X Y [N] [X2 Y2] | touch Name [N] [DX DY]: a finger pressed at that point (or on that object), held N frames
+	// (moving to X2 Y2, or by DX DY), then lifted.
+	static bool Touch(string[] a)
+	{
+		float x, y;
+		bool point = a.Length >= 2 && float.TryParse(a[0], out x) && float.TryParse(a[1], out y);
+		float[] n = a.Skip(point ? 0 : 1).Select(float.Parse).ToArray();
+		int at = point ? 2 : 0, frames = n.Length - at == 1 || n.Length - at == 3 ? (int)n[at++] : 1;
+		if (!point) return EngineHost.Touch(a[0], frames, n.Length > at ? new Vector2(n[at], n[at + 1]) : Vector2.zero);
+		Vector2 from = new Vector2(n[0], n[1]);
+		EngineHost.Touch(from, n.Length > at ? new Vector2(n[at], n[at + 1]) : from, frames);
+		return true;
+	}
+
 	static bool Do(string[] w)
 	{
 		string rest = w.Length > 1 ? string.Join(" ", w, 1, w.Length - 1) : "";
@@ -309,10 +406,13 @@ public static class Program
 		case "type":
 			GameObject go = EngineHost.FindActive(w[1]);
 			UnityEngine.UI.Text text = go == null ? null : go.GetComponents<UnityEngine.UI.Text>().FirstOrDefault();	// a uGUI field
+			UIProgressBar slider = go == null ? null : go.GetComponents<UIProgressBar>().FirstOrDefault();	// a slider dragged to that value
+			if (slider != null) { slider.value = float.Parse(w[2], System.Globalization.CultureInfo.InvariantCulture); return true; }
 			UIInput input = go == null || text != null ? null : go.GetComponent<UIInput>();
 			if (text != null) text.text = w.Length > 2 ? w[2] : "";
 			if (input != null) input.value = w.Length > 2 ? w[2] : "";
 			return input != null || text != null;
+		case "touch": return Touch(rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
 		case "gui": EngineHost.PressGui(rest); return true;
 		case "screen": Console.Write(EngineHost.Screen()); return true;
 		case "scene": return LoadTestScene(rest);
