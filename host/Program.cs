@@ -54,6 +54,8 @@ public static class Program
 		"Prefabs/Action/PhotonStageObject: PhotonStageObject", "Prefabs/TeamRepair: TeamRepair", "Prefabs/TeamTop: TeamTop",
 		"Scene/MissionResultScene|UIRoot/Camera#UICamera: Camera UICamera",	// the result screen's UI camera (its drop item reads it by tag)
 		"Scene/OfflineActionScene/m_dropItemPrefab: DropItem",	// the battle's drop item (DropItemManager makes one where an enemy falls)
+		// a unit's target colliders and its step sensor move with it (a body each), so the lock-on ranges and shots they meet report them
+		"Prefabs/Action/TargetCollider: Rigidbody", "Prefabs/Action/StepSenseCollider: Rigidbody",
 		"Prefabs/OtherMenuTop: OtherMenuTop", "Prefabs/ShopTop: ShopTop", "Scene/OptionScene: OptionSetting", "Scene/ItemListScene: OutGameItemList",
 		"Scene/EnhanceBaseListScene/m_listPrefab: SelectListTypeB", "Scene/EnhanceMaterialListScene: SelectListTypeB",
 		"Scene/CustomizeBaseListScene/m_listPrefab: SelectListTypeB", "Scene/CustomizeScene: CustomizeScene",
@@ -191,6 +193,12 @@ public static class Program
 		home.m_button3DIconObj = home.m_buttonText.Select(l => new GameObject("m_button3DIcon " + l)).ToArray();
 		foreach (GameObject go in home.m_button3DIconObj) go.transform.parent = home.m_3dCameraObj.transform;
 		new GameObject("SpecialEffect").transform.parent = home.m_teamIconPrefab.transform;	// the unit icon's effect child
+		// the unit models' animator controllers: the weapon arm raised to aim while firing (layer 1), lowered when not
+		foreach (string unit in Prefabs.Where(l => l.StartsWith("AssetBundle/MSM")).Select(l => l.Split(':')[0])) {
+			RuntimeAnimatorController arm = Resources.Load<GameObject>(unit).GetComponent<Animator>().runtimeAnimatorController;
+			arm.AddBoolTransition(1, "Fire", true, "Aim");
+			arm.AddBoolTransition(1, "Fire", false, "Idle");
+		}
 		// the drop item's picture: its renderer's material holds the item atlas (DropItem.SetUV reads the texture's size)
 		Resources.Load<GameObject>("Scene/OfflineActionScene").GetComponentInChildren<DropItemManager>().m_dropItemPrefab.GetComponentInChildren<Renderer>().sharedMaterial.mainTexture = new Texture2D(256, 256);
 		// the owned list's tab-change slide (a tween each way; its end builds the next tab)

@@ -1,9 +1,19 @@
-// Stand-in for UnityEngine's Animator and its state records: keeps parameters and the played state per layer; state time follows game time (clips last 1 s).
+// Stand-in for UnityEngine's Animator and its state records: keeps parameters and the played state per layer; state time follows game time (clips last 1 s);
+// a bool parameter moves a layer to the state its controller's transition names.
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public class RuntimeAnimatorController : Object { }
+	// The controller asset: of its state machine, the transitions a bool parameter drives (layer, parameter, value, state), as
+	// the art gives them; a blank controller has none.
+	public class RuntimeAnimatorController : Object
+	{
+		internal readonly List<KeyValuePair<int, string>> m_BoolStates = new List<KeyValuePair<int, string>>();
+		public void AddBoolTransition(int layer, string parameter, bool value, string state)
+		{
+			m_BoolStates.Add(new KeyValuePair<int, string>(layer, parameter + "=" + value + "=" + state));
+		}
+	}
 
 	public struct AnimatorStateInfo
 	{
@@ -50,7 +60,15 @@ namespace UnityEngine
 		float m_Speed = 1f;
 		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 		public AnimatorCullingMode cullingMode { get; set; }
-		public int layerCount { get { return Mathf.Max(1, m_Layers.Count); } }
+		public int layerCount
+		{
+			get
+			{
+				int n = Mathf.Max(1, m_Layers.Count);
+				if (runtimeAnimatorController != null) foreach (KeyValuePair<int, string> t in runtimeAnimatorController.m_BoolStates) n = Mathf.Max(n, t.Key + 1);
+				return n;
+			}
+		}
 		public float speed { get { return m_Speed; } set { foreach (LayerState l in m_Layers) Advance(l); m_Speed = value; } }
 
 		public static int StringToHash(string name)
@@ -73,7 +91,15 @@ namespace UnityEngine
 		void Advance(LayerState l) { l.time += (Time.time - l.last) * m_Speed; l.last = Time.time; }
 
 		T Get<T>(string name) { object v; return Params.TryGetValue(StringToHash(name), out v) && v is T ? (T)v : default(T); }
-		public void SetBool(string name, bool value) { Params[StringToHash(name)] = value; }
+		public void SetBool(string name, bool value)
+		{
+			Params[StringToHash(name)] = value;
+			if (runtimeAnimatorController == null) return;
+			foreach (KeyValuePair<int, string> t in runtimeAnimatorController.m_BoolStates) {
+				string[] p = t.Value.Split('=');
+				if (p[0] == name && p[1] == value.ToString() && Layer(t.Key).name != p[2]) Play(p[2], t.Key);
+			}
+		}
 		public bool GetBool(string name) { return Get<bool>(name); }
 		public void SetFloat(string name, float value) { Params[StringToHash(name)] = value; }
 		public void SetFloat(string name, float value, float dampTime, float deltaTime) { SetFloat(name, value); }
