@@ -521,7 +521,8 @@ public class StartMenu : MonoBehaviour
 						StorageData.tutorialFlag = 10;
 						StorageData.SaveApp();
 						StorageData.ConnectTutorialUpdate(null,null);
-						StorageData.GoMissionZero();
+						// the new player's own data (the hints read its level in mission zero) before the mission
+						GssSiteServer.LoadUserInfo(StorageData.GoMissionZero);
 					}
 					else {
 						ScreenSwitchingDirecting.Ref.ScreenHide(GotoDataDownload);
@@ -738,6 +739,8 @@ public class StartMenu : MonoBehaviour
 				Debug.Log("Success! : " + _result.result);
 
 				StorageData.MyUserId = _result.user_id;
+				// the name as a registration keeps it: without it SaveApp refuses to save the taken-over player
+				StorageData.MyUserName = _result.nickname;
 				
 				//引き継ぎ情報を保存し、再起動する
 				StorageData.saveData.m_appData.m_toralPlayTime = _result.total_play_sec;

@@ -10,14 +10,15 @@ using Xunit;
 public class ReleaseStartTests
 {
 	// host/example.txt's lines: the title, its checks, a new player's registration, then mission zero's opening until the battle runs.
-	static readonly string[] Title = { "frames 30", "click Title.GARRIREXLogoFadeEnd", "click Title.TouchScreen", "click Title.TouchScreen",
+	internal static readonly string[] Title = { "frames 30", "click Title.GARRIREXLogoFadeEnd", "click Title.TouchScreen", "click Title.TouchScreen",
 		"frames 30", "click Title.TouchScreen", "click Title.TouchAnimeEnd", "frames 60" };
 	static readonly string[] Register = { "click StartMenu.SwitchRegistration", "frames 30", "type m_userNameInput Amuro",
 		"click StartMenu.SwitchConfirmation", "frames 60", "click StartMenu.RegistrationComp", "frames 240" };
 	static readonly string[] Opening = { "click ConditionsPresented.ConditionsMoveEnd", "frames 90",
 		"click StartProcess/PilotAndWords.LeaderWordsMoveEnd", "click ConditionsPresented.NextProgress", "frames 10",
 		"click StartProcess/PilotAndWords.LeaderWordsHideEnd", "frames 10", "click MissionStartPanel.OpenWindowFinish", "frames 30",
-		"click MissionStartPanel.WindowFadeOut", "frames 120" };
+		"click MissionStartPanel.WindowFadeOut", "frames 120",
+		"click HintPilotAndWords(Clone)/PilotAndWords.LeaderWordsMoveEnd", "click HintMessage.NextHint", "frames 30" };	// the battle's first hint
 
 	[Fact]
 	public void ANewPlayerRegistersAndMissionZerosBattleRuns()
@@ -75,7 +76,7 @@ public class ReleaseStartTests
 	}
 
 	// The release start against a server stand-in whose master data has one value changed.
-	static GameServer.Server Boot(string[] change)
+	internal static GameServer.Server Boot(string[] change)
 	{
 		EngineHost.Reset();
 		EngineHost.DataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
