@@ -62,6 +62,8 @@ public static class Program
 		"Prefabs/Action/PhotonStageObject: PhotonStageObject", "Prefabs/TeamRepair: TeamRepair", "Prefabs/TeamTop: TeamTop",
 		"Scene/MissionResultScene|UIRoot/Camera#UICamera: Camera UICamera",	// the result screen's UI camera (its drop item reads it by tag)
 		"Scene/OfflineActionScene/m_dropItemPrefab: DropItem",	// the battle's drop item (DropItemManager makes one where an enemy falls)
+		// a unit's target colliders and its step sensor move with it (a body each), so the lock-on ranges and shots they meet report them
+		"Prefabs/Action/TargetCollider: Rigidbody", "Prefabs/Action/StepSenseCollider: Rigidbody",
 		"Prefabs/OtherMenuTop: OtherMenuTop", "Prefabs/ShopTop: ShopTop", "Scene/OptionScene: OptionSetting", "Scene/ItemListScene: OutGameItemList",
 		"Scene/EnhanceBaseListScene/m_listPrefab: SelectListTypeB", "Scene/EnhanceMaterialListScene: SelectListTypeB",
 		"Scene/CustomizeBaseListScene/m_listPrefab: SelectListTypeB", "Scene/CustomizeScene: CustomizeScene",
@@ -288,6 +290,12 @@ public static class Program
 		// the hint speaker's picture and window tweens start from a place of their own (PilotAndWords keeps the thumbnail at its scale)
 		foreach (TweenTransform tw in Asset("Prefabs/HintPilotAndWords/m_leaderWords").GetComponentsInChildren<TweenTransform>(true))
 			tw.from = Resources.Load<GameObject>("Prefabs/HintPilotAndWords/m_leaderWords/" + tw.name + "/from").transform;
+		// the unit models' animator controllers: the weapon arm raised to aim while firing (layer 1), lowered when not
+		foreach (string unit in Prefabs.Where(l => l.StartsWith("AssetBundle/MSM")).Select(l => l.Split(':')[0])) {
+			RuntimeAnimatorController arm = Resources.Load<GameObject>(unit).GetComponent<Animator>().runtimeAnimatorController;
+			arm.AddBoolTransition(1, "Fire", true, "Aim");
+			arm.AddBoolTransition(1, "Fire", false, "Idle");
+		}
 		// the drop item's picture: its renderer's material holds the item atlas (DropItem.SetUV reads the texture's size)
 		Resources.Load<GameObject>("Scene/OfflineActionScene").GetComponentInChildren<DropItemManager>().m_dropItemPrefab.GetComponentInChildren<Renderer>().sharedMaterial.mainTexture = new Texture2D(256, 256);
 	}
