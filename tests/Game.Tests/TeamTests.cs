@@ -30,6 +30,19 @@ public class TeamTests
 	}
 
 	[Fact]
+	public void BackOnTheTeamScreenTheNextTeamIsAutoFilled()
+	{
+		using (GameRun run = GameRun.ToMyPage("Amuro")) {
+			run.Do(AutoSetSecondTeam);
+			run.Do("click TeamOrganization.OnBackButton", "frames 60");
+			run.Do(AutoSetSecondTeam);	// the screen opens on the second team (the one to battle): the arrow leads to the third
+			run.Do("click TeamOrganization.OnBackButton", "frames 60");
+			Assert.Equal(Player(run).teams[1].user_ms_ids, Player(run).teams[2].user_ms_ids);
+			Assert.Contains(Player(run).teams[2].user_ms_ids, id => id != "0");
+		}
+	}
+
+	[Fact]
 	public void ATeamWithAUnitNoLongerHeldIsRefusedAndRolledBack()
 	{
 		using (GameRun run = GameRun.ToMyPage("Amuro")) {
