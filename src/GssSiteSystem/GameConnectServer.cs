@@ -16,7 +16,8 @@ using GssSiteSystem.GameConnectSys;
 /// The game server client (GameConnectServer). Each request is posted as JSON to
 /// Base_URL + "/" + the protocol name without "_Q" (user_id, and the auth key as ticket, in the query).
 /// The answer is parsed into the request's "_R" class; an answer holding "_error_num" comes back as a
-/// GssProtocolError with GameProtocolError, a failed request as a GssProtocolError with NetworkError.
+/// GssProtocolError with GameProtocolError (shown first by CommonMessageDialogScript.OpenSystemErrorDialog, and
+/// handed on only where that leaves it to the caller), a failed request as a GssProtocolError with NetworkError.
 /// </summary>
 public static class GssSiteServer
 {
@@ -187,6 +188,12 @@ public static class GssSiteServer
 			answer = err;
 			Debug.LogWarning("GssSiteServer: " + url + " " + www.error);
 		}
+		// A refusal: the game's error dialog shows its ErrorMessage row and leads where the row says; a row the
+		// system does not handle (m_isUseSystem 0) goes to the caller.
+		if (answer._error == GameConnectError.GameProtocolError && CommonMessageDialogScript.Ref != null
+			&& CommonMessageDialogScript.Ref.OpenSystemErrorDialog(((GssProtocolError)answer)._error_num)) {
+			yield break;
+		}
 
 		if (callback != null) {
 			callback(answer);
@@ -237,6 +244,10 @@ public static class GssSiteServer
 			if (cR._error == GameConnectError.NONE) {
 				result = (AppVersionCheckResult)((app_version_check_R)cR).version_flag;
 			}
+			// a newer app: the update notice (as the regular update does), whose OK opens the version-up page at the title
+			if (result == AppVersionCheckResult.VersionUp) {
+				Title.VersionUpInfo();
+			}
 			callback(result);
 		});
 	}
@@ -265,6 +276,23 @@ public static class GssSiteServer
 	public static bool ServerCloseCheck()
 	{
 		return s_serverClose;
+	}
+
+	// The player's own data alone (level, name, money), as the test screen's load_user_info stores it: what a new
+	// player has before the first data download (mission zero's hints read the level).
+	public static void LoadUserInfo(EventDelegate.Callback callback)
+	{
+		Connect<load_user_info_R>(new load_user_info_Q(), (GssProtocolBase cR) => {
+			if (cR._error == GameConnectError.NONE) {
+				load_user_info_R res = (load_user_info_R)cR;
+				if (res.result == 1) {
+					StorageData.m_userData.player_data = res.info_data;
+				}
+			}
+			if (callback != null) {
+				callback();
+			}
+		});
 	}
 
 	public static void LoadSaveData(EventDelegate.Callback callback)
