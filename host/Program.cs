@@ -16,7 +16,7 @@ public static class Program
 	// Managers the code reaches through Ref / FindObjectOfType that no scene makes: each a blank placeholder carrying its script.
 	static readonly string[] Residents = { "CriSoundManager", "CommonMessageDialogScript", "GenericMessage", "HintMessage", "LoadingManager",
 		"GlobalBackGroundManager", "ResidentUIManager", "ShortCutKeys", "Bulletins", "ScreenSwitchingDirecting", "ScreenEffectScript", "BillingManager", "RegularUpdateAccess",
-		"UIWebViewScript", "PhotonRoomManager" };
+		"UIWebViewScript", "PhotonRoomManager", "UINowLoadingScript" };
 
 	// What prefabs hold that a blank placeholder cannot guess: "path: scripts" (a scene gets a child for each script),
 	// "path|child/path#Tag: components" for a named (and tagged) object inside it that the code finds by name or tag
@@ -62,7 +62,7 @@ public static class Program
 		"SelectListTypeB.m_arrowObj: 2", "SelectListTypeB.m_buttonSprite: 5", "SelectListTypeB.m_buttonLabel: 5", "SelectListTypeB.m_buttonSpriteName: 2",
 		"SelectListTypeB.m_buttonTextColor: 2", "SelectListTypeB.m_2ButtonPos: 2", "SelectListTypeB.m_3ButtonPos: 3", "SelectListTypeB.m_4ButtonPos: 4",
 		"SelectListTypeB.m_5ButtonPos: 5", "TeamRepair.*: 3", "TeamRepair.m_itemUseNumLabel: 9", "CustomizeScene.m_shorteningTemp: -",
-		"ShortCutKeys.m_shopTopPrefab: Prefabs/ShopTop",
+		"ShortCutKeys.m_shopTopPrefab: Prefabs/ShopTop", "TeamStatus.*: 3", "UIDialogScript.m_buttons: 5",
 		// the gacha: a capsule a result item (one in the single-draw rig, ten in the other), a name plate a rarity
 		// (GashaGetPlay.Rare), ten stars on the card; the rarity (and range) marks' sprite names by rarity (battle type)
 		"GashaDirecting.m_capsuleHalf: 1", "GashaDirecting.m_capsuleHalf10: 10", "GashaGetPlay.m_rarityNameObj: 5", "GashaGetPlay.m_starObjects: 10",
@@ -227,6 +227,7 @@ public static class Program
 		{ "TestScript", c => ((TestScript)c).m_products = new[] { "coin_100", "coin_500", "coin_1200", "coin_2500", "coin_5000" } },
 		{ "TestBattleScript", c => ((TestBattleScript)c).m_uiPilotTextureArray = ((TestBattleScript)c).m_uiPilotTextureArray.Take(3).ToArray() },
 		{ "AssetBundleTestScript", c => new GameObject("AssetBundleLoadWrapper").AddComponent<AssetBundleLoadWrapperScript>() },	// the scene's loader
+		{ "DiaLogTestScript", c => ((DiaLogTestScript)c).m_diaLogPrefab.SetActive(false) },	// the dialog is closed until OpenWindow shows it
 		{ "SceneAttachTestScript", c => new GameObject("RuntimeAttachAnimation").AddComponent<RuntimeAttachAnimationScript>() },	// the animator cache the test asks
 		{ "TestBattle2Script", c => ((TestBattle2Script)c).m_uiPilotTextureArray = ((TestBattle2Script)c).m_uiPilotTextureArray.Take(3).ToArray() },
 	};

@@ -878,7 +878,7 @@ public partial class ActionControllerScript : MonoBehaviour
     /// HP回復処理
     /// </summary>
     /// <param name="is_play_se"></param>
-    public void HitPointMax(bool is_play_se)
+    public void HitPointMax(bool is_play_se = true)
     {
         // Fills HP regardless of its current value. The sound is optional, but sync is written
         // under the same rule as healing.

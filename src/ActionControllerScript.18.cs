@@ -316,7 +316,7 @@ public partial class ActionControllerScript : MonoBehaviour
 	/// 速度強化アイコン表示
 	/// </summary>
 	/// <param name="time">時間</param>
-	private void DispSpeedStatusUpIcon( float time, int speedUpType )
+	private void DispSpeedStatusUpIcon( float time, int speedUpType = 0 )
 	{
 		bool isUp	= true;
 		float val	= 0.0f;

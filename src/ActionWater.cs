@@ -139,17 +139,17 @@ public class ActionWater : MonoBehaviour
                     float atkRate = m_ac.UnitParameter.m_fieldEffectAttackRate;
                     if (atkRate != 0f)
                     {
-                        m_ac.AttackStatusUp(atkRate, 0.3f, ActionControllerScript.StatusUpType.TYPE_FIELDEFFECT);
+                        m_ac.AttackStatusUp(atkRate, 0.3f, (int)ActionControllerScript.StatusUpType.TYPE_FIELDEFFECT);
                     }
                     float defRate = m_ac.UnitParameter.m_fieldEffectDefendRate;
                     if (defRate != 0f)
                     {
-                        m_ac.DefenseStatusUp(defRate, 0.3f, ActionControllerScript.StatusUpType.TYPE_FIELDEFFECT);
+                        m_ac.DefenseStatusUp(defRate, 0.3f, (int)ActionControllerScript.StatusUpType.TYPE_FIELDEFFECT);
                     }
                     float speedRate = m_ac.UnitParameter.m_fieldEffectSpeedRate;
                     if (speedRate != 0f)
                     {
-                        m_ac.SpeedStatusUp(speedRate, 0.3f, ActionControllerScript.StatusUpType.TYPE_FIELDEFFECT);
+                        m_ac.SpeedStatusUp(speedRate, 0.3f, (int)ActionControllerScript.StatusUpType.TYPE_FIELDEFFECT);
                     }
                 }
                 else
@@ -157,17 +157,17 @@ public class ActionWater : MonoBehaviour
                     float atkRate = CsvbManager.GetActionConstData(ActionConstData.ActionConstDataIndex.FieldEffectAttackRate).m_valueF;
                     if (atkRate != 0f)
                     {
-                        m_ac.AttackStatusUp(atkRate, 0.3f, ActionControllerScript.StatusUpType.TYPE_FIELDEFFECT);
+                        m_ac.AttackStatusUp(atkRate, 0.3f, (int)ActionControllerScript.StatusUpType.TYPE_FIELDEFFECT);
                     }
                     float defRate = CsvbManager.GetActionConstData(ActionConstData.ActionConstDataIndex.FieldEffectDefendRate).m_valueF;
                     if (defRate != 0f)
                     {
-                        m_ac.DefenseStatusUp(defRate, 0.3f, ActionControllerScript.StatusUpType.TYPE_FIELDEFFECT);
+                        m_ac.DefenseStatusUp(defRate, 0.3f, (int)ActionControllerScript.StatusUpType.TYPE_FIELDEFFECT);
                     }
                     float speedRate = CsvbManager.GetActionConstData(ActionConstData.ActionConstDataIndex.FieldEffectSpeedRate).m_valueF;
                     if (speedRate != 0f)
                     {
-                        m_ac.SpeedStatusUp(speedRate, 0.3f, ActionControllerScript.StatusUpType.TYPE_FIELDEFFECT);
+                        m_ac.SpeedStatusUp(speedRate, 0.3f, (int)ActionControllerScript.StatusUpType.TYPE_FIELDEFFECT);
                     }
                 }
             }

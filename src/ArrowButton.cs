@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public partial class ArrowButton : MonoBehaviour
+public class ArrowButton : MonoBehaviour
 {
 	public delegate void CallBack();
 
@@ -28,7 +28,7 @@ public partial class ArrowButton : MonoBehaviour
 	/// Every array must hold at least two entries, indexed 0 and 1, and each tweenTarget must carry
 	/// a UISprite.
 	/// </summary>
-	public void ButtonSetting( GameObject[] tweenTarget, Vector3[] b_pos, Vector2[] b_size, CallBack[] cb, UIScrollView scrollView  )
+	public void ButtonSetting( GameObject[] tweenTarget, Vector3[] b_pos, Vector2[] b_size, CallBack[] cb, UIScrollView scrollView = null  )
 	{
 		m_button[0].tweenTarget = tweenTarget[0];
 		m_button[1].tweenTarget = tweenTarget[1];

@@ -6,7 +6,7 @@ using UnityEngine;
 /// Singleton that plays scripted scenes ("chronicles") for the current mission. Only one instance
 /// may exist; Awake destroys any later copy, and other objects reach it through Ref.
 /// </summary>
-public partial class ChronicleManager : MonoBehaviour
+public class ChronicleManager : MonoBehaviour
 {
     public enum Timing
     {
@@ -469,7 +469,7 @@ public partial class ChronicleManager : MonoBehaviour
     {
         ChronicleEffectStart(scenarioID, timing, 0, callBack);
     }
-    public void ChronicleEffectStart(int scenarioID, Timing timing, int timingParam, CallBack callBack)
+    public void ChronicleEffectStart(int scenarioID, Timing timing, int timingParam, CallBack callBack = null)
     {
         if (!m_isUIHide)
         {

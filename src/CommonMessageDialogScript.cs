@@ -311,7 +311,7 @@ public partial class CommonMessageDialogScript : MonoBehaviour
     /// <summary>
     /// 表示メッセージ指定
     /// </summary>
-    public void OpenDialog(string message, string buttonString, bool redButton, EventDelegate.Callback buttonCallback)
+    public void OpenDialog(string message, string buttonString, bool redButton, EventDelegate.Callback buttonCallback = null)
     {
         OpenDialog(message, 36, buttonString, redButton, buttonCallback);
     }

@@ -4,7 +4,7 @@ using GssSiteSystem.GameConnectProt;
 /// <summary>
 /// One equipped custom part slot; m_mode decides what is shown and what a touch does.
 /// </summary>
-public partial class CustomizePartsIcon : MonoBehaviour
+public class CustomizePartsIcon : MonoBehaviour
 {
     [SerializeField]
     public UITexture m_texture;
@@ -49,7 +49,7 @@ public partial class CustomizePartsIcon : MonoBehaviour
 	/// An id of zero or below shows the empty slot; dev selects the Develop look with tint enabled,
 	/// otherwise the slot becomes Active.
 	/// </summary>
-	public void setTexture(int id , int common_type,bool dev)
+	public void setTexture(int id , int common_type,bool dev = false)
     {
         m_pertsID = id;
 

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>エフェクトオブジェクトクラス</summary>
-public partial class EffectObject : SummarizeUpdateObject
+public class EffectObject : SummarizeUpdateObject
 {
 	private delegate void PlayTask();
 
@@ -98,7 +98,7 @@ public partial class EffectObject : SummarizeUpdateObject
 	}
 
 	/// <summary>生成</summary>
-	public static EffectObject Create(GameObject obj, string effectName, string jointNodeName, float motionSpeed, float scale_rate, int spSkillIndex = -1, ActionControllerScript ac = null)
+	public static EffectObject Create(GameObject obj, string effectName, string jointNodeName, float motionSpeed, float scale_rate = 1.0f, int spSkillIndex = -1, ActionControllerScript ac = null)
 	{
 		EffectObject obj_script = obj.AddComponent<EffectObject>();
 		if (!effectName.StartsWith("fmcd"))

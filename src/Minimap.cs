@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public partial class Minimap : MonoBehaviour {
+public class Minimap : MonoBehaviour {
 
   public delegate void CallBack();
   static private Minimap	m_instance;
@@ -80,7 +80,7 @@ public partial class Minimap : MonoBehaviour {
   }
 
   //-----------------------------------------
-  public void IsDispNewSortieButton( bool enable, EventDelegate.Callback finished_cb)
+  public void IsDispNewSortieButton( bool enable, EventDelegate.Callback finished_cb = null)
   {
       // When the prefab instance exists, it takes over from the older sortie button; otherwise
       // this falls through to the older button's tween.
@@ -135,7 +135,7 @@ public partial class Minimap : MonoBehaviour {
   /// 出撃ボタンの表示/非表示。アニメーション付き
   /// </summary>
   /// <param name="enable">If set to <c>true</c> is disp.</param>
-  public void IsDispSortieButton( bool enable, EventDelegate.Callback finished_cb)
+  public void IsDispSortieButton( bool enable, EventDelegate.Callback finished_cb = null)
   {
     //出撃ボタンの表示
     EventDelegate.Set(m_sortieButtonTweenScale.onFinished, finished_cb);

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using GssSiteSystem.GameConnectProt;
 
-public partial class MissionSelectionUi : MonoBehaviour {
+public class MissionSelectionUi : MonoBehaviour {
 
 	/// <summary>
 	/// Lazily found with FindObjectOfType on first access; Ref returns null while no
@@ -272,7 +272,7 @@ public partial class MissionSelectionUi : MonoBehaviour {
 		m_screenAnimePlay = true;
 	}
 
-	public void Hide(SubScreenSwitchingDirecting.CallBack finished_cb)
+	public void Hide(SubScreenSwitchingDirecting.CallBack finished_cb = null)
 	{
 		m_screenSwitching.ScreenHide (() => {
 			if (finished_cb != null)

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+//using GssSiteServer = GssSiteSystem.GameConnectServer;
 using GssSiteSystem;
 using GssSiteSystem.GameConnect;
 using GssSiteSystem.GameConnectProt;

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 /// Title bar singleton for the current screen: title text, back/team/comment buttons, and the
 /// slide-in tween.
 /// </summary>
-public partial class TitleBoard : MonoBehaviour
+public class TitleBoard : MonoBehaviour
 {
 	public UILabel m_titleLable;					// タイトル表示用ラベル
 	public UIButton m_backButton;					// 戻るボタン
@@ -92,7 +92,7 @@ public partial class TitleBoard : MonoBehaviour
 	/*! 
 	* @brief	初期設定
 	*/
-	public void SetTitle( string name, EventDelegate.Callback cb )
+	public void SetTitle( string name, EventDelegate.Callback cb = null )
 	{
 		m_titleLable.text = name;
 		// A null callback changes only the text; the previous back handler and back-key

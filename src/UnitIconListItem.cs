@@ -3,7 +3,7 @@ using UnityEngine;
 using GameDataEditor;
 
 
-public partial class UnitIconListItem : UIListItemScript
+public class UnitIconListItem : UIListItemScript
 {
 
 	//表示させるアイコンの基底であるUITexture
@@ -236,7 +236,7 @@ public partial class UnitIconListItem : UIListItemScript
 
 
 	//アイコンのビジュアルの設定
-	public void SetIcon(Texture tex, bool possible, bool developed, bool isLock, bool isCustomize)
+	public void SetIcon(Texture tex, bool possible, bool developed = false, bool isLock = false, bool isCustomize = false)
 	{
 		//押されたらコールされる項目を設定
 		EventDelegate.Set(m_onPressEvent.onPress, LongPress);
@@ -256,7 +256,7 @@ public partial class UnitIconListItem : UIListItemScript
 	}
 	
 	//サムネイル作成
-	public void LoadThumbnail(int id, IconType type, GssSiteSystem.GameConnectProt.s_pilot_save_data save_data=null)
+	public void LoadThumbnail(int id, IconType type = IconType.Unit, GssSiteSystem.GameConnectProt.s_pilot_save_data save_data=null)
 	{
 		// Only Unit and Pilot update the special-effect marker; for Part and BluePrint it keeps
 		// whatever state it had before.
@@ -291,7 +291,7 @@ public partial class UnitIconListItem : UIListItemScript
 	}
 
 	//情報を設定する
-	public void SetInfo(string[] text, bool limit, bool special)
+	public void SetInfo(string[] text, bool limit = false, bool special = false)
 	{
 		//テキスト切り替えは目新
 		m_changeAnime = false;

@@ -23,13 +23,10 @@ public class SPAttackInfoManager : MonoBehaviour
 	private bool m_burstEnable;
 
 	/// <summary>
-	/// The manager; made on first use in a multiplayer mission, null elsewhere.
+	/// The battle scene's manager.
 	/// </summary>
 	public static SPAttackInfoManager Ref {
 		get {
-			if (m_ref == null && StorageData.isMultiMission()) {
-				new GameObject("SPAttackInfoManager").AddComponent<SPAttackInfoManager>();
-			}
 			return m_ref;
 		}
 	}

@@ -20,7 +20,7 @@ namespace GssSiteSystem
 
 	public static class GameConnectDef
 	{
-		public static string Base_URL = "http://127.0.0.1/";
+		public static string Base_URL = string.Empty;
 	}
 
 	/// <summary>

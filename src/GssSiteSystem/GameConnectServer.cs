@@ -124,12 +124,10 @@ public static class GssSiteServer
 		}
 		byte[] body = Encoding.UTF8.GetBytes(JsonWriter.Serialize(request));
 
-		// A new runner also after the engine has forgotten its objects (a test's EngineHost.Reset).
-		if (s_behaviour == null || GameObject.Find(s_behaviour.name) != s_behaviour.gameObject) {
+		if (s_behaviour == null) {
 			GameObject obj = new GameObject("GssSiteServer");
 			UnityEngine.Object.DontDestroyOnLoad(obj);
 			s_behaviour = obj.AddComponent<GameConnectBehaviour>();
-			s_unanswered.Clear();
 		}
 		s_behaviour.StartCoroutine(Post(url, body, answerType, callback, () => Send(request, answerType, ticket, callback)));
 	}

@@ -42,9 +42,11 @@ public partial class StorageData
 		DevelopParts,
 	}
 
-	// ガシャ種別(名前か数値の文字列で受け取る)
+	// ガシャ種別(名前か数値の文字列で受け取る): 1回引き(GashaResultInfo)、10連(GashaResultTen)
 	public enum GashaType
 	{
+		Single,
+		Ten,
 	}
 
 	// 報酬・素材・所持アイテムの種類(common_type: ユニット10・キャラ11はGiftBox/GetEffectivenessData、資金31はMissionResultと同じ値)
@@ -614,16 +616,27 @@ public partial class StorageData
 		return Mathf.Clamp( ( levelCap - level[0] ) / step, 0, LevelBreakMax );
 	}
 
-	// 指定パイロットのキャラスキルが、チームの各枠に与える上昇値(発動しなければ null)
+	// 指定パイロットのキャラスキルが、チームの各枠に与える上昇値(発動しなければ null): スキルマスターの上昇値を機体のいる枠に
 	public static SkillRisingStatus[] CharaSkillRisingStatus( s_team_save_data teamData, string targetPilot )
 	{
 		if ( teamData == null || teamData.user_ms_ids == null || !CheckCharaSkill( teamData, targetPilot ) ) {
 			return null;
 		}
-		// スキルマスターは発動条件だけを持ち、上昇値を持たないので、各枠とも上昇なしになる
+		s_skill_base_param skill = m_skillBaseParamDict[ GetMasterDataPilot( targetPilot ).skill_id[0] ];
 		SkillRisingStatus[] ret = new SkillRisingStatus[ teamData.user_ms_ids.Length ];
 		for ( int i = 0; i < ret.Length; i++ ) {
 			ret[i] = new SkillRisingStatus();
+			ret[i].m_effect_target = skill.effect_target;
+			if ( teamData.user_ms_ids[i] == "0" ) {
+				continue;
+			}
+			ret[i].m_rising_Unit_Hp = skill.rising_unit_hp;
+			ret[i].m_rising_Unit_Atk = skill.rising_unit_atk;
+			ret[i].m_rising_Unit_Def = skill.rising_unit_def;
+			ret[i].m_rising_S_Atk = skill.rising_s_atk;
+			ret[i].m_rising_M_Atk = skill.rising_m_atk;
+			ret[i].m_rising_L_Atk = skill.rising_l_atk;
+			ret[i].m_rising_X_Atk = skill.rising_x_atk;
 		}
 		return ret;
 	}

@@ -25,13 +25,6 @@ public class ResidentUIManager : MonoBehaviour
 			{
 				m_instance = GameObject.FindObjectOfType<ResidentUIManager>();
 			}
-			if( m_instance == null )
-			{
-				// シーンに無ければ作る
-				GameObject obj = new GameObject( "ResidentUIManager" );
-				DontDestroyOnLoad( obj );
-				m_instance = obj.AddComponent<ResidentUIManager>();
-			}
 			return m_instance;
 		}
 	}

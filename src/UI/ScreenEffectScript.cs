@@ -28,12 +28,6 @@ public class ScreenEffectScript : MonoBehaviour
 			{
 				m_instance = GameObject.FindObjectOfType<ScreenEffectScript>();
 			}
-			if( m_instance == null )
-			{
-				GameObject obj = new GameObject( "ScreenEffect" );
-				DontDestroyOnLoad( obj );
-				m_instance = obj.AddComponent<ScreenEffectScript>();
-			}
 			return m_instance;
 		}
 	}

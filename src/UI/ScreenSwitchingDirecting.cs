@@ -16,13 +16,6 @@ public class ScreenSwitchingDirecting : ScreenSwitchingSystem
 			{
 				m_instance = GameObject.FindObjectOfType<ScreenSwitchingDirecting>();
 			}
-			if( m_instance == null )
-			{
-				// シーンに無ければ作る
-				GameObject obj = new GameObject( "ScreenSwitchingDirecting" );
-				DontDestroyOnLoad( obj );
-				m_instance = obj.AddComponent<ScreenSwitchingDirecting>();
-			}
 			return m_instance;
 		}
 	}

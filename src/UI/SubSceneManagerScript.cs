@@ -14,7 +14,6 @@ public class SubSceneManagerScript : MonoBehaviour
 		BattlePatternC,
 	}
 
-	static SubSceneManagerScript	m_instance;
 	static Stack<SceneNo>			m_sceneStack = new Stack<SceneNo>();
 	static GameObject				m_currentSceneObject;
 
@@ -26,11 +25,6 @@ public class SubSceneManagerScript : MonoBehaviour
 	public static void Push( SceneNo sceneNo )
 	{
 		m_sceneStack.Push( sceneNo );
-		if( m_instance == null )
-		{
-			GameObject obj = new GameObject( "SubSceneManager" );
-			m_instance = obj.AddComponent<SubSceneManagerScript>();
-		}
 	}
 
 	public static void CurrentSceneDestroy()
@@ -51,14 +45,6 @@ public class SubSceneManagerScript : MonoBehaviour
 			{
 				m_currentSceneObject = Instantiate( prefab ) as GameObject;
 			}
-		}
-	}
-
-	void OnDestroy()
-	{
-		if( m_instance == this )
-		{
-			m_instance = null;
 		}
 	}
 }

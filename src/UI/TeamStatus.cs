@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// One team's card on the sortie screen: three slots, each with a unit (icon, name, HP, ATK,
 /// DEF, repair / rent / return buttons) and its pilot, plus the team's number, cost and the
-/// multiplayer parts. Slot arrays a prefab leaves short are filled with blank children.
+/// multiplayer parts.
 /// </summary>
 public class TeamStatus : MonoBehaviour
 {
@@ -48,62 +48,6 @@ public class TeamStatus : MonoBehaviour
 	public int TeamNo
 	{
 		get { return m_teamNo; }
-	}
-
-	void Awake()
-	{
-		m_unitIcons			= Slots( m_unitIcons, "UnitIcon" );
-		m_pilotIcons		= Slots( m_pilotIcons, "PilotIcon" );
-		m_unitButtons		= Slots( m_unitButtons, "UnitButton" );
-		m_pilotButtons		= Slots( m_pilotButtons, "PilotButton" );
-		m_repairButtons		= Slots( m_repairButtons, "RepairButton" );
-		m_friendButtons		= Slots( m_friendButtons, "FriendButton" );
-		m_returnButtons		= Slots( m_returnButtons, "ReturnButton" );
-		m_recoveryButtonObj	= Objects( m_recoveryButtonObj, "RecoveryButton" );
-		m_unitNameLabels	= Slots( m_unitNameLabels, "UnitName" );
-		m_hpLabels			= Slots( m_hpLabels, "Hp" );
-		m_hpGauges			= Slots( m_hpGauges, "HpGauge" );
-		m_atkLabels			= Slots( m_atkLabels, "Atk" );
-		m_defLabels			= Slots( m_defLabels, "Def" );
-		m_statusObjs		= Objects( m_statusObjs, "Status" );
-		m_hpObjs			= Objects( m_hpObjs, "HpDisp" );
-		m_charaSkillIcons	= Objects( m_charaSkillIcons, "CharaSkill" );
-		m_customIcons		= Objects( m_customIcons, "Custom" );
-		m_friendMarks		= Objects( m_friendMarks, "FriendMark" );
-		m_guestMarks		= Objects( m_guestMarks, "GuestMark" );
-		m_userNameLabels	= Slots( m_userNameLabels, "UserName" );
-		m_readyLabels		= Objects( m_readyLabels, "Ready" );
-		m_multiSlots		= Objects( m_multiSlots, "MultiSlot" );
-		m_waitingObjs		= Objects( m_waitingObjs, "Waiting" );
-		m_soloObjs			= Objects( m_soloObjs, "Solo" );
-	}
-
-	private T[] Slots<T>( T[] slots, string name ) where T : Component
-	{
-		T[] result = new T[SLOT_NUM];
-		for( int i = 0; i < SLOT_NUM; i++ )
-		{
-			result[i] = ( slots != null && i < slots.Length && slots[i] != null ) ? slots[i] : Child( name + i ).AddComponent<T>();
-		}
-		return result;
-	}
-
-	private GameObject[] Objects( GameObject[] slots, string name )
-	{
-		GameObject[] result = new GameObject[SLOT_NUM];
-		for( int i = 0; i < SLOT_NUM; i++ )
-		{
-			result[i] = ( slots != null && i < slots.Length && slots[i] != null ) ? slots[i] : Child( name + i );
-		}
-		return result;
-	}
-
-	private GameObject Child( string name )
-	{
-		GameObject obj = new GameObject( name );
-		obj.transform.parent = transform;
-		obj.layer = gameObject.layer;
-		return obj;
 	}
 
 	public void SetTeamNo( int no )

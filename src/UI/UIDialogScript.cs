@@ -9,7 +9,7 @@ public class UIDialogScript : MonoBehaviour
 	public delegate void UIDialogCB();
 
 	public UILabel		m_messageLabel;		// 本文
-	public UIButton[]	m_buttons;			// ボタン(足りない分は作る)
+	public UIButton[]	m_buttons;			// ボタン
 
 	private string[]		m_params = new string[0];
 	private UIDialogCB[]	m_callbacks = new UIDialogCB[0];
@@ -63,30 +63,7 @@ public class UIDialogScript : MonoBehaviour
 		m_callbacks = callbacks;
 		gameObject.SetActive( true );
 
-		if( m_messageLabel == null )
-		{
-			m_messageLabel = new GameObject( "Message" ).AddComponent<UILabel>();
-			m_messageLabel.transform.parent = transform;
-		}
 		m_messageLabel.text = string.Join( "\n", m_params );
-
-		if( m_buttons == null )
-		{
-			m_buttons = new UIButton[0];
-		}
-		if( m_buttons.Length < callbacks.Length )
-		{
-			UIButton[] buttons = new UIButton[callbacks.Length];
-			m_buttons.CopyTo( buttons, 0 );
-			for( int i = m_buttons.Length; i < buttons.Length; i++ )
-			{
-				GameObject obj = new GameObject( "Button" + i );
-				obj.transform.parent = transform;
-				obj.layer = gameObject.layer;
-				buttons[i] = obj.AddComponent<UIButton>();
-			}
-			m_buttons = buttons;
-		}
 
 		for( int i = 0; i < m_buttons.Length; i++ )
 		{

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// The "now loading" screen, opened and closed from anywhere.
+/// The "now loading" screen, opened and closed from anywhere: a resident, closed until opened.
 /// </summary>
 public class UINowLoadingScript : MonoBehaviour
 {
@@ -11,14 +11,6 @@ public class UINowLoadingScript : MonoBehaviour
 
 	public static void Open()
 	{
-		if( m_instance == null )
-		{
-			GameObject obj = new GameObject( "NowLoading" );
-			DontDestroyOnLoad( obj );
-			m_instance = obj.AddComponent<UINowLoadingScript>();
-			m_instance.m_label = obj.AddComponent<UILabel>();
-			m_instance.m_label.text = "NOW LOADING";
-		}
 		m_instance.gameObject.SetActive( true );
 	}
 
@@ -28,6 +20,12 @@ public class UINowLoadingScript : MonoBehaviour
 		{
 			m_instance.gameObject.SetActive( false );
 		}
+	}
+
+	void Awake()
+	{
+		m_instance = this;
+		gameObject.SetActive( false );
 	}
 
 	void OnDestroy()

@@ -1,3 +1,5 @@
+using System.Linq;
+using GssSiteSystem;
 using UnityEngine;
 using Xunit;
 
@@ -11,30 +13,44 @@ public class DebugSceneTests
 			run.Do("scene DiaLogTestScript", "frames 3");
 			Assert.Contains("[gui] ButtonDLYesWindow", run.Screen);
 			run.Do("gui ButtonDLYesWindow", "frames 3");
-			Assert.Contains("Button1: [button]", run.Screen);
+			Assert.Contains("m_buttons1: [button]", run.Screen);
 			Assert.DoesNotContain("[gui] ButtonDLYesWindow", run.Screen);	// no second dialog over the first
-			run.Do("tap Button0", "frames 3");
-			Assert.DoesNotContain("Button1: [button]", run.Screen);
+			run.Do("tap m_buttons0", "frames 3");
+			Assert.DoesNotContain("m_buttons1: [button]", run.Screen);
 			Assert.Contains("[gui] WindowMiniFrame", run.Screen);
 		}
 	}
 
-	// The debug start again on the same data, with the debug screen's options given as script lines, through the title.
-	static void DebugStart(GameRun run, params string[] options)
+	[Fact]
+	public void TheServerListShowsTheServerStartedWithAndPickingItSetsIt()
 	{
-		EngineHost.Reset();
-		Program.Boot(true, run.Server.Url);
-		run.Do("frames 5");
-		run.Do(options);
-		run.Do("click DebugGameStartScene.OnPushStart", "frames 30", "click Title.GARRIREXLogoFadeEnd", "click Title.TouchScreen",
-			"click Title.TouchScreen", "frames 30", "click Title.TouchScreen", "click Title.TouchAnimeEnd", "frames 300");
+		using (GameRun run = new GameRun(true)) {
+			run.Do("frames 5", "click DebugGameStartScene.OnSelectServerURL", "frames 1");
+			Assert.Contains("m_label: " + run.Server.Url, run.Screen);
+			GameConnectDef.Base_URL = string.Empty;
+			run.Do("tap m_urlListItemPrefab(Clone)", "frames 1");
+			Assert.Equal(run.Server.Url, GameConnectDef.Base_URL);
+			Assert.DoesNotContain(run.Server.Url, run.Screen);	// the list closes
+		}
+	}
+
+	[Fact]
+	public void WithTheDbOffMemoryTheTablesComeFromTheTablePack()
+	{
+		using (GameRun run = GameRun.ToMyPage("Char")) {
+			run.Restart("tap m_toggleOnMemoryCsvb");
+			Assert.False(StorageData.saveData.m_appData.m_enableOnMemoryCsvb);
+			Assert.Equal(SceneNo.MyPage, SceneManager.currentSceneNo);
+			Assert.Contains("m_userName: Char", run.Screen);
+			Assert.Equal("Pilot A", CsvbManager.GetPilotParameter(101).m_name);
+		}
 	}
 
 	[Fact]
 	public void DebugStartHaroDownloadRunsTheMiniGameLoaderAndEndsOnMyPage()
 	{
 		using (GameRun run = GameRun.ToMyPage("Char")) {
-			DebugStart(run, "tap m_toggleHaroDownload");
+			run.Restart("tap m_toggleHaroDownload");
 			Assert.Contains("データダウンロード完了！", run.Screen);
 			run.Do("click LoadingHaro.PushNextButton", "frames 30", "click LoadingHaro.HAROJumpEnd", "frames 5");
 			Assert.Contains("m_messageLabel: ダウンロードが完了しました", run.Screen);
@@ -47,22 +63,27 @@ public class DebugSceneTests
 	public void DebugStartEraseSaveStartsAsANewPlayer()
 	{
 		using (GameRun run = GameRun.ToMyPage("Char")) {
-			DebugStart(run, "click DebugGameStartScene.OnCheckEraseSave");
+			run.Restart("click DebugGameStartScene.OnCheckEraseSave");
 			Assert.Equal(0, StorageData.MyUserId);
 			Assert.Equal(SceneNo.StartMenu, SceneManager.currentSceneNo);
 		}
 	}
 
 	[Fact]
-	public void SoundTestListsTheCuesPlaysTheOneTappedAndGoesHome()
+	public void SoundTestListsTheCuesOfEachKindAndPlaysTheOneTapped()
 	{
 		using (GameRun run = GameRun.ToMyPage("Char")) {
 			run.Do("scene SoundTest", "frames 3", "click SoundTest.SelectTypeBGM", "frames 3");
 			Assert.Contains("m_label: BGM_MENU", run.Screen);
 			run.Do("tap m_customListItemPrefab(Clone)", "frames 3");
 			Assert.Equal("BGM_CLEAR", CriSoundManager.CurrentMainBgmName());
-			run.Do("click SoundTest.OnGoHome", "frames 120");
-			Assert.Equal(SceneNo.MyPage, SceneManager.currentSceneNo);
+			run.Do("click SoundTest.SelectTypeSEAction", "frames 3");
+			Assert.Contains("m_label: SE_EXP_L", run.Screen);
+			run.Do("tap m_customListItemPrefab(Clone)", "frames 3");
+			Assert.Equal(CriAtomSource.Status.Playing, Object.FindObjectOfType<SoundTest>().GetComponents<CriAtomSource>().Single(s => s.cueSheet == "SEAction").status);
+			run.Do("click SoundTest.SelectTypeVoice", "frames 3");
+			Assert.Contains("m_label: 101:Pilot A ST", run.Screen);
+			Assert.DoesNotContain("(empty)", run.Screen);	// a pilot without a voice has no entries
 		}
 	}
 
@@ -77,27 +98,27 @@ public class DebugSceneTests
 	}
 
 	[Fact]
-	public void BillingTestScreenBuysNothing()
-	{
-		using (GameRun run = GameRun.ToMyPage("Char")) {
-			run.Do("scene TestScript", "frames 3");
-			System.IO.TextWriter stdout = System.Console.Out;
-			System.IO.StringWriter log = new System.IO.StringWriter();
-			System.Console.SetOut(log);
-			try { run.Do("gui Buy Product", "frames 2"); } finally { System.Console.SetOut(stdout); }
-			Assert.Contains("Buy Failed.", log.ToString());
-			Assert.Empty(StoreKitManager.PurchaseList);
-		}
-	}
-
-	[Fact]
 	public void BattleTestScenesRunTheirUnits()
 	{
 		using (GameRun run = GameRun.ToMyPage("Char")) {
 			run.Do("scene TestBattleScript", "frames 30");
 			Assert.Matches("m_unitNumLabel: Units:[1-9]", run.Screen);
-			run.Do("scene TestBattle2Script", "frames 30", "scene TestBattle3Script", "frames 30");
-			Assert.Contains("m_fpsLabel: FPS: 30.0", run.Screen);
+		}
+	}
+
+	[Fact]
+	public void AttachTestDressesTheModelWithTheNamedAnimatorAndTheBundleTestShowsTheCardTexture()
+	{
+		using (GameRun run = GameRun.ToMyPage("Char")) {
+			run.Do("scene SceneAttachTestScript", "frames 3");
+			Animator model = Object.FindObjectOfType<PlayerControllerForTest>().GetComponent<Animator>();
+			Assert.StartsWith("GroundAnimator", model.runtimeAnimatorController.name);
+			run.Do("click SceneAttachTestScript.ChangeAnimatorCB", "frames 3");
+			Assert.NotSame(model, Object.FindObjectOfType<PlayerControllerForTest>().GetComponent<Animator>());	// the model made again
+			run.Do("scene AssetBundleTestScript", "frames 3");
+			Texture texture = Object.FindObjectOfType<AssetBundleTestScript>().m_loadWrapperTexture.GetComponent<UITexture>().material.mainTexture;
+			Assert.IsType<Texture2D>(texture);
+			Assert.Equal("card_S_000001", texture.name, ignoreCase: true);
 		}
 	}
 

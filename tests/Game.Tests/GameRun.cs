@@ -12,9 +12,13 @@ using Xunit;
 public sealed class GameRun : IDisposable
 {
 	public readonly GameServer.Server Server;
+	// What the run wrote to the log (standard output: Debug.Log and the exceptions the engine reports).
+	public readonly StringWriter Log = new StringWriter();
+	readonly TextWriter m_stdout = Console.Out;
 
 	public GameRun(bool debug)
 	{
+		Console.SetOut(Log);
 		EngineHost.Reset();
 		FreshGameStatics();
 		EngineHost.DataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
@@ -38,27 +42,45 @@ public sealed class GameRun : IDisposable
 	public static readonly string[] CloseLoginBonus = { "click LoginBonus.DiaLogOKButtonCB", "frames 30", "click LoginBonus.OnOKButton", "frames 30",
 		"click LoginBonus.HideFinish", "frames 60" };
 
+	// The debug screen's start button, then the title's logo, touches and animation end (as the prefab's events would end them).
+	public static readonly string[] StartThroughTitle = { "click DebugGameStartScene.OnPushStart", "frames 30", "click Title.GARRIREXLogoFadeEnd",
+		"click Title.TouchScreen", "click Title.TouchScreen", "frames 30", "click Title.TouchScreen", "click Title.TouchAnimeEnd" };
+
 	// As ToMyPage, up to the login bonus that MyPage shows a new player on the first day.
 	public static GameRun ToLoginBonus(string name)
 	{
 		GameRun run = new GameRun(true);
-		run.Do("frames 5", "tap m_toggleMissionZero", "click DebugGameStartScene.OnPushStart", "frames 30",
-			"click Title.GARRIREXLogoFadeEnd", "click Title.TouchScreen", "click Title.TouchScreen", "frames 30",
-			"click Title.TouchScreen", "click Title.TouchAnimeEnd", "frames 60", "click StartMenu.SwitchRegistration", "frames 30",
+		run.Do("frames 5", "tap m_toggleMissionZero");
+		run.Do(StartThroughTitle);
+		run.Do("frames 60", "click StartMenu.SwitchRegistration", "frames 30",
 			"type m_userNameInput " + name, "click StartMenu.SwitchConfirmation", "frames 60", "click StartMenu.RegistrationComp", "frames 300");
 		return run;
 	}
 
-	// The player starts the game again (debug start, mission zero toggled on) on the same data folder and server, through the title.
-	public void Restart()
+	// The player starts the game again (debug start, mission zero toggled on, the debug screen's options as script lines) on the
+	// same data folder and server, up to the title's end.
+	public void Start(params string[] options)
 	{
 		EngineHost.Reset();
 		Program.Boot(true, Server.Url);
 		Do("frames 5");
 		if (!StorageData.m_missionZeroClear) Do("tap m_toggleMissionZero");
-		Do("click DebugGameStartScene.OnPushStart", "frames 30", "click Title.GARRIREXLogoFadeEnd", "click Title.TouchScreen",
-			"click Title.TouchScreen", "frames 30", "click Title.TouchScreen", "click Title.TouchAnimeEnd", "frames 300");
+		Do(options);
+		Do(StartThroughTitle);
 	}
+
+	// As Start, and on until the screen after the title.
+	public void Restart(params string[] options)
+	{
+		Start(options);
+		Do("frames 300");
+	}
+
+	// A battle's opening (as the prefabs' tweens and animation events would end it), until the player can move.
+	public static readonly string[] BattleOpening = { "frames 120", "click ConditionsPresented.ConditionsMoveEnd", "frames 90",
+		"click StartProcess/PilotAndWords.LeaderWordsMoveEnd", "click ConditionsPresented.NextProgress", "frames 10",
+		"click StartProcess/PilotAndWords.LeaderWordsHideEnd", "frames 10", "click MissionStartPanel.OpenWindowFinish", "frames 30",
+		"click MissionStartPanel.WindowFadeOut", "frames 120" };
 
 	// A new process: the game's own static fields as their initialisers left them when the test assembly was loaded
 	// (taken before any test ran), made again for each run: fresh empty collections and objects, copies of arrays;
@@ -108,6 +130,7 @@ public sealed class GameRun : IDisposable
 
 	public void Dispose()
 	{
+		Console.SetOut(m_stdout);
 		Server.Dispose();
 	}
 }

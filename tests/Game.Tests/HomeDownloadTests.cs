@@ -6,19 +6,6 @@ using Xunit;
 public class HomeDownloadTests
 {
 	[Fact]
-	public void ReturningPlayerSignsInDownloadsTheDataAndReachesMyPage()
-	{
-		using (GameRun run = GameRun.ToMyPage("Char")) {
-			int id = StorageData.MyUserId;
-			run.Restart();
-			Assert.Equal(SceneNo.MyPage, SceneManager.currentSceneNo);
-			Assert.Equal(id, StorageData.MyUserId);
-			Assert.Contains("m_userName: Char", run.Screen);
-			Assert.Equal("Starter A", StorageData.saveData.m_masterDataMsm[0].name);
-		}
-	}
-
-	[Fact]
 	public void AnOlderSavedDataVersionIsDownloadedAgain()
 	{
 		using (GameRun run = GameRun.ToMyPage("Char")) {
@@ -35,10 +22,7 @@ public class HomeDownloadTests
 	public void ADownloadFailureShowsTheErrorAndRetries()
 	{
 		using (GameRun run = GameRun.ToMyPage("Char")) {
-			EngineHost.Reset();
-			Program.Boot(true, run.Server.Url);
-			run.Do("frames 5", "click DebugGameStartScene.OnPushStart", "frames 30", "click Title.GARRIREXLogoFadeEnd", "click Title.TouchScreen",
-				"click Title.TouchScreen", "frames 30", "click Title.TouchScreen", "click Title.TouchAnimeEnd");
+			run.Start();
 			for (int i = 0; i < 300 && SceneManager.currentSceneNo != SceneNo.DataDownload; i++) run.Do("frames 1");
 			string url = GameConnectDef.Base_URL;
 			GameConnectDef.Base_URL = "http://127.0.0.1:1/";	// the network drops
@@ -52,8 +36,9 @@ public class HomeDownloadTests
 		}
 	}
 
+	// A returning player signs in, downloads the data and reaches MyPage, with the day's login bonus granted only once.
 	[Fact]
-	public void TheLoginBonusIsGrantedOnceADayAndShown()
+	public void TheLoginBonusIsGrantedOnceADayAndTheReturningPlayerReachesMyPage()
 	{
 		using (GameRun run = GameRun.ToLoginBonus("Char")) {
 			Assert.Contains("資金\n500 GET！", run.Screen);
@@ -61,8 +46,12 @@ public class HomeDownloadTests
 			run.Do(GameRun.CloseLoginBonus);
 			Assert.Null(Object.FindObjectOfType<LoginBonus>());
 			Assert.Equal(MyPage.Progress.MyPage, Object.FindObjectOfType<MyPage>().m_progress);
+			int id = StorageData.MyUserId;
 			run.Restart();
 			Assert.Equal(SceneNo.MyPage, SceneManager.currentSceneNo);
+			Assert.Equal(id, StorageData.MyUserId);
+			Assert.Contains("m_userName: Char", run.Screen);
+			Assert.Equal("Starter A", StorageData.saveData.m_masterDataMsm[0].name);
 			Assert.Null(Object.FindObjectOfType<LoginBonus>());
 			Assert.Equal(5500, StorageData.m_userData.player_data[0].gold);
 		}

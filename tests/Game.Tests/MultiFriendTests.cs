@@ -45,10 +45,8 @@ public class MultiFriendTests
 			Assert.Equal(en - 3, run.Server.Player(StorageData.MyUserId).quest_en);
 			Assert.Equal(10010003, run.Server.Player(StorageData.MyUserId).playing_mission);
 			// the battle's opening and the game's debug clear (as QuestBattleTests): the result goes back as mission_multiplay_end
-			run.Do("frames 120", "click ConditionsPresented.ConditionsMoveEnd", "frames 90", "click StartProcess/PilotAndWords.LeaderWordsMoveEnd",
-				"click ConditionsPresented.NextProgress", "frames 10", "click StartProcess/PilotAndWords.LeaderWordsHideEnd", "frames 10",
-				"click MissionStartPanel.OpenWindowFinish", "frames 30", "click MissionStartPanel.WindowFadeOut", "frames 120",
-				"click MissionManager.ForceMissionClear", "frames 900");
+			run.Do(GameRun.BattleOpening);
+			run.Do("click MissionManager.ForceMissionClear", "frames 900");
 			Assert.Equal(SceneNo.MissionResult, SceneManager.currentSceneNo);
 			Assert.NotNull(StorageData.m_missionResultInfo.multiplay_info);
 			Assert.Equal(0, run.Server.Player(StorageData.MyUserId).playing_mission);
@@ -163,7 +161,7 @@ public class MultiFriendTests
 			Ask(run, "friend_accept", me, new { friend_id = carol });
 			// the first mission's sortie screen, the team's empty third slot: rent
 			run.Do("click ShortCutKeys.OnQuestButton", "frames 60", "tap m_areaListItem(Clone)", "frames 60", "tap m_areaListItem(Clone) 1", "frames 90",
-				"tap FriendButton2", "frames 60");
+				"tap m_friendButtons2", "frames 60");
 			string list = run.Screen;
 			Assert.True(list.IndexOf("m_titleLabel: Carol") < list.IndexOf("m_titleLabel: Bob"));
 			Assert.Equal("フレンド", Between(list, "m_titleLabel: Carol", "m_userTypeLabel: "));
@@ -174,7 +172,7 @@ public class MultiFriendTests
 			Assert.Equal(carol, StorageData.m_rentalUnitInfo.m_rentalUserInfo.user_id);
 			Assert.True(StorageData.m_rentalUnitInfo.m_isFriend);
 			Assert.Equal(2, StorageData.m_rentalUnitInfo.m_index);
-			Assert.Contains("UnitName2: Starter A", run.Screen);
+			Assert.Contains("m_unitNameLabels2: Starter A", run.Screen);
 		}
 	}
 }

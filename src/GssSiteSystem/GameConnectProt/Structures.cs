@@ -449,6 +449,15 @@ namespace GssSiteSystem.GameConnectProt
 		public int skill_id;
 		public string name;
 		public string comment;
+		// what the skill raises in each unit of the team when it works (StorageData.CharaSkillRisingStatus)
+		public int effect_target;
+		public int rising_unit_hp;
+		public int rising_unit_atk;
+		public int rising_unit_def;
+		public int rising_s_atk;
+		public int rising_m_atk;
+		public int rising_l_atk;
+		public int rising_x_atk;
 	}
 
 	public class s_sp_skill_base_param
