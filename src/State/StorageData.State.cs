@@ -49,7 +49,8 @@ public partial class StorageData
 		Ten,
 	}
 
-	// 報酬・素材・所持アイテムの種類(common_type: ユニット10・キャラ11はGiftBox/GetEffectivenessData、資金31はMissionResultと同じ値)
+	// 報酬・素材・所持アイテムの種類(common_type: ユニット10・キャラ11はGiftBox/GetEffectivenessData、パーツ4はCustomPartsList、回復アイテム2はTeamRepairと同じ値;
+	// 資金31(MissionResult)と出撃アイテム1(SortieItemList)はここにない値)
 	public enum GiftType
 	{
 		None = 0,
@@ -58,9 +59,9 @@ public partial class StorageData
 		MS = 10,
 		Pilot = 11,
 		BluePrint = 23,
-		Ticket = 31,
+		Ticket = 3,
 		HiddenItems = 32,
-		RepairHP = 33,
+		RepairHP = 2,
 		Continue = 34,
 		CapacityUp = 35,
 	}
@@ -691,9 +692,11 @@ public partial class StorageData
 		ConnectTutorialUpdate( callbackSuccess, null );
 	}
 
+	// The full (Haro) download with the mini-game: while the player has never played it (the title's
+	// get_mini_game_score answers -1, or a new player), or when the debug start asks for it.
 	public static bool CheckNeedHaroDownload()
 	{
-		return m_haroDownLoad;
+		return m_haroDownLoad || !m_haroNadeNadeGamePlay;
 	}
 
 	// ガシャ一覧に表示できるものがあるか

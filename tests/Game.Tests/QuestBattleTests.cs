@@ -114,6 +114,17 @@ public class QuestBattleTests
 	}
 
 	[Fact]
+	public void ADragOnTheMovePadMovesTheLeaderThatWay()
+	{
+		using (GameRun run = ToBattle()) {
+			UnityEngine.Vector3 before = PilotPlayer.PlayerController.transform.position;
+			run.Do("touch 300 300 20 700 300");	// a finger on the left half, dragged to the right
+			UnityEngine.Vector3 moved = PilotPlayer.PlayerController.transform.position - before;
+			Assert.True(UnityEngine.Vector3.Dot(moved, PlayerCamera.GetCamera().transform.right) > 1f, moved.ToString());
+		}
+	}
+
+	[Fact]
 	public void AFailedMissionEndsWithoutClearRewards()
 	{
 		using (GameRun run = ToBattle()) {
@@ -122,7 +133,7 @@ public class QuestBattleTests
 			// the time runs out (the request the state machine makes at zero), its notice closes, a touch opens the continue question
 			run.Do("click MissionManager.RequestMissionTimeOver", "frames 360");
 			UnityEngine.Input.SetMouseButton(0, true); run.Do("frames 1"); UnityEngine.Input.SetMouseButton(0, false);
-			run.Do("frames 5", "tap Button1", "frames 10", "tap Button0", "frames 300");	// no continue, then give up
+			run.Do("frames 5", "tap m_buttons1", "frames 10", "tap m_buttons0", "frames 300");	// no continue, then give up
 			Assert.Equal(SceneNo.MissionResult, SceneManager.currentSceneNo);
 			Assert.Equal(0, StorageData.m_missionResultInfo.clear);
 			Assert.Equal(0, p.playing_mission);	// mission_end taken
