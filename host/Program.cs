@@ -16,7 +16,7 @@ public static class Program
 	// Managers the code reaches through Ref / FindObjectOfType that no scene makes: each a blank placeholder carrying its script.
 	static readonly string[] Residents = { "CriSoundManager", "CommonMessageDialogScript", "GenericMessage", "HintMessage", "LoadingManager",
 		"GlobalBackGroundManager", "ResidentUIManager", "ShortCutKeys", "Bulletins", "ScreenSwitchingDirecting", "ScreenEffectScript", "BillingManager", "RegularUpdateAccess",
-		"UIWebViewScript", "PhotonRoomManager", "GlobalGameTimeManager" };	// the game's time scale (MissionSelection restarts it, effects read it outside battle)
+		"UIWebViewScript", "PhotonRoomManager", "UINowLoadingScript", "GlobalGameTimeManager" };	// the game's time scale (MissionSelection restarts it, effects read it outside battle)
 
 	// What prefabs hold that a blank placeholder cannot guess: "path: scripts" (a scene gets a child for each script),
 	// "path|child/path#Tag: components" for a named (and tagged) object inside it that the code finds by name or tag
@@ -82,6 +82,7 @@ public static class Program
 		"SelectListTypeB.m_buttonTextColor: 2", "SelectListTypeB.m_2ButtonPos: 2", "SelectListTypeB.m_3ButtonPos: 3", "SelectListTypeB.m_4ButtonPos: 4",
 		"SelectListTypeB.m_5ButtonPos: 5", "TeamRepair.*: 3", "TeamRepair.m_itemUseNumLabel: 9", "CustomizeScene.m_shorteningTemp: -",
 		"ShortCutKeys.m_shopTopPrefab: Prefabs/ShopTop",
+		"TeamStatus.*: 3", "UIDialogScript.m_buttons: 5",	// a team card's three slots; a dialog's buttons (the most the code gives one)
 		"HintMessage.m_pilotWordPrefab: Prefabs/HintPilotAndWords",
 		"GiftBox.m_sortWindowPrefab: Prefabs/SortWindow", "SelectListTypeB.m_sortWindowPrefab: Prefabs/SortWindow",
 		"TeamOrganization.m_sortWindowPrefab: Prefabs/SortWindow", "DevelopSelect.m_sortWindowPrefab: Prefabs/SortWindow",
@@ -336,6 +337,7 @@ public static class Program
 		{ "TestScript", c => ((TestScript)c).m_products = new[] { "coin_100", "coin_500", "coin_1200", "coin_2500", "coin_5000" } },
 		{ "TestBattleScript", c => ((TestBattleScript)c).m_uiPilotTextureArray = ((TestBattleScript)c).m_uiPilotTextureArray.Take(3).ToArray() },
 		{ "AssetBundleTestScript", c => new GameObject("AssetBundleLoadWrapper").AddComponent<AssetBundleLoadWrapperScript>() },	// the scene's loader
+		{ "DiaLogTestScript", c => ((DiaLogTestScript)c).m_diaLogPrefab.SetActive(false) },	// the dialog is closed until OpenWindow shows it
 		{ "SceneAttachTestScript", c => new GameObject("RuntimeAttachAnimation").AddComponent<RuntimeAttachAnimationScript>() },	// the animator cache the test asks
 		{ "TestBattle2Script", c => ((TestBattle2Script)c).m_uiPilotTextureArray = ((TestBattle2Script)c).m_uiPilotTextureArray.Take(3).ToArray() },
 	};

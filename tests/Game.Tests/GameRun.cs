@@ -40,6 +40,10 @@ public sealed class GameRun : IDisposable
 	public static readonly string[] CloseLoginBonus = { "click LoginBonus.DiaLogOKButtonCB", "frames 30", "click LoginBonus.OnOKButton", "frames 30",
 		"click LoginBonus.HideFinish", "frames 60" };
 
+	// The debug screen's start button, then the title's logo, touches and animation end (as the prefab's events would end them).
+	public static readonly string[] StartThroughTitle = { "click DebugGameStartScene.OnPushStart", "frames 30", "click Title.GARRIREXLogoFadeEnd",
+		"click Title.TouchScreen", "click Title.TouchScreen", "frames 30", "click Title.TouchScreen", "click Title.TouchAnimeEnd" };
+
 	// The first download after registration: the Haro mini-game's Next button, its jump tween's end, the completion dialog's OK.
 	public static readonly string[] HaroDownload = { "click LoadingHaro.PushNextButton", "frames 30", "click LoadingHaro.HAROJumpEnd", "frames 30",
 		"tap OK", "frames 300" };
@@ -48,24 +52,38 @@ public sealed class GameRun : IDisposable
 	public static GameRun ToLoginBonus(string name)
 	{
 		GameRun run = new GameRun(true);
-		run.Do("frames 5", "tap m_toggleMissionZero", "click DebugGameStartScene.OnPushStart", "frames 30",
-			"click Title.GARRIREXLogoFadeEnd", "click Title.TouchScreen", "click Title.TouchScreen", "frames 30",
-			"click Title.TouchScreen", "click Title.TouchAnimeEnd", "frames 60", "click StartMenu.SwitchRegistration", "frames 30",
+		run.Do("frames 5", "tap m_toggleMissionZero");
+		run.Do(StartThroughTitle);
+		run.Do("frames 60", "click StartMenu.SwitchRegistration", "frames 30",
 			"type m_userNameInput " + name, "click StartMenu.SwitchConfirmation", "frames 60", "click StartMenu.RegistrationComp", "frames 300");
 		run.Do(HaroDownload);
 		return run;
 	}
 
-	// The player starts the game again (debug start, mission zero toggled on) on the same data folder and server, through the title.
-	public void Restart()
+	// The player starts the game again (debug start, mission zero toggled on, the debug screen's options as script lines) on the
+	// same data folder and server, up to the title's end.
+	public void Start(params string[] options)
 	{
 		EngineHost.Reset();
 		Program.Boot(true, Server.Url);
 		Do("frames 5");
 		if (!StorageData.m_missionZeroClear) Do("tap m_toggleMissionZero");
-		Do("click DebugGameStartScene.OnPushStart", "frames 30", "click Title.GARRIREXLogoFadeEnd", "click Title.TouchScreen",
-			"click Title.TouchScreen", "frames 30", "click Title.TouchScreen", "click Title.TouchAnimeEnd", "frames 300");
+		Do(options);
+		Do(StartThroughTitle);
 	}
+
+	// As Start, and on until the screen after the title.
+	public void Restart(params string[] options)
+	{
+		Start(options);
+		Do("frames 300");
+	}
+
+	// A battle's opening (as the prefabs' tweens and animation events would end it), until the player can move.
+	public static readonly string[] BattleOpening = { "frames 120", "click ConditionsPresented.ConditionsMoveEnd", "frames 90",
+		"click StartProcess/PilotAndWords.LeaderWordsMoveEnd", "click ConditionsPresented.NextProgress", "frames 10",
+		"click StartProcess/PilotAndWords.LeaderWordsHideEnd", "frames 10", "click MissionStartPanel.OpenWindowFinish", "frames 30",
+		"click MissionStartPanel.WindowFadeOut", "frames 120" };
 
 	// The app started again, as a new process, on the device whose saved data is in dataPath (another folder: another
 	// device), the release start against the same server; the title's lines follow (ReleaseStartTests.Title).
