@@ -76,10 +76,15 @@ public class QuestBattleTests
 			Assert.Equal(SceneNo.OfflineAction, SceneManager.currentSceneNo);
 			Assert.Equal(10010001, PhotonStageManager.Ref.m_questData.m_no);
 			Assert.Equal(MissionManager.MissionState.Action, MissionManager.Ref.missionState);
-			// the team's two units (the leader under the player's control), on the ground
+			// the team's two units (the leader under the player's control), standing on the map's floor at its start point
 			Assert.Equal(new[] { "MSM010001", "MSM010002" }, MissionManager.Ref.PlayersList.Select(ac => ac.name).OrderBy(n => n).ToArray());
 			Assert.Equal("MSM010001", PilotPlayer.PlayerController.name);
-			Assert.All(MissionManager.Ref.PlayersList, ac => Assert.True(ac.IsGrounded));
+			UnityEngine.Vector3 start = PhotonStageManager.Ref.m_spawnObject[0].position;
+			Assert.All(MissionManager.Ref.PlayersList, ac => {
+				Assert.True(ac.IsGrounded);
+				Assert.InRange(ac.transform.position.y, 0f, 1f);	// the floor chips' top is 0
+				Assert.InRange(new UnityEngine.Vector2(ac.transform.position.x - start.x, ac.transform.position.z - start.z).magnitude, 0f, 6f);
+			});
 			run.Do(Clear);
 			Assert.Equal(1, StorageData.m_missionResultInfo.clear);
 			Assert.Equal(SceneNo.MissionResult, SceneManager.currentSceneNo);
@@ -121,6 +126,31 @@ public class QuestBattleTests
 			run.Do("touch 300 300 20 700 300");	// a finger on the left half, dragged to the right
 			UnityEngine.Vector3 moved = PilotPlayer.PlayerController.transform.position - before;
 			Assert.True(UnityEngine.Vector3.Dot(moved, PlayerCamera.GetCamera().transform.right) > 1f, moved.ToString());
+		}
+	}
+
+	static ActionControllerScript[] Enemies()
+	{
+		return UnityEngine.Object.FindObjectsOfType<ActionControllerScript>().Where(ac => ac.IsEnemy && !ac.IsGhost).ToArray();
+	}
+
+	// The fixed-map quest (QS_10010004): the team starts at node 0, the first generator stands 30 ahead with a field of 12.
+	[Fact]
+	public void WalkingIntoAGeneratorsFieldSpawnsItsEnemiesWithTheirHP()
+	{
+		using (GameRun run = GameRun.ToMyPage("Amuro")) {
+			run.Do(ToQuests);
+			run.Do("tap m_areaListItem(Clone)", "frames 60", "tap Fixed Sortie", "frames 90", "click SortieConfirmation.OnSortie", "frames 30");
+			run.Do(Sortie); run.Do(Opening);
+			Assert.Equal(10010004, PhotonStageManager.Ref.m_questData.m_no);
+			Assert.All(MissionManager.Ref.PlayersList, ac => Assert.True(ac.IsGrounded));
+			run.Do("frames 300");
+			Assert.Empty(Enemies());	// out of the field nothing comes
+			run.Do("touch 300 600 120 300 200");	// the move pad pulled down (the camera faces back along the route): toward the generator
+			Assert.InRange(PilotPlayer.PlayerController.transform.position.z, 18f, 42f);	// in the field
+			run.Do("frames 300");
+			Assert.NotEmpty(Enemies());
+			Assert.All(Enemies(), ac => Assert.Equal(300, ac.CurrentHitPoint));	// the Enemy Grunt's HP (UnitParameter)
 		}
 	}
 
