@@ -79,7 +79,7 @@ public static class Program
 		"SelectListTypeB.m_arrowObj: 2", "SelectListTypeB.m_buttonSprite: 5", "SelectListTypeB.m_buttonLabel: 5", "SelectListTypeB.m_buttonSpriteName: 2",
 		"SelectListTypeB.m_buttonTextColor: 2", "SelectListTypeB.m_2ButtonPos: 2", "SelectListTypeB.m_3ButtonPos: 3", "SelectListTypeB.m_4ButtonPos: 4",
 		"SelectListTypeB.m_5ButtonPos: 5", "TeamRepair.*: 3", "TeamRepair.m_itemUseNumLabel: 9", "CustomizeScene.m_shorteningTemp: -",
-		"ShortCutKeys.m_shopTopPrefab: Prefabs/ShopTop",
+		"ShortCutKeys.m_shopTopPrefab: Prefabs/ShopTop", "StepSenseCollider.m_ac: -",
 		"HintMessage.m_pilotWordPrefab: Prefabs/HintPilotAndWords",
 		"GiftBox.m_sortWindowPrefab: Prefabs/SortWindow", "SelectListTypeB.m_sortWindowPrefab: Prefabs/SortWindow",
 		"TeamOrganization.m_sortWindowPrefab: Prefabs/SortWindow", "DevelopSelect.m_sortWindowPrefab: Prefabs/SortWindow",
@@ -195,9 +195,12 @@ public static class Program
 			foreach (BoxCollider box in chip.GetComponents<BoxCollider>()) box.center = new Vector3(0f, 0f, -0.5f);
 		}
 		// a unit model aims through its animator's blend (not by turning the spine from LateUpdate, which needs the battle's
-		// ActionControllerScript: outside battle a model has none)
-		foreach (string model in Prefabs.Where(l => l.StartsWith("AssetBundle/MSM")).Select(l => l.Split(':')[0]))
+		// ActionControllerScript: outside battle a model has none), ActionAiming.AimingType.Human; its rig's root joint (the
+		// body a step and its effects start from)
+		foreach (string model in Prefabs.Where(l => l.StartsWith("AssetBundle/MSM")).Select(l => l.Split(':')[0])) {
 			Resources.Load<GameObject>(model).GetComponent<ActionAiming>().m_type = ActionAiming.AimingType.Human;
+			Resources.Load<GameObject>(model + "/JointRoot").transform.SetParent(Resources.Load<GameObject>(model).transform, false);
+		}
 		// the fixed map's setting files and floor (the collision mesh's box: 40 x 100 under the route, its top at 0)
 		Resources.Load<GameObject>("MAP_F01").GetComponent<QuestSetting>().m_settingFiles = new[] { Resources.Load<TextAsset>("QuestSetting/QS_10010004") };
 		Transform floor = Resources.Load<GameObject>("MAP_F01/MAP/COLI1/Floor").transform;
