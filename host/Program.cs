@@ -16,7 +16,7 @@ public static class Program
 	// Managers the code reaches through Ref / FindObjectOfType that no scene makes: each a blank placeholder carrying its script.
 	static readonly string[] Residents = { "CriSoundManager", "CommonMessageDialogScript", "GenericMessage", "HintMessage", "LoadingManager",
 		"GlobalBackGroundManager", "ResidentUIManager", "ShortCutKeys", "Bulletins", "ScreenSwitchingDirecting", "ScreenEffectScript", "BillingManager", "RegularUpdateAccess",
-		"UIWebViewScript", "PhotonRoomManager", "GlobalGameTimeManager" };	// the game's time scale (MissionSelection restarts it, effects read it outside battle)
+		"UIWebViewScript", "PhotonRoomManager", "UINowLoadingScript", "GlobalGameTimeManager" };	// the game's time scale (MissionSelection restarts it, effects read it outside battle)
 
 	// What prefabs hold that a blank placeholder cannot guess: "path: scripts" (a scene gets a child for each script),
 	// "path|child/path#Tag: components" for a named (and tagged) object inside it that the code finds by name or tag
@@ -62,6 +62,8 @@ public static class Program
 		"Prefabs/Action/PhotonStageObject: PhotonStageObject", "Prefabs/TeamRepair: TeamRepair", "Prefabs/TeamTop: TeamTop",
 		"Scene/MissionResultScene|UIRoot/Camera#UICamera: Camera UICamera",	// the result screen's UI camera (its drop item reads it by tag)
 		"Scene/OfflineActionScene/m_dropItemPrefab: DropItem",	// the battle's drop item (DropItemManager makes one where an enemy falls)
+		// a unit's target colliders and its step sensor move with it (a body each), so the lock-on ranges and shots they meet report them
+		"Prefabs/Action/TargetCollider: Rigidbody", "Prefabs/Action/StepSenseCollider: Rigidbody",
 		"Prefabs/OtherMenuTop: OtherMenuTop", "Prefabs/ShopTop: ShopTop", "Scene/OptionScene: OptionSetting", "Scene/ItemListScene: OutGameItemList",
 		"Scene/EnhanceBaseListScene/m_listPrefab: SelectListTypeB", "Scene/EnhanceMaterialListScene: SelectListTypeB",
 		"Scene/CustomizeBaseListScene/m_listPrefab: SelectListTypeB", "Scene/CustomizeScene: CustomizeScene",
@@ -80,6 +82,7 @@ public static class Program
 		"SelectListTypeB.m_buttonTextColor: 2", "SelectListTypeB.m_2ButtonPos: 2", "SelectListTypeB.m_3ButtonPos: 3", "SelectListTypeB.m_4ButtonPos: 4",
 		"SelectListTypeB.m_5ButtonPos: 5", "TeamRepair.*: 3", "TeamRepair.m_itemUseNumLabel: 9", "CustomizeScene.m_shorteningTemp: -",
 		"ShortCutKeys.m_shopTopPrefab: Prefabs/ShopTop", "StepSenseCollider.m_ac: -",
+		"TeamStatus.*: 3", "UIDialogScript.m_buttons: 5",	// a team card's three slots; a dialog's buttons (the most the code gives one)
 		"HintMessage.m_pilotWordPrefab: Prefabs/HintPilotAndWords",
 		"GiftBox.m_sortWindowPrefab: Prefabs/SortWindow", "SelectListTypeB.m_sortWindowPrefab: Prefabs/SortWindow",
 		"TeamOrganization.m_sortWindowPrefab: Prefabs/SortWindow", "DevelopSelect.m_sortWindowPrefab: Prefabs/SortWindow",
@@ -230,7 +233,7 @@ public static class Program
 		teams.m_teamTotalObjGrid.SetParent(teams.m_scrollView.transform, false);
 		// the home screen's 3D menu buttons and their labels (Select3DButton's cases)
 		MyPage home = Resources.Load<GameObject>("Scene/MyPageScene").GetComponent<MyPage>();
-		home.m_buttonText = new[] { "クエスト", "チーム編成", "プレゼント", "ガシャ", "ショップ", "アイテム", "カスタマイズ" };
+		home.m_buttonText = new[] { "クエスト", "チーム編成", "プレゼント", "ガシャ", "ショップ", "アイテム" };
 		home.m_buttonTextPos = new Vector3[home.m_buttonText.Length];
 		home.m_button3DIconObj = home.m_buttonText.Select(l => new GameObject("m_button3DIcon_" + l)).ToArray();
 		foreach (GameObject go in home.m_button3DIconObj) go.transform.parent = home.m_3dCameraObj.transform;
@@ -254,8 +257,11 @@ public static class Program
 				c.nearClipPlane = -10f;
 				c.farClipPlane = 10f;
 			}
-		// the battle's UI root at NGUI's scale for a 720-high UI (its widgets sized in pixels, the screen two units high)
-		Resources.Load<GameObject>("Scene/OfflineActionScene").transform.Find("UIRoot").localScale = Vector3.one * (2f / 720f);
+		// the battle's UI root at NGUI's scale for a 720-high UI (its widgets sized in pixels, the screen two units high), apart
+		// from the map, so that what its camera shows and touches is the UI alone
+		Transform uiRoot = Resources.Load<GameObject>("Scene/OfflineActionScene").transform.Find("UIRoot");
+		uiRoot.localScale = Vector3.one * (2f / 720f);
+		uiRoot.localPosition = new Vector3(0f, -10000f, 0f);
 		new GameObject("SpecialEffect").transform.parent = home.m_teamIconPrefab.transform;	// the unit icon's effect child
 		// each list's tab-change slide (a tween each way; its end builds the next tab): the owned and sale lists, the enhance
 		// base and material lists, the customize base list
@@ -288,6 +294,12 @@ public static class Program
 		// the hint speaker's picture and window tweens start from a place of their own (PilotAndWords keeps the thumbnail at its scale)
 		foreach (TweenTransform tw in Asset("Prefabs/HintPilotAndWords/m_leaderWords").GetComponentsInChildren<TweenTransform>(true))
 			tw.from = Resources.Load<GameObject>("Prefabs/HintPilotAndWords/m_leaderWords/" + tw.name + "/from").transform;
+		// the unit models' animator controllers: the weapon arm raised to aim while firing (layer 1), lowered when not
+		foreach (string unit in Prefabs.Where(l => l.StartsWith("AssetBundle/MSM")).Select(l => l.Split(':')[0])) {
+			RuntimeAnimatorController arm = Resources.Load<GameObject>(unit).GetComponent<Animator>().runtimeAnimatorController;
+			arm.AddBoolTransition(1, "Fire", true, "Aim");
+			arm.AddBoolTransition(1, "Fire", false, "Idle");
+		}
 		// the drop item's picture: its renderer's material holds the item atlas (DropItem.SetUV reads the texture's size)
 		Resources.Load<GameObject>("Scene/OfflineActionScene").GetComponentInChildren<DropItemManager>().m_dropItemPrefab.GetComponentInChildren<Renderer>().sharedMaterial.mainTexture = new Texture2D(256, 256);
 	}
@@ -328,6 +340,7 @@ public static class Program
 		{ "TestScript", c => ((TestScript)c).m_products = new[] { "coin_100", "coin_500", "coin_1200", "coin_2500", "coin_5000" } },
 		{ "TestBattleScript", c => ((TestBattleScript)c).m_uiPilotTextureArray = ((TestBattleScript)c).m_uiPilotTextureArray.Take(3).ToArray() },
 		{ "AssetBundleTestScript", c => new GameObject("AssetBundleLoadWrapper").AddComponent<AssetBundleLoadWrapperScript>() },	// the scene's loader
+		{ "DiaLogTestScript", c => ((DiaLogTestScript)c).m_diaLogPrefab.SetActive(false) },	// the dialog is closed until OpenWindow shows it
 		{ "SceneAttachTestScript", c => new GameObject("RuntimeAttachAnimation").AddComponent<RuntimeAttachAnimationScript>() },	// the animator cache the test asks
 		{ "TestBattle2Script", c => ((TestBattle2Script)c).m_uiPilotTextureArray = ((TestBattle2Script)c).m_uiPilotTextureArray.Take(3).ToArray() },
 	};
