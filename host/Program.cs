@@ -54,7 +54,7 @@ public static class Program
 		"AssetBundle/MSM900001: Animator ActionAiming FastShadow", "AssetBundle/MSM900002: Animator ActionAiming FastShadow",
 		"AssetBundle/MSM010001: Animator ActionAiming FastShadow", "AssetBundle/MSM010002: Animator ActionAiming FastShadow",
 		"AssetBundle/MSM010003: Animator ActionAiming FastShadow",
-		"Prefabs/Action/PhotonPlayerSet: PhotonPlayerSet", "Prefabs/Action/PhotonEnemySet: PhotonEnemySet",
+		"Prefabs/Action/PhotonPlayerSet: PhotonPlayerSet", "Prefabs/Action/PhotonEnemySet: PhotonEnemySet AssetBundleMsmPrefab PhotonCharacterSyncronizer",
 		"Prefabs/Action/PhotonStageObject: PhotonStageObject", "Prefabs/TeamRepair: TeamRepair", "Prefabs/TeamTop: TeamTop",
 		"Scene/MissionResultScene|UIRoot/Camera#UICamera: Camera UICamera",	// the result screen's UI camera (its drop item reads it by tag)
 		"Scene/OfflineActionScene/m_dropItemPrefab: DropItem",	// the battle's drop item (DropItemManager makes one where an enemy falls)
@@ -153,7 +153,7 @@ public static class Program
 	{
 		// unit models and cameras: the code adds the scripts they get (and asks for others only to see they are not there)
 		EngineHost.BarePaths.AddRange(new[] { "AssetBundle/MSM", "Scene/OfflineActionScene/GameCamera", "Prefabs/Action/GameCameraDirectional",
-			"Prefabs/Action/PhotonStageObject" });
+			"Prefabs/Action/PhotonStageObject", "Prefabs/Action/PhotonEnemySet" });
 		// art that is not a prefab, which the code loads without a type: animator controllers, the units' card textures
 		EngineHost.AssetKinds.Add(new KeyValuePair<string, Type>("Anim/", typeof(RuntimeAnimatorController)));
 		EngineHost.AssetKinds.Add(new KeyValuePair<string, Type>("AssetBundle/card_", typeof(Texture2D)));
@@ -279,6 +279,11 @@ public static class Program
 			RuntimeAnimatorController arm = Resources.Load<GameObject>(unit).GetComponent<Animator>().runtimeAnimatorController;
 			arm.AddBoolTransition(1, "Fire", true, "Aim");
 			arm.AddBoolTransition(1, "Fire", false, "Idle");
+			// and its gun's muzzle node (where the shot's effect plays and the shot starts), at the arm ahead of the body
+			Transform muzzle = Resources.Load<GameObject>(unit + "/Ef_muzzle_00").transform;
+			muzzle.name = "Ef_muzzle_00";
+			muzzle.parent = Resources.Load<GameObject>(unit).transform;
+			muzzle.localPosition = new Vector3(0.5f, 2f, 1.5f);
 		}
 		// the drop item's picture: its renderer's material holds the item atlas (DropItem.SetUV reads the texture's size)
 		Resources.Load<GameObject>("Scene/OfflineActionScene").GetComponentInChildren<DropItemManager>().m_dropItemPrefab.GetComponentInChildren<Renderer>().sharedMaterial.mainTexture = new Texture2D(256, 256);
