@@ -50,11 +50,13 @@ public class EventDelegate
 		EventDelegate d = obj as EventDelegate;
 		if (d == null) return false;
 		if (ReferenceEquals(this, d)) return true;
+		// a callback on a script's method is that script and the method's name, as a delegate made from the two
+		if (target != null || d.target != null) return ReferenceEquals(target, d.target) && methodName == d.methodName;
 		if (mCallback != null || d.mCallback != null) return mCallback != null && mCallback.Equals(d.mCallback);
 		return ReferenceEquals(mTarget, d.mTarget) && mMethodName == d.mMethodName;
 	}
 
-	public override int GetHashCode() { return mMethodName != null ? mMethodName.GetHashCode() : 0; }
+	public override int GetHashCode() { return methodName != null ? methodName.GetHashCode() : 0; }
 
 	// Runs every delegate in the list; ones removed by an earlier callback are skipped, oneShot ones are removed after running.
 	public static void Execute(List<EventDelegate> list)
