@@ -21,6 +21,13 @@ namespace GameServer
 		public int price;				// haro coins a draw
 		public int count;				// things a draw gives
 		public s_result_data[] pool;	// drawn from at random
+		public s_result_data next;		// the reward it announces for the next draw (none: no announcement)
+	}
+
+	// A month's coin purchases, in yen, for players under that age (the game's ActionConstData BuyHaroCoinLimit rows); older: no limit.
+	public class CoinLimit
+	{
+		public int age, yen;
 	}
 
 	// A rank of the download's mini-game (the HaroNadeGameParameter rows): the score it needs and what it gives.
@@ -83,6 +90,7 @@ namespace GameServer
 		public s_mission_base_param[] mission;
 		public s_mission_multi_base_param[] mission_multi;
 		public s_shop_data[] shop;
+		public CoinLimit[] coin_limit;
 		public Gasha[] gasha;
 		public StartKit start;
 		public s_result_data[] login_bonus;
@@ -114,6 +122,7 @@ namespace GameServer
 		public string auth_key, nickname, password, security_id, birth_date = "";
 		public int level = 1, exp, gold, haro_coin, quest_en, tutorial, total_play_sec, mini_game_score = -1, serial, stamp_total;
 		public string last_login_day = "";
+		public string last_login = "";	// the last sign-in (registration or the title's user_check), Japan time yyyyMMddHHmmss
 		public int sp_stamp_total;
 		public ChanceState chance;
 		public string sp_login_day = "";

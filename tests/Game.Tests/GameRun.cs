@@ -12,9 +12,11 @@ using Xunit;
 public sealed class GameRun : IDisposable
 {
 	public readonly GameServer.Server Server;
+	readonly LogTee m_log = new LogTee(Console.Out);
 
 	public GameRun(bool debug)
 	{
+		Console.SetOut(m_log);
 		EngineHost.Reset();
 		FreshGameStatics();
 		EngineHost.DataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
@@ -38,6 +40,10 @@ public sealed class GameRun : IDisposable
 	public static readonly string[] CloseLoginBonus = { "click LoginBonus.DiaLogOKButtonCB", "frames 30", "click LoginBonus.OnOKButton", "frames 30",
 		"click LoginBonus.HideFinish", "frames 60" };
 
+	// The debug screen's start button, then the title's logo, touches and animation end (as the prefab's events would end them).
+	public static readonly string[] StartThroughTitle = { "click DebugGameStartScene.OnPushStart", "frames 30", "click Title.GARRIREXLogoFadeEnd",
+		"click Title.TouchScreen", "click Title.TouchScreen", "frames 30", "click Title.TouchScreen", "click Title.TouchAnimeEnd" };
+
 	// The first download after registration: the Haro mini-game's Next button, its jump tween's end, the completion dialog's OK.
 	public static readonly string[] HaroDownload = { "click LoadingHaro.PushNextButton", "frames 30", "click LoadingHaro.HAROJumpEnd", "frames 30",
 		"tap OK", "frames 300" };
@@ -46,24 +52,38 @@ public sealed class GameRun : IDisposable
 	public static GameRun ToLoginBonus(string name)
 	{
 		GameRun run = new GameRun(true);
-		run.Do("frames 5", "tap m_toggleMissionZero", "click DebugGameStartScene.OnPushStart", "frames 30",
-			"click Title.GARRIREXLogoFadeEnd", "click Title.TouchScreen", "click Title.TouchScreen", "frames 30",
-			"click Title.TouchScreen", "click Title.TouchAnimeEnd", "frames 60", "click StartMenu.SwitchRegistration", "frames 30",
+		run.Do("frames 5", "tap m_toggleMissionZero");
+		run.Do(StartThroughTitle);
+		run.Do("frames 60", "click StartMenu.SwitchRegistration", "frames 30",
 			"type m_userNameInput " + name, "click StartMenu.SwitchConfirmation", "frames 60", "click StartMenu.RegistrationComp", "frames 300");
 		run.Do(HaroDownload);
 		return run;
 	}
 
-	// The player starts the game again (debug start, mission zero toggled on) on the same data folder and server, through the title.
-	public void Restart()
+	// The player starts the game again (debug start, mission zero toggled on, the debug screen's options as script lines) on the
+	// same data folder and server, up to the title's end.
+	public void Start(params string[] options)
 	{
 		EngineHost.Reset();
 		Program.Boot(true, Server.Url);
 		Do("frames 5");
 		if (!StorageData.m_missionZeroClear) Do("tap m_toggleMissionZero");
-		Do("click DebugGameStartScene.OnPushStart", "frames 30", "click Title.GARRIREXLogoFadeEnd", "click Title.TouchScreen",
-			"click Title.TouchScreen", "frames 30", "click Title.TouchScreen", "click Title.TouchAnimeEnd", "frames 300");
+		Do(options);
+		Do(StartThroughTitle);
 	}
+
+	// As Start, and on until the screen after the title.
+	public void Restart(params string[] options)
+	{
+		Start(options);
+		Do("frames 300");
+	}
+
+	// A battle's opening (as the prefabs' tweens and animation events would end it), until the player can move.
+	public static readonly string[] BattleOpening = { "frames 120", "click ConditionsPresented.ConditionsMoveEnd", "frames 90",
+		"click StartProcess/PilotAndWords.LeaderWordsMoveEnd", "click ConditionsPresented.NextProgress", "frames 10",
+		"click StartProcess/PilotAndWords.LeaderWordsHideEnd", "frames 10", "click MissionStartPanel.OpenWindowFinish", "frames 30",
+		"click MissionStartPanel.WindowFadeOut", "frames 120" };
 
 	// The app started again, as a new process, on the device whose saved data is in dataPath (another folder: another
 	// device), the release start against the same server; the title's lines follow (ReleaseStartTests.Title).
@@ -111,18 +131,37 @@ public sealed class GameRun : IDisposable
 		foreach (string line in lines) Assert.True(Program.Run(line), line);
 	}
 
-	// A touch on one of MyPage's 3D menu buttons (the label is the button's text), as its raycast handler passes it on.
-	public void MyPageButton(string label)
-	{
-		MyPage page = UnityEngine.Object.FindObjectOfType<MyPage>();
-		Assert.NotNull(page);
-		typeof(MyPage).GetMethod("Select3DButton", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(page, new object[] { label });
-	}
-
 	public string Screen { get { return EngineHost.Screen(); } }
+
+	// What the run logged so far (standard output, where Debug.Log writes).
+	public string Log { get { return m_log.ToString(); } }
+
+	// The run logged no exception (the engine's log of a script's, or a handler's, as the host prints it), but the first commit's own
+	// HintMessage.Start at each boot (its tween is set in the first Update); else the first, with its stack.
+	public void NoExceptionLogged()
+	{
+		string[] log = Log.Split('\n');
+		int i = Array.FindIndex(log, l => l.Contains("Exception: "));
+		while (i >= 0 && i + 1 < log.Length && log[i + 1].Contains("at HintMessage.Start()")) i = Array.FindIndex(log, i + 1, l => l.Contains("Exception: "));
+		Assert.True(i < 0, i < 0 ? "" : string.Join("\n", log.Skip(i).Take(6)));
+	}
 
 	public void Dispose()
 	{
+		Console.SetOut(m_log.Out);
 		Server.Dispose();
+	}
+
+	// Standard output (where Debug.Log writes) passed on and kept.
+	sealed class LogTee : TextWriter
+	{
+		public readonly TextWriter Out;
+		readonly System.Text.StringBuilder m_text = new System.Text.StringBuilder();
+		public LogTee(TextWriter o) { Out = o; }
+		public override System.Text.Encoding Encoding { get { return Out.Encoding; } }
+		public override void Write(char c) { m_text.Append(c); Out.Write(c); }
+		public override void Write(char[] b, int i, int n) { m_text.Append(b, i, n); Out.Write(b, i, n); }
+		public override void Write(string s) { m_text.Append(s); Out.Write(s); }
+		public override string ToString() { return m_text.ToString(); }
 	}
 }
