@@ -263,6 +263,7 @@ public static class Program
 		uiRoot.localScale = Vector3.one * (2f / 720f);
 		uiRoot.localPosition = new Vector3(0f, -10000f, 0f);
 		new GameObject("SpecialEffect").transform.parent = home.m_teamIconPrefab.transform;	// the unit icon's effect child
+		home.m_hintStartPrefab.AddComponent<TickerUpdate>().m_id = (int)SceneNo.MyPage;	// the hint starter names its screen (HintParameter.m_sceneNo)
 		// each list's tab-change slide (a tween each way; its end builds the next tab): the owned and sale lists, the enhance
 		// base and material lists, the customize base list
 		foreach (string path in new[] { "Prefabs/SelectListTypeB", "Scene/EnhanceBaseListScene/m_listPrefab", "Scene/EnhanceMaterialListScene",
