@@ -71,10 +71,12 @@ public class TeamTests
 			Assert.Equal(SceneNo.MyPage, SceneManager.currentSceneNo);
 			Assert.Equal(new[] { p.ms[1].user_ms_id, "0", "0" }, p.teams[1].user_ms_ids);
 			Assert.Equal(new[] { p.pilots[0].user_pilot_id, "0", "0" }, p.teams[1].user_pilot_ids);
+			run.NoExceptionLogged();
 		}
 	}
 
-	// A unit back from a battle at 100 of its HP, recovering until five hours from now: as the server and the game both hold it.
+	// A unit back from a battle at 100 of its HP, recovering until an hour from now (TeamRepair's time left counts whole HP a minute):
+	// as the server and the game both hold it.
 	static string Damage(GameRun run)
 	{
 		s_ms_save_data held = Player(run).ms[0], local = StorageData.GetSaveDataMsm(held.user_ms_id);
@@ -82,7 +84,7 @@ public class TeamTests
 		foreach (s_ms_save_data ms in new[] { held, local }) {
 			ms.hp = 100;
 			ms.hp_update_time = jst.ToString("yyyyMMddHHmmss");
-			ms.max_hp_estimated_time = jst.AddHours(5).ToString("yyyyMMddHHmmss");
+			ms.max_hp_estimated_time = jst.AddHours(1).ToString("yyyyMMddHHmmss");
 		}
 		return held.user_ms_id;
 	}
@@ -122,6 +124,7 @@ public class TeamTests
 			Assert.Equal(kits - 1, Player(run).items.Single(i => i.item_mst_id == 4001).num);
 			Assert.Equal(300, StorageData.GetSaveDataMsm(id).hp);
 			Assert.Equal(kits - 1, StorageData.GetSaveDataItem(4001).num);
+			run.NoExceptionLogged();
 		}
 	}
 
