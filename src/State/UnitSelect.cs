@@ -39,7 +39,6 @@ public class UnitSelect : MonoBehaviour
 	private TitleBoard m_titleBoardScript;
 	private List<UnitIconListItem> m_iconList = new List<UnitIconListItem>();
 	private List<string> m_iconIds = new List<string>();		// アイコン毎のユーザーID("0"は外す)
-	private bool m_selected;
 
 	// 所持している機体かパイロットを、編成画面が渡した条件(コスト・サイズ・外す)で並べる
 	void Start()
@@ -52,12 +51,9 @@ public class UnitSelect : MonoBehaviour
 		m_titleBoardScript.SetButtonType( TitleBoard.ButtonType.NoItem );
 		m_titleBoardScript.SetTitle( m_selectType == SelectType.Unit ? "ユニット選択" : "キャラ選択", OnBackButton );
 
-		if( m_beforeStatus != null )
-		{
-			m_beforeHp.text = m_beforeStatus[0].ToString();
-			m_beforeAtk.text = m_beforeStatus[1].ToString();
-			m_beforeDef.text = m_beforeStatus[2].ToString();
-		}
+		m_beforeHp.text = m_beforeStatus[0].ToString();
+		m_beforeAtk.text = m_beforeStatus[1].ToString();
+		m_beforeDef.text = m_beforeStatus[2].ToString();
 		int costMax = StorageData.m_userData.player_data[0].party_cost_max;
 		m_costValue.text = m_totalMemberCost + "/" + costMax;
 
@@ -129,11 +125,10 @@ public class UnitSelect : MonoBehaviour
 	void OnIconSelect( int index )
 	{
 		UnitIconListItem icon = m_iconList[index];
-		if( m_selected || icon.IsUsed || icon.IsCostOver || icon.IsSizeOver )
+		if( icon.IsUsed || icon.IsCostOver || icon.IsSizeOver )
 		{
 			return;
 		}
-		m_selected = true;
 		TeamOrganization.SetMember( int.Parse( m_iconIds[index] ) );
 		OnBackButton();
 	}
