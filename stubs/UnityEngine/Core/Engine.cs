@@ -401,7 +401,7 @@ namespace UnityEngine
 		// ---- blank placeholders ----------------------------------------------------------------------
 
 		// Null serialized fields of Unity object types get blank stand-ins (child GameObjects named after the field); arrays get a
-		// few blanks and null entries a blank (unless the code makes the array itself and the host gives no count); a field named after a prefab gets a blank
+		// few blanks and null entries a blank (unless the code makes the array itself and the host gives that field no count); a field named after a prefab gets a blank
 		// prefab asset outside the scene.
 		internal static void FillPlaceholder(Component c)
 		{
@@ -420,7 +420,7 @@ namespace UnityEngine
 					// Strings and arrays are never null (as serialized); past the last level only widgets (stand-in components) are still given.
 					if (v == null && ft == typeof(string)) f.SetValue(c, "");
 					else if (dressed && path == "-") { if (ft.IsArray) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0)); }	// the prefab leaves it empty
-					else if (ft.IsArray && ft.GetArrayRank() == 1 && !dressed && SetByCode(f)) { if (v == null) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0)); }
+					else if (ft.IsArray && ft.GetArrayRank() == 1 && !EngineHost.PrefabFields.ContainsKey(t.Name + "." + f.Name) && SetByCode(f)) { if (v == null) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0)); }
 					else if (v == null && ft.IsArray && ft.GetArrayRank() == 1) f.SetValue(c, levels > 0 ? BlankArray(ft.GetElementType(), f.Name, c.gameObject, levels - 1, dressed ? int.Parse(path) : 6) : Array.CreateInstance(ft.GetElementType(), 0));
 					else if (ft.IsArray && ft.GetArrayRank() == 1 && levels > 0 && (ft.GetElementType() == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft.GetElementType())) && !ft.GetElementType().IsAbstract)
 						for (int i = 0; i < ((Array)v).Length; i++) { if (!Object.Alive((Object)((Array)v).GetValue(i))) ((Array)v).SetValue(Blank(ft.GetElementType(), f.Name + i, c.gameObject, levels - 1), i); }
