@@ -125,12 +125,10 @@ public static class GssSiteServer
 		}
 		byte[] body = Encoding.UTF8.GetBytes(JsonWriter.Serialize(request));
 
-		// A new runner also after the engine has forgotten its objects (a test's EngineHost.Reset).
-		if (s_behaviour == null || GameObject.Find(s_behaviour.name) != s_behaviour.gameObject) {
+		if (s_behaviour == null) {
 			GameObject obj = new GameObject("GssSiteServer");
 			UnityEngine.Object.DontDestroyOnLoad(obj);
 			s_behaviour = obj.AddComponent<GameConnectBehaviour>();
-			s_unanswered.Clear();
 		}
 		s_behaviour.StartCoroutine(Post(url, body, answerType, callback, () => Send(request, answerType, ticket, callback)));
 	}
@@ -276,6 +274,23 @@ public static class GssSiteServer
 	public static bool ServerCloseCheck()
 	{
 		return s_serverClose;
+	}
+
+	// The player's own data alone (level, name, money), as the test screen's load_user_info stores it: what a new
+	// player has before the first data download (mission zero's hints read the level).
+	public static void LoadUserInfo(EventDelegate.Callback callback)
+	{
+		Connect<load_user_info_R>(new load_user_info_Q(), (GssProtocolBase cR) => {
+			if (cR._error == GameConnectError.NONE) {
+				load_user_info_R res = (load_user_info_R)cR;
+				if (res.result == 1) {
+					StorageData.m_userData.player_data = res.info_data;
+				}
+			}
+			if (callback != null) {
+				callback();
+			}
+		});
 	}
 
 	public static void LoadSaveData(EventDelegate.Callback callback)
