@@ -4,7 +4,7 @@ using Xunit;
 // From MyPage: the quest list, the sortie, the single-player battle and its result.
 public class QuestBattleTests
 {
-	static readonly string[] ToQuests = { "click ShortCutKeys.OnQuestButton", "frames 120" };
+	static readonly string[] ToQuests = { "touch m_button3DIcon_クエスト", "frames 120" };	// the home screen's 3D button
 	// The area's list item, then (the area list hidden) the mission's item of the same prefab.
 	static readonly string[] ToMissions = { "tap m_areaListItem(Clone)", "frames 60" };
 	static readonly string[] ToSortie = { "tap m_areaListItem(Clone)", "frames 90", "click SortieConfirmation.OnSortie", "frames 30" };
@@ -131,8 +131,7 @@ public class QuestBattleTests
 			GameServer.Player p = Player(run);
 			int gold = p.gold, parts = p.parts.Single(x => x.part_mst_id == 3001).num, blueprints = Blueprints(p);
 			// the time runs out (the request the state machine makes at zero), its notice closes, a touch opens the continue question
-			run.Do("click MissionManager.RequestMissionTimeOver", "frames 360");
-			UnityEngine.Input.SetMouseButton(0, true); run.Do("frames 1"); UnityEngine.Input.SetMouseButton(0, false);
+			run.Do("click MissionManager.RequestMissionTimeOver", "frames 360", "touch 568 320");
 			run.Do("frames 5", "tap m_buttons1", "frames 10", "tap m_buttons0", "frames 300");	// no continue, then give up
 			Assert.Equal(SceneNo.MissionResult, SceneManager.currentSceneNo);
 			Assert.Equal(0, StorageData.m_missionResultInfo.clear);
