@@ -58,7 +58,7 @@ public static class Program
 		"AssetBundle/MSM900001: Animator ActionAiming FastShadow", "AssetBundle/MSM900002: Animator ActionAiming FastShadow",
 		"AssetBundle/MSM010001: Animator ActionAiming FastShadow", "AssetBundle/MSM010002: Animator ActionAiming FastShadow",
 		"AssetBundle/MSM010003: Animator ActionAiming FastShadow",
-		"Prefabs/Action/PhotonPlayerSet: PhotonPlayerSet", "Prefabs/Action/PhotonEnemySet: PhotonEnemySet",
+		"Prefabs/Action/PhotonPlayerSet: PhotonPlayerSet", "Prefabs/Action/PhotonEnemySet: PhotonEnemySet AssetBundleMsmPrefab PhotonCharacterSyncronizer",
 		"Prefabs/Action/PhotonStageObject: PhotonStageObject", "Prefabs/TeamRepair: TeamRepair", "Prefabs/TeamTop: TeamTop",
 		"Scene/MissionResultScene|UIRoot/Camera#UICamera: Camera UICamera",	// the result screen's UI camera (its drop item reads it by tag)
 		"Scene/OfflineActionScene/m_dropItemPrefab: DropItem",	// the battle's drop item (DropItemManager makes one where an enemy falls)
@@ -81,7 +81,7 @@ public static class Program
 		"SelectListTypeB.m_arrowObj: 2", "SelectListTypeB.m_buttonSprite: 5", "SelectListTypeB.m_buttonLabel: 5", "SelectListTypeB.m_buttonSpriteName: 2",
 		"SelectListTypeB.m_buttonTextColor: 2", "SelectListTypeB.m_2ButtonPos: 2", "SelectListTypeB.m_3ButtonPos: 3", "SelectListTypeB.m_4ButtonPos: 4",
 		"SelectListTypeB.m_5ButtonPos: 5", "TeamRepair.*: 3", "TeamRepair.m_itemUseNumLabel: 9", "CustomizeScene.m_shorteningTemp: -",
-		"ShortCutKeys.m_shopTopPrefab: Prefabs/ShopTop",
+		"ShortCutKeys.m_shopTopPrefab: Prefabs/ShopTop", "StepSenseCollider.m_ac: -",
 		"TeamStatus.*: 3", "UIDialogScript.m_buttons: 5",	// a team card's three slots; a dialog's buttons (the most the code gives one)
 		"HintMessage.m_pilotWordPrefab: Prefabs/HintPilotAndWords",
 		"GiftBox.m_sortWindowPrefab: Prefabs/SortWindow", "SelectListTypeB.m_sortWindowPrefab: Prefabs/SortWindow",
@@ -158,7 +158,7 @@ public static class Program
 	{
 		// unit models and cameras: the code adds the scripts they get (and asks for others only to see they are not there)
 		EngineHost.BarePaths.AddRange(new[] { "AssetBundle/MSM", "Scene/OfflineActionScene/GameCamera", "Prefabs/Action/GameCameraDirectional",
-			"Prefabs/Action/PhotonStageObject", "Room" });	// (the random map carries no QuestSetting)
+			"Prefabs/Action/PhotonStageObject", "Prefabs/Action/PhotonEnemySet", "Room" });	// (the random map carries no QuestSetting)
 		// art that is not a prefab, which the code loads without a type: animator controllers, the units' card textures
 		EngineHost.AssetKinds.Add(new KeyValuePair<string, Type>("Anim/", typeof(RuntimeAnimatorController)));
 		EngineHost.AssetKinds.Add(new KeyValuePair<string, Type>("AssetBundle/card_", typeof(Texture2D)));
@@ -198,9 +198,12 @@ public static class Program
 			foreach (BoxCollider box in chip.GetComponents<BoxCollider>()) box.center = new Vector3(0f, 0f, -0.5f);
 		}
 		// a unit model aims through its animator's blend (not by turning the spine from LateUpdate, which needs the battle's
-		// ActionControllerScript: outside battle a model has none)
-		foreach (string model in Prefabs.Where(l => l.StartsWith("AssetBundle/MSM")).Select(l => l.Split(':')[0]))
+		// ActionControllerScript: outside battle a model has none), ActionAiming.AimingType.Human; its rig's root joint (the
+		// body a step and its effects start from)
+		foreach (string model in Prefabs.Where(l => l.StartsWith("AssetBundle/MSM")).Select(l => l.Split(':')[0])) {
 			Resources.Load<GameObject>(model).GetComponent<ActionAiming>().m_type = ActionAiming.AimingType.Human;
+			Resources.Load<GameObject>(model + "/JointRoot").transform.SetParent(Resources.Load<GameObject>(model).transform, false);
+		}
 		// the fixed map's setting files and floor (the collision mesh's box: 40 x 100 under the route, its top at 0)
 		Resources.Load<GameObject>("MAP_F01").GetComponent<QuestSetting>().m_settingFiles = new[] { Resources.Load<TextAsset>("QuestSetting/QS_10010004") };
 		Transform floor = Resources.Load<GameObject>("MAP_F01/MAP/COLI1/Floor").transform;
@@ -260,6 +263,7 @@ public static class Program
 		uiRoot.localScale = Vector3.one * (2f / 720f);
 		uiRoot.localPosition = new Vector3(0f, -10000f, 0f);
 		new GameObject("SpecialEffect").transform.parent = home.m_teamIconPrefab.transform;	// the unit icon's effect child
+		home.m_hintStartPrefab.AddComponent<TickerUpdate>().m_id = (int)SceneNo.MyPage;	// the hint starter names its screen (HintParameter.m_sceneNo)
 		// each list's tab-change slide (a tween each way; its end builds the next tab): the owned and sale lists, the enhance
 		// base and material lists, the customize base list
 		foreach (string path in new[] { "Prefabs/SelectListTypeB", "Scene/EnhanceBaseListScene/m_listPrefab", "Scene/EnhanceMaterialListScene",
@@ -296,6 +300,11 @@ public static class Program
 			RuntimeAnimatorController arm = Resources.Load<GameObject>(unit).GetComponent<Animator>().runtimeAnimatorController;
 			arm.AddBoolTransition(1, "Fire", true, "Aim");
 			arm.AddBoolTransition(1, "Fire", false, "Idle");
+			// and its gun's muzzle node (where the shot's effect plays and the shot starts), at the arm ahead of the body
+			Transform muzzle = Resources.Load<GameObject>(unit + "/Ef_muzzle_00").transform;
+			muzzle.name = "Ef_muzzle_00";
+			muzzle.parent = Resources.Load<GameObject>(unit).transform;
+			muzzle.localPosition = new Vector3(0.5f, 2f, 1.5f);
 		}
 		// the drop item's picture: its renderer's material holds the item atlas (DropItem.SetUV reads the texture's size)
 		Resources.Load<GameObject>("Scene/OfflineActionScene").GetComponentInChildren<DropItemManager>().m_dropItemPrefab.GetComponentInChildren<Renderer>().sharedMaterial.mainTexture = new Texture2D(256, 256);
