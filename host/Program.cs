@@ -262,6 +262,13 @@ public static class Program
 		Transform uiRoot = Resources.Load<GameObject>("Scene/OfflineActionScene").transform.Find("UIRoot");
 		uiRoot.localScale = Vector3.one * (2f / 720f);
 		uiRoot.localPosition = new Vector3(0f, -10000f, 0f);
+		// the battle's buttons on the screen's right, as NGUI buttons (a collider, the handler the prefab wires): the special
+		// attack below, the auto switch's two faces above (the switch sits in the UI)
+		SPButton sp = uiRoot.GetComponentsInChildren<SPButton>(true)[0];
+		TouchButton(sp.gameObject, new Vector3(520f, -250f, 0f), sp, "SP_Invocation");
+		ControlSwitch auto = uiRoot.parent.GetComponentsInChildren<ControlSwitch>(true)[0];
+		auto.transform.SetParent(sp.transform.parent, false);
+		foreach (GameObject face in new[] { auto.m_autoButton, auto.m_manualButton }) TouchButton(face, new Vector3(520f, 250f, 0f), auto, "ButtonPress");
 		new GameObject("SpecialEffect").transform.parent = home.m_teamIconPrefab.transform;	// the unit icon's effect child
 		home.m_hintStartPrefab.AddComponent<TickerUpdate>().m_id = (int)SceneNo.MyPage;	// the hint starter names its screen (HintParameter.m_sceneNo)
 		// each list's tab-change slide (a tween each way; its end builds the next tab): the owned and sale lists, the enhance
@@ -308,6 +315,13 @@ public static class Program
 		}
 		// the drop item's picture: its renderer's material holds the item atlas (DropItem.SetUV reads the texture's size)
 		Resources.Load<GameObject>("Scene/OfflineActionScene").GetComponentInChildren<DropItemManager>().m_dropItemPrefab.GetComponentInChildren<Renderer>().sharedMaterial.mainTexture = new Texture2D(256, 256);
+	}
+
+	static void TouchButton(GameObject go, Vector3 at, MonoBehaviour target, string method)
+	{
+		go.transform.localPosition = at;
+		go.AddComponent<BoxCollider>().size = new Vector3(120f, 120f, 1f);
+		go.AddComponent<UIButton>().onClick.Add(new EventDelegate(target, method));
 	}
 
 	// A prefab by its Resources path; "path/m_field" is what that field of the prefab's script holds: a GameObject field
