@@ -25,7 +25,7 @@ public static class Program
 	static readonly string[] Prefabs = {
 		"Scene/OfflineActionScene: PhotonStageManager MissionManager PauseSwitch SpecialPause ChronicleManager ControlSwitch"
 			+ " DropItemManager GlobalGameTimeManager GlobalReferenceManager EffectManager SPAttackInfoManager TargetMarkerManager",
-		"Scene/OfflineActionScene|GameCamera#GameCamera: PlayerCamera", "Scene/OfflineActionScene|GameCamera/MainCamera#MainCamera: Camera",
+		"Scene/OfflineActionScene|GameCamera#GameCamera: PlayerCamera", "Scene/OfflineActionScene|GameCamera/MainCamera#MainCamera: Camera Quake",
 		"Scene/OfflineActionScene|CharacterManager: ", "Scene/OfflineActionScene|CharacterManager/EnemyCharacter: ", "Scene/OfflineActionScene|SimpleInformations: ",
 		"Scene/OfflineActionScene|UIRoot/Camera#UICamera: Camera UICamera", "Scene/OfflineActionScene|Canvas#Canvas: UI.CanvasScaler",
 		"Scene/OfflineActionScene|Canvas/CanvasCamera#CanvasCamera: Camera",
@@ -40,7 +40,7 @@ public static class Program
 		// the hint's speaker window: its picture and window parts carry the open/close tweens PilotAndWords plays
 		"Prefabs/HintPilotAndWords: PilotAndWords", "Prefabs/HintPilotAndWords/m_leaderWords|Picture: TweenTransform TweenAlpha",
 		"Prefabs/HintPilotAndWords/m_leaderWords|Window: TweenTransform TweenAlpha",
-		"Prefabs/Action/GameCameraDirectional|Pivot/Camera: Camera Animator",
+		"Prefabs/Action/GameCameraDirectional|Pivot/Camera: Camera Animator Quake",
 		// the random map's chips (the quest's map type names the prefab): a floor (Map) and its collision (Hit) for each chip
 		// number SetChip places, an obstacle (Obj), and the generator model the quest's gen name finds, with its spawn point
 		"Room|Map01_Floor: MeshRenderer BoxCollider", "Room|Hit01_Floor: ", "Room|Map02_Side: MeshRenderer BoxCollider", "Room|Hit02_Side: ",
