@@ -4,7 +4,7 @@ using Xunit;
 // From MyPage: the quest list, the sortie, the single-player battle and its result.
 public class QuestBattleTests
 {
-	static readonly string[] ToQuests = { "click ShortCutKeys.OnQuestButton", "frames 120" };
+	static readonly string[] ToQuests = { "touch m_button3DIcon_クエスト", "frames 120" };	// the home screen's 3D button
 	// The area's list item, then (the area list hidden) the mission's item of the same prefab.
 	static readonly string[] ToMissions = { "tap m_areaListItem(Clone)", "frames 60" };
 	static readonly string[] ToSortie = { "tap m_areaListItem(Clone)", "frames 90", "click SortieConfirmation.OnSortie", "frames 30" };
@@ -76,10 +76,15 @@ public class QuestBattleTests
 			Assert.Equal(SceneNo.OfflineAction, SceneManager.currentSceneNo);
 			Assert.Equal(10010001, PhotonStageManager.Ref.m_questData.m_no);
 			Assert.Equal(MissionManager.MissionState.Action, MissionManager.Ref.missionState);
-			// the team's two units (the leader under the player's control), on the ground
+			// the team's two units (the leader under the player's control), standing on the map's floor at its start point
 			Assert.Equal(new[] { "MSM010001", "MSM010002" }, MissionManager.Ref.PlayersList.Select(ac => ac.name).OrderBy(n => n).ToArray());
 			Assert.Equal("MSM010001", PilotPlayer.PlayerController.name);
-			Assert.All(MissionManager.Ref.PlayersList, ac => Assert.True(ac.IsGrounded));
+			UnityEngine.Vector3 start = PhotonStageManager.Ref.m_spawnObject[0].position;
+			Assert.All(MissionManager.Ref.PlayersList, ac => {
+				Assert.True(ac.IsGrounded);
+				Assert.InRange(ac.transform.position.y, 0f, 1f);	// the floor chips' top is 0
+				Assert.InRange(new UnityEngine.Vector2(ac.transform.position.x - start.x, ac.transform.position.z - start.z).magnitude, 0f, 6f);
+			});
 			run.Do(Clear);
 			Assert.Equal(1, StorageData.m_missionResultInfo.clear);
 			Assert.Equal(SceneNo.MissionResult, SceneManager.currentSceneNo);
@@ -124,6 +129,31 @@ public class QuestBattleTests
 		}
 	}
 
+	static ActionControllerScript[] Enemies()
+	{
+		return UnityEngine.Object.FindObjectsOfType<ActionControllerScript>().Where(ac => ac.IsEnemy && !ac.IsGhost).ToArray();
+	}
+
+	// The fixed-map quest (QS_10010004): the team starts at node 0, the first generator stands 30 ahead with a field of 12.
+	[Fact]
+	public void WalkingIntoAGeneratorsFieldSpawnsItsEnemiesWithTheirHP()
+	{
+		using (GameRun run = GameRun.ToMyPage("Amuro")) {
+			run.Do(ToQuests);
+			run.Do("tap m_areaListItem(Clone)", "frames 60", "tap Fixed Sortie", "frames 90", "click SortieConfirmation.OnSortie", "frames 30");
+			run.Do(Sortie); run.Do(Opening);
+			Assert.Equal(10010004, PhotonStageManager.Ref.m_questData.m_no);
+			Assert.All(MissionManager.Ref.PlayersList, ac => Assert.True(ac.IsGrounded));
+			run.Do("frames 300");
+			Assert.Empty(Enemies());	// out of the field nothing comes
+			run.Do("touch 300 600 120 300 200");	// the move pad pulled down (the camera faces back along the route): toward the generator
+			Assert.InRange(PilotPlayer.PlayerController.transform.position.z, 18f, 42f);	// in the field
+			run.Do("frames 300");
+			Assert.NotEmpty(Enemies());
+			Assert.All(Enemies(), ac => Assert.Equal(300, ac.CurrentHitPoint));	// the Enemy Grunt's HP (UnitParameter)
+		}
+	}
+
 	[Fact]
 	public void AFailedMissionEndsWithoutClearRewards()
 	{
@@ -131,9 +161,8 @@ public class QuestBattleTests
 			GameServer.Player p = Player(run);
 			int gold = p.gold, parts = p.parts.Single(x => x.part_mst_id == 3001).num, blueprints = Blueprints(p);
 			// the time runs out (the request the state machine makes at zero), its notice closes, a touch opens the continue question
-			run.Do("click MissionManager.RequestMissionTimeOver", "frames 360");
-			UnityEngine.Input.SetMouseButton(0, true); run.Do("frames 1"); UnityEngine.Input.SetMouseButton(0, false);
-			run.Do("frames 5", "tap Button1", "frames 10", "tap Button0", "frames 300");	// no continue, then give up
+			run.Do("click MissionManager.RequestMissionTimeOver", "frames 360", "touch 568 320");
+			run.Do("frames 5", "tap m_buttons1", "frames 10", "tap m_buttons0", "frames 300");	// no continue, then give up
 			Assert.Equal(SceneNo.MissionResult, SceneManager.currentSceneNo);
 			Assert.Equal(0, StorageData.m_missionResultInfo.clear);
 			Assert.Equal(0, p.playing_mission);	// mission_end taken
