@@ -222,7 +222,8 @@ public static class Program
 		// the customize screen's completion animation (a clip it waits to end before the dialog and the refresh)
 		// and its time panel and customize button holding their labels (hidden with them when the dock has no job)
 		CustomizeScene customize = Asset("Scene/CustomizeScene").GetComponentsInChildren<CustomizeScene>(true)[0];
-		customize.m_anim.runtimeAnimatorController = new RuntimeAnimatorController { name = "CustomizeComplete" };
+		customize.m_anim.runtimeAnimatorController = new RuntimeAnimatorController();
+		customize.m_anim.runtimeAnimatorController.SetDefaultState("CustomizeComplete");
 		customize.m_timeLabel.transform.SetParent(customize.m_customTimeTween.transform, false);
 		customize.m_customizeButtonLabel.transform.SetParent(customize.m_customizeButton.transform, false);
 		// the team screen's panels sit in its scroll view (which the view resets to the current team and centres on)

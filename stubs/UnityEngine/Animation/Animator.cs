@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine's Animator and its state records: keeps parameters and the played state per layer; state time follows game time (clips last 1 s);
-// a bool parameter moves a layer to the state its controller's transition names.
+// a bool parameter moves a layer to the state its controller's transition names; the first layer starts in the controller's default state.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -9,6 +9,8 @@ namespace UnityEngine
 	public class RuntimeAnimatorController : Object
 	{
 		internal readonly List<KeyValuePair<int, string>> m_BoolStates = new List<KeyValuePair<int, string>>();
+		internal string m_DefaultState;	// the state the first layer starts in (none: no state)
+		public void SetDefaultState(string state) { m_DefaultState = state; }
 		public void AddBoolTransition(int layer, string parameter, bool value, string state)
 		{
 			m_BoolStates.Add(new KeyValuePair<int, string>(layer, parameter + "=" + value + "=" + state));
@@ -87,9 +89,9 @@ namespace UnityEngine
 			if (layer < 0) layer = 0;
 			bool fresh = m_Layers.Count == 0;
 			while (m_Layers.Count <= layer) m_Layers.Add(new LayerState { weight = m_Layers.Count == 0 ? 1f : 0f, last = Time.time });
-			// a controller named after its clip starts in that state (its default state), as an animator with a controller does
-			if (fresh && runtimeAnimatorController != null && !string.IsNullOrEmpty(runtimeAnimatorController.name))
-				Start(m_Layers[0], runtimeAnimatorController.name, StringToHash(runtimeAnimatorController.name), 0f);
+			// the first layer starts in its controller's default state, as an animator with a controller does
+			if (fresh && runtimeAnimatorController != null && runtimeAnimatorController.m_DefaultState != null)
+				Start(m_Layers[0], runtimeAnimatorController.m_DefaultState, StringToHash(runtimeAnimatorController.m_DefaultState), 0f);
 			return m_Layers[layer];
 		}
 		void Advance(LayerState l) { l.time += (Time.time - l.last) * m_Speed; l.last = Time.time; }
