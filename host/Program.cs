@@ -25,7 +25,7 @@ public static class Program
 	static readonly string[] Prefabs = {
 		"Scene/OfflineActionScene: PhotonStageManager MissionManager PauseSwitch SpecialPause ChronicleManager ControlSwitch"
 			+ " DropItemManager GlobalReferenceManager EffectManager SPAttackInfoManager TargetMarkerManager",
-		"Scene/OfflineActionScene|GameCamera#GameCamera: PlayerCamera", "Scene/OfflineActionScene|GameCamera/MainCamera#MainCamera: Camera",
+		"Scene/OfflineActionScene|GameCamera#GameCamera: PlayerCamera", "Scene/OfflineActionScene|GameCamera/MainCamera#MainCamera: Camera Quake",
 		"Scene/OfflineActionScene|CharacterManager: ", "Scene/OfflineActionScene|CharacterManager/EnemyCharacter: ", "Scene/OfflineActionScene|SimpleInformations: ",
 		"Scene/OfflineActionScene|UIRoot/Camera#UICamera: Camera UICamera", "Scene/OfflineActionScene|Canvas#Canvas: UI.CanvasScaler",
 		"Scene/OfflineActionScene|Canvas/CanvasCamera#CanvasCamera: Camera",
@@ -40,7 +40,7 @@ public static class Program
 		// the hint's speaker window: its picture and window parts carry the open/close tweens PilotAndWords plays
 		"Prefabs/HintPilotAndWords: PilotAndWords", "Prefabs/HintPilotAndWords/m_leaderWords|Picture: TweenTransform TweenAlpha",
 		"Prefabs/HintPilotAndWords/m_leaderWords|Window: TweenTransform TweenAlpha",
-		"Prefabs/Action/GameCameraDirectional|Pivot/Camera: Camera Animator",
+		"Prefabs/Action/GameCameraDirectional|Pivot/Camera: Camera Animator Quake",
 		// the random map's chips (the quest's map type names the prefab): a floor (Map) and its collision (Hit) for each chip
 		// number SetChip places, an obstacle (Obj), and the generator model the quest's gen name finds, with its spawn point
 		"Room|Map01_Floor: MeshRenderer BoxCollider", "Room|Hit01_Floor: ", "Room|Map02_Side: MeshRenderer BoxCollider", "Room|Hit02_Side: ",
@@ -64,6 +64,7 @@ public static class Program
 		"Scene/OfflineActionScene/m_dropItemPrefab: DropItem",	// the battle's drop item (DropItemManager makes one where an enemy falls)
 		// a unit's target colliders and its step sensor move with it (a body each), so the lock-on ranges and shots they meet report them
 		"Prefabs/Action/TargetCollider: Rigidbody", "Prefabs/Action/StepSenseCollider: Rigidbody",
+		"Prefabs/Action/StepSenseCollider: StepSenseCollider CapsuleCollider",
 		"Prefabs/OtherMenuTop: OtherMenuTop", "Prefabs/ShopTop: ShopTop", "Scene/OptionScene: OptionSetting", "Scene/ItemListScene: OutGameItemList",
 		"Scene/EnhanceBaseListScene/m_listPrefab: SelectListTypeB", "Scene/EnhanceMaterialListScene: SelectListTypeB",
 		"Scene/CustomizeBaseListScene/m_listPrefab: SelectListTypeB", "Scene/CustomizeScene: CustomizeScene",
@@ -158,7 +159,8 @@ public static class Program
 	{
 		// unit models and cameras: the code adds the scripts they get (and asks for others only to see they are not there)
 		EngineHost.BarePaths.AddRange(new[] { "AssetBundle/MSM", "Scene/OfflineActionScene/GameCamera", "Prefabs/Action/GameCameraDirectional",
-			"Prefabs/Action/PhotonStageObject", "Prefabs/Action/PhotonEnemySet", "Room" });	// (the random map carries no QuestSetting)
+			"Prefabs/Action/PhotonStageObject", "Prefabs/Action/PhotonEnemySet", "Room", "Prefabs/Action/StepSenseCollider" });	// (the random map carries no
+		// QuestSetting; the step sensor nothing more than its script and collider: the lock-on ranges it meets ask it for a unit's scripts)
 		// art that is not a prefab, which the code loads without a type: animator controllers, the units' card textures
 		EngineHost.AssetKinds.Add(new KeyValuePair<string, Type>("Anim/", typeof(RuntimeAnimatorController)));
 		EngineHost.AssetKinds.Add(new KeyValuePair<string, Type>("AssetBundle/card_", typeof(Texture2D)));
@@ -225,7 +227,8 @@ public static class Program
 		// the customize screen's completion animation (a clip it waits to end before the dialog and the refresh)
 		// and its time panel and customize button holding their labels (hidden with them when the dock has no job)
 		CustomizeScene customize = Asset("Scene/CustomizeScene").GetComponentsInChildren<CustomizeScene>(true)[0];
-		customize.m_anim.runtimeAnimatorController = new RuntimeAnimatorController { name = "CustomizeComplete" };
+		customize.m_anim.runtimeAnimatorController = new RuntimeAnimatorController();
+		customize.m_anim.runtimeAnimatorController.SetDefaultState("CustomizeComplete");
 		customize.m_timeLabel.transform.SetParent(customize.m_customTimeTween.transform, false);
 		customize.m_customizeButtonLabel.transform.SetParent(customize.m_customizeButton.transform, false);
 		// the team screen's panels sit in its scroll view (which the view resets to the current team and centres on)
