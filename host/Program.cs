@@ -63,7 +63,7 @@ public static class Program
 		"Scene/MissionResultScene|UIRoot/Camera#UICamera: Camera UICamera",	// the result screen's UI camera (its drop item reads it by tag)
 		"Scene/OfflineActionScene/m_dropItemPrefab: DropItem",	// the battle's drop item (DropItemManager makes one where an enemy falls)
 		// a unit's target colliders and its step sensor move with it (a body each), so the lock-on ranges and shots they meet report them
-		"Prefabs/Action/TargetCollider: Rigidbody", "Prefabs/Action/StepSenseCollider: Rigidbody",
+		"Prefabs/Action/TargetCollider: Rigidbody", "Prefabs/Action/StepSenseCollider: StepSenseCollider Rigidbody",
 		"Prefabs/OtherMenuTop: OtherMenuTop", "Prefabs/ShopTop: ShopTop", "Scene/OptionScene: OptionSetting", "Scene/ItemListScene: OutGameItemList",
 		"Scene/EnhanceBaseListScene/m_listPrefab: SelectListTypeB", "Scene/EnhanceMaterialListScene: SelectListTypeB",
 		"Scene/CustomizeBaseListScene/m_listPrefab: SelectListTypeB", "Scene/CustomizeScene: CustomizeScene",
@@ -158,7 +158,8 @@ public static class Program
 	{
 		// unit models and cameras: the code adds the scripts they get (and asks for others only to see they are not there)
 		EngineHost.BarePaths.AddRange(new[] { "AssetBundle/MSM", "Scene/OfflineActionScene/GameCamera", "Prefabs/Action/GameCameraDirectional",
-			"Prefabs/Action/PhotonStageObject", "Prefabs/Action/PhotonEnemySet", "Room" });	// (the random map carries no QuestSetting)
+			"Prefabs/Action/PhotonStageObject", "Prefabs/Action/PhotonEnemySet", "Room",
+			"Prefabs/Action/StepSenseCollider" });	// (the random map carries no QuestSetting)
 		// art that is not a prefab, which the code loads without a type: animator controllers, the units' card textures
 		EngineHost.AssetKinds.Add(new KeyValuePair<string, Type>("Anim/", typeof(RuntimeAnimatorController)));
 		EngineHost.AssetKinds.Add(new KeyValuePair<string, Type>("AssetBundle/card_", typeof(Texture2D)));
