@@ -91,7 +91,8 @@ public static class Program
 		"GashaDirecting.m_capsuleHalf: 1", "GashaDirecting.m_capsuleHalf10: 10", "GashaDirecting.m_capColors: 4", "GashaGetPlay.m_rarityNameObj: 5", "GashaGetPlay.m_starObjects: 10",
 		"GashaGetPlay.m_rarityTexNameBottom: 6", "GashaResultTen.*: 10", "UnitInfo.m_rarityTexNameBottom: 6", "UnitInfo.m_rangeTexNameBottom: 4", "PilotInfo.m_rarityTexNameBottom: 6",
 		"Title.MenuObject: Prefabs/TitleMenu", "TitleMenu.m_localizeMenu: Prefabs/LocalizeMenu",
-		"DropItem.m_texturesName: 18" };	// a drop item's sprite name for each item type (DropItem.ITEM_TYPE)
+		"DropItem.m_texturesName: 18",	// a drop item's sprite name for each item type (DropItem.ITEM_TYPE)
+		"MissionResult.m_dropitemScript: -" };	// the result screen holds no drop item (nothing there would take it)
 
 	// The debug screen's toggles and the handlers its prefab wires to them (field:method).
 	static readonly string[] DebugToggles = { "m_toggleOnMemoryModel:OnCheckOnmemoryModel", "m_toggleOnMemoryCsvb:OnCheckDBAccess",
