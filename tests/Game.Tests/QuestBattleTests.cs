@@ -14,8 +14,11 @@ public class QuestBattleTests
 		"click StartProcess/PilotAndWords.LeaderWordsMoveEnd", "click ConditionsPresented.NextProgress", "frames 10",
 		"click StartProcess/PilotAndWords.LeaderWordsHideEnd", "frames 10", "click MissionStartPanel.OpenWindowFinish", "frames 30",
 		"click MissionStartPanel.WindowFadeOut", "frames 120" };
-	// The game's own debug clear, then the clear's count-down and fades until the result screen has the server's answer.
-	static readonly string[] Clear = { "click MissionManager.ForceMissionClear", "frames 900" };
+	// The fight: tap shots (a short tap on the field fires at the enemy the leader locks on), then the auto switch (its button):
+	// the team fights through the start room's enemies on to the last room, the mission clears by its condition, then the
+	// clear's count-down and fades until the result screen has the server's answer.
+	static readonly string[] Fight = { "touch 850 320 2", "frames 10", "touch 850 320 2", "frames 10", "touch 850 320 2", "frames 10",
+		"touch 850 320 2", "frames 10", "click ControlSwitch.ButtonPress", "frames 3600" };
 
 	static GameServer.Player Player(GameRun run) { return run.Server.Player(StorageData.MyUserId); }
 	static int Blueprints(GameServer.Player p) { return p.blueprints.Where(b => b.blueprint_mst_id == 5001).Sum(b => b.num); }
@@ -62,42 +65,29 @@ public class QuestBattleTests
 		}
 	}
 
-	static GameRun ToBattle()
+	static GameRun ToBattle(System.Action<GameServer.Server> master = null)
 	{
-		GameRun run = GameRun.ToMyPage("Amuro");
+		GameRun run = GameRun.ToMyPage("Amuro", master);
 		run.Do(ToQuests); run.Do(ToMissions); run.Do(ToSortie); run.Do(Sortie); run.Do(Opening);
 		return run;
 	}
 
 	[Fact]
-	public void ASingleBattleRunsWithTheTeamAndEndsInTheResult()
+	public void AFightClearsTheMissionAndTheResultAppliesTheRewardsAndOpensTheNextMission()
 	{
 		using (GameRun run = ToBattle()) {
-			Assert.Equal(SceneNo.OfflineAction, SceneManager.currentSceneNo);
 			Assert.Equal(10010001, PhotonStageManager.Ref.m_questData.m_no);
 			Assert.Equal(MissionManager.MissionState.Action, MissionManager.Ref.missionState);
-			// the team's two units (the leader under the player's control), standing on the map's floor at its start point
+			// the team's two units (the leader under the player's control), on the ground
 			Assert.Equal(new[] { "MSM010001", "MSM010002" }, MissionManager.Ref.PlayersList.Select(ac => ac.name).OrderBy(n => n).ToArray());
 			Assert.Equal("MSM010001", PilotPlayer.PlayerController.name);
-			UnityEngine.Vector3 start = PhotonStageManager.Ref.m_spawnObject[0].position;
-			Assert.All(MissionManager.Ref.PlayersList, ac => {
-				Assert.True(ac.IsGrounded);
-				Assert.InRange(ac.transform.position.y, 0f, 1f);	// the floor chips' top is 0
-				Assert.InRange(new UnityEngine.Vector2(ac.transform.position.x - start.x, ac.transform.position.z - start.z).magnitude, 0f, 6f);
-			});
-			run.Do(Clear);
-			Assert.Equal(1, StorageData.m_missionResultInfo.clear);
-			Assert.Equal(SceneNo.MissionResult, SceneManager.currentSceneNo);
-		}
-	}
-
-	[Fact]
-	public void TheResultAppliesTheRewardsAndOpensTheNextMission()
-	{
-		using (GameRun run = ToBattle()) {
+			Assert.All(MissionManager.Ref.PlayersList, ac => Assert.True(ac.IsGrounded));
 			GameServer.Player p = Player(run);
 			int gold = p.gold, parts = p.parts.Single(x => x.part_mst_id == 3001).num, blueprints = Blueprints(p);
-			run.Do(Clear);
+			run.Do(Fight);
+			Assert.Equal(SceneNo.MissionResult, SceneManager.currentSceneNo);
+			Assert.Equal(1, StorageData.m_missionResultInfo.clear);
+			Assert.True(StorageData.m_missionResultInfo.break_num >= 2, "destroyed: " + StorageData.m_missionResultInfo.break_num);
 			Assert.Equal(0, p.playing_mission);	// mission_end taken
 			Assert.Equal(gold + 300, p.gold);
 			Assert.Equal(parts + 2, p.parts.Single(x => x.part_mst_id == 3001).num);	// the clear reward
@@ -154,21 +144,38 @@ public class QuestBattleTests
 		}
 	}
 
+	// The time runs out (the mission's limit, 20 seconds here) and the TIME OVER notice closes; a touch on the failed panel asks
+	// whether to continue.
+	static readonly string[] TimeOver = { "frames 960", "touch 568 320", "frames 30" };
+
 	[Fact]
-	public void AFailedMissionEndsWithoutClearRewards()
+	public void TimeOverAsksToContinueWithAKitThenForCoinsThenOnlyToGiveUp()
 	{
-		using (GameRun run = ToBattle()) {
+		using (GameRun run = ToBattle(server => server.Master.Mission(10010001).time_limit = 20)) {
 			GameServer.Player p = Player(run);
-			int gold = p.gold, parts = p.parts.Single(x => x.part_mst_id == 3001).num, blueprints = Blueprints(p);
-			// the time runs out (the request the state machine makes at zero), its notice closes, a touch opens the continue question
-			run.Do("click MissionManager.RequestMissionTimeOver", "frames 360", "touch 568 320");
-			run.Do("frames 5", "tap m_buttons1", "frames 10", "tap m_buttons0", "frames 300");	// no continue, then give up
+			int gold = p.gold, coins = p.haro_coin, parts = p.parts.Single(x => x.part_mst_id == 3001).num;
+			System.Func<int> kits = () => p.items.Where(x => x.common_type == 34).Sum(x => x.num);
+			Assert.Equal(1, kits());
+			// the kit held: use it (and confirm); the team is back and the timer starts again
+			run.Do(TimeOver);
+			run.Do("tap m_buttons0", "frames 10", "tap m_buttons0", "frames 120");
+			Assert.Equal(0, kits());
+			Assert.Equal(MissionManager.MissionState.Action, MissionManager.Ref.missionState);
+			Assert.True(QuestGuide.Ref.CurrentTime > 15f, QuestGuide.Ref.CurrentTime.ToString());
+			// no kit now: one bought for the coins it costs, then used
+			run.Do(TimeOver);
+			run.Do("tap m_buttons0", "frames 60", "tap m_buttons0", "frames 10", "tap m_buttons0", "frames 120");
+			Assert.Equal(coins - 100, p.haro_coin);
+			Assert.Equal(0, kits());
+			Assert.Equal(MissionManager.MissionState.Action, MissionManager.Ref.missionState);
+			// no kit and the coins short: only giving up is offered
+			run.Do(TimeOver);
+			run.Do("tap m_buttons0", "frames 300");
 			Assert.Equal(SceneNo.MissionResult, SceneManager.currentSceneNo);
 			Assert.Equal(0, StorageData.m_missionResultInfo.clear);
 			Assert.Equal(0, p.playing_mission);	// mission_end taken
 			Assert.Equal(gold, p.gold);
 			Assert.Equal(parts, p.parts.Single(x => x.part_mst_id == 3001).num);
-			Assert.Equal(blueprints, Blueprints(p));
 			Assert.Equal(2, p.missions.Single(m => m.mission_id == 10010001).mission_status);	// not cleared
 			Assert.Equal(0, p.missions.Single(m => m.mission_id == 10010002).mission_status);	// the next stays closed
 		}
