@@ -69,7 +69,11 @@ public static class Program
 		"Scene/CustomizeBaseListScene/m_listPrefab: SelectListTypeB", "Scene/CustomizeScene: CustomizeScene",
 		"Scene/CustomizeScene/m_partslist/m_listPrefab: CustomPartsWindow", "Scene/CustomizeScene/m_shortening: inactive",
 		"Scene/CustomizeScene/m_shortening/m_dialog: outside", "Prefabs/SelectListTypeB: SelectListTypeB",
-		"Prefabs/SortWindow: SortWindow", "Prefabs/TitleMenu: TitleMenu", "Prefabs/LocalizeMenu: LocalizeMenu" };
+		"Prefabs/SortWindow: SortWindow", "Prefabs/TitleMenu: TitleMenu", "Prefabs/LocalizeMenu: LocalizeMenu",
+		// the chronicle's map (chronicle 200002, story 2): its mission point (the code makes its mark and click handler)
+		"AssetBundle/Minimap200002|Point01: MissionSelectionInfo UIEventTrigger BoxCollider",
+		"Scene/MissionSelectionScene|UIRoot/Camera#UICamera: Camera UICamera", "Scene/MissionSelectionScene|UIRootMenu: UIRoot",	// its UI camera (the leader's model reads it by tag), the menu's UI root (its height)
+		"Scene/MissionSelectionScene/m_photonPlayerSetPrefab: PhotonPlayerSet PhotonView AssetBundleMsmPrefab PhotonCharacterSyncronizer" };	// the leader's set (its model its only child)
 
 	// Prefab fields a blank cannot stand for: "Owner.m_field: path" holds that prefab, "Owner.m_field: N" an array of N blanks
 	// ("Owner.*: N" every array of Owner), "Owner.m_field: -" left empty for the code to set.
@@ -209,6 +213,8 @@ public static class Program
 		Transform floor = Resources.Load<GameObject>("MAP_F01/MAP/COLI1/Floor").transform;
 		floor.localPosition = new Vector3(0f, -0.5f, 30f);
 		floor.localScale = new Vector3(40f, 1f, 100f);
+		Resources.Load<GameObject>("AssetBundle/Minimap200002/Point01").GetComponent<MissionSelectionInfo>().m_missionId = 20000201;	// its mission
+		foreach (Transform t in Asset("Scene/MissionSelectionScene/m_photonPlayerSetPrefab").transform.Cast<Transform>().ToArray()) t.parent = null;	// the set's prefabs lie outside it
 		// the footer menus' rows (the handlers go by these labels)
 		TeamTop team = Resources.Load<GameObject>("Prefabs/TeamTop").GetComponent<TeamTop>();
 		team.m_listMenu = new[] { "チーム編成", "強化", "開発", "リスト", "売却", "カスタマイズ" };
