@@ -41,9 +41,10 @@ public static class Program
 		"Prefabs/HintPilotAndWords: PilotAndWords", "Prefabs/HintPilotAndWords/m_leaderWords|Picture: TweenTransform TweenAlpha",
 		"Prefabs/HintPilotAndWords/m_leaderWords|Window: TweenTransform TweenAlpha",
 		"Prefabs/Action/GameCameraDirectional|Pivot/Camera: Camera Animator Quake",
-		// the random map's chips (the quest's map type names the prefab): a floor (Map) and its collision (Hit) for each chip
-		// number SetChip places, an obstacle (Obj), and the generator model the quest's gen name finds, with its spawn point
-		"Room|Map01_Floor: MeshRenderer BoxCollider", "Room|Hit01_Floor: ", "Room|Map02_Side: MeshRenderer BoxCollider", "Room|Hit02_Side: ",
+		// the random map's chips (the quest's map type names the prefab): the rock around the rooms and passages (Map00), a floor
+		// (Map) and its collision (Hit) for each chip number SetChip places, an obstacle (Obj), and the generator model the quest's
+		// gen name finds, with its spawn point
+		"Room|Map00_Wall: MeshRenderer BoxCollider", "Room|Map01_Floor: MeshRenderer BoxCollider", "Room|Hit01_Floor: ", "Room|Map02_Side: MeshRenderer BoxCollider", "Room|Hit02_Side: ",
 		"Room|Map03_Corner: MeshRenderer BoxCollider", "Room|Hit03_Corner: ", "Room|Map04_Inner: MeshRenderer BoxCollider", "Room|Hit04_Inner: ",
 		"Room|Map05_Door: MeshRenderer BoxCollider", "Room|Hit05_Door: ", "Room|Map08_Path: MeshRenderer BoxCollider", "Room|Hit08_Path: ",
 		"Room|Map09_Cross: MeshRenderer BoxCollider", "Room|Hit09_Cross: ", "Room|Map10_Turn: MeshRenderer BoxCollider", "Room|Hit10_Turn: ",
@@ -51,6 +52,8 @@ public static class Program
 		// the fixed map (quest 10010004): its QuestSetting (the QS files in m_settingFiles), the terrain and its collision
 		// (COLI1's meshes), a barricade and the generator model
 		"MAP_F01: QuestSetting", "MAP_F01|MAP/TERR1: MeshRenderer", "MAP_F01|MAP/COLI1/Floor: MeshRenderer",
+		"MAP_F01|MAP/COLI1/WallW: MeshRenderer", "MAP_F01|MAP/COLI1/WallE: MeshRenderer", "MAP_F01|MAP/COLI1/WallS: MeshRenderer",
+		"MAP_F01|MAP/COLI1/WallN: MeshRenderer",
 		"MAP_F01|Barricade/Barricade1: MeshRenderer", "MAP_F01|GEN_1/GEN_1_gen_01: ",
 		"Scene/OfflineActionScene|PlayersInformation: ",
 		// the units (UnitParameter's models): a model carries its animator, aiming and shadow scripts (the code adds the rest)
@@ -194,11 +197,14 @@ public static class Program
 		// the battle scene's root script (it finds CharacterManager among its children and hands the stage manager its generator,
 		// character root and spawn points)
 		Resources.Load<GameObject>("Scene/OfflineActionScene").AddComponent<SingleMissionManager>();
-		// the map chips are modelled z-up (SetChip turns them about z): a chip's floor box lies under its top face
+		// the map chips are modelled z-up (SetChip turns them about z): a chip's floor box lies under its top face; the rock
 		foreach (Transform chip in Resources.Load<GameObject>("Room").transform.Cast<Transform>().Where(c => !c.name.StartsWith("GEN"))) {
 			chip.localRotation = Quaternion.Euler(270f, 0f, 0f);
 			foreach (BoxCollider box in chip.GetComponents<BoxCollider>()) box.center = new Vector3(0f, 0f, -0.5f);
 		}
+		BoxCollider rock = Resources.Load<GameObject>("Room/Map00_Wall").GetComponent<BoxCollider>();	// a block as high as deep
+		rock.center = Vector3.zero;
+		rock.size = new Vector3(1f, 1f, 2f);
 		// a unit model aims through its animator's blend (not by turning the spine from LateUpdate, which needs the battle's
 		// ActionControllerScript: outside battle a model has none), ActionAiming.AimingType.Human; its rig's root joint (the
 		// body a step and its effects start from)
@@ -206,11 +212,16 @@ public static class Program
 			Resources.Load<GameObject>(model).GetComponent<ActionAiming>().m_type = ActionAiming.AimingType.Human;
 			Resources.Load<GameObject>(model + "/JointRoot").transform.SetParent(Resources.Load<GameObject>(model).transform, false);
 		}
-		// the fixed map's setting files and floor (the collision mesh's box: 40 x 100 under the route, its top at 0)
+		// the fixed map's setting files, floor and walls (the collision meshes' boxes: 40 x 100 under the route, its top at 0)
 		Resources.Load<GameObject>("MAP_F01").GetComponent<QuestSetting>().m_settingFiles = new[] { Resources.Load<TextAsset>("QuestSetting/QS_10010004") };
-		Transform floor = Resources.Load<GameObject>("MAP_F01/MAP/COLI1/Floor").transform;
-		floor.localPosition = new Vector3(0f, -0.5f, 30f);
-		floor.localScale = new Vector3(40f, 1f, 100f);
+		foreach (KeyValuePair<string, Vector3[]> box in new Dictionary<string, Vector3[]> {
+			{ "Floor", new[] { new Vector3(0f, -0.5f, 30f), new Vector3(40f, 1f, 100f) } },
+			{ "WallW", new[] { new Vector3(-20.5f, 2f, 30f), new Vector3(1f, 6f, 100f) } }, { "WallE", new[] { new Vector3(20.5f, 2f, 30f), new Vector3(1f, 6f, 100f) } },
+			{ "WallS", new[] { new Vector3(0f, 2f, -20.5f), new Vector3(40f, 6f, 1f) } }, { "WallN", new[] { new Vector3(0f, 2f, 80.5f), new Vector3(40f, 6f, 1f) } } }) {
+			Transform t = Resources.Load<GameObject>("MAP_F01/MAP/COLI1/" + box.Key).transform;
+			t.localPosition = box.Value[0];
+			t.localScale = box.Value[1];
+		}
 		// the footer menus' rows (the handlers go by these labels)
 		TeamTop team = Resources.Load<GameObject>("Prefabs/TeamTop").GetComponent<TeamTop>();
 		team.m_listMenu = new[] { "チーム編成", "強化", "開発", "リスト", "売却", "カスタマイズ" };

@@ -76,15 +76,15 @@ public class QuestBattleTests
 			Assert.Equal(SceneNo.OfflineAction, SceneManager.currentSceneNo);
 			Assert.Equal(10010001, PhotonStageManager.Ref.m_questData.m_no);
 			Assert.Equal(MissionManager.MissionState.Action, MissionManager.Ref.missionState);
-			// the team's two units (the leader under the player's control), standing on the map's floor at its start point
+			// the team's two units (the leader under the player's control) standing on the map's floor, the leader at its start point
 			Assert.Equal(new[] { "MSM010001", "MSM010002" }, MissionManager.Ref.PlayersList.Select(ac => ac.name).OrderBy(n => n).ToArray());
 			Assert.Equal("MSM010001", PilotPlayer.PlayerController.name);
-			UnityEngine.Vector3 start = PhotonStageManager.Ref.m_spawnObject[0].position;
 			Assert.All(MissionManager.Ref.PlayersList, ac => {
 				Assert.True(ac.IsGrounded);
 				Assert.InRange(ac.transform.position.y, 0f, 1f);	// the floor chips' top is 0
-				Assert.InRange(new UnityEngine.Vector2(ac.transform.position.x - start.x, ac.transform.position.z - start.z).magnitude, 0f, 6f);
 			});
+			UnityEngine.Vector3 start = PhotonStageManager.Ref.m_spawnObject[0].position, leader = PilotPlayer.PlayerController.transform.position;
+			Assert.InRange(new UnityEngine.Vector2(leader.x - start.x, leader.z - start.z).magnitude, 0f, 3f);
 			run.Do(Clear);
 			Assert.Equal(1, StorageData.m_missionResultInfo.clear);
 			Assert.Equal(SceneNo.MissionResult, SceneManager.currentSceneNo);
@@ -148,9 +148,10 @@ public class QuestBattleTests
 			Assert.Empty(Enemies());	// out of the field nothing comes
 			run.Do("touch 300 600 120 300 200");	// the move pad pulled down (the camera faces back along the route): toward the generator
 			Assert.InRange(PilotPlayer.PlayerController.transform.position.z, 18f, 42f);	// in the field
-			run.Do("frames 300");
+			for (int i = 0; i < 300 && Enemies().Length == 0; i++) run.Do("frames 1");
 			Assert.NotEmpty(Enemies());
-			Assert.All(Enemies(), ac => Assert.Equal(300, ac.CurrentHitPoint));	// the Enemy Grunt's HP (UnitParameter)
+			Assert.All(Enemies(), ac => Assert.Equal(300, ac.CurrentHitPoint));	// the Enemy Grunt's HP (UnitParameter), as it appears
+			Assert.All(Enemies(), ac => Assert.Equal(300, ac.m_maxHitPoint));
 		}
 	}
 

@@ -1,7 +1,9 @@
 // Stand-in for UnityEngine's Collider family, CharacterController and Rigidbody: shapes whose world bounds the ray tests use.
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
-	public enum CollisionFlags { None = 0, Below = 4 }
+	public enum CollisionFlags { None = 0, Sides = 1, Below = 4 }
 
 	public class Collider : Component
 	{
@@ -11,11 +13,13 @@ namespace UnityEngine
 		public virtual Bounds bounds { get { return BoxBounds(Vector3.zero, Vector3.one); } }
 		protected Bounds BoxBounds(Vector3 center, Vector3 size)
 		{
-			Vector3 h = size * 0.5f;
-			Bounds b = new Bounds(transform.TransformPoint(center - h), Vector3.zero);
-			for (int i = 1; i < 8; i++)
-				b.Encapsulate(transform.TransformPoint(center + new Vector3((i & 1) != 0 ? -h.x : h.x, (i & 2) != 0 ? h.y : -h.y, (i & 4) != 0 ? h.z : -h.z)));
-			return b;
+			// the box's half axes in the world (its scale, then its rotation), summed per axis (one walk up the hierarchy each)
+			Vector3 h = Vector3.Scale(size * 0.5f, transform.lossyScale);
+			Quaternion r = transform.rotation;
+			Vector3 ax = r * new Vector3(h.x, 0f, 0f), ay = r * new Vector3(0f, h.y, 0f), az = r * new Vector3(0f, 0f, h.z);
+			Vector3 e = new Vector3(Mathf.Abs(ax.x) + Mathf.Abs(ay.x) + Mathf.Abs(az.x), Mathf.Abs(ax.y) + Mathf.Abs(ay.y) + Mathf.Abs(az.y),
+				Mathf.Abs(ax.z) + Mathf.Abs(ay.z) + Mathf.Abs(az.z));
+			return new Bounds(transform.TransformPoint(center), e * 2f);
 		}
 		protected float MaxScale { get { Vector3 s = transform.lossyScale; return Mathf.Max(Mathf.Abs(s.x), Mathf.Abs(s.y), Mathf.Abs(s.z)); } }
 		public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
@@ -70,6 +74,7 @@ namespace UnityEngine
 		public float radius = 0.5f;
 		public float height = 2f;
 		public float slopeLimit = 45f;
+		public float stepOffset = 0.3f;
 		public bool isGrounded { get; private set; }
 		public Vector3 velocity { get; private set; }
 		public CollisionFlags collisionFlags { get; private set; }
@@ -85,6 +90,16 @@ namespace UnityEngine
 		{
 			Vector3 start = transform.position;
 			CollisionFlags flags = CollisionFlags.None;
+			// It does not walk into solid colliders (walls): where its body above the step height would enter one, it slides
+			// along the other axis or stops.
+			Vector3 flat = new Vector3(motion.x, 0f, motion.z);
+			if (flat != Vector3.zero && Blocked(flat))
+			{
+				if (!Blocked(new Vector3(flat.x, 0f, 0f))) motion.z = 0f;
+				else if (!Blocked(new Vector3(0f, 0f, flat.z))) motion.x = 0f;
+				else { motion.x = 0f; motion.z = 0f; }
+				flags = CollisionFlags.Sides;
+			}
 			if (motion.y < 0f)
 			{
 				Bounds b = bounds;
@@ -94,14 +109,25 @@ namespace UnityEngine
 				if (Physics.RaycastIgnoring(this, new Ray(origin, Vector3.down), foot - motion.y, out hit))
 				{
 					motion.y = -(hit.distance - foot);
-					flags = CollisionFlags.Below;
+					flags |= CollisionFlags.Below;
 				}
 			}
 			transform.position = start + motion;
-			isGrounded = flags == CollisionFlags.Below;
+			isGrounded = (flags & CollisionFlags.Below) != 0;
 			collisionFlags = flags;
 			velocity = Time.deltaTime > 0f ? motion / Time.deltaTime : Vector3.zero;
 			return flags;
+		}
+		// Its body above the step height, moved by flat, enters a solid collider it was not already in.
+		bool Blocked(Vector3 flat)
+		{
+			Bounds b = bounds, body = new Bounds();
+			body.SetMinMax(new Vector3(b.min.x, b.min.y + stepOffset, b.min.z), b.max);
+			Bounds moved = body;
+			moved.center += flat;
+			foreach (KeyValuePair<Collider, Bounds> c in Physics.Solids(this))
+				if (Physics.Inside(c.Value, moved) && !Physics.Inside(c.Value, body)) return true;
+			return false;
 		}
 	}
 

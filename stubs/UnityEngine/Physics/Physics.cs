@@ -46,9 +46,9 @@ namespace UnityEngine
 		static List<RaycastHit> Cast(Collider ignore, Ray ray, float radius, float maxDistance, int mask, bool solidOnly = false)
 		{
 			List<RaycastHit> hits = new List<RaycastHit>();
-			foreach (Collider c in Object.FindObjectsOfType<Collider>())
+			foreach (Collider c in Colliders())
 			{
-				if (c == ignore || !c.enabled || !c.gameObject.activeInHierarchy || ((1 << c.gameObject.layer) & mask) == 0 || (solidOnly && c.isTrigger)) continue;
+				if (c == ignore || !Object.Alive(c) || c.gameObject.m_asset || !c.enabled || !c.gameObject.activeInHierarchy || ((1 << c.gameObject.layer) & mask) == 0 || (solidOnly && c.isTrigger)) continue;
 				RaycastHit h;
 				if (Hit(c, ray, radius, maxDistance, out h)) hits.Add(h);
 			}
@@ -59,6 +59,50 @@ namespace UnityEngine
 		{
 			hit = hits.Count > 0 ? hits[0] : new RaycastHit();
 			return hits.Count > 0;
+		}
+		// The scene's colliders, taken again each frame or when objects were made (a map holds hundreds: every ray and every
+		// controller's move would look them all up).
+		static int s_collidersFrame = -1, s_collidersObjects;
+		static Collider[] s_colliders;
+		static Collider[] Colliders()
+		{
+			if (s_collidersFrame != Time.frameCount || s_collidersObjects != Engine.Objects.Count)
+			{
+				s_collidersFrame = Time.frameCount;
+				s_collidersObjects = Engine.Objects.Count;
+				List<Collider> all = new List<Collider>();
+				foreach (GameObject go in Engine.Objects)
+					if (Object.Alive(go)) foreach (Component c in go.m_components) if (c is Collider) all.Add((Collider)c);
+				s_colliders = all.ToArray();
+			}
+			return s_colliders;
+		}
+		// The solid colliders a character controller meets, with their bounds: active, enabled, not triggers, not its own or its
+		// children's (taken once a frame: a wall check runs for every controller's every move).
+		static int s_solidsFrame = -1, s_solidsObjects;
+		static List<KeyValuePair<Collider, Bounds>> s_solids = new List<KeyValuePair<Collider, Bounds>>();
+		internal static IEnumerable<KeyValuePair<Collider, Bounds>> Solids(Collider self)
+		{
+			if (s_solidsFrame != Time.frameCount || s_solidsObjects != Engine.Objects.Count)
+			{
+				s_solidsFrame = Time.frameCount;
+				s_solidsObjects = Engine.Objects.Count;
+				s_solids.Clear();
+				foreach (Collider c in Colliders())
+					if (Object.Alive(c) && c.enabled && c.gameObject.activeInHierarchy && !c.isTrigger && !c.gameObject.m_asset) s_solids.Add(new KeyValuePair<Collider, Bounds>(c, c.bounds));
+			}
+			foreach (KeyValuePair<Collider, Bounds> c in s_solids)
+			{
+				if (!Object.Alive(c.Key)) continue;
+				Transform t = c.Key.transform;
+				while (t != null && t != self.transform) t = t.parent;
+				if (t == null) yield return c;
+			}
+		}
+		internal static bool Inside(Bounds a, Bounds b)	// (strictly: touching is not entering)
+		{
+			Vector3 amin = a.min, amax = a.max, bmin = b.min, bmax = b.max;
+			return amin.x < bmax.x && bmin.x < amax.x && amin.y < bmax.y && bmin.y < amax.y && amin.z < bmax.z && bmin.z < amax.z;
 		}
 		// What a character controller stands on: solid colliders only (triggers are not ground).
 		internal static bool RaycastIgnoring(Collider self, Ray ray, float maxDistance, out RaycastHit hit)
