@@ -67,7 +67,8 @@ public static class Program
 		"Scene/OfflineActionScene/m_dropItemPrefab: DropItem",	// the battle's drop item (DropItemManager makes one where an enemy falls)
 		// a unit's target colliders and its step sensor move with it (a body each), so the lock-on ranges and shots they meet report them
 		"Prefabs/Action/TargetCollider: Rigidbody", "Prefabs/Action/StepSenseCollider: Rigidbody",
-		"Prefabs/Action/StepSenseCollider: StepSenseCollider CapsuleCollider",
+		"Prefabs/Action/PhotonPlayerSet: AssetBundleMsmPrefab PhotonCharacterSyncronizer",	// (as the enemy set)
+		"Prefabs/Action/StepSenseCollider: StepSenseCollider CapsuleCollider", "Prefabs/Action/TargetCollider: SphereCollider FlatHeightColliderScript",
 		"Prefabs/OtherMenuTop: OtherMenuTop", "Prefabs/ShopTop: ShopTop", "Scene/OptionScene: OptionSetting", "Scene/ItemListScene: OutGameItemList",
 		"Scene/EnhanceBaseListScene/m_listPrefab: SelectListTypeB", "Scene/EnhanceMaterialListScene: SelectListTypeB",
 		"Scene/CustomizeBaseListScene/m_listPrefab: SelectListTypeB", "Scene/CustomizeScene: CustomizeScene",
@@ -162,8 +163,10 @@ public static class Program
 	{
 		// unit models and cameras: the code adds the scripts they get (and asks for others only to see they are not there)
 		EngineHost.BarePaths.AddRange(new[] { "AssetBundle/MSM", "Scene/OfflineActionScene/GameCamera", "Prefabs/Action/GameCameraDirectional",
-			"Prefabs/Action/PhotonStageObject", "Prefabs/Action/PhotonEnemySet", "Room", "Prefabs/Action/StepSenseCollider" });	// (the random map carries no
-		// QuestSetting; the step sensor nothing more than its script and collider: the lock-on ranges it meets ask it for a unit's scripts)
+			"Prefabs/Action/PhotonStageObject", "Prefabs/Action/PhotonEnemySet", "Room", "Prefabs/Action/StepSenseCollider",
+			"Prefabs/Action/TargetCollider", "Prefabs/Action/PhotonPlayerSet" });	// (the random map carries no QuestSetting; the step sensor and a unit's target collider
+		// nothing more than the scripts and collider they hold: the lock-on ranges they meet ask them for other scripts to tell a
+		// unit's body from another range; the player set its own script, as the enemy set)
 		// art that is not a prefab, which the code loads without a type: animator controllers, the units' card textures
 		EngineHost.AssetKinds.Add(new KeyValuePair<string, Type>("Anim/", typeof(RuntimeAnimatorController)));
 		EngineHost.AssetKinds.Add(new KeyValuePair<string, Type>("AssetBundle/card_", typeof(Texture2D)));
@@ -210,6 +213,7 @@ public static class Program
 		// body a step and its effects start from)
 		foreach (string model in Prefabs.Where(l => l.StartsWith("AssetBundle/MSM")).Select(l => l.Split(':')[0])) {
 			Resources.Load<GameObject>(model).GetComponent<ActionAiming>().m_type = ActionAiming.AimingType.Human;
+			Resources.Load<GameObject>(model).tag = "Target";	// what a lock-on range takes for a unit (PilotEnemy.TargetEnterCB)
 			Resources.Load<GameObject>(model + "/JointRoot").transform.SetParent(Resources.Load<GameObject>(model).transform, false);
 		}
 		// the fixed map's setting files, floor and walls (the collision meshes' boxes: 40 x 100 under the route, its top at 0)
