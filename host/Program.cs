@@ -41,9 +41,10 @@ public static class Program
 		"Prefabs/HintPilotAndWords: PilotAndWords", "Prefabs/HintPilotAndWords/m_leaderWords|Picture: TweenTransform TweenAlpha",
 		"Prefabs/HintPilotAndWords/m_leaderWords|Window: TweenTransform TweenAlpha",
 		"Prefabs/Action/GameCameraDirectional|Pivot/Camera: Camera Animator Quake",
-		// the random map's chips (the quest's map type names the prefab): a floor (Map) and its collision (Hit) for each chip
-		// number SetChip places, an obstacle (Obj), and the generator model the quest's gen name finds, with its spawn point
-		"Room|Map01_Floor: MeshRenderer BoxCollider", "Room|Hit01_Floor: ", "Room|Map02_Side: MeshRenderer BoxCollider", "Room|Hit02_Side: ",
+		// the random map's chips (the quest's map type names the prefab): the rock around the rooms and passages (Map00), a floor
+		// (Map) and its collision (Hit) for each chip number SetChip places, an obstacle (Obj), and the generator model the quest's
+		// gen name finds, with its spawn point
+		"Room|Map00_Wall: MeshRenderer BoxCollider", "Room|Map01_Floor: MeshRenderer BoxCollider", "Room|Hit01_Floor: ", "Room|Map02_Side: MeshRenderer BoxCollider", "Room|Hit02_Side: ",
 		"Room|Map03_Corner: MeshRenderer BoxCollider", "Room|Hit03_Corner: ", "Room|Map04_Inner: MeshRenderer BoxCollider", "Room|Hit04_Inner: ",
 		"Room|Map05_Door: MeshRenderer BoxCollider", "Room|Hit05_Door: ", "Room|Map08_Path: MeshRenderer BoxCollider", "Room|Hit08_Path: ",
 		"Room|Map09_Cross: MeshRenderer BoxCollider", "Room|Hit09_Cross: ", "Room|Map10_Turn: MeshRenderer BoxCollider", "Room|Hit10_Turn: ",
@@ -51,6 +52,8 @@ public static class Program
 		// the fixed map (quest 10010004): its QuestSetting (the QS files in m_settingFiles), the terrain and its collision
 		// (COLI1's meshes), a barricade and the generator model
 		"MAP_F01: QuestSetting", "MAP_F01|MAP/TERR1: MeshRenderer", "MAP_F01|MAP/COLI1/Floor: MeshRenderer",
+		"MAP_F01|MAP/COLI1/WallW: MeshRenderer", "MAP_F01|MAP/COLI1/WallE: MeshRenderer", "MAP_F01|MAP/COLI1/WallS: MeshRenderer",
+		"MAP_F01|MAP/COLI1/WallN: MeshRenderer",
 		"MAP_F01|Barricade/Barricade1: MeshRenderer", "MAP_F01|GEN_1/GEN_1_gen_01: ",
 		"Scene/OfflineActionScene|PlayersInformation: ",
 		// the units (UnitParameter's models): a model carries its animator, aiming and shadow scripts (the code adds the rest)
@@ -64,7 +67,8 @@ public static class Program
 		"Scene/OfflineActionScene/m_dropItemPrefab: DropItem",	// the battle's drop item (DropItemManager makes one where an enemy falls)
 		// a unit's target colliders and its step sensor move with it (a body each), so the lock-on ranges and shots they meet report them
 		"Prefabs/Action/TargetCollider: Rigidbody", "Prefabs/Action/StepSenseCollider: Rigidbody",
-		"Prefabs/Action/StepSenseCollider: StepSenseCollider CapsuleCollider",
+		"Prefabs/Action/PhotonPlayerSet: AssetBundleMsmPrefab PhotonCharacterSyncronizer",	// (as the enemy set)
+		"Prefabs/Action/StepSenseCollider: StepSenseCollider CapsuleCollider", "Prefabs/Action/TargetCollider: SphereCollider FlatHeightColliderScript",
 		"Prefabs/OtherMenuTop: OtherMenuTop", "Prefabs/ShopTop: ShopTop", "Scene/OptionScene: OptionSetting", "Scene/ItemListScene: OutGameItemList",
 		"Scene/EnhanceBaseListScene/m_listPrefab: SelectListTypeB", "Scene/EnhanceMaterialListScene: SelectListTypeB",
 		"Scene/CustomizeBaseListScene/m_listPrefab: SelectListTypeB", "Scene/CustomizeScene: CustomizeScene",
@@ -164,8 +168,10 @@ public static class Program
 	{
 		// unit models and cameras: the code adds the scripts they get (and asks for others only to see they are not there)
 		EngineHost.BarePaths.AddRange(new[] { "AssetBundle/MSM", "Scene/OfflineActionScene/GameCamera", "Prefabs/Action/GameCameraDirectional",
-			"Prefabs/Action/PhotonStageObject", "Prefabs/Action/PhotonEnemySet", "Room", "Prefabs/Action/StepSenseCollider" });	// (the random map carries no
-		// QuestSetting; the step sensor nothing more than its script and collider: the lock-on ranges it meets ask it for a unit's scripts)
+			"Prefabs/Action/PhotonStageObject", "Prefabs/Action/PhotonEnemySet", "Room", "Prefabs/Action/StepSenseCollider",
+			"Prefabs/Action/TargetCollider", "Prefabs/Action/PhotonPlayerSet" });	// (the random map carries no QuestSetting; the step sensor and a unit's target collider
+		// nothing more than the scripts and collider they hold: the lock-on ranges they meet ask them for other scripts to tell a
+		// unit's body from another range; the player set its own script, as the enemy set)
 		// art that is not a prefab, which the code loads without a type: animator controllers, the units' card textures
 		EngineHost.AssetKinds.Add(new KeyValuePair<string, Type>("Anim/", typeof(RuntimeAnimatorController)));
 		EngineHost.AssetKinds.Add(new KeyValuePair<string, Type>("AssetBundle/card_", typeof(Texture2D)));
@@ -199,23 +205,32 @@ public static class Program
 		// the battle scene's root script (it finds CharacterManager among its children and hands the stage manager its generator,
 		// character root and spawn points)
 		Resources.Load<GameObject>("Scene/OfflineActionScene").AddComponent<SingleMissionManager>();
-		// the map chips are modelled z-up (SetChip turns them about z): a chip's floor box lies under its top face
+		// the map chips are modelled z-up (SetChip turns them about z): a chip's floor box lies under its top face; the rock
 		foreach (Transform chip in Resources.Load<GameObject>("Room").transform.Cast<Transform>().Where(c => !c.name.StartsWith("GEN"))) {
 			chip.localRotation = Quaternion.Euler(270f, 0f, 0f);
 			foreach (BoxCollider box in chip.GetComponents<BoxCollider>()) box.center = new Vector3(0f, 0f, -0.5f);
 		}
+		BoxCollider rock = Resources.Load<GameObject>("Room/Map00_Wall").GetComponent<BoxCollider>();	// a block as high as deep
+		rock.center = Vector3.zero;
+		rock.size = new Vector3(1f, 1f, 2f);
 		// a unit model aims through its animator's blend (not by turning the spine from LateUpdate, which needs the battle's
 		// ActionControllerScript: outside battle a model has none), ActionAiming.AimingType.Human; its rig's root joint (the
 		// body a step and its effects start from)
 		foreach (string model in Prefabs.Where(l => l.StartsWith("AssetBundle/MSM")).Select(l => l.Split(':')[0])) {
 			Resources.Load<GameObject>(model).GetComponent<ActionAiming>().m_type = ActionAiming.AimingType.Human;
+			Resources.Load<GameObject>(model).tag = "Target";	// what a lock-on range takes for a unit (PilotEnemy.TargetEnterCB)
 			Resources.Load<GameObject>(model + "/JointRoot").transform.SetParent(Resources.Load<GameObject>(model).transform, false);
 		}
-		// the fixed map's setting files and floor (the collision mesh's box: 40 x 100 under the route, its top at 0)
+		// the fixed map's setting files, floor and walls (the collision meshes' boxes: 40 x 100 under the route, its top at 0)
 		Resources.Load<GameObject>("MAP_F01").GetComponent<QuestSetting>().m_settingFiles = new[] { Resources.Load<TextAsset>("QuestSetting/QS_10010004") };
-		Transform floor = Resources.Load<GameObject>("MAP_F01/MAP/COLI1/Floor").transform;
-		floor.localPosition = new Vector3(0f, -0.5f, 30f);
-		floor.localScale = new Vector3(40f, 1f, 100f);
+		foreach (KeyValuePair<string, Vector3[]> box in new Dictionary<string, Vector3[]> {
+			{ "Floor", new[] { new Vector3(0f, -0.5f, 30f), new Vector3(40f, 1f, 100f) } },
+			{ "WallW", new[] { new Vector3(-20.5f, 2f, 30f), new Vector3(1f, 6f, 100f) } }, { "WallE", new[] { new Vector3(20.5f, 2f, 30f), new Vector3(1f, 6f, 100f) } },
+			{ "WallS", new[] { new Vector3(0f, 2f, -20.5f), new Vector3(40f, 6f, 1f) } }, { "WallN", new[] { new Vector3(0f, 2f, 80.5f), new Vector3(40f, 6f, 1f) } } }) {
+			Transform t = Resources.Load<GameObject>("MAP_F01/MAP/COLI1/" + box.Key).transform;
+			t.localPosition = box.Value[0];
+			t.localScale = box.Value[1];
+		}
 		Resources.Load<GameObject>("AssetBundle/Minimap200002/Point01").GetComponent<MissionSelectionInfo>().m_missionId = 20000201;	// its mission
 		foreach (Transform t in Asset("Scene/MissionSelectionScene/m_photonPlayerSetPrefab").transform.Cast<Transform>().ToArray()) t.parent = null;	// the set's prefabs lie outside it
 		// the footer menus' rows (the handlers go by these labels)
