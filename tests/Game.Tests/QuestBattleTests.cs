@@ -144,9 +144,9 @@ public class QuestBattleTests
 		}
 	}
 
-	// The time runs out (the mission's limit, 20 seconds here) and the TIME OVER notice closes; a touch on the failed panel asks
-	// whether to continue.
-	static readonly string[] TimeOver = { "frames 960", "touch 568 320", "frames 30" };
+	// The time runs out (the mission's limit, 20 seconds here) and the TIME OVER notice closes; a touch on the failed panel (or,
+	// once the panel has been passed, the end of the failure jingle) asks whether to continue.
+	static readonly string[] TimeOver = { "frames 960", "touch 568 320", "frames 240" };
 
 	[Fact]
 	public void TimeOverAsksToContinueWithAKitThenForCoinsThenOnlyToGiveUp()
