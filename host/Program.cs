@@ -63,13 +63,18 @@ public static class Program
 		"Scene/MissionResultScene|UIRoot/Camera#UICamera: Camera UICamera",	// the result screen's UI camera (its drop item reads it by tag)
 		"Scene/OfflineActionScene/m_dropItemPrefab: DropItem",	// the battle's drop item (DropItemManager makes one where an enemy falls)
 		// a unit's target colliders and its step sensor move with it (a body each), so the lock-on ranges and shots they meet report them
-		"Prefabs/Action/TargetCollider: Rigidbody", "Prefabs/Action/StepSenseCollider: StepSenseCollider Rigidbody",
+		"Prefabs/Action/TargetCollider: Rigidbody", "Prefabs/Action/StepSenseCollider: Rigidbody",
+		"Prefabs/Action/StepSenseCollider: StepSenseCollider CapsuleCollider",
 		"Prefabs/OtherMenuTop: OtherMenuTop", "Prefabs/ShopTop: ShopTop", "Scene/OptionScene: OptionSetting", "Scene/ItemListScene: OutGameItemList",
 		"Scene/EnhanceBaseListScene/m_listPrefab: SelectListTypeB", "Scene/EnhanceMaterialListScene: SelectListTypeB",
 		"Scene/CustomizeBaseListScene/m_listPrefab: SelectListTypeB", "Scene/CustomizeScene: CustomizeScene",
 		"Scene/CustomizeScene/m_partslist/m_listPrefab: CustomPartsWindow", "Scene/CustomizeScene/m_shortening: inactive",
 		"Scene/CustomizeScene/m_shortening/m_dialog: outside", "Prefabs/SelectListTypeB: SelectListTypeB",
-		"Prefabs/SortWindow: SortWindow", "Prefabs/TitleMenu: TitleMenu", "Prefabs/LocalizeMenu: LocalizeMenu" };
+		"Prefabs/SortWindow: SortWindow", "Prefabs/TitleMenu: TitleMenu", "Prefabs/LocalizeMenu: LocalizeMenu",
+		// the chronicle's map (chronicle 200002, story 2): its mission point (the code makes its mark and click handler)
+		"AssetBundle/Minimap200002|Point01: MissionSelectionInfo UIEventTrigger BoxCollider",
+		"Scene/MissionSelectionScene|UIRoot/Camera#UICamera: Camera UICamera", "Scene/MissionSelectionScene|UIRootMenu: UIRoot",	// its UI camera (the leader's model reads it by tag), the menu's UI root (its height)
+		"Scene/MissionSelectionScene/m_photonPlayerSetPrefab: PhotonPlayerSet PhotonView AssetBundleMsmPrefab PhotonCharacterSyncronizer" };	// the leader's set (its model its only child)
 
 	// Prefab fields a blank cannot stand for: "Owner.m_field: path" holds that prefab, "Owner.m_field: N" an array of N blanks
 	// ("Owner.*: N" every array of Owner), "Owner.m_field: -" left empty for the code to set.
@@ -159,8 +164,8 @@ public static class Program
 	{
 		// unit models and cameras: the code adds the scripts they get (and asks for others only to see they are not there)
 		EngineHost.BarePaths.AddRange(new[] { "AssetBundle/MSM", "Scene/OfflineActionScene/GameCamera", "Prefabs/Action/GameCameraDirectional",
-			"Prefabs/Action/PhotonStageObject", "Prefabs/Action/PhotonEnemySet", "Room",
-			"Prefabs/Action/StepSenseCollider" });	// (the random map carries no QuestSetting)
+			"Prefabs/Action/PhotonStageObject", "Prefabs/Action/PhotonEnemySet", "Room", "Prefabs/Action/StepSenseCollider" });	// (the random map carries no
+		// QuestSetting; the step sensor nothing more than its script and collider: the lock-on ranges it meets ask it for a unit's scripts)
 		// art that is not a prefab, which the code loads without a type: animator controllers, the units' card textures
 		EngineHost.AssetKinds.Add(new KeyValuePair<string, Type>("Anim/", typeof(RuntimeAnimatorController)));
 		EngineHost.AssetKinds.Add(new KeyValuePair<string, Type>("AssetBundle/card_", typeof(Texture2D)));
@@ -211,6 +216,8 @@ public static class Program
 		Transform floor = Resources.Load<GameObject>("MAP_F01/MAP/COLI1/Floor").transform;
 		floor.localPosition = new Vector3(0f, -0.5f, 30f);
 		floor.localScale = new Vector3(40f, 1f, 100f);
+		Resources.Load<GameObject>("AssetBundle/Minimap200002/Point01").GetComponent<MissionSelectionInfo>().m_missionId = 20000201;	// its mission
+		foreach (Transform t in Asset("Scene/MissionSelectionScene/m_photonPlayerSetPrefab").transform.Cast<Transform>().ToArray()) t.parent = null;	// the set's prefabs lie outside it
 		// the footer menus' rows (the handlers go by these labels)
 		TeamTop team = Resources.Load<GameObject>("Prefabs/TeamTop").GetComponent<TeamTop>();
 		team.m_listMenu = new[] { "チーム編成", "強化", "開発", "リスト", "売却", "カスタマイズ" };
@@ -227,7 +234,8 @@ public static class Program
 		// the customize screen's completion animation (a clip it waits to end before the dialog and the refresh)
 		// and its time panel and customize button holding their labels (hidden with them when the dock has no job)
 		CustomizeScene customize = Asset("Scene/CustomizeScene").GetComponentsInChildren<CustomizeScene>(true)[0];
-		customize.m_anim.runtimeAnimatorController = new RuntimeAnimatorController { name = "CustomizeComplete" };
+		customize.m_anim.runtimeAnimatorController = new RuntimeAnimatorController();
+		customize.m_anim.runtimeAnimatorController.SetDefaultState("CustomizeComplete");
 		customize.m_timeLabel.transform.SetParent(customize.m_customTimeTween.transform, false);
 		customize.m_customizeButtonLabel.transform.SetParent(customize.m_customizeButton.transform, false);
 		// the team screen's panels sit in its scroll view (which the view resets to the current team and centres on)
@@ -264,6 +272,13 @@ public static class Program
 		Transform uiRoot = Resources.Load<GameObject>("Scene/OfflineActionScene").transform.Find("UIRoot");
 		uiRoot.localScale = Vector3.one * (2f / 720f);
 		uiRoot.localPosition = new Vector3(0f, -10000f, 0f);
+		// the battle's buttons on the screen's right, as NGUI buttons (a collider, the handler the prefab wires): the special
+		// attack below, the auto switch's two faces above (the switch sits in the UI)
+		SPButton sp = uiRoot.GetComponentsInChildren<SPButton>(true)[0];
+		TouchButton(sp.gameObject, new Vector3(520f, -250f, 0f), sp, "SP_Invocation");
+		ControlSwitch auto = uiRoot.parent.GetComponentsInChildren<ControlSwitch>(true)[0];
+		auto.transform.SetParent(sp.transform.parent, false);
+		foreach (GameObject face in new[] { auto.m_autoButton, auto.m_manualButton }) TouchButton(face, new Vector3(520f, 250f, 0f), auto, "ButtonPress");
 		new GameObject("SpecialEffect").transform.parent = home.m_teamIconPrefab.transform;	// the unit icon's effect child
 		home.m_hintStartPrefab.AddComponent<TickerUpdate>().m_id = (int)SceneNo.MyPage;	// the hint starter names its screen (HintParameter.m_sceneNo)
 		// each list's tab-change slide (a tween each way; its end builds the next tab): the owned and sale lists, the enhance
@@ -310,6 +325,13 @@ public static class Program
 		}
 		// the drop item's picture: its renderer's material holds the item atlas (DropItem.SetUV reads the texture's size)
 		Resources.Load<GameObject>("Scene/OfflineActionScene").GetComponentInChildren<DropItemManager>().m_dropItemPrefab.GetComponentInChildren<Renderer>().sharedMaterial.mainTexture = new Texture2D(256, 256);
+	}
+
+	static void TouchButton(GameObject go, Vector3 at, MonoBehaviour target, string method)
+	{
+		go.transform.localPosition = at;
+		go.AddComponent<BoxCollider>().size = new Vector3(120f, 120f, 1f);
+		go.AddComponent<UIButton>().onClick.Add(new EventDelegate(target, method));
 	}
 
 	// A prefab by its Resources path; "path/m_field" is what that field of the prefab's script holds: a GameObject field
