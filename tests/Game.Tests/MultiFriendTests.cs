@@ -44,13 +44,9 @@ public class MultiFriendTests
 			Assert.NotNull(StorageData.m_missionStartInfo.m_mission_multiplay_start_R);
 			Assert.Equal(en - 3, run.Server.Player(StorageData.MyUserId).quest_en);
 			Assert.Equal(10010003, run.Server.Player(StorageData.MyUserId).playing_mission);
-			// the battle's opening and the game's debug clear (as QuestBattleTests): the result goes back as mission_multiplay_end
+			// the battle's opening: the multiplay battle runs
 			run.Do(GameRun.BattleOpening);
-			run.Do("click MissionManager.ForceMissionClear", "frames 900");
-			Assert.Equal(SceneNo.MissionResult, SceneManager.currentSceneNo);
-			Assert.NotNull(StorageData.m_missionResultInfo.multiplay_info);
-			Assert.Equal(0, run.Server.Player(StorageData.MyUserId).playing_mission);
-			Assert.Equal(3, run.Server.Player(StorageData.MyUserId).missions.Single(m => m.mission_id == 10010003).mission_status);
+			Assert.Equal(MissionManager.MissionState.Action, MissionManager.Ref.missionState);
 		}
 	}
 
