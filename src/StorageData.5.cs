@@ -88,6 +88,8 @@ public partial class StorageData
 		result.make_first_clear_reward_data((int)result.first_clear_reward_num);
 		result.here_comes_ex = (sbyte)0;
 		result.release_mission_num = (short)0;
+		// The player's data as it stands (the result screen copies its level and funds back after the count).
+		result.info_data = m_userData.player_data;
 		result.clear_reward_data[0].common_mst_id = 10001;
 		result.clear_reward_data[0].num = 20;
 		result.clear_reward_data[0].common_type = 4;   // MSgenes

@@ -20,22 +20,52 @@ public class ReleaseStartTests
 		"click MissionStartPanel.WindowFadeOut", "frames 120",
 		"click HintPilotAndWords(Clone)/PilotAndWords.LeaderWordsMoveEnd", "click HintMessage.NextHint", "frames 30" };	// the battle's first hint
 
+	// host/example.txt's battle: a finger held on the field fires at the locked-on enemy; the auto switch takes the team on
+	// to the last room; the clear's hint closed; the result's OK; the download's mini-game (Haro petted 11 times, Next, the
+	// jump's end, the dialog's OK); MyPage's hint starter and its two pages.
+	static readonly string[] Shots = Enumerable.Repeat(new[] { "touch 900 300 30", "frames 10" }, 40).SelectMany(l => l).ToArray();
+	static readonly string[] ToClear = { "touch m_manualButton", "frames 2400" };
+	static readonly string[] Hint = { "click HintPilotAndWords(Clone)/PilotAndWords.LeaderWordsMoveEnd", "click HintMessage.NextHint" };
+	static readonly string[] Download = Enumerable.Repeat("click LoadingHaro.AddPoint", 11).Concat(new[] { "frames 10",
+		"click LoadingHaro.PushNextButton", "frames 30", "click LoadingHaro.HAROJumpEnd", "frames 30" }).ToArray();
+
 	[Fact]
-	public void ANewPlayerRegistersAndMissionZerosBattleRuns()
+	public void ANewPlayerGoesFromRegistrationThroughMissionZeroToMyPage()
 	{
 		using (GameRun run = new GameRun(false)) {
 			run.Do(Title);
 			run.Do(Register);
-			run.Do(Opening);
-			Assert.Equal("OfflineAction Action", SceneManager.currentSceneNo + " " + (MissionManager.Ref == null ? "-" : MissionManager.Ref.missionState.ToString()));
 			GameServer.Player p = run.Server.Player(StorageData.MyUserId);
 			Assert.Equal("Amuro", p.nickname);
 			Assert.Equal(10, p.tutorial);	// mission zero under way
+			run.Do(Opening);
 			Assert.Equal(10020000, PhotonStageManager.Ref.m_questData.m_no);
-			// the tutorial's leader and wing units, spawned and on the ground
 			Assert.Equal(new[] { "MSM200302", "MSM200308" }, MissionManager.Ref.PlayersList.Select(ac => ac.name).OrderBy(n => n).ToArray());
-			Assert.All(MissionManager.Ref.PlayersList, ac => Assert.True(ac.IsGrounded));
-			Assert.False(SpecialPause.Ref.IsPause);
+			run.Do(Shots);
+			Assert.Equal(3, StorageData.m_specialMissionData.totalEnemyDown);	// the start room's enemies, shot down
+			run.Do(ToClear);
+			Assert.Equal(MissionManager.MissionState.Success, MissionManager.Ref.missionState);
+			Assert.Contains("ミッションクリア！", run.Screen);	// the clear's hint
+			run.Do(Hint);
+			run.Do("frames 900");
+			Assert.Equal(SceneNo.MissionResult, SceneManager.currentSceneNo);
+			Assert.Contains("敵を3機撃破！", run.Screen);
+			Assert.Equal(20, p.tutorial);
+			int gold = p.gold;
+			run.Do("click MissionResult.OnSkip", "frames 300");
+			run.Do(Download);
+			Assert.Contains("資金1000ゲット！", run.Screen);	// the first rank the score reached, given and stored
+			Assert.Equal(11, p.mini_game[0]);
+			Assert.Equal(gold + 1000, p.gold);
+			run.Do("tap OK", "frames 300");
+			Assert.Equal(SceneNo.MyPage, SceneManager.currentSceneNo);
+			Assert.Equal(45, p.tutorial);
+			run.Do("click HintMessage.HintStart", "frames 10");
+			run.Do(Hint);
+			run.Do("frames 10", "click HintMessage.NextHint", "frames 60");	// the second page ends the tutorial
+			Assert.Equal(99, p.tutorial);
+			Assert.Equal(99, StorageData.tutorialFlag);
+			run.NoExceptionLogged();
 		}
 	}
 
