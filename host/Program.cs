@@ -71,8 +71,13 @@ public static class Program
 		"Scene/CustomizeScene/m_partslist/m_listPrefab: CustomPartsWindow", "Scene/CustomizeScene/m_shortening: inactive",
 		"Scene/CustomizeScene/m_shortening/m_dialog: outside", "Prefabs/SelectListTypeB: SelectListTypeB",
 		"Prefabs/SortWindow: SortWindow", "Prefabs/TitleMenu: TitleMenu", "Prefabs/LocalizeMenu: LocalizeMenu",
-		// the chronicle's map (chronicle 200002, story 2): its mission point (the code makes its mark and click handler)
+		// the chronicle's map (chronicle 200002, story 2): its mission points (the code makes their marks and click handlers)
 		"AssetBundle/Minimap200002|Point01: MissionSelectionInfo UIEventTrigger BoxCollider",
+		"AssetBundle/Minimap200002|Point01/Root02/Point02: MissionSelectionInfo UIEventTrigger BoxCollider",	// the route on (a point to come)
+		"Scene/MissionSelectionScene|MainCamera#MainCamera: Camera",	// the camera the leader's model stands before
+		// the leader's model starts as a battle unit (PilotPlayer.Init finds the pads by name)
+		"Scene/MissionSelectionScene|UIRoot/Camera/Anchor/MovePad/FirstMovePad: UISprite", "Scene/MissionSelectionScene|UIRoot/Camera/Anchor/MovePad/SecondMovePad: UISprite",
+		"Scene/MissionSelectionScene|UIRoot/Camera/Anchor/AttackPad/FirstAttackPad: UISprite", "Scene/MissionSelectionScene|UIRoot/Camera/Anchor/AttackPad/SecondAttackPad: UISprite",
 		"Scene/MissionSelectionScene|UIRoot/Camera#UICamera: Camera UICamera", "Scene/MissionSelectionScene|UIRootMenu: UIRoot",	// its UI camera (the leader's model reads it by tag), the menu's UI root (its height)
 		"Scene/MissionSelectionScene/m_photonPlayerSetPrefab: PhotonPlayerSet PhotonView AssetBundleMsmPrefab PhotonCharacterSyncronizer" };	// the leader's set (its model its only child)
 
@@ -88,7 +93,7 @@ public static class Program
 		"SelectListTypeB.m_5ButtonPos: 5", "TeamRepair.*: 3", "TeamRepair.m_itemUseNumLabel: 9", "CustomizeScene.m_shorteningTemp: -",
 		"ShortCutKeys.m_shopTopPrefab: Prefabs/ShopTop", "StepSenseCollider.m_ac: -",
 		"TeamStatus.*: 3", "UIDialogScript.m_buttons: 5",	// a team card's three slots; a dialog's buttons (the most the code gives one)
-		"HintMessage.m_pilotWordPrefab: Prefabs/HintPilotAndWords",
+		"HintMessage.m_pilotWordPrefab: Prefabs/HintPilotAndWords", "ChronicleManager.m_pilotWordPrefab: Prefabs/HintPilotAndWords",	// the cut-ins speak through the same window
 		"GiftBox.m_sortWindowPrefab: Prefabs/SortWindow", "SelectListTypeB.m_sortWindowPrefab: Prefabs/SortWindow",
 		"TeamOrganization.m_sortWindowPrefab: Prefabs/SortWindow", "DevelopSelect.m_sortWindowPrefab: Prefabs/SortWindow",
 		// the gacha: a capsule a result item (one in the single-draw rig, ten in the other) and a colour template a capsule colour, a name plate a rarity
@@ -216,6 +221,10 @@ public static class Program
 		floor.localPosition = new Vector3(0f, -0.5f, 30f);
 		floor.localScale = new Vector3(40f, 1f, 100f);
 		Resources.Load<GameObject>("AssetBundle/Minimap200002/Point01").GetComponent<MissionSelectionInfo>().m_missionId = 20000201;	// its mission
+		// the battle's pause menu: its row (a user's way out of a battle: give up)
+		PauseMenu pause = Resources.Load<GameObject>("Scene/OfflineActionScene").GetComponentsInChildren<PauseMenu>(true)[0];
+		pause.m_menuInfo = new[] { new PauseMenu.MenuInfo { m_menuTitle = "あきらめる", m_destination = PauseMenu.Destination.Abort } };
+		pause.m_menuItem.AddComponent<PauseMenuSelectItem>().m_textTextureInfo = new PauseMenuSelectItem.TextTextureInfo[0];	// a row shows its label
 		foreach (Transform t in Asset("Scene/MissionSelectionScene/m_photonPlayerSetPrefab").transform.Cast<Transform>().ToArray()) t.parent = null;	// the set's prefabs lie outside it
 		// the footer menus' rows (the handlers go by these labels)
 		TeamTop team = Resources.Load<GameObject>("Prefabs/TeamTop").GetComponent<TeamTop>();

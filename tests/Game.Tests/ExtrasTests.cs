@@ -1,0 +1,52 @@
+using System.Linq;
+using Xunit;
+
+// The battle's other parts: the chronicle path from the quest list, its map and its cut-ins.
+public class ExtrasTests
+{
+	static GameServer.Player Player(GameRun run) { return run.Server.Player(StorageData.MyUserId); }
+
+	// The cut-in's speaker window (the tweens' ends as the prefab would report them) and a touch to go on.
+	static readonly string[] NextWords = { "click HintPilotAndWords(Clone)/PilotAndWords.LeaderWordsMoveEnd", "frames 5", "touch 568 320", "frames 30" };
+	static readonly string[] WordsHidden = { "click HintPilotAndWords(Clone)/PilotAndWords.LeaderWordsHideEnd", "frames 60" };
+
+	[Fact]
+	public void AChronicleMissionIsChosenOnItsMapAndPlayed()
+	{
+		using (GameRun run = GameRun.ToMyPage("Amuro")) {
+			// a first battle ("First Sortie"), given up from the pause menu, while the chronicle opens on the server (Second Sortie's clear releases it)
+			run.Do("touch m_button3DIcon_クエスト", "frames 120", "tap m_areaListItem(Clone)", "frames 60", "tap m_areaListItem(Clone)", "frames 90",
+				"click SortieConfirmation.OnSortie", "frames 30", "click SortieConfirmation.ConfirmOkButtonCB", "frames 120");
+			run.Do(GameRun.BattleOpening);
+			Player(run).missions.Single(m => m.mission_id == 20000201).mission_status = 2;
+			run.Do("click PauseSwitch.ButtonPress", "frames 10", "tap m_menuItem(Clone)", "frames 10", "tap OK", "frames 300");
+			Assert.Equal(SceneNo.QuestSelection, SceneManager.currentSceneNo);
+			// the chronicle tab lists the story; its banner opens the chronicle's map, its mission point is chosen and sortied
+			run.Do("click QuestSelection.GundamChronicleSelect", "frames 60");
+			Assert.Contains(": The first war", run.Screen);
+			run.Do("tap m_areaListItem(Clone)", "frames 150");
+			Assert.Equal(SceneNo.MissionSelection, SceneManager.currentSceneNo);
+			Assert.Contains("m_chronicleTitleLabel: The first war", run.Screen);
+			Assert.Contains("m_missionNameLabel: Chronicle Sortie", run.Screen);
+			run.Do("tap Point01", "frames 60", "click Minimap.SortieButtonCB", "frames 120", "click SortieConfirmation.OnSortie", "frames 30",
+				"click SortieConfirmation.ConfirmOkButtonCB", "frames 240");
+			Assert.Equal(20000201, Player(run).playing_mission);
+			Assert.Equal(20000201, PhotonStageManager.Ref.m_questData.m_no);
+			// the opening cut-in (ChronicleEffectParameter, Beginning): two lines, then the battle's own opening
+			Assert.Equal(MissionManager.MissionState.ChronicleStart, MissionManager.Ref.missionState);
+			Assert.Contains("m_pilotWords: The first war begins here.", run.Screen);
+			run.Do(NextWords);
+			Assert.Contains("m_pilotWords: Enemy units ahead. Move out!", run.Screen);
+			run.Do(NextWords); run.Do(WordsHidden);
+			run.Do(GameRun.BattleOpening);
+			Assert.Equal(MissionManager.MissionState.Action, MissionManager.Ref.missionState);
+			// five seconds into the fight (TimeElapsed): the battle pauses for its line, and goes on after it
+			run.Do("frames 200");
+			Assert.Contains("m_pilotWords: Reinforcements are coming. Hold the line!", run.Screen);
+			Assert.True(SpecialPause.Ref.IsPause);
+			run.Do(NextWords); run.Do(WordsHidden);
+			Assert.False(SpecialPause.Ref.IsPause);
+			run.NoExceptionLogged();
+		}
+	}
+}
