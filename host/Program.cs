@@ -40,6 +40,9 @@ public static class Program
 		// the hint's speaker window: its picture and window parts carry the open/close tweens PilotAndWords plays
 		"Prefabs/HintPilotAndWords: PilotAndWords", "Prefabs/HintPilotAndWords/m_leaderWords|Picture: TweenTransform TweenAlpha",
 		"Prefabs/HintPilotAndWords/m_leaderWords|Window: TweenTransform TweenAlpha",
+		// the chronicle cut-ins' speaker window, made alike
+		"Prefabs/ChroniclePilotAndWords: PilotAndWords", "Prefabs/ChroniclePilotAndWords/m_leaderWords|Picture: TweenTransform TweenAlpha",
+		"Prefabs/ChroniclePilotAndWords/m_leaderWords|Window: TweenTransform TweenAlpha",
 		"Prefabs/Action/GameCameraDirectional|Pivot/Camera: Camera Animator Quake",
 		// the random map's chips (the quest's map type names the prefab): a floor (Map) and its collision (Hit) for each chip
 		// number SetChip places, an obstacle (Obj), and the generator model the quest's gen name finds, with its spawn point
@@ -93,7 +96,7 @@ public static class Program
 		"SelectListTypeB.m_5ButtonPos: 5", "TeamRepair.*: 3", "TeamRepair.m_itemUseNumLabel: 9", "CustomizeScene.m_shorteningTemp: -",
 		"ShortCutKeys.m_shopTopPrefab: Prefabs/ShopTop", "StepSenseCollider.m_ac: -",
 		"TeamStatus.*: 3", "UIDialogScript.m_buttons: 5",	// a team card's three slots; a dialog's buttons (the most the code gives one)
-		"HintMessage.m_pilotWordPrefab: Prefabs/HintPilotAndWords", "ChronicleManager.m_pilotWordPrefab: Prefabs/HintPilotAndWords",	// the cut-ins speak through the same window
+		"HintMessage.m_pilotWordPrefab: Prefabs/HintPilotAndWords", "ChronicleManager.m_pilotWordPrefab: Prefabs/ChroniclePilotAndWords",
 		"GiftBox.m_sortWindowPrefab: Prefabs/SortWindow", "SelectListTypeB.m_sortWindowPrefab: Prefabs/SortWindow",
 		"TeamOrganization.m_sortWindowPrefab: Prefabs/SortWindow", "DevelopSelect.m_sortWindowPrefab: Prefabs/SortWindow",
 		// the gacha: a capsule a result item (one in the single-draw rig, ten in the other) and a colour template a capsule colour, a name plate a rarity
@@ -318,8 +321,9 @@ public static class Program
 		Resources.Load<GameObject>("AssetBundle/CsvbPack").GetComponent<FilePack>().m_files = tables.Concat(new[] { Resources.Load<Font>(CsvbManager.m_spSkillNameFontPath) }).ToArray();
 		foreach (Object t in tables.Where(t => t.name.StartsWith("LocaleList"))) Resources.Load<GameObject>("AssetBundle/" + t.name).GetComponent<FilePack>().m_files = new[] { t };
 		// the hint speaker's picture and window tweens start from a place of their own (PilotAndWords keeps the thumbnail at its scale)
-		foreach (TweenTransform tw in Asset("Prefabs/HintPilotAndWords/m_leaderWords").GetComponentsInChildren<TweenTransform>(true))
-			tw.from = Resources.Load<GameObject>("Prefabs/HintPilotAndWords/m_leaderWords/" + tw.name + "/from").transform;
+		foreach (string words in new[] { "Prefabs/HintPilotAndWords/m_leaderWords", "Prefabs/ChroniclePilotAndWords/m_leaderWords" })
+			foreach (TweenTransform tw in Asset(words).GetComponentsInChildren<TweenTransform>(true))
+				tw.from = Resources.Load<GameObject>(words + "/" + tw.name + "/from").transform;
 		// the unit models' animator controllers: the weapon arm raised to aim while firing (layer 1), lowered when not
 		foreach (string unit in Prefabs.Where(l => l.StartsWith("AssetBundle/MSM")).Select(l => l.Split(':')[0])) {
 			RuntimeAnimatorController arm = Resources.Load<GameObject>(unit).GetComponent<Animator>().runtimeAnimatorController;

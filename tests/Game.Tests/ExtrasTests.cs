@@ -7,8 +7,8 @@ public class ExtrasTests
 	static GameServer.Player Player(GameRun run) { return run.Server.Player(StorageData.MyUserId); }
 
 	// The cut-in's speaker window (the tweens' ends as the prefab would report them) and a touch to go on.
-	static readonly string[] NextWords = { "click HintPilotAndWords(Clone)/PilotAndWords.LeaderWordsMoveEnd", "frames 5", "touch 568 320", "frames 30" };
-	static readonly string[] WordsHidden = { "click HintPilotAndWords(Clone)/PilotAndWords.LeaderWordsHideEnd", "frames 60" };
+	static readonly string[] NextWords = { "click ChroniclePilotAndWords(Clone)/PilotAndWords.LeaderWordsMoveEnd", "frames 5", "touch 568 320", "frames 30" };
+	static readonly string[] WordsHidden = { "click ChroniclePilotAndWords(Clone)/PilotAndWords.LeaderWordsHideEnd", "frames 60" };
 
 	[Fact]
 	public void AChronicleMissionIsChosenOnItsMapAndPlayed()
