@@ -44,9 +44,16 @@ public class MultiFriendTests
 			Assert.NotNull(StorageData.m_missionStartInfo.m_mission_multiplay_start_R);
 			Assert.Equal(en - 3, run.Server.Player(StorageData.MyUserId).quest_en);
 			Assert.Equal(10010003, run.Server.Player(StorageData.MyUserId).playing_mission);
-			// the battle's opening: the multiplay battle runs
+			// the battle's opening and the fight (as QuestBattleTests'): the mission clears and its result goes back as mission_multiplay_end
 			run.Do(GameRun.BattleOpening);
-			Assert.Equal(MissionManager.MissionState.Action, MissionManager.Ref.missionState);
+			run.Do(QuestBattleTests.Fight);
+			Assert.Equal(SceneNo.MissionResult, SceneManager.currentSceneNo);
+			Assert.Equal(1, StorageData.m_missionResultInfo.clear);
+			Assert.True(StorageData.m_missionResultInfo.break_num >= 2, "destroyed: " + StorageData.m_missionResultInfo.break_num);
+			Assert.NotNull(StorageData.m_missionResultInfo.multiplay_info);
+			Assert.Equal(0, run.Server.Player(StorageData.MyUserId).playing_mission);
+			Assert.Equal(3, run.Server.Player(StorageData.MyUserId).missions.Single(m => m.mission_id == 10010003).mission_status);
+			run.NoExceptionLogged();
 		}
 	}
 

@@ -17,7 +17,7 @@ public class QuestBattleTests
 	// The fight: tap shots (a short tap on the field fires at the enemy the leader locks on), then the auto switch (its button):
 	// the team fights through the start room's enemies on to the last room, the mission clears by its condition, then the
 	// clear's count-down and fades until the result screen has the server's answer.
-	static readonly string[] Fight = { "touch 850 320 2", "frames 10", "touch 850 320 2", "frames 10", "touch 850 320 2", "frames 10",
+	public static readonly string[] Fight = { "touch 850 320 2", "frames 10", "touch 850 320 2", "frames 10", "touch 850 320 2", "frames 10",
 		"touch 850 320 2", "frames 10", "click ControlSwitch.ButtonPress", "frames 3600" };
 
 	static GameServer.Player Player(GameRun run) { return run.Server.Player(StorageData.MyUserId); }
