@@ -74,7 +74,11 @@ public static class Program
 		"Scene/CustomizeBaseListScene/m_listPrefab: SelectListTypeB", "Scene/CustomizeScene: CustomizeScene",
 		"Scene/CustomizeScene/m_partslist/m_listPrefab: CustomPartsWindow", "Scene/CustomizeScene/m_shortening: inactive",
 		"Scene/CustomizeScene/m_shortening/m_dialog: outside", "Prefabs/SelectListTypeB: SelectListTypeB",
-		"Prefabs/SortWindow: SortWindow", "Prefabs/TitleMenu: TitleMenu", "Prefabs/LocalizeMenu: LocalizeMenu" };
+		"Prefabs/SortWindow: SortWindow", "Prefabs/TitleMenu: TitleMenu", "Prefabs/LocalizeMenu: LocalizeMenu",
+		// the chronicle's map (chronicle 200002, story 2): its mission point (the code makes its mark and click handler)
+		"AssetBundle/Minimap200002|Point01: MissionSelectionInfo UIEventTrigger BoxCollider",
+		"Scene/MissionSelectionScene|UIRoot/Camera#UICamera: Camera UICamera", "Scene/MissionSelectionScene|UIRootMenu: UIRoot",	// its UI camera (the leader's model reads it by tag), the menu's UI root (its height)
+		"Scene/MissionSelectionScene/m_photonPlayerSetPrefab: PhotonPlayerSet PhotonView AssetBundleMsmPrefab PhotonCharacterSyncronizer" };	// the leader's set (its model its only child)
 
 	// Prefab fields a blank cannot stand for: "Owner.m_field: path" holds that prefab, "Owner.m_field: N" an array of N blanks
 	// ("Owner.*: N" every array of Owner), "Owner.m_field: -" left empty for the code to set.
@@ -96,7 +100,8 @@ public static class Program
 		"GashaDirecting.m_capsuleHalf: 1", "GashaDirecting.m_capsuleHalf10: 10", "GashaDirecting.m_capColors: 4", "GashaGetPlay.m_rarityNameObj: 5", "GashaGetPlay.m_starObjects: 10",
 		"GashaGetPlay.m_rarityTexNameBottom: 6", "GashaResultTen.*: 10", "UnitInfo.m_rarityTexNameBottom: 6", "UnitInfo.m_rangeTexNameBottom: 4", "PilotInfo.m_rarityTexNameBottom: 6",
 		"Title.MenuObject: Prefabs/TitleMenu", "TitleMenu.m_localizeMenu: Prefabs/LocalizeMenu",
-		"DropItem.m_texturesName: 18" };	// a drop item's sprite name for each item type (DropItem.ITEM_TYPE)
+		"DropItem.m_texturesName: 18",	// a drop item's sprite name for each item type (DropItem.ITEM_TYPE)
+		"MissionResult.m_dropitemScript: -" };	// the result screen holds no drop item (nothing there would take it)
 
 	// The debug screen's toggles and the handlers its prefab wires to them (field:method).
 	static readonly string[] DebugToggles = { "m_toggleOnMemoryModel:OnCheckOnmemoryModel", "m_toggleOnMemoryCsvb:OnCheckDBAccess",
@@ -226,6 +231,8 @@ public static class Program
 			t.localPosition = box.Value[0];
 			t.localScale = box.Value[1];
 		}
+		Resources.Load<GameObject>("AssetBundle/Minimap200002/Point01").GetComponent<MissionSelectionInfo>().m_missionId = 20000201;	// its mission
+		foreach (Transform t in Asset("Scene/MissionSelectionScene/m_photonPlayerSetPrefab").transform.Cast<Transform>().ToArray()) t.parent = null;	// the set's prefabs lie outside it
 		// the footer menus' rows (the handlers go by these labels)
 		TeamTop team = Resources.Load<GameObject>("Prefabs/TeamTop").GetComponent<TeamTop>();
 		team.m_listMenu = new[] { "チーム編成", "強化", "開発", "リスト", "売却", "カスタマイズ" };
@@ -280,6 +287,13 @@ public static class Program
 		Transform uiRoot = Resources.Load<GameObject>("Scene/OfflineActionScene").transform.Find("UIRoot");
 		uiRoot.localScale = Vector3.one * (2f / 720f);
 		uiRoot.localPosition = new Vector3(0f, -10000f, 0f);
+		// the battle's buttons on the screen's right, as NGUI buttons (a collider, the handler the prefab wires): the special
+		// attack below, the auto switch's two faces above (the switch sits in the UI)
+		SPButton sp = uiRoot.GetComponentsInChildren<SPButton>(true)[0];
+		TouchButton(sp.gameObject, new Vector3(520f, -250f, 0f), sp, "SP_Invocation");
+		ControlSwitch auto = uiRoot.parent.GetComponentsInChildren<ControlSwitch>(true)[0];
+		auto.transform.SetParent(sp.transform.parent, false);
+		foreach (GameObject face in new[] { auto.m_autoButton, auto.m_manualButton }) TouchButton(face, new Vector3(520f, 250f, 0f), auto, "ButtonPress");
 		new GameObject("SpecialEffect").transform.parent = home.m_teamIconPrefab.transform;	// the unit icon's effect child
 		home.m_hintStartPrefab.AddComponent<TickerUpdate>().m_id = (int)SceneNo.MyPage;	// the hint starter names its screen (HintParameter.m_sceneNo)
 		// each list's tab-change slide (a tween each way; its end builds the next tab): the owned and sale lists, the enhance
@@ -326,6 +340,13 @@ public static class Program
 		}
 		// the drop item's picture: its renderer's material holds the item atlas (DropItem.SetUV reads the texture's size)
 		Resources.Load<GameObject>("Scene/OfflineActionScene").GetComponentInChildren<DropItemManager>().m_dropItemPrefab.GetComponentInChildren<Renderer>().sharedMaterial.mainTexture = new Texture2D(256, 256);
+	}
+
+	static void TouchButton(GameObject go, Vector3 at, MonoBehaviour target, string method)
+	{
+		go.transform.localPosition = at;
+		go.AddComponent<BoxCollider>().size = new Vector3(120f, 120f, 1f);
+		go.AddComponent<UIButton>().onClick.Add(new EventDelegate(target, method));
 	}
 
 	// A prefab by its Resources path; "path/m_field" is what that field of the prefab's script holds: a GameObject field
