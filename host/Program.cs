@@ -40,6 +40,9 @@ public static class Program
 		// the hint's speaker window: its picture and window parts carry the open/close tweens PilotAndWords plays
 		"Prefabs/HintPilotAndWords: PilotAndWords", "Prefabs/HintPilotAndWords/m_leaderWords|Picture: TweenTransform TweenAlpha",
 		"Prefabs/HintPilotAndWords/m_leaderWords|Window: TweenTransform TweenAlpha",
+		// the chronicle cut-ins' speaker window, made alike
+		"Prefabs/ChroniclePilotAndWords: PilotAndWords", "Prefabs/ChroniclePilotAndWords/m_leaderWords|Picture: TweenTransform TweenAlpha",
+		"Prefabs/ChroniclePilotAndWords/m_leaderWords|Window: TweenTransform TweenAlpha",
 		"Prefabs/Action/GameCameraDirectional|Pivot/Camera: Camera Animator Quake",
 		// the random map's chips (the quest's map type names the prefab): a floor (Map) and its collision (Hit) for each chip
 		// number SetChip places, an obstacle (Obj), and the generator model the quest's gen name finds, with its spawn point
@@ -74,8 +77,13 @@ public static class Program
 		"Scene/CustomizeScene/m_partslist/m_listPrefab: CustomPartsWindow", "Scene/CustomizeScene/m_shortening: inactive",
 		"Scene/CustomizeScene/m_shortening/m_dialog: outside", "Prefabs/SelectListTypeB: SelectListTypeB",
 		"Prefabs/SortWindow: SortWindow", "Prefabs/TitleMenu: TitleMenu", "Prefabs/LocalizeMenu: LocalizeMenu",
-		// the chronicle's map (chronicle 200002, story 2): its mission point (the code makes its mark and click handler)
+		// the chronicle's map (chronicle 200002, story 2): its mission points (the code makes their marks and click handlers)
 		"AssetBundle/Minimap200002|Point01: MissionSelectionInfo UIEventTrigger BoxCollider",
+		"AssetBundle/Minimap200002|Point01/Root02/Point02: MissionSelectionInfo UIEventTrigger BoxCollider",	// the route on (a point to come)
+		"Scene/MissionSelectionScene|MainCamera#MainCamera: Camera",	// the camera the leader's model stands before
+		// the leader's model starts as a battle unit (PilotPlayer.Init finds the pads by name)
+		"Scene/MissionSelectionScene|UIRoot/Camera/Anchor/MovePad/FirstMovePad: UISprite", "Scene/MissionSelectionScene|UIRoot/Camera/Anchor/MovePad/SecondMovePad: UISprite",
+		"Scene/MissionSelectionScene|UIRoot/Camera/Anchor/AttackPad/FirstAttackPad: UISprite", "Scene/MissionSelectionScene|UIRoot/Camera/Anchor/AttackPad/SecondAttackPad: UISprite",
 		"Scene/MissionSelectionScene|UIRoot/Camera#UICamera: Camera UICamera", "Scene/MissionSelectionScene|UIRootMenu: UIRoot",	// its UI camera (the leader's model reads it by tag), the menu's UI root (its height)
 		"Scene/MissionSelectionScene/m_photonPlayerSetPrefab: PhotonPlayerSet PhotonView AssetBundleMsmPrefab PhotonCharacterSyncronizer" };	// the leader's set (its model its only child)
 
@@ -91,7 +99,7 @@ public static class Program
 		"SelectListTypeB.m_5ButtonPos: 5", "TeamRepair.*: 3", "TeamRepair.m_itemUseNumLabel: 9", "CustomizeScene.m_shorteningTemp: -",
 		"ShortCutKeys.m_shopTopPrefab: Prefabs/ShopTop", "StepSenseCollider.m_ac: -",
 		"TeamStatus.*: 3", "UIDialogScript.m_buttons: 5",	// a team card's three slots; a dialog's buttons (the most the code gives one)
-		"HintMessage.m_pilotWordPrefab: Prefabs/HintPilotAndWords",
+		"HintMessage.m_pilotWordPrefab: Prefabs/HintPilotAndWords", "ChronicleManager.m_pilotWordPrefab: Prefabs/ChroniclePilotAndWords",
 		"GiftBox.m_sortWindowPrefab: Prefabs/SortWindow", "SelectListTypeB.m_sortWindowPrefab: Prefabs/SortWindow",
 		"TeamOrganization.m_sortWindowPrefab: Prefabs/SortWindow", "DevelopSelect.m_sortWindowPrefab: Prefabs/SortWindow",
 		// the gacha: a capsule a result item (one in the single-draw rig, ten in the other) and a colour template a capsule colour, a name plate a rarity
@@ -228,6 +236,10 @@ public static class Program
 			t.localScale = box.Value[1];
 		}
 		Resources.Load<GameObject>("AssetBundle/Minimap200002/Point01").GetComponent<MissionSelectionInfo>().m_missionId = 20000201;	// its mission
+		// the battle's pause menu: its row (a user's way out of a battle: give up)
+		PauseMenu pause = Resources.Load<GameObject>("Scene/OfflineActionScene").GetComponentsInChildren<PauseMenu>(true)[0];
+		pause.m_menuInfo = new[] { new PauseMenu.MenuInfo { m_menuTitle = "あきらめる", m_destination = PauseMenu.Destination.Abort } };
+		pause.m_menuItem.AddComponent<PauseMenuSelectItem>().m_textTextureInfo = new PauseMenuSelectItem.TextTextureInfo[0];	// a row shows its label
 		foreach (Transform t in Asset("Scene/MissionSelectionScene/m_photonPlayerSetPrefab").transform.Cast<Transform>().ToArray()) t.parent = null;	// the set's prefabs lie outside it
 		// the footer menus' rows (the handlers go by these labels)
 		TeamTop team = Resources.Load<GameObject>("Prefabs/TeamTop").GetComponent<TeamTop>();
@@ -321,8 +333,9 @@ public static class Program
 		Resources.Load<GameObject>("AssetBundle/CsvbPack").GetComponent<FilePack>().m_files = tables.Concat(new[] { Resources.Load<Font>(CsvbManager.m_spSkillNameFontPath) }).ToArray();
 		foreach (Object t in tables.Where(t => t.name.StartsWith("LocaleList"))) Resources.Load<GameObject>("AssetBundle/" + t.name).GetComponent<FilePack>().m_files = new[] { t };
 		// the hint speaker's picture and window tweens start from a place of their own (PilotAndWords keeps the thumbnail at its scale)
-		foreach (TweenTransform tw in Asset("Prefabs/HintPilotAndWords/m_leaderWords").GetComponentsInChildren<TweenTransform>(true))
-			tw.from = Resources.Load<GameObject>("Prefabs/HintPilotAndWords/m_leaderWords/" + tw.name + "/from").transform;
+		foreach (string words in new[] { "Prefabs/HintPilotAndWords/m_leaderWords", "Prefabs/ChroniclePilotAndWords/m_leaderWords" })
+			foreach (TweenTransform tw in Asset(words).GetComponentsInChildren<TweenTransform>(true))
+				tw.from = Resources.Load<GameObject>(words + "/" + tw.name + "/from").transform;
 		// the unit models' animator controllers: the weapon arm raised to aim while firing (layer 1), lowered when not
 		foreach (string unit in Prefabs.Where(l => l.StartsWith("AssetBundle/MSM")).Select(l => l.Split(':')[0])) {
 			RuntimeAnimatorController arm = Resources.Load<GameObject>(unit).GetComponent<Animator>().runtimeAnimatorController;
