@@ -43,7 +43,7 @@ namespace GameServer
 		public s_result_data[] stamps;
 	}
 
-	// A mission's chance reward: the containers shown after its clear (types: ContainerType, 0 bronze 1 silver 2 gold),
+	// A mission's chance reward: the containers shown after its clear (types: ContainerType 1 silver, 2 gold; the window has no bronze),
 	// each holding one thing drawn from the pool of its type, and the in-game coins that open them.
 	public class ChanceReward
 	{
