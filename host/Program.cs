@@ -40,10 +40,14 @@ public static class Program
 		// the hint's speaker window: its picture and window parts carry the open/close tweens PilotAndWords plays
 		"Prefabs/HintPilotAndWords: PilotAndWords", "Prefabs/HintPilotAndWords/m_leaderWords|Picture: TweenTransform TweenAlpha",
 		"Prefabs/HintPilotAndWords/m_leaderWords|Window: TweenTransform TweenAlpha",
+		// the chronicle cut-ins' speaker window, made alike
+		"Prefabs/ChroniclePilotAndWords: PilotAndWords", "Prefabs/ChroniclePilotAndWords/m_leaderWords|Picture: TweenTransform TweenAlpha",
+		"Prefabs/ChroniclePilotAndWords/m_leaderWords|Window: TweenTransform TweenAlpha",
 		"Prefabs/Action/GameCameraDirectional|Pivot/Camera: Camera Animator Quake",
-		// the random map's chips (the quest's map type names the prefab): a floor (Map) and its collision (Hit) for each chip
-		// number SetChip places, an obstacle (Obj), and the generator model the quest's gen name finds, with its spawn point
-		"Room|Map01_Floor: MeshRenderer BoxCollider", "Room|Hit01_Floor: ", "Room|Map02_Side: MeshRenderer BoxCollider", "Room|Hit02_Side: ",
+		// the random map's chips (the quest's map type names the prefab): the rock around the rooms and passages (Map00), a floor
+		// (Map) and its collision (Hit) for each chip number SetChip places, an obstacle (Obj), and the generator model the quest's
+		// gen name finds, with its spawn point
+		"Room|Map00_Wall: MeshRenderer BoxCollider", "Room|Map01_Floor: MeshRenderer BoxCollider", "Room|Hit01_Floor: ", "Room|Map02_Side: MeshRenderer BoxCollider", "Room|Hit02_Side: ",
 		"Room|Map03_Corner: MeshRenderer BoxCollider", "Room|Hit03_Corner: ", "Room|Map04_Inner: MeshRenderer BoxCollider", "Room|Hit04_Inner: ",
 		"Room|Map05_Door: MeshRenderer BoxCollider", "Room|Hit05_Door: ", "Room|Map08_Path: MeshRenderer BoxCollider", "Room|Hit08_Path: ",
 		"Room|Map09_Cross: MeshRenderer BoxCollider", "Room|Hit09_Cross: ", "Room|Map10_Turn: MeshRenderer BoxCollider", "Room|Hit10_Turn: ",
@@ -51,6 +55,8 @@ public static class Program
 		// the fixed map (quest 10010004): its QuestSetting (the QS files in m_settingFiles), the terrain and its collision
 		// (COLI1's meshes), a barricade and the generator model
 		"MAP_F01: QuestSetting", "MAP_F01|MAP/TERR1: MeshRenderer", "MAP_F01|MAP/COLI1/Floor: MeshRenderer",
+		"MAP_F01|MAP/COLI1/WallW: MeshRenderer", "MAP_F01|MAP/COLI1/WallE: MeshRenderer", "MAP_F01|MAP/COLI1/WallS: MeshRenderer",
+		"MAP_F01|MAP/COLI1/WallN: MeshRenderer",
 		"MAP_F01|Barricade/Barricade1: MeshRenderer", "MAP_F01|GEN_1/GEN_1_gen_01: ",
 		"Scene/OfflineActionScene|PlayersInformation: ",
 		// the units (UnitParameter's models): a model carries its animator, aiming and shadow scripts (the code adds the rest)
@@ -64,13 +70,23 @@ public static class Program
 		"Scene/OfflineActionScene/m_dropItemPrefab: DropItem",	// the battle's drop item (DropItemManager makes one where an enemy falls)
 		// a unit's target colliders and its step sensor move with it (a body each), so the lock-on ranges and shots they meet report them
 		"Prefabs/Action/TargetCollider: Rigidbody", "Prefabs/Action/StepSenseCollider: Rigidbody",
-		"Prefabs/Action/StepSenseCollider: StepSenseCollider CapsuleCollider",
+		"Prefabs/Action/PhotonPlayerSet: AssetBundleMsmPrefab PhotonCharacterSyncronizer",	// (as the enemy set)
+		"Prefabs/Action/StepSenseCollider: StepSenseCollider CapsuleCollider", "Prefabs/Action/TargetCollider: SphereCollider FlatHeightColliderScript",
 		"Prefabs/OtherMenuTop: OtherMenuTop", "Prefabs/ShopTop: ShopTop", "Scene/OptionScene: OptionSetting", "Scene/ItemListScene: OutGameItemList",
 		"Scene/EnhanceBaseListScene/m_listPrefab: SelectListTypeB", "Scene/EnhanceMaterialListScene: SelectListTypeB",
 		"Scene/CustomizeBaseListScene/m_listPrefab: SelectListTypeB", "Scene/CustomizeScene: CustomizeScene",
 		"Scene/CustomizeScene/m_partslist/m_listPrefab: CustomPartsWindow", "Scene/CustomizeScene/m_shortening: inactive",
 		"Scene/CustomizeScene/m_shortening/m_dialog: outside", "Prefabs/SelectListTypeB: SelectListTypeB",
-		"Prefabs/SortWindow: SortWindow", "Prefabs/TitleMenu: TitleMenu", "Prefabs/LocalizeMenu: LocalizeMenu" };
+		"Prefabs/SortWindow: SortWindow", "Prefabs/TitleMenu: TitleMenu", "Prefabs/LocalizeMenu: LocalizeMenu",
+		// the chronicle's map (chronicle 200002, story 2): its mission points (the code makes their marks and click handlers)
+		"AssetBundle/Minimap200002|Point01: MissionSelectionInfo UIEventTrigger BoxCollider",
+		"AssetBundle/Minimap200002|Point01/Root02/Point02: MissionSelectionInfo UIEventTrigger BoxCollider",	// the route on (a point to come)
+		"Scene/MissionSelectionScene|MainCamera#MainCamera: Camera",	// the camera the leader's model stands before
+		// the leader's model starts as a battle unit (PilotPlayer.Init finds the pads by name)
+		"Scene/MissionSelectionScene|UIRoot/Camera/Anchor/MovePad/FirstMovePad: UISprite", "Scene/MissionSelectionScene|UIRoot/Camera/Anchor/MovePad/SecondMovePad: UISprite",
+		"Scene/MissionSelectionScene|UIRoot/Camera/Anchor/AttackPad/FirstAttackPad: UISprite", "Scene/MissionSelectionScene|UIRoot/Camera/Anchor/AttackPad/SecondAttackPad: UISprite",
+		"Scene/MissionSelectionScene|UIRoot/Camera#UICamera: Camera UICamera", "Scene/MissionSelectionScene|UIRootMenu: UIRoot",	// its UI camera (the leader's model reads it by tag), the menu's UI root (its height)
+		"Scene/MissionSelectionScene/m_photonPlayerSetPrefab: PhotonPlayerSet PhotonView AssetBundleMsmPrefab PhotonCharacterSyncronizer" };	// the leader's set (its model its only child)
 
 	// Prefab fields a blank cannot stand for: "Owner.m_field: path" holds that prefab, "Owner.m_field: N" an array of N blanks
 	// ("Owner.*: N" every array of Owner), "Owner.m_field: -" left empty for the code to set.
@@ -84,7 +100,7 @@ public static class Program
 		"SelectListTypeB.m_5ButtonPos: 5", "TeamRepair.*: 3", "TeamRepair.m_itemUseNumLabel: 9", "CustomizeScene.m_shorteningTemp: -",
 		"ShortCutKeys.m_shopTopPrefab: Prefabs/ShopTop", "StepSenseCollider.m_ac: -",
 		"TeamStatus.*: 3", "UIDialogScript.m_buttons: 5",	// a team card's three slots; a dialog's buttons (the most the code gives one)
-		"HintMessage.m_pilotWordPrefab: Prefabs/HintPilotAndWords",
+		"HintMessage.m_pilotWordPrefab: Prefabs/HintPilotAndWords", "ChronicleManager.m_pilotWordPrefab: Prefabs/ChroniclePilotAndWords",
 		"GiftBox.m_sortWindowPrefab: Prefabs/SortWindow", "SelectListTypeB.m_sortWindowPrefab: Prefabs/SortWindow",
 		"TeamOrganization.m_sortWindowPrefab: Prefabs/SortWindow", "DevelopSelect.m_sortWindowPrefab: Prefabs/SortWindow",
 		// the gacha: a capsule a result item (one in the single-draw rig, ten in the other) and a colour template a capsule colour, a name plate a rarity
@@ -92,7 +108,8 @@ public static class Program
 		"GashaDirecting.m_capsuleHalf: 1", "GashaDirecting.m_capsuleHalf10: 10", "GashaDirecting.m_capColors: 4", "GashaGetPlay.m_rarityNameObj: 5", "GashaGetPlay.m_starObjects: 10",
 		"GashaGetPlay.m_rarityTexNameBottom: 6", "GashaResultTen.*: 10", "UnitInfo.m_rarityTexNameBottom: 6", "UnitInfo.m_rangeTexNameBottom: 4", "PilotInfo.m_rarityTexNameBottom: 6",
 		"Title.MenuObject: Prefabs/TitleMenu", "TitleMenu.m_localizeMenu: Prefabs/LocalizeMenu",
-		"DropItem.m_texturesName: 18" };	// a drop item's sprite name for each item type (DropItem.ITEM_TYPE)
+		"DropItem.m_texturesName: 18",	// a drop item's sprite name for each item type (DropItem.ITEM_TYPE)
+		"MissionResult.m_dropitemScript: -" };	// the result screen holds no drop item (nothing there would take it)
 
 	// The debug screen's toggles and the handlers its prefab wires to them (field:method).
 	static readonly string[] DebugToggles = { "m_toggleOnMemoryModel:OnCheckOnmemoryModel", "m_toggleOnMemoryCsvb:OnCheckDBAccess",
@@ -159,8 +176,10 @@ public static class Program
 	{
 		// unit models and cameras: the code adds the scripts they get (and asks for others only to see they are not there)
 		EngineHost.BarePaths.AddRange(new[] { "AssetBundle/MSM", "Scene/OfflineActionScene/GameCamera", "Prefabs/Action/GameCameraDirectional",
-			"Prefabs/Action/PhotonStageObject", "Prefabs/Action/PhotonEnemySet", "Room", "Prefabs/Action/StepSenseCollider" });	// (the random map carries no
-		// QuestSetting; the step sensor nothing more than its script and collider: the lock-on ranges it meets ask it for a unit's scripts)
+			"Prefabs/Action/PhotonStageObject", "Prefabs/Action/PhotonEnemySet", "Room", "Prefabs/Action/StepSenseCollider",
+			"Prefabs/Action/TargetCollider", "Prefabs/Action/PhotonPlayerSet" });	// (the random map carries no QuestSetting; the step sensor and a unit's target collider
+		// nothing more than the scripts and collider they hold: the lock-on ranges they meet ask them for other scripts to tell a
+		// unit's body from another range; the player set its own script, as the enemy set)
 		// art that is not a prefab, which the code loads without a type: animator controllers, the units' card textures
 		EngineHost.AssetKinds.Add(new KeyValuePair<string, Type>("Anim/", typeof(RuntimeAnimatorController)));
 		EngineHost.AssetKinds.Add(new KeyValuePair<string, Type>("AssetBundle/card_", typeof(Texture2D)));
@@ -194,23 +213,38 @@ public static class Program
 		// the battle scene's root script (it finds CharacterManager among its children and hands the stage manager its generator,
 		// character root and spawn points)
 		Resources.Load<GameObject>("Scene/OfflineActionScene").AddComponent<SingleMissionManager>();
-		// the map chips are modelled z-up (SetChip turns them about z): a chip's floor box lies under its top face
+		// the map chips are modelled z-up (SetChip turns them about z): a chip's floor box lies under its top face; the rock
 		foreach (Transform chip in Resources.Load<GameObject>("Room").transform.Cast<Transform>().Where(c => !c.name.StartsWith("GEN"))) {
 			chip.localRotation = Quaternion.Euler(270f, 0f, 0f);
 			foreach (BoxCollider box in chip.GetComponents<BoxCollider>()) box.center = new Vector3(0f, 0f, -0.5f);
 		}
+		BoxCollider rock = Resources.Load<GameObject>("Room/Map00_Wall").GetComponent<BoxCollider>();	// a block as high as deep
+		rock.center = Vector3.zero;
+		rock.size = new Vector3(1f, 1f, 2f);
 		// a unit model aims through its animator's blend (not by turning the spine from LateUpdate, which needs the battle's
 		// ActionControllerScript: outside battle a model has none), ActionAiming.AimingType.Human; its rig's root joint (the
 		// body a step and its effects start from)
 		foreach (string model in Prefabs.Where(l => l.StartsWith("AssetBundle/MSM")).Select(l => l.Split(':')[0])) {
 			Resources.Load<GameObject>(model).GetComponent<ActionAiming>().m_type = ActionAiming.AimingType.Human;
+			Resources.Load<GameObject>(model).tag = "Target";	// what a lock-on range takes for a unit (PilotEnemy.TargetEnterCB)
 			Resources.Load<GameObject>(model + "/JointRoot").transform.SetParent(Resources.Load<GameObject>(model).transform, false);
 		}
-		// the fixed map's setting files and floor (the collision mesh's box: 40 x 100 under the route, its top at 0)
+		// the fixed map's setting files, floor and walls (the collision meshes' boxes: 40 x 100 under the route, its top at 0)
 		Resources.Load<GameObject>("MAP_F01").GetComponent<QuestSetting>().m_settingFiles = new[] { Resources.Load<TextAsset>("QuestSetting/QS_10010004") };
-		Transform floor = Resources.Load<GameObject>("MAP_F01/MAP/COLI1/Floor").transform;
-		floor.localPosition = new Vector3(0f, -0.5f, 30f);
-		floor.localScale = new Vector3(40f, 1f, 100f);
+		foreach (KeyValuePair<string, Vector3[]> box in new Dictionary<string, Vector3[]> {
+			{ "Floor", new[] { new Vector3(0f, -0.5f, 30f), new Vector3(40f, 1f, 100f) } },
+			{ "WallW", new[] { new Vector3(-20.5f, 2f, 30f), new Vector3(1f, 6f, 100f) } }, { "WallE", new[] { new Vector3(20.5f, 2f, 30f), new Vector3(1f, 6f, 100f) } },
+			{ "WallS", new[] { new Vector3(0f, 2f, -20.5f), new Vector3(40f, 6f, 1f) } }, { "WallN", new[] { new Vector3(0f, 2f, 80.5f), new Vector3(40f, 6f, 1f) } } }) {
+			Transform t = Resources.Load<GameObject>("MAP_F01/MAP/COLI1/" + box.Key).transform;
+			t.localPosition = box.Value[0];
+			t.localScale = box.Value[1];
+		}
+		Resources.Load<GameObject>("AssetBundle/Minimap200002/Point01").GetComponent<MissionSelectionInfo>().m_missionId = 20000201;	// its mission
+		// the battle's pause menu: its row (a user's way out of a battle: give up)
+		PauseMenu pause = Resources.Load<GameObject>("Scene/OfflineActionScene").GetComponentsInChildren<PauseMenu>(true)[0];
+		pause.m_menuInfo = new[] { new PauseMenu.MenuInfo { m_menuTitle = "あきらめる", m_destination = PauseMenu.Destination.Abort } };
+		pause.m_menuItem.AddComponent<PauseMenuSelectItem>().m_textTextureInfo = new PauseMenuSelectItem.TextTextureInfo[0];	// a row shows its label
+		foreach (Transform t in Asset("Scene/MissionSelectionScene/m_photonPlayerSetPrefab").transform.Cast<Transform>().ToArray()) t.parent = null;	// the set's prefabs lie outside it
 		// the footer menus' rows (the handlers go by these labels)
 		TeamTop team = Resources.Load<GameObject>("Prefabs/TeamTop").GetComponent<TeamTop>();
 		team.m_listMenu = new[] { "チーム編成", "強化", "開発", "リスト", "売却", "カスタマイズ" };
@@ -303,8 +337,9 @@ public static class Program
 		Resources.Load<GameObject>("AssetBundle/CsvbPack").GetComponent<FilePack>().m_files = tables.Concat(new[] { Resources.Load<Font>(CsvbManager.m_spSkillNameFontPath) }).ToArray();
 		foreach (Object t in tables.Where(t => t.name.StartsWith("LocaleList"))) Resources.Load<GameObject>("AssetBundle/" + t.name).GetComponent<FilePack>().m_files = new[] { t };
 		// the hint speaker's picture and window tweens start from a place of their own (PilotAndWords keeps the thumbnail at its scale)
-		foreach (TweenTransform tw in Asset("Prefabs/HintPilotAndWords/m_leaderWords").GetComponentsInChildren<TweenTransform>(true))
-			tw.from = Resources.Load<GameObject>("Prefabs/HintPilotAndWords/m_leaderWords/" + tw.name + "/from").transform;
+		foreach (string words in new[] { "Prefabs/HintPilotAndWords/m_leaderWords", "Prefabs/ChroniclePilotAndWords/m_leaderWords" })
+			foreach (TweenTransform tw in Asset(words).GetComponentsInChildren<TweenTransform>(true))
+				tw.from = Resources.Load<GameObject>(words + "/" + tw.name + "/from").transform;
 		// the unit models' animator controllers: the weapon arm raised to aim while firing (layer 1), lowered when not
 		foreach (string unit in Prefabs.Where(l => l.StartsWith("AssetBundle/MSM")).Select(l => l.Split(':')[0])) {
 			RuntimeAnimatorController arm = Resources.Load<GameObject>(unit).GetComponent<Animator>().runtimeAnimatorController;
