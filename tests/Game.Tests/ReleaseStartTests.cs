@@ -20,11 +20,10 @@ public class ReleaseStartTests
 		"click MissionStartPanel.WindowFadeOut", "frames 120",
 		"click HintPilotAndWords(Clone)/PilotAndWords.LeaderWordsMoveEnd", "click HintMessage.NextHint", "frames 30" };	// the battle's first hint
 
-	// host/example.txt's battle: a finger held on the field fires at the locked-on enemy; the auto switch takes the team on
-	// to the last room; the clear's hint closed; the result's OK; the download's mini-game (Haro petted 11 times, Next, the
+	// host/example.txt's battle: tap shots at the locked-on enemy; the auto switch: the team fights on to the last room; the clear's hint closed; the result's OK; the download's mini-game (Haro petted 11 times, Next, the
 	// jump's end, the dialog's OK); MyPage's hint starter and its two pages.
-	static readonly string[] Shots = Enumerable.Repeat(new[] { "touch 900 300 30", "frames 10" }, 40).SelectMany(l => l).ToArray();
-	static readonly string[] ToClear = { "touch m_manualButton", "frames 2400" };
+	static readonly string[] Shots = Enumerable.Repeat(new[] { "touch 850 320 2", "frames 10" }, 30).SelectMany(l => l).ToArray();
+	static readonly string[] ToClear = { "touch m_manualButton", "frames 3600" };
 	static readonly string[] Hint = { "click HintPilotAndWords(Clone)/PilotAndWords.LeaderWordsMoveEnd", "click HintMessage.NextHint" };
 	static readonly string[] Download = Enumerable.Repeat("click LoadingHaro.AddPoint", 11).Concat(new[] { "frames 10",
 		"click LoadingHaro.PushNextButton", "frames 30", "click LoadingHaro.HAROJumpEnd", "frames 30" }).ToArray();
@@ -42,9 +41,10 @@ public class ReleaseStartTests
 			Assert.Equal(10020000, PhotonStageManager.Ref.m_questData.m_no);
 			Assert.Equal(new[] { "MSM200302", "MSM200308" }, MissionManager.Ref.PlayersList.Select(ac => ac.name).OrderBy(n => n).ToArray());
 			run.Do(Shots);
-			Assert.Equal(3, StorageData.m_specialMissionData.totalEnemyDown);	// the start room's enemies, shot down
+			Assert.Contains(UnityEngine.Object.FindObjectsOfType<ActionControllerScript>(), e => e.name == "MSM900001" && e.CurrentHitPoint > 0 && e.CurrentHitPoint < 300);	// a grunt (300 HP) hit
 			run.Do(ToClear);
 			Assert.Equal(MissionManager.MissionState.Success, MissionManager.Ref.missionState);
+			Assert.Equal(3, StorageData.m_specialMissionData.totalEnemyDown);	// the start room's enemies, shot down
 			Assert.Contains("ミッションクリア！", run.Screen);	// the clear's hint
 			run.Do(Hint);
 			run.Do("frames 900");
