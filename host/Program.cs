@@ -109,6 +109,7 @@ public static class Program
 		"Title.MenuObject: Prefabs/TitleMenu", "TitleMenu.m_localizeMenu: Prefabs/LocalizeMenu",
 		"DropItem.m_texturesName: 18",	// a drop item's sprite name for each item type (DropItem.ITEM_TYPE)
 		"MissionResult.m_dropitemScript: -",	// the result screen holds no drop item (nothing there would take it)
+		"ContainerIcon.m_dropitemScript: Scene/OfflineActionScene/m_dropItemPrefab",	// the battle's drop item prefab (its sprite names)
 		"MissionManager.m_characterManagerObject: Scene/OfflineActionScene/CharacterManager" };	// the battle's character root (the team and EnemyCharacter under it): the lists of players and enemies
 
 	// The debug screen's toggles and the handlers its prefab wires to them (field:method).

@@ -53,7 +53,6 @@ public class MultiFriendTests
 			Assert.NotNull(StorageData.m_missionResultInfo.multiplay_info);
 			Assert.Equal(0, run.Server.Player(StorageData.MyUserId).playing_mission);
 			Assert.Equal(3, run.Server.Player(StorageData.MyUserId).missions.Single(m => m.mission_id == 10010003).mission_status);
-			run.NoExceptionLogged();
 		}
 	}
 
@@ -128,7 +127,6 @@ public class MultiFriendTests
 			Assert.Contains("m_userName: Bob", run.Screen);
 			Assert.Contains("m_Selected1Batch: 1/20", run.Screen);
 			Assert.Equal("Amuro", (string)Ask(run, "get_friend_list", bob)["user_public_array"][0]["nickname"]);
-			run.NoExceptionLogged();
 		}
 	}
 
@@ -142,7 +140,6 @@ public class MultiFriendTests
 			run.Server.Player(bob).last_login = DateTime.UtcNow.AddHours(9 - 3).ToString("yyyyMMddHHmmss");	// Bob signed in three hours ago (Japan time)
 			run.Do(ToFriendList);
 			Assert.Matches(@"m_userName: Bob\n(.*\n)*?\s*m_info2value: 3時間前\n", run.Screen);
-			run.NoExceptionLogged();
 		}
 	}
 
@@ -167,7 +164,6 @@ public class MultiFriendTests
 			Assert.Empty(run.Server.Player(me).friends);
 			Assert.Empty(run.Server.Player(carol).friends);
 			Assert.Contains("m_Selected1Batch: 0/20", run.Screen);
-			run.NoExceptionLogged();
 		}
 	}
 

@@ -141,7 +141,7 @@ public class QuestBattleTests
 			Assert.All(MissionManager.Ref.PlayersList, ac => Assert.True(ac.IsGrounded));
 			run.Do("frames 300");
 			Assert.Empty(Enemies());	// out of the field nothing comes
-			run.Do("touch 300 600 120 300 200");	// the move pad pulled down (the camera faces back along the route): toward the generator
+			run.Do("touch 300 600 90 300 200");	// the move pad pulled down (the camera faces back along the route): toward the generator
 			Assert.InRange(PilotPlayer.PlayerController.transform.position.z, 18f, 42f);	// in the field
 			for (int i = 0; i < 300 && Enemies().Length == 0; i++) run.Do("frames 1");
 			Assert.NotEmpty(Enemies());

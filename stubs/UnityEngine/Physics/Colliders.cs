@@ -92,7 +92,10 @@ namespace UnityEngine
 			CollisionFlags flags = CollisionFlags.None;
 			// It does not walk into solid colliders (walls): where its body above the step height would enter one, it slides
 			// along the other axis or stops.
-			Vector3 flat = new Vector3(motion.x, 0f, motion.z);
+			// Another controller's body is round: it slides along it (the part of the motion towards it dropped).
+			Vector3 flat = Slide(new Vector3(motion.x, 0f, motion.z));
+			motion.x = flat.x;
+			motion.z = flat.z;
 			if (flat != Vector3.zero && Blocked(flat))
 			{
 				if (!Blocked(new Vector3(flat.x, 0f, 0f))) motion.z = 0f;
@@ -118,7 +121,21 @@ namespace UnityEngine
 			velocity = Time.deltaTime > 0f ? motion / Time.deltaTime : Vector3.zero;
 			return flags;
 		}
-		// Its body above the step height, moved by flat, enters a solid collider it was not already in.
+		Vector3 Slide(Vector3 flat)
+		{
+			Bounds b = bounds;
+			foreach (KeyValuePair<Collider, Bounds> c in Physics.Solids(this))
+			{
+				if (!(c.Key is CharacterController) || c.Value.min.y >= b.max.y || b.min.y >= c.Value.max.y) continue;
+				Vector3 d = b.center - c.Value.center;
+				d.y = 0f;
+				if ((d + flat).magnitude >= b.extents.x + c.Value.extents.x || Vector3.Dot(flat, d) >= 0f) continue;
+				Vector3 n = d.normalized;
+				flat -= n * Vector3.Dot(flat, n);
+			}
+			return flat;
+		}
+		// Its body above the step height, moved by flat, enters a solid collider (not a controller) it was not already in.
 		bool Blocked(Vector3 flat)
 		{
 			Bounds b = bounds, body = new Bounds();
@@ -126,7 +143,7 @@ namespace UnityEngine
 			Bounds moved = body;
 			moved.center += flat;
 			foreach (KeyValuePair<Collider, Bounds> c in Physics.Solids(this))
-				if (Physics.Inside(c.Value, moved) && !Physics.Inside(c.Value, body)) return true;
+				if (!(c.Key is CharacterController) && Physics.Inside(c.Value, moved) && !Physics.Inside(c.Value, body)) return true;
 			return false;
 		}
 	}
