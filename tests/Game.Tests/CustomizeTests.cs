@@ -55,7 +55,6 @@ public class CustomizeTests
 			run.Do("tap m_buttonPrefab(Clone)", "frames 30");
 			Assert.DoesNotContain("開発中", run.Screen);
 			Assert.DoesNotContain("m_timeLabel", run.Screen);
-			run.NoExceptionLogged();
 			Assert.Equal(90, P(run).haro_coin);
 			Assert.Equal(90, StorageData.playerSaveData.haro_coin);
 		}

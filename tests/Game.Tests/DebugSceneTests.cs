@@ -31,7 +31,6 @@ public class DebugSceneTests
 			run.Do("tap m_urlListItemPrefab(Clone)", "frames 1");
 			Assert.Equal(run.Server.Url, GameConnectDef.Base_URL);
 			Assert.DoesNotContain(run.Server.Url, run.Screen);	// the list closes
-			run.NoExceptionLogged();
 		}
 	}
 
@@ -44,7 +43,6 @@ public class DebugSceneTests
 			Assert.Equal(SceneNo.MyPage, SceneManager.currentSceneNo);
 			Assert.Contains("m_userName: Char", run.Screen);
 			Assert.Equal("Pilot A", CsvbManager.GetPilotParameter(101).m_name);
-			run.NoExceptionLogged();
 		}
 	}
 
@@ -86,7 +84,6 @@ public class DebugSceneTests
 			run.Do("click SoundTest.SelectTypeVoice", "frames 3");
 			Assert.Contains("m_label: 101:Pilot A ST", run.Screen);
 			Assert.DoesNotContain("(empty)", run.Screen);	// a pilot without a voice has no entries
-			run.NoExceptionLogged();
 		}
 	}
 
@@ -122,7 +119,6 @@ public class DebugSceneTests
 			Texture texture = Object.FindObjectOfType<AssetBundleTestScript>().m_loadWrapperTexture.GetComponent<UITexture>().material.mainTexture;
 			Assert.IsType<Texture2D>(texture);
 			Assert.Equal("card_S_000001", texture.name, ignoreCase: true);
-			run.NoExceptionLogged();
 		}
 	}
 

@@ -79,7 +79,6 @@ public class EnhanceDevelopTests
 			Assert.DoesNotContain(P(run).pilots, p => p.pilot_mst_id == 103);	// used up as material; Pilot B, in the team, was refused
 			Assert.Contains(P(run).pilots, p => p.pilot_mst_id == 102);
 			Assert.DoesNotContain(StorageData.m_pilotSaveDataList, p => p.pilot_mst_id == 103);
-			run.NoExceptionLogged();
 		}
 	}
 

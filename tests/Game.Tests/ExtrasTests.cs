@@ -46,7 +46,6 @@ public class ExtrasTests
 			Assert.True(SpecialPause.Ref.IsPause);
 			run.Do(NextWords); run.Do(WordsHidden);
 			Assert.False(SpecialPause.Ref.IsPause);
-			run.NoExceptionLogged();
 		}
 	}
 }

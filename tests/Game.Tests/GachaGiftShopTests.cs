@@ -77,7 +77,6 @@ public class GachaGiftShopTests
 			Assert.Equal(SceneNo.MyPage, SceneManager.currentSceneNo);
 			Assert.Contains("m_haroCoin: " + after.player_data[0].haro_coin + "\n", run.Screen);
 			Assert.Contains("/wv/gasha/index.php/?user_id=" + StorageData.MyUserId, UnityEngine.Object.FindObjectOfType<WebViewObject>().url);
-			run.NoExceptionLogged();
 		}
 	}
 
@@ -100,7 +99,6 @@ public class GachaGiftShopTests
 			Assert.Equal(after.ms_num, StorageData.m_msSaveDataList.Count);
 			Assert.Equal(after.pilot_num, StorageData.m_pilotSaveDataList.Count);
 			Assert.Equal(after.part_save_array.Sum(p => p.num), StorageData.m_partSaveDataList.Sum(p => p.num));
-			run.NoExceptionLogged();
 		}
 	}
 
@@ -116,7 +114,6 @@ public class GachaGiftShopTests
 			Assert.Contains("m_unitNameLabel: " + StorageData.m_msBaseParamDict[10003].name, run.Screen);
 			run.Do("click GashaNextDecisionPlay.OkButton", "frames 120");
 			Assert.Equal(SceneNo.GashaResultInfo, SceneManager.currentSceneNo);
-			run.NoExceptionLogged();
 		}
 	}
 
@@ -135,7 +132,6 @@ public class GachaGiftShopTests
 			s_player_save_data after = Saved(run);
 			Assert.Equal(before.player_data[0].haro_coin, after.player_data[0].haro_coin);
 			Assert.Equal(Units(before), Units(after));
-			run.NoExceptionLogged();
 		}
 	}
 
@@ -157,7 +153,6 @@ public class GachaGiftShopTests
 			Assert.Equal(SceneNo.BuyHaroCoin, SceneManager.currentSceneNo);
 			Assert.Equal(coins, Saved(run).player_data[0].haro_coin);
 			Assert.Equal(coins, StorageData.m_userData.player_data[0].haro_coin);
-			run.NoExceptionLogged();
 		}
 	}
 
@@ -177,7 +172,6 @@ public class GachaGiftShopTests
 			run.Do("tap m_listItem(Clone) 3", "frames 10", "tap m_buttonPrefab(Clone)", "frames 60");	// 6,000 yen: over the limit
 			Assert.Contains("年齢購入制限に該当する", run.Log);
 			Assert.Equal(100, Saved(run).player_data[0].haro_coin);
-			run.NoExceptionLogged();
 		}
 	}
 
@@ -195,7 +189,6 @@ public class GachaGiftShopTests
 			Assert.Equal(before.item_save_array.Single(i => i.item_mst_id == 4001).num + 1, after.item_save_array.Single(i => i.item_mst_id == 4001).num);
 			Assert.Equal(after.player_data[0].haro_coin, StorageData.m_userData.player_data[0].haro_coin);	// the page's dataReload
 			Assert.Equal(after.item_save_array.Single(i => i.item_mst_id == 4001).num, StorageData.m_userData.item_save_array.Single(i => i.item_mst_id == 4001).num);
-			run.NoExceptionLogged();
 		}
 	}
 
@@ -213,7 +206,6 @@ public class GachaGiftShopTests
 			run.Do("click GiftBox.BulkReceives", "frames 30");
 			Assert.Contains("m_messageLabel: 1個受け取りました", run.Screen);
 			Assert.Equal(2, Presents(run));
-			run.NoExceptionLogged();
 		}
 	}
 
@@ -232,7 +224,6 @@ public class GachaGiftShopTests
 			Assert.Equal(2, Presents(run));
 			Assert.DoesNotContain("m_infolabel: 資金", run.Screen);
 			Assert.Contains("m_giftValue: 2", run.Screen);
-			run.NoExceptionLogged();
 		}
 	}
 
@@ -249,7 +240,6 @@ public class GachaGiftShopTests
 			Assert.Equal(SceneNo.MyPage, SceneManager.currentSceneNo);
 			Assert.Contains(StorageData.m_msSaveDataList, m => m.ms_mst_id == 10003);
 			Assert.Contains(StorageData.m_pilotSaveDataList, p => p.pilot_mst_id == 103);
-			run.NoExceptionLogged();
 		}
 	}
 }

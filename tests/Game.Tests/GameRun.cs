@@ -147,10 +147,12 @@ public sealed class GameRun : IDisposable
 		Assert.True(i < 0, i < 0 ? "" : string.Join("\n", log.Skip(i).Take(6)));
 	}
 
+	// A run ends as its job's test passes only if it logged no exception on its path.
 	public void Dispose()
 	{
 		Console.SetOut(m_log.Out);
 		Server.Dispose();
+		NoExceptionLogged();
 	}
 
 	// Standard output (where Debug.Log writes) passed on and kept.

@@ -73,7 +73,6 @@ public class HomeDownloadTests
 			Assert.Equal(SceneNo.GiftBox, SceneManager.currentSceneNo);
 			run.Do("click ShortCutKeys.OnQuestButton", "frames 60");
 			Assert.Equal(SceneNo.QuestSelection, SceneManager.currentSceneNo);
-			run.NoExceptionLogged();
 		}
 	}
 }

@@ -121,7 +121,6 @@ public class MultiFriendTests
 			Assert.Contains("m_userName: Bob", run.Screen);
 			Assert.Contains("m_Selected1Batch: 1/20", run.Screen);
 			Assert.Equal("Amuro", (string)Ask(run, "get_friend_list", bob)["user_public_array"][0]["nickname"]);
-			run.NoExceptionLogged();
 		}
 	}
 
@@ -135,7 +134,6 @@ public class MultiFriendTests
 			run.Server.Player(bob).last_login = DateTime.UtcNow.AddHours(9 - 3).ToString("yyyyMMddHHmmss");	// Bob signed in three hours ago (Japan time)
 			run.Do(ToFriendList);
 			Assert.Matches(@"m_userName: Bob\n(.*\n)*?\s*m_info2value: 3時間前\n", run.Screen);
-			run.NoExceptionLogged();
 		}
 	}
 
@@ -160,7 +158,6 @@ public class MultiFriendTests
 			Assert.Empty(run.Server.Player(me).friends);
 			Assert.Empty(run.Server.Player(carol).friends);
 			Assert.Contains("m_Selected1Batch: 0/20", run.Screen);
-			run.NoExceptionLogged();
 		}
 	}
 

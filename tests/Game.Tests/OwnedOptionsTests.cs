@@ -74,7 +74,6 @@ public class OwnedOptionsTests
 			Assert.Contains("m_pushButtonLabel: OFF", run.Screen);
 			Assert.Contains("m_bgmNumLabel: 30\n", run.Screen);
 			Assert.Contains("m_questCacheNumLabel: 2\n", run.Screen);
-			run.NoExceptionLogged();
 		}
 	}
 }

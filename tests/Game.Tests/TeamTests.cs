@@ -71,7 +71,6 @@ public class TeamTests
 			Assert.Equal(SceneNo.MyPage, SceneManager.currentSceneNo);
 			Assert.Equal(new[] { p.ms[1].user_ms_id, "0", "0" }, p.teams[1].user_ms_ids);
 			Assert.Equal(new[] { p.pilots[0].user_pilot_id, "0", "0" }, p.teams[1].user_pilot_ids);
-			run.NoExceptionLogged();
 		}
 	}
 
@@ -124,7 +123,6 @@ public class TeamTests
 			Assert.Equal(kits - 1, Player(run).items.Single(i => i.item_mst_id == 4001).num);
 			Assert.Equal(300, StorageData.GetSaveDataMsm(id).hp);
 			Assert.Equal(kits - 1, StorageData.GetSaveDataItem(4001).num);
-			run.NoExceptionLogged();
 		}
 	}
 
