@@ -44,9 +44,10 @@ public static class Program
 		"Prefabs/ChroniclePilotAndWords: PilotAndWords", "Prefabs/ChroniclePilotAndWords/m_leaderWords|Picture: TweenTransform TweenAlpha",
 		"Prefabs/ChroniclePilotAndWords/m_leaderWords|Window: TweenTransform TweenAlpha",
 		"Prefabs/Action/GameCameraDirectional|Pivot/Camera: Camera Animator Quake",
-		// the random map's chips (the quest's map type names the prefab): a floor (Map) and its collision (Hit) for each chip
-		// number SetChip places, an obstacle (Obj), and the generator model the quest's gen name finds, with its spawn point
-		"Room|Map01_Floor: MeshRenderer BoxCollider", "Room|Hit01_Floor: ", "Room|Map02_Side: MeshRenderer BoxCollider", "Room|Hit02_Side: ",
+		// the random map's chips (the quest's map type names the prefab): the rock around the rooms and passages (Map00), a floor
+		// (Map) and its collision (Hit) for each chip number SetChip places, an obstacle (Obj), and the generator model the quest's
+		// gen name finds, with its spawn point
+		"Room|Map00_Wall: MeshRenderer BoxCollider", "Room|Map01_Floor: MeshRenderer BoxCollider", "Room|Hit01_Floor: ", "Room|Map02_Side: MeshRenderer BoxCollider", "Room|Hit02_Side: ",
 		"Room|Map03_Corner: MeshRenderer BoxCollider", "Room|Hit03_Corner: ", "Room|Map04_Inner: MeshRenderer BoxCollider", "Room|Hit04_Inner: ",
 		"Room|Map05_Door: MeshRenderer BoxCollider", "Room|Hit05_Door: ", "Room|Map08_Path: MeshRenderer BoxCollider", "Room|Hit08_Path: ",
 		"Room|Map09_Cross: MeshRenderer BoxCollider", "Room|Hit09_Cross: ", "Room|Map10_Turn: MeshRenderer BoxCollider", "Room|Hit10_Turn: ",
@@ -219,6 +220,9 @@ public static class Program
 			chip.localRotation = Quaternion.Euler(270f, 0f, 0f);
 			foreach (BoxCollider box in chip.GetComponents<BoxCollider>()) box.center = new Vector3(0f, 0f, -0.5f);
 		}
+		BoxCollider rock = Resources.Load<GameObject>("Room/Map00_Wall").GetComponent<BoxCollider>();	// a block as high as deep
+		rock.center = Vector3.zero;
+		rock.size = new Vector3(1f, 1f, 2f);
 		// a unit model aims through its animator's blend (not by turning the spine from LateUpdate, which needs the battle's
 		// ActionControllerScript: outside battle a model has none), ActionAiming.AimingType.Human; its rig's root joint (the
 		// body a step and its effects start from)
