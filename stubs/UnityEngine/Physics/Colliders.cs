@@ -11,6 +11,18 @@ namespace UnityEngine
 		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
 		public bool isTrigger { get; set; }
 		public virtual Bounds bounds { get { return BoxBounds(Vector3.zero, Vector3.one); } }
+		// Its world bounds as the physics sees them: taken once a frame, live for one moved by a controller or a body.
+		internal bool m_moving;
+		int m_boundsFrame = -1;
+		Bounds m_frameBounds;
+		internal Bounds FrameBounds
+		{
+			get
+			{
+				if (m_boundsFrame != Time.frameCount) { m_boundsFrame = Time.frameCount; m_moving = this is CharacterController || Physics.Body(this) != null; m_frameBounds = bounds; }
+				return m_moving ? bounds : m_frameBounds;
+			}
+		}
 		protected Bounds BoxBounds(Vector3 center, Vector3 size)
 		{
 			// the box's half axes in the world (its scale, then its rotation), summed per axis (one walk up the hierarchy each)
@@ -123,8 +135,9 @@ namespace UnityEngine
 		}
 		Vector3 Slide(Vector3 flat)
 		{
-			Bounds b = bounds;
-			foreach (KeyValuePair<Collider, Bounds> c in Physics.Solids(this))
+			Bounds b = bounds, near = b;
+			near.extents += Vector3.one * flat.magnitude;
+			foreach (KeyValuePair<Collider, Bounds> c in Physics.Solids(this, near))
 			{
 				if (!(c.Key is CharacterController) || c.Value.min.y >= b.max.y || b.min.y >= c.Value.max.y) continue;
 				Vector3 d = b.center - c.Value.center;
@@ -142,7 +155,7 @@ namespace UnityEngine
 			body.SetMinMax(new Vector3(b.min.x, b.min.y + stepOffset, b.min.z), b.max);
 			Bounds moved = body;
 			moved.center += flat;
-			foreach (KeyValuePair<Collider, Bounds> c in Physics.Solids(this))
+			foreach (KeyValuePair<Collider, Bounds> c in Physics.Solids(this, moved))
 				if (!(c.Key is CharacterController) && Physics.Inside(c.Value, moved) && !Physics.Inside(c.Value, body)) return true;
 			return false;
 		}

@@ -20,8 +20,11 @@ namespace UnityEngine
 
 		internal static bool Hit(Collider c, Ray ray, float radius, float maxDistance, out RaycastHit hit)
 		{
+			return Hit(c, c.bounds, ray, radius, maxDistance, out hit);
+		}
+		static bool Hit(Collider c, Bounds b, Ray ray, float radius, float maxDistance, out RaycastHit hit)
+		{
 			hit = new RaycastHit();
-			Bounds b = c.bounds;
 			b.extents += Vector3.one * radius;
 			float d;
 			if (!b.IntersectRay(ray, out d) || d > maxDistance) return false;
@@ -50,7 +53,7 @@ namespace UnityEngine
 			{
 				if (c == ignore || !Object.Alive(c) || c.gameObject.m_asset || !c.enabled || !c.gameObject.activeInHierarchy || ((1 << c.gameObject.layer) & mask) == 0 || (solidOnly && c.isTrigger)) continue;
 				RaycastHit h;
-				if (Hit(c, ray, radius, maxDistance, out h)) hits.Add(h);
+				if (Hit(c, c.FrameBounds, ray, radius, maxDistance, out h)) hits.Add(h);
 			}
 			hits.Sort((a, b) => a.distance.CompareTo(b.distance));
 			return hits;
@@ -77,11 +80,11 @@ namespace UnityEngine
 			}
 			return s_colliders;
 		}
-		// The solid colliders a character controller meets, with their bounds: active, enabled, not triggers, not its own or its
-		// children's (taken once a frame: a wall check runs for every controller's every move).
+		// The solid colliders a character controller meets within near, with their bounds: active, enabled, not triggers, not its
+		// own or its children's (taken once a frame: a wall check runs for every controller's every move).
 		static int s_solidsFrame = -1, s_solidsObjects;
-		static List<KeyValuePair<Collider, Bounds>> s_solids = new List<KeyValuePair<Collider, Bounds>>();
-		internal static IEnumerable<KeyValuePair<Collider, Bounds>> Solids(Collider self)
+		static List<Collider> s_solids = new List<Collider>();
+		internal static IEnumerable<KeyValuePair<Collider, Bounds>> Solids(Collider self, Bounds near)
 		{
 			if (s_solidsFrame != Time.frameCount || s_solidsObjects != Engine.Objects.Count)
 			{
@@ -89,14 +92,16 @@ namespace UnityEngine
 				s_solidsObjects = Engine.Objects.Count;
 				s_solids.Clear();
 				foreach (Collider c in Colliders())
-					if (Object.Alive(c) && c.enabled && c.gameObject.activeInHierarchy && !c.isTrigger && !c.gameObject.m_asset) s_solids.Add(new KeyValuePair<Collider, Bounds>(c, c.bounds));
+					if (Object.Alive(c) && c.enabled && c.gameObject.activeInHierarchy && !c.isTrigger && !c.gameObject.m_asset) s_solids.Add(c);
 			}
-			foreach (KeyValuePair<Collider, Bounds> c in s_solids)
+			foreach (Collider c in s_solids)
 			{
-				if (!Object.Alive(c.Key)) continue;
-				Transform t = c.Key.transform;
+				if (!Object.Alive(c)) continue;
+				Bounds b = c.FrameBounds;
+				if (!Overlap(b, near)) continue;
+				Transform t = c.transform;
 				while (t != null && t != self.transform) t = t.parent;
-				if (t == null) yield return c;
+				if (t == null) yield return new KeyValuePair<Collider, Bounds>(c, b);
 			}
 		}
 		internal static bool Inside(Bounds a, Bounds b)	// (strictly: touching is not entering)
@@ -136,7 +141,7 @@ namespace UnityEngine
 		// other collider's object and its Rigidbody's object. A collider switched off or destroyed leaves its pairs without a message.
 		static Dictionary<long, Collider[]> s_contacts = new Dictionary<long, Collider[]>();
 
-		static Rigidbody Body(Collider c)
+		internal static Rigidbody Body(Collider c)
 		{
 			for (Transform t = c.transform; t != null; t = t.parent)
 				foreach (Component r in t.gameObject.m_components) if (r is Rigidbody && !r.m_destroyed) return (Rigidbody)r;
@@ -152,17 +157,17 @@ namespace UnityEngine
 
 		static bool Overlap(Bounds a, Bounds b)
 		{
-			for (int k = 0; k < 3; k++) if (a.min[k] > b.max[k] || b.min[k] > a.max[k]) return false;
-			return true;
+			Vector3 d = a.center - b.center, e = a.extents + b.extents;
+			return Mathf.Abs(d.x) <= e.x && Mathf.Abs(d.y) <= e.y && Mathf.Abs(d.z) <= e.z;
 		}
 
 		internal static void Step()
 		{
 			List<Collider> all = new List<Collider>();
-			foreach (Collider c in Object.FindObjectsOfType<Collider>()) if (c.enabled && !c.gameObject.m_asset) all.Add(c);
+			foreach (Collider c in Colliders()) if (Live(c) && !c.gameObject.m_asset) all.Add(c);
 			Bounds[] box = new Bounds[all.Count];
 			bool[] moved = new bool[all.Count];
-			for (int i = 0; i < all.Count; i++) { box[i] = all[i].bounds; moved[i] = all[i] is CharacterController || Body(all[i]) != null; }
+			for (int i = 0; i < all.Count; i++) { box[i] = all[i].FrameBounds; moved[i] = all[i].m_moving; }
 			Dictionary<long, Collider[]> now = new Dictionary<long, Collider[]>();
 			for (int i = 0; i < all.Count; i++) {
 				if (!moved[i]) continue;
