@@ -20,11 +20,17 @@ public class ReleaseStartTests
 		"click MissionStartPanel.WindowFadeOut", "frames 120",
 		"click HintPilotAndWords(Clone)/PilotAndWords.LeaderWordsMoveEnd", "click HintMessage.NextHint", "frames 30" };	// the battle's first hint
 
-	// host/example.txt's battle: tap shots at the locked-on enemy.
+	// host/example.txt's battle: tap shots at the locked-on enemy; the auto switch: the team fights on to the last room; the
+	// clear's hint closed; the result's OK; the download's mini-game (Haro petted 11 times, Next, the jump's end, the dialog's
+	// OK); MyPage's hint starter and its two pages.
 	static readonly string[] Shots = Enumerable.Repeat(new[] { "touch 850 320 2", "frames 10" }, 30).SelectMany(l => l).ToArray();
+	static readonly string[] ToClear = { "touch m_manualButton", "frames 3600" };
+	static readonly string[] Hint = { "click HintPilotAndWords(Clone)/PilotAndWords.LeaderWordsMoveEnd", "click HintMessage.NextHint" };
+	static readonly string[] Download = Enumerable.Repeat("click LoadingHaro.AddPoint", 11).Concat(new[] { "frames 10",
+		"click LoadingHaro.PushNextButton", "frames 30", "click LoadingHaro.HAROJumpEnd", "frames 30" }).ToArray();
 
 	[Fact]
-	public void ANewPlayerRegistersAndFightsInMissionZero()
+	public void ANewPlayerGoesFromRegistrationThroughMissionZeroToMyPage()
 	{
 		using (GameRun run = new GameRun(false)) {
 			run.Do(Title);
@@ -37,6 +43,29 @@ public class ReleaseStartTests
 			Assert.Equal(new[] { "MSM200302", "MSM200308" }, MissionManager.Ref.PlayersList.Select(ac => ac.name).OrderBy(n => n).ToArray());
 			run.Do(Shots);
 			Assert.Contains(UnityEngine.Object.FindObjectsOfType<ActionControllerScript>(), e => e.name == "MSM900001" && e.CurrentHitPoint > 0 && e.CurrentHitPoint < 300);	// a grunt (300 HP) hit
+			run.Do(ToClear);
+			Assert.Equal(MissionManager.MissionState.Success, MissionManager.Ref.missionState);
+			Assert.True(StorageData.m_specialMissionData.totalEnemyDown >= 3);	// the clear's count reached (on a random map the clear waits for the last room's generator)
+			Assert.Contains("ミッションクリア！", run.Screen);	// the clear's hint
+			run.Do(Hint);
+			run.Do("frames 900");
+			Assert.Equal(SceneNo.MissionResult, SceneManager.currentSceneNo);
+			Assert.Contains("敵を3機撃破！", run.Screen);
+			Assert.Equal(20, p.tutorial);
+			int gold = p.gold;
+			run.Do("click MissionResult.OnSkip", "frames 300");
+			run.Do(Download);
+			Assert.Contains("資金1000ゲット！", run.Screen);	// the first rank the score reached, given and stored
+			Assert.Equal(11, p.mini_game[0]);
+			Assert.Equal(gold + 1000, p.gold);
+			run.Do("tap OK", "frames 300");
+			Assert.Equal(SceneNo.MyPage, SceneManager.currentSceneNo);
+			Assert.Equal(45, p.tutorial);
+			run.Do("click HintMessage.HintStart", "frames 10");
+			run.Do(Hint);
+			run.Do("frames 10", "click HintMessage.NextHint", "frames 60");	// the second page ends the tutorial
+			Assert.Equal(99, p.tutorial);
+			Assert.Equal(99, StorageData.tutorialFlag);
 		}
 	}
 
