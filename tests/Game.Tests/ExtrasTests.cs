@@ -1,7 +1,7 @@
 using System.Linq;
 using Xunit;
 
-// The battle's other parts: the chronicle path from the quest list, its map and its cut-ins.
+// The battle's other parts: the chronicle path from the quest list, its map and its cut-ins to the mission's clear.
 public class ExtrasTests
 {
 	static GameServer.Player Player(GameRun run) { return run.Server.Player(StorageData.MyUserId); }
@@ -46,6 +46,16 @@ public class ExtrasTests
 			Assert.True(SpecialPause.Ref.IsPause);
 			run.Do(NextWords); run.Do(WordsHidden);
 			Assert.False(SpecialPause.Ref.IsPause);
+			// the fight (tap shots, then the auto switch) to the clear: the clear's cut-in (Clear) holds the battle until its line is read
+			run.Do("touch 850 320 2", "frames 10", "touch 850 320 2", "frames 10", "touch 850 320 2", "frames 10", "touch 850 320 2", "frames 10",
+				"touch m_manualButton", "frames 4800");
+			Assert.Equal(MissionManager.MissionState.Success, MissionManager.Ref.missionState);
+			Assert.Contains("m_pilotWords: The area is ours. Well done!", run.Screen);
+			run.Do(NextWords); run.Do(WordsHidden);
+			run.Do("frames 900");
+			Assert.Equal(SceneNo.MissionResult, SceneManager.currentSceneNo);
+			Assert.Equal(1, StorageData.m_missionResultInfo.clear);
+			Assert.Equal(3, Player(run).missions.Single(m => m.mission_id == 20000201).mission_status);
 		}
 	}
 }
