@@ -52,7 +52,12 @@ public class ExtrasTests
 			Assert.Equal(MissionManager.MissionState.Success, MissionManager.Ref.missionState);
 			Assert.Contains("m_pilotWords: The area is ours. Well done!", run.Screen);
 			run.Do(NextWords); run.Do(WordsHidden);
-			run.Do("frames 900");
+			// the clear's sequence: its cut-in before the clear's count-down (ClearJustBefore), and the one after it (Ending), then the result
+			run.Do("frames 120");
+			Assert.Contains("m_pilotWords: That was the last of them.", run.Screen);
+			run.Do(NextWords); run.Do(WordsHidden); run.Do("frames 900");
+			Assert.Contains("m_pilotWords: All units, return to base.", run.Screen);
+			run.Do(NextWords); run.Do(WordsHidden); run.Do("frames 900");
 			Assert.Equal(SceneNo.MissionResult, SceneManager.currentSceneNo);
 			Assert.Equal(1, StorageData.m_missionResultInfo.clear);
 			Assert.Equal(3, Player(run).missions.Single(m => m.mission_id == 20000201).mission_status);
