@@ -145,8 +145,8 @@ public class QuestBattleTests
 			Assert.InRange(PilotPlayer.PlayerController.transform.position.z, 18f, 42f);	// in the field
 			for (int i = 0; i < 300 && Enemies().Length == 0; i++) run.Do("frames 1");
 			Assert.NotEmpty(Enemies());
-			Assert.All(Enemies(), ac => Assert.Equal(300, ac.CurrentHitPoint));	// the Enemy Grunt's HP (UnitParameter), as it appears
-			Assert.All(Enemies(), ac => Assert.Equal(300, ac.m_maxHitPoint));
+			Assert.All(Enemies(), ac => Assert.Equal(300, ac.m_maxHitPoint));	// the Enemy Grunt's HP (UnitParameter), as it appears
+			Assert.All(Enemies(), ac => Assert.InRange(ac.CurrentHitPoint, 1, 300));	// (the partner may have hit it already)
 		}
 	}
 

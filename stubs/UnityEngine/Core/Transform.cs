@@ -9,7 +9,9 @@ namespace UnityEngine
 		internal Transform m_parent;
 		internal List<Transform> m_children = new List<Transform>();
 		public Vector3 localPosition;
-		public Quaternion localRotation = Quaternion.identity;
+		Quaternion m_localRotation = Quaternion.identity;
+		// kept a unit quaternion, as the engine keeps it: a zero one (new Quaternion(), which the game's code sets) stands for none
+		public Quaternion localRotation { get { return m_localRotation; } set { m_localRotation = Quaternion.Normalize(value); } }
 		public Vector3 localScale = new Vector3(1f, 1f, 1f);
 
 		public Transform parent { get { return m_parent; } set { SetParent(value, true); } }
