@@ -186,4 +186,45 @@ public class QuestBattleTests
 			Assert.Equal(0, p.missions.Single(m => m.mission_id == 10010002).mission_status);	// the next stays closed
 		}
 	}
+
+	// The enemies stronger than the team (their AI row's attack adjustment, "=N" a fixed shot damage, set in the loaded table)
+	// and a new player without a continue kit: the team falls, the continue question offers one for coins, the team falls again.
+	[Fact]
+	public void TheTeamDestroyedAsksToContinueForCoinsThenOnlyToGiveUp()
+	{
+		using (GameRun run = GameRun.ToMyPage("Amuro", server => server.Master.start.things = server.Master.start.things.Where(t => t.common_type != 34).ToArray())) {
+			CsvbManager.NPCAIParam.Single(a => a.m_name == "AI_NORMAL").m_adjustAttack = "=400";
+			run.Do(ToQuests); run.Do(ToMissions); run.Do(ToSortie); run.Do(Sortie); run.Do(Opening);
+			GameServer.Player p = Player(run);
+			int gold = p.gold, coins = p.haro_coin;
+			run.Do(Fight.Take(Fight.Length - 1).ToArray());	// tap shots, then the auto switch: the team goes on against them
+			System.Action fall = () => {
+				PilotPlayer unit = PilotPlayer.PlayerController;
+				for (int i = 0; i < 3600 && MissionManager.Ref.missionState == MissionManager.MissionState.Action; i++) {
+					run.Do("frames 1");
+					if (PilotPlayer.PlayerController != unit) {	// the leader down, the next unit under the player's control: it shoots too
+						unit = PilotPlayer.PlayerController;
+						run.Do(Fight.Take(Fight.Length - 2).ToArray());
+					}
+				}
+				Assert.Equal(StorageData.MissionResult.Failure, StorageData.m_missionResult);	// MissionManager's own check: every unit down
+				Assert.All(MissionManager.Ref.PlayersList, ac => Assert.True(ac.CurrentHitPoint <= 0));
+				run.Do("frames 120", "touch 568 320", "frames 240");
+			};
+			fall();
+			// no kit: one bought for the coins it costs, then used; the team is back and the battle goes on
+			run.Do("tap m_buttons0", "frames 60", "tap m_buttons0", "frames 10", "tap m_buttons0", "frames 120");
+			Assert.Equal(coins - 100, p.haro_coin);
+			Assert.Equal(MissionManager.MissionState.Action, MissionManager.Ref.missionState);
+			Assert.All(MissionManager.Ref.PlayersList, ac => Assert.Equal(ac.m_maxHitPoint, ac.CurrentHitPoint));
+			// down again, the coins short: only giving up is offered; the result without rewards
+			fall();
+			run.Do("tap m_buttons0", "frames 300");
+			Assert.Equal(SceneNo.MissionResult, SceneManager.currentSceneNo);
+			Assert.Equal(0, StorageData.m_missionResultInfo.clear);
+			Assert.Equal(0, p.playing_mission);	// mission_end taken
+			Assert.Equal(gold, p.gold);
+			Assert.Equal(2, p.missions.Single(m => m.mission_id == 10010001).mission_status);	// not cleared
+		}
+	}
 }
