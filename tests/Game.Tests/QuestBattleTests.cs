@@ -193,7 +193,7 @@ public class QuestBattleTests
 	public void TheTeamDestroyedAsksToContinueForCoinsThenOnlyToGiveUp()
 	{
 		using (GameRun run = GameRun.ToMyPage("Amuro", server => server.Master.start.things = server.Master.start.things.Where(t => t.common_type != 34).ToArray())) {
-			CsvbManager.NPCAIParam.Single(a => a.m_name == "AI_NORMAL").m_adjustAttack = "=400";
+			CsvbManager.NPCAIParam.Single(a => a.m_name == "AI_NORMAL").m_adjustAttack = "=4000";
 			run.Do(ToQuests); run.Do(ToMissions); run.Do(ToSortie); run.Do(Sortie); run.Do(Opening);
 			GameServer.Player p = Player(run);
 			int gold = p.gold, coins = p.haro_coin;
@@ -216,7 +216,7 @@ public class QuestBattleTests
 			run.Do("tap m_buttons0", "frames 60", "tap m_buttons0", "frames 10", "tap m_buttons0", "frames 120");
 			Assert.Equal(coins - 100, p.haro_coin);
 			Assert.Equal(MissionManager.MissionState.Action, MissionManager.Ref.missionState);
-			Assert.All(MissionManager.Ref.PlayersList, ac => Assert.Equal(ac.m_maxHitPoint, ac.CurrentHitPoint));
+			Assert.All(MissionManager.Ref.PlayersList, ac => Assert.True(ac.CurrentHitPoint > 0));	// (the enemies at them again at once)
 			// down again, the coins short: only giving up is offered; the result without rewards
 			fall();
 			run.Do("tap m_buttons0", "frames 300");
