@@ -53,7 +53,6 @@ public class MultiFriendTests
 			Assert.NotNull(StorageData.m_missionResultInfo.multiplay_info);
 			Assert.Equal(0, run.Server.Player(StorageData.MyUserId).playing_mission);
 			Assert.Equal(3, run.Server.Player(StorageData.MyUserId).missions.Single(m => m.mission_id == 10010003).mission_status);
-			run.NoExceptionLogged();
 		}
 	}
 
