@@ -83,10 +83,11 @@ public partial class StorageData
 		Gold,
 	}
 
-	// 出撃アイテム(SortieItemId)
+	// 出撃アイテム(SortieItemId): SortieConfirmation's time-clear check names 15 and 16 (TimeAdd, TimeAddMini), so SpMax is 5
+	// (item 1 is the repair kit QuickRepairCapsule counts)
 	public enum SortieItemIdType
 	{
-		SpMax = 1,
+		SpMax = 5,
 		SpHalf,
 		SpUp,
 		SpUpMini,

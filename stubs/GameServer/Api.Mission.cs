@@ -186,8 +186,13 @@ namespace GameServer
 			return o;
 		}
 
+		const int QUICK_REPAIR_KIT = 1;	// the repair item the battle's quick repair capsule spends (QuickRepairCapsule.m_itemMasterId)
+
 		public object mission_end(mission_end_Q q)
 		{
+			if (q.use_hp_potion_num > 0) {
+				UseItem(QUICK_REPAIR_KIT, q.use_hp_potion_num);	// the capsules used in the battle
+			}
 			s_team_save_data team = P.teams[Math.Max(0, Math.Min(P.teams.Length - 1, P.playing_team))];
 			Outcome o = EndMission(q.mission_id, q.clear, q.hp_list, q.get_reward_container_type_array, TeamMs(team), TeamPilots(team));
 			mission_end_R r = new mission_end_R {

@@ -182,13 +182,13 @@ public class GachaGiftShopTests
 			s_player_save_data before = Saved(run);
 			Shop(run, "アイテム購入");
 			run.Do("frames 5");
-			TapLink("item_id=4001");	// a repair kit, 50 coins
+			TapLink("item_id=1");	// a repair kit, 50 coins
 			run.Do("frames 30");
 			s_player_save_data after = Saved(run);
 			Assert.Equal(before.player_data[0].haro_coin - 50, after.player_data[0].haro_coin);
-			Assert.Equal(before.item_save_array.Single(i => i.item_mst_id == 4001).num + 1, after.item_save_array.Single(i => i.item_mst_id == 4001).num);
+			Assert.Equal(before.item_save_array.Single(i => i.item_mst_id == 1).num + 1, after.item_save_array.Single(i => i.item_mst_id == 1).num);
 			Assert.Equal(after.player_data[0].haro_coin, StorageData.m_userData.player_data[0].haro_coin);	// the page's dataReload
-			Assert.Equal(after.item_save_array.Single(i => i.item_mst_id == 4001).num, StorageData.m_userData.item_save_array.Single(i => i.item_mst_id == 4001).num);
+			Assert.Equal(after.item_save_array.Single(i => i.item_mst_id == 1).num, StorageData.m_userData.item_save_array.Single(i => i.item_mst_id == 1).num);
 		}
 	}
 

@@ -227,4 +227,31 @@ public class QuestBattleTests
 			Assert.Equal(2, p.missions.Single(m => m.mission_id == 10010001).mission_status);	// not cleared
 		}
 	}
+
+	// The leader left standing among the start room's enemies falls; the quick repair capsule's button (its count the repair kits
+	// the player holds, item 1) repairs it at a tap; the fight goes on to the clear and mission_end takes the kit used.
+	[Fact]
+	public void AFallenUnitIsRepairedWithAKitFromTheQuickRepairCapsule()
+	{
+		using (GameRun run = ToBattle(server => {	// (no kit among the containers' lucky rewards, which the fight may bring)
+			GssSiteSystem.GameConnectProt.s_mission_base_param m = server.Master.Mission(10010001);
+			m.lucky_reward_data = m.lucky_reward_data.Where(r => r.common_mst_id != 1).ToArray();
+		})) {
+			GameServer.Player p = Player(run);
+			System.Func<int> kits = () => p.items.Where(x => x.item_mst_id == 1).Sum(x => x.num);
+			Assert.Equal(3, kits());
+			ActionControllerScript leader = PilotPlayer.PlayerController.m_actionController;
+			for (int i = 0; i < 3600 && !leader.IsGhost; i++) run.Do("frames 1");	// no shot, no move: the enemies bring it down
+			run.Do("frames 30");
+			Assert.Contains("m_capsuleNumLabel: 3", run.Screen);
+			run.Do("tap m_capsuleButtonPrefab(Clone)", "frames 10");
+			Assert.False(leader.IsGhost);
+			Assert.Equal(leader.m_maxHitPoint, leader.CurrentHitPoint);
+			run.Do(Fight);
+			Assert.Equal(SceneNo.MissionResult, SceneManager.currentSceneNo);
+			Assert.Equal(1, StorageData.m_missionResultInfo.use_hp_potion_num);
+			Assert.Equal(2, kits());
+			Assert.Equal(2, StorageData.GetSaveDataItem(1).num);
+		}
+	}
 }

@@ -112,17 +112,17 @@ public class TeamTests
 		using (GameRun run = GameRun.ToMyPage("Amuro")) {
 			GachaGiftShopTests.Shop(run, "アイテム購入");
 			run.Do("frames 5");
-			GachaGiftShopTests.TapLink("item_id=4001");	// a repair kit (full repair), 50 coins
+			GachaGiftShopTests.TapLink("item_id=1");	// a repair kit (full repair), 50 coins
 			run.Do("frames 30");
-			int kits = Player(run).items.Single(i => i.item_mst_id == 4001).num;
+			int kits = Player(run).items.Single(i => i.item_mst_id == 1).num;
 			string id = Damage(run);
 			// the repair dialog's columns hold the repair items from the last master entry (pack, patch, kit): the kit's is the third
 			run.Do("click TitleBoard.OnItemButton", "frames 30", "click TeamRepair.RepairEVENTButtonCB", "frames 30", "click TeamRepair.RepairUseButtonCB",
 				"frames 10", "click TeamRepair.CheckDialogOkButtunCB", "frames 60");
 			Assert.Equal(300, Player(run).ms.Single(m => m.user_ms_id == id).hp);
-			Assert.Equal(kits - 1, Player(run).items.Single(i => i.item_mst_id == 4001).num);
+			Assert.Equal(kits - 1, Player(run).items.Single(i => i.item_mst_id == 1).num);
 			Assert.Equal(300, StorageData.GetSaveDataMsm(id).hp);
-			Assert.Equal(kits - 1, StorageData.GetSaveDataItem(4001).num);
+			Assert.Equal(kits - 1, StorageData.GetSaveDataItem(1).num);
 		}
 	}
 
