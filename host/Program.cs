@@ -100,6 +100,8 @@ public static class Program
 		"ShortCutKeys.m_shopTopPrefab: Prefabs/ShopTop", "StepSenseCollider.m_ac: -",
 		"TeamStatus.*: 3", "UIDialogScript.m_buttons: 5",	// a team card's three slots; a dialog's buttons (the most the code gives one)
 		"HintMessage.m_pilotWordPrefab: Prefabs/HintPilotAndWords", "ChronicleManager.m_pilotWordPrefab: Prefabs/ChroniclePilotAndWords",
+		// a status plate's icon for each status change (SimpleInformation.StatusInfo.ChangeState: ChangeIcon shows the one it holds)
+		"SimpleInformation.m_iconObjs: 8", "SimpleInformation.m_iconObjsTarget: 8", "SimpleInformation.m_iconObjsTargetSp: 8", "SimpleInformation.m_iconObjsEnemy: 8",
 		"GiftBox.m_sortWindowPrefab: Prefabs/SortWindow", "SelectListTypeB.m_sortWindowPrefab: Prefabs/SortWindow",
 		"TeamOrganization.m_sortWindowPrefab: Prefabs/SortWindow", "DevelopSelect.m_sortWindowPrefab: Prefabs/SortWindow",
 		// the gacha: a capsule a result item (one in the single-draw rig, ten in the other) and a colour template a capsule colour, a name plate a rarity

@@ -254,4 +254,61 @@ public class QuestBattleTests
 			Assert.Equal(2, StorageData.GetSaveDataItem(1).num);
 		}
 	}
+
+	// The fixed-map quest's fight (QS_10010004's preset items: a support item 3 seconds in, an SP full charge 6 seconds in, each
+	// near the leader as it appears).
+	static GameRun ToFixedBattle()
+	{
+		GameRun run = GameRun.ToMyPage("Amuro");
+		run.Do(ToQuests);
+		run.Do("tap m_areaListItem(Clone)", "frames 60", "tap Fixed Sortie", "frames 90", "click SortieConfirmation.OnSortie", "frames 30");
+		run.Do(Sortie); run.Do(Opening);
+		return run;
+	}
+
+	// The leader sent at the item lying there with quick flicks of the move pad (a step each) until it passes over it and picks it up.
+	static void StepOntoTheItem(GameRun run)
+	{
+		int picked = StorageData.m_specialMissionData.getItemCount;
+		for (int i = 0; i < 200 && StorageData.m_specialMissionData.getItemCount == picked; i++) {
+			DropItem item = UnityEngine.Object.FindObjectsOfType<DropItem>().FirstOrDefault(d => d.transform.position.y > 0.5f);	// (dropped items float)
+			if (item == null) { run.Do("frames 5"); continue; }
+			UnityEngine.Vector3 to = item.transform.position - PilotPlayer.PlayerController.transform.position;
+			UnityEngine.Transform cam = PlayerCamera.GetCamera().transform;
+			UnityEngine.Vector2 pad = new UnityEngine.Vector2(UnityEngine.Vector3.Dot(to, cam.right), UnityEngine.Vector3.Dot(to, UnityEngine.Vector3.Cross(cam.right, UnityEngine.Vector3.up))).normalized * 100f;
+			run.Do(string.Format("touch 300 300 4 {0} {1}", 300 + (int)pad.x, 300 + (int)pad.y));
+		}
+		Assert.Equal(picked + 1, StorageData.m_specialMissionData.getItemCount);
+	}
+
+	// The support item picked up: the support attack's explosions (DropItemParameter 11: five) go off around the leader.
+	[Fact]
+	public void ASupportItemPickedUpSetsOffTheSupportAttack()
+	{
+		using (GameRun run = ToFixedBattle()) {
+			StepOntoTheItem(run);
+			int most = 0;
+			for (int i = 0; i < 30; i++) {
+				run.Do("frames 1");
+				most = System.Math.Max(most, UnityEngine.Object.FindObjectsOfType<PhotonBullet>().Count(b => b.GetEnabled() && b.name.StartsWith("BulletExplosion")));
+			}
+			Assert.Equal(5, most);
+		}
+	}
+
+	// The SP full charge picked up fills the leader's SP gauge and its status plate shows the SP icon (its icon list as long as
+	// the status changes), while the fight goes on.
+	[Fact]
+	public void AnSPChargePickedUpFillsTheGaugeAndShowsItsIcon()
+	{
+		using (GameRun run = ToFixedBattle()) {
+			StepOntoTheItem(run);	// the support item
+			StepOntoTheItem(run);	// the SP full charge
+			run.Do("frames 5");
+			ActionControllerScript leader = PilotPlayer.PlayerController.m_actionController;
+			Assert.Equal(leader.SPSkillGaugeMax, leader.GetSPSkillGauge());
+			Assert.True(PilotPlayer.PlayerController.m_simpleInfomation.m_iconObjs[(int)SimpleInformation.StatusInfo.ChangeState.SpMax].gameObject.activeSelf);
+			run.Do("frames 60");
+		}
+	}
 }
