@@ -255,8 +255,8 @@ public class QuestBattleTests
 		}
 	}
 
-	// The fixed-map quest's fight (QS_10010004's preset items: a support item 3 seconds in, an SP full charge 6 seconds in, each
-	// near the leader as it appears).
+	// The fixed-map quest's fight (QS_10010004's preset items: an SP full charge 3 seconds in, a support item 6 seconds in, each
+	// a step from the leader as it appears, for a second and the three it blinks).
 	static GameRun ToFixedBattle()
 	{
 		GameRun run = GameRun.ToMyPage("Amuro");
@@ -286,6 +286,7 @@ public class QuestBattleTests
 	public void ASupportItemPickedUpSetsOffTheSupportAttack()
 	{
 		using (GameRun run = ToFixedBattle()) {
+			run.Do("frames 130");	// the SP charge gone, the support item there
 			StepOntoTheItem(run);
 			int most = 0;
 			for (int i = 0; i < 30; i++) {
@@ -302,8 +303,7 @@ public class QuestBattleTests
 	public void AnSPChargePickedUpFillsTheGaugeAndShowsItsIcon()
 	{
 		using (GameRun run = ToFixedBattle()) {
-			StepOntoTheItem(run);	// the support item
-			StepOntoTheItem(run);	// the SP full charge
+			StepOntoTheItem(run);
 			run.Do("frames 5");
 			ActionControllerScript leader = PilotPlayer.PlayerController.m_actionController;
 			Assert.Equal(leader.SPSkillGaugeMax, leader.GetSPSkillGauge());
