@@ -311,4 +311,25 @@ public class QuestBattleTests
 			run.Do("frames 60");
 		}
 	}
+
+	// The sortie item chosen on the sortie screen (its item list, the SP charge: item 5, SortieItemIdType.SpMax): mission_start
+	// spends it and the leader starts the battle with its SP gauge full.
+	[Fact]
+	public void TheSortieItemChosenOnTheSortieScreenIsSpentAndFillsTheSPGauge()
+	{
+		using (GameRun run = GameRun.ToMyPage("Amuro")) {
+			GameServer.Player p = Player(run);
+			System.Func<int> charges = () => p.items.Where(x => x.item_mst_id == 5).Sum(x => x.num);
+			Assert.Equal(2, charges());
+			run.Do(ToQuests); run.Do(ToMissions); run.Do(ToSortie);
+			run.Do("click SortieConfirmation.SelectItemButtonCB", "frames 90");
+			Assert.Equal(SceneNo.SortieItemList, SceneManager.currentSceneNo);
+			run.Do("tap SP charge", "frames 90");
+			Assert.Equal(SceneNo.SortieConfirmation, SceneManager.currentSceneNo);
+			run.Do(Sortie); run.Do(Opening);
+			Assert.Equal(1, charges());
+			ActionControllerScript leader = PilotPlayer.PlayerController.m_actionController;
+			Assert.Equal(leader.SPSkillGaugeMax, leader.GetSPSkillGauge());
+		}
+	}
 }
