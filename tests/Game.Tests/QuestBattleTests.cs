@@ -255,6 +255,19 @@ public class QuestBattleTests
 		}
 	}
 
+	// No repair kit held: the fallen leader gets no capsule button (the capsule's count, 0, is its limit).
+	[Fact]
+	public void WithoutAKitAFallenUnitGetsNoCapsule()
+	{
+		using (GameRun run = ToBattle(server => server.Master.start.things = server.Master.start.things.Where(t => t.common_mst_id != 1 || t.common_type != 2).ToArray())) {
+			ActionControllerScript leader = PilotPlayer.PlayerController.m_actionController;
+			for (int i = 0; i < 3600 && !leader.IsGhost; i++) run.Do("frames 1");
+			run.Do("frames 30");
+			Assert.True(leader.IsGhost);
+			Assert.DoesNotContain("m_capsuleButtonPrefab(Clone)", run.Screen);
+		}
+	}
+
 	// The fixed-map quest's fight (QS_10010004's preset items: an SP full charge 3 seconds in, a support item 6 seconds in, each
 	// a step from the leader as it appears, for a second and the three it blinks).
 	static GameRun ToFixedBattle()
