@@ -227,4 +227,122 @@ public class QuestBattleTests
 			Assert.Equal(2, p.missions.Single(m => m.mission_id == 10010001).mission_status);	// not cleared
 		}
 	}
+
+	// The leader left standing among the start room's enemies falls; the quick repair capsule's button (its count the repair kits
+	// the player holds, item 1) repairs it at a tap; the fight goes on to the clear and mission_end takes the kit used.
+	[Fact]
+	public void AFallenUnitIsRepairedWithAKitFromTheQuickRepairCapsule()
+	{
+		using (GameRun run = ToBattle(server => {	// (no kit among the containers' lucky rewards, which the fight may bring)
+			GssSiteSystem.GameConnectProt.s_mission_base_param m = server.Master.Mission(10010001);
+			m.lucky_reward_data = m.lucky_reward_data.Where(r => r.common_mst_id != 1).ToArray();
+		})) {
+			GameServer.Player p = Player(run);
+			System.Func<int> kits = () => p.items.Where(x => x.item_mst_id == 1).Sum(x => x.num);
+			Assert.Equal(3, kits());
+			ActionControllerScript leader = PilotPlayer.PlayerController.m_actionController;
+			for (int i = 0; i < 3600 && !leader.IsGhost; i++) run.Do("frames 1");	// no shot, no move: the enemies bring it down
+			run.Do("frames 30");
+			Assert.Contains("m_capsuleNumLabel: 3", run.Screen);
+			run.Do("tap m_capsuleButtonPrefab(Clone)", "frames 10");
+			Assert.False(leader.IsGhost);
+			Assert.Equal(leader.m_maxHitPoint, leader.CurrentHitPoint);
+			run.Do(Fight);
+			Assert.Equal(SceneNo.MissionResult, SceneManager.currentSceneNo);
+			Assert.Equal(1, StorageData.m_missionResultInfo.use_hp_potion_num);
+			Assert.Equal(2, kits());
+			Assert.Equal(2, StorageData.GetSaveDataItem(1).num);
+		}
+	}
+
+	// No repair kit held: the fallen leader gets no capsule button (the capsule's count, 0, is its limit).
+	[Fact]
+	public void WithoutAKitAFallenUnitGetsNoCapsule()
+	{
+		using (GameRun run = ToBattle(server => server.Master.start.things = server.Master.start.things.Where(t => t.common_mst_id != 1 || t.common_type != 2).ToArray())) {
+			ActionControllerScript leader = PilotPlayer.PlayerController.m_actionController;
+			for (int i = 0; i < 3600 && !leader.IsGhost; i++) run.Do("frames 1");
+			run.Do("frames 30");
+			Assert.True(leader.IsGhost);
+			Assert.DoesNotContain("m_capsuleButtonPrefab(Clone)", run.Screen);
+		}
+	}
+
+	// The fixed-map quest's fight (QS_10010004's preset items: an SP full charge 3 seconds in, a support item 6 seconds in, each
+	// a step from the leader as it appears, for a second and the three it blinks).
+	static GameRun ToFixedBattle()
+	{
+		GameRun run = GameRun.ToMyPage("Amuro");
+		run.Do(ToQuests);
+		run.Do("tap m_areaListItem(Clone)", "frames 60", "tap Fixed Sortie", "frames 90", "click SortieConfirmation.OnSortie", "frames 30");
+		run.Do(Sortie); run.Do(Opening);
+		return run;
+	}
+
+	// The leader sent at the item lying there with quick flicks of the move pad (a step each) until it passes over it and picks it up.
+	static void StepOntoTheItem(GameRun run)
+	{
+		int picked = StorageData.m_specialMissionData.getItemCount;
+		for (int i = 0; i < 200 && StorageData.m_specialMissionData.getItemCount == picked; i++) {
+			DropItem item = UnityEngine.Object.FindObjectsOfType<DropItem>().FirstOrDefault(d => d.transform.position.y > 0.5f);	// (dropped items float)
+			if (item == null) { run.Do("frames 5"); continue; }
+			UnityEngine.Vector3 to = item.transform.position - PilotPlayer.PlayerController.transform.position;
+			UnityEngine.Transform cam = PlayerCamera.GetCamera().transform;
+			UnityEngine.Vector2 pad = new UnityEngine.Vector2(UnityEngine.Vector3.Dot(to, cam.right), UnityEngine.Vector3.Dot(to, UnityEngine.Vector3.Cross(cam.right, UnityEngine.Vector3.up))).normalized * 100f;
+			run.Do(string.Format("touch 300 300 4 {0} {1}", 300 + (int)pad.x, 300 + (int)pad.y));
+		}
+		Assert.Equal(picked + 1, StorageData.m_specialMissionData.getItemCount);
+	}
+
+	// The support item picked up: the support attack's explosions (DropItemParameter 11: five) go off around the leader.
+	[Fact]
+	public void ASupportItemPickedUpSetsOffTheSupportAttack()
+	{
+		using (GameRun run = ToFixedBattle()) {
+			run.Do("frames 130");	// the SP charge gone, the support item there
+			StepOntoTheItem(run);
+			int most = 0;
+			for (int i = 0; i < 30; i++) {
+				run.Do("frames 1");
+				most = System.Math.Max(most, UnityEngine.Object.FindObjectsOfType<PhotonBullet>().Count(b => b.GetEnabled() && b.name.StartsWith("BulletExplosion")));
+			}
+			Assert.Equal(5, most);
+		}
+	}
+
+	// The SP full charge picked up fills the leader's SP gauge and its status plate shows the SP icon (its icon list as long as
+	// the status changes), while the fight goes on.
+	[Fact]
+	public void AnSPChargePickedUpFillsTheGaugeAndShowsItsIcon()
+	{
+		using (GameRun run = ToFixedBattle()) {
+			StepOntoTheItem(run);
+			run.Do("frames 5");
+			ActionControllerScript leader = PilotPlayer.PlayerController.m_actionController;
+			Assert.Equal(leader.SPSkillGaugeMax, leader.GetSPSkillGauge());
+			Assert.True(PilotPlayer.PlayerController.m_simpleInfomation.m_iconObjs[(int)SimpleInformation.StatusInfo.ChangeState.SpMax].gameObject.activeSelf);
+			run.Do("frames 60");
+		}
+	}
+
+	// The sortie item chosen on the sortie screen (its item list, the SP charge: item 5, SortieItemIdType.SpMax): mission_start
+	// spends it and the leader starts the battle with its SP gauge full.
+	[Fact]
+	public void TheSortieItemChosenOnTheSortieScreenIsSpentAndFillsTheSPGauge()
+	{
+		using (GameRun run = GameRun.ToMyPage("Amuro")) {
+			GameServer.Player p = Player(run);
+			System.Func<int> charges = () => p.items.Where(x => x.item_mst_id == 5).Sum(x => x.num);
+			Assert.Equal(2, charges());
+			run.Do(ToQuests); run.Do(ToMissions); run.Do(ToSortie);
+			run.Do("click SortieConfirmation.SelectItemButtonCB", "frames 90");
+			Assert.Equal(SceneNo.SortieItemList, SceneManager.currentSceneNo);
+			run.Do("tap SP charge", "frames 90");
+			Assert.Equal(SceneNo.SortieConfirmation, SceneManager.currentSceneNo);
+			run.Do(Sortie); run.Do(Opening);
+			Assert.Equal(1, charges());
+			ActionControllerScript leader = PilotPlayer.PlayerController.m_actionController;
+			Assert.Equal(leader.SPSkillGaugeMax, leader.GetSPSkillGauge());
+		}
+	}
 }
