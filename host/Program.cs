@@ -43,6 +43,9 @@ public static class Program
 		// the chronicle cut-ins' speaker window, made alike
 		"Prefabs/ChroniclePilotAndWords: PilotAndWords", "Prefabs/ChroniclePilotAndWords/m_leaderWords|Picture: TweenTransform TweenAlpha",
 		"Prefabs/ChroniclePilotAndWords/m_leaderWords|Window: TweenTransform TweenAlpha",
+		// the special attack's cut-in speaker window (SPEffect), made alike
+		"Prefabs/SPPilotAndWords: PilotAndWords", "Prefabs/SPPilotAndWords/m_leaderWords|Picture: TweenTransform TweenAlpha",
+		"Prefabs/SPPilotAndWords/m_leaderWords|Window: TweenTransform TweenAlpha",
 		"Prefabs/Action/GameCameraDirectional|Pivot/Camera: Camera Animator Quake",
 		// the random map's chips (the quest's map type names the prefab): the rock around the rooms and passages (Map00), a floor
 		// (Map) and its collision (Hit) for each chip number SetChip places, an obstacle (Obj), and the generator model the quest's
@@ -101,6 +104,7 @@ public static class Program
 		"ShortCutKeys.m_shopTopPrefab: Prefabs/ShopTop", "StepSenseCollider.m_ac: -",
 		"TeamStatus.*: 3", "UIDialogScript.m_buttons: 5",	// a team card's three slots; a dialog's buttons (the most the code gives one)
 		"HintMessage.m_pilotWordPrefab: Prefabs/HintPilotAndWords", "ChronicleManager.m_pilotWordPrefab: Prefabs/ChroniclePilotAndWords",
+		"SPEffect.m_pilotPrefab: Prefabs/SPPilotAndWords",
 		// a status plate's icon for each status change (SimpleInformation.StatusInfo.ChangeState: ChangeIcon shows the one it holds)
 		"SimpleInformation.m_iconObjs: 8", "SimpleInformation.m_iconObjsTarget: 8", "SimpleInformation.m_iconObjsTargetSp: 8", "SimpleInformation.m_iconObjsEnemy: 8",
 		"GiftBox.m_sortWindowPrefab: Prefabs/SortWindow", "SelectListTypeB.m_sortWindowPrefab: Prefabs/SortWindow",
@@ -341,7 +345,7 @@ public static class Program
 		Resources.Load<GameObject>("AssetBundle/CsvbPack").GetComponent<FilePack>().m_files = tables.Concat(new[] { Resources.Load<Font>(CsvbManager.m_spSkillNameFontPath) }).ToArray();
 		foreach (Object t in tables.Where(t => t.name.StartsWith("LocaleList"))) Resources.Load<GameObject>("AssetBundle/" + t.name).GetComponent<FilePack>().m_files = new[] { t };
 		// the hint speaker's picture and window tweens start from a place of their own (PilotAndWords keeps the thumbnail at its scale)
-		foreach (string words in new[] { "Prefabs/HintPilotAndWords/m_leaderWords", "Prefabs/ChroniclePilotAndWords/m_leaderWords" })
+		foreach (string words in new[] { "Prefabs/HintPilotAndWords/m_leaderWords", "Prefabs/ChroniclePilotAndWords/m_leaderWords", "Prefabs/SPPilotAndWords/m_leaderWords" })
 			foreach (TweenTransform tw in Asset(words).GetComponentsInChildren<TweenTransform>(true))
 				tw.from = Resources.Load<GameObject>(words + "/" + tw.name + "/from").transform;
 		// the unit models' animator controllers: the weapon arm raised to aim while firing (layer 1), lowered when not

@@ -326,9 +326,9 @@ public class QuestBattleTests
 	}
 
 	// The sortie item chosen on the sortie screen (its item list, the SP charge: item 5, SortieItemIdType.SpMax): mission_start
-	// spends it and the leader starts the battle with its SP gauge full.
+	// spends it and the leader starts the battle with its SP gauge full; the SP button spends the gauge on the special attack, whose shots hit the enemy.
 	[Fact]
-	public void TheSortieItemChosenOnTheSortieScreenIsSpentAndFillsTheSPGauge()
+	public void TheSortieItemChosenOnTheSortieScreenIsSpentAndFillsTheSPGaugeForTheSpecialAttack()
 	{
 		using (GameRun run = GameRun.ToMyPage("Amuro")) {
 			GameServer.Player p = Player(run);
@@ -343,6 +343,17 @@ public class QuestBattleTests
 			Assert.Equal(1, charges());
 			ActionControllerScript leader = PilotPlayer.PlayerController.m_actionController;
 			Assert.Equal(leader.SPSkillGaugeMax, leader.GetSPSkillGauge());
+			// the first enemy of the start room comes down near; the SP button runs the special attack: its cut-in (until the skill
+			// name's tween ends, as the prefab's tween would), then the skill's shots (SPSkillParameter 1) while the others stand paused
+			run.Do("frames 60");
+			ActionControllerScript enemy = MissionManager.Ref.EnemysList.Single(e => e.CurrentHitPoint > 0);
+			int hp = enemy.CurrentHitPoint;
+			run.Do("touch SPButton", "frames 60", "click SPEffect.SpNameMoveEnd", "frames 60");
+			Assert.Equal(ActionControllerScript.MOVE_STATE.SP_ACTION, leader.CurrentMoveState);
+			Assert.True(leader.GetSPSkillGauge() < leader.SPSkillGaugeMax);
+			Assert.InRange(enemy.CurrentHitPoint, 1, hp - 1);
+			run.Do("frames 120");
+			Assert.Equal(MissionManager.MissionState.Action, MissionManager.Ref.missionState);	// the skill over, the fight goes on
 		}
 	}
 }
