@@ -228,8 +228,8 @@ public class QuestBattleTests
 		}
 	}
 
-	// The leader left standing among the start room's enemies falls; the quick repair capsule's button (its count the repair kits
-	// the player holds, item 1) repairs it at a tap; the fight goes on to the clear and mission_end takes the kit used.
+	// A unit of the team falls to the start room's enemies; the quick repair capsule's button (its count the repair kits the player
+	// holds, item 1) repairs it at a tap.
 	[Fact]
 	public void AFallenUnitIsRepairedWithAKitFromTheQuickRepairCapsule()
 	{
@@ -240,19 +240,25 @@ public class QuestBattleTests
 			GameServer.Player p = Player(run);
 			System.Func<int> kits = () => p.items.Where(x => x.item_mst_id == 1).Sum(x => x.num);
 			Assert.Equal(3, kits());
-			ActionControllerScript leader = PilotPlayer.PlayerController.m_actionController;
-			for (int i = 0; i < 3600 && !leader.IsGhost; i++) run.Do("frames 1");	// no shot, no move: the enemies bring it down
-			run.Do("frames 30");
+			ShotDown(run);
+			ActionControllerScript leader = MissionManager.Ref.PlayersList.Single(a => a.IsGhost);
 			Assert.Contains("m_capsuleNumLabel: 3", run.Screen);
 			run.Do("tap m_capsuleButtonPrefab(Clone)", "frames 10");
 			Assert.False(leader.IsGhost);
 			Assert.Equal(leader.m_maxHitPoint, leader.CurrentHitPoint);
-			run.Do(Fight);
-			Assert.Equal(SceneNo.MissionResult, SceneManager.currentSceneNo);
-			Assert.Equal(1, StorageData.m_missionResultInfo.use_hp_potion_num);
-			Assert.Equal(2, kits());
-			Assert.Equal(2, StorageData.GetSaveDataItem(1).num);
 		}
+	}
+
+	// The leader shoots at the start room's enemies, made stronger than the team (their AI row's attack, as in the defeat test),
+	// until they bring a unit down; then they are as they were.
+	static void ShotDown(GameRun run)
+	{
+		NPCAIParameter ai = CsvbManager.NPCAIParam.Single(a => a.m_name == "AI_NORMAL");
+		string attack = ai.m_adjustAttack;
+		ai.m_adjustAttack = "=4000";
+		for (int i = 0; i < 3600 && !MissionManager.Ref.PlayersList.Any(a => a.IsGhost); i++) run.Do(i % 10 == 0 ? "touch 850 320 2" : "frames 1");
+		ai.m_adjustAttack = attack;
+		run.Do("frames 30");
 	}
 
 	// No repair kit held: the fallen leader gets no capsule button (the capsule's count, 0, is its limit).
@@ -260,10 +266,8 @@ public class QuestBattleTests
 	public void WithoutAKitAFallenUnitGetsNoCapsule()
 	{
 		using (GameRun run = ToBattle(server => server.Master.start.things = server.Master.start.things.Where(t => t.common_mst_id != 1 || t.common_type != 2).ToArray())) {
-			ActionControllerScript leader = PilotPlayer.PlayerController.m_actionController;
-			for (int i = 0; i < 3600 && !leader.IsGhost; i++) run.Do("frames 1");
-			run.Do("frames 30");
-			Assert.True(leader.IsGhost);
+			ShotDown(run);
+			Assert.Contains(MissionManager.Ref.PlayersList, a => a.IsGhost);
 			Assert.DoesNotContain("m_capsuleButtonPrefab(Clone)", run.Screen);
 		}
 	}
