@@ -269,7 +269,7 @@ public class QuestBattleTests
 	}
 
 	// The fixed-map quest's fight (QS_10010004's preset items: an SP full charge 3 seconds in, a support item 6 seconds in, each
-	// a step from the leader as it appears, for a second and the three it blinks).
+	// 8 units from the leader as it appears (DropItemAroundDis), for a second and the three it blinks).
 	static GameRun ToFixedBattle()
 	{
 		GameRun run = GameRun.ToMyPage("Amuro");
@@ -279,7 +279,8 @@ public class QuestBattleTests
 		return run;
 	}
 
-	// The leader sent at the item lying there with quick flicks of the move pad (a step each) until it passes over it and picks it up.
+	// The leader walked at the item lying there with the move pad (a slow drag: a walk, not a flick's step) until it passes over it
+	// and picks it up (DropItem's test: the item and the leader's body close on screen).
 	static void StepOntoTheItem(GameRun run)
 	{
 		int picked = StorageData.m_specialMissionData.getItemCount;
@@ -288,8 +289,8 @@ public class QuestBattleTests
 			if (item == null) { run.Do("frames 5"); continue; }
 			UnityEngine.Vector3 to = item.transform.position - PilotPlayer.PlayerController.transform.position;
 			UnityEngine.Transform cam = PlayerCamera.GetCamera().transform;
-			UnityEngine.Vector2 pad = new UnityEngine.Vector2(UnityEngine.Vector3.Dot(to, cam.right), UnityEngine.Vector3.Dot(to, UnityEngine.Vector3.Cross(cam.right, UnityEngine.Vector3.up))).normalized * 100f;
-			run.Do(string.Format("touch 300 300 4 {0} {1}", 300 + (int)pad.x, 300 + (int)pad.y));
+			UnityEngine.Vector2 pad = new UnityEngine.Vector2(UnityEngine.Vector3.Dot(to, cam.right), UnityEngine.Vector3.Dot(to, UnityEngine.Vector3.Cross(cam.right, UnityEngine.Vector3.up))).normalized * 60f;
+			run.Do(string.Format("touch 300 300 20 {0} {1}", 300 + (int)pad.x, 300 + (int)pad.y));
 		}
 		Assert.Equal(picked + 1, StorageData.m_specialMissionData.getItemCount);
 	}
