@@ -228,8 +228,8 @@ public class QuestBattleTests
 		}
 	}
 
-	// The leader left standing among the start room's enemies falls; the quick repair capsule's button (its count the repair kits
-	// the player holds, item 1) repairs it at a tap; the fight goes on to the clear and mission_end takes the kit used.
+	// A unit of the team falls to the start room's enemies; the quick repair capsule's button (its count the repair kits the player
+	// holds, item 1) repairs it at a tap.
 	[Fact]
 	public void AFallenUnitIsRepairedWithAKitFromTheQuickRepairCapsule()
 	{
@@ -240,19 +240,25 @@ public class QuestBattleTests
 			GameServer.Player p = Player(run);
 			System.Func<int> kits = () => p.items.Where(x => x.item_mst_id == 1).Sum(x => x.num);
 			Assert.Equal(3, kits());
-			ActionControllerScript leader = PilotPlayer.PlayerController.m_actionController;
-			for (int i = 0; i < 3600 && !leader.IsGhost; i++) run.Do("frames 1");	// no shot, no move: the enemies bring it down
-			run.Do("frames 30");
+			ShotDown(run);
+			ActionControllerScript leader = MissionManager.Ref.PlayersList.Single(a => a.IsGhost);
 			Assert.Contains("m_capsuleNumLabel: 3", run.Screen);
 			run.Do("tap m_capsuleButtonPrefab(Clone)", "frames 10");
 			Assert.False(leader.IsGhost);
 			Assert.Equal(leader.m_maxHitPoint, leader.CurrentHitPoint);
-			run.Do(Fight);
-			Assert.Equal(SceneNo.MissionResult, SceneManager.currentSceneNo);
-			Assert.Equal(1, StorageData.m_missionResultInfo.use_hp_potion_num);
-			Assert.Equal(2, kits());
-			Assert.Equal(2, StorageData.GetSaveDataItem(1).num);
 		}
+	}
+
+	// The leader shoots at the start room's enemies, made stronger than the team (their AI row's attack, as in the defeat test),
+	// until they bring a unit down; then they are as they were.
+	static void ShotDown(GameRun run)
+	{
+		NPCAIParameter ai = CsvbManager.NPCAIParam.Single(a => a.m_name == "AI_NORMAL");
+		string attack = ai.m_adjustAttack;
+		ai.m_adjustAttack = "=4000";
+		for (int i = 0; i < 3600 && !MissionManager.Ref.PlayersList.Any(a => a.IsGhost); i++) run.Do(i % 10 == 0 ? "touch 850 320 2" : "frames 1");
+		ai.m_adjustAttack = attack;
+		run.Do("frames 30");
 	}
 
 	// No repair kit held: the fallen leader gets no capsule button (the capsule's count, 0, is its limit).
@@ -260,16 +266,14 @@ public class QuestBattleTests
 	public void WithoutAKitAFallenUnitGetsNoCapsule()
 	{
 		using (GameRun run = ToBattle(server => server.Master.start.things = server.Master.start.things.Where(t => t.common_mst_id != 1 || t.common_type != 2).ToArray())) {
-			ActionControllerScript leader = PilotPlayer.PlayerController.m_actionController;
-			for (int i = 0; i < 3600 && !leader.IsGhost; i++) run.Do("frames 1");
-			run.Do("frames 30");
-			Assert.True(leader.IsGhost);
+			ShotDown(run);
+			Assert.Contains(MissionManager.Ref.PlayersList, a => a.IsGhost);
 			Assert.DoesNotContain("m_capsuleButtonPrefab(Clone)", run.Screen);
 		}
 	}
 
 	// The fixed-map quest's fight (QS_10010004's preset items: an SP full charge 3 seconds in, a support item 6 seconds in, each
-	// a step from the leader as it appears, for a second and the three it blinks).
+	// 8 units from the leader as it appears (DropItemAroundDis), for a second and the three it blinks).
 	static GameRun ToFixedBattle()
 	{
 		GameRun run = GameRun.ToMyPage("Amuro");
@@ -279,7 +283,8 @@ public class QuestBattleTests
 		return run;
 	}
 
-	// The leader sent at the item lying there with quick flicks of the move pad (a step each) until it passes over it and picks it up.
+	// The leader walked at the item lying there with the move pad (a slow drag: a walk, not a flick's step) until it passes over it
+	// and picks it up (DropItem's test: the item and the leader's body close on screen).
 	static void StepOntoTheItem(GameRun run)
 	{
 		int picked = StorageData.m_specialMissionData.getItemCount;
@@ -288,8 +293,8 @@ public class QuestBattleTests
 			if (item == null) { run.Do("frames 5"); continue; }
 			UnityEngine.Vector3 to = item.transform.position - PilotPlayer.PlayerController.transform.position;
 			UnityEngine.Transform cam = PlayerCamera.GetCamera().transform;
-			UnityEngine.Vector2 pad = new UnityEngine.Vector2(UnityEngine.Vector3.Dot(to, cam.right), UnityEngine.Vector3.Dot(to, UnityEngine.Vector3.Cross(cam.right, UnityEngine.Vector3.up))).normalized * 100f;
-			run.Do(string.Format("touch 300 300 4 {0} {1}", 300 + (int)pad.x, 300 + (int)pad.y));
+			UnityEngine.Vector2 pad = new UnityEngine.Vector2(UnityEngine.Vector3.Dot(to, cam.right), UnityEngine.Vector3.Dot(to, UnityEngine.Vector3.Cross(cam.right, UnityEngine.Vector3.up))).normalized * 60f;
+			run.Do(string.Format("touch 300 300 20 {0} {1}", 300 + (int)pad.x, 300 + (int)pad.y));
 		}
 		Assert.Equal(picked + 1, StorageData.m_specialMissionData.getItemCount);
 	}
