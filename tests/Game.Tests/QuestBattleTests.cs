@@ -75,7 +75,10 @@ public class QuestBattleTests
 	[Fact]
 	public void AFightClearsTheMissionAndTheResultAppliesTheRewardsAndOpensTheNextMission()
 	{
-		using (GameRun run = ToBattle()) {
+		using (GameRun run = ToBattle(server => {	// (no energy core among the containers' lucky rewards, which the fight may bring)
+			GssSiteSystem.GameConnectProt.s_mission_base_param m = server.Master.Mission(10010001);
+			m.lucky_reward_data = m.lucky_reward_data.Where(r => r.common_mst_id != 3001).ToArray();
+		})) {
 			Assert.Equal(10010001, PhotonStageManager.Ref.m_questData.m_no);
 			Assert.Equal(MissionManager.MissionState.Action, MissionManager.Ref.missionState);
 			// the team's two units (the leader under the player's control) standing on the map's floor, the leader at its start point
