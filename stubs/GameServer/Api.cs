@@ -11,7 +11,7 @@ namespace GameServer
 		// Refusals (_error_num), each with its row in the game's ErrorMessage table. 4901 and 4424 are the numbers the game itself reacts to.
 		// E_TICKET: an auth key the player has left (a takeover gave another device a new one); E_MAINTENANCE, E_CLOSED: a
 		// registered player's requests during maintenance (master "maintenance") or after the service closed (master "close");
-		// E_AGE: a coin purchase over the month's limit for the player's age (the game's billing handles it).
+		// E_AGE: a coin purchase over the month's limit for the player's age.
 		public const int E_NO_USER = 9001, E_GOLD = 9002, E_COIN = 9003, E_QUEST_EN = 9004, E_NOT_HELD = 9005,
 			E_PAYMENT = 9006, E_LOGIN = 9007, E_BAD = 9008, E_TICKET = 9009, E_MAINTENANCE = 9010, E_CLOSED = 9011, E_AGE = 9012,
 			E_TEAM = 4901, E_CUSTOMIZE_DONE = 4424;
@@ -148,7 +148,7 @@ namespace GameServer
 		public object user_model_change(user_model_change_Q q)
 		{
 			Player p = S.Find(q.user_id);
-			if (p == null || p.password != q.password && p.security_id != q.security_id) {
+			if (p == null || string.IsNullOrEmpty(p.password) || p.password != q.password || p.security_id != q.security_id) {
 				throw new ApiError(E_LOGIN);
 			}
 			if (q.dry_run != 1) {
@@ -435,7 +435,7 @@ namespace GameServer
 		{
 			Player p = S.Find(id);
 			if (p == null || p == P) {
-				throw new ApiError(E_NO_USER);
+				throw new ApiError(p == null ? E_NO_USER : E_BAD);	// oneself: a wrong input, shown on the screen it came from
 			}
 			return p;
 		}
@@ -448,13 +448,13 @@ namespace GameServer
 		public object get_friend_receive_list()
 		{
 			return new get_friend_receive_list_R { num = P.offers_in.Count, user_public_array = P.offers_in.Select(id => Public(S.Find(id))).ToArray(),
-				time_array = P.offers_in.Select(id => Now()).ToArray() };
+				time_array = P.offers_in.Select(id => P.offered_at[id]).ToArray() };
 		}
 
 		public object get_friend_send_list()
 		{
 			return new get_friend_send_list_R { user_public_array = P.offers_out.Select(id => Public(S.Find(id))).ToArray(),
-				time_array = P.offers_out.Select(id => Now()).ToArray() };
+				time_array = P.offers_out.Select(id => S.Find(id).offered_at[P.user_id]).ToArray() };
 		}
 
 		public object friend_offer(friend_offer_Q q)
@@ -463,6 +463,7 @@ namespace GameServer
 			if (!P.friends.Contains(o.user_id) && !P.offers_out.Contains(o.user_id)) {
 				P.offers_out.Add(o.user_id);
 				o.offers_in.Add(P.user_id);
+				o.offered_at[P.user_id] = Now();
 			}
 			return new friend_offer_R();
 		}

@@ -138,6 +138,7 @@ namespace GameServer
 		public List<s_present_data> presents = new List<s_present_data>();
 		public List<s_customize_shop_data> customize = new List<s_customize_shop_data>();
 		public List<int> friends = new List<int>(), offers_in = new List<int>(), offers_out = new List<int>();
+		public Dictionary<int, string> offered_at = new Dictionary<int, string>();	// when each offer in offers_in was made, Japan time yyyyMMddHHmmss
 		public Dictionary<int, int> mini_game = new Dictionary<int, int>();
 		public Dictionary<int, long> customize_end = new Dictionary<int, long>();
 
