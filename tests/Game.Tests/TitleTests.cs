@@ -43,9 +43,9 @@ public class TitleTests
 		}
 	}
 
-	// The takeover info screen sets a password; a second device's takeover with a wrong one is refused with the error
-	// dialog, with the right one it takes the player over, and keeps it across the app's restart; the first device's
-	// sign-in is refused.
+	// The takeover info screen sets a password; a second device's takeover with a wrong one (or of a player who never set
+	// one) is refused with the error dialog, with the right one and the security ID it takes the player over, and keeps it
+	// across the app's restart; the first device's sign-in is refused.
 	[Fact]
 	public void APlayerTakenOverWithThePasswordSetOnTheInfoScreenStaysOnTheSecondDevice()
 	{
@@ -58,15 +58,19 @@ public class TitleTests
 			string security = EngineHost.FindActive("m_securityIdLabel").GetComponent<UILabel>().text;
 			Assert.Equal(run.Server.Player(id).security_id, security);
 
+			run.Server.Call("user_entry", 0, "{\"nick_name\":\"Bob\"}");
+			GameServer.Player bob = run.Server.Store.players[1];	// who never set a password
+
 			run.StartApp(second);
 			run.Do(ReleaseStartTests.Title);
-			run.Do("click StartMenu.SwitchTakeover", "frames 30", "type m_userNameInput_TO " + id, "type m_passwordInput_TO wrong",
-				"type m_repasswordInput_TO wrong", "type m_securityIDInput_TO wrong", "click StartMenu.user_model_changeStart", "frames 10", "tap OK", "frames 60");
-			Assert.Contains("引き継ぎ情報が間違っています。", run.Screen);
-			run.Do("tap OK", "frames 30", "type m_passwordInput_TO secret", "type m_repasswordInput_TO secret", "type m_securityIDInput_TO " + security,
-				"click StartMenu.user_model_changeStart", "frames 10", "tap OK", "frames 60");
-			Assert.Contains("引き継ぎ完了しました", run.Screen);
-			run.Do("tap OK", "frames 60");
+			run.Do("click StartMenu.SwitchTakeover", "frames 30");
+			// refused: Bob without a password (his security ID right), Amuro with a wrong password (his security ID right); then Amuro right
+			foreach (string[] input in new[] { new[] { "" + bob.user_id, "", bob.security_id }, new[] { "" + id, "wrong", security }, new[] { "" + id, "secret", security } }) {
+				run.Do("type m_userNameInput_TO " + input[0], "type m_passwordInput_TO " + input[1], "type m_repasswordInput_TO " + input[1],
+					"type m_securityIDInput_TO " + input[2], "click StartMenu.user_model_changeStart", "frames 10", "tap OK", "frames 60");
+				Assert.Contains(input[1] == "secret" ? "引き継ぎ完了しました" : "引き継ぎ情報が間違っています。", run.Screen);
+				run.Do("tap OK", "frames 30");
+			}
 
 			run.StartApp(second);
 			run.Do(ReleaseStartTests.Title);
@@ -80,7 +84,7 @@ public class TitleTests
 			run.Do("frames 300");
 			Assert.Contains("このデータは別の端末に引き継がれました。", run.Screen);
 			Assert.NotEqual(SceneNo.MyPage, SceneManager.currentSceneNo);
-			Assert.Single(run.Server.Store.players);
+			Assert.Equal(2, run.Server.Store.players.Count);
 		}
 	}
 
