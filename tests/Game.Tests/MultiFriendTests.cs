@@ -115,9 +115,16 @@ public class MultiFriendTests
 	{
 		using (GameRun run = GameRun.ToMyPage("Amuro")) {
 			int me = StorageData.MyUserId, bob = NewPlayer(run, "Bob");
-			// the friend search's first tab lists players of one's level: Bob; his page offers friendship
+			// the ID search finds oneself, whose offer is refused with the message on the same page
 			run.Do(ToFriendList);
-			run.Do("click FriendList.OnSearchButton", "frames 60", "tap Bob", "frames 60", "click UserInfoData.FriendSend", "frames 30", "tap OK", "frames 60");
+			run.Do("click FriendList.OnSearchButton", "frames 60", "click FriendTopButtons.OnClick3", "frames 30", "type m_dialogInput " + me,
+				"click FriendSearch.SearchStart", "frames 60", "tap Amuro", "frames 60", "click UserInfoData.FriendSend", "frames 30");
+			Assert.Contains("入力した内容が正しくありません。", run.Screen);
+			run.Do("tap OK", "frames 30");
+			Assert.Contains("m_userId: " + me, run.Screen);
+			// the first tab lists players of one's level: Bob; his page offers friendship
+			run.Do("click FriendSearch.UserInfoBack", "frames 30", "click FriendTopButtons.OnClick1", "frames 60",
+				"tap Bob", "frames 60", "click UserInfoData.FriendSend", "frames 30", "tap OK", "frames 60");
 			Assert.Equal(SceneNo.FriendSearch, SceneManager.currentSceneNo);
 			Assert.Contains(me, run.Server.Player(bob).offers_in);
 			// Bob accepts on his side
@@ -150,9 +157,12 @@ public class MultiFriendTests
 			int me = StorageData.MyUserId, bob = NewPlayer(run, "Bob"), carol = NewPlayer(run, "Carol");
 			Ask(run, "friend_offer", bob, new { friend_id = me });
 			Ask(run, "friend_offer", carol, new { friend_id = me });
-			// the offers tab: Bob's is rejected, Carol's accepted
+			run.Server.Player(me).offered_at[bob] = "20261130120000";	// Bob's offer was made on 30 November
+			// the offers tab, with the day each was made: Bob's is rejected, Carol's accepted
 			run.Do(ToFriendList);
-			run.Do("click FriendTopButtons.OnClick2", "frames 60", "tap Bob", "frames 60", "click UserInfoData.Rejection", "frames 90");
+			run.Do("click FriendTopButtons.OnClick2", "frames 60");
+			Assert.Matches(@"m_userName: Bob\n(.*\n)*?\s*m_info2value: 2026/11/30\n", run.Screen);
+			run.Do("tap Bob", "frames 60", "click UserInfoData.Rejection", "frames 90");
 			Assert.Empty(run.Server.Player(me).friends);
 			Assert.Empty(run.Server.Player(bob).offers_out);
 			Assert.DoesNotContain("m_userName: Bob", run.Screen);
