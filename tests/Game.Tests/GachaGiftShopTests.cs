@@ -169,8 +169,10 @@ public class GachaGiftShopTests
 				"tap m_listItem(Clone) 2", "frames 10", "tap m_buttonPrefab(Clone)", "frames 60");	// 600 yen: passed on to the store (unpaid)
 			Assert.Contains("年齢購入制限チェックを通過しました", run.Log);
 			Assert.DoesNotContain("年齢購入制限に該当する", run.Log);
-			run.Do("tap m_listItem(Clone) 3", "frames 10", "tap m_buttonPrefab(Clone)", "frames 60");	// 6,000 yen: over the limit
-			Assert.Contains("年齢購入制限に該当する", run.Log);
+			run.Do("tap m_listItem(Clone) 3", "frames 10", "tap m_buttonPrefab(Clone)", "frames 60");	// 6,000 yen: over the limit, refused with the error dialog
+			Assert.Contains("年齢による購入金額の上限を超えるため、購入できません。", run.Screen);
+			run.Do("tap OK", "frames 30");
+			Assert.Equal(SceneNo.BuyHaroCoin, SceneManager.currentSceneNo);
 			Assert.Equal(100, Saved(run).player_data[0].haro_coin);
 		}
 	}
