@@ -258,7 +258,8 @@ public static class Program
 		team.m_listMenu = new[] { "チーム編成", "強化", "開発", "リスト", "売却", "カスタマイズ" };
 		team.m_listNum = team.m_listMenu.Length;
 		OtherMenuTop other = Resources.Load<GameObject>("Prefabs/OtherMenuTop").GetComponent<OtherMenuTop>();
-		other.m_listMenu = new[] { "図鑑", "オプション", "アイテム一覧", "ユーザー情報", "フレンド", "引き継ぎ情報", "リスト", "Language" };
+		other.m_listMenu = new[] { "図鑑", "オプション", "アイテム一覧", "ユーザー情報", "招待ID確認", "ヘルプ", "マイページ変更", "フレンド", "引き継ぎ情報",
+			"プレゼントID確認", "レイドボス履歴", "招待ID入力", "利用規約", "お問い合わせ", "クレジット", "実績", "キャンペーン", "コミュニティ", "bradevoID登録", "リスト", "Language" };
 		other.m_listNum = other.m_listMenu.Length;
 		Resources.Load<GameObject>("Prefabs/ShopTop").GetComponent<ShopTop>().m_listMenu = new[] { "ガシャ", "ハロコイン購入", "アイテム購入", "プレゼントBOX", "交換所" };
 		// the title menu's rows in TitleMenuId order (the build drops the ones it does not offer)
@@ -276,9 +277,9 @@ public static class Program
 		// the team screen's panels sit in its scroll view (which the view resets to the current team and centres on)
 		TeamOrganization teams = Resources.Load<GameObject>("Scene/TeamOrganizationScene").GetComponent<TeamOrganization>();
 		teams.m_teamTotalObjGrid.SetParent(teams.m_scrollView.transform, false);
-		// the home screen's 3D menu buttons and their labels (Select3DButton's cases)
+		// the home screen's 3D menu buttons and their labels (Select3DButton's cases, and the badges' お知らせ, 実績確認, フレンド)
 		MyPage home = Resources.Load<GameObject>("Scene/MyPageScene").GetComponent<MyPage>();
-		home.m_buttonText = new[] { "クエスト", "チーム編成", "プレゼント", "ガシャ", "ショップ", "アイテム" };
+		home.m_buttonText = new[] { "クエスト", "チーム編成", "プレゼント", "ガシャ", "ショップ", "アイテム", "お知らせ", "実績確認", "フレンド" };
 		home.m_buttonTextPos = new Vector3[home.m_buttonText.Length];
 		home.m_button3DIconObj = home.m_buttonText.Select(l => new GameObject("m_button3DIcon_" + l)).ToArray();
 		foreach (GameObject go in home.m_button3DIconObj) go.transform.parent = home.m_3dCameraObj.transform;
@@ -293,6 +294,19 @@ public static class Program
 		BoxCollider drag = home.m_3dDragScrollObj.AddComponent<BoxCollider>();
 		drag.center = new Vector3(0f, 0f, -1f);
 		drag.size = new Vector3(Screen.width, Screen.height, 1f);
+		// the login bonus window's full-screen collider in front of the drag area (a touch on the window does not reach the map);
+		// the item button's repair dialog; the model arrows sit with the models of the plain layout, which the 3D layout hides
+		BoxCollider bonus = Asset("Scene/MyPageScene/m_loginBonusPrefab").AddComponent<BoxCollider>();
+		bonus.center = new Vector3(0f, 0f, -2f);
+		bonus.size = drag.size;
+		home.m_teamRepairDialogPrefab = Resources.Load<GameObject>("Prefabs/TeamRepair");
+		foreach (TweenPosition arrow in home.m_arrowTween) arrow.transform.SetParent(home.m_msObjectRoot.transform, false);
+		// each unit's repair buttons, the unit told by the button pressed (UIButton.current): an item, to full, the third column's item
+		TeamRepair repair = Resources.Load<GameObject>("Prefabs/TeamRepair").GetComponent<TeamRepair>();
+		UIButton[][] repairs = { new[] { repair.m_firstRepairButton, repair.m_secondRepairButton, repair.m_thirdRepairButton },
+			new[] { repair.m_firstAllRepairButton, repair.m_secondAllRepairButton, repair.m_thirdAllRepairButton }, repair.m_eventRepairButton };
+		for (int i = 0; i < repairs.Length; i++)
+			foreach (UIButton b in repairs[i]) b.onClick.Add(new EventDelegate(repair, new[] { "RepairButtonCB", "MaxRepairButtonCB", "RepairEVENTButtonCB" }[i]));
 		// NGUI's UI cameras: orthographic, the screen two units high, seeing ten units either side of the widgets
 		foreach (string scene in new[] { "Scene/OfflineActionScene", "Scene/MyPageScene" })
 			foreach (UICamera ui in Resources.Load<GameObject>(scene).GetComponentsInChildren<UICamera>(true)) {

@@ -50,7 +50,7 @@ public class SaveData
 		public int m_forceMapId = -1;
 
 		// 並び順
-		public string m_giftBoxSortStr = string.Empty;
+		public string m_giftBoxSortStr = "ALL";		// the filter the gift box starts with
 		public string m_developSelectSortStr = string.Empty;
 		public string m_listSelectSortStr_MS = "ID順";		// the sort the lists start with
 		public string m_listSelectSortStr_PI = "ID順";		// the sort the lists start with

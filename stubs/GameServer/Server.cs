@@ -132,10 +132,11 @@ namespace GameServer
 		// A web-view page or a downloaded file: a plain page naming what was asked for. The gasha and
 		// item shop pages list their offers as links (the same page with gasha_id / item_id); asked with
 		// one they draw or sell, and the page's script hands the game its calls (Unity.call, as the web
-		// view passes them on): dataReload after a purchase or a draw, then the draw's gashaResult.
+		// view passes them on): dataReload after a purchase or a draw, then the draw's gashaResult. A web-view page has its ×
+		// (a tap hands the game closeWebView).
 		string Page(string path, HttpListenerRequest req)
 		{
-			string text = "page " + path, script = "";
+			string text = "page " + path, script = "", close = path.Contains("/wv/") ? "<a href=\"unity:closeWebView\">×</a>\n" : "";
 			bool gasha = path.Contains("/wv/gasha/");
 			if (gasha || path.Contains("/wv/shop/")) {
 				int userId, id;
@@ -153,11 +154,11 @@ namespace GameServer
 					string self = req.Url.GetLeftPart(UriPartial.Path) + "?" + req.Url.Query.TrimStart('?') + (gasha ? "&gasha_id=" : "&item_id=");
 					string[][] offers = gasha ? m_master.gasha.Select(g => new[] { g.gasha_id.ToString(), g.name + " " + g.price }).ToArray()
 						: m_master.item.Select(i => new[] { i.item_mst_id.ToString(), i.name + " " + i.price }).ToArray();
-					return "<html><body>" + string.Join("\n", offers.Select(o => "<a href=\"" + WebUtility.HtmlEncode(self + o[0]) + "\">"
+					return "<html><body>" + close + string.Join("\n", offers.Select(o => "<a href=\"" + WebUtility.HtmlEncode(self + o[0]) + "\">"
 						+ WebUtility.HtmlEncode(o[1]) + "</a>")) + "</body></html>";
 				}
 			}
-			return "<html><body><pre>" + WebUtility.HtmlEncode(text) + "</pre>" + script + "</body></html>";
+			return "<html><body>" + close + "<pre>" + WebUtility.HtmlEncode(text) + "</pre>" + script + "</body></html>";
 		}
 
 		static void Write(HttpListenerContext ctx, int status, string type, string text)

@@ -22,6 +22,8 @@ public class WebViewObject : MonoBehaviour
 	public void Init(Action<string> cb, string[] deviceInfo) { m_callFromJS = cb; m_deviceInfo = deviceInfo; }
 	public void LoadURL(string url)
 	{
+		// a page's Unity.call from a tap (its link "unity:command", as the page's script sends it) goes to the app at once
+		if (url.StartsWith("unity:")) { if (m_callFromJS != null) m_callFromJS(url.Substring(6)); return; }
 		this.url = url;
 		try {
 			using (HttpClient c = new HttpClient()) page = c.GetStringAsync(url).Result;
