@@ -214,6 +214,7 @@ public class GachaGiftShopTests
 	{
 		using (GameRun run = GameRun.ToMyPage("Amuro")) {
 			run.Do("click MyPage.OnGiftButton", "frames 90");
+			Assert.Contains("m_sortlabel: ALL", run.Screen);	// the first visit's filter
 			Assert.Contains("m_infolabel: 資金", run.Screen);	// the first row: 1000 gold
 			Assert.Contains("m_infolabel: Starter C", run.Screen);
 			int gold = Saved(run).player_data[0].gold;

@@ -57,6 +57,26 @@ public class HomeDownloadTests
 		}
 	}
 
+	// A touch on the login bonus window stays there; then MyPage's 3D buttons: the repair dialog, the notice page (closed by its ×),
+	// the friend list.
+	[Fact]
+	public void MyPagesButtonsOpenTheirDialogPageAndScreenWithNoWindowInFront()
+	{
+		using (GameRun run = GameRun.ToLoginBonus("Char")) {
+			run.Do("touch m_button3DIcon_アイテム", "frames 30");
+			Assert.Null(TeamRepair.Ref);
+			run.Do(GameRun.CloseLoginBonus);
+			Assert.Single(Object.FindObjectsOfType<ArrowButton>());	// the banners' (the model arrows are the plain layout's)
+			run.Do("touch m_button3DIcon_アイテム", "frames 30");
+			Assert.NotNull(TeamRepair.Ref);
+			run.Do("click TeamRepair.CloseDialogButtonCB", "frames 60", "touch m_button3DIcon_お知らせ", "frames 30");
+			Assert.Contains("/wv/info/", Object.FindObjectOfType<WebViewObject>().url);
+			GachaGiftShopTests.TapLink("closeWebView");
+			run.Do("frames 30", "touch m_button3DIcon_フレンド", "frames 60");
+			Assert.Equal(SceneNo.FriendList, SceneManager.currentSceneNo);
+		}
+	}
+
 	[Fact]
 	public void MyPageShowsTheTickerAndBannersAndItsMenuLeadsToEachScreenAndBack()
 	{

@@ -50,6 +50,16 @@ public class OwnedOptionsTests
 		}
 	}
 
+	[Fact]
+	public void TheOtherMenusHelpRowOpensItsPage()
+	{
+		using (GameRun run = GameRun.ToMyPage("Amuro")) {
+			run.Do("click ShortCutKeys.OnMenuButton", "frames 30", "tap ヘルプ", "frames 30");
+			Assert.True(UIWebViewScript.IsDisp);
+			Assert.Contains("/wv/help/", Object.FindObjectOfType<WebViewObject>().url);
+		}
+	}
+
 	static readonly string[] OpenOptions = { "click ShortCutKeys.OnMenuButton", "frames 30", "tap オプション", "frames 60" };
 
 	[Fact]

@@ -76,9 +76,9 @@ public class TeamTests
 
 	// A unit back from a battle at 100 of its HP, recovering until an hour from now (TeamRepair's time left counts whole HP a minute):
 	// as the server and the game both hold it.
-	static string Damage(GameRun run)
+	static string Damage(GameRun run, int n = 0)
 	{
-		s_ms_save_data held = Player(run).ms[0], local = StorageData.GetSaveDataMsm(held.user_ms_id);
+		s_ms_save_data held = Player(run).ms[n], local = StorageData.GetSaveDataMsm(held.user_ms_id);
 		DateTime jst = DateTime.UtcNow.AddHours(9);
 		foreach (s_ms_save_data ms in new[] { held, local }) {
 			ms.hp = 100;
@@ -103,6 +103,17 @@ public class TeamTests
 			Assert.Equal(250, StorageData.GetSaveDataMsm(id).hp);
 			Assert.Equal(0, StorageData.GetSaveDataItem(4005).num);
 			Assert.Null(TeamRepair.Ref);	// the dialog closed
+		}
+	}
+
+	[Fact]
+	public void ATapOnTheSecondUnitsRepairButtonRepairsThatUnit()
+	{
+		using (GameRun run = GameRun.ToMyPage("Amuro")) {
+			string id = Damage(run, 1);
+			run.Do("click TitleBoard.OnItemButton", "frames 30", "tap m_secondRepairButton", "frames 30", "click TeamRepair.RepairUseButtonCB", "frames 10",
+				"click TeamRepair.CheckDialogOkButtunCB", "frames 60");
+			Assert.Equal(300, Player(run).ms.Single(m => m.user_ms_id == id).hp);	// the pack restores half of 400
 		}
 	}
 
