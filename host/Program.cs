@@ -273,6 +273,12 @@ public static class Program
 		customize.m_anim.runtimeAnimatorController.SetDefaultState("CustomizeComplete");
 		customize.m_timeLabel.transform.SetParent(customize.m_customTimeTween.transform, false);
 		customize.m_customizeButtonLabel.transform.SetParent(customize.m_customizeButton.transform, false);
+		// the animations other screens wait on: the gacha rigs' capsule take (paused for the knob, its end the draw's card),
+		// the multiplay result's destroy mark (its close clip's end lets the count start)
+		GashaDirecting gasha = Asset("Scene/GashaDirectingScene").GetComponentsInChildren<GashaDirecting>(true)[0];
+		foreach (Animator rig in new[] { gasha.m_gashaAnimator, gasha.m_gasha10Animator }) rig.runtimeAnimatorController.SetDefaultState("Take 001");
+		MissionResult result = Asset("Scene/MissionResultScene").GetComponentsInChildren<MissionResult>(true)[0];
+		result.m_multiPlayDestroyAnimator.runtimeAnimatorController.SetDefaultState(result.m_multiPlayDestroyCloseAnimationClip.name);
 		// the team screen's panels sit in its scroll view (which the view resets to the current team and centres on)
 		TeamOrganization teams = Resources.Load<GameObject>("Scene/TeamOrganizationScene").GetComponent<TeamOrganization>();
 		teams.m_teamTotalObjGrid.SetParent(teams.m_scrollView.transform, false);
