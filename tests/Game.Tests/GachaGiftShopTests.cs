@@ -65,7 +65,7 @@ public class GachaGiftShopTests
 			Assert.Equal(before.player_data[0].haro_coin - 50, after.player_data[0].haro_coin);
 			Assert.Equal(Units(before) + 1, Units(after));
 			string name = drawn.m_type == StorageData.ItemType.Msm ? StorageData.m_msBaseParamDict[drawn.m_id].name : StorageData.m_pilotBaseParamDict[drawn.m_id].name;
-			run.Do("click GashaDirecting.OnSkipButton", "frames 120");
+			run.Do("tap m_knobButton", "frames 120");	// the capsule, paused for its knob, turned: it plays to its end and the card
 			Assert.Contains("m_nameLabel: " + name, run.Screen);
 			run.Do("click GashaGetPlay.OkButton", "frames 120");
 			Assert.Equal(SceneNo.GashaResultInfo, SceneManager.currentSceneNo);
@@ -88,7 +88,7 @@ public class GachaGiftShopTests
 			Shop(run, "ガシャ");
 			run.Do("frames 5");
 			TapLink("gasha_id=2");	// 450 coins, ten things
-			run.Do("frames 60", "click GashaDirecting.OnSkipButton", "frames 120", "click GashaGetPlay.ResultButton", "frames 120");
+			run.Do("frames 60", "tap m_knobButton", "frames 5", "click GashaDirecting.OnSkipButton", "frames 120", "click GashaGetPlay.ResultButton", "frames 120");
 			Assert.Equal(SceneNo.GashaResultTen, SceneManager.currentSceneNo);
 			Assert.Contains("m_getNumLabel: 獲得個数　10個", run.Screen);
 			GashaResultTen ten = UnityEngine.Object.FindObjectOfType<GashaResultTen>();	// an icon a thing drawn, its thumbnail loaded
@@ -109,7 +109,7 @@ public class GachaGiftShopTests
 			Shop(run, "ガシャ");
 			run.Do("frames 5");
 			TapLink("gasha_id=3");	// a single draw that names the next one's unit
-			run.Do("frames 60", "click GashaDirecting.OnSkipButton", "frames 120", "click GashaGetPlay.OkButton", "frames 120");
+			run.Do("frames 60", "tap m_knobButton", "frames 120", "click GashaGetPlay.OkButton", "frames 120");
 			Assert.Equal(SceneNo.GashaNextDecisionPlay, SceneManager.currentSceneNo);
 			Assert.Contains("m_unitNameLabel: " + StorageData.m_msBaseParamDict[10003].name, run.Screen);
 			run.Do("click GashaNextDecisionPlay.OkButton", "frames 120");

@@ -51,6 +51,8 @@ public class MultiFriendTests
 			Assert.Equal(1, StorageData.m_missionResultInfo.clear);
 			Assert.True(StorageData.m_missionResultInfo.break_num >= 2, "destroyed: " + StorageData.m_missionResultInfo.break_num);
 			Assert.NotNull(StorageData.m_missionResultInfo.multiplay_info);
+			Assert.Contains("m_value: 300G\n", run.Screen);	// the server's gold and exp counted once the destroy mark closes
+			Assert.Contains("m_expValue: 60EXP\n", run.Screen);
 			Assert.Equal(0, run.Server.Player(StorageData.MyUserId).playing_mission);
 			Assert.Equal(3, run.Server.Player(StorageData.MyUserId).missions.Single(m => m.mission_id == 10010003).mission_status);
 		}
