@@ -274,11 +274,17 @@ public static class Program
 		customize.m_timeLabel.transform.SetParent(customize.m_customTimeTween.transform, false);
 		customize.m_customizeButtonLabel.transform.SetParent(customize.m_customizeButton.transform, false);
 		// the animations other screens wait on: the gacha rigs' capsule take (paused for the knob, its end the draw's card),
-		// the multiplay result's destroy mark (its close clip's end lets the count start)
+		// the multiplay result's destroy mark (its close clip's end lets the count start), the develop rig's take (its end starts
+		// the completion text, whose tweens the code plays)
 		GashaDirecting gasha = Asset("Scene/GashaDirectingScene").GetComponentsInChildren<GashaDirecting>(true)[0];
-		foreach (Animator rig in new[] { gasha.m_gashaAnimator, gasha.m_gasha10Animator }) rig.runtimeAnimatorController.SetDefaultState("Take 001");
+		DevelopmentDirecting develop = Asset("Scene/DevelopmentDirectingScene").GetComponentsInChildren<DevelopmentDirecting>(true)[0];
+		foreach (Animator rig in new[] { gasha.m_gashaAnimator, gasha.m_gasha10Animator, develop.m_developAnimator }) rig.runtimeAnimatorController.SetDefaultState("Take 001");
+		foreach (UITweener tw in new UITweener[] { develop.m_text1Tw, develop.m_text2TwScale, develop.m_text2TwAlpha }) tw.enabled = false;
 		MissionResult result = Asset("Scene/MissionResultScene").GetComponentsInChildren<MissionResult>(true)[0];
 		result.m_multiPlayDestroyAnimator.runtimeAnimatorController.SetDefaultState(result.m_multiPlayDestroyCloseAnimationClip.name);
+		ChanceRewardIcon container = Asset("Scene/MissionResultScene/m_chanceRewardInstance").GetComponent<ChanceRewardWindow>().ChanceRewardInstance.GetComponent<ChanceRewardIcon>();
+		container.anim.enabled = false;	// a chance container's opening, played when opened (its reward shows part way, its end closes it)
+		container.anim.runtimeAnimatorController.SetDefaultState("Open");
 		// the team screen's panels sit in its scroll view (which the view resets to the current team and centres on)
 		TeamOrganization teams = Resources.Load<GameObject>("Scene/TeamOrganizationScene").GetComponent<TeamOrganization>();
 		teams.m_teamTotalObjGrid.SetParent(teams.m_scrollView.transform, false);

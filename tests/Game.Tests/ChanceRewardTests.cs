@@ -40,11 +40,12 @@ public class ChanceRewardTests
 			Assert.NotNull(UnityEngine.Object.FindObjectOfType<ChanceRewardWindow>());
 			run.Do("click ChanceRewardWindow.hcOpen", "frames 10");
 			Assert.Contains("10HCを消費して、開けてよろしいですか？", run.Screen);
-			run.Do("tap OK", "frames 120");
+			run.Do("tap OK", "frames 150");
 			Assert.Equal(coins - 10, p.haro_coin);
 			Assert.Equal(p.haro_coin, StorageData.m_userData.player_data[0].haro_coin);
 			Assert.Null(p.chance);
 			Assert.Contains(Enumerable.Range(0, slots.Length), i => Held(p, slots[i]) == before[i] + slots[i].num);	// the container won, kept
+			Assert.All(UnityEngine.Object.FindObjectOfType<ChanceRewardWindow>().incons, b => Assert.Equal(UnityEngine.Vector3.one, b.rewardIcon.transform.localScale));	// each opening played: its reward shown
 		}
 	}
 }
