@@ -282,7 +282,15 @@ public static class Program
 		foreach (UITweener tw in new UITweener[] { develop.m_text1Tw, develop.m_text2TwScale, develop.m_text2TwAlpha }) tw.enabled = false;
 		MissionResult result = Asset("Scene/MissionResultScene").GetComponentsInChildren<MissionResult>(true)[0];
 		result.m_multiPlayDestroyAnimator.runtimeAnimatorController.SetDefaultState(result.m_multiPlayDestroyCloseAnimationClip.name);
-		ChanceRewardIcon container = Asset("Scene/MissionResultScene/m_chanceRewardInstance").GetComponent<ChanceRewardWindow>().ChanceRewardInstance.GetComponent<ChanceRewardIcon>();
+		// the chance window's opening, off until the window is in (its end shows the sheet, hidden till then)
+		ChanceRewardWindow chance = Asset("Scene/MissionResultScene/m_chanceRewardInstance").GetComponent<ChanceRewardWindow>();
+		AnimetionEndCheck opening = chance.animetion.AddComponent<AnimetionEndCheck>();
+		opening.window = chance;
+		opening.anim = chance.animetion.GetComponent<Animator>();
+		opening.anim.runtimeAnimatorController.SetDefaultState("Open");
+		chance.animetion.SetActive(false);
+		chance.baseSheet.SetActive(false);
+		ChanceRewardIcon container = chance.ChanceRewardInstance.GetComponent<ChanceRewardIcon>();
 		container.anim.enabled = false;	// a chance container's opening, played when opened (its reward shows part way, its end closes it)
 		container.anim.runtimeAnimatorController.SetDefaultState("Open");
 		// the team screen's panels sit in its scroll view (which the view resets to the current team and centres on)

@@ -37,7 +37,7 @@ public class ChanceRewardTests
 			int coins = p.haro_coin;
 			int[] before = slots.Select(s => Held(p, s)).ToArray();
 			run.Do("click MissionResult.OnSkip", "frames 120");
-			Assert.NotNull(UnityEngine.Object.FindObjectOfType<ChanceRewardWindow>());
+			Assert.True(UnityEngine.Object.FindObjectOfType<ChanceRewardWindow>().baseSheet.activeSelf);	// the window in, its opening ended
 			run.Do("click ChanceRewardWindow.hcOpen", "frames 10");
 			Assert.Contains("10HCを消費して、開けてよろしいですか？", run.Screen);
 			run.Do("tap OK", "frames 150");
