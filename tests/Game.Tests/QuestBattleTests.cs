@@ -65,9 +65,18 @@ public class QuestBattleTests
 		}
 	}
 
-	static GameRun ToBattle(System.Action<GameServer.Server> master = null)
+	// broken: the team's first units back from an earlier battle with 10 of their HP, recovering for an hour (as the server and
+	// the game both hold them)
+	static GameRun ToBattle(System.Action<GameServer.Server> master = null, int broken = 0)
 	{
 		GameRun run = GameRun.ToMyPage("Amuro", master);
+		System.DateTime jst = System.DateTime.UtcNow.AddHours(9);
+		foreach (string id in Player(run).teams[0].user_ms_ids.Take(broken))
+			foreach (GssSiteSystem.GameConnectProt.s_ms_save_data ms in new[] { Player(run).ms.Single(m => m.user_ms_id == id), StorageData.GetSaveDataMsm(id) }) {
+				ms.hp = 10;
+				ms.hp_update_time = jst.ToString("yyyyMMddHHmmss");
+				ms.max_hp_estimated_time = jst.AddHours(1).ToString("yyyyMMddHHmmss");
+			}
 		run.Do(ToQuests); run.Do(ToMissions); run.Do(ToSortie); run.Do(Sortie); run.Do(Opening);
 		return run;
 	}
@@ -75,10 +84,7 @@ public class QuestBattleTests
 	[Fact]
 	public void AFightClearsTheMissionAndTheResultAppliesTheRewardsAndOpensTheNextMission()
 	{
-		using (GameRun run = ToBattle(server => {	// (no energy core among the containers' lucky rewards, which the fight may bring)
-			GssSiteSystem.GameConnectProt.s_mission_base_param m = server.Master.Mission(10010001);
-			m.lucky_reward_data = m.lucky_reward_data.Where(r => r.common_mst_id != 3001).ToArray();
-		})) {
+		using (GameRun run = ToBattle()) {
 			Assert.Equal(10010001, PhotonStageManager.Ref.m_questData.m_no);
 			Assert.Equal(MissionManager.MissionState.Action, MissionManager.Ref.missionState);
 			// the team's two units (the leader under the player's control) standing on the map's floor, the leader at its start point
@@ -98,7 +104,9 @@ public class QuestBattleTests
 			Assert.True(StorageData.m_missionResultInfo.break_num >= 2, "destroyed: " + StorageData.m_missionResultInfo.break_num);
 			Assert.Equal(0, p.playing_mission);	// mission_end taken
 			Assert.Equal(gold + 300, p.gold);
-			Assert.Equal(parts + 2, p.parts.Single(x => x.part_mst_id == 3001).num);	// the clear reward
+			// the clear reward and the energy cores that the containers picked up brought (the result's lucky rewards)
+			string lucky = run.Screen.Split("m_title: 追加報酬").Skip(1).FirstOrDefault()?.Split("m_title:")[0] ?? "";
+			Assert.Equal(parts + 2 + System.Text.RegularExpressions.Regex.Matches(lucky, "Energy core 1個").Count, p.parts.Single(x => x.part_mst_id == 3001).num);
 			Assert.Equal(blueprints + 1, Blueprints(p));	// the first-clear reward
 			Assert.Equal(3, p.missions.Single(m => m.mission_id == 10010001).mission_status);
 			Assert.Equal(2, p.missions.Single(m => m.mission_id == 10010002).mission_status);
@@ -190,38 +198,29 @@ public class QuestBattleTests
 		}
 	}
 
-	// The enemies stronger than the team (their AI row's attack adjustment, "=N" a fixed shot damage, set in the loaded table)
-	// and a new player without a continue kit: the team falls, the continue question offers one for coins, the team falls again.
+	// A new player without a continue kit whose team came back broken (10 HP each) from an earlier battle: the leader stays in the
+	// start room, the enemies shoot the team down, the continue question offers a kit for coins; the team back, the time runs out.
 	[Fact]
 	public void TheTeamDestroyedAsksToContinueForCoinsThenOnlyToGiveUp()
 	{
-		using (GameRun run = GameRun.ToMyPage("Amuro", server => server.Master.start.things = server.Master.start.things.Where(t => t.common_type != 34).ToArray())) {
-			CsvbManager.NPCAIParam.Single(a => a.m_name == "AI_NORMAL").m_adjustAttack = "=4000";
-			run.Do(ToQuests); run.Do(ToMissions); run.Do(ToSortie); run.Do(Sortie); run.Do(Opening);
+		using (GameRun run = ToBattle(server => server.Master.start.things = server.Master.start.things.Where(t => t.common_type != 34).ToArray(), 2)) {
 			GameServer.Player p = Player(run);
 			int gold = p.gold, coins = p.haro_coin;
-			run.Do(Fight.Take(Fight.Length - 1).ToArray());	// tap shots, then the auto switch: the team goes on against them
-			System.Action fall = () => {
-				PilotPlayer unit = PilotPlayer.PlayerController;
-				for (int i = 0; i < 3600 && MissionManager.Ref.missionState == MissionManager.MissionState.Action; i++) {
-					run.Do("frames 1");
-					if (PilotPlayer.PlayerController != unit) {	// the leader down, the next unit under the player's control: it shoots too
-						unit = PilotPlayer.PlayerController;
-						run.Do(Fight.Take(Fight.Length - 2).ToArray());
-					}
-				}
-				Assert.Equal(StorageData.MissionResult.Failure, StorageData.m_missionResult);	// MissionManager's own check: every unit down
-				Assert.All(MissionManager.Ref.PlayersList, ac => Assert.True(ac.CurrentHitPoint <= 0));
-				run.Do("frames 120", "touch 568 320", "frames 240");
+			System.Func<StorageData.MissionResult> failed = () => {
+				for (int i = 0; i < 9600 && MissionManager.Ref.missionState == MissionManager.MissionState.Action; i++) run.Do("frames 1");
+				return StorageData.m_missionResult;
 			};
-			fall();
+			Assert.Equal(StorageData.MissionResult.Failure, failed());
+			Assert.All(MissionManager.Ref.PlayersList, ac => Assert.True(ac.CurrentHitPoint <= 0));	// MissionManager's own check: every unit down
+			run.Do("frames 120", "touch 568 320", "frames 240");
 			// no kit: one bought for the coins it costs, then used; the team is back and the battle goes on
 			run.Do("tap m_buttons0", "frames 60", "tap m_buttons0", "frames 10", "tap m_buttons0", "frames 120");
 			Assert.Equal(coins - 100, p.haro_coin);
 			Assert.Equal(MissionManager.MissionState.Action, MissionManager.Ref.missionState);
-			Assert.All(MissionManager.Ref.PlayersList, ac => Assert.True(ac.CurrentHitPoint > 0));	// (the enemies at them again at once)
-			// down again, the coins short: only giving up is offered; the result without rewards
-			fall();
+			Assert.All(MissionManager.Ref.PlayersList, ac => Assert.True(ac.CurrentHitPoint > 0));
+			// the mission's time out, the coins short: only giving up is offered; the result without rewards
+			Assert.Equal(StorageData.MissionResult.TimeOver, failed());
+			run.Do("frames 300", "touch 568 320", "frames 240");
 			run.Do("tap m_buttons0", "frames 300");
 			Assert.Equal(SceneNo.MissionResult, SceneManager.currentSceneNo);
 			Assert.Equal(0, StorageData.m_missionResultInfo.clear);
@@ -236,10 +235,7 @@ public class QuestBattleTests
 	[Fact]
 	public void AFallenUnitIsRepairedWithAKitFromTheQuickRepairCapsule()
 	{
-		using (GameRun run = ToBattle(server => {	// (no kit among the containers' lucky rewards, which the fight may bring)
-			GssSiteSystem.GameConnectProt.s_mission_base_param m = server.Master.Mission(10010001);
-			m.lucky_reward_data = m.lucky_reward_data.Where(r => r.common_mst_id != 1).ToArray();
-		})) {
+		using (GameRun run = ToBattle(broken: 1)) {
 			GameServer.Player p = Player(run);
 			System.Func<int> kits = () => p.items.Where(x => x.item_mst_id == 1).Sum(x => x.num);
 			Assert.Equal(3, kits());
@@ -252,15 +248,10 @@ public class QuestBattleTests
 		}
 	}
 
-	// The leader shoots at the start room's enemies, made stronger than the team (their AI row's attack, as in the defeat test),
-	// until they bring a unit down; then they are as they were.
+	// The leader (sortied broken) shoots at the start room's enemies until they bring a unit down.
 	static void ShotDown(GameRun run)
 	{
-		NPCAIParameter ai = CsvbManager.NPCAIParam.Single(a => a.m_name == "AI_NORMAL");
-		string attack = ai.m_adjustAttack;
-		ai.m_adjustAttack = "=4000";
 		for (int i = 0; i < 3600 && !MissionManager.Ref.PlayersList.Any(a => a.IsGhost); i++) run.Do(i % 10 == 0 ? "touch 850 320 2" : "frames 1");
-		ai.m_adjustAttack = attack;
 		run.Do("frames 30");
 	}
 
@@ -268,7 +259,7 @@ public class QuestBattleTests
 	[Fact]
 	public void WithoutAKitAFallenUnitGetsNoCapsule()
 	{
-		using (GameRun run = ToBattle(server => server.Master.start.things = server.Master.start.things.Where(t => t.common_mst_id != 1 || t.common_type != 2).ToArray())) {
+		using (GameRun run = ToBattle(server => server.Master.start.things = server.Master.start.things.Where(t => t.common_mst_id != 1 || t.common_type != 2).ToArray(), 1)) {
 			ShotDown(run);
 			Assert.Contains(MissionManager.Ref.PlayersList, a => a.IsGhost);
 			Assert.DoesNotContain("m_capsuleButtonPrefab(Clone)", run.Screen);
