@@ -248,19 +248,28 @@ public static class Program
 			t.localScale = box.Value[1];
 		}
 		Resources.Load<GameObject>("AssetBundle/Minimap200002/Point01").GetComponent<MissionSelectionInfo>().m_missionId = 20000201;	// its mission
-		// the battle's pause menu: its row (a user's way out of a battle: give up)
+		// the battle's pause menu: a row a destination, in their order (a release build keeps the screen orientation, the button
+		// layout's edit and reset and give up; the debug rows go by their names)
 		PauseMenu pause = Resources.Load<GameObject>("Scene/OfflineActionScene").GetComponentsInChildren<PauseMenu>(true)[0];
-		pause.m_menuInfo = new[] { new PauseMenu.MenuInfo { m_menuTitle = "あきらめる", m_destination = PauseMenu.Destination.Abort } };
-		pause.m_menuItem.AddComponent<PauseMenuSelectItem>().m_textTextureInfo = new PauseMenuSelectItem.TextTextureInfo[0];	// a row shows its label
+		string[] titles = { "画面回転", "ボタンレイアウト変更", "ボタンレイアウトリセット", "あきらめる" };
+		pause.m_menuInfo = Enum.GetValues(typeof(PauseMenu.Destination)).Cast<PauseMenu.Destination>().Select(d => new PauseMenu.MenuInfo {
+			m_menuTitle = d >= PauseMenu.Destination.ScreenOrientation && d <= PauseMenu.Destination.Abort ? titles[d - PauseMenu.Destination.ScreenOrientation] : d.ToString(), m_destination = d }).ToArray();
+		PauseMenuSelectItem row = pause.m_menuItem.AddComponent<PauseMenuSelectItem>();
+		row.m_textTextureInfo = new PauseMenuSelectItem.TextTextureInfo[0];	// a row shows its label, and its check box's mark when on
+		row.m_checkMark.AddComponent<UISprite>().spriteName = "ui_check";
 		foreach (Transform t in Asset("Scene/MissionSelectionScene/m_photonPlayerSetPrefab").transform.Cast<Transform>().ToArray()) t.parent = null;	// the set's prefabs lie outside it
 		// the footer menus' rows (the handlers go by these labels)
 		TeamTop team = Resources.Load<GameObject>("Prefabs/TeamTop").GetComponent<TeamTop>();
-		team.m_listMenu = new[] { "チーム編成", "強化", "開発", "リスト", "売却", "カスタマイズ" };
+		team.m_listMenu = new[] { "チーム編成", "強化", "開発", "リスト", "売却", "開発演出テスト", "強化演出テストMS成功", "強化演出テストMS大成功",
+			"強化演出テストMS超成功", "強化演出テストPilot", "ログインボーナステスト", "スペシャルログインボーナステスト", "カスタマイズ" };	// (a release build keeps the first five)
 		team.m_listNum = team.m_listMenu.Length;
 		OtherMenuTop other = Resources.Load<GameObject>("Prefabs/OtherMenuTop").GetComponent<OtherMenuTop>();
 		other.m_listMenu = new[] { "図鑑", "オプション", "アイテム一覧", "ユーザー情報", "フレンド", "引き継ぎ情報", "リスト", "Language" };
 		other.m_listNum = other.m_listMenu.Length;
-		Resources.Load<GameObject>("Prefabs/ShopTop").GetComponent<ShopTop>().m_listMenu = new[] { "ガシャ", "ハロコイン購入", "アイテム購入", "プレゼントBOX", "交換所" };
+		ShopTop shop = Resources.Load<GameObject>("Prefabs/ShopTop").GetComponent<ShopTop>();	// (a release build drops the gacha plays by name)
+		shop.m_listMenu = new[] { "ガシャ", "ハロコイン購入", "アイテム購入", "プレゼントBOX", "交換所", "ガシャ獲得演出", "ガシャ確定演出", "ガシャ3D演出", "ガシャ3D１０連演出" };
+		shop.m_listNum = shop.m_listMenu.Length;
+		shop.m_testGashaNo = new[] { 10001, 10002, 10003, 10001, 10002, 10003, 10001, 10002, 10003, 10001 };	// the 3D plays' units
 		// the title menu's rows in TitleMenuId order (the build drops the ones it does not offer)
 		Resources.Load<GameObject>("Prefabs/TitleMenu").GetComponent<TitleMenu>().list = new[] { "Language", "（D）低負荷モード", "コミュニティ", "お問い合わせ" };
 		// the multiplay menu sits beside the multiplay manager on the sortie screen (not inside it: the menu hides the manager)
@@ -407,7 +416,18 @@ public static class Program
 		{ "TestBattleScript", c => ((TestBattleScript)c).m_uiPilotTextureArray = ((TestBattleScript)c).m_uiPilotTextureArray.Take(3).ToArray() },
 		{ "AssetBundleTestScript", c => new GameObject("AssetBundleLoadWrapper").AddComponent<AssetBundleLoadWrapperScript>() },	// the scene's loader
 		{ "DiaLogTestScript", c => ((DiaLogTestScript)c).m_diaLogPrefab.SetActive(false) },	// the dialog is closed until OpenWindow shows it
-		{ "SceneAttachTestScript", c => new GameObject("RuntimeAttachAnimation").AddComponent<RuntimeAttachAnimationScript>() },	// the animator cache the test asks
+		{ "SceneAttachTestScript", c => {
+			new GameObject("RuntimeAttachAnimation").AddComponent<RuntimeAttachAnimationScript>();	// the animator cache the test asks
+			new GameObject("AnimatorName").AddComponent<UIInput>().onChange.Add(new EventDelegate((MonoBehaviour)c, "ChangeAnimatorNameCB")); } },	// its name's input
+		{ "AssetBundleTest", c => {	// the menu it reads, under the root's UIRootMenu (ScenePrefabOption's): its two pictures and two buttons
+			c.gameObject.AddComponent<ScenePrefabOption>();
+			Transform menu = new GameObject("UIRootMenu").transform;
+			menu.parent = SceneManager.Ref.transform;
+			foreach (string n in new[] { "Thumbnail", "Picture", "Change", "CacheClear" }) {
+				GameObject w = new GameObject(n);
+				w.transform.parent = menu;
+				if (n.StartsWith("C")) w.AddComponent<UIButton>(); else w.AddComponent<UITexture>().gameObject.AddComponent<AssetBundleTexture>();
+			} } },
 		{ "TestBattle2Script", c => ((TestBattle2Script)c).m_uiPilotTextureArray = ((TestBattle2Script)c).m_uiPilotTextureArray.Take(3).ToArray() },
 	};
 
