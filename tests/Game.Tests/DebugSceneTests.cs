@@ -113,12 +113,36 @@ public class DebugSceneTests
 			run.Do("scene SceneAttachTestScript", "frames 3");
 			Animator model = Object.FindObjectOfType<PlayerControllerForTest>().GetComponent<Animator>();
 			Assert.StartsWith("GroundAnimator", model.runtimeAnimatorController.name);
-			run.Do("click SceneAttachTestScript.ChangeAnimatorCB", "frames 3");
-			Assert.NotSame(model, Object.FindObjectOfType<PlayerControllerForTest>().GetComponent<Animator>());	// the model made again
+			run.Do("type AnimatorName TankAnimator", "click SceneAttachTestScript.ChangeAnimatorCB", "frames 3");
+			Assert.StartsWith("TankAnimator", Object.FindObjectOfType<PlayerControllerForTest>().GetComponent<Animator>().runtimeAnimatorController.name);	// the model made again
 			run.Do("scene AssetBundleTestScript", "frames 3");
 			Texture texture = Object.FindObjectOfType<AssetBundleTestScript>().m_loadWrapperTexture.GetComponent<UITexture>().material.mainTexture;
 			Assert.IsType<Texture2D>(texture);
 			Assert.Equal("card_S_000001", texture.name, ignoreCase: true);
+			// the other bundle test, once the title has read the bundles' file list (a new player's download drops it): its menu's
+			// two pictures, the next pair on its change button
+			run.Restart();
+			run.Do("scene AssetBundleTest", "frames 10");
+			Assert.Equal("S_MSM000004", GameObject.Find("Thumbnail").GetComponent<UITexture>().mainTexture.name);
+			run.Do("tap Change", "frames 10");
+			Assert.Equal("L_MSM000012", GameObject.Find("Picture").GetComponent<UITexture>().mainTexture.name);
+		}
+	}
+
+	// The debug build's rows of the team and shop menus: an enhance play on the first unit, the login bonus window, a 3D gacha play.
+	[Fact]
+	public void TheTeamAndShopMenusDebugRowsPlayTheirScreens()
+	{
+		using (GameRun run = GameRun.ToMyPage("Char")) {
+			run.Do("click ShortCutKeys.OnTeamButton", "frames 30", "tap 強化演出テストMS大成功", "frames 300");
+			Assert.Equal(SceneNo.EnhanceDirecting, SceneManager.currentSceneNo);	// its results
+			Assert.Contains("m_unitName: Starter A", run.Screen);
+			run.Do("click EnhanceResults.OnOkButton", "frames 100", "click ShortCutKeys.OnTeamButton", "frames 30", "tap ログインボーナステスト", "frames 30");
+			Assert.NotNull(Object.FindObjectOfType<LoginBonus>());
+			run.Do(GameRun.CloseLoginBonus);
+			run.Do("click ShortCutKeys.OnShopButton", "frames 30", "tap ガシャ3D演出", "frames 90");
+			Assert.Equal(SceneNo.GashaDirecting, SceneManager.currentSceneNo);
+			Assert.Equal(10001, StorageData.m_gashaResult.m_items.Single().m_id);
 		}
 	}
 

@@ -19,7 +19,17 @@ public class ExtrasTests
 				"click SortieConfirmation.OnSortie", "frames 30", "click SortieConfirmation.ConfirmOkButtonCB", "frames 120");
 			run.Do(GameRun.BattleOpening);
 			Player(run).missions.Single(m => m.mission_id == 20000201).mission_status = 2;
-			run.Do("click PauseSwitch.ButtonPress", "frames 10", "tap m_menuItem(Clone)", "frames 10", "tap OK", "frames 300");
+			// its pause menu's rows: the screen orientation switched, the layout edit opened and closed (the pieces' places kept), reset
+			bool rotation = StorageData.saveData.m_appData.m_optionEnableScreenOrientation;
+			run.Do("click PauseSwitch.ButtonPress", "frames 10", "tap 画面回転", "tap ボタンレイアウト変更", "frames 3");
+			Assert.NotEqual(rotation, StorageData.saveData.m_appData.m_optionEnableScreenOrientation);
+			Assert.True(PauseMenu.Ref.IsLayoutMode);
+			Assert.Contains("m_label: BurstUnlimitedUse", run.Screen);	// the debug build's rows
+			run.Do("click PauseMenu.LayoutFinish", "frames 3");
+			Assert.Contains(UnityEngine.Object.FindObjectOfType<FreeLayoutScript>().name + ":", StorageData.saveData.m_appData.m_uiLayout);
+			run.Do("tap ボタンレイアウトリセット");
+			Assert.Equal("", StorageData.saveData.m_appData.m_uiLayout);
+			run.Do("tap あきらめる", "frames 10", "tap OK", "frames 300");
 			Assert.Equal(SceneNo.QuestSelection, SceneManager.currentSceneNo);
 			// the chronicle tab lists the story; its banner opens the chronicle's map, its mission point is chosen and sortied
 			run.Do("click QuestSelection.GundamChronicleSelect", "frames 60");
