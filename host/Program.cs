@@ -254,9 +254,11 @@ public static class Program
 		string[] titles = { "画面回転", "ボタンレイアウト変更", "ボタンレイアウトリセット", "あきらめる" };
 		pause.m_menuInfo = Enum.GetValues(typeof(PauseMenu.Destination)).Cast<PauseMenu.Destination>().Select(d => new PauseMenu.MenuInfo {
 			m_menuTitle = d >= PauseMenu.Destination.ScreenOrientation && d <= PauseMenu.Destination.Abort ? titles[d - PauseMenu.Destination.ScreenOrientation] : d.ToString(), m_destination = d }).ToArray();
-		PauseMenuSelectItem row = pause.m_menuItem.AddComponent<PauseMenuSelectItem>();
+		PauseMenuSelectItem row = Asset("Scene/OfflineActionScene/m_menuItem").AddComponent<PauseMenuSelectItem>();	// (a prefab of its own)
 		row.m_textTextureInfo = new PauseMenuSelectItem.TextTextureInfo[0];	// a row shows its label, and its check box's mark when on
 		row.m_checkMark.AddComponent<UISprite>().spriteName = "ui_check";
+		pause.m_layoutMsg.AddComponent<UILabel>().text = "ボタンをドラッグして配置を変更";	// the layout edit's note, shown in the edit
+		pause.m_layoutMsg.SetActive(false);
 		foreach (Transform t in Asset("Scene/MissionSelectionScene/m_photonPlayerSetPrefab").transform.Cast<Transform>().ToArray()) t.parent = null;	// the set's prefabs lie outside it
 		// the footer menus' rows (the handlers go by these labels)
 		TeamTop team = Resources.Load<GameObject>("Prefabs/TeamTop").GetComponent<TeamTop>();
