@@ -428,7 +428,7 @@ public static class Program
 			foreach (string n in new[] { "Thumbnail", "Picture", "Change", "CacheClear" }) {
 				GameObject w = new GameObject(n);
 				w.transform.parent = menu;
-				if (n.StartsWith("C")) w.AddComponent<UIButton>(); else w.AddComponent<UITexture>().gameObject.AddComponent<AssetBundleTexture>();
+				if (n.StartsWith("C")) w.AddComponent<UIButton>(); else { w.AddComponent<UITexture>(); w.AddComponent<AssetBundleTexture>(); }
 			} } },
 		{ "TestBattle2Script", c => ((TestBattle2Script)c).m_uiPilotTextureArray = ((TestBattle2Script)c).m_uiPilotTextureArray.Take(3).ToArray() },
 	};
