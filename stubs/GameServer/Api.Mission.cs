@@ -81,6 +81,7 @@ namespace GameServer
 			}
 			P.playing_mission = m.mission_id;
 			P.playing_team = q.team_index;
+			P.playing_guest = guest != null && q.bench_index >= 0 && q.bench_index < 3 ? guest.user_id : 0;
 			return new mission_start_R {
 				result = 1, open_status = 1, time_data_num = 0, start_time_array = new string[0], end_time_array = new string[0],
 				limit_time = m.time_limit, ms_list = ms, pilot_list = pilots.Where(x => x.pilot_mst_id != 0).ToArray(), param_list = Params(ms),
@@ -195,6 +196,10 @@ namespace GameServer
 			}
 			s_team_save_data team = P.teams[Math.Max(0, Math.Min(P.teams.Length - 1, P.playing_team))];
 			Outcome o = EndMission(q.mission_id, q.clear, q.hp_list, q.get_reward_container_type_array, TeamMs(team), TeamPilots(team));
+			// the unit rented at the sortie: friend points as the rental list shows them (a friend's 5, a guest's 20), kept by the player
+			int guest = P.playing_guest, fp = guest == 0 ? 0 : P.friends.Contains(guest) ? 5 : 20;
+			P.friend_point += fp;
+			P.playing_guest = 0;
 			mission_end_R r = new mission_end_R {
 				result = 1, info_data = new[] { Info() }, ms_list = o.ms, pilot_list = o.pilots,
 				ms_diff_exp = o.ms_exp, ms_diff_level = o.ms_level, ms_diff_level_cap = new short[3],
@@ -205,7 +210,8 @@ namespace GameServer
 				complete_reward_data = new s_result_data[0], complete_reward_num = 0,
 				release_mission_ids = o.released.ToArray(), release_mission_num = (short)o.released.Count, supply_squad_mission_id_array = new int[0],
 				exp = o.exp, gold = o.gold, user_level_up_flag = o.level_up, new_flag = (sbyte)o.new_flag, chance_reward_flag = o.chance,
-				get_ms_exp = o.ms_exp.Sum(), get_pilot_exp = o.pilot_exp.Sum(), get_fp_data_num = 0, get_fp_user_ids = new int[0], get_friend_point_array = new int[0],
+				get_ms_exp = o.ms_exp.Sum(), get_pilot_exp = o.pilot_exp.Sum(), get_fp_data_num = guest == 0 ? 0 : 1,
+				get_fp_user_ids = guest == 0 ? new int[0] : new[] { guest }, get_friend_point_array = guest == 0 ? new int[0] : new[] { fp },
 			};
 			return r;
 		}

@@ -126,7 +126,8 @@ namespace GameServer
 		public int sp_stamp_total;
 		public ChanceState chance;
 		public string sp_login_day = "";
-		public int playing_mission, playing_team;
+		public int playing_mission, playing_team, playing_guest;	// playing_guest: the user whose unit was rented at the sortie
+		public int friend_point;	// friend points got by rentals
 		public List<s_ms_save_data> ms = new List<s_ms_save_data>();
 		public List<s_pilot_save_data> pilots = new List<s_pilot_save_data>();
 		public List<s_part_save_data> parts = new List<s_part_save_data>();

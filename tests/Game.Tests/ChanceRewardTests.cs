@@ -6,7 +6,7 @@ using Xunit;
 public class ChanceRewardTests
 {
 	// The sortie of Second Sortie, its opening, and the fight to the clear (tap shots, then the auto switch), as the quest tests go.
-	static readonly string[] ToClear = { "touch m_button3DIcon_クエスト", "frames 120", "tap m_areaListItem(Clone)", "frames 60", "tap Second Sortie",
+	internal static readonly string[] ToClear = { "touch m_button3DIcon_クエスト", "frames 120", "tap m_areaListItem(Clone)", "frames 60", "tap Second Sortie",
 		"frames 90", "click SortieConfirmation.OnSortie", "frames 30", "click SortieConfirmation.ConfirmOkButtonCB", "frames 240",
 		"click ConditionsPresented.ConditionsMoveEnd", "frames 90", "click StartProcess/PilotAndWords.LeaderWordsMoveEnd",
 		"click ConditionsPresented.NextProgress", "frames 10", "click StartProcess/PilotAndWords.LeaderWordsHideEnd", "frames 10",

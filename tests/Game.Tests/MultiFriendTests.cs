@@ -188,6 +188,11 @@ public class MultiFriendTests
 			Assert.True(StorageData.m_rentalUnitInfo.m_isFriend);
 			Assert.Equal(2, StorageData.m_rentalUnitInfo.m_index);
 			Assert.Contains("m_unitNameLabels2: Starter A", run.Screen);
+			// the sortie with the friend's unit, fought to the clear: the result's OK gives the list's 5 points, kept by the player
+			run.Do(ChanceRewardTests.ToClear.Skip(6).ToArray());
+			run.Do("click MissionResult.OnSkip", "frames 30");
+			Assert.Contains("フレンドポイントを5pt獲得しました", run.Screen);
+			Assert.Equal(5, run.Server.Player(me).friend_point);
 		}
 	}
 }
