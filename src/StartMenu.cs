@@ -521,8 +521,8 @@ public class StartMenu : MonoBehaviour
 						StorageData.tutorialFlag = 10;
 						StorageData.SaveApp();
 						StorageData.ConnectTutorialUpdate(null,null);
-						// the new player's own data (the hints read its level in mission zero) before the mission
-						GssSiteServer.LoadUserInfo(StorageData.GoMissionZero);
+						// the new player's own data (the hints read its level in mission zero) and the masters its result names the rewards from, before the mission
+						GssSiteServer.LoadUserInfo(() => GssSiteServer.LoadRewardMasters(StorageData.GoMissionZero));
 					}
 					else {
 						ScreenSwitchingDirecting.Ref.ScreenHide(GotoDataDownload);

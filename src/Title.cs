@@ -794,8 +794,8 @@ public class Title : MonoBehaviour
                             StorageData.ConnectTutorialUpdate(null, null);
                         }
 
-                        // the player's own data (the hints read its level in mission zero) before the mission
-                        GssSiteServer.LoadUserInfo(StorageData.GoMissionZero);
+                        // the player's own data (the hints read its level in mission zero) and the masters its result names the rewards from, before the mission
+                        GssSiteServer.LoadUserInfo(() => GssSiteServer.LoadRewardMasters(StorageData.GoMissionZero));
                         return;
                     }
                 }

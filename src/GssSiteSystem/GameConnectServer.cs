@@ -293,6 +293,23 @@ public static class GssSiteServer
 		});
 	}
 
+	// The unit, part and item masters, which mission zero's result names its rewards from (the first data download comes after it).
+	public static void LoadRewardMasters(EventDelegate.Callback callback)
+	{
+		Connect<get_all_ms_master_R>(new get_all_ms_master_Q(), (GssProtocolBase ms) => {
+			Connect<get_all_part_master_R>(new get_all_part_master_Q(), (GssProtocolBase part) => {
+				Connect<get_all_item_master_R>(new get_all_item_master_Q(), (GssProtocolBase item) => {
+					if (ms._error == GameConnectError.NONE) StorageData.SetMasterData(((get_all_ms_master_R)ms).mst_list);
+					if (part._error == GameConnectError.NONE) StorageData.SetMasterData(((get_all_part_master_R)part).mst_list);
+					if (item._error == GameConnectError.NONE) StorageData.SetMasterData(((get_all_item_master_R)item).mst_list);
+					if (callback != null) {
+						callback();
+					}
+				});
+			});
+		});
+	}
+
 	public static void LoadSaveData(EventDelegate.Callback callback)
 	{
 		Connect<load_save_data_R>(new load_save_data_Q(), (GssProtocolBase cR) => {
