@@ -532,6 +532,7 @@ public class MissionResult : MonoBehaviour
 			m_mission_end_R = StorageData.SetupMissionZeroResult();
 			
 			m_resultPlay = false;
+			m_isSetCount = false;	// the result is here: set its count (as the mission state's load does)
 			m_rewardListStartHeight = m_noneDispRewardListStartHeight;
 
 			StorageData.tutorialFlag = 20;
