@@ -248,6 +248,8 @@ public static class Program
 			t.localScale = box.Value[1];
 		}
 		Resources.Load<GameObject>("AssetBundle/Minimap200002/Point01").GetComponent<MissionSelectionInfo>().m_missionId = 20000201;	// its mission
+		// the result's list waits past its count's start (the mission state's answer and the count each ask for the list: one list)
+		Resources.Load<GameObject>("Scene/MissionResultScene").GetComponentsInChildren<MissionResult>(true)[0].m_waitTime = 1.5f;
 		// the battle's pause menu: its row (a user's way out of a battle: give up)
 		PauseMenu pause = Resources.Load<GameObject>("Scene/OfflineActionScene").GetComponentsInChildren<PauseMenu>(true)[0];
 		pause.m_menuInfo = new[] { new PauseMenu.MenuInfo { m_menuTitle = "あきらめる", m_destination = PauseMenu.Destination.Abort } };
