@@ -33,6 +33,7 @@ public class ChanceRewardTests
 			p.missions.Single(m => m.mission_id == 10010002).mission_status = 2;	// opened (as First Sortie's clear does)
 			run.Do(ToClear);
 			Assert.Equal(SceneNo.MissionResult, SceneManager.currentSceneNo);
+			Assert.Equal(2, run.Screen.Split("m_title: クリア報酬").Length);	// one list
 			s_result_data[] slots = p.chance.slots;
 			int coins = p.haro_coin;
 			int[] before = slots.Select(s => Held(p, s)).ToArray();
@@ -44,6 +45,7 @@ public class ChanceRewardTests
 			Assert.Equal(coins - 10, p.haro_coin);
 			Assert.Equal(p.haro_coin, StorageData.m_userData.player_data[0].haro_coin);
 			Assert.Null(p.chance);
+			Assert.All(slots.Where(s => s.reward_id == "s2"), s => Assert.Contains("Repair kit 1個", run.Screen));	// the silver slot's kit, named
 			Assert.Contains(Enumerable.Range(0, slots.Length), i => Held(p, slots[i]) == before[i] + slots[i].num);	// the container won, kept
 		}
 	}

@@ -51,6 +51,10 @@ public class ReleaseStartTests
 			run.Do("frames 900");
 			Assert.Equal(SceneNo.MissionResult, SceneManager.currentSceneNo);
 			Assert.Contains("敵を3機撃破！", run.Screen);
+			Assert.Contains("m_value: 5000G", run.Screen);	// mission zero's local result: its gold counted, its rewards named, one list
+			Assert.Contains("Unit gene A 20個", run.Screen);
+			Assert.Contains("Trainer A 1機", run.Screen);
+			Assert.Equal(2, run.Screen.Split("m_title: 初回クリア報酬").Length);
 			Assert.Equal(20, p.tutorial);
 			int gold = p.gold;
 			run.Do("click MissionResult.OnSkip", "frames 300");
