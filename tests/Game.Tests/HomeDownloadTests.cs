@@ -14,7 +14,7 @@ public class HomeDownloadTests
 			run.Restart();
 			Assert.Equal(SceneNo.MyPage, SceneManager.currentSceneNo);
 			Assert.Equal("1", StorageData.saveData.m_appData.m_masterDataVersion);
-			Assert.Equal(3, StorageData.saveData.m_masterDataMsm.Length);
+			Assert.Equal(6, StorageData.saveData.m_masterDataMsm.Length);	// the master's units (three of them mission zero's rewards)
 		}
 	}
 
