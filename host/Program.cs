@@ -248,6 +248,8 @@ public static class Program
 			t.localScale = box.Value[1];
 		}
 		Resources.Load<GameObject>("AssetBundle/Minimap200002/Point01").GetComponent<MissionSelectionInfo>().m_missionId = 20000201;	// its mission
+		// the result's list waits past its count's start (the mission state's answer and the count each ask for the list: one list)
+		Resources.Load<GameObject>("Scene/MissionResultScene").GetComponentsInChildren<MissionResult>(true)[0].m_waitTime = 1.5f;
 		// the battle's pause menu: a row a destination, in their order (a release build keeps the screen orientation, the button
 		// layout's edit and reset and give up; the debug rows go by their names)
 		PauseMenu pause = Resources.Load<GameObject>("Scene/OfflineActionScene").GetComponentsInChildren<PauseMenu>(true)[0];
