@@ -11,8 +11,8 @@ public partial class StorageData
 	// ミッション進捗(s_mission_save_data.mission_status)
 	public const int M_MISSION_STATUS_CLOSE = 0;	// 未開放
 	public const int M_MISSION_STATUS_START = 1;	// 開放済み
-	public const int M_MISSION_STATUS_NEW = 2;		// 開放済み(NEW)
-	public const int M_MISSION_STATUS_CLEAR = 3;	// クリア済み
+	public const int M_MISSION_STATUS_CLEAR = 2;	// クリア済み
+	public const int M_MISSION_STATUS_NEW = 3;		// 開放済み(NEW)
 
 	// チュートリアル完了の段階
 	public const int FINAL_TUTORIAL_STEP = 99;

@@ -80,6 +80,9 @@ namespace GameServer
 				pilots[q.bench_index] = guest.pilots.FirstOrDefault(x => x.user_pilot_id == guest.teams[0].user_pilot_ids[0]) ?? new s_pilot_save_data { user_pilot_id = "0" };
 			}
 			P.playing_mission = m.mission_id;
+			if (MissionState(m.mission_id).mission_status == 3) {
+				MissionState(m.mission_id).mission_status = 1;	// the new mark goes at the sortie, as the client turns its own copy
+			}
 			P.playing_team = q.team_index;
 			return new mission_start_R {
 				result = 1, open_status = 1, time_data_num = 0, start_time_array = new string[0], end_time_array = new string[0],
@@ -142,13 +145,13 @@ namespace GameServer
 				return o;
 			}
 			s_mission_save_data state = MissionState(m.mission_id);
-			if (state.mission_status != 3) {
+			if (state.mission_status != 2) {
 				o.first = Grant(m.first_clear_reward_data ?? new s_result_data[0]);
 				o.new_flag = 1;
-				state.mission_status = 3;
+				state.mission_status = 2;
 				s_mission_save_data next = m.release_mission_id != 0 && M.Mission(m.release_mission_id) != null ? MissionState(m.release_mission_id) : null;
 				if (next != null && next.mission_status == 0) {
-					next.mission_status = 2;
+					next.mission_status = 3;
 					o.released.Add(next.mission_id);
 				}
 			}
@@ -296,6 +299,9 @@ namespace GameServer
 			s_ms_save_data[] ms = (q.atk_ms_list ?? new s_ms_save_data[0]).Select(x => x ?? new s_ms_save_data()).ToArray();
 			s_pilot_save_data[] pilots = (q.atk_pilot_list ?? new s_pilot_save_data[0]).Select(x => x ?? new s_pilot_save_data()).ToArray();
 			P.playing_mission = m.mission_id;
+			if (MissionState(m.mission_id).mission_status == 3) {
+				MissionState(m.mission_id).mission_status = 1;	// the new mark goes at the sortie, as the client turns its own copy
+			}
 			P.playing_team = q.team_index;
 			return new mission_multiplay_start_R { ms_list = ms, pilot_list = pilots, param_list = Params(ms), limit_time = m.time_limit,
 				reward_container_num = 0, reward_container_type_array = new byte[0], rare_enemy_flag = 0 };

@@ -132,7 +132,7 @@ namespace GameServer
 			// A state for every mission, as the master lists them (closed ones at 0); the unreleased ones open.
 			HashSet<int> released = new HashSet<int>(M.mission.Select(m => m.release_mission_id));
 			foreach (s_mission_base_param m in M.mission) {
-				MissionState(m.mission_id).mission_status = (byte)(released.Contains(m.mission_id) ? 0 : 2);
+				MissionState(m.mission_id).mission_status = (byte)(released.Contains(m.mission_id) ? 0 : 3);
 			}
 			foreach (s_result_data r in M.start.presents ?? new s_result_data[0]) {
 				Present(r.common_type, r.common_mst_id, r.num, "welcome");

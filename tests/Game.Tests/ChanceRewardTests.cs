@@ -6,7 +6,7 @@ using Xunit;
 public class ChanceRewardTests
 {
 	// The sortie of Second Sortie, its opening, and the fight to the clear (tap shots, then the auto switch), as the quest tests go.
-	static readonly string[] ToClear = { "touch m_button3DIcon_クエスト", "frames 120", "tap m_areaListItem(Clone)", "frames 60", "tap Second Sortie",
+	static readonly string[] ToClear = { "touch m_button3DIcon_クエスト", "frames 120", "click QuestSelection.AreaQuestSelect", "frames 60", "tap m_areaListItem(Clone)", "frames 60", "tap Second Sortie",
 		"frames 90", "click SortieConfirmation.OnSortie", "frames 30", "click SortieConfirmation.ConfirmOkButtonCB", "frames 240",
 		"click ConditionsPresented.ConditionsMoveEnd", "frames 90", "click StartProcess/PilotAndWords.LeaderWordsMoveEnd",
 		"click ConditionsPresented.NextProgress", "frames 10", "click StartProcess/PilotAndWords.LeaderWordsHideEnd", "frames 10",
@@ -30,7 +30,7 @@ public class ChanceRewardTests
 	{
 		using (GameRun run = GameRun.ToMyPage("Amuro")) {
 			GameServer.Player p = run.Server.Player(StorageData.MyUserId);
-			p.missions.Single(m => m.mission_id == 10010002).mission_status = 2;	// opened (as First Sortie's clear does)
+			p.missions.Single(m => m.mission_id == 10010002).mission_status = 3;	// opened, new (as First Sortie's clear does)
 			run.Do(ToClear);
 			Assert.Equal(SceneNo.MissionResult, SceneManager.currentSceneNo);
 			s_result_data[] slots = p.chance.slots;

@@ -14,14 +14,13 @@ public class ExtrasTests
 	public void AChronicleMissionIsChosenOnItsMapAndPlayed()
 	{
 		using (GameRun run = GameRun.ToMyPage("Amuro")) {
-			// a first battle ("First Sortie"), given up from the pause menu, while the chronicle opens on the server (Second Sortie's clear releases it)
-			run.Do("touch m_button3DIcon_クエスト", "frames 120", "tap m_areaListItem(Clone)", "frames 60", "tap m_areaListItem(Clone)", "frames 90",
+			// a new player's first battle ("First Sortie", on the area quests' tab), given up from the pause menu
+			run.Do("touch m_button3DIcon_クエスト", "frames 120", "click QuestSelection.AreaQuestSelect", "frames 60", "tap m_areaListItem(Clone)", "frames 60", "tap m_areaListItem(Clone)", "frames 90",
 				"click SortieConfirmation.OnSortie", "frames 30", "click SortieConfirmation.ConfirmOkButtonCB", "frames 120");
 			run.Do(GameRun.BattleOpening);
-			Player(run).missions.Single(m => m.mission_id == 20000201).mission_status = 2;
 			run.Do("click PauseSwitch.ButtonPress", "frames 10", "tap m_menuItem(Clone)", "frames 10", "tap OK", "frames 300");
 			Assert.Equal(SceneNo.QuestSelection, SceneManager.currentSceneNo);
-			// the chronicle tab lists the story; its banner opens the chronicle's map, its mission point is chosen and sortied
+			// the chronicle tab lists the story open from the start (new); its banner opens the chronicle's map, its mission point is chosen and sortied
 			run.Do("click QuestSelection.GundamChronicleSelect", "frames 60");
 			Assert.Contains(": The first war", run.Screen);
 			run.Do("tap m_areaListItem(Clone)", "frames 150");
@@ -60,7 +59,7 @@ public class ExtrasTests
 			run.Do(NextWords); run.Do(WordsHidden); run.Do("frames 900");
 			Assert.Equal(SceneNo.MissionResult, SceneManager.currentSceneNo);
 			Assert.Equal(1, StorageData.m_missionResultInfo.clear);
-			Assert.Equal(3, Player(run).missions.Single(m => m.mission_id == 20000201).mission_status);
+			Assert.Equal(2, Player(run).missions.Single(m => m.mission_id == 20000201).mission_status);
 		}
 	}
 }

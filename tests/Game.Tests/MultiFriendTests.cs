@@ -11,7 +11,7 @@ public class MultiFriendTests
 	static GameRun ToMultiLobby(string name)
 	{
 		GameRun run = GameRun.ToMyPage(name);
-		run.Do("click ShortCutKeys.OnQuestButton", "frames 60", "tap m_areaListItem(Clone)", "frames 60", "tap m_areaListItem(Clone) 2", "frames 90",
+		run.Do("click ShortCutKeys.OnQuestButton", "frames 60", "click QuestSelection.AreaQuestSelect", "frames 60", "tap m_areaListItem(Clone)", "frames 60", "tap m_areaListItem(Clone) 2", "frames 90",
 			"click SortieConfirmation.OnSortieMulti", "frames 30");
 		return run;
 	}
@@ -52,7 +52,7 @@ public class MultiFriendTests
 			Assert.True(StorageData.m_missionResultInfo.break_num >= 2, "destroyed: " + StorageData.m_missionResultInfo.break_num);
 			Assert.NotNull(StorageData.m_missionResultInfo.multiplay_info);
 			Assert.Equal(0, run.Server.Player(StorageData.MyUserId).playing_mission);
-			Assert.Equal(3, run.Server.Player(StorageData.MyUserId).missions.Single(m => m.mission_id == 10010003).mission_status);
+			Assert.Equal(2, run.Server.Player(StorageData.MyUserId).missions.Single(m => m.mission_id == 10010003).mission_status);
 		}
 	}
 
@@ -175,7 +175,7 @@ public class MultiFriendTests
 			Ask(run, "friend_offer", carol, new { friend_id = me });
 			Ask(run, "friend_accept", me, new { friend_id = carol });
 			// the first mission's sortie screen, the team's empty third slot: rent
-			run.Do("click ShortCutKeys.OnQuestButton", "frames 60", "tap m_areaListItem(Clone)", "frames 60", "tap m_areaListItem(Clone) 1", "frames 90",
+			run.Do("click ShortCutKeys.OnQuestButton", "frames 60", "click QuestSelection.AreaQuestSelect", "frames 60", "tap m_areaListItem(Clone)", "frames 60", "tap m_areaListItem(Clone) 1", "frames 90",
 				"tap m_friendButtons2", "frames 60");
 			string list = run.Screen;
 			Assert.True(list.IndexOf("m_titleLabel: Carol") < list.IndexOf("m_titleLabel: Bob"));

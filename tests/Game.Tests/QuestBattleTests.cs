@@ -4,7 +4,7 @@ using Xunit;
 // From MyPage: the quest list, the sortie, the single-player battle and its result.
 public class QuestBattleTests
 {
-	static readonly string[] ToQuests = { "touch m_button3DIcon_クエスト", "frames 120" };	// the home screen's 3D button
+	static readonly string[] ToQuests = { "touch m_button3DIcon_クエスト", "frames 120", "click QuestSelection.AreaQuestSelect", "frames 60" };	// the home screen's 3D button, the area quests' tab
 	// The area's list item, then (the area list hidden) the mission's item of the same prefab.
 	static readonly string[] ToMissions = { "tap m_areaListItem(Clone)", "frames 60" };
 	static readonly string[] ToSortie = { "tap m_areaListItem(Clone)", "frames 90", "click SortieConfirmation.OnSortie", "frames 30" };
@@ -100,8 +100,8 @@ public class QuestBattleTests
 			Assert.Equal(gold + 300, p.gold);
 			Assert.Equal(parts + 2, p.parts.Single(x => x.part_mst_id == 3001).num);	// the clear reward
 			Assert.Equal(blueprints + 1, Blueprints(p));	// the first-clear reward
-			Assert.Equal(3, p.missions.Single(m => m.mission_id == 10010001).mission_status);
-			Assert.Equal(2, p.missions.Single(m => m.mission_id == 10010002).mission_status);
+			Assert.Equal(2, p.missions.Single(m => m.mission_id == 10010001).mission_status);	// cleared
+			Assert.Equal(3, p.missions.Single(m => m.mission_id == 10010002).mission_status);	// opened, new
 			Assert.All(p.ms, m => Assert.True(m.hp > 0));	// the units come back with the HP they had
 			Assert.Contains("クリア報酬", run.Screen);
 			// OK, then the new mission's notice: its button leads to the quest list, where the next mission is open
@@ -109,7 +109,7 @@ public class QuestBattleTests
 			Assert.Contains("Second Sortie", run.Screen);
 			run.Do("tap m_buttonPrefab(Clone)", "frames 150");
 			Assert.Equal(SceneNo.QuestSelection, SceneManager.currentSceneNo);
-			Assert.Equal(2, StorageData.GetMissionSaveData(10010002).mission_status);
+			Assert.Equal(3, StorageData.GetMissionSaveData(10010002).mission_status);
 			run.Do("click ShortCutKeys.OnMyPageButton", "frames 150");
 			Assert.Equal(SceneNo.MyPage, SceneManager.currentSceneNo);
 			Assert.Contains("m_gameMoney: " + (gold + 300), run.Screen);
@@ -185,7 +185,7 @@ public class QuestBattleTests
 			Assert.Equal(0, p.playing_mission);	// mission_end taken
 			Assert.Equal(gold, p.gold);
 			Assert.Equal(parts, p.parts.Single(x => x.part_mst_id == 3001).num);
-			Assert.Equal(2, p.missions.Single(m => m.mission_id == 10010001).mission_status);	// not cleared
+			Assert.Equal(1, p.missions.Single(m => m.mission_id == 10010001).mission_status);	// not cleared (no longer new once sortied)
 			Assert.Equal(0, p.missions.Single(m => m.mission_id == 10010002).mission_status);	// the next stays closed
 		}
 	}
@@ -227,7 +227,7 @@ public class QuestBattleTests
 			Assert.Equal(0, StorageData.m_missionResultInfo.clear);
 			Assert.Equal(0, p.playing_mission);	// mission_end taken
 			Assert.Equal(gold, p.gold);
-			Assert.Equal(2, p.missions.Single(m => m.mission_id == 10010001).mission_status);	// not cleared
+			Assert.Equal(1, p.missions.Single(m => m.mission_id == 10010001).mission_status);	// not cleared
 		}
 	}
 
