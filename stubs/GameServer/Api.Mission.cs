@@ -161,6 +161,9 @@ namespace GameServer
 				o.lucky = Grant(containers.Select(c => pool[R.Next(pool.Length)]));
 				o.lucky_types = containers.Select(c => (byte)c).ToArray();
 			}
+			// the rewards met so far (their ids): the sortie screen's progress of a cleared mission
+			state.reward_id = state.reward_id.Union(o.clear.Concat(o.first).Concat(o.lucky).Select(r => r.reward_id)).ToArray();
+			state.reward_num = state.reward_id.Length;
 			// the mission's chance reward: a thing drawn into each container, kept until the player opens them
 			ChanceReward chance = (M.chance_reward ?? new ChanceReward[0]).FirstOrDefault(c => c.mission_id == m.mission_id);
 			if (chance != null) {

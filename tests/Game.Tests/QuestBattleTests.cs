@@ -44,6 +44,7 @@ public class QuestBattleTests
 			run.Do(ToQuests); run.Do(ToMissions); run.Do(ToSortie);
 			Assert.Equal(SceneNo.SortieConfirmation, SceneManager.currentSceneNo);
 			Assert.Contains(": Starter A", run.Screen);	// the team's units on the sortie screen
+			Assert.Contains("m_missionStatusSprite: ui_cmn_new_icon", run.Screen);	// never cleared
 			run.Do(Sortie);
 			Assert.Equal(energy - 3, Player(run).quest_en);
 			Assert.Equal(10010001, Player(run).playing_mission);
@@ -110,6 +111,10 @@ public class QuestBattleTests
 			run.Do("tap m_buttonPrefab(Clone)", "frames 150");
 			Assert.Equal(SceneNo.QuestSelection, SceneManager.currentSceneNo);
 			Assert.Equal(3, StorageData.GetMissionSaveData(10010002).mission_status);
+			// the cleared mission's sortie screen: the cleared icon and its progress (the rewards met of its five)
+			run.Do("click QuestSelection.AreaQuestSelect", "frames 60", "tap m_areaListItem(Clone)", "frames 60", "tap First Sortie", "frames 90");
+			Assert.Contains("m_missionStatusSprite: ui_cmn_cleared_icon", run.Screen);
+			Assert.Contains("m_missionProccessLabel: " + p.missions.Single(m => m.mission_id == 10010001).reward_id.Length * 20 + "%", run.Screen);
 			run.Do("click ShortCutKeys.OnMyPageButton", "frames 150");
 			Assert.Equal(SceneNo.MyPage, SceneManager.currentSceneNo);
 			Assert.Contains("m_gameMoney: " + (gold + 300), run.Screen);
