@@ -103,6 +103,7 @@ public class QuestBattleTests
 			Assert.Equal(blueprints + 1, Blueprints(p));	// the first-clear reward
 			Assert.Equal(2, p.missions.Single(m => m.mission_id == 10010001).mission_status);	// cleared
 			Assert.Equal(3, p.missions.Single(m => m.mission_id == 10010002).mission_status);	// opened, new
+			Assert.Equal(2, StorageData.m_missionSave.mission_status);	// the client's copy, as the result marks it cleared
 			Assert.All(p.ms, m => Assert.True(m.hp > 0));	// the units come back with the HP they had
 			Assert.Contains("クリア報酬", run.Screen);
 			// OK, then the new mission's notice: its button leads to the quest list, where the next mission is open
@@ -114,7 +115,9 @@ public class QuestBattleTests
 			// the cleared mission's sortie screen: the cleared icon and its progress (the rewards met of its five)
 			run.Do("click QuestSelection.AreaQuestSelect", "frames 60", "tap m_areaListItem(Clone)", "frames 60", "tap First Sortie", "frames 90");
 			Assert.Contains("m_missionStatusSprite: ui_cmn_cleared_icon", run.Screen);
-			Assert.Contains("m_missionProccessLabel: " + p.missions.Single(m => m.mission_id == 10010001).reward_id.Length * 20 + "%", run.Screen);
+			string[] met = p.missions.Single(m => m.mission_id == 10010001).reward_id;
+			Assert.Contains("f1", met);	// (with the clear's c1 and the lucky ones met)
+			Assert.Contains("m_missionProccessLabel: " + met.Length * 20 + "%", run.Screen);
 			run.Do("click ShortCutKeys.OnMyPageButton", "frames 150");
 			Assert.Equal(SceneNo.MyPage, SceneManager.currentSceneNo);
 			Assert.Contains("m_gameMoney: " + (gold + 300), run.Screen);
