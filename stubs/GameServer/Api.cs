@@ -129,7 +129,7 @@ namespace GameServer
 			foreach (s_result_data r in M.start.things ?? new s_result_data[0]) {
 				Give(r.common_type, r.common_mst_id, r.num);
 			}
-			// A state for every mission, as the master lists them (closed ones at 0); the unreleased ones open.
+			// A state for every mission, as the master lists them (closed ones at 0); the unreleased ones open, new (3).
 			HashSet<int> released = new HashSet<int>(M.mission.Select(m => m.release_mission_id));
 			foreach (s_mission_base_param m in M.mission) {
 				MissionState(m.mission_id).mission_status = (byte)(released.Contains(m.mission_id) ? 0 : 3);
