@@ -11,7 +11,7 @@ public class MultiFriendTests
 	static GameRun ToMultiLobby(string name)
 	{
 		GameRun run = GameRun.ToMyPage(name);
-		run.Do("click ShortCutKeys.OnQuestButton", "frames 60", "tap m_areaListItem(Clone)", "frames 60", "tap m_areaListItem(Clone) 2", "frames 90",
+		run.Do("click ShortCutKeys.OnQuestButton", "frames 60", "click QuestSelection.AreaQuestSelect", "frames 60", "tap m_areaListItem(Clone)", "frames 60", "tap m_areaListItem(Clone) 2", "frames 90",
 			"click SortieConfirmation.OnSortieMulti", "frames 30");
 		return run;
 	}
@@ -54,7 +54,7 @@ public class MultiFriendTests
 			Assert.Contains("m_value: 300G\n", run.Screen);	// the server's gold and exp counted once the destroy mark closes
 			Assert.Contains("m_expValue: 60EXP\n", run.Screen);
 			Assert.Equal(0, run.Server.Player(StorageData.MyUserId).playing_mission);
-			Assert.Equal(3, run.Server.Player(StorageData.MyUserId).missions.Single(m => m.mission_id == 10010003).mission_status);
+			Assert.Equal(2, run.Server.Player(StorageData.MyUserId).missions.Single(m => m.mission_id == 10010003).mission_status);
 		}
 	}
 
@@ -187,7 +187,7 @@ public class MultiFriendTests
 			Ask(run, "friend_offer", carol, new { friend_id = me });
 			Ask(run, "friend_accept", me, new { friend_id = carol });
 			// the first mission's sortie screen, the team's empty third slot: rent
-			run.Do("click ShortCutKeys.OnQuestButton", "frames 60", "tap m_areaListItem(Clone)", "frames 60", "tap m_areaListItem(Clone) 1", "frames 90",
+			run.Do("click ShortCutKeys.OnQuestButton", "frames 60", "click QuestSelection.AreaQuestSelect", "frames 60", "tap m_areaListItem(Clone)", "frames 60", "tap m_areaListItem(Clone) 1", "frames 90",
 				"tap m_friendButtons2", "frames 60");
 			string list = run.Screen;
 			Assert.True(list.IndexOf("m_titleLabel: Carol") < list.IndexOf("m_titleLabel: Bob"));
@@ -201,7 +201,7 @@ public class MultiFriendTests
 			Assert.Equal(2, StorageData.m_rentalUnitInfo.m_index);
 			Assert.Contains("m_unitNameLabels2: Starter A", run.Screen);
 			// the sortie with the friend's unit, fought to the clear: the result's OK gives the list's 5 points, kept by the player
-			run.Do(ChanceRewardTests.ToClear.Skip(6).ToArray());
+			run.Do(ChanceRewardTests.ToClear.Skip(8).ToArray());
 			run.Do("click MissionResult.OnSkip", "frames 30");
 			Assert.Contains("フレンドポイントを5pt獲得しました", run.Screen);
 			Assert.Equal(5, run.Server.Player(me).friend_point);

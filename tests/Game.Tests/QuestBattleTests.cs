@@ -4,7 +4,7 @@ using Xunit;
 // From MyPage: the quest list, the sortie, the single-player battle and its result.
 public class QuestBattleTests
 {
-	static readonly string[] ToQuests = { "touch m_button3DIcon_クエスト", "frames 120" };	// the home screen's 3D button
+	static readonly string[] ToQuests = { "touch m_button3DIcon_クエスト", "frames 120", "click QuestSelection.AreaQuestSelect", "frames 60" };	// the home screen's 3D button, the area quests' tab
 	// The area's list item, then (the area list hidden) the mission's item of the same prefab.
 	static readonly string[] ToMissions = { "tap m_areaListItem(Clone)", "frames 60" };
 	static readonly string[] ToSortie = { "tap m_areaListItem(Clone)", "frames 90", "click SortieConfirmation.OnSortie", "frames 30" };
@@ -44,6 +44,7 @@ public class QuestBattleTests
 			run.Do(ToQuests); run.Do(ToMissions); run.Do(ToSortie);
 			Assert.Equal(SceneNo.SortieConfirmation, SceneManager.currentSceneNo);
 			Assert.Contains(": Starter A", run.Screen);	// the team's units on the sortie screen
+			Assert.Contains("m_missionStatusSprite: ui_cmn_new_icon", run.Screen);	// never cleared
 			run.Do(Sortie);
 			Assert.Equal(energy - 3, Player(run).quest_en);
 			Assert.Equal(10010001, Player(run).playing_mission);
@@ -108,8 +109,9 @@ public class QuestBattleTests
 			string lucky = run.Screen.Split("m_title: 追加報酬").Skip(1).FirstOrDefault()?.Split("m_title:")[0] ?? "";
 			Assert.Equal(parts + 2 + System.Text.RegularExpressions.Regex.Matches(lucky, "Energy core 1個").Count, p.parts.Single(x => x.part_mst_id == 3001).num);
 			Assert.Equal(blueprints + 1, Blueprints(p));	// the first-clear reward
-			Assert.Equal(3, p.missions.Single(m => m.mission_id == 10010001).mission_status);
-			Assert.Equal(2, p.missions.Single(m => m.mission_id == 10010002).mission_status);
+			Assert.Equal(2, p.missions.Single(m => m.mission_id == 10010001).mission_status);	// cleared
+			Assert.Equal(3, p.missions.Single(m => m.mission_id == 10010002).mission_status);	// opened, new
+			Assert.Equal(2, StorageData.m_missionSave.mission_status);	// the client's copy, as the result marks it cleared
 			Assert.All(p.ms, m => Assert.True(m.hp > 0));	// the units come back with the HP they had
 			Assert.Contains("クリア報酬", run.Screen);
 			// OK, then the new mission's notice: its button leads to the quest list, where the next mission is open
@@ -117,7 +119,13 @@ public class QuestBattleTests
 			Assert.Contains("Second Sortie", run.Screen);
 			run.Do("tap m_buttonPrefab(Clone)", "frames 150");
 			Assert.Equal(SceneNo.QuestSelection, SceneManager.currentSceneNo);
-			Assert.Equal(2, StorageData.GetMissionSaveData(10010002).mission_status);
+			Assert.Equal(3, StorageData.GetMissionSaveData(10010002).mission_status);
+			// the cleared mission's sortie screen: the cleared icon and its progress (the rewards met of its five)
+			run.Do("click QuestSelection.AreaQuestSelect", "frames 60", "tap m_areaListItem(Clone)", "frames 60", "tap First Sortie", "frames 90");
+			Assert.Contains("m_missionStatusSprite: ui_cmn_cleared_icon", run.Screen);
+			string[] met = p.missions.Single(m => m.mission_id == 10010001).reward_id;
+			Assert.Contains("f1", met);	// (with the clear's c1 and the lucky ones met)
+			Assert.Contains("m_missionProccessLabel: " + met.Length * 20 + "%", run.Screen);
 			run.Do("click ShortCutKeys.OnMyPageButton", "frames 150");
 			Assert.Equal(SceneNo.MyPage, SceneManager.currentSceneNo);
 			Assert.Contains("m_gameMoney: " + (gold + 300), run.Screen);
@@ -193,7 +201,7 @@ public class QuestBattleTests
 			Assert.Equal(0, p.playing_mission);	// mission_end taken
 			Assert.Equal(gold, p.gold);
 			Assert.Equal(parts, p.parts.Single(x => x.part_mst_id == 3001).num);
-			Assert.Equal(2, p.missions.Single(m => m.mission_id == 10010001).mission_status);	// not cleared
+			Assert.Equal(1, p.missions.Single(m => m.mission_id == 10010001).mission_status);	// not cleared (no longer new once sortied)
 			Assert.Equal(0, p.missions.Single(m => m.mission_id == 10010002).mission_status);	// the next stays closed
 		}
 	}
@@ -226,7 +234,7 @@ public class QuestBattleTests
 			Assert.Equal(0, StorageData.m_missionResultInfo.clear);
 			Assert.Equal(0, p.playing_mission);	// mission_end taken
 			Assert.Equal(gold, p.gold);
-			Assert.Equal(2, p.missions.Single(m => m.mission_id == 10010001).mission_status);	// not cleared
+			Assert.Equal(1, p.missions.Single(m => m.mission_id == 10010001).mission_status);	// not cleared
 		}
 	}
 
