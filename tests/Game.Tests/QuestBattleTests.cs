@@ -65,11 +65,13 @@ public class QuestBattleTests
 		}
 	}
 
-	// broken: the team's first units back from an earlier battle with 10 of their HP, recovering for an hour (as the server and
-	// the game both hold them)
-	static GameRun ToBattle(System.Action<GameServer.Server> master = null, int broken = 0)
+	// broken: the team's first units back from an earlier battle with 10 of their HP, recovering for an hour; without: an item
+	// the player holds none of (as the server and the game both hold them)
+	static GameRun ToBattle(int broken = 0, int without = 0)
 	{
-		GameRun run = GameRun.ToMyPage("Amuro", master);
+		GameRun run = GameRun.ToMyPage("Amuro");
+		Player(run).items.RemoveAll(x => x.item_mst_id == without);
+		StorageData.m_itemSaveDataList.RemoveAll(x => x.item_mst_id == without);
 		System.DateTime jst = System.DateTime.UtcNow.AddHours(9);
 		foreach (string id in Player(run).teams[0].user_ms_ids.Take(broken))
 			foreach (GssSiteSystem.GameConnectProt.s_ms_save_data ms in new[] { Player(run).ms.Single(m => m.user_ms_id == id), StorageData.GetSaveDataMsm(id) }) {
@@ -161,32 +163,42 @@ public class QuestBattleTests
 		}
 	}
 
-	// The time runs out (the mission's limit, 20 seconds here) and the TIME OVER notice closes; a touch on the failed panel (or,
-	// once the panel has been passed, the end of the failure jingle) asks whether to continue.
-	static readonly string[] TimeOver = { "frames 960", "touch 568 320", "frames 240" };
-
+	// The team back broken (10 HP each) from an earlier battle, a continue kit held: the leader stays in the start room, the
+	// enemies shoot the team down and the kit continues; then the mission's time (300 seconds) runs out: a kit bought for the
+	// coins it costs continues; the time runs out again: the coins short, only giving up is offered.
 	[Fact]
-	public void TimeOverAsksToContinueWithAKitThenForCoinsThenOnlyToGiveUp()
+	public void AFailedMissionAsksToContinueWithAKitThenForCoinsThenOnlyToGiveUp()
 	{
-		using (GameRun run = ToBattle(server => server.Master.Mission(10010001).time_limit = 20)) {
+		using (GameRun run = ToBattle(2)) {
 			GameServer.Player p = Player(run);
 			int gold = p.gold, coins = p.haro_coin, parts = p.parts.Single(x => x.part_mst_id == 3001).num;
 			System.Func<int> kits = () => p.items.Where(x => x.common_type == 34).Sum(x => x.num);
+			// the failure; a touch on the failed panel (or, once the panel has been passed, the end of the failure jingle) asks whether to continue
+			System.Action<StorageData.MissionResult> failed = result => {
+				for (int i = 0; i < 9600 && MissionManager.Ref.missionState == MissionManager.MissionState.Action; i++) run.Do("frames 1");
+				Assert.Equal(result, StorageData.m_missionResult);
+				run.Do("frames 300", "touch 568 320", "frames 240");
+			};
+			System.Action back = () => {
+				Assert.Equal(MissionManager.MissionState.Action, MissionManager.Ref.missionState);
+				Assert.All(MissionManager.Ref.PlayersList, ac => Assert.True(ac.CurrentHitPoint > 0));
+			};
 			Assert.Equal(1, kits());
-			// the kit held: use it (and confirm); the team is back and the timer starts again
-			run.Do(TimeOver);
+			failed(StorageData.MissionResult.Failure);
+			Assert.All(MissionManager.Ref.PlayersList, ac => Assert.True(ac.CurrentHitPoint <= 0));	// MissionManager's own check: every unit down
+			// the kit held: use it (and confirm); the team is back
 			run.Do("tap m_buttons0", "frames 10", "tap m_buttons0", "frames 120");
 			Assert.Equal(0, kits());
-			Assert.Equal(MissionManager.MissionState.Action, MissionManager.Ref.missionState);
-			Assert.True(QuestGuide.Ref.CurrentTime > 15f, QuestGuide.Ref.CurrentTime.ToString());
-			// no kit now: one bought for the coins it costs, then used
-			run.Do(TimeOver);
+			back();
+			// no kit now: one bought for the coins it costs, then used; the team is back and the timer starts again
+			failed(StorageData.MissionResult.TimeOver);
 			run.Do("tap m_buttons0", "frames 60", "tap m_buttons0", "frames 10", "tap m_buttons0", "frames 120");
 			Assert.Equal(coins - 100, p.haro_coin);
 			Assert.Equal(0, kits());
-			Assert.Equal(MissionManager.MissionState.Action, MissionManager.Ref.missionState);
-			// no kit and the coins short: only giving up is offered
-			run.Do(TimeOver);
+			back();
+			Assert.True(QuestGuide.Ref.CurrentTime > 290f, QuestGuide.Ref.CurrentTime.ToString());
+			// the coins short: only giving up is offered; the result without rewards
+			failed(StorageData.MissionResult.TimeOver);
 			run.Do("tap m_buttons0", "frames 300");
 			Assert.Equal(SceneNo.MissionResult, SceneManager.currentSceneNo);
 			Assert.Equal(0, StorageData.m_missionResultInfo.clear);
@@ -195,38 +207,6 @@ public class QuestBattleTests
 			Assert.Equal(parts, p.parts.Single(x => x.part_mst_id == 3001).num);
 			Assert.Equal(2, p.missions.Single(m => m.mission_id == 10010001).mission_status);	// not cleared
 			Assert.Equal(0, p.missions.Single(m => m.mission_id == 10010002).mission_status);	// the next stays closed
-		}
-	}
-
-	// A new player without a continue kit whose team came back broken (10 HP each) from an earlier battle: the leader stays in the
-	// start room, the enemies shoot the team down, the continue question offers a kit for coins; the team back, the time runs out.
-	[Fact]
-	public void TheTeamDestroyedAsksToContinueForCoinsThenOnlyToGiveUp()
-	{
-		using (GameRun run = ToBattle(server => server.Master.start.things = server.Master.start.things.Where(t => t.common_type != 34).ToArray(), 2)) {
-			GameServer.Player p = Player(run);
-			int gold = p.gold, coins = p.haro_coin;
-			System.Func<StorageData.MissionResult> failed = () => {
-				for (int i = 0; i < 9600 && MissionManager.Ref.missionState == MissionManager.MissionState.Action; i++) run.Do("frames 1");
-				return StorageData.m_missionResult;
-			};
-			Assert.Equal(StorageData.MissionResult.Failure, failed());
-			Assert.All(MissionManager.Ref.PlayersList, ac => Assert.True(ac.CurrentHitPoint <= 0));	// MissionManager's own check: every unit down
-			run.Do("frames 120", "touch 568 320", "frames 240");
-			// no kit: one bought for the coins it costs, then used; the team is back and the battle goes on
-			run.Do("tap m_buttons0", "frames 60", "tap m_buttons0", "frames 10", "tap m_buttons0", "frames 120");
-			Assert.Equal(coins - 100, p.haro_coin);
-			Assert.Equal(MissionManager.MissionState.Action, MissionManager.Ref.missionState);
-			Assert.All(MissionManager.Ref.PlayersList, ac => Assert.True(ac.CurrentHitPoint > 0));
-			// the mission's time out, the coins short: only giving up is offered; the result without rewards
-			Assert.Equal(StorageData.MissionResult.TimeOver, failed());
-			run.Do("frames 300", "touch 568 320", "frames 240");
-			run.Do("tap m_buttons0", "frames 300");
-			Assert.Equal(SceneNo.MissionResult, SceneManager.currentSceneNo);
-			Assert.Equal(0, StorageData.m_missionResultInfo.clear);
-			Assert.Equal(0, p.playing_mission);	// mission_end taken
-			Assert.Equal(gold, p.gold);
-			Assert.Equal(2, p.missions.Single(m => m.mission_id == 10010001).mission_status);	// not cleared
 		}
 	}
 
@@ -259,7 +239,7 @@ public class QuestBattleTests
 	[Fact]
 	public void WithoutAKitAFallenUnitGetsNoCapsule()
 	{
-		using (GameRun run = ToBattle(server => server.Master.start.things = server.Master.start.things.Where(t => t.common_mst_id != 1 || t.common_type != 2).ToArray(), 1)) {
+		using (GameRun run = ToBattle(1, 1)) {
 			ShotDown(run);
 			Assert.Contains(MissionManager.Ref.PlayersList, a => a.IsGhost);
 			Assert.DoesNotContain("m_capsuleButtonPrefab(Clone)", run.Screen);
