@@ -70,12 +70,15 @@ public static class Program
 		"Prefabs/Action/PhotonPlayerSet: PhotonPlayerSet", "Prefabs/Action/PhotonEnemySet: PhotonEnemySet AssetBundleMsmPrefab PhotonCharacterSyncronizer",
 		"Prefabs/Action/PhotonStageObject: PhotonStageObject", "Prefabs/TeamRepair: TeamRepair", "Prefabs/TeamTop: TeamTop",
 		"Scene/MissionResultScene|UIRoot/Camera#UICamera: Camera UICamera",	// the result screen's UI camera (its drop item reads it by tag)
+		"Scene/QuestSelectionScene|UIRoot/Camera#UICamera: Camera UICamera",	// the quest list's UI camera (a battle given up: its drop item, gone the next frame, reads it by tag)
 		"Scene/OfflineActionScene/m_dropItemPrefab: DropItem",	// the battle's drop item (DropItemManager makes one where an enemy falls)
 		// a unit's target colliders and its step sensor move with it (a body each), so the lock-on ranges and shots they meet report them
 		"Prefabs/Action/TargetCollider: Rigidbody", "Prefabs/Action/StepSenseCollider: Rigidbody",
 		"Prefabs/Action/PhotonPlayerSet: AssetBundleMsmPrefab PhotonCharacterSyncronizer",	// (as the enemy set)
 		"Prefabs/Action/StepSenseCollider: StepSenseCollider CapsuleCollider", "Prefabs/Action/TargetCollider: SphereCollider FlatHeightColliderScript",
 		"Prefabs/OtherMenuTop: OtherMenuTop", "Prefabs/ShopTop: ShopTop", "Scene/OptionScene: OptionSetting", "Scene/ItemListScene: OutGameItemList",
+		// a sortie item row's use button: its second button, whose colour SortieItemList sets on the item already chosen (its remove button)
+		"Scene/SortieItemListScene/m_listItemPrefab: OutGameListItem", "Scene/SortieItemListScene/m_listItemPrefab/m_useButton: UIButton",
 		"Scene/EnhanceBaseListScene/m_listPrefab: SelectListTypeB", "Scene/EnhanceMaterialListScene: SelectListTypeB",
 		"Scene/CustomizeBaseListScene/m_listPrefab: SelectListTypeB", "Scene/CustomizeScene: CustomizeScene",
 		"Scene/CustomizeScene/m_partslist/m_listPrefab: CustomPartsWindow", "Scene/CustomizeScene/m_shortening: inactive",

@@ -18,6 +18,7 @@ public class ExtrasTests
 			run.Do("touch m_button3DIcon_クエスト", "frames 120", "tap m_areaListItem(Clone)", "frames 60", "tap m_areaListItem(Clone)", "frames 90",
 				"click SortieConfirmation.OnSortie", "frames 30", "click SortieConfirmation.ConfirmOkButtonCB", "frames 120");
 			run.Do(GameRun.BattleOpening);
+			run.Do("frames 180", "touch 300 300 60 700 300", "touch 300 600 60 300 200", "frames 300");	// the leader walked: an enemy falls, its drop left when the battle is given up
 			Player(run).missions.Single(m => m.mission_id == 20000201).mission_status = 2;
 			// its pause menu's rows: the screen orientation switched, the layout edit opened and closed (the pieces' places kept), reset
 			bool rotation = StorageData.saveData.m_appData.m_optionEnableScreenOrientation;

@@ -338,6 +338,9 @@ public class QuestBattleTests
 			Assert.Equal(SceneNo.SortieItemList, SceneManager.currentSceneNo);
 			run.Do("tap SP charge", "frames 90");
 			Assert.Equal(SceneNo.SortieConfirmation, SceneManager.currentSceneNo);
+			run.Do("click SortieConfirmation.SelectItemButtonCB", "frames 90");	// the list again: the chosen item's button removes it
+			Assert.Contains("m_buttonLabel: はずす", run.Screen);
+			run.Do("click SortieItemList.OnBackButton", "frames 90");
 			run.Do(Sortie); run.Do(Opening);
 			Assert.Equal(1, charges());
 			ActionControllerScript leader = PilotPlayer.PlayerController.m_actionController;
