@@ -29,9 +29,9 @@ public sealed class GameRun : IDisposable
 	}
 
 	// The debug start with mission zero marked cleared: a new player registers and lands on MyPage.
-	public static GameRun ToMyPage(string name, Action<GameServer.Server> master = null)
+	public static GameRun ToMyPage(string name)
 	{
-		GameRun run = ToLoginBonus(name, master);
+		GameRun run = ToLoginBonus(name);
 		run.Do(CloseLoginBonus);
 		return run;
 	}
@@ -49,10 +49,9 @@ public sealed class GameRun : IDisposable
 		"tap OK", "frames 300" };
 
 	// As ToMyPage, up to the login bonus that MyPage shows a new player on the first day.
-	public static GameRun ToLoginBonus(string name, Action<GameServer.Server> master = null)
+	public static GameRun ToLoginBonus(string name)
 	{
 		GameRun run = new GameRun(true);
-		if (master != null) master(run.Server);	// the server's master data as the test sets it, before the player signs in
 		run.Do("frames 5", "tap m_toggleMissionZero");
 		run.Do(StartThroughTitle);
 		run.Do("frames 60", "click StartMenu.SwitchRegistration", "frames 30",
