@@ -148,6 +148,7 @@ public static class Program
 		// the device keeps Japan time, as the game expects of it (it reads DateTime.Now against the server's Japan times)
 		Environment.SetEnvironmentVariable("TZ", "Asia/Tokyo");
 		TimeZoneInfo.ClearCachedData();
+		UnityEngine.Debug.isDebugBuild = debug;	// a development player for the debug start, a release player for the release start
 		EngineHost.AddScene("Boot", () => {
 			GameObject root = new GameObject("Main");
 			root.SetActive(false);	// the inspector fields are set before Awake

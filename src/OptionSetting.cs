@@ -324,8 +324,7 @@ public class OptionSetting : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Unlike the other options, this toggle does not set m_needSave, so it is written only if
-	/// another change triggers a save.
+	/// As the other options, this toggle sets m_needSave, so it is written when the screen closes.
 	/// </summary>
 	public void AutoDefaultPushCB()
 	{
@@ -350,7 +349,7 @@ public class OptionSetting : MonoBehaviour {
 			m_autoDefaultBtLabel.text = "OFF";
 			m_autoDefaultCheck.enabled = false;
 		}
-
+		m_needSave = true;
 	}
 
 	public void OnBackButton()

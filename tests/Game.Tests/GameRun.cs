@@ -55,7 +55,7 @@ public sealed class GameRun : IDisposable
 		run.Do("frames 5", "tap m_toggleMissionZero");
 		run.Do(StartThroughTitle);
 		run.Do("frames 60", "click StartMenu.SwitchRegistration", "frames 30",
-			"type m_userNameInput " + name, "click StartMenu.SwitchConfirmation", "frames 60", "click StartMenu.RegistrationComp", "frames 300");
+			"type m_userNameInput " + name, "type m_passwordInput pass1234", "type m_repasswordInput pass1234", "click StartMenu.SwitchConfirmation", "frames 60", "click StartMenu.RegistrationComp", "frames 300");
 		run.Do(HaroDownload);
 		return run;
 	}
@@ -86,13 +86,13 @@ public sealed class GameRun : IDisposable
 		"click MissionStartPanel.WindowFadeOut", "frames 120" };
 
 	// The app started again, as a new process, on the device whose saved data is in dataPath (another folder: another
-	// device), the release start against the same server; the title's lines follow (ReleaseStartTests.Title).
-	public void StartApp(string dataPath)
+	// device), the release start (or the debug start) against the same server; the title's lines follow (ReleaseStartTests.Title).
+	public void StartApp(string dataPath, bool debug = false)
 	{
 		EngineHost.Reset();
 		FreshGameStatics();
 		EngineHost.DataPath = dataPath;
-		Program.Boot(false, Server.Url);
+		Program.Boot(debug, Server.Url);
 	}
 
 	// A new process: the game's own static fields as their initialisers left them when the test assembly was loaded

@@ -86,4 +86,21 @@ public class OwnedOptionsTests
 			Assert.Contains("m_questCacheNumLabel: 2\n", run.Screen);
 		}
 	}
+
+	// The auto-default switch alone (no other option changed) is written when the screen closes.
+	[Fact]
+	public void TheAutoDefaultSwitchAloneIsKeptAfterAFreshStart()
+	{
+		using (GameRun run = GameRun.ToMyPage("Amuro")) {
+			run.Do(OpenOptions);
+			Assert.Contains("m_autoDefaultBtLabel: OFF", run.Screen);
+			run.Do("click OptionSetting.AutoDefaultPushCB", "frames 10", "tap OK", "frames 10", "click OptionSetting.OnBackButton", "frames 60");
+			SceneManager.Clear();
+			StorageData.saveData.m_appData.m_optionDefaultSemiAuto = false;
+			run.Restart();
+			Assert.True(StorageData.saveData.m_appData.m_optionDefaultSemiAuto);
+			run.Do(OpenOptions);
+			Assert.Contains("m_autoDefaultBtLabel: ON", run.Screen);
+		}
+	}
 }

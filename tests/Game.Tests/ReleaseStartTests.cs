@@ -13,7 +13,7 @@ public class ReleaseStartTests
 	internal static readonly string[] Title = { "frames 30", "click Title.GARRIREXLogoFadeEnd", "click Title.TouchScreen", "click Title.TouchScreen",
 		"frames 30", "click Title.TouchScreen", "click Title.TouchAnimeEnd", "frames 60" };
 	static readonly string[] Register = { "click StartMenu.SwitchRegistration", "frames 30", "type m_userNameInput Amuro",
-		"click StartMenu.SwitchConfirmation", "frames 60", "click StartMenu.RegistrationComp", "frames 240" };
+		"type m_passwordInput pass1234", "type m_repasswordInput pass1234", "click StartMenu.SwitchConfirmation", "frames 60", "click StartMenu.RegistrationComp", "frames 240" };
 	static readonly string[] Opening = { "click ConditionsPresented.ConditionsMoveEnd", "frames 90",
 		"click StartProcess/PilotAndWords.LeaderWordsMoveEnd", "click ConditionsPresented.NextProgress", "frames 10",
 		"click StartProcess/PilotAndWords.LeaderWordsHideEnd", "frames 10", "click MissionStartPanel.OpenWindowFinish", "frames 30",

@@ -88,7 +88,7 @@ public class TitleTests
 		}
 	}
 
-	// The World build (its AppSettings say so) offers the language on the title menu; a debug build the frame rate.
+	// The World build (its AppSettings say so) offers the language on the title menu; a debug build (only) the frame rate.
 	[Fact]
 	public void TheTitleMenuChangesTheFrameRateAndTheLanguage()
 	{
@@ -102,17 +102,23 @@ public class TitleTests
 		EngineHost.ResourcesPath = world;
 		try {
 			using (GameRun run = GameRun.ToMyPage("Amuro")) {
-				run.StartApp(EngineHost.DataPath);
-				run.Do("frames 30", "click Title.GARRIREXLogoFadeEnd", "click Title.TouchScreen", "click Title.TouchScreen", "frames 30",
+				run.StartApp(EngineHost.DataPath, true);	// the debug start (a development player)
+				run.Do("frames 5", "click DebugGameStartScene.OnPushStart", "frames 30", "click Title.GARRIREXLogoFadeEnd", "click Title.TouchScreen", "click Title.TouchScreen", "frames 30",
 					"click Title.TitleMenuButton", "frames 30", "tap （D）低負荷モード", "frames 10", "tap 30FPS", "frames 10", "tap OK", "frames 10");
 				Assert.Equal(30, Application.targetFrameRate);
 
 				run.Do("click Title.TitleMenuButton", "frames 30", "tap Language", "click TitleMenu.finish", "frames 30", "tap English", "frames 10",
-					"tap OK", "frames 10", "tap OK", "frames 120");
+					"tap OK", "frames 10", "tap OK", "frames 120", "click DebugGameStartScene.OnPushStart", "frames 30");
 				// after the reboot: read back from the saved data, the English texts in use
 				Assert.Equal(Localization.LangType.ENGLISH, StorageData.saveData.m_appData.m_language);
 				Assert.Equal("Please update the app.", LanguageManager.getText("APP_UPDATE_NOTIFY"));
 				Assert.Equal(30, Application.targetFrameRate);
+
+				run.StartApp(EngineHost.DataPath);	// the release start: no debug row
+				run.Do("frames 30", "click Title.GARRIREXLogoFadeEnd", "click Title.TouchScreen", "click Title.TouchScreen", "frames 30",
+					"click Title.TitleMenuButton", "frames 30");
+				Assert.DoesNotContain("（D）低負荷モード", run.Screen);
+				Assert.Contains("Language", run.Screen);
 			}
 		} finally {
 			EngineHost.ResourcesPath = null;
