@@ -186,6 +186,12 @@ public static class GssSiteServer
 			answer = err;
 			Debug.LogWarning("GssSiteServer: " + url + " " + www.error);
 		}
+		// The service closed (9011): the close notice, whose OK opens the close page at the title (as the error row would, the scene stack cleared).
+		if (answer._error == GameConnectError.GameProtocolError && ((GssProtocolError)answer)._error_num == 9011 && CommonMessageDialogScript.Ref != null) {
+			SceneManager.Clear();
+			Title.CloseInfo();
+			yield break;
+		}
 		// A refusal: the game's error dialog shows its ErrorMessage row and leads where the row says; a row the
 		// system does not handle (m_isUseSystem 0) goes to the caller.
 		if (answer._error == GameConnectError.GameProtocolError && CommonMessageDialogScript.Ref != null

@@ -22,7 +22,7 @@ public class TitleTests
 	}
 
 	// A registered player at the title: during maintenance the maintenance notice, then its page; after the service
-	// closed the closing's message, back at the title.
+	// closed the close notice, whose OK opens the close page at the title, and the title menu's close dialog with its date.
 	[Fact]
 	public void MaintenanceAndClosingStopARegisteredPlayerAtTheTitle()
 	{
@@ -37,9 +37,12 @@ public class TitleTests
 			run.Server.Master.maintenance = 0;
 			run.Server.Master.close = 1;
 			run.Do("click Title.TouchScreen", "click Title.TouchAnimeEnd", "frames 60");
-			Assert.Contains("サービスは終了しました。", run.Screen);
+			Assert.Contains("サービスは終了しました。タイトルに戻ります。", run.Screen);
 			run.Do("tap OK", "frames 60");
 			Assert.Equal(SceneNo.Title, SceneManager.currentSceneNo);
+			Assert.Contains("/wv/close/", Url);
+			run.Do("click Title.TitleMenuButton", "frames 10");
+			Assert.Contains("サービスは2016年7月28日に終了しました。", run.Screen);
 		}
 	}
 
