@@ -224,6 +224,11 @@ public static class Program
 		// the battle scene's root script (it finds CharacterManager among its children and hands the stage manager its generator,
 		// character root and spawn points)
 		Resources.Load<GameObject>("Scene/OfflineActionScene").AddComponent<SingleMissionManager>();
+		// and its scene options (ScenePrefabOption.Ref: the burst's cut-in goes under its Canvas, the pause menu sets its screen
+		// rotation): the move and attack pads touched at once, its own UIRoot (the menus' UIRootMenu hidden)
+		ScenePrefabOption sceneOption = Resources.Load<GameObject>("Scene/OfflineActionScene").AddComponent<ScenePrefabOption>();
+		sceneOption.m_multiTouch = true;
+		sceneOption.m_enableUIRootMenu = false;
 		// the map chips are modelled z-up (SetChip turns them about z): a chip's floor box lies under its top face
 		foreach (Transform chip in Resources.Load<GameObject>("Room").transform.Cast<Transform>().Where(c => !c.name.StartsWith("GEN"))) {
 			chip.localRotation = Quaternion.Euler(270f, 0f, 0f);

@@ -23,6 +23,7 @@ public class ExtrasTests
 			bool rotation = StorageData.saveData.m_appData.m_optionEnableScreenOrientation;
 			run.Do("click PauseSwitch.ButtonPress", "frames 10", "tap 画面回転", "tap ボタンレイアウト変更", "frames 3");
 			Assert.NotEqual(rotation, StorageData.saveData.m_appData.m_optionEnableScreenOrientation);
+			Assert.Equal(!rotation, ScenePrefabOption.Ref.m_screenRotation);	// the battle's scene option follows it
 			Assert.True(PauseMenu.Ref.IsLayoutMode);
 			Assert.Contains("m_label: BurstUnlimitedUse", run.Screen);	// the debug build's rows
 			run.Do("click PauseMenu.LayoutFinish", "frames 3");

@@ -134,6 +134,20 @@ public class QuestBattleTests
 		}
 	}
 
+	// The debug screen's free burst switched on: the battle loads, the burst's cut-in built under the battle's Canvas (StrikersBurst
+	// finds it through the scene's ScenePrefabOption)
+	[Fact]
+	public void WithFreeBurstOnTheBattleLoadsWithTheBurstsCutIn()
+	{
+		using (GameRun run = GameRun.ToMyPage("Amuro")) {
+			run.Restart("tap m_toggleEnableFreeBurst");
+			run.Do(ToQuests); run.Do(ToMissions); run.Do(ToSortie); run.Do(Sortie); run.Do(Opening);
+			Assert.True(StorageData.CheckEnableBurst());
+			Assert.Equal(MissionManager.MissionState.Action, MissionManager.Ref.missionState);
+			Assert.NotNull(ScenePrefabOption.Ref.transform.Find("Canvas/SPBurstCutIn(Clone)"));
+		}
+	}
+
 	[Fact]
 	public void ADragOnTheMovePadMovesTheLeaderThatWay()
 	{
