@@ -61,7 +61,8 @@ public static class Program
 		"MAP_F01|MAP/COLI1/WallW: MeshRenderer", "MAP_F01|MAP/COLI1/WallE: MeshRenderer", "MAP_F01|MAP/COLI1/WallS: MeshRenderer",
 		"MAP_F01|MAP/COLI1/WallN: MeshRenderer",
 		"MAP_F01|Barricade/Barricade1: MeshRenderer", "MAP_F01|GEN_1/GEN_1_gen_01: ",
-		"Scene/OfflineActionScene|PlayersInformation: ",
+		"Scene/OfflineActionScene|UIRoot/Camera/Anchor/PlayersInformation: ",	// the team's plates in the UI (the layout edit drags them)
+		"Scene/OfflineActionScene|UIRoot/Camera/Anchor/MovePad: FreeLayoutPad BoxCollider",	// the move pad as the layout edit moves it
 		// the units (UnitParameter's models): a model carries its animator, aiming and shadow scripts (the code adds the rest)
 		"AssetBundle/MSM200302: Animator ActionAiming FastShadow", "AssetBundle/MSM200308: Animator ActionAiming FastShadow",
 		"AssetBundle/MSM900001: Animator ActionAiming FastShadow", "AssetBundle/MSM900002: Animator ActionAiming FastShadow",
@@ -107,7 +108,8 @@ public static class Program
 		"ShortCutKeys.m_shopTopPrefab: Prefabs/ShopTop", "StepSenseCollider.m_ac: -",
 		"TeamStatus.*: 3", "UIDialogScript.m_buttons: 5",	// a team card's three slots; a dialog's buttons (the most the code gives one)
 		"HintMessage.m_pilotWordPrefab: Prefabs/HintPilotAndWords", "ChronicleManager.m_pilotWordPrefab: Prefabs/ChroniclePilotAndWords",
-		"SPEffect.m_pilotPrefab: Prefabs/SPPilotAndWords",
+		"SPEffect.m_pilotPrefab: Prefabs/SPPilotAndWords", "FreeLayoutPad.m_padSprite: -", "FreeLayoutButtons.m_buttons: -",
+		"SPButton.m_missionZeroHideButton: -",	// (no stage attack buttons for the tutorial to hide: a blank one, asked by the pause for a switch above it, got one, whose start hid the menu)
 		// a status plate's icon for each status change (SimpleInformation.StatusInfo.ChangeState: ChangeIcon shows the one it holds)
 		"SimpleInformation.m_iconObjs: 8", "SimpleInformation.m_iconObjsTarget: 8", "SimpleInformation.m_iconObjsTargetSp: 8", "SimpleInformation.m_iconObjsEnemy: 8",
 		"GiftBox.m_sortWindowPrefab: Prefabs/SortWindow", "SelectListTypeB.m_sortWindowPrefab: Prefabs/SortWindow",
@@ -188,9 +190,10 @@ public static class Program
 		// unit models and cameras: the code adds the scripts they get (and asks for others only to see they are not there)
 		EngineHost.BarePaths.AddRange(new[] { "AssetBundle/MSM", "Scene/OfflineActionScene/GameCamera", "Prefabs/Action/GameCameraDirectional",
 			"Prefabs/Action/PhotonStageObject", "Prefabs/Action/PhotonEnemySet", "Room", "Prefabs/Action/StepSenseCollider",
-			"Prefabs/Action/TargetCollider", "Prefabs/Action/PhotonPlayerSet" });	// (the random map carries no QuestSetting; the step sensor and a unit's target collider
+			"Prefabs/Action/TargetCollider", "Prefabs/Action/PhotonPlayerSet", "Scene/OfflineActionScene/UIRoot/Camera/Anchor/MovePad" });	// (the random map carries no QuestSetting; the step sensor and a unit's target collider
 		// nothing more than the scripts and collider they hold: the lock-on ranges they meet ask them for other scripts to tell a
-		// unit's body from another range; the player set its own script, as the enemy set)
+		// unit's body from another range; the player set its own script, as the enemy set; the move pad its sprites and collider: the
+		// layout edit asks it for a pause switch to see it is not one)
 		// art that is not a prefab, which the code loads without a type: animator controllers, the units' card textures
 		EngineHost.AssetKinds.Add(new KeyValuePair<string, Type>("Anim/", typeof(RuntimeAnimatorController)));
 		EngineHost.AssetKinds.Add(new KeyValuePair<string, Type>("AssetBundle/card_", typeof(Texture2D)));
@@ -264,6 +267,7 @@ public static class Program
 		row.m_checkMark.AddComponent<UISprite>().spriteName = "ui_check";
 		pause.m_layoutMsg.AddComponent<UILabel>().text = "ボタンをドラッグして配置を変更";	// the layout edit's note, shown in the edit
 		pause.m_layoutMsg.SetActive(false);
+		pause.m_listGrid.transform.SetParent(pause.m_listObj.transform, false);	// the rows in the list (hidden with it)
 		foreach (Transform t in Asset("Scene/MissionSelectionScene/m_photonPlayerSetPrefab").transform.Cast<Transform>().ToArray()) t.parent = null;	// the set's prefabs lie outside it
 		// the footer menus' rows (the handlers go by these labels)
 		TeamTop team = Resources.Load<GameObject>("Prefabs/TeamTop").GetComponent<TeamTop>();
@@ -362,8 +366,22 @@ public static class Program
 		SPButton sp = uiRoot.GetComponentsInChildren<SPButton>(true)[0];
 		TouchButton(sp.gameObject, new Vector3(520f, -250f, 0f), sp, "SP_Invocation");
 		ControlSwitch auto = uiRoot.parent.GetComponentsInChildren<ControlSwitch>(true)[0];
+		GameObject attack = new GameObject("AttackButtons");	// the two as one group the layout edit drags (its collider over both, on in the edit only)
+		attack.transform.SetParent(sp.transform.parent, false);
+		sp.transform.SetParent(attack.transform, false);
 		auto.transform.SetParent(sp.transform.parent, false);
 		foreach (GameObject face in new[] { auto.m_autoButton, auto.m_manualButton }) TouchButton(face, new Vector3(520f, 250f, 0f), auto, "ButtonPress");
+		BoxCollider group = attack.AddComponent<BoxCollider>();
+		group.center = new Vector3(520f, 0f, 0f);
+		group.size = new Vector3(120f, 620f, 1f);
+		attack.AddComponent<FreeLayoutButtons>().m_buttons = new[] { sp.gameObject, auto.m_autoButton, auto.m_manualButton };
+		// the layout edit's other pieces: the move pad round its sprite, a team plate (its collider on in the edit only)
+		FreeLayoutPad pad = uiRoot.GetComponentInChildren<FreeLayoutPad>();
+		pad.m_padSprite = pad.transform.Find("FirstMovePad").GetComponent<UISprite>();
+		pad.GetComponent<BoxCollider>().size = new Vector3(200f, 200f, 1f);
+		BoxCollider plate = Asset("Prefabs/Action/PhotonPlayerSet/m_simpleInformationPrefab").AddComponent<BoxCollider>();
+		plate.size = new Vector3(180f, 80f, 1f);
+		plate.enabled = false;
 		new GameObject("SpecialEffect").transform.parent = home.m_teamIconPrefab.transform;	// the unit icon's effect child
 		home.m_hintStartPrefab.AddComponent<TickerUpdate>().m_id = (int)SceneNo.MyPage;	// the hint starter names its screen (HintParameter.m_sceneNo)
 		// each list's tab-change slide (a tween each way; its end builds the next tab): the owned and sale lists, the enhance

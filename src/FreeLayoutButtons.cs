@@ -83,9 +83,7 @@ public class FreeLayoutButtons : MonoBehaviour {
 				{
 					if(m_buttons[i].activeSelf)
 					{
-						// Colliders stay off here even when leaving layout mode; only UIButton is
-						// re-enabled for active buttons.
-						m_buttons[i].GetComponent<BoxCollider>().enabled = false;
+						m_buttons[i].GetComponent<BoxCollider>().enabled = true;
 						m_buttons[i].GetComponent<UIButton>().enabled = true;
 					}
 				}

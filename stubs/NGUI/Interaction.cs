@@ -1,4 +1,4 @@
-// Stand-in for NGUI's event receivers (UIButtonColor, UIButton, UIButtonMessage, UIEventTrigger, UIPlaySound...) and UICamera (touch events).
+// Stand-in for NGUI's event receivers (UIButtonColor, UIButton, UIButtonMessage, UIEventTrigger, UIPlaySound, UIDragDropItem...) and UICamera (touch events).
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -106,7 +106,21 @@ public class UIEventTrigger : MonoBehaviour
 public class UIButtonScale : MonoBehaviour {}
 public class UIButtonOffset : MonoBehaviour {}
 public class UIPlaySound : MonoBehaviour {}
-public class UIDragDropItem : MonoBehaviour {}
+// While enabled, a drag moves its object as far as the finger went: the screen pixels in its parent's units, through the
+// (orthographic) UI camera it sits under, the screen 2 x orthographicSize world units high, and the scales between (the UI root's).
+public class UIDragDropItem : MonoBehaviour
+{
+	protected virtual void OnDrag(Vector2 delta)
+	{
+		if (!enabled) return;
+		Camera cam = null;
+		for (Transform t = transform; t != null && cam == null; t = t.parent) cam = NGUITools.Find<Camera>(t.gameObject);
+		if (cam == null) cam = UICamera.currentCamera;
+		float perPixel = 2f * cam.orthographicSize / cam.pixelHeight;
+		Vector3 scale = transform.parent != null ? transform.parent.lossyScale : Vector3.one;
+		transform.localPosition += new Vector3(delta.x * perPixel / scale.x, delta.y * perPixel / scale.y, 0f);
+	}
+}
 
 [RequireComponent(typeof(Camera))]
 public class UICamera : MonoBehaviour

@@ -5,6 +5,7 @@ using Xunit;
 public class ExtrasTests
 {
 	static GameServer.Player Player(GameRun run) { return run.Server.Player(StorageData.MyUserId); }
+	static UnityEngine.Vector3 Plate() { return UnityEngine.GameObject.Find("PlayerInfo0").transform.localPosition; }	// the leader's plate
 
 	// The cut-in's speaker window (the tweens' ends as the prefab would report them) and a touch to go on.
 	static readonly string[] NextWords = { "click ChroniclePilotAndWords(Clone)/PilotAndWords.LeaderWordsMoveEnd", "frames 5", "touch 568 320", "frames 30" };
@@ -19,16 +20,20 @@ public class ExtrasTests
 				"click SortieConfirmation.OnSortie", "frames 30", "click SortieConfirmation.ConfirmOkButtonCB", "frames 120");
 			run.Do(GameRun.BattleOpening);
 			run.Do("frames 180", "touch 300 300 60 700 300", "touch 300 600 60 300 200", "frames 300");	// the leader walked: an enemy falls, its drop left when the battle is given up
-			// its pause menu's rows: the screen orientation switched, the layout edit opened and closed (the pieces' places kept), reset
+			// its pause menu's rows (shown only in the pause, hidden in the layout edit): the screen orientation switched, the leader's
+			// plate dragged in the layout edit (100 x 50 pixels of the 640-high screen in the 720-high UI), its place kept
+			Assert.DoesNotContain("m_label: あきらめる", run.Screen);
 			bool rotation = StorageData.saveData.m_appData.m_optionEnableScreenOrientation;
-			run.Do("click PauseSwitch.ButtonPress", "frames 10", "tap 画面回転", "tap ボタンレイアウト変更", "frames 3");
+			run.Do("click PauseSwitch.ButtonPress", "frames 10");
+			Assert.Contains("m_label: BurstUnlimitedUse", run.Screen);	// the debug build's rows
+			run.Do("tap 画面回転", "tap ボタンレイアウト変更", "frames 3");
 			Assert.NotEqual(rotation, StorageData.saveData.m_appData.m_optionEnableScreenOrientation);
 			Assert.True(PauseMenu.Ref.IsLayoutMode);
-			Assert.Contains("m_label: BurstUnlimitedUse", run.Screen);	// the debug build's rows
-			run.Do("click PauseMenu.LayoutFinish", "frames 3");
-			Assert.Contains(UnityEngine.Object.FindObjectOfType<FreeLayoutScript>().name + ":", StorageData.saveData.m_appData.m_uiLayout);
-			run.Do("tap ボタンレイアウトリセット");
-			Assert.Equal("", StorageData.saveData.m_appData.m_uiLayout);
+			Assert.DoesNotContain("m_label: あきらめる", run.Screen);
+			run.Do("touch PlayerInfo0 10 100 -50", "click PauseMenu.LayoutFinish", "frames 3");
+			UnityEngine.Vector3 moved = Plate();
+			Assert.InRange((moved - new UnityEngine.Vector3(232.5f, 23.75f, 0f)).magnitude, 0f, 0.01f);
+			Assert.Contains("PlayerInfo0:" + moved.x + "," + moved.y + ";", StorageData.saveData.m_appData.m_uiLayout);
 			run.Do("tap あきらめる", "frames 10", "tap OK", "frames 300");
 			Assert.Equal(SceneNo.QuestSelection, SceneManager.currentSceneNo);
 			// the chronicle tab lists the story open from the start (new); its banner opens the chronicle's map, its mission point is chosen and sortied
@@ -50,6 +55,11 @@ public class ExtrasTests
 			run.Do(NextWords); run.Do(WordsHidden);
 			run.Do(GameRun.BattleOpening);
 			Assert.Equal(MissionManager.MissionState.Action, MissionManager.Ref.missionState);
+			// the leader's plate where the last battle's layout edit put it, until the layout's reset puts it back
+			Assert.Equal(moved, Plate());
+			run.Do("click PauseSwitch.ButtonPress", "frames 3", "tap ボタンレイアウトリセット", "click PauseSwitch.ButtonPress");
+			Assert.Equal(new UnityEngine.Vector3(120f, 80f, 0f), Plate());
+			Assert.Equal("", StorageData.saveData.m_appData.m_uiLayout);
 			// five seconds into the fight (TimeElapsed): the battle pauses for its line, and goes on after it
 			run.Do("frames 200");
 			Assert.Contains("m_pilotWords: Reinforcements are coming. Hold the line!", run.Screen);
