@@ -164,6 +164,8 @@ public static class Program
 			foreach (Type t in Residents.Select(GameType).Where(t => t != null)) Placeholder("Resident/" + t.Name, root.transform).AddComponent(t);
 			// the web view's root (its child 0) with the "NowLoading" widgets
 			new GameObject("NowLoading").transform.parent = Object.FindObjectOfType<UIWebViewScript>().transform;
+			// the common dialog's unit icon, hidden until a dialog shows a unit (a shown blank one, asked by the pause for a switch above it, got one)
+			Object.FindObjectOfType<CommonMessageDialogScript>().m_unitIcon.gameObject.SetActive(false);
 			GssSiteServer.ServerURLList = new[] { serverUrl };	// the servers the client library knows (the debug screen lists them in Awake)
 			if (debug) DebugStart();
 		});
