@@ -349,6 +349,7 @@ public class OptionSetting : MonoBehaviour {
 			m_autoDefaultBtLabel.text = "OFF";
 			m_autoDefaultCheck.enabled = false;
 		}
+
 		m_needSave = true;
 	}
 

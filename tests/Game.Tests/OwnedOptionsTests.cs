@@ -62,21 +62,32 @@ public class OwnedOptionsTests
 
 	static readonly string[] OpenOptions = { "click ShortCutKeys.OnMenuButton", "frames 30", "tap オプション", "frames 60" };
 
+	// An option set is kept after a fresh start: the auto-default switch alone (no other option changed), then the others.
 	[Fact]
 	public void AnOptionSetIsKeptAfterAFreshStart()
 	{
 		using (GameRun run = GameRun.ToMyPage("Amuro")) {
+			// a fresh start on the same device: a new engine on the kept data folder, the app's memory back to its defaults
+			System.Action freshStart = () => {
+				SceneManager.Clear();
+				StorageData.saveData.m_appData.m_optionDefaultSemiAuto = false;
+				StorageData.saveData.m_appData.m_optionEnablePushNotice = true;
+				StorageData.saveData.m_appData.m_optionBgmVolume = 1f;
+				StorageData.saveData.m_appData.m_optionQuestCacheLevel = 0;
+				run.Restart();
+			};
 			run.Do(OpenOptions);
+			Assert.Contains("m_autoDefaultBtLabel: OFF", run.Screen);
+			run.Do("click OptionSetting.AutoDefaultPushCB", "frames 10", "tap OK", "frames 10", "click OptionSetting.OnBackButton", "frames 60");
+			freshStart();
+			Assert.True(StorageData.saveData.m_appData.m_optionDefaultSemiAuto);
+			run.Do(OpenOptions);
+			Assert.Contains("m_autoDefaultBtLabel: ON", run.Screen);
 			Assert.Contains("m_pushButtonLabel: ON", run.Screen);
 			run.Do("click OptionSetting.PushCB", "frames 10", "type m_bgmSlider 0.3", "type m_questCacheSlider 0.7", "click OptionSetting.OnBackButton", "frames 60");
 			Assert.Equal(SceneNo.MyPage, SceneManager.currentSceneNo);
 
-			// a fresh start on the same device: a new engine on the kept data folder, the app's memory back to its defaults
-			SceneManager.Clear();
-			StorageData.saveData.m_appData.m_optionEnablePushNotice = true;
-			StorageData.saveData.m_appData.m_optionBgmVolume = 1f;
-			StorageData.saveData.m_appData.m_optionQuestCacheLevel = 0;
-			run.Restart();
+			freshStart();
 			Assert.Equal(SceneNo.MyPage, SceneManager.currentSceneNo);
 			Assert.False(StorageData.saveData.m_appData.m_optionEnablePushNotice);
 			Assert.Equal(0.3f, StorageData.saveData.m_appData.m_optionBgmVolume);
@@ -84,23 +95,6 @@ public class OwnedOptionsTests
 			Assert.Contains("m_pushButtonLabel: OFF", run.Screen);
 			Assert.Contains("m_bgmNumLabel: 30\n", run.Screen);
 			Assert.Contains("m_questCacheNumLabel: 2\n", run.Screen);
-		}
-	}
-
-	// The auto-default switch alone (no other option changed) is written when the screen closes.
-	[Fact]
-	public void TheAutoDefaultSwitchAloneIsKeptAfterAFreshStart()
-	{
-		using (GameRun run = GameRun.ToMyPage("Amuro")) {
-			run.Do(OpenOptions);
-			Assert.Contains("m_autoDefaultBtLabel: OFF", run.Screen);
-			run.Do("click OptionSetting.AutoDefaultPushCB", "frames 10", "tap OK", "frames 10", "click OptionSetting.OnBackButton", "frames 60");
-			SceneManager.Clear();
-			StorageData.saveData.m_appData.m_optionDefaultSemiAuto = false;
-			run.Restart();
-			Assert.True(StorageData.saveData.m_appData.m_optionDefaultSemiAuto);
-			run.Do(OpenOptions);
-			Assert.Contains("m_autoDefaultBtLabel: ON", run.Screen);
 		}
 	}
 }
