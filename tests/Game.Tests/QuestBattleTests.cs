@@ -144,7 +144,12 @@ public class QuestBattleTests
 			run.Do(ToQuests); run.Do(ToMissions); run.Do(ToSortie); run.Do(Sortie); run.Do(Opening);
 			Assert.True(StorageData.CheckEnableBurst());
 			Assert.Equal(MissionManager.MissionState.Action, MissionManager.Ref.missionState);
-			Assert.NotNull(ScenePrefabOption.Ref.transform.Find("Canvas/SPBurstCutIn(Clone)"));
+			// (hidden until a burst; looked up without Transform.Find, which makes on blank art the path it is asked)
+			UnityEngine.Transform cutIn = ScenePrefabOption.Ref.GetComponentsInChildren<UnityEngine.Transform>(true)
+				.FirstOrDefault(t => t.name == "SPBurstCutIn(Clone)");
+			Assert.NotNull(cutIn);
+			Assert.Equal("Canvas", cutIn.parent.name);
+			Assert.NotEmpty(cutIn.parent.GetComponents<UnityEngine.Canvas>());
 		}
 	}
 
