@@ -57,8 +57,8 @@ public class HomeDownloadTests
 		}
 	}
 
-	// A touch on the login bonus window stays there; then MyPage's 3D buttons: the repair dialog, the notice page (closed by its ×),
-	// the friend list.
+	// A touch on the login bonus window stays there; then MyPage's 3D buttons: the repair dialog (a second touch on its button goes
+	// to the dialog's mask: no second dialog), the notice page (closed by its ×), the friend list.
 	[Fact]
 	public void MyPagesButtonsOpenTheirDialogPageAndScreenWithNoWindowInFront()
 	{
@@ -68,7 +68,8 @@ public class HomeDownloadTests
 			run.Do(GameRun.CloseLoginBonus);
 			Assert.Single(Object.FindObjectsOfType<ArrowButton>());	// the banners' (the model arrows are the plain layout's)
 			run.Do("touch m_button3DIcon_アイテム", "frames 30");
-			Assert.NotNull(TeamRepair.Ref);
+			run.Do("touch m_button3DIcon_アイテム", "frames 30");
+			Assert.Single(Object.FindObjectsOfType<TeamRepair>());
 			run.Do("click TeamRepair.CloseDialogButtonCB", "frames 60", "touch m_button3DIcon_お知らせ", "frames 30");
 			Assert.Contains("/wv/info/", Object.FindObjectOfType<WebViewObject>().url);
 			GachaGiftShopTests.TapLink("closeWebView");
