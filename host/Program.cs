@@ -290,8 +290,10 @@ public static class Program
 		shop.m_listMenu = new[] { "ガシャ", "ハロコイン購入", "アイテム購入", "プレゼントBOX", "交換所", "ガシャ獲得演出", "ガシャ確定演出", "ガシャ3D演出", "ガシャ3D１０連演出" };
 		shop.m_listNum = shop.m_listMenu.Length;
 		shop.m_testGashaNo = new[] { 10001, 10002, 10003, 10001, 10002, 10003, 10001, 10002, 10003, 10001 };	// the 3D plays' units
-		// each menu's slide, a tween each way (group 0 in, group 1 out: its end destroys the menu)
-		foreach (GameObject[] slide in new[] { team.m_twObject, other.m_twObject, shop.m_twObject })
+		// each menu's slide, a tween each way (group 0 in, group 1 out: its end destroys the menu), and the login bonus window's
+		// (MyPage's, and the team menu's test rows'): after its OK it slides out and is gone
+		foreach (GameObject[] slide in new[] { team.m_twObject, other.m_twObject, shop.m_twObject,
+			Asset("Scene/MyPageScene/m_loginBonusPrefab").GetComponent<LoginBonus>().m_twObject, team.m_loginBonusPrefab.GetComponent<LoginBonus>().m_twObject })
 			foreach (int g in new[] { 0, 1 }) { TweenPosition tw = slide[0].AddComponent<TweenPosition>(); tw.tweenGroup = g; tw.enabled = false; }
 		// the title menu's rows in TitleMenuId order (the build drops the ones it does not offer)
 		Resources.Load<GameObject>("Prefabs/TitleMenu").GetComponent<TitleMenu>().list = new[] { "Language", "（D）低負荷モード", "コミュニティ", "お問い合わせ" };

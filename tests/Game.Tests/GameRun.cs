@@ -36,9 +36,8 @@ public sealed class GameRun : IDisposable
 		return run;
 	}
 
-	// The first day's login bonus window, as the prefab's dialog, OK button and hide tween would close it.
-	public static readonly string[] CloseLoginBonus = { "click LoginBonus.DiaLogOKButtonCB", "frames 30", "click LoginBonus.OnOKButton", "frames 30",
-		"click LoginBonus.HideFinish", "frames 60" };
+	// The first day's login bonus window, closed by the prefab's dialog and OK button (then it slides out and is gone).
+	public static readonly string[] CloseLoginBonus = { "click LoginBonus.DiaLogOKButtonCB", "frames 30", "click LoginBonus.OnOKButton", "frames 90" };
 
 	// The debug screen's start button, then the title's logo, touches and animation end (as the prefab's events would end them).
 	public static readonly string[] StartThroughTitle = { "click DebugGameStartScene.OnPushStart", "frames 30", "click Title.GARRIREXLogoFadeEnd",
