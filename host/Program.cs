@@ -290,8 +290,10 @@ public static class Program
 		shop.m_listMenu = new[] { "ガシャ", "ハロコイン購入", "アイテム購入", "プレゼントBOX", "交換所", "ガシャ獲得演出", "ガシャ確定演出", "ガシャ3D演出", "ガシャ3D１０連演出" };
 		shop.m_listNum = shop.m_listMenu.Length;
 		shop.m_testGashaNo = new[] { 10001, 10002, 10003, 10001, 10002, 10003, 10001, 10002, 10003, 10001 };	// the 3D plays' units
-		// each menu's slide, a tween each way (group 0 in, group 1 out: its end destroys the menu)
-		foreach (GameObject[] slide in new[] { team.m_twObject, other.m_twObject, shop.m_twObject })
+		// each menu's slide, a tween each way (group 0 in, group 1 out: its end destroys the menu), and the login bonus window's
+		// (MyPage's, and the team menu's test rows'): after its OK it slides out and is gone
+		foreach (GameObject[] slide in new[] { team.m_twObject, other.m_twObject, shop.m_twObject,
+			Asset("Scene/MyPageScene/m_loginBonusPrefab").GetComponent<LoginBonus>().m_twObject, team.m_loginBonusPrefab.GetComponent<LoginBonus>().m_twObject })
 			foreach (int g in new[] { 0, 1 }) { TweenPosition tw = slide[0].AddComponent<TweenPosition>(); tw.tweenGroup = g; tw.enabled = false; }
 		// each menu's mask, a full-screen collider that keeps touches off what lies behind until the menu is destroyed at its slide
 		// out's end: the menu sits at z -100 under the scene's root (scale one), beyond the UI camera's near plane (-10), so its box
