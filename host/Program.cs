@@ -295,14 +295,6 @@ public static class Program
 		foreach (GameObject[] slide in new[] { team.m_twObject, other.m_twObject, shop.m_twObject,
 			Asset("Scene/MyPageScene/m_loginBonusPrefab").GetComponent<LoginBonus>().m_twObject, team.m_loginBonusPrefab.GetComponent<LoginBonus>().m_twObject })
 			foreach (int g in new[] { 0, 1 }) { TweenPosition tw = slide[0].AddComponent<TweenPosition>(); tw.tweenGroup = g; tw.enabled = false; }
-		// each menu's mask, a full-screen collider that keeps touches off what lies behind until the menu is destroyed at its slide
-		// out's end: the menu sits at z -100 under the scene's root (scale one), beyond the UI camera's near plane (-10), so its box
-		// lies 98 further on, at -2, in front of MyPage's drag area (as the login bonus window's)
-		foreach (UISprite mask in new[] { team.m_mask, other.m_mask, shop.m_mask }) {
-			BoxCollider box = mask.gameObject.AddComponent<BoxCollider>();
-			box.center = new Vector3(0f, 0f, 98f);
-			box.size = new Vector3(Screen.width, Screen.height, 1f);
-		}
 		// the title menu's rows in TitleMenuId order (the build drops the ones it does not offer)
 		Resources.Load<GameObject>("Prefabs/TitleMenu").GetComponent<TitleMenu>().list = new[] { "Language", "（D）低負荷モード", "コミュニティ", "お問い合わせ" };
 		// the multiplay menu sits beside the multiplay manager on the sortie screen (not inside it: the menu hides the manager)
@@ -372,6 +364,13 @@ public static class Program
 		BoxCollider cover = repair.m_maskObject.gameObject.AddComponent<BoxCollider>();
 		cover.center = bonus.center;
 		cover.size = drag.size;
+		// each menu's mask, alike, until the menu is destroyed at its slide out's end: the menu sits at z -100 under the scene's root
+		// (scale one), beyond the UI camera's near plane (-10), so its box lies 98 further on, at -2
+		foreach (UISprite mask in new[] { team.m_mask, other.m_mask, shop.m_mask }) {
+			BoxCollider box = mask.gameObject.AddComponent<BoxCollider>();
+			box.center = new Vector3(0f, 0f, 98f);
+			box.size = drag.size;
+		}
 		// NGUI's UI cameras: orthographic, the screen two units high, seeing ten units either side of the widgets
 		foreach (string scene in new[] { "Scene/OfflineActionScene", "Scene/MyPageScene" })
 			foreach (UICamera ui in Resources.Load<GameObject>(scene).GetComponentsInChildren<UICamera>(true)) {
