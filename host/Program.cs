@@ -121,6 +121,7 @@ public static class Program
 		"Title.MenuObject: Prefabs/TitleMenu", "TitleMenu.m_localizeMenu: Prefabs/LocalizeMenu",
 		"DropItem.m_texturesName: 18",	// a drop item's sprite name for each item type (DropItem.ITEM_TYPE)
 		"MissionResult.m_dropitemScript: -",	// the result screen holds no drop item (nothing there would take it)
+		"TouchMoveCamera.m_targetCamera: -",	// MyPage's map mover takes the camera on its object
 		"ContainerIcon.m_dropitemScript: Scene/OfflineActionScene/m_dropItemPrefab",	// the battle's drop item prefab (its sprite names)
 		"MissionManager.m_characterManagerObject: Scene/OfflineActionScene/CharacterManager" };	// the battle's character root (the team and EnemyCharacter under it): the lists of players and enemies
 
@@ -347,6 +348,16 @@ public static class Program
 		BoxCollider drag = home.m_3dDragScrollObj.AddComponent<BoxCollider>();
 		drag.center = new Vector3(0f, 0f, -1f);
 		drag.size = new Vector3(Screen.width, Screen.height, 1f);
+		// one map camera: the scroll camera is the 3D camera's object, whose mover (its target left empty: its own camera) scrolls
+		// it along the row, at most to an end button, while the drag area is held (the map after the UI root: the mover sees the
+		// press's frame, in which the UI camera hands the drag area its press)
+		home.m_3dScrollCamera = home.m_3dCamera.gameObject;
+		home.m_3dCamera.transform.parent.SetSiblingIndex(home.transform.childCount);
+		home.m_touchMoveCamera = home.m_3dScrollCamera.AddComponent<TouchMoveCamera>();
+		home.m_touchMoveCamera.m_moveDistanceMin = -(home.m_touchMoveCamera.m_moveDistanceMax = home.m_button3DIconObj.Length - 1f);
+		UIEventTrigger held = home.m_3dDragScrollObj.AddComponent<UIEventTrigger>();
+		held.onPress.Add(new EventDelegate(home, "Press3DDragScroll"));
+		held.onRelease.Add(new EventDelegate(home, "Release3DDragScroll"));
 		// the login bonus window's full-screen collider in front of the drag area (a touch on the window does not reach the map);
 		// the item button's repair dialog; the model arrows sit with the models of the plain layout, which the 3D layout hides
 		BoxCollider bonus = Asset("Scene/MyPageScene/m_loginBonusPrefab").AddComponent<BoxCollider>();

@@ -92,13 +92,18 @@ public class UIEventTrigger : MonoBehaviour
 	public static UIEventTrigger current;
 
 	public List<EventDelegate> onClick = new List<EventDelegate>();
+	public List<EventDelegate> onPress = new List<EventDelegate>();
+	public List<EventDelegate> onRelease = new List<EventDelegate>();
 
-	protected virtual void OnClick()
+	protected virtual void OnClick() { Fire(onClick); }
+	protected virtual void OnPress(bool pressed) { Fire(pressed ? onPress : onRelease); }
+
+	void Fire(List<EventDelegate> list)
 	{
 		if (!NGUITools.Touchable(gameObject)) return;
 		UIEventTrigger prev = current;
 		current = this;
-		EventDelegate.Execute(onClick);
+		EventDelegate.Execute(list);
 		current = prev;
 	}
 }

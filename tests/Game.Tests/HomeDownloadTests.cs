@@ -78,6 +78,19 @@ public class HomeDownloadTests
 		}
 	}
 
+	// A swipe across MyPage's map scrolls it to its left end (its arrow there hidden): the point that reached the item button
+	// reaches the team button.
+	[Fact]
+	public void ASwipeScrollsMyPagesMapToAnotherButton()
+	{
+		using (GameRun run = GameRun.ToMyPage("Char")) {
+			run.Do("touch 679 320 10 979 320", "frames 30");
+			Assert.False(Object.FindObjectOfType<MyPage>().m_3dMapArrow[0].enabled);
+			run.Do("touch 679 320", "frames 30");
+			Assert.Equal(SceneNo.TeamOrganization, SceneManager.currentSceneNo);
+		}
+	}
+
 	[Fact]
 	public void MyPageShowsTheTickerAndBannersAndItsMenuLeadsToEachScreenAndBack()
 	{
