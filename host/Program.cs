@@ -297,6 +297,16 @@ public static class Program
 			foreach (int g in new[] { 0, 1 }) { TweenPosition tw = slide[0].AddComponent<TweenPosition>(); tw.tweenGroup = g; tw.enabled = false; }
 		// the title menu's rows in TitleMenuId order (the build drops the ones it does not offer)
 		Resources.Load<GameObject>("Prefabs/TitleMenu").GetComponent<TitleMenu>().list = new[] { "Language", "（D）低負荷モード", "コミュニティ", "お問い合わせ" };
+		// StartMenu's check boxes, each in its window and wired to its handler: the terms' (the start button off until it is
+		// ticked) and the registration's and takeover's show-password (their passwords typed hidden until it is ticked)
+		StartMenu start = Resources.Load<GameObject>("Scene/StartMenuScene").GetComponent<StartMenu>();
+		start.m_buttonController.isEnabled = false;
+		foreach (UIInput pass in new[] { start.m_passwordInput, start.m_repasswordInput, start.m_passwordInput_TO, start.m_repasswordInput_TO }) pass.inputType = UIInput.InputType.Password;
+		foreach (GameObject window in new[] { start.m_startMenuRoot, start.m_registrationRoot, start.m_takeoverRoot }) {
+			GameObject box = new GameObject(window == start.m_startMenuRoot ? "CheckBoxTerms" : "CheckBoxPassWord");
+			box.transform.SetParent(window.transform, false);
+			box.AddComponent<UIToggle>().onChange.Add(new EventDelegate(start, window == start.m_startMenuRoot ? "CheckBoxToggle" : "CheckBoxPassWord"));
+		}
 		// the multiplay menu sits beside the multiplay manager on the sortie screen (not inside it: the menu hides the manager)
 		SortieConfirmation sortie = Resources.Load<GameObject>("Scene/SortieConfirmationScene").GetComponent<SortieConfirmation>();
 		sortie.multiSelect.transform.parent.SetParent(sortie.transform, false);

@@ -12,7 +12,7 @@ public class ReleaseStartTests
 	// host/example.txt's lines: the title, its checks, a new player's registration, then mission zero's opening until the battle runs.
 	internal static readonly string[] Title = { "frames 30", "click Title.GARRIREXLogoFadeEnd", "click Title.TouchScreen", "click Title.TouchScreen",
 		"frames 30", "click Title.TouchScreen", "click Title.TouchAnimeEnd", "frames 60" };
-	static readonly string[] Register = { "click StartMenu.SwitchRegistration", "frames 30", "type m_userNameInput Amuro",
+	static readonly string[] Register = { "tap CheckBoxTerms", "click StartMenu.SwitchRegistration", "frames 30", "type m_userNameInput Amuro",
 		"type m_passwordInput pass1234", "type m_repasswordInput pass1234", "click StartMenu.SwitchConfirmation", "frames 60", "click StartMenu.RegistrationComp", "frames 240" };
 	static readonly string[] Opening = { "click ConditionsPresented.ConditionsMoveEnd", "frames 90",
 		"click StartProcess/PilotAndWords.LeaderWordsMoveEnd", "click ConditionsPresented.NextProgress", "frames 10",
@@ -88,6 +88,25 @@ public class ReleaseStartTests
 			Assert.Equal(SceneNo.OfflineAction, SceneManager.currentSceneNo);
 			Assert.Equal(id, StorageData.MyUserId);
 			Assert.Single(run.Server.Store.players);
+		}
+	}
+
+	// The terms' check box enables the start button; the registration's show-password box shows the typed password and hides it again.
+	[Fact]
+	public void TheTermsTickEnablesTheStartAndTheShowPasswordBoxShowsAndHides()
+	{
+		using (GameRun run = new GameRun(false)) {
+			run.Do(Title);
+			StartMenu menu = UnityEngine.Object.FindObjectOfType<StartMenu>();
+			Assert.False(menu.m_buttonController.isEnabled);
+			run.Do(Register[0]);
+			Assert.True(menu.m_buttonController.isEnabled);
+			run.Do(Register.Skip(1).Take(5).ToArray());	// to the typed passwords
+			Assert.Contains("m_passwordInput: pass1234 | ********", run.Screen);
+			run.Do("tap CheckBoxPassWord");
+			Assert.Contains("m_passwordInput: pass1234 | pass1234", run.Screen);
+			run.Do("tap CheckBoxPassWord");
+			Assert.Contains("m_passwordInput: pass1234 | ********", run.Screen);
 		}
 	}
 
