@@ -832,7 +832,7 @@ public class StartMenu : MonoBehaviour
 	
 	public void ContactSecurityIdCB()
 	{
-		string url = GssSiteServer.WebviewUrlHead ("wv/landalin/inquiry/index.php");
+		string url = GssSiteServer.WebviewUrlHead ("/wv/landalin/inquiry/index.php");
 		
 		UIWebViewScript.OpenWebView(url, false);
 	}

@@ -66,7 +66,9 @@ public class TitleTests
 
 			run.StartApp(second);
 			run.Do(ReleaseStartTests.Title);
-			run.Do("click StartMenu.SwitchTakeover", "frames 30");
+			run.Do("click StartMenu.SwitchTakeover", "frames 30", "click StartMenu.ContactSecurityIdCB", "frames 30");
+			Assert.Contains("/wv/landalin/inquiry/", Url);	// the security ID's inquiry page, closed by its ×
+			run.Do("click WebViewObject.LoadURL unity:closeWebView", "frames 30");
 			// refused: Bob without a password (his security ID right), Amuro with a wrong password (his security ID right); then Amuro right
 			foreach (string[] input in new[] { new[] { "" + bob.user_id, "", bob.security_id }, new[] { "" + id, "wrong", security }, new[] { "" + id, "secret", security } }) {
 				run.Do("type m_userNameInput_TO " + input[0], "type m_passwordInput_TO " + input[1], "type m_repasswordInput_TO " + input[1],
