@@ -137,7 +137,7 @@ public class DebugSceneTests
 			run.Do("click ShortCutKeys.OnTeamButton", "frames 30", "tap 強化演出テストMS大成功", "frames 300");
 			Assert.Equal(SceneNo.EnhanceDirecting, SceneManager.currentSceneNo);	// its results
 			Assert.Contains("m_unitName: Starter A", run.Screen);
-			run.Do("click EnhanceResults.OnOkButton", "frames 100", "click ShortCutKeys.OnTeamButton", "frames 30", "tap ログインボーナステスト", "frames 30");
+			run.Do("click EnhanceResults.OnOkButton", "frames 100", "click ShortCutKeys.OnTeamButton", "frames 30", "tap ログインボーナステスト", "frames 120");
 			Assert.NotNull(Object.FindObjectOfType<LoginBonus>());
 			run.Do(GameRun.CloseLoginBonus);
 			run.Do("click ShortCutKeys.OnShopButton", "frames 30", "tap ガシャ3D演出", "frames 90");
