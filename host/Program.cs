@@ -70,6 +70,7 @@ public static class Program
 		"AssetBundle/MSM010003: Animator ActionAiming FastShadow",
 		"Prefabs/Action/PhotonPlayerSet: PhotonPlayerSet", "Prefabs/Action/PhotonEnemySet: PhotonEnemySet AssetBundleMsmPrefab PhotonCharacterSyncronizer",
 		"Prefabs/Action/PhotonStageObject: PhotonStageObject", "Prefabs/TeamRepair: TeamRepair", "Prefabs/TeamTop: TeamTop",
+		"Prefabs/RoomInfo: RoomData PhotonView",	// the multiplay room's shared data (QuestMultiManager.rootName, made by the room's master)
 		"Scene/MissionResultScene|UIRoot/Camera#UICamera: Camera UICamera",	// the result screen's UI camera (its drop item reads it by tag)
 		"Scene/QuestSelectionScene|UIRoot/Camera#UICamera: Camera UICamera",	// the quest list's UI camera (a battle given up: its drop item, gone the next frame, reads it by tag)
 		"Scene/OfflineActionScene/m_dropItemPrefab: DropItem",	// the battle's drop item (DropItemManager makes one where an enemy falls)

@@ -89,6 +89,22 @@ public class MultiFriendTests
 	}
 
 	[Fact]
+	public void ReadyInARoomIsSentAndFlipsBack()
+	{
+		using (GameRun run = ToMultiLobby("Amuro")) {
+			run.Do("click QuestMultiManager.setupStart", "click MultiQuestSelect.callRoomCreate", "frames 30", "click QuestMultiManager.callReadyButton", "frames 10");
+			QuestMultiManager room = UnityEngine.Object.FindObjectOfType<QuestMultiManager>();
+			Assert.True(room.isAllReady());	// the room's data took it to every player (oneself)
+			Assert.Equal("ui_qus_cancel_txt", room.m_redaySprite.spriteName);
+			Assert.False(TitleBoard.Ref.m_backButtonController.isEnabled);	// the back button suspended while ready
+			run.Do("click QuestMultiManager.callReadyButton", "frames 10");
+			Assert.False(room.isAllReady());
+			Assert.Equal("ui_qus_ready_txt", room.m_redaySprite.spriteName);
+			Assert.True(TitleBoard.Ref.m_backButtonController.isEnabled);
+		}
+	}
+
+	[Fact]
 	public void ARandomJoinMakesARoomWhenNoneIsOpenAndJoinsAnOpenOne()
 	{
 		using (GameRun run = ToMultiLobby("Amuro")) {
