@@ -71,6 +71,7 @@ public static class Program
 		"Prefabs/Action/PhotonPlayerSet: PhotonPlayerSet", "Prefabs/Action/PhotonEnemySet: PhotonEnemySet AssetBundleMsmPrefab PhotonCharacterSyncronizer",
 		"Prefabs/Action/PhotonStageObject: PhotonStageObject", "Prefabs/TeamRepair: TeamRepair", "Prefabs/TeamTop: TeamTop",
 		"Prefabs/RoomInfo: RoomData PhotonView",	// the multiplay room's shared data (QuestMultiManager.rootName, made by the room's master)
+		"Prefabs/MissionDetails: MissionDetails",	// the mission details page (the quest list's, the chronicle map's and the sortie screen's)
 		"Scene/MissionResultScene|UIRoot/Camera#UICamera: Camera UICamera",	// the result screen's UI camera (its drop item reads it by tag)
 		"Scene/QuestSelectionScene|UIRoot/Camera#UICamera: Camera UICamera",	// the quest list's UI camera (a battle given up: its drop item, gone the next frame, reads it by tag)
 		"Scene/OfflineActionScene/m_dropItemPrefab: DropItem",	// the battle's drop item (DropItemManager makes one where an enemy falls)
@@ -123,6 +124,8 @@ public static class Program
 		"DropItem.m_texturesName: 18",	// a drop item's sprite name for each item type (DropItem.ITEM_TYPE)
 		"MissionResult.m_dropitemScript: -",	// the result screen holds no drop item (nothing there would take it)
 		"ContainerIcon.m_dropitemScript: Scene/OfflineActionScene/m_dropItemPrefab",	// the battle's drop item prefab (its sprite names)
+		"QuestSelection.m_missionDetailsPrefab: Prefabs/MissionDetails", "MissionSelectionUi.m_missionDetailsPrefab: Prefabs/MissionDetails",
+		"SortieConfirmation.m_missionDetailsPrefab: Prefabs/MissionDetails",
 		"MissionManager.m_characterManagerObject: Scene/OfflineActionScene/CharacterManager" };	// the battle's character root (the team and EnemyCharacter under it): the lists of players and enemies
 
 	// The debug screen's toggles and the handlers its prefab wires to them (field:method).

@@ -37,6 +37,23 @@ public class QuestBattleTests
 	}
 
 	[Fact]
+	public void AMissionsDetailsShowItsNameRowsAndValuesAndBackReturnsToTheList()
+	{
+		using (GameRun run = GameRun.ToMyPage("Amuro")) {
+			run.Do(ToQuests); run.Do(ToMissions);
+			run.Do("click MissionSelectItemEx.MissionDetailsButton", "frames 60");
+			MissionDetails details = UnityEngine.Object.FindObjectsOfType<MissionDetails>().Single();
+			Assert.Equal("First Sortie", details.m_missionTitleLabel.text);
+			Assert.Equal(new[] { "クリア報酬", "追加報酬", "初回クリア報酬" }, details.GetComponentsInChildren<RewardListItem>().Select(r => r.m_title.text));
+			Assert.Equal("300\n60\n500\n500", details.m_rewardValueLabel.text);	// gold, exp, the unit's and the pilot's exp
+			Assert.DoesNotContain("m_label: Multi Sortie", run.Screen);	// the list hidden
+			run.Do("click QuestSelection.MissionBack", "frames 60");
+			Assert.Empty(UnityEngine.Object.FindObjectsOfType<MissionDetails>());
+			Assert.Contains("m_label: Multi Sortie", run.Screen);
+		}
+	}
+
+	[Fact]
 	public void SortieStartsTheMissionOnTheServer()
 	{
 		using (GameRun run = GameRun.ToMyPage("Amuro")) {
