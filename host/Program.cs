@@ -70,6 +70,8 @@ public static class Program
 		"AssetBundle/MSM010003: Animator ActionAiming FastShadow",
 		"Prefabs/Action/PhotonPlayerSet: PhotonPlayerSet", "Prefabs/Action/PhotonEnemySet: PhotonEnemySet AssetBundleMsmPrefab PhotonCharacterSyncronizer",
 		"Prefabs/Action/PhotonStageObject: PhotonStageObject", "Prefabs/TeamRepair: TeamRepair", "Prefabs/TeamTop: TeamTop",
+		"Prefabs/RoomInfo: RoomData PhotonView",	// the multiplay room's shared data (QuestMultiManager.rootName, made by the room's master)
+		"Prefabs/MissionDetails: MissionDetails",	// the mission details page (the quest list's, the chronicle map's and the sortie screen's)
 		"Scene/MissionResultScene|UIRoot/Camera#UICamera: Camera UICamera",	// the result screen's UI camera (its drop item reads it by tag)
 		"Scene/QuestSelectionScene|UIRoot/Camera#UICamera: Camera UICamera",	// the quest list's UI camera (a battle given up: its drop item, gone the next frame, reads it by tag)
 		"Scene/OfflineActionScene/m_dropItemPrefab: DropItem",	// the battle's drop item (DropItemManager makes one where an enemy falls)
@@ -123,6 +125,8 @@ public static class Program
 		"MissionResult.m_dropitemScript: -",	// the result screen holds no drop item (nothing there would take it)
 		"TouchMoveCamera.m_targetCamera: -",	// MyPage's map mover takes the camera on its object
 		"ContainerIcon.m_dropitemScript: Scene/OfflineActionScene/m_dropItemPrefab",	// the battle's drop item prefab (its sprite names)
+		"QuestSelection.m_missionDetailsPrefab: Prefabs/MissionDetails", "MissionSelectionUi.m_missionDetailsPrefab: Prefabs/MissionDetails",
+		"SortieConfirmation.m_missionDetailsPrefab: Prefabs/MissionDetails",
 		"MissionManager.m_characterManagerObject: Scene/OfflineActionScene/CharacterManager" };	// the battle's character root (the team and EnemyCharacter under it): the lists of players and enemies
 
 	// The debug screen's toggles and the handlers its prefab wires to them (field:method).
