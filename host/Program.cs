@@ -110,6 +110,7 @@ public static class Program
 		"HintMessage.m_pilotWordPrefab: Prefabs/HintPilotAndWords", "ChronicleManager.m_pilotWordPrefab: Prefabs/ChroniclePilotAndWords",
 		"SPEffect.m_pilotPrefab: Prefabs/SPPilotAndWords", "FreeLayoutPad.m_padSprite: -", "FreeLayoutButtons.m_buttons: -",
 		"SPButton.m_missionZeroHideButton: -",	// (no stage attack buttons for the tutorial to hide: a blank one, asked by the pause for a switch above it, got one, whose start hid the menu)
+		"ResidentUIManager.m_titleBoard: -",	// no title board of its own: each screen makes one, which TitleBoard.Ref finds (a blank one's buttons, alike, hid the battle's pause menu)
 		// a status plate's icon for each status change (SimpleInformation.StatusInfo.ChangeState: ChangeIcon shows the one it holds)
 		"SimpleInformation.m_iconObjs: 8", "SimpleInformation.m_iconObjsTarget: 8", "SimpleInformation.m_iconObjsTargetSp: 8", "SimpleInformation.m_iconObjsEnemy: 8",
 		"GiftBox.m_sortWindowPrefab: Prefabs/SortWindow", "SelectListTypeB.m_sortWindowPrefab: Prefabs/SortWindow",

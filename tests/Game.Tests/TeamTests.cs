@@ -149,4 +149,18 @@ public class TeamTests
 			Assert.Equal(1, StorageData.GetSaveDataItem(4005).num);
 		}
 	}
+
+	[Fact]
+	public void AfterACancelledRepairAllTheDialogTakesARepairAgain()
+	{
+		using (GameRun run = GameRun.ToMyPage("Amuro")) {
+			string first = Damage(run), second = Damage(run, 1);
+			// each unit's gauge its own tween: both ends come back, so the second "repair all" is taken (patches, then the pack)
+			run.Do("click TitleBoard.OnItemButton", "frames 30", "click TeamRepair.AllMaxRepairButtonCB", "frames 30", "click TeamRepair.RepairUseButtonCB",
+				"frames 10", "click TeamRepair.CheckDialogCancelButtunCB", "frames 30", "click TeamRepair.AllMaxRepairButtonCB", "frames 30",
+				"click TeamRepair.RepairUseButtonCB", "frames 10", "click TeamRepair.CheckDialogOkButtunCB", "frames 60");
+			Assert.Equal(300, Player(run).ms.Single(m => m.user_ms_id == first).hp);
+			Assert.Equal(400, Player(run).ms.Single(m => m.user_ms_id == second).hp);
+		}
+	}
 }

@@ -442,13 +442,21 @@ namespace UnityEngine
 			return null;
 		}
 
-		// A game script the same prefab already holds: a prefab's scripts point at one another (a screen and its managers).
+		// A game script the same prefab already holds: a prefab's scripts point at one another (a screen and its managers); one
+		// that another field of this component holds is not handed again (a prefab gives each field its own object).
 		static Component Sibling(Type type, Transform t, Component self)
 		{
 			if (IsStub(type) || !typeof(MonoBehaviour).IsAssignableFrom(type)) return null;
-			foreach (Component c in t.gameObject.m_components) if (c != self && !c.m_destroyed && type.IsInstanceOfType(c)) return c;
+			foreach (Component c in t.gameObject.m_components) if (c != self && !c.m_destroyed && type.IsInstanceOfType(c) && !Held(self, c)) return c;
 			foreach (Transform child in t.m_children) { Component c = Sibling(type, child, self); if (c != null) return c; }
 			return null;
+		}
+
+		static bool Held(Component self, Component c)
+		{
+			for (Type t = self.GetType(); t != null && !IsStub(t); t = t.BaseType)
+				if (Array.Exists(t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly), f => f.GetValue(self) == (object)c)) return true;
+			return false;
 		}
 
 		// A blank array holds a few blanks, as a prefab's list would (Unity objects, "" strings, default values): the game indexes up to [5] by hand.
