@@ -112,6 +112,7 @@ public static class Program
 		"HintMessage.m_pilotWordPrefab: Prefabs/HintPilotAndWords", "ChronicleManager.m_pilotWordPrefab: Prefabs/ChroniclePilotAndWords",
 		"SPEffect.m_pilotPrefab: Prefabs/SPPilotAndWords", "FreeLayoutPad.m_padSprite: -", "FreeLayoutButtons.m_buttons: -",
 		"SPButton.m_missionZeroHideButton: -",	// (no stage attack buttons for the tutorial to hide: a blank one, asked by the pause for a switch above it, got one, whose start hid the menu)
+		"ResidentUIManager.m_titleBoard: -",	// no title board of its own: each screen makes one, which TitleBoard.Ref finds (a blank one's buttons, alike, hid the battle's pause menu)
 		// a status plate's icon for each status change (SimpleInformation.StatusInfo.ChangeState: ChangeIcon shows the one it holds)
 		"SimpleInformation.m_iconObjs: 8", "SimpleInformation.m_iconObjsTarget: 8", "SimpleInformation.m_iconObjsTargetSp: 8", "SimpleInformation.m_iconObjsEnemy: 8",
 		"GiftBox.m_sortWindowPrefab: Prefabs/SortWindow", "SelectListTypeB.m_sortWindowPrefab: Prefabs/SortWindow",
@@ -315,6 +316,10 @@ public static class Program
 		// the multiplay menu sits beside the multiplay manager on the sortie screen (not inside it: the menu hides the manager)
 		SortieConfirmation sortie = Resources.Load<GameObject>("Scene/SortieConfirmationScene").GetComponent<SortieConfirmation>();
 		sortie.multiSelect.transform.parent.SetParent(sortie.transform, false);
+		// the room's sortie and ready buttons, each its own (not the screen's first button controller, the title board's back button's)
+		sortie.multiManager.m_sortieButton = new GameObject("m_sortieButton").AddComponent<UIButtonControllerScript>();
+		sortie.multiManager.m_radeyButton = new GameObject("m_radeyButton").AddComponent<UIButtonControllerScript>();
+		foreach (UIButtonControllerScript b in new[] { sortie.multiManager.m_sortieButton, sortie.multiManager.m_radeyButton }) b.transform.SetParent(sortie.multiManager.transform, false);
 		// the customize screen's completion animation (a clip it waits to end before the dialog and the refresh)
 		// and its time panel and customize button holding their labels (hidden with them when the dock has no job)
 		CustomizeScene customize = Asset("Scene/CustomizeScene").GetComponentsInChildren<CustomizeScene>(true)[0];
