@@ -223,4 +223,25 @@ public class MultiFriendTests
 			Assert.Equal(5, run.Server.Player(me).friend_point);
 		}
 	}
+
+	[Fact]
+	public void ALongPressOnTheFirstRentalRowShowsThatRowsUnit()
+	{
+		using (GameRun run = GameRun.ToMyPage("Amuro")) {
+			int me = StorageData.MyUserId, bob = NewPlayer(run, "Bob"), carol = NewPlayer(run, "Carol");
+			Ask(run, "friend_offer", carol, new { friend_id = me });
+			Ask(run, "friend_accept", me, new { friend_id = carol });
+			GameServer.Player b = run.Server.Player(bob);
+			b.ms.Single(m => m.user_ms_id == b.teams[0].user_ms_ids[0]).ms_mst_id = 10002;	// Bob's ace (the second row's): Starter B
+			run.Do("click ShortCutKeys.OnQuestButton", "frames 60", "click QuestSelection.AreaQuestSelect", "frames 60", "tap m_areaListItem(Clone)", "frames 60", "tap m_areaListItem(Clone) 1", "frames 90",
+				"tap m_friendButtons2", "frames 60");
+			// a finger held on Carol's unit (the first row's) past the long press
+			GameObject unit = UnityEngine.Object.FindObjectsOfType<FriendUnitListItem>().Single(i => i.Title == "Carol").m_onPressEventUnit.gameObject;
+			unit.SendMessage("OnPress", true);
+			run.Do("frames 30");
+			unit.SendMessage("OnPress", false);
+			run.Do("frames 60");
+			Assert.Contains("m_unitName: Starter A\n", run.Screen);
+		}
+	}
 }

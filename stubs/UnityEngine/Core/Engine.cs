@@ -285,6 +285,7 @@ namespace UnityEngine
 			}
 			Dictionary<object, object> map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
 			GameObject root = CopyTree(src, null, map);
+			root.m_copy = true;
 			foreach (KeyValuePair<object, object> p in new List<KeyValuePair<object, object>>(map))
 				if (p.Key is Component && !(p.Key is Transform)) CopyFields((Component)p.Key, (Component)p.Value, map);
 			// A copy of blank art is a prefab of its own: its blanks' null fields get blanks two levels down.
@@ -427,7 +428,7 @@ namespace UnityEngine
 						for (int i = 0; i < ((Array)v).Length; i++) { if (!Object.Alive((Object)((Array)v).GetValue(i))) ((Array)v).SetValue(Blank(ft.GetElementType(), f.Name + i, c.gameObject, levels - 1), i); }
 					else if (levels <= 0 && !(typeof(Component).IsAssignableFrom(ft) && IsStub(ft))) continue;
 					else if (v == null && ft.IsGenericType) f.SetValue(c, Activator.CreateInstance(ft));
-					else if ((v == null || (v is Object && !Object.Alive((Object)v))) && typeof(Object).IsAssignableFrom(ft)) f.SetValue(c, dressed ? Resources.Load(path, ft) : Owner(ft, c.gameObject) ?? Sibling(ft, c.transform.root, c) ?? Blank(ft, f.Name, c.gameObject, levels - 1));
+					else if ((v == null || (v is Object && !Object.Alive((Object)v))) && typeof(Object).IsAssignableFrom(ft)) f.SetValue(c, dressed ? Resources.Load(path, ft) : Owner(ft, c.gameObject) ?? Sibling(ft, Prefab(c.transform), c) ?? Blank(ft, f.Name, c.gameObject, levels - 1));
 				}
 		}
 
@@ -442,13 +443,21 @@ namespace UnityEngine
 			return null;
 		}
 
-		// A game script the same prefab already holds: a prefab's scripts point at one another (a screen and its managers); one
-		// that another field of this component holds is not handed again (a prefab gives each field its own object).
+		// The prefab an object belongs to: the copy it was made in (a list row, a title board put under a screen), else its root.
+		static Transform Prefab(Transform t)
+		{
+			while (t.m_parent != null && !t.gameObject.m_copy) t = t.m_parent;
+			return t;
+		}
+
+		// A game script the same prefab already holds: a prefab's scripts point at one another (a screen and its managers), not
+		// into copies put under it (each row its own); one that another field of this component holds is not handed again (a
+		// prefab gives each field its own object).
 		static Component Sibling(Type type, Transform t, Component self)
 		{
 			if (IsStub(type) || !typeof(MonoBehaviour).IsAssignableFrom(type)) return null;
 			foreach (Component c in t.gameObject.m_components) if (c != self && !c.m_destroyed && type.IsInstanceOfType(c) && !Held(self, c)) return c;
-			foreach (Transform child in t.m_children) { Component c = Sibling(type, child, self); if (c != null) return c; }
+			foreach (Transform child in t.m_children) if (!child.gameObject.m_copy) { Component c = Sibling(type, child, self); if (c != null) return c; }
 			return null;
 		}
 

@@ -15,6 +15,7 @@ namespace UnityEngine
 		internal bool m_placeholder; // blank art: missing components are added on demand
 		internal int m_fill;         // placeholder levels left for blank fields
 		internal bool m_bare;        // art only: on demand it gets engine/UI components, never game scripts
+		internal bool m_copy;        // the root of an Instantiate copy: a prefab of its own, whose blanks take scripts from inside it
 		Transform m_transform;
 
 		public string tag = "Untagged";
