@@ -313,6 +313,19 @@ public static class Program
 			box.transform.SetParent(window.transform, false);
 			box.AddComponent<UIToggle>().onChange.Add(new EventDelegate(start, window == start.m_startMenuRoot ? "CheckBoxToggle" : "CheckBoxPassWord"));
 		}
+		// and its held buttons, each in its window and wired to its handler: the new player's start (held as an unticked box:
+		// suspended and not enabled), the registration's and the takeover's OK (held as Start leaves them, until their fields are typed)
+		foreach (KeyValuePair<UIButtonControllerScript, GameObject> hold in new Dictionary<UIButtonControllerScript, GameObject> {
+			{ start.m_buttonController, start.m_startMenuRoot }, { start.m_regiOKButton, start.m_registrationRoot }, { start.m_toOKButton, start.m_takeoverRoot } }) {
+			hold.Key.transform.SetParent(hold.Value.transform, false);
+			TouchButton(hold.Key.gameObject, new Vector3(0f, -250f, 0f), start,
+				hold.Key == start.m_buttonController ? "SwitchRegistration" : hold.Key == start.m_regiOKButton ? "SwitchConfirmation" : "user_model_changeStart");
+			hold.Key.suspend = true;
+			hold.Key.isEnabled = false;
+		}
+		// the title board it makes carries its own buttons (a blank board, made inside the screen, took the OKs for its team and
+		// comment buttons and hid them)
+		start.m_titleBoardPrefab.AddComponent<TitleBoard>();
 		// the multiplay menu sits beside the multiplay manager on the sortie screen (not inside it: the menu hides the manager)
 		SortieConfirmation sortie = Resources.Load<GameObject>("Scene/SortieConfirmationScene").GetComponent<SortieConfirmation>();
 		sortie.multiSelect.transform.parent.SetParent(sortie.transform, false);

@@ -12,8 +12,8 @@ public class ReleaseStartTests
 	// host/example.txt's lines: the title, its checks, a new player's registration, then mission zero's opening until the battle runs.
 	internal static readonly string[] Title = { "frames 30", "click Title.GARRIREXLogoFadeEnd", "click Title.TouchScreen", "click Title.TouchScreen",
 		"frames 30", "click Title.TouchScreen", "click Title.TouchAnimeEnd", "frames 60" };
-	static readonly string[] Register = { "tap CheckBoxTerms", "click StartMenu.SwitchRegistration", "frames 30", "type m_userNameInput Amuro",
-		"type m_passwordInput pass1234", "type m_repasswordInput pass1234", "click StartMenu.SwitchConfirmation", "frames 60", "click StartMenu.RegistrationComp", "frames 240" };
+	static readonly string[] Register = { "tap CheckBoxTerms", "tap m_buttonController", "frames 30", "type m_userNameInput Amuro",
+		"type m_passwordInput pass1234", "type m_repasswordInput pass1234", "frames 1", "tap m_regiOKButton", "frames 60", "click StartMenu.RegistrationComp", "frames 240" };
 	static readonly string[] Opening = { "click ConditionsPresented.ConditionsMoveEnd", "frames 90",
 		"click StartProcess/PilotAndWords.LeaderWordsMoveEnd", "click ConditionsPresented.NextProgress", "frames 10",
 		"click StartProcess/PilotAndWords.LeaderWordsHideEnd", "frames 10", "click MissionStartPanel.OpenWindowFinish", "frames 30",
@@ -91,22 +91,29 @@ public class ReleaseStartTests
 		}
 	}
 
-	// The terms' check box enables the start button; the registration's show-password box shows the typed password and hides it again.
+	// The start button takes no tap until the terms' check box is ticked, the registration's OK none while the passwords are
+	// empty; the registration's show-password box shows the typed password and hides it again.
 	[Fact]
-	public void TheTermsTickEnablesTheStartAndTheShowPasswordBoxShowsAndHides()
+	public void TheHeldStartAndOKWaitForTheTermsTickAndThePasswordsAndTheShowPasswordBoxShowsAndHides()
 	{
 		using (GameRun run = new GameRun(false)) {
 			run.Do(Title);
 			StartMenu menu = UnityEngine.Object.FindObjectOfType<StartMenu>();
-			Assert.False(menu.m_buttonController.isEnabled);
-			run.Do(Register[0]);
-			Assert.True(menu.m_buttonController.isEnabled);
-			run.Do(Register.Skip(1).Take(5).ToArray());	// to the typed passwords
+			run.Do(Register[1], "frames 30");	// the start before the tick
+			Assert.False(menu.m_registrationRoot.activeInHierarchy);
+			run.Do(Register.Take(4).ToArray());	// ticked, the start, the name typed
+			Assert.True(menu.m_registrationRoot.activeInHierarchy);
+			run.Do("frames 1", "tap m_regiOKButton", "frames 60");	// the OK with the passwords empty
+			Assert.True(menu.m_registrationRoot.activeInHierarchy);
+			Assert.Empty(run.Server.Store.players);
+			run.Do(Register.Skip(4).Take(2).ToArray());	// the passwords typed
 			Assert.Contains("m_passwordInput: pass1234 | ********", run.Screen);
 			run.Do("tap CheckBoxPassWord");
 			Assert.Contains("m_passwordInput: pass1234 | pass1234", run.Screen);
 			run.Do("tap CheckBoxPassWord");
 			Assert.Contains("m_passwordInput: pass1234 | ********", run.Screen);
+			run.Do(Register.Skip(6).Take(3).ToArray());	// the OK
+			Assert.Single(run.Server.Store.players);
 		}
 	}
 
