@@ -53,8 +53,8 @@ public sealed class GameRun : IDisposable
 		GameRun run = new GameRun(true);
 		run.Do("frames 5", "tap m_toggleMissionZero");
 		run.Do(StartThroughTitle);
-		run.Do("frames 60", "click StartMenu.SwitchRegistration", "frames 30",
-			"type m_userNameInput " + name, "type m_passwordInput pass1234", "type m_repasswordInput pass1234", "click StartMenu.SwitchConfirmation", "frames 60", "click StartMenu.RegistrationComp", "frames 300");
+		run.Do("frames 60", "tap CheckBoxTerms", "tap m_buttonController", "frames 30",
+			"type m_userNameInput " + name, "type m_passwordInput pass1234", "type m_repasswordInput pass1234", "frames 1", "tap m_regiOKButton", "frames 60", "click StartMenu.RegistrationComp", "frames 300");
 		run.Do(HaroDownload);
 		return run;
 	}

@@ -69,10 +69,10 @@ public class TitleTests
 			run.Do("click StartMenu.SwitchTakeover", "frames 30", "click StartMenu.ContactSecurityIdCB", "frames 30");
 			Assert.Contains("/wv/landalin/inquiry/", Url);	// the security ID's inquiry page, closed by its ×
 			run.Do("click WebViewObject.LoadURL unity:closeWebView", "frames 30");
-			// refused: Bob without a password (his security ID right), Amuro with a wrong password (his security ID right); then Amuro right
-			foreach (string[] input in new[] { new[] { "" + bob.user_id, "", bob.security_id }, new[] { "" + id, "wrong", security }, new[] { "" + id, "secret", security } }) {
+			// refused: Bob without a password (his security ID right, any password typed), Amuro with a wrong password (his security ID right); then Amuro right
+			foreach (string[] input in new[] { new[] { "" + bob.user_id, "pass1234", bob.security_id }, new[] { "" + id, "wrong", security }, new[] { "" + id, "secret", security } }) {
 				run.Do("type m_userNameInput_TO " + input[0], "type m_passwordInput_TO " + input[1], "type m_repasswordInput_TO " + input[1],
-					"type m_securityIDInput_TO " + input[2], "click StartMenu.user_model_changeStart", "frames 10", "tap OK", "frames 60");
+					"type m_securityIDInput_TO " + input[2], "frames 1", "tap m_toOKButton", "frames 10", "tap OK", "frames 60");
 				Assert.Contains(input[1] == "secret" ? "引き継ぎ完了しました" : "引き継ぎ情報が間違っています。", run.Screen);
 				run.Do("tap OK", "frames 30");
 			}
