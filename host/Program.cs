@@ -323,9 +323,6 @@ public static class Program
 			hold.Key.suspend = true;
 			hold.Key.isEnabled = false;
 		}
-		// the title board it makes carries its own buttons (a blank board, made inside the screen, took the OKs for its team and
-		// comment buttons and hid them)
-		start.m_titleBoardPrefab.AddComponent<TitleBoard>();
 		// the multiplay menu sits beside the multiplay manager on the sortie screen (not inside it: the menu hides the manager)
 		SortieConfirmation sortie = Resources.Load<GameObject>("Scene/SortieConfirmationScene").GetComponent<SortieConfirmation>();
 		sortie.multiSelect.transform.parent.SetParent(sortie.transform, false);
