@@ -608,6 +608,17 @@ public static class Program
 		return true;
 	}
 
+	// key Name: that device key (KeyCode) pressed for one frame (GetKeyDown in that frame), then let go (GetKeyUp in the next).
+	static bool Key(string name)
+	{
+		KeyCode key;
+		if (!Enum.TryParse(name, out key)) return false;
+		Input.SetKey(key, true);
+		EngineHost.RunFrames(1);
+		Input.SetKey(key, false);
+		return true;
+	}
+
 	static bool Do(string[] w)
 	{
 		string rest = w.Length > 1 ? string.Join(" ", w, 1, w.Length - 1) : "";
@@ -631,6 +642,7 @@ public static class Program
 		case "gui": EngineHost.PressGui(rest); return true;
 		case "screen": Console.Write(EngineHost.Screen()); return true;
 		case "scene": return LoadTestScene(rest);
+		case "key": return Key(rest);
 		}
 		return false;
 	}
