@@ -72,6 +72,7 @@ public static class Program
 		"Prefabs/Action/PhotonStageObject: PhotonStageObject", "Prefabs/TeamRepair: TeamRepair", "Prefabs/TeamTop: TeamTop",
 		"Prefabs/RoomInfo: RoomData PhotonView",	// the multiplay room's shared data (QuestMultiManager.rootName, made by the room's master)
 		"Prefabs/MissionDetails: MissionDetails",	// the mission details page (the quest list's, the chronicle map's and the sortie screen's)
+		"Prefabs/TitleBoard: TitleBoard",	// every screen's title board (each screen's m_titleBoardPrefab)
 		"Scene/MissionResultScene|UIRoot/Camera#UICamera: Camera UICamera",	// the result screen's UI camera (its drop item reads it by tag)
 		"Scene/QuestSelectionScene|UIRoot/Camera#UICamera: Camera UICamera",	// the quest list's UI camera (a battle given up: its drop item, gone the next frame, reads it by tag)
 		"Scene/OfflineActionScene/m_dropItemPrefab: DropItem",	// the battle's drop item (DropItemManager makes one where an enemy falls)
@@ -124,6 +125,8 @@ public static class Program
 		"Title.MenuObject: Prefabs/TitleMenu", "TitleMenu.m_localizeMenu: Prefabs/LocalizeMenu",
 		"DropItem.m_texturesName: 18",	// a drop item's sprite name for each item type (DropItem.ITEM_TYPE)
 		"MissionResult.m_dropitemScript: -",	// the result screen holds no drop item (nothing there would take it)
+		// the back keys that sit on the button they stand for (set below): the title board's (SetTitle finds it) with its controller
+		"TitleBoard.m_backButton: -", "TitleBoard.m_backButtonController: -", "TitleBoard.m_backKey: -",
 		"TouchMoveCamera.m_targetCamera: -",	// MyPage's map mover takes the camera on its object
 		"ContainerIcon.m_dropitemScript: Scene/OfflineActionScene/m_dropItemPrefab",	// the battle's drop item prefab (its sprite names)
 		"QuestSelection.m_missionDetailsPrefab: Prefabs/MissionDetails", "MissionSelectionUi.m_missionDetailsPrefab: Prefabs/MissionDetails",
@@ -208,6 +211,7 @@ public static class Program
 		EngineHost.AssetKinds.Add(new KeyValuePair<string, Type>("AssetBundle/card_", typeof(Texture2D)));
 		EngineHost.PrefabFields.Clear();	// before the prefabs get their scripts, whose blank fields follow these
 		foreach (string[] f in PrefabFields.Select(l => l.Split(':'))) EngineHost.PrefabFields[f[0]] = f[1].Trim();
+		foreach (Type t in typeof(TitleBoard).Assembly.GetTypes().Where(t => t.GetField("m_titleBoardPrefab") != null)) EngineHost.PrefabFields[t.Name + ".m_titleBoardPrefab"] = "Prefabs/TitleBoard";	// one title board prefab
 		foreach (string[] p in Prefabs.Select(l => l.Split(':'))) {
 			string[] path = p[0].Split('|', '#');
 			GameObject prefab = Asset(path[0]), node = prefab;
@@ -483,6 +487,15 @@ public static class Program
 		}
 		// the drop item's picture: its renderer's material holds the item atlas (DropItem.SetUV reads the texture's size)
 		Resources.Load<GameObject>("Scene/OfflineActionScene").GetComponentInChildren<DropItemManager>().m_dropItemPrefab.GetComponentInChildren<Renderer>().sharedMaterial.mainTexture = new Texture2D(256, 256);
+		// the device's back key (BackKey) on the button it stands for, whose click it presses: the title board's back button with its
+		// controller (the ready in a multiplay room suspends both)
+		// (each key before its button: a destroyed board's key, taken off the list by its button, finds it still there)
+		TitleBoard board = Resources.Load<GameObject>("Prefabs/TitleBoard").GetComponent<TitleBoard>();
+		GameObject back = new GameObject("m_backButton");
+		back.transform.SetParent(board.transform, false);
+		back.AddComponent<BackKey>();
+		board.m_backButtonController = back.AddComponent<UIButtonControllerScript>();
+		board.m_backButton = back.AddComponent<UIButton>();
 	}
 
 	static void TouchButton(GameObject go, Vector3 at, MonoBehaviour target, string method)

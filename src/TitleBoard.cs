@@ -372,9 +372,8 @@ public class TitleBoard : MonoBehaviour
 			m_backButtonController.suspend = flag;
 		}
 		// The hardware back key follows the back button, so suspending the button also blocks it.
-		if (m_backKey != null) {
-			m_backKey.enabled = !flag;
-		}
+		// (its key stays listed, skipped by PushBackKey while the button is off: taken off the list, the key fell through to the screen's own back)
+		m_backButton.enabled = !flag;
 	}
 
 	//---------------------------------------------------------------------------------------

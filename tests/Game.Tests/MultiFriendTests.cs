@@ -96,7 +96,8 @@ public class MultiFriendTests
 			QuestMultiManager room = UnityEngine.Object.FindObjectOfType<QuestMultiManager>();
 			Assert.True(room.isAllReady());	// the room's data took it to every player (oneself)
 			Assert.Equal("ui_qus_cancel_txt", room.m_redaySprite.spriteName);
-			Assert.False(TitleBoard.Ref.m_backButtonController.isEnabled);	// the back button suspended while ready
+			run.Do("tap m_backButton", "frames 60");
+			Assert.True(PhotonNetwork.inRoom);	// the back button suspended while ready: a tap leaves nothing
 			run.Do("click QuestMultiManager.callReadyButton", "frames 10");
 			Assert.False(room.isAllReady());
 			Assert.Equal("ui_qus_ready_txt", room.m_redaySprite.spriteName);
