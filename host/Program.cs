@@ -125,8 +125,8 @@ public static class Program
 		"Title.MenuObject: Prefabs/TitleMenu", "TitleMenu.m_localizeMenu: Prefabs/LocalizeMenu",
 		"DropItem.m_texturesName: 18",	// a drop item's sprite name for each item type (DropItem.ITEM_TYPE)
 		"MissionResult.m_dropitemScript: -",	// the result screen holds no drop item (nothing there would take it)
-		// the back keys that sit on the button they stand for (set below): the title board's (SetTitle finds it) with its controller
-		"TitleBoard.m_backButton: -", "TitleBoard.m_backButtonController: -", "TitleBoard.m_backKey: -",
+		// the back keys that sit on the button they stand for (set below): the title board's (SetTitle finds it) with its controller, the result's OK, the pause's background
+		"TitleBoard.m_backButton: -", "TitleBoard.m_backButtonController: -", "TitleBoard.m_backKey: -", "MissionResult.m_okButtonBackKey: -", "PauseMenu.m_bg_BackKey: -",
 		"TouchMoveCamera.m_targetCamera: -",	// MyPage's map mover takes the camera on its object
 		"ContainerIcon.m_dropitemScript: Scene/OfflineActionScene/m_dropItemPrefab",	// the battle's drop item prefab (its sprite names)
 		"QuestSelection.m_missionDetailsPrefab: Prefabs/MissionDetails", "MissionSelectionUi.m_missionDetailsPrefab: Prefabs/MissionDetails",
@@ -488,7 +488,8 @@ public static class Program
 		// the drop item's picture: its renderer's material holds the item atlas (DropItem.SetUV reads the texture's size)
 		Resources.Load<GameObject>("Scene/OfflineActionScene").GetComponentInChildren<DropItemManager>().m_dropItemPrefab.GetComponentInChildren<Renderer>().sharedMaterial.mainTexture = new Texture2D(256, 256);
 		// the device's back key (BackKey) on the button it stands for, whose click it presses: the title board's back button with its
-		// controller (the ready in a multiplay room suspends both)
+		// controller (the ready in a multiplay room suspends both); the result's OK, its friend dialog's OK and its guest dialog's cancel,
+		// the pause's background (the layout edit's end), the rental dialog's cancel. Those the code turns on as their dialog opens start off.
 		// (each key before its button: a destroyed board's key, taken off the list by its button, finds it still there)
 		TitleBoard board = Resources.Load<GameObject>("Prefabs/TitleBoard").GetComponent<TitleBoard>();
 		GameObject back = new GameObject("m_backButton");
@@ -496,6 +497,16 @@ public static class Program
 		back.AddComponent<BackKey>();
 		board.m_backButtonController = back.AddComponent<UIButtonControllerScript>();
 		board.m_backButton = back.AddComponent<UIButton>();
+		result.m_okButtonBackKey = result.m_okButton.AddComponent<BackKey>();
+		pause.m_bg_BackKey = pause.m_background.AddComponent<BackKey>();
+		FriendUnitRental rental = Resources.Load<GameObject>("Scene/FriendUnitRentalScene").GetComponentsInChildren<FriendUnitRental>(true)[0];
+		foreach (KeyValuePair<BackKey, EventDelegate> k in new Dictionary<BackKey, EventDelegate> {
+			{ result.m_okButtonBackKey, new EventDelegate(result, "OnSkip") }, { result.m_friendDialogBackKey, new EventDelegate(result, "FriendDialogOkButtonCB") },
+			{ result.m_guestDialogBackKey, new EventDelegate(result, "GuestDialogCancelButtonCB") }, { pause.m_bg_BackKey, new EventDelegate(pause, "LayoutFinish") },
+			{ rental.m_dailogCancelButtonBackKey, new EventDelegate(rental, "CancelButtonCB") } }) {
+			k.Key.gameObject.AddComponent<UIButton>().onClick.Add(k.Value);
+			k.Key.enabled = k.Key == result.m_okButtonBackKey;
+		}
 	}
 
 	static void TouchButton(GameObject go, Vector3 at, MonoBehaviour target, string method)
