@@ -106,6 +106,25 @@ public class MultiFriendTests
 	}
 
 	[Fact]
+	public void TheBackKeyPressesADialogsCancelDoesNothingWhileReadyAndThenGoesBack()
+	{
+		using (GameRun run = ToMultiLobby("Amuro")) {
+			// the room's sortie question: the key presses its back-key button, CANCEL (OK would refuse a sortie alone)
+			run.Do("click QuestMultiManager.setupStart", "click MultiQuestSelect.callRoomCreate", "frames 30", "click QuestMultiManager.callSortie", "frames 10",
+				"key Escape", "frames 30");
+			Assert.False(CommonMessageDialogScript.Ref.isOpened);
+			Assert.DoesNotContain("人数が１人の為出撃できませんでした", run.Screen);
+			// ready: the key leaves nothing; released: it goes back as the back button, out of the room to the sortie screen
+			run.Do("click QuestMultiManager.callReadyButton", "frames 10", "key Escape", "frames 60");
+			Assert.True(PhotonNetwork.inRoom);
+			Assert.Contains("m_titleLable: マルチプレイ", run.Screen);
+			run.Do("click QuestMultiManager.callReadyButton", "frames 10", "key Escape", "frames 60");
+			Assert.False(PhotonNetwork.inRoom);
+			Assert.Contains("m_titleLable: 出撃確認", run.Screen);
+		}
+	}
+
+	[Fact]
 	public void ARandomJoinMakesARoomWhenNoneIsOpenAndJoinsAnOpenOne()
 	{
 		using (GameRun run = ToMultiLobby("Amuro")) {
