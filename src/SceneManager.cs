@@ -262,6 +262,7 @@ public static void clearCash_GameAndAssetBundle()
 		}
 
 		m_currentSceneObject = Instantiate( scenePrefab ) as GameObject;
+		m_currentSceneObject.transform.parent = transform;
 		m_currentSceneObject.transform.localPosition = Vector3.zero;
 		m_currentSceneObject.transform.localRotation = Quaternion.identity;
 		m_currentSceneObject.transform.localScale = Vector3.one;

@@ -8,11 +8,13 @@ using Xunit;
 public class MultiFriendTests
 {
 	// MyPage -> quests -> the first area -> the multiplay mission (the list's second) -> its sortie confirmation -> multiplay: in the lobby.
+	static readonly string[] MyPageToMultiLobby = { "click ShortCutKeys.OnQuestButton", "frames 60", "click QuestSelection.AreaQuestSelect", "frames 60", "tap m_areaListItem(Clone)", "frames 60", "tap m_areaListItem(Clone) 2", "frames 90",
+		"click SortieConfirmation.OnSortieMulti", "frames 30" };
+
 	static GameRun ToMultiLobby(string name)
 	{
 		GameRun run = GameRun.ToMyPage(name);
-		run.Do("click ShortCutKeys.OnQuestButton", "frames 60", "click QuestSelection.AreaQuestSelect", "frames 60", "tap m_areaListItem(Clone)", "frames 60", "tap m_areaListItem(Clone) 2", "frames 90",
-			"click SortieConfirmation.OnSortieMulti", "frames 30");
+		run.Do(MyPageToMultiLobby);
 		return run;
 	}
 
@@ -105,22 +107,29 @@ public class MultiFriendTests
 		}
 	}
 
+	// The device's back key: on MyPage with nothing open it asks the title-back question, then presses that dialog's back-key
+	// button (CANCEL); in a room it leaves nothing while ready and after goes back as the back button; on the title it asks to quit.
 	[Fact]
-	public void TheBackKeyPressesADialogsCancelDoesNothingWhileReadyAndThenGoesBack()
+	public void TheBackKeyAsksOnMyPagePressesADialogsCancelDoesNothingWhileReadyGoesBackAndAsksToQuitOnTheTitle()
 	{
-		using (GameRun run = ToMultiLobby("Amuro")) {
-			// the room's sortie question: the key presses its back-key button, CANCEL (OK would refuse a sortie alone)
-			run.Do("click QuestMultiManager.setupStart", "click MultiQuestSelect.callRoomCreate", "frames 30", "click QuestMultiManager.callSortie", "frames 10",
-				"key Escape", "frames 30");
+		using (GameRun run = GameRun.ToMyPage("Amuro")) {
+			run.Do("key Escape", "frames 30");
+			Assert.Contains("m_messageLabel: タイトル画面へ戻りますか？", run.Screen);
+			run.Do("key Escape", "frames 30");
 			Assert.False(CommonMessageDialogScript.Ref.isOpened);
-			Assert.DoesNotContain("人数が１人の為出撃できませんでした", run.Screen);
-			// ready: the key leaves nothing; released: it goes back as the back button, out of the room to the sortie screen
-			run.Do("click QuestMultiManager.callReadyButton", "frames 10", "key Escape", "frames 60");
+			Assert.Equal(SceneNo.MyPage, SceneManager.currentSceneNo);
+			run.Do(MyPageToMultiLobby);
+			run.Do("click QuestMultiManager.setupStart", "click MultiQuestSelect.callRoomCreate", "frames 30", "click QuestMultiManager.callReadyButton", "frames 10",
+				"key Escape", "frames 60");
 			Assert.True(PhotonNetwork.inRoom);
 			Assert.Contains("m_titleLable: マルチプレイ", run.Screen);
 			run.Do("click QuestMultiManager.callReadyButton", "frames 10", "key Escape", "frames 60");
 			Assert.False(PhotonNetwork.inRoom);
 			Assert.Contains("m_titleLable: 出撃確認", run.Screen);
+			run.StartApp(EngineHost.DataPath, true);
+			run.Do("frames 5", "click DebugGameStartScene.OnPushStart", "frames 30", "click Title.GARRIREXLogoFadeEnd", "click Title.TouchScreen", "click Title.TouchScreen",
+				"frames 30", "key Escape", "frames 30");
+			Assert.Contains("m_messageLabel: アプリを終了しますか？", run.Screen);
 		}
 	}
 
