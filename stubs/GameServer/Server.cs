@@ -133,10 +133,11 @@ namespace GameServer
 		// item shop pages list their offers as links (the same page with gasha_id / item_id); asked with
 		// one they draw or sell, and the page's script hands the game its calls (Unity.call, as the web
 		// view passes them on): dataReload after a purchase or a draw, then the draw's gashaResult. A web-view page has its ×
-		// (a tap hands the game closeWebView).
+		// (a tap hands the game closeWebView), and so does its backView(), which the app runs on the device's back key.
 		string Page(string path, HttpListenerRequest req)
 		{
-			string text = "page " + path, script = "", close = path.Contains("/wv/") ? "<a href=\"unity:closeWebView\">×</a>\n" : "";
+			string text = "page " + path, script = "", close = path.Contains("/wv/")
+				? "<a href=\"unity:closeWebView\">×</a>\n<script>function backView() { Unity.call(\"closeWebView\"); }</script>\n" : "";
 			bool gasha = path.Contains("/wv/gasha/");
 			if (gasha || path.Contains("/wv/shop/")) {
 				int userId, id;

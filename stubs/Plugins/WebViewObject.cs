@@ -1,4 +1,4 @@
-// Stand-in for the WebViewObject web-view plugin: keeps its callbacks and settings and records the URL it is given; nothing is shown. A page is fetched as a browser would and each Unity.call("...") in it is handed to the app's callback, as the page's script would.
+// Stand-in for the WebViewObject web-view plugin: keeps its callbacks and settings and records the URL it is given; nothing is shown. A page is fetched as a browser would and each Unity.call("...") in its script (outside its functions) is handed to the app's callback, as the page's script would; EvaluateJS("name();") runs the page's function of that name alike.
 using System;
 using System.Net.Http;
 using System.Text.RegularExpressions;
@@ -41,9 +41,14 @@ public class WebViewObject : MonoBehaviour
 			if (m_loadErrorCB != null) m_loadErrorCB();
 			return;
 		}
-		foreach (Match m in Regex.Matches(page, "Unity\\.call\\(\"([^\"]*)\"\\)"))
-			if (m_callFromJS != null) m_callFromJS(m.Groups[1].Value);
+		Call(Regex.Replace(page, "function\\s+\\w+\\s*\\(\\)\\s*\\{[^}]*\\}", ""));	// (not the calls inside the page's functions)
 		if (m_loadFinishCB != null) m_loadFinishCB();
+	}
+	// Each Unity.call("...") in that script handed to the app.
+	void Call(string script)
+	{
+		foreach (Match m in Regex.Matches(script, "Unity\\.call\\(\"([^\"]*)\"\\)"))
+			if (m_callFromJS != null) m_callFromJS(m.Groups[1].Value);
 	}
 	public void SetVisibility(bool v) { Visibility = v; }
 	public void SetMargins(int left, int top, int right, int bottom) { m_left = left; m_top = top; m_right = right; m_bottom = bottom; }
@@ -51,7 +56,12 @@ public class WebViewObject : MonoBehaviour
 	public void setBounces(bool enable) { m_bounces = enable; }
 	public void setScrollViewColor() { }
 	public void SetDoubleTapGestureRecognizer() { }
-	public void EvaluateJS(string js) { }
+	// "name();" runs the page's function of that name: the calls in its body go to the app.
+	public void EvaluateJS(string js)
+	{
+		Match f = page == null ? Match.Empty : Regex.Match(page, "function\\s+" + Regex.Escape(js.TrimEnd(';', ' ').TrimEnd(')').TrimEnd('(')) + "\\s*\\(\\)\\s*\\{([^}]*)\\}");
+		if (f.Success) Call(f.Groups[1].Value);
+	}
 	public void historyGoBack() { }
 	public void Resume() { }
 	public void ClearCache() { }
