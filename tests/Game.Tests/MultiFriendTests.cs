@@ -107,12 +107,15 @@ public class MultiFriendTests
 		}
 	}
 
-	// The device's back key: on MyPage with nothing open it asks the title-back question, then presses that dialog's back-key
-	// button (CANCEL); in a room it leaves nothing while ready and after goes back as the back button; on the title it asks to quit.
+	// The device's back key: it closes an open web page; on MyPage with nothing open it asks the title-back question, then presses
+	// that dialog's back-key button (CANCEL); in a room it leaves nothing while ready and after goes back as the back button; on the
+	// title it asks to quit.
 	[Fact]
-	public void TheBackKeyAsksOnMyPagePressesADialogsCancelDoesNothingWhileReadyGoesBackAndAsksToQuitOnTheTitle()
+	public void TheBackKeyClosesAPageAsksOnMyPagePressesADialogsCancelDoesNothingWhileReadyGoesBackAndAsksToQuitOnTheTitle()
 	{
 		using (GameRun run = GameRun.ToMyPage("Amuro")) {
+			run.Do("touch m_button3DIcon_お知らせ", "frames 30", "key Escape", "frames 30");
+			Assert.False(UIWebViewScript.IsDisp);
 			run.Do("key Escape", "frames 30");
 			Assert.Contains("m_messageLabel: タイトル画面へ戻りますか？", run.Screen);
 			run.Do("key Escape", "frames 30");
