@@ -495,6 +495,9 @@ public static class Program
 			muzzle.parent = Resources.Load<GameObject>(unit).transform;
 			muzzle.localPosition = new Vector3(0.5f, 2f, 1.5f);
 		}
+		// a reward row's special-clear unit icon (its own), hidden until SpecialClearLayout shows it: the result's rows and the mission details'
+		foreach (string item in new[] { "Scene/MissionResultScene/m_rewardListItem", "Prefabs/MissionDetails/m_rewardListItem" })
+			Asset(item).AddComponent<RewardListItem>().m_unitIcon.gameObject.SetActive(false);
 		// the drop item's picture: its renderer's material holds the item atlas (DropItem.SetUV reads the texture's size)
 		Resources.Load<GameObject>("Scene/OfflineActionScene").GetComponentInChildren<DropItemManager>().m_dropItemPrefab.GetComponentInChildren<Renderer>().sharedMaterial.mainTexture = new Texture2D(256, 256);
 		// the device's back key (BackKey) on the button it stands for, whose click it presses: the title board's back button with its
