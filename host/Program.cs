@@ -310,7 +310,6 @@ public static class Program
 		// StartMenu's check boxes, each in its window and wired to its handler: the terms' (the start button off until it is
 		// ticked) and the registration's and takeover's show-password (their passwords typed hidden until it is ticked)
 		StartMenu start = Resources.Load<GameObject>("Scene/StartMenuScene").GetComponent<StartMenu>();
-		start.m_buttonController.isEnabled = false;
 		foreach (UIInput pass in new[] { start.m_passwordInput, start.m_repasswordInput, start.m_passwordInput_TO, start.m_repasswordInput_TO }) pass.inputType = UIInput.InputType.Password;
 		foreach (GameObject window in new[] { start.m_startMenuRoot, start.m_registrationRoot, start.m_takeoverRoot }) {
 			GameObject box = new GameObject(window == start.m_startMenuRoot ? "CheckBoxTerms" : "CheckBoxPassWord");

@@ -1445,7 +1445,7 @@ public partial class MyPage : MonoBehaviour {
     /// <param name="response"></param>
     private void CreateLoginBonusWindow(update_login_bonus_R response)
     {
-        LoadingManager.Ref.LoadingDisable();    // the save data is in: the short loading shown for it is taken down (left, it kept the back key off)
+        LoadingManager.Ref.LoadingDisable();    // the save data is in: the short loading shown for it is taken down
         ScreenSwitchingDirecting.Ref.AllButtonSuspend(true);
         m_progress = Progress.LoginBonus;
         GameObject obj = GameObject.Instantiate(m_loginBonusPrefab) as GameObject;
@@ -1531,7 +1531,7 @@ public partial class MyPage : MonoBehaviour {
     /// <param name="response"></param>
     private void CreateSPLoginBonusWindow(update_special_login_bonus_R response)
     {
-        LoadingManager.Ref.LoadingDisable();    // the save data is in: the short loading shown for it is taken down (left, it kept the back key off)
+        LoadingManager.Ref.LoadingDisable();    // the save data is in: the short loading shown for it is taken down
         ScreenSwitchingDirecting.Ref.AllButtonSuspend(true);
         m_progress = Progress.SPLoginBonus;
         GameObject obj = GameObject.Instantiate(m_loginBonusPrefab) as GameObject;

@@ -372,7 +372,6 @@ public class TitleBoard : MonoBehaviour
 			m_backButtonController.suspend = flag;
 		}
 		// The hardware back key follows the back button, so suspending the button also blocks it.
-		// (its key stays listed, skipped by PushBackKey while the button is off: taken off the list, the key fell through to the screen's own back)
 		m_backButton.enabled = !flag;
 	}
 
