@@ -502,7 +502,6 @@ public static class Program
 		// the device's back key (BackKey) on the button it stands for, whose click it presses: the title board's back button with its
 		// controller (the ready in a multiplay room suspends both); the result's OK, its friend dialog's OK and its guest dialog's cancel,
 		// the pause's background (the layout edit's end), the rental dialog's cancel. Those the code turns on as their dialog opens start off.
-		// (each key before its button: a destroyed board's key, taken off the list by its button, finds it still there)
 		TitleBoard board = Resources.Load<GameObject>("Prefabs/TitleBoard").GetComponent<TitleBoard>();
 		GameObject back = new GameObject("m_backButton");
 		back.transform.SetParent(board.transform, false);

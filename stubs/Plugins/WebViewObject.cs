@@ -59,7 +59,7 @@ public class WebViewObject : MonoBehaviour
 	// "name();" runs the page's function of that name: the calls in its body go to the app.
 	public void EvaluateJS(string js)
 	{
-		Match f = page == null ? Match.Empty : Regex.Match(page, "function\\s+" + Regex.Escape(js.TrimEnd(';', ' ').TrimEnd(')').TrimEnd('(')) + "\\s*\\(\\)\\s*\\{([^}]*)\\}");
+		Match f = page == null ? Match.Empty : Regex.Match(page, "function\\s+" + Regex.Match(js, "\\w+").Value + "\\s*\\(\\)\\s*\\{([^}]*)\\}");
 		if (f.Success) Call(f.Groups[1].Value);
 	}
 	public void historyGoBack() { }

@@ -252,14 +252,15 @@ namespace UnityEngine
 			GameObject go = o as GameObject;
 			if (go == null) { o.m_destroyed = true; return; }
 			List<GameObject> tree = Subtree(go);
-			foreach (GameObject g in tree) foreach (Component c in g.m_components.ToArray()) DestroyComponent(c);
-			foreach (GameObject g in tree) g.m_destroyed = true;
+			// (each component ends while the object's others are still there, as in the engine; then all are gone)
+			foreach (GameObject g in tree) foreach (Component c in g.m_components.ToArray()) DestroyComponent(c, false);
+			foreach (GameObject g in tree) { foreach (Component c in g.m_components) c.m_destroyed = true; g.m_destroyed = true; }
 			Objects.RemoveAll(g => g.m_destroyed);
 			if (go.transform.m_parent != null) go.transform.m_parent.m_children.RemoveAll(t => ReferenceEquals(t, go.transform));
 			go.transform.m_parent = null;
 		}
 
-		static void DestroyComponent(Component c)
+		static void DestroyComponent(Component c, bool gone = true)
 		{
 			if (c.m_destroyed) return;
 			MonoBehaviour mb = c as MonoBehaviour;
@@ -270,7 +271,7 @@ namespace UnityEngine
 				mb.m_invokes.Clear();
 				if (mb.m_awoken) Call(c, "OnDestroy", null, false);
 			}
-			c.m_destroyed = true;
+			c.m_destroyed = gone;
 		}
 
 		// ---- Instantiate -----------------------------------------------------------------------------
