@@ -336,19 +336,26 @@ namespace GameServer
 
 		s_player_save_data SaveData()
 		{
+			s_part_save_data[] parts = Parts();
 			return new s_player_save_data {
 				player_data = new[] { Info() }, team_data = P.teams, team_num = P.teams.Length,
 				ms_save_array = P.ms.ToArray(), ms_num = P.ms.Count, pilot_save_array = P.pilots.ToArray(), pilot_num = P.pilots.Count,
-				part_save_array = P.parts.ToArray(), part_num = P.parts.Count, item_save_array = P.items.ToArray(), item_num = P.items.Count,
+				part_save_array = parts, part_num = parts.Length, item_save_array = P.items.ToArray(), item_num = P.items.Count,
 				blueprint_save_array = P.blueprints.ToArray(), buildup_part_save_array = BuildupParts(),
 				custom_parts_save_array = P.custom_parts.Select(id => new s_custom_parts_save_data { custom_parts_mst_id = id }).ToArray(),
 			};
 		}
 
-		// The held parts that enhance (buildup_part_type set), as the enhance lists see them.
+		// Each held part stands in one of the game's two part lists (the game takes a part from the list it was picked from): an
+		// enhance part (buildup_part_type set) in the enhance parts (the enhance's enhance-parts tab, sale), any other in the parts
+		// (develop, customize, sale, the enhance's parts tab).
+		bool Enhances(s_part_save_data p) { return M.part.Any(b => b.part_mst_id == p.part_mst_id && b.buildup_part_type != 0); }
+
+		s_part_save_data[] Parts() { return P.parts.Where(p => !Enhances(p)).ToArray(); }
+
 		s_buildup_part_save_data[] BuildupParts()
 		{
-			return P.parts.Where(p => M.part.Any(b => b.part_mst_id == p.part_mst_id && b.buildup_part_type != 0))
+			return P.parts.Where(Enhances)
 				.Select(p => new s_buildup_part_save_data { part_mst_id = p.part_mst_id, lock_flag = p.lock_flag, num = p.num, first_get_date = p.first_get_date }).ToArray();
 		}
 
@@ -356,7 +363,7 @@ namespace GameServer
 		public object load_user_info() { return new load_user_info_R { result = 1, info_data = new[] { Info() } }; }
 		public object load_all_ms_list() { return new load_all_ms_list_R { result = 1, ms_array = P.ms.ToArray() }; }
 		public object load_all_pilot_list() { return new load_all_pilot_list_R { result = 1, pilot_array = P.pilots.ToArray() }; }
-		public object load_all_part_list() { return new load_all_part_list_R { result = 1, part_array = P.parts.ToArray() }; }
+		public object load_all_part_list() { return new load_all_part_list_R { result = 1, part_array = Parts() }; }
 		public object load_all_item_list() { return new load_all_item_list_R { result = 1, item_array = P.items.ToArray() }; }
 		public object load_all_blueprint_list() { return new load_all_blueprint_list_R { result = 1, blueprint_array = P.blueprints.ToArray() }; }
 		public object load_team() { return new load_team_R { result = 1 }; }

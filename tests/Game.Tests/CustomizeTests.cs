@@ -34,7 +34,7 @@ public class CustomizeTests
 			int gold = P(run).gold;
 			StartJob(run, 0);
 			Assert.Equal(gold - 200, P(run).gold);
-			Assert.Equal(9, P(run).parts.First(p => p.part_mst_id == 3001).num);
+			Assert.Equal(9, P(run).parts.First(p => p.part_mst_id == 3002).num);
 			Assert.Empty(Unit(run).equip_cp_ids);
 
 			Thread.Sleep(1200);	// the Booster's second (the docks keep real time)

@@ -101,10 +101,28 @@ public class EnhanceDevelopTests
 			Assert.Equal(10003, made.ms_mst_id);
 			Assert.Equal(0, P(run).blueprints[0].num);
 			Assert.Equal(gold - 500, P(run).gold);
-			Assert.Equal(8, P(run).parts.First(p => p.part_mst_id == 3001).num);
+			Assert.Equal(8, P(run).parts.First(p => p.part_mst_id == 3002).num);
 			Assert.NotNull(StorageData.GetSaveDataMsm(made.user_ms_id));
 			Assert.Equal(SceneNo.DevelopmentResults, SceneManager.currentSceneNo);
 			Assert.Contains("m_unitName: Starter C", run.Screen);
+		}
+	}
+
+	// Each held part in one of the game's two lists: the develop's parts taken from the parts, the enhance's cores from the enhance parts.
+	[Fact]
+	public void ADevelopThenAnEnhanceInTheSameVisitAreAcceptedAndTheCountsAgree()
+	{
+		using (GameRun run = GameRun.ToMyPage("Amuro")) {
+			string id = StorageData.m_msSaveDataList[0].user_ms_id;
+			Develop(run);
+			run.Do("click DevelopmentResults.DevelopmentContinue", "frames 100");
+			ToEnhanceButton(run);
+			Assert.Contains("m_infoLabel: ×" + P(run).parts.Single(p => p.part_mst_id == 3001).num, run.Screen);	// the easy fill's cores
+			run.Do("click EnhanceConf.EnhanceButton", "frames 300");
+
+			Assert.True(P(run).ms.First(m => m.user_ms_id == id).exp > 0);
+			Assert.Equal(P(run).parts.Select(p => p.part_mst_id + "×" + p.num).OrderBy(s => s),
+				StorageData.m_partSaveDataList.Select(p => p.part_mst_id + "×" + p.num).Concat(StorageData.m_buildupPartSaveDataList.Select(p => p.part_mst_id + "×" + p.num)).OrderBy(s => s));
 		}
 	}
 
@@ -113,7 +131,7 @@ public class EnhanceDevelopTests
 	{
 		using (GameRun run = GameRun.ToMyPage("Amuro")) {
 			int gold = P(run).gold, units = P(run).ms.Count;
-			P(run).parts.First(p => p.part_mst_id == 3001).num = 1;	// the blueprint needs two
+			P(run).parts.First(p => p.part_mst_id == 3002).num = 1;	// the blueprint needs two
 			Develop(run);
 
 			Assert.Equal(units, P(run).ms.Count);

@@ -23,9 +23,9 @@ public class OwnedOptionsTests
 				"tap ×10", "frames 10", "tap 3", "click SortWindow.OnOKButton", "frames 10", "click SelectListTypeB.OKButton", "frames 10");
 			Assert.Contains("m_messageLabel: 売却をしますか？", run.Screen);
 			run.Do("tap OK", "frames 60");
-			Assert.Equal(gold + 30, Player(run).gold);
-			Assert.Equal(7, Player(run).parts.Single(p => p.part_mst_id == 3001).num);
-			Assert.Equal(gold + 30, StorageData.m_userData.player_data[0].gold);
+			Assert.Equal(gold + 90, Player(run).gold);
+			Assert.Equal(7, Player(run).parts.Single(p => p.part_mst_id == 3002).num);
+			Assert.Equal(gold + 90, StorageData.m_userData.player_data[0].gold);
 			Assert.Contains("m_infoLabel: ×7", run.Screen);
 		}
 	}
@@ -37,7 +37,7 @@ public class OwnedOptionsTests
 			// the part's detail from the owned list, then its lock button
 			run.Do("click ShortCutKeys.OnTeamButton", "frames 30", "tap リスト", "frames 60", "click SelectListTypeB.ChangePartsButton", "frames 30",
 				"tap ×10", "frames 10", "click SelectListTypeB.OnLockButton", "frames 30");
-			Assert.Equal(1, Player(run).parts.Single(p => p.part_mst_id == 3001).lock_flag);
+			Assert.Equal(1, Player(run).parts.Single(p => p.part_mst_id == 3002).lock_flag);
 
 			run.Do("click ShortCutKeys.OnTeamButton", "frames 30", "tap 売却", "frames 60", "click SelectListTypeB.ChangePartsButton", "frames 30",
 				"tap ×10", "frames 10");	// the sale keeps its own tab: the parts tab chosen
@@ -46,7 +46,7 @@ public class OwnedOptionsTests
 			run.Do("click SelectListTypeB.ChangeUnitButton", "frames 30", "tap Lv.1", "frames 10");
 			Assert.Contains("m_bottomInfoValue: 0/20", run.Screen);	// both units are in the first team: the tap picks nothing
 			Assert.Equal(2, Player(run).ms.Count);
-			Assert.Equal(10, Player(run).parts.Single(p => p.part_mst_id == 3001).num);
+			Assert.Equal(10, Player(run).parts.Single(p => p.part_mst_id == 3002).num);
 		}
 	}
 
