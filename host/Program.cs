@@ -37,6 +37,7 @@ public static class Program
 		"Scene/OfflineActionScene|UIRoot/Camera/Anchor/AttackPad/FirstAttackPad: UISprite",
 		"Scene/OfflineActionScene|UIRoot/Camera/Anchor/AttackPad/SecondAttackPad: UISprite",
 		"Scene/MyPageScene: FastUserInformation", "Scene/MyPageScene|UIRoot/Camera: Camera UICamera",
+		"Scene/FriendUnitRentalScene|UIRoot/Camera: Camera UICamera",	// the rental screen's UI camera (its rows' icons are long-pressed)
 		// the hint's speaker window: its picture and window parts carry the open/close tweens PilotAndWords plays
 		"Prefabs/HintPilotAndWords: PilotAndWords", "Prefabs/HintPilotAndWords/m_leaderWords|Picture: TweenTransform TweenAlpha",
 		"Prefabs/HintPilotAndWords/m_leaderWords|Window: TweenTransform TweenAlpha",
@@ -415,7 +416,7 @@ public static class Program
 			box.size = drag.size;
 		}
 		// NGUI's UI cameras: orthographic, the screen two units high, seeing ten units either side of the widgets
-		foreach (string scene in new[] { "Scene/OfflineActionScene", "Scene/MyPageScene" })
+		foreach (string scene in new[] { "Scene/OfflineActionScene", "Scene/MyPageScene", "Scene/FriendUnitRentalScene" })
 			foreach (UICamera ui in Resources.Load<GameObject>(scene).GetComponentsInChildren<UICamera>(true)) {
 				Camera c = ui.GetComponent<Camera>();
 				c.orthographic = true;
@@ -423,6 +424,15 @@ public static class Program
 				c.nearClipPlane = -10f;
 				c.farClipPlane = 10f;
 			}
+		// the rental screen's widgets lie at its root's scale (one, as SceneManager sets it), sized in pixels: its camera sees a 720-high UI.
+		// A row's unit and pilot icons side by side at its left, each on its long press's object with a collider
+		Resources.Load<GameObject>("Scene/FriendUnitRentalScene").GetComponentsInChildren<UICamera>(true)[0].GetComponent<Camera>().orthographicSize = 360f;
+		FriendUnitListItem rentalRow = Asset("Scene/FriendUnitRentalScene/m_listItemPrefab").AddComponent<FriendUnitListItem>();
+		foreach (OnPressEvent press in new[] { rentalRow.m_onPressEventUnit, rentalRow.m_onPressEventPilot }) {
+			press.transform.localPosition = new Vector3(press == rentalRow.m_onPressEventUnit ? -330f : -160f, 0f, 0f);
+			press.gameObject.AddComponent<BoxCollider>().size = new Vector3(160f, 160f, 1f);
+			(press == rentalRow.m_onPressEventUnit ? rentalRow.m_thumbnailLeft : rentalRow.m_thumbnailRight).transform.SetParent(press.transform, false);
+		}
 		// the battle's UI root at NGUI's scale for a 720-high UI (its widgets sized in pixels, the screen two units high), apart
 		// from the map, so that what its camera shows and touches is the UI alone
 		Transform uiRoot = Resources.Load<GameObject>("Scene/OfflineActionScene").transform.Find("UIRoot");

@@ -257,7 +257,7 @@ public class MultiFriendTests
 	}
 
 	[Fact]
-	public void ALongPressOnTheFirstRentalRowShowsThatRowsUnit()
+	public void ALongPressOnARentalRowShowsThatRowsUnit()
 	{
 		using (GameRun run = GameRun.ToMyPage("Amuro")) {
 			int me = StorageData.MyUserId, bob = NewPlayer(run, "Bob"), carol = NewPlayer(run, "Carol");
@@ -267,13 +267,14 @@ public class MultiFriendTests
 			b.ms.Single(m => m.user_ms_id == b.teams[0].user_ms_ids[0]).ms_mst_id = 10002;	// Bob's ace (the second row's): Starter B
 			run.Do("click ShortCutKeys.OnQuestButton", "frames 60", "click QuestSelection.AreaQuestSelect", "frames 60", "tap m_areaListItem(Clone)", "frames 60", "tap m_areaListItem(Clone) 1", "frames 90",
 				"tap m_friendButtons2", "frames 60");
-			// a finger held on Carol's unit (the first row's) past the long press
-			GameObject unit = UnityEngine.Object.FindObjectsOfType<FriendUnitListItem>().Single(i => i.Title == "Carol").m_onPressEventUnit.gameObject;
-			unit.SendMessage("OnPress", true);
-			run.Do("frames 30");
-			unit.SendMessage("OnPress", false);
-			run.Do("frames 60");
+			// a finger held past the long press on Carol's unit icon (the first row's, at the screen point a script touches), then
+			// back to the list and on Bob's (the second row's, below it)
+			run.Do("touch 248 526 20", "frames 60");
 			Assert.Contains("m_unitName: Starter A\n", run.Screen);
+			run.Do("tap m_backButton", "frames 60", "touch 248 331 20", "frames 60");
+			Assert.Contains("m_unitName: Starter B\n", run.Screen);
+			Assert.DoesNotContain("m_unitName: Starter A\n", run.Screen);
+			run.NoExceptionLogged();
 		}
 	}
 }
