@@ -452,7 +452,8 @@ public static class Program
 		new GameObject("SpecialEffect").transform.parent = home.m_teamIconPrefab.transform;	// the unit icon's effect child
 		home.m_hintStartPrefab.AddComponent<TickerUpdate>().m_id = (int)SceneNo.MyPage;	// the hint starter names its screen (HintParameter.m_sceneNo)
 		// each list's tab-change slide (a tween each way; its end builds the next tab): the owned and sale lists, the enhance
-		// base and material lists, the customize base list
+		// base and material lists, the customize base list; and its screen's slide, the roots it registers with the screen
+		// switch (group 0 in from off its edge, group 1 out: the in's end finishes the screen's showing)
 		foreach (string path in new[] { "Prefabs/SelectListTypeB", "Scene/EnhanceBaseListScene/m_listPrefab", "Scene/EnhanceMaterialListScene",
 			"Scene/CustomizeBaseListScene/m_listPrefab" }) {
 			SelectListTypeB list = Asset(path).GetComponentsInChildren<SelectListTypeB>(true)[0];
@@ -460,6 +461,15 @@ public static class Program
 			slide.transform.parent = list.transform;
 			foreach (int g in new[] { 0, 1 }) { TweenPosition tw = slide.AddComponent<TweenPosition>(); tw.tweenGroup = g; tw.enabled = false; }
 			list.m_tabChangeMoveObj = new[] { slide };
+			foreach (KeyValuePair<GameObject, Vector3> root in new Dictionary<GameObject, Vector3> { { list.m_topRoot.gameObject, new Vector3(0f, 200f, 0f) },
+				{ list.m_centerRoot.gameObject, new Vector3(1000f, 0f, 0f) }, { list.m_bottomRoot, new Vector3(0f, -200f, 0f) } })
+				foreach (int g in new[] { 0, 1 }) {
+					TweenPosition tw = root.Key.AddComponent<TweenPosition>();
+					tw.tweenGroup = g;
+					tw.from = root.Key.transform.localPosition + (g == 0 ? root.Value : Vector3.zero);
+					tw.to = root.Key.transform.localPosition + (g == 0 ? Vector3.zero : root.Value);
+					tw.enabled = false;
+				}
 		}
 		// the option screen's sliders call its handlers on a change; the quest cache slider has a step a cache level (0-3, MissionManager)
 		OptionSetting option = Resources.Load<GameObject>("Scene/OptionScene").GetComponentsInChildren<OptionSetting>(true).First();

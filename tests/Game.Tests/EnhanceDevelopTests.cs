@@ -31,6 +31,8 @@ public class EnhanceDevelopTests
 			Assert.Contains("m_lv: Lv." + ms.level + "/", run.Screen);
 			run.Do("click EnhanceResults.OnOkButton", "frames 100");
 			Assert.Equal(SceneNo.EnhanceBaseList, SceneManager.currentSceneNo);
+			run.Do("key Escape", "frames 60");
+			Assert.Equal(SceneNo.MyPage, SceneManager.currentSceneNo);
 		}
 	}
 

@@ -14,6 +14,9 @@ public class OwnedOptionsTests
 			Assert.Equal(SceneNo.HaveList, SceneManager.currentSceneNo);
 			Assert.Contains("m_titleLable: 所有リスト", run.Screen);
 			Assert.Contains("m_possessionValue: 2/100", run.Screen);
+			Assert.False(ScreenSwitchingDirecting.Ref.IsActive);	// the screen has finished showing: the back key goes back, as its back button
+			run.Do("key Escape", "frames 60");
+			Assert.Equal(SceneNo.MyPage, SceneManager.currentSceneNo);
 			run.Do("click ShortCutKeys.OnMenuButton", "frames 30", "tap アイテム一覧", "frames 60");
 			Assert.Equal(SceneNo.ItemList, SceneManager.currentSceneNo);
 			Assert.Matches(@"m_titleLabel: Repair patch\s+m_numLabel: 3", run.Screen);
@@ -27,6 +30,8 @@ public class OwnedOptionsTests
 			Assert.Equal(7, Player(run).parts.Single(p => p.part_mst_id == 3001).num);
 			Assert.Equal(gold + 30, StorageData.m_userData.player_data[0].gold);
 			Assert.Contains("m_infoLabel: ×7", run.Screen);
+			run.Do("key Escape", "frames 60");	// the sale list shown again after the sale
+			Assert.Equal(SceneNo.MyPage, SceneManager.currentSceneNo);
 		}
 	}
 
