@@ -349,6 +349,9 @@ public static class Program
 		foreach (UITweener tw in new UITweener[] { develop.m_text1Tw, develop.m_text2TwScale, develop.m_text2TwAlpha }) tw.enabled = false;
 		MissionResult result = Asset("Scene/MissionResultScene").GetComponentsInChildren<MissionResult>(true)[0];
 		result.m_multiPlayDestroyAnimator.runtimeAnimatorController.SetDefaultState(result.m_multiPlayDestroyCloseAnimationClip.name);
+		// the result's OK starts off to the right, where its slide in (to x = 0, after the reward rows') begins: the count's end starts the
+		// rows' slides only while the OK is off its slide's end
+		result.m_okButton.transform.localPosition = new Vector3(800f, 0f, 0f);
 		// the chance window's opening, off until the window is in (its end shows the sheet, hidden till then)
 		ChanceRewardWindow chance = Asset("Scene/MissionResultScene/m_chanceRewardInstance").GetComponent<ChanceRewardWindow>();
 		AnimetionEndCheck opening = chance.animetion.AddComponent<AnimetionEndCheck>();

@@ -133,8 +133,12 @@ public class QuestBattleTests
 			Assert.Equal(2, StorageData.m_missionSave.mission_status);	// the client's copy, as the result marks it cleared
 			Assert.All(p.ms, m => Assert.True(m.hp > 0));	// the units come back with the HP they had
 			Assert.Contains("クリア報酬", run.Screen);
-			// OK, then the new mission's notice: its button leads to the quest list, where the next mission is open
-			run.Do("click MissionResult.OnSkip", "frames 120");
+			// untouched, the reward rows have slid in one after another (the auto-scroll), at whose end the back key presses OK;
+			// then the new mission's notice: its button leads to the quest list, where the next mission is open
+			RewardListItem[] rows = UnityEngine.Object.FindObjectsOfType<RewardListItem>();
+			Assert.Equal(3, rows.Length);
+			Assert.All(rows, r => Assert.Equal(0f, r.transform.localPosition.x));
+			run.Do("key Escape", "frames 120");
 			Assert.Contains("Second Sortie", run.Screen);
 			run.Do("tap m_buttonPrefab(Clone)", "frames 150");
 			Assert.Equal(SceneNo.QuestSelection, SceneManager.currentSceneNo);
