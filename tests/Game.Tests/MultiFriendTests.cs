@@ -108,8 +108,8 @@ public class MultiFriendTests
 	}
 
 	// The device's back key: it closes an open web page; on MyPage with nothing open it asks the title-back question, then presses
-	// that dialog's back-key button (CANCEL); in a room it leaves nothing while ready and after goes back as the back button; on the
-	// title it asks to quit.
+	// that dialog's back-key button (CANCEL); in a room it leaves nothing while ready and after goes back as the back button; with the
+	// sortie screen left for MyPage it asks again there (the screen's key went with it); on the title it asks to quit.
 	[Fact]
 	public void TheBackKeyClosesAPageAsksOnMyPagePressesADialogsCancelDoesNothingWhileReadyGoesBackAndAsksToQuitOnTheTitle()
 	{
@@ -129,6 +129,9 @@ public class MultiFriendTests
 			run.Do("click QuestMultiManager.callReadyButton", "frames 10", "key Escape", "frames 60");
 			Assert.False(PhotonNetwork.inRoom);
 			Assert.Contains("m_titleLable: 出撃確認", run.Screen);
+			run.Do("click ShortCutKeys.OnMyPageButton", "frames 150", "key Escape", "frames 30");
+			Assert.True(CommonMessageDialogScript.Ref.isOpened);
+			Assert.Contains("m_messageLabel: タイトル画面へ戻りますか？", run.Screen);
 			run.StartApp(EngineHost.DataPath, true);
 			run.Do("frames 5", "click DebugGameStartScene.OnPushStart", "frames 30", "click Title.GARRIREXLogoFadeEnd", "click Title.TouchScreen", "click Title.TouchScreen",
 				"frames 30", "key Escape", "frames 30");

@@ -251,8 +251,11 @@ namespace UnityEngine
 			}
 			GameObject go = o as GameObject;
 			if (go == null) { o.m_destroyed = true; return; }
-			List<GameObject> tree = Subtree(go);
-			// (each component ends while the object's others are still there, as in the engine; then all are gone)
+			List<GameObject> tree = Subtree(go), before = ActiveSubtree(go);
+			// As in the engine: the whole tree goes inactive first (every live behaviour's OnDisable), then each component ends
+			// while the tree's others are still there, inactive (not found by FindObjectsOfType); then all are gone.
+			foreach (GameObject g in tree) g.m_dying = true;
+			ActivationChanged(go, before);
 			foreach (GameObject g in tree) foreach (Component c in g.m_components.ToArray()) DestroyComponent(c, false);
 			foreach (GameObject g in tree) { foreach (Component c in g.m_components) c.m_destroyed = true; g.m_destroyed = true; }
 			Objects.RemoveAll(g => g.m_destroyed);

@@ -16,6 +16,7 @@ namespace UnityEngine
 		internal int m_fill;         // placeholder levels left for blank fields
 		internal bool m_bare;        // art only: on demand it gets engine/UI components, never game scripts
 		internal bool m_copy;        // the root of an Instantiate copy: a prefab of its own, whose blanks take scripts from inside it
+		internal bool m_dying;       // in Destroy: inactive while its components' OnDestroy run
 		Transform m_transform;
 
 		public string tag = "Untagged";
@@ -54,7 +55,7 @@ namespace UnityEngine
 		public bool GetActive() { return m_active; }
 		public bool activeInHierarchy
 		{
-			get { return m_active && !m_asset && (m_transform.m_parent == null || m_transform.m_parent.gameObject.activeInHierarchy); }
+			get { return m_active && !m_asset && !m_dying && (m_transform.m_parent == null || m_transform.m_parent.gameObject.activeInHierarchy); }
 		}
 		public void SetActive(bool value)
 		{
