@@ -501,7 +501,9 @@ public static class Program
 		Resources.Load<GameObject>("Scene/OfflineActionScene").GetComponentInChildren<DropItemManager>().m_dropItemPrefab.GetComponentInChildren<Renderer>().sharedMaterial.mainTexture = new Texture2D(256, 256);
 		// the device's back key (BackKey) on the button it stands for, whose click it presses: the title board's back button with its
 		// controller (the ready in a multiplay room suspends both); the result's OK, its friend dialog's OK and its guest dialog's cancel,
-		// the pause's background (the layout edit's end), the rental dialog's cancel. Those the code turns on as their dialog opens start off.
+		// the pause's background (the layout edit's end), the rental dialog's cancel, the repair dialog's check window's cancel (its
+		// window's opening, off until the check opens, ends in CheckWindowTweenFinish, which turns the key on). Those the code turns on
+		// as their dialog opens start off.
 		TitleBoard board = Resources.Load<GameObject>("Prefabs/TitleBoard").GetComponent<TitleBoard>();
 		GameObject back = new GameObject("m_backButton");
 		back.transform.SetParent(board.transform, false);
@@ -514,10 +516,26 @@ public static class Program
 		foreach (KeyValuePair<BackKey, EventDelegate> k in new Dictionary<BackKey, EventDelegate> {
 			{ result.m_okButtonBackKey, new EventDelegate(result, "OnSkip") }, { result.m_friendDialogBackKey, new EventDelegate(result, "FriendDialogOkButtonCB") },
 			{ result.m_guestDialogBackKey, new EventDelegate(result, "GuestDialogCancelButtonCB") }, { pause.m_bg_BackKey, new EventDelegate(pause, "LayoutFinish") },
-			{ rental.m_dailogCancelButtonBackKey, new EventDelegate(rental, "CancelButtonCB") } }) {
+			{ rental.m_dailogCancelButtonBackKey, new EventDelegate(rental, "CancelButtonCB") },
+			{ repair.m_checkWindowBackKey, new EventDelegate(repair, "CheckDialogCancelButtunCB") } }) {
 			k.Key.gameObject.AddComponent<UIButton>().onClick.Add(k.Value);
 			k.Key.enabled = k.Key == result.m_okButtonBackKey;
 		}
+		repair.m_checkTweenScale.enabled = false;
+		repair.m_checkTweenScale.onFinished.Add(new EventDelegate(repair, "CheckWindowTweenFinish"));
+		// and the buttons the code gives a back key as their dialog opens (the one on them, or one it adds), each its own click: the
+		// sortie screen's dialogs' cancel and close (the sortie question's, the friend's and the support request's, the repair's and its
+		// result's, the unit's and the pilot's menus), the repair dialog's close, the gacha card's OK (both gacha plays')
+		GashaGetPlay[] card = { Resources.Load<GameObject>("Scene/GashaGetPlayScene").GetComponent<GashaGetPlay>(), gasha.m_gashaGetPlay };
+		foreach (KeyValuePair<UIButton, EventDelegate> k in new Dictionary<UIButton, EventDelegate> {
+			{ sortie.m_confirmDialogButtons[1], new EventDelegate(sortie, "ConfirmCancelButtonCB") }, { sortie.m_friendDialogButtons[1], new EventDelegate(sortie, "FriendDialgCancelButtonCB") },
+			{ sortie.m_requestDialogButtons[2], new EventDelegate(sortie, "RequestSupportDialogCancelButtonCB") }, { sortie.m_repairDialogButtons[4], new EventDelegate(sortie, "CloseRepairDialog") },
+			{ sortie.m_repairResultDialogButtons[0], new EventDelegate(sortie, "CloseRepairResultDialog") },
+			{ sortie.m_unitMenuDialogButtons[3], new EventDelegate(sortie, "CloseUnitMenuDialog") }, { sortie.m_pilotMenuDialogButtons[1], new EventDelegate(sortie, "ClosePilotMenuDialog") },
+			{ repair.m_closeButton, new EventDelegate(repair, "CloseDialogButtonCB") },
+			{ card[0].m_okButton.gameObject.AddComponent<UIButton>(), new EventDelegate(card[0], "OkButton") },
+			{ card[1].m_okButton.gameObject.AddComponent<UIButton>(), new EventDelegate(card[1], "OkButton") } })
+			k.Key.onClick.Add(k.Value);
 	}
 
 	static void TouchButton(GameObject go, Vector3 at, MonoBehaviour target, string method)

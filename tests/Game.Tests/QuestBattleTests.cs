@@ -53,6 +53,19 @@ public class QuestBattleTests
 		}
 	}
 
+	// The device's back key on the sortie question cancels it and the sortie screen stays; pressed again, it leaves for the quest list.
+	[Fact]
+	public void TheBackKeyCancelsTheSortieQuestion()
+	{
+		using (GameRun run = GameRun.ToMyPage("Amuro")) {
+			run.Do(ToQuests); run.Do(ToMissions); run.Do(ToSortie); run.Do("key Escape", "frames 60");
+			Assert.Equal(SceneNo.SortieConfirmation, SceneManager.currentSceneNo);
+			Assert.Equal(new UnityEngine.Vector3(0f, 0f, 1f), UnityEngine.Object.FindObjectOfType<SortieConfirmation>().m_confirmTweenScale.to);	// shrunk away
+			run.Do("key Escape", "frames 90");
+			Assert.Equal(SceneNo.QuestSelection, SceneManager.currentSceneNo);
+		}
+	}
+
 	[Fact]
 	public void SortieStartsTheMissionOnTheServer()
 	{

@@ -150,6 +150,22 @@ public class TeamTests
 		}
 	}
 
+	// On MyPage's repair dialog (its 3D item button) the device's back key cancels the check window, then closes the dialog (no
+	// title-back question over it).
+	[Fact]
+	public void TheBackKeyCancelsTheRepairCheckThenClosesTheDialog()
+	{
+		using (GameRun run = GameRun.ToMyPage("Amuro")) {
+			Damage(run);
+			run.Do("touch m_button3DIcon_アイテム", "frames 30", "click TeamRepair.AllMaxRepairButtonCB", "frames 30", "click TeamRepair.RepairUseButtonCB",
+				"frames 60", "key Escape", "frames 60");
+			Assert.Equal(new UnityEngine.Vector3(0f, 0f, 1f), TeamRepair.Ref.m_checkTweenScale.to);	// the check shrunk away, the dialog open
+			run.Do("key Escape", "frames 60");
+			Assert.Null(TeamRepair.Ref);
+			Assert.False(CommonMessageDialogScript.Ref.isOpened);
+		}
+	}
+
 	[Fact]
 	public void AfterACancelledRepairAllTheDialogTakesARepairAgain()
 	{
