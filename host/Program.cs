@@ -125,8 +125,10 @@ public static class Program
 		"Title.MenuObject: Prefabs/TitleMenu", "TitleMenu.m_localizeMenu: Prefabs/LocalizeMenu",
 		"DropItem.m_texturesName: 18",	// a drop item's sprite name for each item type (DropItem.ITEM_TYPE)
 		"MissionResult.m_dropitemScript: -",	// the result screen holds no drop item (nothing there would take it)
-		// the back keys that sit on the button they stand for (set below): the title board's (SetTitle finds it) with its controller, the result's OK, the pause's background
+		// the back keys that sit on the button they stand for (set below): the title board's (SetTitle finds it) with its controller, the result's OK, the pause's background;
+		// the title board's item and comment buttons, each with its controller
 		"TitleBoard.m_backButton: -", "TitleBoard.m_backButtonController: -", "TitleBoard.m_backKey: -", "MissionResult.m_okButtonBackKey: -", "PauseMenu.m_bg_BackKey: -",
+		"TitleBoard.m_itemButton: -", "TitleBoard.m_itemBController: -", "TitleBoard.m_commentButton: -", "TitleBoard.m_commentBController: -",
 		"TouchMoveCamera.m_targetCamera: -",	// MyPage's map mover takes the camera on its object
 		"ContainerIcon.m_dropitemScript: Scene/OfflineActionScene/m_dropItemPrefab",	// the battle's drop item prefab (its sprite names)
 		"QuestSelection.m_missionDetailsPrefab: Prefabs/MissionDetails", "MissionSelectionUi.m_missionDetailsPrefab: Prefabs/MissionDetails",
@@ -510,6 +512,15 @@ public static class Program
 		back.AddComponent<BackKey>();
 		board.m_backButtonController = back.AddComponent<UIButtonControllerScript>();
 		board.m_backButton = back.AddComponent<UIButton>();
+		// its item (team) and comment buttons alike, on the board (hidden with it on the screens without one): SetButtonType and
+		// ItemButtonSuspend hide and hold the controller, Start wires the button
+		GameObject itemB = new GameObject("m_itemButton"), commentB = new GameObject("m_commentButton");
+		itemB.transform.SetParent(board.m_boardObj.transform, false);
+		commentB.transform.SetParent(board.m_boardObj.transform, false);
+		board.m_itemBController = itemB.AddComponent<UIButtonControllerScript>();
+		board.m_itemButton = itemB.AddComponent<UIButton>();
+		board.m_commentBController = commentB.AddComponent<UIButtonControllerScript>();
+		board.m_commentButton = commentB.AddComponent<UIButton>();
 		result.m_okButtonBackKey = result.m_okButton.AddComponent<BackKey>();
 		pause.m_bg_BackKey = pause.m_background.AddComponent<BackKey>();
 		FriendUnitRental rental = Resources.Load<GameObject>("Scene/FriendUnitRentalScene").GetComponentsInChildren<FriendUnitRental>(true)[0];

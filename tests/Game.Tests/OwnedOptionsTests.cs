@@ -78,6 +78,7 @@ public class OwnedOptionsTests
 			};
 			run.Do(OpenOptions);
 			Assert.Contains("m_autoDefaultBtLabel: OFF", run.Screen);
+			Assert.DoesNotContain("m_itemButton", run.Screen);	// the title board's team button hidden on this screen
 			run.Do("click OptionSetting.AutoDefaultPushCB", "frames 10", "tap OK", "frames 10", "click OptionSetting.OnBackButton", "frames 60");
 			freshStart();
 			Assert.True(StorageData.saveData.m_appData.m_optionDefaultSemiAuto);
