@@ -126,8 +126,10 @@ public static class Program
 		"Title.MenuObject: Prefabs/TitleMenu", "TitleMenu.m_localizeMenu: Prefabs/LocalizeMenu",
 		"DropItem.m_texturesName: 18",	// a drop item's sprite name for each item type (DropItem.ITEM_TYPE)
 		"MissionResult.m_dropitemScript: -",	// the result screen holds no drop item (nothing there would take it)
-		// the back keys that sit on the button they stand for (set below): the title board's (SetTitle finds it) with its controller, the result's OK, the pause's background
+		// the back keys that sit on the button they stand for (set below): the title board's (SetTitle finds it) with its controller, the result's OK, the pause's background;
+		// the title board's item and comment buttons, each with its controller
 		"TitleBoard.m_backButton: -", "TitleBoard.m_backButtonController: -", "TitleBoard.m_backKey: -", "MissionResult.m_okButtonBackKey: -", "PauseMenu.m_bg_BackKey: -",
+		"TitleBoard.m_itemButton: -", "TitleBoard.m_itemBController: -", "TitleBoard.m_commentButton: -", "TitleBoard.m_commentBController: -",
 		"TouchMoveCamera.m_targetCamera: -",	// MyPage's map mover takes the camera on its object
 		"ContainerIcon.m_dropitemScript: Scene/OfflineActionScene/m_dropItemPrefab",	// the battle's drop item prefab (its sprite names)
 		"QuestSelection.m_missionDetailsPrefab: Prefabs/MissionDetails", "MissionSelectionUi.m_missionDetailsPrefab: Prefabs/MissionDetails",
@@ -524,23 +526,50 @@ public static class Program
 		Resources.Load<GameObject>("Scene/OfflineActionScene").GetComponentInChildren<DropItemManager>().m_dropItemPrefab.GetComponentInChildren<Renderer>().sharedMaterial.mainTexture = new Texture2D(256, 256);
 		// the device's back key (BackKey) on the button it stands for, whose click it presses: the title board's back button with its
 		// controller (the ready in a multiplay room suspends both); the result's OK, its friend dialog's OK and its guest dialog's cancel,
-		// the pause's background (the layout edit's end), the rental dialog's cancel. Those the code turns on as their dialog opens start off.
+		// the pause's background (the layout edit's end), the rental dialog's cancel, the repair dialog's check window's cancel (its
+		// window's opening, off until the check opens, ends in CheckWindowTweenFinish, which turns the key on). Those the code turns on
+		// as their dialog opens start off.
 		TitleBoard board = Resources.Load<GameObject>("Prefabs/TitleBoard").GetComponent<TitleBoard>();
 		GameObject back = new GameObject("m_backButton");
 		back.transform.SetParent(board.transform, false);
 		back.AddComponent<BackKey>();
 		board.m_backButtonController = back.AddComponent<UIButtonControllerScript>();
 		board.m_backButton = back.AddComponent<UIButton>();
+		// its item (team) and comment buttons alike, on the board (hidden with it on the screens without one): SetButtonType and
+		// ItemButtonSuspend hide and hold the controller, Start wires the button
+		GameObject itemB = new GameObject("m_itemButton"), commentB = new GameObject("m_commentButton");
+		itemB.transform.SetParent(board.m_boardObj.transform, false);
+		commentB.transform.SetParent(board.m_boardObj.transform, false);
+		board.m_itemBController = itemB.AddComponent<UIButtonControllerScript>();
+		board.m_itemButton = itemB.AddComponent<UIButton>();
+		board.m_commentBController = commentB.AddComponent<UIButtonControllerScript>();
+		board.m_commentButton = commentB.AddComponent<UIButton>();
 		result.m_okButtonBackKey = result.m_okButton.AddComponent<BackKey>();
 		pause.m_bg_BackKey = pause.m_background.AddComponent<BackKey>();
 		FriendUnitRental rental = Resources.Load<GameObject>("Scene/FriendUnitRentalScene").GetComponentsInChildren<FriendUnitRental>(true)[0];
 		foreach (KeyValuePair<BackKey, EventDelegate> k in new Dictionary<BackKey, EventDelegate> {
 			{ result.m_okButtonBackKey, new EventDelegate(result, "OnSkip") }, { result.m_friendDialogBackKey, new EventDelegate(result, "FriendDialogOkButtonCB") },
 			{ result.m_guestDialogBackKey, new EventDelegate(result, "GuestDialogCancelButtonCB") }, { pause.m_bg_BackKey, new EventDelegate(pause, "LayoutFinish") },
-			{ rental.m_dailogCancelButtonBackKey, new EventDelegate(rental, "CancelButtonCB") } }) {
+			{ rental.m_dailogCancelButtonBackKey, new EventDelegate(rental, "CancelButtonCB") },
+			{ repair.m_checkWindowBackKey, new EventDelegate(repair, "CheckDialogCancelButtunCB") } }) {
 			k.Key.gameObject.AddComponent<UIButton>().onClick.Add(k.Value);
 			k.Key.enabled = k.Key == result.m_okButtonBackKey;
 		}
+		repair.m_checkTweenScale.enabled = false;
+		repair.m_checkTweenScale.onFinished.Add(new EventDelegate(repair, "CheckWindowTweenFinish"));
+		// and the buttons the code gives a back key as their dialog opens (the one on them, or one it adds), each its own click: the
+		// sortie screen's dialogs' cancel and close (the sortie question's, the friend's and the support request's, the repair's and its
+		// result's, the unit's and the pilot's menus), the repair dialog's close, the gacha card's OK (both gacha plays')
+		GashaGetPlay[] card = { Resources.Load<GameObject>("Scene/GashaGetPlayScene").GetComponent<GashaGetPlay>(), gasha.m_gashaGetPlay };
+		foreach (KeyValuePair<UIButton, EventDelegate> k in new Dictionary<UIButton, EventDelegate> {
+			{ sortie.m_confirmDialogButtons[1], new EventDelegate(sortie, "ConfirmCancelButtonCB") }, { sortie.m_friendDialogButtons[1], new EventDelegate(sortie, "FriendDialgCancelButtonCB") },
+			{ sortie.m_requestDialogButtons[2], new EventDelegate(sortie, "RequestSupportDialogCancelButtonCB") }, { sortie.m_repairDialogButtons[4], new EventDelegate(sortie, "CloseRepairDialog") },
+			{ sortie.m_repairResultDialogButtons[0], new EventDelegate(sortie, "CloseRepairResultDialog") },
+			{ sortie.m_unitMenuDialogButtons[3], new EventDelegate(sortie, "CloseUnitMenuDialog") }, { sortie.m_pilotMenuDialogButtons[1], new EventDelegate(sortie, "ClosePilotMenuDialog") },
+			{ repair.m_closeButton, new EventDelegate(repair, "CloseDialogButtonCB") },
+			{ card[0].m_okButton.gameObject.AddComponent<UIButton>(), new EventDelegate(card[0], "OkButton") },
+			{ card[1].m_okButton.gameObject.AddComponent<UIButton>(), new EventDelegate(card[1], "OkButton") } })
+			k.Key.onClick.Add(k.Value);
 	}
 
 	static void TouchButton(GameObject go, Vector3 at, MonoBehaviour target, string method)
