@@ -74,6 +74,7 @@ public static class Program
 		"Prefabs/RoomInfo: RoomData PhotonView",	// the multiplay room's shared data (QuestMultiManager.rootName, made by the room's master)
 		"Prefabs/MissionDetails: MissionDetails",	// the mission details page (the quest list's, the chronicle map's and the sortie screen's)
 		"Prefabs/TitleBoard: TitleBoard",	// every screen's title board (each screen's m_titleBoardPrefab)
+		"Prefabs/UnitInfo: UnitInfo",	// every screen's unit info (each screen's m_unitInfoPrefab)
 		"Scene/MissionResultScene|UIRoot/Camera#UICamera: Camera UICamera",	// the result screen's UI camera (its drop item reads it by tag)
 		"Scene/QuestSelectionScene|UIRoot/Camera#UICamera: Camera UICamera",	// the quest list's UI camera (a battle given up: its drop item, gone the next frame, reads it by tag)
 		"Scene/OfflineActionScene/m_dropItemPrefab: DropItem",	// the battle's drop item (DropItemManager makes one where an enemy falls)
@@ -215,6 +216,7 @@ public static class Program
 		EngineHost.PrefabFields.Clear();	// before the prefabs get their scripts, whose blank fields follow these
 		foreach (string[] f in PrefabFields.Select(l => l.Split(':'))) EngineHost.PrefabFields[f[0]] = f[1].Trim();
 		foreach (Type t in typeof(TitleBoard).Assembly.GetTypes().Where(t => t.GetField("m_titleBoardPrefab") != null)) EngineHost.PrefabFields[t.Name + ".m_titleBoardPrefab"] = "Prefabs/TitleBoard";	// one title board prefab
+		foreach (Type t in typeof(UnitInfo).Assembly.GetTypes().Where(t => t.GetField("m_unitInfoPrefab") != null)) EngineHost.PrefabFields[t.Name + ".m_unitInfoPrefab"] = "Prefabs/UnitInfo";	// one unit info prefab (a prefab of its own, blank to full depth: its part slots' icons with their loaders)
 		foreach (string[] p in Prefabs.Select(l => l.Split(':'))) {
 			string[] path = p[0].Split('|', '#');
 			GameObject prefab = Asset(path[0]), node = prefab;

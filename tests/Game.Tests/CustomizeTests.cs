@@ -40,6 +40,16 @@ public class CustomizeTests
 			Thread.Sleep(1200);	// the Booster's second (the docks keep real time)
 			run.Do("frames 10", "click CustomizeScene.shorteningButton", "frames 100");
 			Fitted(run, 6001);
+
+			// the customized unit's info on the enhance screen (its fitted part's slot), its easy fill and enhance
+			run.Do("tap m_buttonPrefab(Clone)", "frames 30", "click ShortCutKeys.OnTeamButton", "frames 30", "tap 強化", "frames 60", "tap m_unitListItemPrefab(Clone)", "frames 100",
+				"click EnhanceConf.OnTapEasyButton", "frames 100");
+			Assert.Contains("m_unitName: Starter A\n", run.Screen);
+			Assert.Contains("m_infoLabel: ×10\n", run.Screen);	// the easy fill's cores in the material slots
+			run.Do("click EnhanceConf.EnhanceButton", "frames 300");
+			Assert.Equal(2, Unit(run).level);
+			Assert.Equal(2, StorageData.GetSaveDataMsm(Unit(run).user_ms_id).level);
+			run.NoExceptionLogged();
 		}
 	}
 
