@@ -38,6 +38,7 @@ public static class Program
 		"Scene/OfflineActionScene|UIRoot/Camera/Anchor/AttackPad/SecondAttackPad: UISprite",
 		"Scene/MyPageScene: FastUserInformation", "Scene/MyPageScene|UIRoot/Camera: Camera UICamera",
 		"Scene/FriendUnitRentalScene|UIRoot/Camera: Camera UICamera",	// the rental screen's UI camera (its rows' icons are long-pressed)
+		"Scene/FriendListScene|UIRoot/Camera: Camera UICamera", "Scene/FriendSearchScene|UIRoot/Camera: Camera UICamera",	// the friend list's and search's (alike)
 		// the hint's speaker window: its picture and window parts carry the open/close tweens PilotAndWords plays
 		"Prefabs/HintPilotAndWords: PilotAndWords", "Prefabs/HintPilotAndWords/m_leaderWords|Picture: TweenTransform TweenAlpha",
 		"Prefabs/HintPilotAndWords/m_leaderWords|Window: TweenTransform TweenAlpha",
@@ -421,7 +422,7 @@ public static class Program
 			box.size = drag.size;
 		}
 		// NGUI's UI cameras: orthographic, the screen two units high, seeing ten units either side of the widgets
-		foreach (string scene in new[] { "Scene/OfflineActionScene", "Scene/MyPageScene", "Scene/FriendUnitRentalScene" })
+		foreach (string scene in new[] { "Scene/OfflineActionScene", "Scene/MyPageScene", "Scene/FriendUnitRentalScene", "Scene/FriendListScene", "Scene/FriendSearchScene" })
 			foreach (UICamera ui in Resources.Load<GameObject>(scene).GetComponentsInChildren<UICamera>(true)) {
 				Camera c = ui.GetComponent<Camera>();
 				c.orthographic = true;
@@ -438,6 +439,21 @@ public static class Program
 			press.gameObject.AddComponent<BoxCollider>().size = new Vector3(160f, 160f, 1f);
 			(press == rentalRow.m_onPressEventUnit ? rentalRow.m_thumbnailLeft : rentalRow.m_thumbnailRight).transform.SetParent(press.transform, false);
 		}
+		// the friend list's and search's alike (a 720-high UI); a row's unit icon at its left on its long press's object with a
+		// collider, whose long press calls the row's OnPress_UnitIcon
+		foreach (string scene in new[] { "Scene/FriendListScene", "Scene/FriendSearchScene" }) {
+			Resources.Load<GameObject>(scene).GetComponentsInChildren<UICamera>(true)[0].GetComponent<Camera>().orthographicSize = 360f;
+			FriendListItem friendRow = Asset(scene + "/m_listItem").AddComponent<FriendListItem>();
+			friendRow.m_onPressEvent.transform.localPosition = new Vector3(-330f, 0f, 0f);
+			friendRow.m_onPressEvent.gameObject.AddComponent<BoxCollider>().size = new Vector3(160f, 160f, 1f);
+			friendRow.m_onPressEvent.onPress.Add(new EventDelegate(friendRow, "OnPress_UnitIcon"));
+			friendRow.m_thumbnail.transform.SetParent(friendRow.m_onPressEvent.transform, false);
+		}
+		// their rows in the list root (hidden with it under a unit's or a player's info)
+		FriendList friends = Resources.Load<GameObject>("Scene/FriendListScene").GetComponentsInChildren<FriendList>(true)[0];
+		FriendSearch search = Resources.Load<GameObject>("Scene/FriendSearchScene").GetComponentsInChildren<FriendSearch>(true)[0];
+		friends.m_listGrid.transform.SetParent(friends.m_listRoot.transform, false);
+		search.m_listGrid.transform.SetParent(search.m_listRoot.transform, false);
 		// the battle's UI root at NGUI's scale for a 720-high UI (its widgets sized in pixels, the screen two units high), apart
 		// from the map, so that what its camera shows and touches is the UI alone
 		Transform uiRoot = Resources.Load<GameObject>("Scene/OfflineActionScene").transform.Find("UIRoot");
