@@ -38,6 +38,7 @@ public static class Program
 		"Scene/OfflineActionScene|UIRoot/Camera/Anchor/AttackPad/SecondAttackPad: UISprite",
 		"Scene/MyPageScene: FastUserInformation", "Scene/MyPageScene|UIRoot/Camera: Camera UICamera",
 		"Scene/FriendUnitRentalScene|UIRoot/Camera: Camera UICamera",	// the rental screen's UI camera (its rows' icons are long-pressed)
+		"Scene/TeamOrganizationScene|UIRoot/Camera: Camera UICamera",	// the team screen's UI camera (its team cards' slots are long-pressed)
 		// the hint's speaker window: its picture and window parts carry the open/close tweens PilotAndWords plays
 		"Prefabs/HintPilotAndWords: PilotAndWords", "Prefabs/HintPilotAndWords/m_leaderWords|Picture: TweenTransform TweenAlpha",
 		"Prefabs/HintPilotAndWords/m_leaderWords|Window: TweenTransform TweenAlpha",
@@ -369,6 +370,7 @@ public static class Program
 		// the team screen's panels sit in its scroll view (which the view resets to the current team and centres on)
 		TeamOrganization teams = Resources.Load<GameObject>("Scene/TeamOrganizationScene").GetComponent<TeamOrganization>();
 		teams.m_teamTotalObjGrid.SetParent(teams.m_scrollView.transform, false);
+		teams.m_scrollView.transform.SetParent(teams.m_listRoot[0].transform, false);	// (in the list, hidden with it while a unit's or pilot's info shows)
 		// the home screen's 3D menu buttons and their labels (Select3DButton's cases, and the badges' お知らせ, 実績確認, フレンド)
 		MyPage home = Resources.Load<GameObject>("Scene/MyPageScene").GetComponent<MyPage>();
 		home.m_buttonText = new[] { "クエスト", "チーム編成", "プレゼント", "ガシャ", "ショップ", "アイテム", "お知らせ", "実績確認", "フレンド" };
@@ -385,7 +387,7 @@ public static class Program
 		}
 		BoxCollider drag = home.m_3dDragScrollObj.AddComponent<BoxCollider>();
 		drag.center = new Vector3(0f, 0f, -1f);
-		drag.size = new Vector3(Screen.width, Screen.height, 1f);
+		drag.size = new Vector3(720f * Screen.width / Screen.height, 720f, 1f);	// (the UI 720 high)
 		// one map camera: the scroll camera is the 3D camera's object, whose mover (its target left empty: its own camera) scrolls
 		// it along the row, at most to an end button, while the drag area is held (the map after the UI root: the mover sees the
 		// press's frame, in which the UI camera hands the drag area its press)
@@ -421,7 +423,7 @@ public static class Program
 			box.size = drag.size;
 		}
 		// NGUI's UI cameras: orthographic, the screen two units high, seeing ten units either side of the widgets
-		foreach (string scene in new[] { "Scene/OfflineActionScene", "Scene/MyPageScene", "Scene/FriendUnitRentalScene" })
+		foreach (string scene in new[] { "Scene/OfflineActionScene", "Scene/MyPageScene", "Scene/FriendUnitRentalScene", "Scene/TeamOrganizationScene" })
 			foreach (UICamera ui in Resources.Load<GameObject>(scene).GetComponentsInChildren<UICamera>(true)) {
 				Camera c = ui.GetComponent<Camera>();
 				c.orthographic = true;
@@ -429,15 +431,30 @@ public static class Program
 				c.nearClipPlane = -10f;
 				c.farClipPlane = 10f;
 			}
-		// the rental screen's widgets lie at its root's scale (one, as SceneManager sets it), sized in pixels: its camera sees a 720-high UI.
-		// A row's unit and pilot icons side by side at its left, each on its long press's object with a collider
-		Resources.Load<GameObject>("Scene/FriendUnitRentalScene").GetComponentsInChildren<UICamera>(true)[0].GetComponent<Camera>().orthographicSize = 360f;
+		// the rental, home and team screens' widgets lie at their root's scale (one, as SceneManager sets it), sized in pixels: their
+		// cameras see a 720-high UI. A row's unit and pilot icons side by side at its left, each on its long press's object with a collider
+		foreach (string scene in new[] { "Scene/FriendUnitRentalScene", "Scene/MyPageScene", "Scene/TeamOrganizationScene" })
+			Resources.Load<GameObject>(scene).GetComponentsInChildren<UICamera>(true)[0].GetComponent<Camera>().orthographicSize = 360f;
 		FriendUnitListItem rentalRow = Asset("Scene/FriendUnitRentalScene/m_listItemPrefab").AddComponent<FriendUnitListItem>();
 		foreach (OnPressEvent press in new[] { rentalRow.m_onPressEventUnit, rentalRow.m_onPressEventPilot }) {
 			press.transform.localPosition = new Vector3(press == rentalRow.m_onPressEventUnit ? -330f : -160f, 0f, 0f);
 			press.gameObject.AddComponent<BoxCollider>().size = new Vector3(160f, 160f, 1f);
 			(press == rentalRow.m_onPressEventUnit ? rentalRow.m_thumbnailLeft : rentalRow.m_thumbnailRight).transform.SetParent(press.transform, false);
 		}
+		// a team card's three slots side by side, each unit's icon above its pilot's, each on its long press's object with a collider
+		// (clear of the list's arrow buttons at the centre)
+		TeamListItem teamCard = teams.m_teamListItemPrefab.AddComponent<TeamListItem>();
+		for (int i = 0; i < 6; i++) {
+			teamCard.m_onPressEvent[i].transform.localPosition = new Vector3(190f * (i % 3 - 1), i < 3 ? 150f : -80f, 0f);
+			teamCard.m_onPressEvent[i].gameObject.AddComponent<BoxCollider>().size = new Vector3(140f, 140f, 1f);
+			(i < 3 ? teamCard.m_unitIcon[i] : teamCard.m_pilotIcon[i - 3]).transform.SetParent(teamCard.m_onPressEvent[i].transform, false);
+		}
+		// the home screen's team icons at its top left, clear of the 3D buttons' row: an icon's long press's object covers it, its
+		// collider in front of the map's drag area (behind the login bonus window's and the masks')
+		home.m_teamIconRoot.localPosition = new Vector3(-560f, 200f, 0f);
+		BoxCollider iconBox = home.m_teamIconPrefab.AddComponent<UnitIconListItem>().m_onPressEvent.gameObject.AddComponent<BoxCollider>();
+		iconBox.center = new Vector3(0f, 0f, -1.5f);
+		iconBox.size = new Vector3(100f, 100f, 1f);
 		// the battle's UI root at NGUI's scale for a 720-high UI (its widgets sized in pixels, the screen two units high), apart
 		// from the map, so that what its camera shows and touches is the UI alone
 		Transform uiRoot = Resources.Load<GameObject>("Scene/OfflineActionScene").transform.Find("UIRoot");

@@ -74,6 +74,22 @@ public class TeamTests
 		}
 	}
 
+	[Fact]
+	public void ALongPressOnATeamSlotShowsThatSlotsUnit()
+	{
+		using (GameRun run = GameRun.ToMyPage("Amuro")) {
+			// the first team's card: a short touch on its first unit slot opens nothing, a finger held there past the long press
+			// shows that unit (Starter A); back, then held on the second unit's pilot slot: that pilot (Pilot B)
+			run.Do("click ShortCutKeys.OnTeamButton", "frames 30", "tap チーム編成", "frames 60", "touch m_onPressEvent0 1", "frames 60");
+			Assert.DoesNotContain("詳細", run.Screen);
+			run.Do("touch m_onPressEvent0 40", "frames 60");
+			Assert.Contains("m_unitName: Starter A\n", run.Screen);
+			run.Do("key Escape", "frames 60", "touch m_onPressEvent4 40", "frames 60");
+			Assert.Contains("m_pilotName: Pilot B\n", run.Screen);
+			Assert.DoesNotContain("m_unitName:", run.Screen);
+		}
+	}
+
 	// A unit back from a battle at 100 of its HP, recovering until an hour from now (TeamRepair's time left counts whole HP a minute):
 	// as the server and the game both hold it.
 	static string Damage(GameRun run, int n = 0)
