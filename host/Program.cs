@@ -38,6 +38,11 @@ public static class Program
 		"Scene/OfflineActionScene|UIRoot/Camera/Anchor/AttackPad/SecondAttackPad: UISprite",
 		"Scene/MyPageScene: FastUserInformation", "Scene/MyPageScene|UIRoot/Camera: Camera UICamera",
 		"Scene/FriendUnitRentalScene|UIRoot/Camera: Camera UICamera",	// the rental screen's UI camera (its rows' icons are long-pressed)
+		// the list screens' UI cameras (the owned and sale lists, the enhance base and material lists, the customize base list: their
+		// rows are long-pressed), and the ten-draw gacha result's (its icons are)
+		"Scene/HaveListScene|UIRoot/Camera: Camera UICamera", "Scene/SellListScene|UIRoot/Camera: Camera UICamera",
+		"Scene/EnhanceBaseListScene|UIRoot/Camera: Camera UICamera", "Scene/EnhanceMaterialListScene|UIRoot/Camera: Camera UICamera",
+		"Scene/CustomizeBaseListScene|UIRoot/Camera: Camera UICamera", "Scene/GashaResultTenScene|UIRoot/Camera: Camera UICamera",
 		// the hint's speaker window: its picture and window parts carry the open/close tweens PilotAndWords plays
 		"Prefabs/HintPilotAndWords: PilotAndWords", "Prefabs/HintPilotAndWords/m_leaderWords|Picture: TweenTransform TweenAlpha",
 		"Prefabs/HintPilotAndWords/m_leaderWords|Window: TweenTransform TweenAlpha",
@@ -421,22 +426,38 @@ public static class Program
 			box.size = drag.size;
 		}
 		// NGUI's UI cameras: orthographic, the screen two units high, seeing ten units either side of the widgets
-		foreach (string scene in new[] { "Scene/OfflineActionScene", "Scene/MyPageScene", "Scene/FriendUnitRentalScene" })
+		// (the rental screen's, the list screens' and the ten-draw result's widgets lie at their root's scale (one, as SceneManager sets
+		// it), sized in pixels: their cameras see a 720-high UI)
+		string[] pixelScenes = { "Scene/FriendUnitRentalScene", "Scene/HaveListScene", "Scene/SellListScene", "Scene/EnhanceBaseListScene",
+			"Scene/EnhanceMaterialListScene", "Scene/CustomizeBaseListScene", "Scene/GashaResultTenScene" };
+		foreach (string scene in new[] { "Scene/OfflineActionScene", "Scene/MyPageScene" }.Concat(pixelScenes))
 			foreach (UICamera ui in Resources.Load<GameObject>(scene).GetComponentsInChildren<UICamera>(true)) {
 				Camera c = ui.GetComponent<Camera>();
 				c.orthographic = true;
-				c.orthographicSize = 1f;
+				c.orthographicSize = pixelScenes.Contains(scene) ? 360f : 1f;
 				c.nearClipPlane = -10f;
 				c.farClipPlane = 10f;
 			}
-		// the rental screen's widgets lie at its root's scale (one, as SceneManager sets it), sized in pixels: its camera sees a 720-high UI.
-		// A row's unit and pilot icons side by side at its left, each on its long press's object with a collider
-		Resources.Load<GameObject>("Scene/FriendUnitRentalScene").GetComponentsInChildren<UICamera>(true)[0].GetComponent<Camera>().orthographicSize = 360f;
+		// a rental row's unit and pilot icons side by side at its left, each on its long press's object with a collider
 		FriendUnitListItem rentalRow = Asset("Scene/FriendUnitRentalScene/m_listItemPrefab").AddComponent<FriendUnitListItem>();
 		foreach (OnPressEvent press in new[] { rentalRow.m_onPressEventUnit, rentalRow.m_onPressEventPilot }) {
 			press.transform.localPosition = new Vector3(press == rentalRow.m_onPressEventUnit ? -330f : -160f, 0f, 0f);
 			press.gameObject.AddComponent<BoxCollider>().size = new Vector3(160f, 160f, 1f);
 			(press == rentalRow.m_onPressEventUnit ? rentalRow.m_thumbnailLeft : rentalRow.m_thumbnailRight).transform.SetParent(press.transform, false);
+		}
+		// the ten-draw result's icons in two rows of five, each one object with a collider: its button, long press and press event,
+		// holding its pictures (the thumbnail the draw loads) and its effect
+		GashaResultTen ten = Resources.Load<GameObject>("Scene/GashaResultTenScene").GetComponent<GashaResultTen>();
+		for (int i = 0; i < ten.m_getGashaIconOnPress.Length; i++) {
+			GameObject icon = ten.m_getGashaIconOnPress[i].gameObject;
+			icon.transform.localPosition = new Vector3(120f * (i % 5) - 240f, 60f - 140f * (i / 5), 0f);
+			icon.AddComponent<BoxCollider>().size = new Vector3(110f, 110f, 1f);
+			Object.DestroyImmediate(ten.m_getGashaIconButton[i].transform.parent.gameObject);	// (each blank in a frame of its own)
+			Object.DestroyImmediate(ten.m_getGashaIconLongPress[i].transform.parent.gameObject);
+			(ten.m_getGashaIconButton[i] = icon.AddComponent<UIButton>()).onClick.Add(new EventDelegate(ten, "IconButtonCB"));
+			ten.m_getGashaIconLongPress[i] = icon.AddComponent<LongPressDelegate>();
+			foreach (Component part in new Component[] { ten.m_getGashaIconTextureList[i], ten.m_getGashaIconABtextureList[i], ten.m_gatGashaIconEffect[i].transform })
+				part.transform.SetParent(icon.transform, false);
 		}
 		// the battle's UI root at NGUI's scale for a 720-high UI (its widgets sized in pixels, the screen two units high), apart
 		// from the map, so that what its camera shows and touches is the UI alone
@@ -472,6 +493,23 @@ public static class Program
 		foreach (string path in new[] { "Prefabs/SelectListTypeB", "Scene/EnhanceBaseListScene/m_listPrefab", "Scene/EnhanceMaterialListScene",
 			"Scene/CustomizeBaseListScene/m_listPrefab" }) {
 			SelectListTypeB list = Asset(path).GetComponentsInChildren<SelectListTypeB>(true)[0];
+			// an icon row: its collider, long press and click on one object (a touch's press and click reach the same row)
+			GameObject rowPrefab = list.m_unitListItemPrefab;
+			rowPrefab.AddComponent<BoxCollider>().size = new Vector3(100f, 100f, 1f);
+			OnPressEvent press = rowPrefab.AddComponent<OnPressEvent>();	// (first: the row's script takes the one on its object)
+			rowPrefab.AddComponent<UnitIconListItem>().m_onPressEvent = press;
+			list.m_listgrid.SetParent(list.m_listRoot.transform, false);	// the rows in the list (hidden under a unit's detail)
+			// a part's info dialog, shut until a row opens it: its window (the open and close tween) holds the part's picture, status
+			// and buttons, each of these calling its handler (its back button the dialog's close)
+			list.m_dialogTw.transform.SetParent(list.m_dialogObj.transform, false);
+			foreach (GameObject part in new[] { list.m_dialogTexture.gameObject, list.m_partStatus, list.m_lockButton, list.m_selectButton, list.m_detailButton, list.m_backButton })
+				part.transform.SetParent(list.m_dialogTw.transform, false);
+			list.m_partValue.transform.SetParent(list.m_partStatus.transform, false);
+			list.m_lockText.transform.SetParent(list.m_lockButton.transform, false);
+			foreach (KeyValuePair<GameObject, string> b in new Dictionary<GameObject, string> {
+				{ list.m_lockButton, "OnLockButton" }, { list.m_detailButton, "OnDetailButton" }, { list.m_backButton, "OnDiaLogBackButton" } })
+				b.Key.AddComponent<UIButton>().onClick.Add(new EventDelegate(list, b.Value));
+			list.m_dialogObj.SetActive(false);
 			GameObject slide = new GameObject("m_tabChangeMoveObj");
 			slide.transform.parent = list.transform;
 			foreach (int g in new[] { 0, 1 }) { TweenPosition tw = slide.AddComponent<TweenPosition>(); tw.tweenGroup = g; tw.enabled = false; }

@@ -103,6 +103,20 @@ public class GachaGiftShopTests
 	}
 
 	[Fact]
+	public void ALongPressOnATenDrawIconShowsThatIconsThing()
+	{
+		using (GameRun run = GameRun.ToMyPage("Amuro")) {
+			// the shop's debug ten-draw play (its test units: Starter A, B, C, A...) to its list, a finger held on the second icon
+			Shop(run, "ガシャ3D１０連演出");
+			run.Do("frames 90", "tap m_knobButton", "frames 5", "click GashaDirecting.OnSkipButton", "frames 120", "click GashaGetPlay.ResultButton", "frames 120",
+				"touch 461 373 40", "frames 120");
+			Assert.Contains("m_unitName: Starter B\n", run.Screen);
+			run.Do("click GashaResultInfo.OkButtonCB", "frames 120");	// back to the list
+			Assert.Equal(SceneNo.GashaResultTen, SceneManager.currentSceneNo);
+		}
+	}
+
+	[Fact]
 	public void AStepUpDrawShowsTheNextRewardItAnnounces()
 	{
 		using (GameRun run = GameRun.ToMyPage("Amuro")) {

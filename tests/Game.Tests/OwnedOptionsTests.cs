@@ -56,6 +56,26 @@ public class OwnedOptionsTests
 	}
 
 	[Fact]
+	public void ALongPressOnASaleRowShowsThatRowsUnitOrPart()
+	{
+		using (GameRun run = GameRun.ToMyPage("Amuro")) {
+			// a finger held past the long press on the sale list's first unit row (at its screen point), then on the second's;
+			// a short touch opens nothing (both units are in the team: no sale either)
+			run.Do("click ShortCutKeys.OnTeamButton", "frames 30", "tap 売却", "frames 60", "touch 386 444 40", "frames 60");
+			Assert.Contains("m_unitName: Starter A\n", run.Screen);
+			run.Do("tap m_backButton", "frames 60", "touch 476 444 40", "frames 60");
+			Assert.Contains("m_unitName: Starter B\n", run.Screen);
+			run.Do("tap m_backButton", "frames 60", "touch 476 444", "frames 60");
+			Assert.DoesNotContain("m_unitName", run.Screen);
+			// the parts tab's row: its part's info dialog, closed by its back button
+			run.Do("click SelectListTypeB.ChangePartsButton", "frames 30", "touch 386 444 40", "frames 30");
+			Assert.Contains("m_partValue: Alloy plate\n", run.Screen);
+			run.Do("tap m_backButton", "frames 30");
+			Assert.DoesNotContain("Alloy plate", run.Screen);
+		}
+	}
+
+	[Fact]
 	public void TheOtherMenusHelpRowOpensItsPage()
 	{
 		using (GameRun run = GameRun.ToMyPage("Amuro")) {
