@@ -484,11 +484,10 @@ public static class Program
 		GashaResultTen ten = Resources.Load<GameObject>("Scene/GashaResultTenScene").GetComponent<GashaResultTen>();
 		for (int i = 0; i < ten.m_getGashaIconOnPress.Length; i++) {
 			GameObject icon = ten.m_getGashaIconOnPress[i].gameObject;
-			icon.transform.localPosition = new Vector3(120f * (i % 5) - 240f, 60f - 140f * (i / 5), 0f);
-			icon.AddComponent<BoxCollider>().size = new Vector3(110f, 110f, 1f);
 			Object.DestroyImmediate(ten.m_getGashaIconButton[i].transform.parent.gameObject);	// (each blank in a frame of its own)
 			Object.DestroyImmediate(ten.m_getGashaIconLongPress[i].transform.parent.gameObject);
-			(ten.m_getGashaIconButton[i] = icon.AddComponent<UIButton>()).onClick.Add(new EventDelegate(ten, "IconButtonCB"));
+			TouchButton(icon, new Vector3(120f * (i % 5) - 240f, 60f - 140f * (i / 5), 0f), ten, "IconButtonCB");
+			ten.m_getGashaIconButton[i] = icon.GetComponent<UIButton>();
 			ten.m_getGashaIconLongPress[i] = icon.AddComponent<LongPressDelegate>();
 			foreach (Component part in new Component[] { ten.m_getGashaIconTextureList[i], ten.m_getGashaIconABtextureList[i], ten.m_gatGashaIconEffect[i].transform })
 				part.transform.SetParent(icon.transform, false);
