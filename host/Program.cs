@@ -345,6 +345,7 @@ public static class Program
 		sortie.multiManager.m_sortieButton = new GameObject("m_sortieButton").AddComponent<UIButtonControllerScript>();
 		sortie.multiManager.m_radeyButton = new GameObject("m_radeyButton").AddComponent<UIButtonControllerScript>();
 		foreach (UIButtonControllerScript b in new[] { sortie.multiManager.m_sortieButton, sortie.multiManager.m_radeyButton }) b.transform.SetParent(sortie.multiManager.transform, false);
+		sortie.m_grid.transform.SetParent(sortie.m_scrollView.transform, false);	// the team cards in the scroll view (hidden with it under a unit's info)
 		// the customize screen's completion animation (a clip it waits to end before the dialog and the refresh)
 		// and its time panel and customize button holding their labels (hidden with them when the dock has no job)
 		CustomizeScene customize = Asset("Scene/CustomizeScene").GetComponentsInChildren<CustomizeScene>(true)[0];
@@ -451,6 +452,9 @@ public static class Program
 			press.gameObject.AddComponent<BoxCollider>().size = new Vector3(160f, 160f, 1f);
 			(press == rentalRow.m_onPressEventUnit ? rentalRow.m_thumbnailLeft : rentalRow.m_thumbnailRight).transform.SetParent(press.transform, false);
 		}
+		// its rows in the menu root (hidden with it under a unit's or a pilot's info)
+		FriendUnitRental rental = Resources.Load<GameObject>("Scene/FriendUnitRentalScene").GetComponentsInChildren<FriendUnitRental>(true)[0];
+		rental.m_listgrid.transform.SetParent(rental.m_menuRoot.transform, false);
 		// a team card's three slots side by side, each unit's icon above its pilot's, each on its long press's object with a collider
 		// (clear of the list's arrow buttons at the centre)
 		TeamListItem teamCard = teams.m_teamListItemPrefab.AddComponent<TeamListItem>();
@@ -617,7 +621,6 @@ public static class Program
 		board.m_commentButton = commentB.AddComponent<UIButton>();
 		result.m_okButtonBackKey = result.m_okButton.AddComponent<BackKey>();
 		pause.m_bg_BackKey = pause.m_background.AddComponent<BackKey>();
-		FriendUnitRental rental = Resources.Load<GameObject>("Scene/FriendUnitRentalScene").GetComponentsInChildren<FriendUnitRental>(true)[0];
 		foreach (KeyValuePair<BackKey, EventDelegate> k in new Dictionary<BackKey, EventDelegate> {
 			{ result.m_okButtonBackKey, new EventDelegate(result, "OnSkip") }, { result.m_friendDialogBackKey, new EventDelegate(result, "FriendDialogOkButtonCB") },
 			{ result.m_guestDialogBackKey, new EventDelegate(result, "GuestDialogCancelButtonCB") }, { pause.m_bg_BackKey, new EventDelegate(pause, "LayoutFinish") },

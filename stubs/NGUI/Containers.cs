@@ -129,12 +129,12 @@ public class UICenterOnChild : MonoBehaviour
 
 	public float springStrength = 8f;
 
-	// The child centred last, or else the active child nearest the view's centre.
+	// The child centred last (kept while the list is hidden), or else the active child nearest the view's centre.
 	public GameObject centeredObject
 	{
 		get
 		{
-			if (mCentered != null && mCentered.activeInHierarchy) return mCentered;
+			if (mCentered != null) return mCentered;
 			UIScrollView sv = FindScrollView();
 			if (sv == null) return null;
 			Vector4 v = sv.view;

@@ -274,6 +274,7 @@ public class MultiFriendTests
 			// back to the list and on Bob's (the second row's, below it)
 			run.Do("touch 248 526 20", "frames 60");
 			Assert.Contains("m_unitName: Starter A\n", run.Screen);
+			Assert.DoesNotContain("m_titleLabel: Carol", run.Screen);	// the rows hidden under the info
 			run.Do("tap m_backButton", "frames 60", "touch 248 331 20", "frames 60");
 			Assert.Contains("m_unitName: Starter B\n", run.Screen);
 			Assert.DoesNotContain("m_unitName: Starter A\n", run.Screen);

@@ -90,6 +90,21 @@ public class TeamTests
 		}
 	}
 
+	[Fact]
+	public void TheSortieScreensUnitInfoShowsOverAHiddenTeamCard()
+	{
+		using (GameRun run = GameRun.ToMyPage("Amuro")) {
+			run.Do("click ShortCutKeys.OnQuestButton", "frames 60", "click QuestSelection.AreaQuestSelect", "frames 60", "tap m_areaListItem(Clone)", "frames 60",
+				"tap m_areaListItem(Clone) 1", "frames 90", "tap m_unitButtons1", "frames 60");
+			Assert.Contains("m_unitName: Starter B\n", run.Screen);
+			Assert.DoesNotContain("m_unitNameLabels", run.Screen);
+			run.Do("tap m_backButton", "frames 60");
+			Assert.Contains("m_unitNameLabels1: Starter B", run.Screen);
+			Assert.DoesNotContain("m_unitName: ", run.Screen);
+			run.NoExceptionLogged();
+		}
+	}
+
 	// A unit back from a battle at 100 of its HP, recovering until an hour from now (TeamRepair's time left counts whole HP a minute):
 	// as the server and the game both hold it.
 	static string Damage(GameRun run, int n = 0)
