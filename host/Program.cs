@@ -451,28 +451,37 @@ public static class Program
 			press.gameObject.AddComponent<BoxCollider>().size = new Vector3(160f, 160f, 1f);
 			(press == rentalRow.m_onPressEventUnit ? rentalRow.m_thumbnailLeft : rentalRow.m_thumbnailRight).transform.SetParent(press.transform, false);
 		}
-		// a team card's three slots side by side, each unit's icon above its pilot's, each on its long press's object with a collider
-		// (clear of the list's arrow buttons at the centre)
+		// a team card's three slots side by side, each unit's icon above its pilot's, each one object with a collider: its long press
+		// and its button (a unit slot's the parent of its frame, TeamListItem's m_iconButton), whose click opens that slot's picker
+		// (a touch's press and click reach the same slot; clear of the list's arrow buttons at the centre)
 		TeamListItem teamCard = teams.m_teamListItemPrefab.AddComponent<TeamListItem>();
 		for (int i = 0; i < 6; i++) {
 			teamCard.m_onPressEvent[i].transform.localPosition = new Vector3(190f * (i % 3 - 1), i < 3 ? 150f : -80f, 0f);
 			teamCard.m_onPressEvent[i].gameObject.AddComponent<BoxCollider>().size = new Vector3(140f, 140f, 1f);
+			teamCard.m_onPressEvent[i].gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(teamCard, (i < 3 ? "OnUnit" : "OnPilot") + (i % 3 + 1) + "Button"));
 			(i < 3 ? teamCard.m_unitIcon[i] : teamCard.m_pilotIcon[i - 3]).transform.SetParent(teamCard.m_onPressEvent[i].transform, false);
+			if (i < 3) teamCard.m_iconFrame[i].transform.SetParent(teamCard.m_onPressEvent[i].transform, false);
 		}
-		// the home screen's team icons at its top left, clear of the 3D buttons' row: an icon's long press's object covers it, its
-		// collider in front of the map's drag area (behind the login bonus window's and the masks')
+		// the home screen's team icons at its top left, clear of the 3D buttons' row, in its first root (hidden with it under a unit's
+		// info): an icon is one object with its collider, long press and click (the team organization), its collider in front of the
+		// map's drag area (behind the login bonus window's and the masks')
+		home.m_teamIconRoot.SetParent(home.m_myPageRootObj[0].transform, false);
 		home.m_teamIconRoot.localPosition = new Vector3(-560f, 200f, 0f);
-		BoxCollider iconBox = home.m_teamIconPrefab.AddComponent<UnitIconListItem>().m_onPressEvent.gameObject.AddComponent<BoxCollider>();
+		BoxCollider iconBox = home.m_teamIconPrefab.AddComponent<BoxCollider>();
 		iconBox.center = new Vector3(0f, 0f, -1.5f);
 		iconBox.size = new Vector3(100f, 100f, 1f);
-		// the friend list's and search's rows alike: a row's unit icon at its left on its long press's object with a
-		// collider, whose long press calls the row's OnPress_UnitIcon
+		OnPressEvent iconPress = home.m_teamIconPrefab.AddComponent<OnPressEvent>();	// (first: the icon's script takes the one on its object)
+		home.m_teamIconPrefab.AddComponent<UnitIconListItem>().m_onPressEvent = iconPress;
+		// the friend list's and search's rows alike: a row is one object with its collider, long press (the row's OnPress_UnitIcon)
+		// and click (the friend's user info), its unit icon at its left
 		foreach (string scene in new[] { "Scene/FriendListScene", "Scene/FriendSearchScene" }) {
-			FriendListItem friendRow = Asset(scene + "/m_listItem").AddComponent<FriendListItem>();
-			friendRow.m_onPressEvent.transform.localPosition = new Vector3(-330f, 0f, 0f);
-			friendRow.m_onPressEvent.gameObject.AddComponent<BoxCollider>().size = new Vector3(160f, 160f, 1f);
-			friendRow.m_onPressEvent.onPress.Add(new EventDelegate(friendRow, "OnPress_UnitIcon"));
-			friendRow.m_thumbnail.transform.SetParent(friendRow.m_onPressEvent.transform, false);
+			GameObject rowObj = Asset(scene + "/m_listItem");
+			rowObj.AddComponent<BoxCollider>().size = new Vector3(840f, 220f, 1f);
+			OnPressEvent rowPress = rowObj.AddComponent<OnPressEvent>();	// (first, as the icon's)
+			FriendListItem friendRow = rowObj.AddComponent<FriendListItem>();
+			friendRow.m_onPressEvent = rowPress;
+			rowPress.onPress.Add(new EventDelegate(friendRow, "OnPress_UnitIcon"));
+			friendRow.m_thumbnail.transform.localPosition = new Vector3(-330f, 0f, 0f);
 		}
 		// their rows in the list root (hidden with it under a unit's or a player's info)
 		FriendList friends = Resources.Load<GameObject>("Scene/FriendListScene").GetComponentsInChildren<FriendList>(true)[0];

@@ -289,11 +289,14 @@ public class MultiFriendTests
 			foreach (int f in new[] { carol, bob }) { Ask(run, "friend_offer", f, new { friend_id = me }); Ask(run, "friend_accept", me, new { friend_id = f }); }
 			GameServer.Player b = run.Server.Player(bob);
 			b.ms.Single(m => m.user_ms_id == b.teams[0].user_ms_ids[0]).ms_mst_id = 10002;	// Bob's ace: Starter B (Carol's Starter A)
-			// the friend list: a short touch on Carol's unit icon (the first row's) opens nothing, a long one her unit; back, then Bob's (below)
+			// the friend list: a short touch on Carol's row (the first, off its unit icon) opens her user info; back, then a long one
+			// on her icon her unit; back, then Bob's (below)
 			run.Do(ToFriendList);
-			run.Do("touch m_onPressEvent 1", "frames 60");
+			run.Do("touch m_listItem(Clone)", "frames 60");
+			Assert.Contains("m_titleLable: ユーザー情報\n", run.Screen);
+			Assert.Contains("m_userName: Carol\n", run.Screen);
 			Assert.DoesNotContain("m_unitName: ", run.Screen);
-			run.Do("touch m_onPressEvent 40", "frames 60");
+			run.Do("key Escape", "frames 60", "touch 274 409 40", "frames 60");
 			Assert.Contains("m_unitName: Starter A\n", run.Screen);
 			run.Do("key Escape", "frames 60");
 			Assert.Contains("m_titleLable: フレンドリスト", run.Screen);
@@ -302,7 +305,7 @@ public class MultiFriendTests
 			Assert.Contains("m_unitName: Starter B\n", run.Screen);
 			Assert.DoesNotContain("m_unitName: Starter A\n", run.Screen);
 			// the search's rows alike (players of one's level: Bob first)
-			run.Do("tap m_backButton", "frames 60", "click FriendList.OnSearchButton", "frames 60", "touch m_onPressEvent 40", "frames 60");
+			run.Do("tap m_backButton", "frames 60", "click FriendList.OnSearchButton", "frames 60", "touch 274 409 40", "frames 60");
 			Assert.Contains("m_unitName: Starter B\n", run.Screen);
 			run.NoExceptionLogged();
 		}

@@ -78,12 +78,17 @@ public class TeamTests
 	public void ALongPressOnATeamSlotShowsThatSlotsUnit()
 	{
 		using (GameRun run = GameRun.ToMyPage("Amuro")) {
-			// the first team's card: a short touch on its first unit slot opens nothing, a finger held there past the long press
-			// shows that unit (Starter A); back, then held on the second unit's pilot slot: that pilot (Pilot B)
-			run.Do("click ShortCutKeys.OnTeamButton", "frames 30", "tap チーム編成", "frames 60", "touch m_onPressEvent0 1", "frames 60");
-			Assert.DoesNotContain("詳細", run.Screen);
-			run.Do("touch m_onPressEvent0 40", "frames 60");
+			// the first team's card: a short touch on its second unit slot opens that slot's unit picker; back, then a finger held on
+			// the first unit slot past the long press shows that unit (Starter A), and no picker; back, then held on the second unit's
+			// pilot slot: that pilot (Pilot B)
+			run.Do("click ShortCutKeys.OnTeamButton", "frames 30", "tap チーム編成", "frames 60", "touch m_onPressEvent1 1", "frames 60");
+			Assert.Equal(SceneNo.UnitSelect, SceneManager.currentSceneNo);
+			Assert.Equal(UnitSelect.SelectType.Unit, UnitSelect.m_selectType);
+			Assert.Equal(1, UnitSelect.m_changeTarget);
+			Assert.Contains("m_titleLable: ユニット選択\n", run.Screen);
+			run.Do("key Escape", "frames 60", "touch m_onPressEvent0 40", "frames 60");
 			Assert.Contains("m_unitName: Starter A\n", run.Screen);
+			Assert.Equal(SceneNo.TeamOrganization, SceneManager.currentSceneNo);
 			run.Do("key Escape", "frames 60", "touch m_onPressEvent4 40", "frames 60");
 			Assert.Contains("m_pilotName: Pilot B\n", run.Screen);
 			Assert.DoesNotContain("m_unitName:", run.Screen);
