@@ -133,6 +133,8 @@ public static class Program
 		"GashaGetPlay.m_rarityTexNameBottom: 6", "GashaResultTen.*: 10", "UnitInfo.m_rarityTexNameBottom: 6", "UnitInfo.m_rangeTexNameBottom: 4", "PilotInfo.m_rarityTexNameBottom: 6",
 		"Title.MenuObject: Prefabs/TitleMenu", "TitleMenu.m_localizeMenu: Prefabs/LocalizeMenu",
 		"DropItem.m_texturesName: 18",	// a drop item's sprite name for each item type (DropItem.ITEM_TYPE)
+		// the damage pop-up's two prefabs, not children (blank children went with the pop-ups: a direction camera's Update destroys every child)
+		"DamageInscription.m_DamageCounter: Prefabs/DamageCounter", "DamageInscription.m_DamageCounterRoot: Prefabs/DamageCounterRoot",
 		"MissionResult.m_dropitemScript: -",	// the result screen holds no drop item (nothing there would take it)
 		// the back keys that sit on the button they stand for (set below): the title board's (SetTitle finds it) with its controller, the result's OK, the pause's background;
 		// the title board's item and comment buttons, each with its controller

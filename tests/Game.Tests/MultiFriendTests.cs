@@ -207,11 +207,12 @@ public class MultiFriendTests
 	public void ARejectedOfferAddsNoFriendAndABreakEndsTheFriendshipOnBothSides()
 	{
 		using (GameRun run = GameRun.ToMyPage("Amuro")) {
-			int me = StorageData.MyUserId, bob = NewPlayer(run, "Bob"), carol = NewPlayer(run, "Carol");
-			Ask(run, "friend_offer", bob, new { friend_id = me });
-			Ask(run, "friend_offer", carol, new { friend_id = me });
+			int me = StorageData.MyUserId, bob = NewPlayer(run, "Bob"), carol = NewPlayer(run, "Carol"), dave = NewPlayer(run, "Dave");
+			foreach (int f in new[] { bob, carol, dave }) Ask(run, "friend_offer", f, new { friend_id = me });
 			run.Server.Player(me).offered_at[bob] = "20261130120000";	// Bob's offer was made on 30 November
-			// the offers tab, with the day each was made: Bob's is rejected, Carol's accepted
+			GameServer.Player d = run.Server.Player(dave);
+			d.ms.Single(m => m.user_ms_id == d.teams[0].user_ms_ids[0]).ms_mst_id = 10002;	// Dave's ace: Starter B (Carol's Starter A)
+			// the offers tab, with the day each was made: Bob's is rejected, Carol's and Dave's accepted
 			run.Do(ToFriendList);
 			run.Do("click FriendTopButtons.OnClick2", "frames 60");
 			Assert.Matches(@"m_userName: Bob\n(.*\n)*?\s*m_info2value: 2026/11/30\n", run.Screen);
@@ -219,14 +220,29 @@ public class MultiFriendTests
 			Assert.Empty(run.Server.Player(me).friends);
 			Assert.Empty(run.Server.Player(bob).offers_out);
 			Assert.DoesNotContain("m_userName: Bob", run.Screen);
-			run.Do("tap Carol", "frames 60", "click UserInfoData.Permission", "frames 90", "click FriendTopButtons.OnClick1", "frames 60");
-			Assert.Equal(new[] { carol }, run.Server.Player(me).friends);
+			run.Do("tap Carol", "frames 60", "click UserInfoData.Permission", "frames 90", "tap Dave", "frames 60", "click UserInfoData.Permission", "frames 90",
+				"click FriendTopButtons.OnClick1", "frames 60");
+			Assert.Equal(new[] { carol, dave }, run.Server.Player(me).friends);
 			Assert.DoesNotContain("m_userName: Bob", run.Screen);
+			// in the same visit the list holds the two friends' rows only, each under its grid (no row of a destroyed list left
+			// live), and each row's long press shows its own friend's unit (Carol's the first row's, Dave's below); back to the list
+			Transform grid = UnityEngine.Object.FindObjectOfType<FriendList>().m_listGrid.transform;
+			FriendListItem[] rows = UnityEngine.Object.FindObjectsOfType<FriendListItem>();
+			Assert.Equal(2, rows.Length);
+			Assert.All(rows, r => Assert.Same(grid, r.transform.parent));
+			run.Do("touch 274 436 40", "frames 60");
+			Assert.Contains("m_unitName: Starter A\n", run.Screen);
+			run.Do("key Escape", "frames 60", "touch 274 194 40", "frames 60");
+			Assert.Contains("m_unitName: Starter B\n", run.Screen);
+			Assert.DoesNotContain("m_unitName: Starter A\n", run.Screen);
+			run.Do("key Escape", "frames 60");
+			Assert.Equal(SceneNo.FriendList, SceneManager.currentSceneNo);
+			Assert.Contains("m_titleLable: フレンドリスト", run.Screen);
 			// the friend's page breaks it off
 			run.Do("tap Carol", "frames 60", "click UserInfoData.Cancellation", "frames 90");
-			Assert.Empty(run.Server.Player(me).friends);
+			Assert.Equal(new[] { dave }, run.Server.Player(me).friends);
 			Assert.Empty(run.Server.Player(carol).friends);
-			Assert.Contains("m_Selected1Batch: 0/20", run.Screen);
+			Assert.Contains("m_Selected1Batch: 1/20", run.Screen);
 		}
 	}
 

@@ -139,6 +139,7 @@ public class ReleaseStartTests
 	internal static GameServer.Server Boot(string[] change)
 	{
 		EngineHost.Reset();
+		GameRun.FreshGameStatics();
 		EngineHost.DataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 		JObject master = JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "master.json")));
 		master[change[0]] = JToken.FromObject(change[0] == "maintenance" ? (object)int.Parse(change[1]) : change[1]);

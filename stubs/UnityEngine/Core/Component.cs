@@ -9,7 +9,14 @@ namespace UnityEngine
 	{
 		internal GameObject m_gameObject;
 
-		public GameObject gameObject { get { return m_gameObject; } }
+		// As in the engine, a destroyed component's object is out of reach (the stand-in's own code reads m_gameObject).
+		public GameObject gameObject
+		{
+			get {
+				if (m_destroyed) throw new MissingReferenceException("The object of type '" + GetType().Name + "' has been destroyed but you are still trying to access it.");
+				return m_gameObject;
+			}
+		}
 		public Transform transform { get { return m_gameObject.transform; } }
 		public override string name { get { return m_gameObject.name; } set { m_gameObject.name = value; } }
 		public string tag { get { return m_gameObject.tag; } set { m_gameObject.tag = value; } }

@@ -46,7 +46,7 @@ namespace UnityEngine
 		}
 		static void AddSubtree(Transform t, List<GameObject> list)
 		{
-			list.Add(t.gameObject);
+			list.Add(t.m_gameObject);
 			foreach (Transform c in t.m_children.ToArray()) AddSubtree(c, list);
 		}
 
@@ -246,7 +246,7 @@ namespace UnityEngine
 			if (comp is Transform) o = comp.gameObject;
 			else if (comp != null) {
 				DestroyComponent(comp);
-				comp.gameObject.m_components.RemoveAll(x => ReferenceEquals(x, comp));
+				comp.m_gameObject.m_components.RemoveAll(x => ReferenceEquals(x, comp));
 				return;
 			}
 			GameObject go = o as GameObject;
@@ -441,7 +441,7 @@ namespace UnityEngine
 		{
 			if (!typeof(Component).IsAssignableFrom(type) || IsStub(type)) return null;
 			for (Transform t = go.transform; t != null; t = t.m_parent) {
-				Component c = t.gameObject.Find(type);
+				Component c = t.m_gameObject.Find(type);
 				if (c != null) return c;
 			}
 			return null;
@@ -450,7 +450,7 @@ namespace UnityEngine
 		// The prefab an object belongs to: the copy it was made in (a list row, a title board put under a screen), else its root.
 		static Transform Prefab(Transform t)
 		{
-			while (t.m_parent != null && !t.gameObject.m_copy) t = t.m_parent;
+			while (t.m_parent != null && !t.m_gameObject.m_copy) t = t.m_parent;
 			return t;
 		}
 
@@ -461,7 +461,7 @@ namespace UnityEngine
 		{
 			if (IsStub(type) || !typeof(MonoBehaviour).IsAssignableFrom(type)) return null;
 			foreach (Component c in t.gameObject.m_components) if (c != self && !c.m_destroyed && type.IsInstanceOfType(c) && !Held(self, c)) return c;
-			foreach (Transform child in t.m_children) if (!child.gameObject.m_copy) { Component c = Sibling(type, child, self); if (c != null) return c; }
+			foreach (Transform child in t.m_children) if (!child.m_gameObject.m_copy) { Component c = Sibling(type, child, self); if (c != null) return c; }
 			return null;
 		}
 

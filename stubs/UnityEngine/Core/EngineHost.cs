@@ -159,7 +159,7 @@ namespace UnityEngine
 		static Camera ShownBy(GameObject go, Vector3 point)
 		{
 			for (Transform t = go.transform; t != null; t = t.m_parent) {
-				Camera c = Array.Find(t.gameObject.GetComponents<Camera>(), x => x.enabled);
+				Camera c = Array.Find(t.m_gameObject.GetComponents<Camera>(), x => x.enabled);
 				if (c != null) return c;
 			}
 			List<Camera> cams = Camera.allCameras.Reverse().ToList();
@@ -187,8 +187,8 @@ namespace UnityEngine
 		}
 		static GameObject Clicker(Transform t)
 		{
-			if (!t.gameObject.activeInHierarchy) return null;
-			if (t.gameObject.m_components.Exists(TakesClick)) return t.gameObject;
+			if (!t.m_gameObject.activeInHierarchy) return null;
+			if (t.m_gameObject.m_components.Exists(TakesClick)) return t.m_gameObject;
 			foreach (Transform c in t.m_children) { GameObject b = Clicker(c); if (b != null) return b; }
 			return null;
 		}

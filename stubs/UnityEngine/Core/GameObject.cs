@@ -55,7 +55,7 @@ namespace UnityEngine
 		public bool GetActive() { return m_active; }
 		public bool activeInHierarchy
 		{
-			get { return m_active && !m_asset && !m_dying && (m_transform.m_parent == null || m_transform.m_parent.gameObject.activeInHierarchy); }
+			get { return m_active && !m_asset && !m_dying && (m_transform.m_parent == null || m_transform.m_parent.m_gameObject.activeInHierarchy); }
 		}
 		public void SetActive(bool value)
 		{
@@ -126,8 +126,8 @@ namespace UnityEngine
 		public Component GetComponentInParent(Type type)
 		{
 			for (Transform t = m_transform; t != null; t = t.m_parent) {
-				Component c = t.gameObject.Find(type);
-				if (c != null && t.gameObject.activeInHierarchy) return c;
+				Component c = t.m_gameObject.Find(type);
+				if (c != null && t.m_gameObject.activeInHierarchy) return c;
 			}
 			return m_placeholder ? GetComponent(type) : null;
 		}

@@ -41,7 +41,7 @@ namespace UnityEngine
 		public static void DontDestroyOnLoad(Object target)
 		{
 			GameObject go = target as GameObject ?? (target is Component ? ((Component)target).gameObject : null);
-			if (go != null) go.transform.root.gameObject.m_keep = true;
+			if (go != null) go.transform.root.m_gameObject.m_keep = true;
 		}
 
 		public static Object FindObjectOfType(Type type)

@@ -144,7 +144,7 @@ namespace UnityEngine
 		internal static Rigidbody Body(Collider c)
 		{
 			for (Transform t = c.transform; t != null; t = t.parent)
-				foreach (Component r in t.gameObject.m_components) if (r is Rigidbody && !r.m_destroyed) return (Rigidbody)r;
+				foreach (Component r in t.m_gameObject.m_components) if (r is Rigidbody && !r.m_destroyed) return (Rigidbody)r;
 			return null;
 		}
 		static bool Live(Collider c) { return Object.Alive(c) && Object.Alive(c.gameObject) && c.enabled && c.gameObject.activeInHierarchy; }
@@ -152,7 +152,7 @@ namespace UnityEngine
 		{
 			Engine.Send(to.gameObject, message, other);
 			Rigidbody body = Body(to);
-			if (body != null && body.gameObject != to.gameObject) Engine.Send(body.gameObject, message, other);
+			if (body != null && body.m_gameObject != to.m_gameObject) Engine.Send(body.m_gameObject, message, other);
 		}
 
 		static bool Overlap(Bounds a, Bounds b)
