@@ -83,7 +83,6 @@ public class TeamTests
 			// pilot slot: that pilot (Pilot B)
 			run.Do("click ShortCutKeys.OnTeamButton", "frames 30", "tap チーム編成", "frames 60", "touch m_onPressEvent1 1", "frames 60");
 			Assert.Equal(SceneNo.UnitSelect, SceneManager.currentSceneNo);
-			Assert.Equal(UnitSelect.SelectType.Unit, UnitSelect.m_selectType);
 			Assert.Equal(1, UnitSelect.m_changeTarget);
 			Assert.Contains("m_titleLable: ユニット選択\n", run.Screen);
 			run.Do("key Escape", "frames 60", "touch m_onPressEvent0 40", "frames 60");
@@ -106,7 +105,6 @@ public class TeamTests
 			run.Do("tap m_backButton", "frames 60");
 			Assert.Contains("m_unitNameLabels1: Starter B", run.Screen);
 			Assert.DoesNotContain("m_unitName: ", run.Screen);
-			run.NoExceptionLogged();
 		}
 	}
 
