@@ -119,9 +119,10 @@ public class ActionAiming : MonoBehaviour {
         m_forceAim = false;
         m_lockTargetId = 0;
         m_predictionShootRate = 0f;
-        m_slashTimeCount = 0;
         ResetSlashAction();
+        m_slashTimeCount = 0;
 
+        if (m_animator != null)
         switch (m_armsType)
         {
             case ArmsType.Saber:
@@ -313,7 +314,8 @@ public class ActionAiming : MonoBehaviour {
 
     private void MotionControl()
     {
-        m_animator.SetInteger("ArmsType", (int)m_armsType);
+        if (m_animator != null)
+            m_animator.SetInteger("ArmsType", (int)m_armsType);
         // Hold is cleared every frame and must be earned again. On this path it is set only after
         // the Aim state on layer 1 has fully played (normalized time of at least 1) with no
         // transition pending.
@@ -624,7 +626,7 @@ public class ActionAiming : MonoBehaviour {
                             // longer snaps the angle straight to the mark.
                             m_shotDeg = Mathf.Lerp(m_shotDeg, m_markDeg, Time.deltaTime * speed);
 
-                            if (Mathf.DeltaAngle(m_shotDeg, m_markDeg) <= 10)
+                            if (Mathf.Abs(Mathf.DeltaAngle(m_shotDeg, m_markDeg)) <= 10)
                             {
                                 m_forceAim = true;
                             }
@@ -686,7 +688,7 @@ public class ActionAiming : MonoBehaviour {
 
                             m_shotDeg = Mathf.Lerp(m_shotDeg, m_markDeg, Time.deltaTime * 10);
 
-                            if (Mathf.DeltaAngle(m_shotDeg, m_markDeg) <= 10)
+                            if (Mathf.Abs(Mathf.DeltaAngle(m_shotDeg, m_markDeg)) <= 10)
                             {
                                 m_forceAim = true;
                             }
@@ -782,7 +784,7 @@ public class ActionAiming : MonoBehaviour {
             m_ac.RootSpine.rotation *= Quaternion.AngleAxis(m_heightAim, Vector3.forward);
         }
 
-        if (m_ac.RootSpine != null)
+        else if (m_ac.RootSpine != null)
         {
             if (m_ac.IsRun)
                 m_ac.RootSpine.eulerAngles = new Vector3(m_ac.RootSpine.eulerAngles.x, m_ac.RootSpine.eulerAngles.y, m_defaultSpineRota.eulerAngles.z);
