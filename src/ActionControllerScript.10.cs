@@ -279,7 +279,14 @@ public partial class ActionControllerScript : MonoBehaviour
 					}
 					if (item2.name.StartsWith("Ef_muzzle_"))
 					{
-						int num7 = int.Parse(item2.name.Substring("Ef_muzzle_".Length));
+						int num7 = -1;
+						try
+						{
+							num7 = int.Parse(item2.name.Substring("Ef_muzzle_".Length));
+						}
+						catch
+						{
+						}
 						if (num7 >= m_spSkillCSVB[k].m_muzzleNodeNo && (m_spSkillCSVB[k].m_muzzleNodeCount < 0 || num7 < m_spSkillCSVB[k].m_muzzleNodeNo + m_spSkillCSVB[k].m_muzzleNodeCount))
 						{
 							if (m_spSkillCSVB[k].m_rapidNumEffectFlag == 0)
@@ -506,7 +513,7 @@ public partial class ActionControllerScript : MonoBehaviour
 			// A skill with no bullet prefab of its own shares the normal bullet pool, so that pool
 			// grows to the skill's count. Melee-like types and Non do not fire shared bullets and
 			// are excluded; Throwing is not excluded.
-			if (string.IsNullOrEmpty(m_spSkillCSVB[num15].m_bulletEffectPrefabName) && m_bulletCount < m_bulletCountSp[num15])
+			if ((string.IsNullOrEmpty(m_spSkillCSVB[num15].m_bulletEffectPrefabName) || m_spSkillCSVB[num15].m_bulletEffectPrefabName == "0") && m_bulletCount < m_bulletCountSp[num15])
 			{
 				UnitParameter.PhotonBulletType photonBulletType = (UnitParameter.PhotonBulletType)m_spSkillCSVB[num15].m_bulletType;
 				bool flag2 = false;
