@@ -276,10 +276,10 @@ public partial class ActionControllerScript : MonoBehaviour
 				}
 				// フレーム取りこぼしで終了していなかった場合、残った分進む。
 				else if( animationTime +(Time.deltaTime*GlobalGameTimeManager.Instance.TimeScale) > m_winceAnimationTime ){
-					// Scales the knockback vector by m_winceAnimationTime over this frame's scaled
+					// Scales the knockback vector by the remaining wince time over this frame's scaled
 					// delta so the movement that a dropped frame would lose is still applied.
-					// Example: wince 0.5, scaled delta 0.1 gives five times m_damegeMoveVec.
-					m_tmpMoveDirection = m_damegeMoveVec *( m_winceAnimationTime / (Time.deltaTime*GlobalGameTimeManager.Instance.TimeScale));
+					// Example: wince 0.5, elapsed 0.45, scaled delta 0.1 gives half of m_damegeMoveVec.
+					m_tmpMoveDirection = m_damegeMoveVec *( (m_winceAnimationTime - animationTime) / (Time.deltaTime*GlobalGameTimeManager.Instance.TimeScale));
 				}
 			}
             // ダウン中である場合
