@@ -582,8 +582,8 @@ public partial class ActionControllerScript : MonoBehaviour
 					}
 					muzzleSortList.Sort(MuzzleSort.Sort);
 
-					// This uses the stored non-skill count even during a skill.
-					for (int j = 0; j < m_muzzleShotCount; j++) {
+					// This uses the count chosen above, which is the skill's count during a skill.
+					for (int j = 0; j < muzzleShotCount; j++) {
 						if (j < muzzleSortList.Count) {
 							isShotEnables[muzzleSortList[j].muzzleIdx] = true;
 						}
