@@ -81,7 +81,7 @@ public partial class ActionControllerScript : MonoBehaviour {
 		int[] effctsIdx = null;
 		int effctsCnt = 0;
 
-		if (effctsMax > 0 && effects != null) {
+		if (effctsMax > 0) {
 			effctsIdx = new int[effctsMax];
 			for (int tEctsInt = 0; tEctsInt < effctsMax; tEctsInt++) {
 				// -1 marks unused slots. playMuzzleEffect stops reading at the first -1.
