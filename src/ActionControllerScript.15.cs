@@ -120,7 +120,7 @@ public partial class ActionControllerScript : MonoBehaviour
     private bool IsUnuseAllPhotonSPBullet()
     {
         // 通常弾 使用
-        if (string.IsNullOrEmpty(SPSkillCSVB.m_bulletEffectPrefabName))
+        if (string.IsNullOrEmpty(SPSkillCSVB.m_bulletEffectPrefabName) || SPSkillCSVB.m_bulletEffectPrefabName == "0")
         {
             // With no regular bullets created there is nothing in flight, so an empty or null pool
             // counts as all unused.
@@ -771,7 +771,7 @@ public partial class ActionControllerScript : MonoBehaviour
         {
             // The combo rate applies unless the gunner is in SP action and this is an SP hit. In
             // that case the hit counter is reset instead.
-            if (gunnerAc.CurrentMoveState != ActionControllerScript.MOVE_STATE.SP_ACTION || getSpFlag(gunnerParameterNo) == false)
+            if (gunnerAc.CurrentMoveState != ActionControllerScript.MOVE_STATE.SP_ACTION || spFlag == false)
             {
                 switch ((UnitParameter.PhotonBulletType)gunnerParam.m_bulletType)
                 {
