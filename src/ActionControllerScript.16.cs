@@ -234,10 +234,12 @@ public partial class ActionControllerScript : MonoBehaviour
                 {
                     int offset = -1;
                     //デュアル時は1P,2P区別する
-                    if(StorageData.m_nouseDBTeam == false && StorageData.tutorialFlag >= 99) {
+                    if(StorageData.m_nouseDBTeam == false && StorageData.tutorialFlag >= 99 && orgActionController != null) {
                         //攻撃したのが味方の誰かを取得
                         PhotonPlayerSet photonSet = orgActionController.m_photonSet as PhotonPlayerSet;
-                        offset = photonSet.m_memberOffset;
+                        if (photonSet != null) {
+                            offset = photonSet.m_memberOffset;
+                        }
                     }
                     //オフセットから誰が与えたのか判定
                     if(offset >= 0 && offset < StorageData.m_specialMissionData.destoryEnemy.Length) {
@@ -299,7 +301,7 @@ public partial class ActionControllerScript : MonoBehaviour
         // A down value with a fractional part, such as 2.5, is what allows a later WINCE_DOWN to
         // become a forced down.
         int currentDownValueInt = (int)m_currentDownValue;
-        if (currentDownValueInt != (int)m_currentDownValue)
+        if (currentDownValueInt != m_currentDownValue)
         {
             isForceDownRoling = true;
         }
