@@ -342,11 +342,11 @@ public partial class ActionControllerScript : MonoBehaviour
                     Quaternion.LookRotation(effectPosition - normalizedEffectPosition));
 
                 var missionState = MissionManager.Ref.missionState;
-                if (missionState == MissionManager.MissionState.SPSkill)
+                // While the camera is already zoomed in, the SP hit leaves the camera and the
+                // time scale as they are.
+                if (missionState == MissionManager.MissionState.SPSkill &&
+                    !PlayerCamera.GetComponent().m_enableZoomUp)
                 {
-                    // While the camera is already zoomed in, the SP hit leaves the camera and the
-                    // time scale as they are.
-                    if (PlayerCamera.GetComponent().m_enableZoomUp) return;
 
                     // SPスキルカットイン演出がミッションの中にある場合は以下の処理を行使しない
                     PlayerCamera.SetPlayer(gameObject);
