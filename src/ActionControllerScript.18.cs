@@ -405,6 +405,10 @@ public partial class ActionControllerScript : MonoBehaviour
         case StatusUpType.TYPE_SPSKILL:
             m_moveAddRateSP = 0.0f;
             break;
+
+        case StatusUpType.TYPE_FIELDEFFECT:
+            m_moveAddRateFieldEffect = 0.0f;
+            break;
         }
 
 		DispSpeedStatusUpIcon( m_speedUpRestTime[ statusUpType ], 0 );
@@ -715,6 +719,10 @@ public partial class ActionControllerScript : MonoBehaviour
 
 		case StatusUpType.TYPE_SPSKILL:
 			m_armorAddSP = 0;
+			break;
+
+		case StatusUpType.TYPE_FIELDEFFECT:
+			m_armorAddFieldEffect = 0;
 			break;
 		}
 
