@@ -678,8 +678,8 @@ public partial class ActionControllerScript : MonoBehaviour
                             {
                                 ac.MyPhotonView.RPC("photonSenseAddParam", PhotonTargets.Others, new object[]{
                                     senseParam.m_type,
-                                    senseParam.m_param,
-                                    senseParam.m_time,
+                                    tRate,
+                                    tTime,
                                     ac.MyPhotonView.viewID
                                 });
                             }
