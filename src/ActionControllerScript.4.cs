@@ -642,16 +642,71 @@ public partial class ActionControllerScript : MonoBehaviour
         {
             if (info.m_node != null)
             {
-                // Every part is refreshed from the first slot's rates and stats. Drop items are
+                // Every part is refreshed from its own slot's rates and stats. Drop items are
                 // not refreshed.
-                info.m_hpMax = info.m_hpNow = (int)(m_csvbUnitParameterEx.m_plock1HpRate * m_maxHitPoint);
-                info.m_SpkHalfPlayhpRate = (int)(info.m_hpMax * m_csvbUnitParameterEx.m_plock1SpkHalfHpRate);
-                info.m_SpkQuarterPlayhpRate = (int)(info.m_hpMax * m_csvbUnitParameterEx.m_plock1SpkQuarterHpRate);
-                info.m_breakAfterEffect = m_csvbUnitParameterEx.m_plock1BreakEffect;
-                info.m_breakAfterUpperATK = m_csvbUnitParameterEx.m_plock1BreakAfterATK;
-                info.m_breakAfterUpperDEF = m_csvbUnitParameterEx.m_plock1BreakAfterDEF;
-                info.m_breakAfterUpperSPD = m_csvbUnitParameterEx.m_plock1BreakAfterSPD;
-                info.m_breakAfterDamage = m_csvbUnitParameterEx.m_plock1BreakAfterDamage;
+                switch (info.m_partsNum)
+                {
+                case PartsInfo.PartsNum.Parts1:
+                    info.m_hpMax = info.m_hpNow = (int)(m_csvbUnitParameterEx.m_plock1HpRate * m_maxHitPoint);
+                    info.m_SpkHalfPlayhpRate = (int)(info.m_hpMax * m_csvbUnitParameterEx.m_plock1SpkHalfHpRate);
+                    info.m_SpkQuarterPlayhpRate = (int)(info.m_hpMax * m_csvbUnitParameterEx.m_plock1SpkQuarterHpRate);
+                    info.m_breakAfterEffect = m_csvbUnitParameterEx.m_plock1BreakEffect;
+                    info.m_breakAfterUpperATK = m_csvbUnitParameterEx.m_plock1BreakAfterATK;
+                    info.m_breakAfterUpperDEF = m_csvbUnitParameterEx.m_plock1BreakAfterDEF;
+                    info.m_breakAfterUpperSPD = m_csvbUnitParameterEx.m_plock1BreakAfterSPD;
+                    info.m_breakAfterDamage = m_csvbUnitParameterEx.m_plock1BreakAfterDamage;
+                    break;
+                case PartsInfo.PartsNum.Parts2:
+                    info.m_hpMax = info.m_hpNow = (int)(m_csvbUnitParameterEx.m_plock2HpRate * m_maxHitPoint);
+                    info.m_SpkHalfPlayhpRate = (int)(info.m_hpMax * m_csvbUnitParameterEx.m_plock2SpkHalfHpRate);
+                    info.m_SpkQuarterPlayhpRate = (int)(info.m_hpMax * m_csvbUnitParameterEx.m_plock2SpkQuarterHpRate);
+                    info.m_breakAfterEffect = m_csvbUnitParameterEx.m_plock2BreakEffect;
+                    info.m_breakAfterUpperATK = m_csvbUnitParameterEx.m_plock2BreakAfterATK;
+                    info.m_breakAfterUpperDEF = m_csvbUnitParameterEx.m_plock2BreakAfterDEF;
+                    info.m_breakAfterUpperSPD = m_csvbUnitParameterEx.m_plock2BreakAfterSPD;
+                    info.m_breakAfterDamage = m_csvbUnitParameterEx.m_plock2BreakAfterDamage;
+                    break;
+                case PartsInfo.PartsNum.Parts3:
+                    info.m_hpMax = info.m_hpNow = (int)(m_csvbUnitParameterEx.m_plock3HpRate * m_maxHitPoint);
+                    info.m_SpkHalfPlayhpRate = (int)(info.m_hpMax * m_csvbUnitParameterEx.m_plock3SpkHalfHpRate);
+                    info.m_SpkQuarterPlayhpRate = (int)(info.m_hpMax * m_csvbUnitParameterEx.m_plock3SpkQuarterHpRate);
+                    info.m_breakAfterEffect = m_csvbUnitParameterEx.m_plock3BreakEffect;
+                    info.m_breakAfterUpperATK = m_csvbUnitParameterEx.m_plock3BreakAfterATK;
+                    info.m_breakAfterUpperDEF = m_csvbUnitParameterEx.m_plock3BreakAfterDEF;
+                    info.m_breakAfterUpperSPD = m_csvbUnitParameterEx.m_plock3BreakAfterSPD;
+                    info.m_breakAfterDamage = m_csvbUnitParameterEx.m_plock3BreakAfterDamage;
+                    break;
+                case PartsInfo.PartsNum.Parts4:
+                    info.m_hpMax = info.m_hpNow = (int)(m_csvbUnitParameterEx.m_plock4HpRate * m_maxHitPoint);
+                    info.m_SpkHalfPlayhpRate = (int)(info.m_hpMax * m_csvbUnitParameterEx.m_plock4SpkHalfHpRate);
+                    info.m_SpkQuarterPlayhpRate = (int)(info.m_hpMax * m_csvbUnitParameterEx.m_plock4SpkQuarterHpRate);
+                    info.m_breakAfterEffect = m_csvbUnitParameterEx.m_plock4BreakEffect;
+                    info.m_breakAfterUpperATK = m_csvbUnitParameterEx.m_plock4BreakAfterATK;
+                    info.m_breakAfterUpperDEF = m_csvbUnitParameterEx.m_plock4BreakAfterDEF;
+                    info.m_breakAfterUpperSPD = m_csvbUnitParameterEx.m_plock4BreakAfterSPD;
+                    info.m_breakAfterDamage = m_csvbUnitParameterEx.m_plock4BreakAfterDamage;
+                    break;
+                case PartsInfo.PartsNum.Parts5:
+                    info.m_hpMax = info.m_hpNow = (int)(m_csvbUnitParameterEx.m_plock5HpRate * m_maxHitPoint);
+                    info.m_SpkHalfPlayhpRate = (int)(info.m_hpMax * m_csvbUnitParameterEx.m_plock5SpkHalfHpRate);
+                    info.m_SpkQuarterPlayhpRate = (int)(info.m_hpMax * m_csvbUnitParameterEx.m_plock5SpkQuarterHpRate);
+                    info.m_breakAfterEffect = m_csvbUnitParameterEx.m_plock5BreakEffect;
+                    info.m_breakAfterUpperATK = m_csvbUnitParameterEx.m_plock5BreakAfterATK;
+                    info.m_breakAfterUpperDEF = m_csvbUnitParameterEx.m_plock5BreakAfterDEF;
+                    info.m_breakAfterUpperSPD = m_csvbUnitParameterEx.m_plock5BreakAfterSPD;
+                    info.m_breakAfterDamage = m_csvbUnitParameterEx.m_plock5BreakAfterDamage;
+                    break;
+                case PartsInfo.PartsNum.Parts6:
+                    info.m_hpMax = info.m_hpNow = (int)(m_csvbUnitParameterEx.m_plock6HpRate * m_maxHitPoint);
+                    info.m_SpkHalfPlayhpRate = (int)(info.m_hpMax * m_csvbUnitParameterEx.m_plock6SpkHalfHpRate);
+                    info.m_SpkQuarterPlayhpRate = (int)(info.m_hpMax * m_csvbUnitParameterEx.m_plock6SpkQuarterHpRate);
+                    info.m_breakAfterEffect = m_csvbUnitParameterEx.m_plock6BreakEffect;
+                    info.m_breakAfterUpperATK = m_csvbUnitParameterEx.m_plock6BreakAfterATK;
+                    info.m_breakAfterUpperDEF = m_csvbUnitParameterEx.m_plock6BreakAfterDEF;
+                    info.m_breakAfterUpperSPD = m_csvbUnitParameterEx.m_plock6BreakAfterSPD;
+                    info.m_breakAfterDamage = m_csvbUnitParameterEx.m_plock6BreakAfterDamage;
+                    break;
+                }
             }
         }
     }
