@@ -249,9 +249,8 @@ public partial class ActionControllerScript : MonoBehaviour
     /// </summary>
     private void PartsBreakAfterSpSkillGaugeUpdate(PilotEnemy in_enemy, PartsInfo in_pInfo)
     {
-		// Indexed directly by m_partsNum. Part 6 would land at index 6, outside this 6-element
-		// array.
-		bool[] partsBreak = new bool[6];
+		// Indexed directly by m_partsNum, so the array has room for index 6.
+		bool[] partsBreak = new bool[7];
 		for(int i = 0;i < 6;i++)
 		{
 			partsBreak[i] = false;
@@ -302,7 +301,7 @@ public partial class ActionControllerScript : MonoBehaviour
             return;
         }
 
-        bool[] partsBreak = new bool[6];
+        bool[] partsBreak = new bool[7];
         for (int i = 0; i < 6; i++)
         {
             partsBreak[i] = false;
