@@ -581,7 +581,7 @@ public partial class ActionControllerScript : MonoBehaviour
 					if (isSwitching)
 					{
 						float maxDashSpeedRate = CsvbManager.ActionConstData[(int)ActionContstKind.DASH_AIMING_BOOST_SPEED_RATE].m_valueF - 1.0f;
-						float setMaxAngle = CsvbManager.ActionConstData[(int)ActionContstKind.DASH_AIMING_BOOST_SPEED_RATE].m_valueF;
+						float setMaxAngle = CsvbManager.ActionConstData[(int)ActionContstKind.DASH_AIMING_HIT_ANGLE].m_valueF;
 						// The boost rate scales linearly from 1.0 at setMaxAngle up to the
 						// configured rate at 180 degrees; with a rate of 1.5 and setMaxAngle 90, a
 						// dotAngle of 135 gives (45 * 0.5 / 90) + 1 = 1.25.
