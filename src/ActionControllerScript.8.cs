@@ -414,7 +414,7 @@ public partial class ActionControllerScript : MonoBehaviour
 					break;
 				case SPSkillParameter.TargetID.RandomEnemy:
 					{
-						List<ActionControllerScript> list2 = ((m_photonSetType != PhotonSetType.Enemy) ? MissionManager.Ref.PlayersList : MissionManager.Ref.EnemysList);
+						List<ActionControllerScript> list2 = ((m_photonSetType == PhotonSetType.Player) ? MissionManager.Ref.EnemysList : MissionManager.Ref.PlayersList);
 						// Random.Range with int bounds excludes the upper bound, so the index
 						// stays within the list; an empty list would throw here.
 						int randomIndex = UnityEngine.Random.Range(0, list2.Count);
@@ -511,7 +511,8 @@ public partial class ActionControllerScript : MonoBehaviour
 		SetSpLookatRotate();
 		if (SPSkillTarget != null)
 		{
-			float radius = SPSkillTarget.GetComponent<ActionControllerScript>().m_controller.radius;
+			ActionControllerScript spTargetController = SPSkillTarget.GetComponent<ActionControllerScript>();
+			float radius = (spTargetController != null) ? spTargetController.m_controller.radius : 0f;
 			float radius2 = m_controller.radius;
 			m_spTargetCloseDistance = radius + radius2 + 0.5f + SPSkillCSVB.m_closeDistanceAdjust;
 		}
@@ -719,10 +720,9 @@ public partial class ActionControllerScript : MonoBehaviour
 
 	private void ToIdleUpdate()
 	{
-		// The idle cross-fade starts only after the SP animation on layer 0 has played through, a
-		// latency has passed, and a transition time above zero is set; with zero it never
-		// cross-fades.
-		if (!m_isToIdle && UtilityScript.AnimatorGetNormalizeTime(m_animator, 0) >= 1f && SPSkillCSVB.m_transitionTimeToIdle > 0f)
+		// The idle cross-fade starts only after the SP animation on layer 0 has played through and
+		// a latency has passed; with a transition time of zero it switches to Idle at once.
+		if (!m_isToIdle && UtilityScript.AnimatorGetNormalizeTime(m_animator, 0) >= 1f)
 		{
 			if (m_transitionTimeLatencyCount >= SPSkillCSVB.m_transitionTimeToIdleLatency)
 			{
