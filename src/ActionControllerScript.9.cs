@@ -472,9 +472,8 @@ public partial class ActionControllerScript : MonoBehaviour
 						{
 							this.ForceGhost();
 						}
-						// This reads playerObject even after ForceGhost was called for a null
-						// player object, so the null branch above does not skip this line.
-						Vector3 origin = playerObject.transform.position;
+						// Without a player object the unit's own position is used as the origin.
+						Vector3 origin = (playerObject != null) ? playerObject.transform.position : base.transform.position;
 						if (this.IsPlayer)
 						{
 							if (PhotonStageManager.Ref.CheckActiveBattleField())
@@ -520,7 +519,7 @@ public partial class ActionControllerScript : MonoBehaviour
 					this.m_isGravity = false;
 				}
 			}
-			if (this.IsEnemy && !PhotonStageManager.Ref.CheckActiveBattleField() && !this.isBoss && !this.isExBoss)
+			if (this.IsEnemy && !PhotonStageManager.Ref.CheckActiveBattleField() && !this.isBoss && !this.isExBoss && PilotPlayer.PlayerController != null)
 			{
 				// An enemy that is not a boss gets ghosted when it strays at least the configured
 				// distance from the player, but only while no battle field is active.
