@@ -55,8 +55,10 @@ public class ActionScenePhotonCallBack : MonoBehaviour
             "OK",
             true,
             delegate() {
-                // The dialog callback uses MissionManager.Ref without checking it for null.
-                MissionManager.Ref.LeavingButtonOfPauseCB();
+                // The dialog callback leaves through MissionManager.Ref only when it exists.
+                if( MissionManager.Ref != null ){
+                    MissionManager.Ref.LeavingButtonOfPauseCB();
+                }
             });
     }
 
