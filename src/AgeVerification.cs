@@ -162,6 +162,7 @@ public class AgeVerification : MonoBehaviour
         if (cR._error != GssSiteSystem.GameConnectError.NONE)
         {
             // On a server error the date is not stored and the screen stays on the confirm step.
+            ScreenSwitchingDirecting.Ref.ScreenDisplay();
             return;
         }
 
