@@ -336,7 +336,7 @@ public class AppMainScript : MonoBehaviour
 	public static DateTime NowDateTimeJST {
 		get {
 			string format = "yyyy/MM/dd HH:mm:ss";
-			return DateTime.ParseExact(TerminalSetTimeJST, format, null);
+			return DateTime.ParseExact(TerminalSetTimeJST, format, System.Globalization.CultureInfo.InvariantCulture);
 		}
 	}
 	
