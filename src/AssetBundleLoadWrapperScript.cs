@@ -105,9 +105,9 @@ public class AssetBundleLoadWrapperScript : MonoBehaviour
 				{
 					// キャッシュから取得する
 					AssetBundle assetBundle = AssetBundleManagerScript.GetAssetBundleFromCache( fname );
-					// Dictionary.Add throws if the key exists, e.g. when a name was queued again
+					// The indexer overwrites the entry if the key exists, e.g. when a name was queued again
 					// during a load.
-					m_loadDict.Add( fname, assetBundle );
+					m_loadDict[ fname ] = assetBundle;
 				}
 				else
 				{
@@ -121,11 +121,11 @@ public class AssetBundleLoadWrapperScript : MonoBehaviour
 			else
 			{
 				// ロード終了
+				// ローディング画面を閉じる
+				UINowLoadingScript.Close();
+
 				if( m_cbFunc != null )
 				{
-					// ローディング画面を閉じる
-					UINowLoadingScript.Close();
-
 					// コールバックを呼ぶ
 					m_cbFunc( true );
 				}
@@ -167,6 +167,10 @@ public class AssetBundleLoadWrapperScript : MonoBehaviour
 	void OnDestroy()
 	{
 		// After this, every static method throws until a new instance runs Awake.
+		if( m_instance != gameObject )
+		{
+			return;
+		}
 		m_loadDict = null;
 		m_loadQueue = null;
 	}
