@@ -19,6 +19,7 @@ public class AutoAttachMsmTexure : MonoBehaviour {
 			return;
 		}
 
+		aamt.Initialize();
 		string textureName = aamt.m_meshRenderer.name;
 		MeshRenderer[] mrs = msm.GetComponentsInChildren<MeshRenderer>();
 		if(mrs == null) {
