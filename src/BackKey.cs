@@ -17,7 +17,10 @@ public class BackKey : MonoBehaviour
 	void Start ()
 	{
 		
-		BackKeyListADD();
+		if( m_backKeyList == null || !m_backKeyList.Contains( this ) )
+		{
+			BackKeyListADD();
+		}
 			
 	}
 		
