@@ -134,7 +134,8 @@ const int	m_wallEffectCount = 3;
             // 残りの機体を移動させる
             RandomMapMaker.RoomInfo m_nextInfo = PhotonStageManager.Ref.GetNextRoomInfoForAutoMove(u8Player.transform);
 
-            if (m_nextInfo == null) { return; }
+            if (m_nextInfo != null)
+            {
 
             // Room numbers are one-based here, so the current room's index is one below the next
             // room's number.
@@ -169,6 +170,7 @@ const int	m_wallEffectCount = 3;
             else
             {
                 Debug.LogError("Route０番にジェネレータが設定されている可能性：　できれば１番以降から設定してください！");
+            }
             }
 
             // 新しい地点でのオートルームインチェック
