@@ -39,13 +39,13 @@ public class BgCameraView : MonoBehaviour
 		switch(ScreenInformation.orientation)
 		{
 		case ScreenInformation.Orientation.Portrait:
-			camera.orthographicSize = m_virtualDeviceHeight / 2;
+			m_camera.orthographicSize = m_virtualDeviceHeight / 2;
 			break;
 			
 		case ScreenInformation.Orientation.Landscape:
 			// Keeps the visible width equal to m_virtualDeviceWidth: half-height is width times
 			// screen height/width, halved. E.g. 640 on 1920x1080 gives 180.
-			camera.orthographicSize = m_virtualDeviceWidth * Screen.height / Screen.width / 2;
+			m_camera.orthographicSize = m_virtualDeviceWidth * Screen.height / Screen.width / 2;
 			break;
 		}
 	}
