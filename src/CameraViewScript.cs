@@ -81,7 +81,7 @@ public class CameraViewScript : MonoBehaviour
 		
 		float resultHeight;
 		Vector2 uiLeftTop = new Vector2();
-		Vector2 uiSize = new Vector2();
+		Vector2 uiSize = new Vector2(1f,1f);
 		
 		// Screen narrower than the target aspect: full width kept, viewport height shrunk. E.g.
 		// 640x960 target on 1080x2160 gives height 1080/(0.667*2160) = 0.75, y = 0.125 when
@@ -92,7 +92,7 @@ public class CameraViewScript : MonoBehaviour
 			float resultVelue = (Screen.width) / (targetAspect * Screen.height);
 			rect.height = resultVelue;
 			
-			//"1"なら上下はピッタリで、"0.5"なら真ん中余り、"0"なら上。
+			//"1"なら上下はピッタリで、"0.5"なら真ん中余り、"0"なら下。
 			switch(m_anchor)
 			{
 			//中央.
@@ -102,9 +102,9 @@ public class CameraViewScript : MonoBehaviour
 				rect.y = (1 - resultVelue) / 2;
 				break;
 			//下側から余り.
-			case LetterBoxAnchor.CENTER_BOTTOM:
-			case LetterBoxAnchor.RIGHT_BOTTOM:
-			case LetterBoxAnchor.LEFT_BOTTOM:
+			case LetterBoxAnchor.CENTER_TOP:
+			case LetterBoxAnchor.RIGHT_TOP:
+			case LetterBoxAnchor.LEFT_TOP:
 				rect.y = 1-resultVelue;
 				break;
 			}
@@ -142,7 +142,7 @@ public class CameraViewScript : MonoBehaviour
 			uiSize.Set(resultHeight,1f);
 		}
 		// When the aspect matches exactly, neither branch runs, so the rect covers the full screen
-		// and the UI area stays 0,0,0,0.
+		// and the UI area covers it as well.
 		camera.rect = rect;
 		
 		InitInspector();
