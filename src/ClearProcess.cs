@@ -56,6 +56,7 @@ public class ClearProcess : MonoBehaviour
 
 	private void Initialize(){
 		m_waitEnd = true;
+		m_currentWait = 0;
 		m_countStart = false;
 		m_nextProcess = false;
 		m_fadeStart = false;
@@ -199,9 +200,8 @@ public class ClearProcess : MonoBehaviour
 
 		// プレイヤー、
 		foreach(ActionControllerScript actionPlayer in MissionManager.Ref.PlayersList){
-			// player is used here without a null check, so a missing local player throws once any
-			// player is listed.
-			if(player.gameObject.gameObject.GetInstanceID() == actionPlayer.gameObject.gameObject.GetInstanceID()){
+			// Without a local player, every listed player takes the ghost branch.
+			if(player != null && player.gameObject.gameObject.GetInstanceID() == actionPlayer.gameObject.gameObject.GetInstanceID()){
 				// プレイヤーが遠隔だった場合、ステージ中心点にワープさせる
 				int roomID = MissionManager.Ref.NowStageProgressRoomNo;
 				if(roomID >= 0){
