@@ -402,8 +402,8 @@ public partial class CommonMessageDialogScript : MonoBehaviour
         InitDialog();
         string _adjustMessage = string.Empty;
 
-        // The unit icon is shown only for a saved unit that StorageData can find. A master id set
-        // in m_unitMstId is never read in this method.
+        // The unit icon is shown for a saved unit that StorageData can find, or otherwise for a
+        // master id set in m_unitMstId.
         if (!string.IsNullOrEmpty(setting.m_saveUnitId))
         {
             var _unitData = StorageData.GetSaveDataMsm(setting.m_saveUnitId);
@@ -435,6 +435,21 @@ public partial class CommonMessageDialogScript : MonoBehaviour
                 // Three blank lines push the message text below the icon.
                 _adjustMessage = " \n \n \n";
             }
+        }
+        else if (setting.m_unitMstId != 0)
+        {
+            if(!m_unitIcon.gameObject.activeSelf)
+            m_unitIcon.gameObject.SetActive(true);
+
+            m_unitIcon.SetIcon(null, false, true, false, false);
+            m_unitIcon.HideInfo();
+            m_unitIcon.SetLock(false);
+            m_unitIcon.LoadThumbnail(setting.m_unitMstId, UnitIconListItem.IconType.Unit);
+            m_unitIcon.uniqID = 1;
+            m_unitIcon.itemSelectCB = param => { };
+            m_unitIcon.LongPressCB = param => { };
+            m_unitIcon.ButtonSuspend(true, false);
+            _adjustMessage = " \n \n \n";
         }
 
         // SetMessage runs the combined text through getText again.
