@@ -85,15 +85,17 @@ public class CriSoundManager : MonoBehaviour
                 if (sr != null)
                 {
                     ad = sr.ReadLine();
-                    // The "d" file holds DateTime.ToBinary() as one decimal line; an empty or
-                    // non-numeric first line makes long.Parse throw here.
-                    ad_dt = DateTime.FromBinary(long.Parse(ad));
                     sr.Close();
+                    // The "d" file holds DateTime.ToBinary() as one decimal line; an empty or
+                    // non-numeric first line is not trusted, so the bank is downloaded again.
+                    long ad_bin;
+                    bool ad_valid = long.TryParse(ad, out ad_bin);
+                    ad_dt = ad_valid ? DateTime.FromBinary(ad_bin) : DateTime.MinValue;
 
                     Debug.Log("セーブ済みの" + acbName + AcbExt + "dとの日付を比較...(" + acb_file_create_time + " <=  " + ad_dt + ")？？");
                     // Reuse when the server time is not later than the saved one, e.g. server
                     // 10:00 and saved 10:00 reuses; server 10:05 downloads again.
-                    if (acb_file_create_time <= ad_dt)
+                    if (ad_valid && acb_file_create_time <= ad_dt)
                     {
                         Debug.Log("セーブ済みの" + acbName + AcbExt + "を再利用します");
                         Debug.Log("--->" + fileName);
@@ -353,8 +355,15 @@ public class CriSoundManager : MonoBehaviour
     //メインで使用するBGMキューシートの登録
     public static void SetMainBgmCueSheet(string cueSheetName)
     {
-        // Each call adds another CriAtomSource to the manager object; earlier sources are not
-        // removed.
+        // Each call adds another CriAtomSource to the manager object; the earlier main BGM source
+        // is stopped and removed first.
+        if (m_mainBgmSource != null)
+        {
+            m_mainBgmSource.Stop();
+            Destroy(m_mainBgmSource);
+            m_mainBgmSource = null;
+            m_currentMainBgmName = string.Empty;
+        }
         AddCueSheet(cueSheetName, cueSheetName, cueSheetName);
         CriAtomExAcb bgmAcb = CriAtom.GetAcb(cueSheetName);
         m_mainBgmCueInfoList = new List<CriAtomEx.CueInfo>(bgmAcb.GetCueInfoList());
