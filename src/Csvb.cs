@@ -408,7 +408,7 @@ public class Csvb<T> where T : class,new()
 			}
 			
 			m_binaryReader.BaseStream.Position = m_topHeader.m_formOffset + m_blockHeader[i].m_formOffset;
-			// m_dataType holds only the last fixed block read, and setParams uses it for every
+			// m_dataType holds the last fixed block read; setParams reloads it for each fixed
 			// block.
 			m_dataType = new uint[m_blockHeader[i].m_fieldMax];
 			
@@ -523,10 +523,22 @@ public class Csvb<T> where T : class,new()
         //何バイトづつデータが続いていくか求めて
 		//ストラクチャーのサイズ、ストラクチャーの一ブロックあたりのサイズ 
 
+		if ((block.m_flag & (uint)BLOCK_FLAG.BF_Variable)==0) {
+			m_binaryReader.BaseStream.Position = m_topHeader.m_formOffset + block.m_formOffset;
+			m_dataType = new uint[block.m_fieldMax];
+			for(int formfIndex = 0; formfIndex < block.m_fieldMax; formfIndex++ )
+			{
+				m_dataType[formfIndex] = BitReverse(m_binaryReader.ReadUInt32());
+			}
+		}
+
 		m_binaryReader.BaseStream.Position = (long)block.m_dataOffset;	
-		// Each record is taken as fields × 4 bytes, e.g. record 2 of a 5-field type starts 40
-		// bytes past m_dataOffset.
-		m_binaryReader.BaseStream.Position+= index * param.GetType().GetFields().Length * sizeof(uint);
+		// Each record's size is the sum of the field sizes in the block's form.
+		int recordSize = 0;
+		for (int k = 0; k < m_dataType.Length; k++) {
+			recordSize += GetFieldSize(m_dataType[k]);
+		}
+		m_binaryReader.BaseStream.Position+= index * recordSize;
 		
 		//リフレクションを使い
 		FieldInfo [] fields = param.GetType().GetFields();
@@ -718,6 +730,20 @@ public class Csvb<T> where T : class,new()
     }
 	
 #endregion
+
+	private int GetFieldSize(uint dataType)
+	{
+		switch(dataType)
+		{
+			case (uint)DATA_TYPE.T_S16:
+			case (uint)DATA_TYPE.T_DEF_SHORT:
+				return sizeof(short);
+			case (uint)DATA_TYPE.T_S8:
+				return sizeof(sbyte);
+			default:
+				return sizeof(uint);
+		}
+	}
 
 	private VREC_FORM_tag[] GetVrecForm(long position, int index)
 	{
