@@ -166,11 +166,16 @@ public class CustomPartsCommon
         }
         
         bR = (GssSiteSystem.GameConnectProt.get_customize_shop_data_R)cR;
-        // When the result is not 1, neither callback fires and both stay set.
+        // When the result is not 1, the error callback fires as it does for a transport error.
         if (bR.result == 1)
         {
             setMasterDataCustomShop(bR.customize_shop_data);                       //カスタムパーツ
             if (s_callback != null) { s_callback(); s_callback = null; s_errorCallback = null; }
+        }
+        else
+        {
+            Debug.LogError("Load Customize Shop Data !");
+            if (s_errorCallback != null) { s_errorCallback(); s_callback = null; s_errorCallback = null; }
         }
     }
 
