@@ -787,11 +787,10 @@ public class DataDownload : MonoBehaviour
 			// The slot is type minus 1, so type 1 fills slot 0. A type of 0 would index -1.
 			StorageData.saveData.m_masterDataMission[m_mission_type - 1].SetResponseGetAllMissionMaster(recvPacket);
 			
-			// After type 3 the chain goes straight to LoadSaveData, so the ex mission step is not
-			// reached along this path.
+			// After type 3 the chain moves on to the ex mission step.
 			if (m_mission_type > 2)
 			{
-				m_progress = Progress.LoadSaveData;
+				m_progress = Progress.get_all_ex_mission_master;
 			}
 			else
 			{
