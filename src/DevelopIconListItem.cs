@@ -17,9 +17,13 @@ public class DevelopIconListItem : UIListItemScript
         m_possiblelabel.enabled = possible;
         if(developed == false)
         {
-            // Undeveloped blueprints render as a black silhouette; nothing resets the color, so a
-            // reused item stays black.
+            // Undeveloped blueprints render as a black silhouette; developed ones render in
+            // their normal colors.
             m_iconObj.color = Color.black;
+        }
+        else
+        {
+            m_iconObj.color = Color.white;
         }
     }
 }
