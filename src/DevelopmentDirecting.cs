@@ -281,6 +281,10 @@ public class DevelopmentDirecting : MonoBehaviour
 
 		for (int i = 0; i < smesh.Length; i++) 
 		{
+			if (m_texture != null)
+			{
+				break;
+			}
 			Material[] materials = smesh[i].materials;
 
 			for (int k = 0; k < materials.Length; k++) 
@@ -577,7 +581,10 @@ public class DevelopmentDirecting : MonoBehaviour
 			}
 
 			// ここに到達したらテクスチャの取得に失敗しているので、エラーを表示して中止
-			ErrorDialog(m_fileNameList[i]);
+			if (i == m_fileNameList.Count - 1)
+			{
+				ErrorDialog(m_fileNameList[i]);
+			}
 		}
 	}
 	
