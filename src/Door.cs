@@ -120,7 +120,7 @@ public class Door : MonoBehaviour {
 		if( GlobalGameTimeManager.Instance.TimeScale <= 0 ) { return; }
 		if( SpecialPause.Ref.IsPause ) { return; }
 
-		Transform playerTransform = m_playerCamera.m_player.transform;
+		Transform playerTransform = m_playerCamera.m_player != null ? m_playerCamera.m_player.transform : null;
 		if( playerTransform == null ) { return; }
 
 		Vector3 distVector = playerTransform.position - m_myTransform.position;
@@ -162,7 +162,7 @@ public class Door : MonoBehaviour {
 				break;
 
 			case OpenType.RoomClear:
-				if( PhotonStageManager.Ref.CheckDestroyRoomGenerator(m_roomInfo.m_no) ) {
+				if( m_roomInfo != null && PhotonStageManager.Ref.CheckDestroyRoomGenerator(m_roomInfo.m_no) ) {
 					Open();
 				}
 				break;
