@@ -87,7 +87,7 @@ public class DropItem : MonoBehaviour
 		
 		// Distances are compared in UI-camera space, so pickup range follows on-screen closeness
 		// rather than world distance.
-		if(GlobalReferenceManager.GetPilotPlayerList != null && m_3dCamera != null && m_2dcamera != null)
+		if(!m_isDelete && GlobalReferenceManager.GetPilotPlayerList != null && m_3dCamera != null && m_2dcamera != null)
 		{
 			//3D空間の座標を2Dに変換
 			m_itemPos_sc	= m_3dCamera.WorldToScreenPoint(m_renderer.transform.position);
