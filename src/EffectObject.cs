@@ -156,9 +156,18 @@ public class EffectObject : SummarizeUpdateObject
 			obj_script = obj.AddComponent<EffectObject>();
 		}
 		List<FrameCommand> cmd_list = CsvbManager.GetFrameCommandList(fmcd_name);
-		// When obj_script is null this call is an instance call on null; the method only reads its
-		// fields when initResourcesLoad is false, and in that case obj_script has been assigned.
-		obj_script.SetUpFcmd(obj, cmd_list, spSkillIndex, null, initResourcesLoad);
+		// When initResourcesLoad is true there is no instance, so the resources are loaded here.
+		if (initResourcesLoad)
+		{
+			foreach (FrameCommand fmcd in cmd_list)
+			{
+				EffectManager.GetResource(fmcd.m_effectName);
+			}
+		}
+		else
+		{
+			obj_script.SetUpFcmd(obj, cmd_list, spSkillIndex, null, initResourcesLoad);
+		}
 		return obj_script;
 	}
 
@@ -202,6 +211,11 @@ public class EffectObject : SummarizeUpdateObject
 			}
 			else if (m_playTask != null)
 			{
+				// A delay count above zero means the delayed play is still waiting.
+				if (m_startLatencyTimeCount > 0.0f)
+				{
+					return;
+				}
 				m_playTask = null;
 			}
 
@@ -589,8 +603,8 @@ public class EffectObject : SummarizeUpdateObject
 		//アニメーターがあれば再生
 		if (m_animator != null)
 		{
-			// m_otherAnimators is still empty at this point, so the sub animators only get their
-			// speed on the next time-scale change.
+			// m_otherAnimators is still empty at this point, so the sub animators get their speed
+			// when they are collected below.
 			m_animator.speed = m_motionSpeed * GlobalGameTimeManager.Instance.TimeScale;
 			//サブアニメーターもスピード変更
 			foreach (Animator anim in m_otherAnimators)
@@ -625,6 +639,7 @@ public class EffectObject : SummarizeUpdateObject
 					{
 						continue;
 					}
+					anim.speed = m_motionSpeed * GlobalGameTimeManager.Instance.TimeScale;
 					m_otherAnimators.Add(anim);
 				}
 			}
