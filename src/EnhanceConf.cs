@@ -660,7 +660,7 @@ public class EnhanceConf : MonoBehaviour
 					// 残っている素材の経験値を足す
 					foreach( MaterialState mState in copy )
 					{
-						// Every remaining choice counts as one, whatever its m_partUseNum.
+						// Parts count once per piece used; units and pilots count once each.
 						switch( mState.m_mateType )
 						{
 						case SelectListTypeB.SelectType.Unit:
@@ -669,11 +669,11 @@ public class EnhanceConf : MonoBehaviour
 							break;
 						case SelectListTypeB.SelectType.EnhanceParts:
 							GssSiteSystem.GameConnectProt.s_part_base_param rpPartMaster = StorageData.m_partBaseParamDict[ mState.m_buildPartData.part_mst_id ];
-							expTemp += StorageData.EnhanceExp( rpPartMaster.material_type, 1, rpPartMaster.rarity );
+							expTemp += StorageData.EnhanceExp( rpPartMaster.material_type, 1, rpPartMaster.rarity ) * mState.m_partUseNum;
 							break;
 						case SelectListTypeB.SelectType.Parts:
 							GssSiteSystem.GameConnectProt.s_part_base_param rPartMaster = StorageData.m_partBaseParamDict[ mState.m_partData.part_mst_id ];
-							expTemp += StorageData.EnhanceExp( rPartMaster.material_type, 1, rPartMaster.rarity );
+							expTemp += StorageData.EnhanceExp( rPartMaster.material_type, 1, rPartMaster.rarity ) * mState.m_partUseNum;
 							break;
 						}
 					}
@@ -806,11 +806,11 @@ public class EnhanceConf : MonoBehaviour
 							break;
 						case SelectListTypeB.SelectType.EnhanceParts:
 							GssSiteSystem.GameConnectProt.s_part_base_param rpPartMaster = StorageData.m_partBaseParamDict[ mState.m_buildPartData.part_mst_id ];
-							expTemp += StorageData.EnhanceExp( rpPartMaster.material_type, 1, rpPartMaster.rarity );
+							expTemp += StorageData.EnhanceExp( rpPartMaster.material_type, 1, rpPartMaster.rarity ) * mState.m_partUseNum;
 							break;
 						case SelectListTypeB.SelectType.Parts:
 							GssSiteSystem.GameConnectProt.s_part_base_param rPartMaster = StorageData.m_partBaseParamDict[ mState.m_partData.part_mst_id ];
-							expTemp += StorageData.EnhanceExp( rPartMaster.material_type, 1, rPartMaster.rarity );
+							expTemp += StorageData.EnhanceExp( rPartMaster.material_type, 1, rPartMaster.rarity ) * mState.m_partUseNum;
 							break;
 						}
 					}
