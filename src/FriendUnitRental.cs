@@ -472,7 +472,7 @@ public class FriendUnitRental : MonoBehaviour
             else
             {
                 m_dialogBeforeRightTexture.GetComponent<AssetBundleTexture>().StartLoadPilotThumbnail(m_pilotStatus.m_baseParam.pilot_mst_id, null);
-                m_dailogBeforeAtkLabel.text = (m_unitStatus.m_atk + PilotAtk(m_unitStatus.m_baseParam.battle_type, m_unitStatus.m_saveData.level, m_pilotStatus.m_baseParam.pilot_mst_id)).ToString();
+                m_dailogBeforeAtkLabel.text = (m_unitStatus.m_atk + PilotAtk(m_unitStatus.m_baseParam.battle_type, m_pilotStatus.m_saveData.level, m_pilotStatus.m_baseParam.pilot_mst_id)).ToString();
                 m_dailogBeforeCostLabel.text = (m_unitStatus.m_baseParam.cost + m_pilotStatus.m_baseParam.cost).ToString();
             }
 
