@@ -382,6 +382,7 @@ public class Funnel : MonoBehaviour
 		m_target				= null;
 		m_attackCnt				= 0;
 		m_isOnStage				= false;
+		m_isMoveTask			= true;
 		m_isAllBulletEnabledOff = false;
 
 		m_isZscaleLock = false;
