@@ -121,9 +121,9 @@ public class FunnelTaskHoming : FunnelTask
 			return false;
 		}
 
-		// Measured to the target's pivot, not the aimed point, so the 0.1 threshold is reached
-		// only near the pivot.
-		float dist = Vector3.Distance( m_target.position, m_transform.position );
+		// Measured to the aimed point, half the collider height above the target's pivot.
+		Vector3 aim_pos = m_target.position + ( Vector3.up * m_targetAc.CharacterColliderHeight / 2f );
+		float dist = Vector3.Distance( aim_pos, m_transform.position );
 
 		const float REACH_DIST = 0.1f;
 		if( dist <= REACH_DIST )
