@@ -446,7 +446,8 @@ public class GashaGetPlay : MonoBehaviour
 		}
 
 		// Each finished download consumes the first cached name in the list and stops; names
-		// checked earlier that are not cached yet each open an error dialog.
+		// not cached yet are still pending, and an error dialog opens only when none is cached.
+		bool found = false;
 		for( int i = 0; i < m_fileNameList.Count; i++ )
 		{
 			Texture _tex = AssetBundleManagerScript.GetAssetFromCache<Texture>( m_fileNameList[ i ] );
@@ -459,12 +460,13 @@ public class GashaGetPlay : MonoBehaviour
 				m_fileNameList.RemoveAt( i );
 
 				m_loadEndNum++;
+				found = true;
 				break;
 			}
-			else
-			{
-				ErrorDialog( m_fileNameList[ i ] );
-			}
+		}
+		if( !found && m_fileNameList.Count > 0 )
+		{
+			ErrorDialog( m_fileNameList[ 0 ] );
 		}
 
 		if( m_FinishCB != null )
