@@ -111,6 +111,7 @@ public class GenericMessage : MonoBehaviour
 			m_twLabelPos.enabled = true;
 			m_twLabelPos.ResetToBeginning();
 			m_hideFlag = true;
+			return;
 		}
 		else
 		{
@@ -129,12 +130,7 @@ public class GenericMessage : MonoBehaviour
 				m_label.enabled = false;
 			}
 		}
-		// Replaces the completion callback, so the next finish of this tween sets m_finishFlag
-		// instead of calling TweenPosEnd.
-		m_twLabelPos.onFinished.Clear();
-		m_twLabelPos.onFinished.Add(new EventDelegate(() =>
-		{
-			m_finishFlag = true;
-		}));
+		// The slide-out has finished with the queue empty.
+		m_finishFlag = true;
 	}
 }
