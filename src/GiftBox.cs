@@ -239,7 +239,7 @@ public class GiftBox : MonoBehaviour
         // Category code from the saved sort string; see TargetType.
         req.target_type = TargetType();
 
-        GssSiteServer.Connect<get_present_list_R>(req, this.GetGiftBoxList_limitedResponse);
+        GssSiteServer.Connect<get_present_list_limited_R>(req, this.GetGiftBoxList_limitedResponse);
     }
 
     private void GetGiftBoxList_limitedResponse(GssProtocolBase cR)
