@@ -214,6 +214,8 @@ public class Hint : MonoBehaviour {
 
 			if (m_second > 0) {
 
+				m_UILabel.text = m_message;
+
 				m_second -= Time.deltaTime;
 
 				if (m_second <= 0) {
