@@ -135,7 +135,10 @@ public class HintMessage : MonoBehaviour {
 	/// </summary>
 	void Start()
 	{
-		m_bgTween.gameObject.SetActive(false);
+		if( m_bgTween != null )
+		{
+			m_bgTween.gameObject.SetActive(false);
+		}
 	}
 
 	//フレームアップデート
@@ -872,7 +875,7 @@ public class HintMessage : MonoBehaviour {
 							areaId = StorageData.m_missionBaseParamDict[missionID].area_id;
 							break;
 						case QuestSelection.SelectType.STORY:
-							if(StorageData.IsChronicleQuestMode(areaId))
+							if(StorageData.IsChronicleQuestMode(missionID))
 							{
 								MissionSelection.SetStart(missionID);
 								changeScene = SceneNo.MissionSelection;
@@ -964,6 +967,10 @@ public class HintMessage : MonoBehaviour {
 					if( m_onePictureDict != null && m_onePictureDict.ContainsKey(m_hintParam.OnePictureNameLocalize) )
 					{
 						m_onePicture.m_mainTexture.mainTexture = m_onePictureDict[m_hintParam.OnePictureNameLocalize];
+					}
+					else
+					{
+						LoadOnePicture(m_hintParam.OnePictureNameLocalize);
 					}
 
 					m_onePicture.FadeIn(m_twDuration, OnePiecePictureDrawEnd );
