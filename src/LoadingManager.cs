@@ -123,8 +123,8 @@ public class LoadingManager : MonoBehaviour {
         switch (type)
         {
             case LOADTYPE.Long:
-                // Destroy runs at end of frame, so right after LoadingDisable the old object is
-                // still non-null and this may skip making a new one.
+                // Destroy runs at end of frame, so LoadingDisable clears the old reference and a
+                // new one is made here.
                 if (m_longObj == null)
                 {
                     m_longObj = Instantiate(m_long) as GameObject;
@@ -173,10 +173,10 @@ public class LoadingManager : MonoBehaviour {
 
     public void LoadingDisable() {
         m_isCreate = false;
-        if (m_longObj != null) { Destroy(m_longObj); }
-        if (m_shortObj != null) { Destroy(m_shortObj); }
-        if (m_haroObj != null) { Destroy(m_haroObj); }
-        if (m_actionObj != null) { Destroy(m_actionObj); }
+        if (m_longObj != null) { Destroy(m_longObj); m_longObj = null; }
+        if (m_shortObj != null) { Destroy(m_shortObj); m_shortObj = null; }
+        if (m_haroObj != null) { Destroy(m_haroObj); m_haroObj = null; }
+        if (m_actionObj != null) { Destroy(m_actionObj); m_actionObj = null; }
     }
     private GameObject m_subShortObj = null;
     /// <summary>
@@ -194,6 +194,7 @@ public class LoadingManager : MonoBehaviour {
     public void ShortTypeDisable() {
         if (m_subShortObj != null) {
             Destroy(m_subShortObj);
+            m_subShortObj = null;
         }
     }
     /// <summary>
