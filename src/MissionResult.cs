@@ -1355,7 +1355,7 @@ public class MissionResult : MonoBehaviour
 			m_titleText[seTitleCount] = "追加報酬";
 			seTitleCount++;
 		}
-		for(int i = 0; i < m_mission_end_R.special_reward_num; i++){
+		for(int i = 0; i < specialType.Count; i++){
 			m_titleText[seTitleCount] = "特殊クリア報酬";
 			seTitleCount++;
 		}
@@ -2469,8 +2469,6 @@ public class MissionResult : MonoBehaviour
 		m_guestDialogTweenScale.ResetToBeginning(); 
 		m_guestDialogTweenScale.enabled = true;
 		m_mask.localScale = new Vector3(0.0f, 0.0f, 1.0f);
-
-		OpenFriendRequestSuccessDialog();
 	}
 
 
