@@ -96,8 +96,8 @@ public class MissionSelectItemEx : MissionSelectItem
 		m_mainTweenScale.ResetToBeginning();
 		m_mainTweenScale.enabled = true;
 
-		// EventDelegate.Set replaces any earlier finish handler, so an unfinished close handler
-		// set by EndTrace is dropped here. oneShot makes the panel slide in only once per open.
+		// EventDelegate.Set replaces any earlier finish handler on the scale tween. An unfinished
+		// close handler set by EndTrace is cleared below. oneShot makes the panel slide in only once per open.
 		EventDelegate.Set(m_mainTweenScale.onFinished ,() =>
 		                  {
 			DispSubStatus(true);
@@ -109,6 +109,9 @@ public class MissionSelectItemEx : MissionSelectItem
 
 		// The sub window starts hidden at y 150 and slides down to y -80 after the scale tween
 		// ends.
+		m_subTweenPosition.onFinished.Clear();
+		m_subTweenPosition.enabled = false;
+		m_isEndTracing = false;
 		m_subTweenPosition.transform.localPosition = new Vector3(25 ,150, 0);
 		m_subTweenPosition.from = new Vector3(25 ,150, 0);
 		m_subTweenPosition.to = new Vector3(25 ,-80, 0);
@@ -387,6 +390,11 @@ public class MissionSelectItemEx : MissionSelectItem
 		{
 			GssSiteSystem.GameConnectProt.s_mission_base_param [] missionBaseDataArray = QuestSelection.Ref.CurrentChronicleMissionBaseDataArray;
 			GssSiteSystem.GameConnectProt.s_mission_save_data [] missionSaveDataArray = QuestSelection.Ref.CurrentChronicleMissionSaveDataArray;
+			if (QuestSelection.Ref.CurrentStoryData == null)
+			{
+				m_rewardProccessLabel.text = string.Empty;
+				return;
+			}
 			int storyID = QuestSelection.Ref.CurrentStoryData.story_id;
 			
 			int rewardProccess = 0;
