@@ -1087,6 +1087,10 @@ public class MissionSelection : MonoBehaviour
                     TaskInit();
                     m_leaderModelObject.SetActive(true);
                     InitLeaderModel();
+                    if (m_isAutoGotoSortieConfirmation)
+                    {
+                        SortieButtonCB();
+                    }
                 };
 
                 return;
