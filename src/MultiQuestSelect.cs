@@ -64,6 +64,11 @@ public class MultiQuestSelect : BBstPhotonMonoBehaviourReceiver {
 	private bool errorMode;
 
 	/// <summary>
+	/// 切断後に再接続するか
+	/// </summary>
+	private bool reconnectOnDisconnect;
+
+	/// <summary>
 	/// オブジェクト全体非表示処理
 	/// </summary>
 	/// <param name="f"></param>
@@ -149,6 +154,7 @@ public class MultiQuestSelect : BBstPhotonMonoBehaviourReceiver {
                 // getting back into the lobby depends on the disconnect callback path.
                 if (PhotonNetwork.connected)
                 {
+                    reconnectOnDisconnect = true;
                     PhotonNetwork.Disconnect();
 					GssSiteServer.ForceDispShortLoadingIcon(true);
                 }
@@ -472,9 +478,24 @@ public class MultiQuestSelect : BBstPhotonMonoBehaviourReceiver {
 	public override void OnDisconnectedFromPhoton()
 	{
 		base.OnDisconnectedFromPhoton ();
+		bool reconnect = reconnectOnDisconnect;
+		reconnectOnDisconnect = false;
 		// During an error dialog the dialog's OK handler restores the screen, so doing it here too
 		// would restore it twice.
 		if (errorMode) {
+			return;
+		}
+
+		if (reconnect) {
+			PhotonNetwork.CrcCheckEnabled = true;
+			if (StorageData.m_photonCloudMode)
+			{
+				PhotonNetwork.ConnectUsingSettings(AppMainScript.multiPlayVersion);
+			}
+			else
+			{
+				PhotonNetwork.ConnectToMaster(StorageData.m_photonNetworkServerURL, (int)4530, "Lite", AppMainScript.multiPlayVersion);
+			}
 			return;
 		}
 
