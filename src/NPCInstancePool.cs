@@ -105,10 +105,12 @@ public class NPCInstancePool : MonoBehaviour
 				if (string.IsNullOrEmpty(PhotonStageManager.Ref.OutRoomGenerator.m_enemyNo1) == false)
 				{
 					list.Add(PhotonStageManager.Ref.OutRoomGenerator.m_enemyNo1);
+					flag.Add(true);
 				}
 				if (string.IsNullOrEmpty(PhotonStageManager.Ref.OutRoomGenerator.m_enemyNo2) == false)
 				{
 					list.Add(PhotonStageManager.Ref.OutRoomGenerator.m_enemyNo2);
+					flag.Add(true);
 				}
 			}
 		}
