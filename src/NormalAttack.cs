@@ -105,7 +105,7 @@ public class NormalAttack : MonoBehaviour
 
 	void OnPress(bool pressed)
 	{
-		if ( GlobalGameTimeManager.Instance.IsPause ) return;
+		if ( pressed && GlobalGameTimeManager.Instance.IsPause ) return;
 
 		m_isPressed = pressed;
 		if (m_isPressed) {
