@@ -382,11 +382,13 @@ public class PhotonEnemySet : PhotonSet {
 
 		if( CsvbManager.UnitParam[m_msId].m_onMemory == 0 ) {
 
-			// Loading is started only for units whose m_onMemory is 0. For any other value this
-			// RPC does not set m_loadStart, so Update stays idle here.
+			// Loading is started only for units whose m_onMemory is 0. For any other value the
+			// resource is already in memory, so m_loadStart is set at once.
 			AssetBundleMsmPrefab.LoadStart(gameObject, path, ()=>{
 				m_loadStart = true;
 			}, true);
+		} else {
+			m_loadStart = true;
 		}
 	}
 
