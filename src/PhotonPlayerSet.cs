@@ -815,6 +815,10 @@ public class PhotonPlayerSet : PhotonSet {
 			{
 				AssetBundleMsmPrefab.LoadStart( gameObject, m_masterId, LoadFinish, true );
 			}
+			else
+			{
+				LoadFinish();
+			}
 		}
 		else
 		{
