@@ -642,15 +642,44 @@ public partial class PhotonStageManager : Photon.MonoBehaviour
 		// 部屋ジェネレータ
 		for (int i = 0; i < roomCount; ++i)
 		{
-			int num = GetRestEnemyCountInBattleField(GeneratorList(i));
+			int num = GetRestGenerationCount(GeneratorList(i));
 			if (num < 0) { return num; }
 			td += num;
 		}
 		// ルートジェネレータ
-		int allEnemyCount = GetRestEnemyCountInBattleField(OutRouteGeneratorList);
+		int allEnemyCount = GetRestGenerationCount(OutRouteGeneratorList);
 		if (allEnemyCount < 0) { return allEnemyCount; }
 		td += allEnemyCount;
+		// フィールド上の敵
+		td += GetLivingEnemyCount();
 		return td;
+	}
+
+	// ジェネレータの残り発生数の合計（指定なしはマイナス値）
+	private int GetRestGenerationCount(List<PhotonEnemyGenerator> genList)
+	{
+		if (genList == null) { return 0; }
+		int num = 0;
+		foreach (PhotonEnemyGenerator currentGenerator in genList)
+		{
+			if (currentGenerator.m_infiniteMode) { return -1; }
+			if (currentGenerator.m_generationCount < 0) { return -1; }
+			num += currentGenerator.m_restGeneration;
+		}
+		return num;
+	}
+
+	// フィールド上に生存している敵の数
+	private int GetLivingEnemyCount()
+	{
+		int num = 0;
+		foreach (ActionControllerScript currentAction in MissionManager.Ref.EnemysList)
+		{
+			if (currentAction.IsGhost) { continue; }
+			if (currentAction.CurrentHitPoint <= 0) { continue; }
+			++num;
+		}
+		return num;
 	}
 
 	public int GetRestEnemyCountInBattleField(List<PhotonEnemyGenerator> genList)
