@@ -407,7 +407,7 @@ public class PhotonStageObject : Photon.MonoBehaviour
     [PunRPC]
     void ObstacleDamage( int damege )
     {
-        if( !m_invincible )
+        if( !m_invincible && !m_isDestroy )
         {
             m_currentHitPoint -= damege;
             if( m_currentHitPoint <= 0 )
