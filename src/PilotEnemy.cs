@@ -799,6 +799,12 @@ public class PilotEnemy : Pilot
                         m_npcAttackAI.UpdateTarget(CurrentTarget);
                     }
                 }
+                else
+                {
+                    // A ghost target (shot down) is not held: it goes through the search below, as before.
+                    ActionControllerScript targetAcs = CurrentTarget.GetComponent<ActionControllerScript>();
+                    searchEnd = targetAcs == null || !targetAcs.IsGhost;
+                }
                 break;
         }
 
