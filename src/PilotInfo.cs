@@ -233,8 +233,8 @@ public class PilotInfo : MonoBehaviour
 			int num = s_pilot_base_param.level[1] - s_pilot_base_param.level[0];
 			int num2 = (int)((float)num / 4f);
 			s_pilot_save_data.level_cap = (short)(s_pilot_base_param.level[0] + num2 * 0);
-			// Exp is set to the threshold of level 2 as computed by NeedExpCalculation.
-			s_pilot_save_data.exp = StorageData.NeedExpCalculation(s_pilot_save_data.level + 1, s_pilot_base_param.rarity, s_pilot_base_param.exp_type);
+			// Exp is set to the threshold of level 1 as computed by NeedExpCalculation.
+			s_pilot_save_data.exp = StorageData.NeedExpCalculation(s_pilot_save_data.level, s_pilot_base_param.rarity, s_pilot_base_param.exp_type);
 			s_pilot_save_data.get_date = "29991231235959";
 			s_pilot_save_data.lock_flag = 0;
 		}
