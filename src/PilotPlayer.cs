@@ -1070,7 +1070,7 @@ public partial class PilotPlayer : Pilot
 		// 爆発地点作制御をしていないので、効果時間アクションがが終わったらここで作成
 		if(m_actionController.IsFinishedSpSkillUncontrollableTime && m_actionController.CurrentMoveState == ActionControllerScript.MOVE_STATE.SP_ACTION && 
 			Input.GetMouseButtonDown(0) && m_actionController.MyPhotonView.isMine) {
-			m_photonView.RPC( "SpSkillEnd", PhotonTargets.All );
+			m_actionController.MyPhotonView.RPC( "SpSkillEnd", PhotonTargets.All );
 		}
 
 		// スペシャルポーズ中は処理を止める
@@ -3508,7 +3508,10 @@ public partial class PilotPlayer : Pilot
 			}
 		}
 
-		m_shotIntervalCurrentTime += Time.deltaTime * GlobalGameTimeManager.Instance.TimeScale;
+		// Virtual pad control advances this timer in ResultUpdate, except while stunned or stepping.
+		if(!m_isUseVirtualPad || m_actionController.IsStun || m_actionController.CurrentMoveState == ActionControllerScript.MOVE_STATE.STEP) {
+			m_shotIntervalCurrentTime += Time.deltaTime * GlobalGameTimeManager.Instance.TimeScale;
+		}
 	}
 	
 	// オートモード：ダッシュ移動
@@ -3960,6 +3963,8 @@ public partial class PilotPlayer : Pilot
 					// 垂直線は交差不可
 					if(m_isLeftTapSlidePos && m_isRightTapSlidePos) {
 						m_tapSlideVerticalLineOverCount++;
+						m_isLeftTapSlidePos = false;
+						m_isRightTapSlidePos = false;
 						
 						if(m_tapSlideVerticalLineOverCount >= CsvbManager.ActionConstData[(int)ACTION_CONST.StunRelieveLineOverCount].m_valueI) {
 							m_actionController.DecreaseCurrentDownDime(CsvbManager.ActionConstData[(int)ACTION_CONST.StunReliefTimeCal].m_valueF);
