@@ -369,7 +369,7 @@ public class PlayerCamera : MonoBehaviour
 
         if (lookatLight)
         {
-            lookatObject.transform.eulerAngles.Set(lookatObject.transform.eulerAngles.x, 133.0f, lookatObject.transform.eulerAngles.z);
+            lookatObject.transform.eulerAngles = new Vector3(lookatObject.transform.eulerAngles.x, 133.0f, lookatObject.transform.eulerAngles.z);
         }
     }
 
@@ -433,9 +433,10 @@ public class PlayerCamera : MonoBehaviour
         m_cameraDirectionalAnimator.speed = 1.0f;
         int animNameHash = Animator.StringToHash(name);
         m_cameraDirectionalAnimator.Play(animNameHash, 0, 0);
-        // Play does not switch the state until the animator next updates, so the old state hash is
-        // recorded here and IsPlayAnime waits for it to change before it checks normalizedTime.
-        m_isPlayAnim = false;
+        // Play does not switch the state until the animator next updates, so a zero-time update
+        // applies it at once and IsPlayAnime can check normalizedTime of the new state directly.
+        m_cameraDirectionalAnimator.Update(0.0f);
+        m_isPlayAnim = true;
         m_animNameHash = m_cameraDirectionalAnimator.GetCurrentAnimatorStateInfo(0).nameHash;
         m_animePlayTime = UtilityScript.AnimatorGetLength(m_cameraDirectionalAnimator);
     }
@@ -895,6 +896,7 @@ public class PlayerCamera : MonoBehaviour
                         ownEnemyYAngle = Quaternion.FromToRotation(v1, -p1).eulerAngles.y;
                     }
 
+                    ownEnemyYAngle = Mathf.DeltaAngle(0.0f, ownEnemyYAngle);
                     // In landscape the bearing is shifted by 90 degrees so that a lock along the
                     // view line turns the camera toward a side-on view.
                     if (ownEnemyYAngle > 0.0f)
