@@ -143,7 +143,7 @@ public class PlayerControllerForTest : MonoBehaviour {
 		        // limits.
 		        float subDeg = (360-deg-90+(360-rotY)) % 360;
 		        if(subDeg > 90 && subDeg < 270) {
-					deg += (subDeg < 180) ? (subDeg - 270) : (subDeg - 90);
+					deg += (subDeg < 180) ? (subDeg - 90) : (subDeg - 270);
 		        }
 		        
 		        m_shotDeg = deg + 90;
