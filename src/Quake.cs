@@ -68,7 +68,7 @@ public class Quake : MonoBehaviour
         var rate = m_timer / m_time;
 
         // Y軸はサインカーブ
-        var th = Mathf.Cos(m_th);
+        var th = Mathf.Cos(m_th * Mathf.Deg2Rad);
         th *= m_ampY * rate;
         newPos.y = th;
         // Phase advances by 360 / period per second, so ampTime.y is the seconds per Y cycle; zero
@@ -78,7 +78,7 @@ public class Quake : MonoBehaviour
 
         // X/Z軸は回転軸を駆使する
         // 単発最初は、（回転値、回転速度）=（0.0f, 0.0f) 
-        var angle = Mathf.Sin(m_angle);
+        var angle = Mathf.Sin(m_angle * Mathf.Deg2Rad);
         angle *= m_ampX * rate;
         var tmp = Quaternion.AngleAxis(m_rotate, Vector3.up) * new Vector3(0, 0, angle);
         newPos.x = tmp.x;
@@ -103,16 +103,18 @@ public class Quake : MonoBehaviour
     }
 
     /// <summary>
-    /// Snaps the object to local zero, not to the captured rest position.
+    /// Returns the object to the captured rest position if a shake is running.
     /// </summary>
     public void Reset()
     {
+        if(m_time > 0)
+        {
+            m_trans.localPosition = m_baseLocalPosition;
+        }
         m_time = 0f;
         m_th = 0f;
 
         m_angle = 0f;
         m_rotate = 0f;
-
-        m_trans.localPosition = Vector3.zero;
     }
 }
