@@ -274,6 +274,10 @@ public class QuestCreate : MonoBehaviour {
         for (int i = 0; i < m_barricadeList.Count; ++i)
         {
             PointObjectForBarricade barricade = m_barricadeList[i];
+            if (barricade.BarricadeSetting == null)
+            {
+                continue;
+            }
             Vector3 pos = barricade.transform.localPosition;
             retText += "barr_set, " + barricade.BarricadeSetting.BarricadeId + ", " + pos.x + ", " + pos.z + "\n";
         }
@@ -356,12 +360,12 @@ public class QuestCreate : MonoBehaviour {
                 text = text.Replace("route", "0");
                 string[] param = text.Split(new string[] { "," }, System.StringSplitOptions.RemoveEmptyEntries);
 
-                foreach (PointObjectForNode node in m_nodeList) 
+                for (int i = 1; i < param.Length; i++)
                 {
                     //ノードと値を比べる。どのパターンでも、インデックスを指定して照らし合わせる必要があるようです。
-                    foreach (string routeData in param)
+                    foreach (PointObjectForNode node in m_nodeList)
                     {
-                        if (node.Index == int.Parse(routeData))
+                        if (node.Index == int.Parse(param[i]))
                         {
                             this.m_routeList.Add(node);
                             break;
