@@ -282,7 +282,7 @@ public class RandomMapMaker
 
 		int[,] fmap = new int[maxXNum, maxYNum];
 
-		int roomCnt = RMMTool.Dice(settingInfo.m_roomRndMin, settingInfo.m_roomRndMax);
+		int roomCnt = RMMTool.Dice(settingInfo.m_roomRndMin, Mathf.Min(settingInfo.m_roomRndMax, maxRCnt));
 		Debug.Log(roomCnt + "部屋作成(" + settingInfo.m_roomRndMin + "～" + settingInfo.m_roomRndMax + ")-----------------------");
 
 		m_roomInfoByRoomNo = new RoomInfo[roomCnt];
@@ -363,8 +363,7 @@ public class RandomMapMaker
 		//x回シャッフル
 		int xx0, xx1;
 		// Each step moves one chip of width from one column to another, but never takes a column
-		// below the minimum. The total width stays sx times the column count, and getXLen relies
-		// on that.
+		// below the minimum. The total width stays sx times the column count.
 		for (cnt = 0; cnt < rroll * xrnd.Length; cnt++)
 		{
 			xx0 = RMMTool.Dice(0, xrnd.Length - 1);
@@ -863,20 +862,6 @@ public class RandomMapMaker
 		int[,] rndMap,
 		MapSettingInfo settingInfo)
 	{
-		int[,] map = new int[
-			getXLen(smap) + (fmap.GetLength(0) + 1) * settingInfo.m_blankSize,
-			getYLen(smap) + (fmap.GetLength(1) + 1) * settingInfo.m_blankSize];
-
-		m_roomInfoByChipXY = new int[map.GetLength(0), map.GetLength(1)];
-		for (int x = 0; x < map.GetLength(0); x++)
-		{
-			for (int y = 0; y < map.GetLength(1); y++)
-			{
-				map[x, y] = 0;
-				m_roomInfoByChipXY[x, y] = -1;
-			}
-		}
-
 		//2015/10/03(0)部屋の最小値は最小部屋サイズとする
 		//2015/10/03(0)部屋の最大値は初期部屋サイズとする
 		//---
@@ -904,6 +889,20 @@ public class RandomMapMaker
 						}
 					}
 				}
+			}
+		}
+
+		int[,] map = new int[
+			getXLen(smap) + (fmap.GetLength(0) + 1) * settingInfo.m_blankSize,
+			getYLen(smap) + (fmap.GetLength(1) + 1) * settingInfo.m_blankSize];
+
+		m_roomInfoByChipXY = new int[map.GetLength(0), map.GetLength(1)];
+		for (int x = 0; x < map.GetLength(0); x++)
+		{
+			for (int y = 0; y < map.GetLength(1); y++)
+			{
+				map[x, y] = 0;
+				m_roomInfoByChipXY[x, y] = -1;
 			}
 		}
 
@@ -1252,7 +1251,15 @@ public class RandomMapMaker
 		int num = 0;
 		for (int cnt = 0; cnt < smap.GetLength(0); cnt++)
 		{
-			num += smap[cnt, 0].x;
+			int max = 0;
+			for (int cnt2 = 0; cnt2 < smap.GetLength(1); cnt2++)
+			{
+				if (max < smap[cnt, cnt2].x)
+				{
+					max = smap[cnt, cnt2].x;
+				}
+			}
+			num += max;
 		}
 		return num;
 	}
@@ -1262,7 +1269,15 @@ public class RandomMapMaker
 		int num = 0;
 		for (int cnt = 0; cnt < smap.GetLength(1); cnt++)
 		{
-			num += smap[0, cnt].y;
+			int max = 0;
+			for (int cnt2 = 0; cnt2 < smap.GetLength(0); cnt2++)
+			{
+				if (max < smap[cnt2, cnt].y)
+				{
+					max = smap[cnt2, cnt].y;
+				}
+			}
+			num += max;
 		}
 		return num;
 	}
@@ -1792,12 +1807,12 @@ public class RandomMapMaker
 				roomNum++;
 				fmap[startPos.x, startPos.y] = roomNum;
 			}
-			else if (cnt<GetRoomCount()-1)
+			else if (cnt > 0 && cnt<GetRoomCount()-1)
 			{
 				Debug.Log("止まった場所:" + startPos.x + "," + startPos.y);
 				Debug.Log("count:" + cnt + " < GetRoomCount():" + (GetRoomCount() - 1));
-				// posList[cnt - 1] needs cnt >= 1; a dead end at the very first room would index
-				// -1.
+				// posList[cnt - 1] needs cnt >= 1; a dead end at the very first room ends the
+				// search.
 				Debug.Log("再開する部屋:[" + posList[cnt - 1].x + "," + posList[cnt - 1].y + "]");
 
 				// Dead end: back up one room, clear its route and door counts, and try another.
@@ -1829,6 +1844,19 @@ public class RandomMapMaker
 				break;
 			}
 
+		}
+
+		// Rooms left off the chain are numbered after it, so every room keeps a unique number.
+		for (int x = 0; x < fmap.GetLength(0); x++)
+		{
+			for (int y = 0; y < fmap.GetLength(1); y++)
+			{
+				if (fmap[x, y] != 0 && !(startPos.x == x && startPos.y == y)
+				 && !posList.Exists(p => p.x == x && p.y == y))
+				{
+					fmap[x, y] = ++roomNum;
+				}
+			}
 		}
 
 		Debug.Log("count:" + cnt);
