@@ -111,7 +111,7 @@ public class RoomData : Photon.MonoBehaviour
 		if (manager == null)
 			return;
 
-		GoToActionSceneCall();
+		manager.GoToActionSceneOnline();
 	}
 
 	[PunRPC]
@@ -221,6 +221,7 @@ public class RoomData : Photon.MonoBehaviour
 //--------------------------------------------
 
 	//ユーザー削除
+	[PunRPC]
 	public void removeUser(int id)
 	{
 		manager.removeCommand(id);
