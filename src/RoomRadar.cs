@@ -23,6 +23,7 @@ public class RoomRadar : MonoBehaviour
 	private List<GameObject> m_enemyObject = null;
 	private GameObject m_floorObject = null;
 	private GameObject m_exitObject = null;
+	private List<GameObject> m_exitObjectList = new List<GameObject>();
 
 	private Transform m_playerTrans = null;
 	private PhotonStageManager m_stgManager = null;
@@ -150,6 +151,14 @@ public class RoomRadar : MonoBehaviour
 			{
 				Destroy( m_exitObject );
 			}
+			for( int i = 0; i < m_exitObjectList.Count; i++ )
+			{
+				if( m_exitObjectList[ i ] != null )
+				{
+					Destroy( m_exitObjectList[ i ] );
+				}
+			}
+			m_exitObjectList.Clear();
 			
 			m_enemyObject.Clear();
 			m_nowRoomNo = 9999;
@@ -317,9 +326,10 @@ public class RoomRadar : MonoBehaviour
 								obj3.SetActive( true );
 								
 								m_exitObject = obj3;
+								m_exitObjectList.Add( obj3 );
 								// Only the first cell of a passage gets a marker. Several
-								// qualifying passages each replace m_exitObject, and only the last
-								// one is tracked for destruction.
+								// qualifying passages each replace m_exitObject, and every
+								// marker is kept in m_exitObjectList for destruction.
 								break;
 							}
 						}
