@@ -239,6 +239,9 @@ public static void clearCash_GameAndAssetBundle()
 					// and until then the current object stays null while the popped entry is
 					// already consumed.
 					AssetBundleManagerScript.StartDownLoad( sceneName, () => {
+						if ( m_currentSceneNo != sceneNo || m_currentSceneObject != null ) {
+							return;
+						}
 						scenePrefab = GetResource( sceneName );
 						CreateScene( ref scenePrefab, sceneName );
 					}, true );
@@ -287,6 +290,9 @@ public static void clearCash_GameAndAssetBundle()
 	//--------------------------------------------------------------------------------
 	private void OnDestroy()
 	{
+		if ( m_instance != this ) {
+			return;
+		}
 		if ( m_currentSceneObject != null ) {
 			Destroy( m_currentSceneObject );
 			m_currentSceneObject		= null;
