@@ -77,8 +77,8 @@ public class ScenePrefabOption : UnityEngine.MonoBehaviour
 			if (m_enableUIRootMenu) {
 				m_UIRootMenu.gameObject.SetActive(true);
 				
-				if (m_loadingRoot != null) {
-					// LoadingManager.Ref is not null-checked on this branch, unlike the others.
+				if (m_loadingRoot != null && LoadingManager.Ref != null) {
+					// LoadingManager.Ref is null-checked on this branch, like the others.
 					LoadingManager.Ref.LoadingRootObj = m_loadingRoot;
 				}
 				m_anchorSetTry = true;
