@@ -102,6 +102,11 @@ public class ScreenSwitchingSystem : MonoBehaviour {
 				}
 			}
 		}
+		if(m_firstCallBack)
+		{
+			m_firstCallBack = false;
+			DisplayFinish();
+		}
 	}
 
 	//表示非表示演出終了(コールバック)
