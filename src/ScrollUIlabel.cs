@@ -146,7 +146,7 @@ public class ScrollUIlabel : MonoBehaviour {
 			uiLabel.gameObject.transform.localPosition = basepos;	//動かないようにLababuru用のベース座標を設定
 
 			//デバッグ表示テストコード
-			uiLabel.text += "debug scroll test text add";
+			//uiLabel.text += "debug scroll test text add";
 		}
 		else
 		{
@@ -277,13 +277,13 @@ public class ScrollUIlabel : MonoBehaviour {
 			else
 			{
 				var lpos = uiLabel.gameObject.transform.localPosition;
-				if( (lpos.x > (uiTexture.width * 0.5f) - basepos.x))
+				if( (lpos.x > (uiTexture.width * 0.5f) + basepos.x))
 				{
 					uiLabel.gameObject.transform.localPosition = new Vector3(-(w + uiTexture.width * 0.5f) + basepos.x, basepos.y, basepos.z);
 				}
 				else
 				{
-					uiLabel.gameObject.transform.localPosition = new Vector3(basepos.x + uiLabel.gameObject.transform.localPosition.x - SCROLL_SPEED, basepos.y, basepos.z);
+					uiLabel.gameObject.transform.localPosition = new Vector3(uiLabel.gameObject.transform.localPosition.x - SCROLL_SPEED, basepos.y, basepos.z);
 				}
 			}
 		}
