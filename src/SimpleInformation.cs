@@ -948,6 +948,7 @@ public class SimpleInformation : MonoBehaviour
 
 				m_namePlate = m_targetSpName;
 				if(actionController != null){
+					m_actionController = actionController;
 					SetNextHpGauge();
 				}
 				ChangeHpGauge();
