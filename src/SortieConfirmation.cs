@@ -1027,6 +1027,7 @@ public class SortieConfirmation : MonoBehaviour
 		{
 			if(teamStatus.m_repairButtons[i] == repairButton)
 			{
+				m_currentTeamStatusUnitNo = i;
 				m_repairDialogIcon.mainTexture = teamStatus.m_unitIcons[i].mainTexture;
 				m_repairDialogLabel.text = "ユニットのHPを回復します";
 				m_repairDialogButtons[4].gameObject.GetComponent<BackKey>().enabled = true;
@@ -1823,7 +1824,7 @@ public class SortieConfirmation : MonoBehaviour
 		m_unitInfoBdLabels[4].text = ( m_teamStatusInfoDict[teamStatus.TeamNo].m_unitStatusArray[2] == null ? string.Empty : m_teamStatusInfoDict[teamStatus.TeamNo].m_unitStatusArray[2].m_baseParam.weapon_name);
 		m_unitInfoBdLabels[5].text = ( m_teamStatusInfoDict[teamStatus.TeamNo].m_unitStatusArray[2] == null ? string.Empty : StorageData.m_spSkillBaseParamDict[m_teamStatusInfoDict[teamStatus.TeamNo].m_unitStatusArray[2].m_baseParam.skill_id[0]].name);
 		
-		int hp = m_teamStatusInfoDict[teamId].GetTotalUnitHp(one);
+		int hp = m_teamStatusInfoDict[teamId].GetTotalUnitHp(one) - m_teamStatusInfoDict[teamId].GetCharaSkillHpUp();
 		int hp_up = m_teamStatusInfoDict[teamId].GetCharaSkillHpUp(one);
 		
 		int unit_type_1_atk = m_teamStatusInfoDict[teamId].GetTotalUnitTypeAtk(1, one);
@@ -1975,6 +1976,7 @@ public class SortieConfirmation : MonoBehaviour
 		GameConnectProt.ms_hp_potion_Q tempInfo = new GameConnectProt.ms_hp_potion_Q();
 		tempInfo.user_ms_id = m_currentSelectTeamStatusInfo.m_unitStatusArray[m_currentTeamStatusUnitNo].m_saveData.user_ms_id;
 		tempInfo.item_mst_id = mst_id;
+		m_repairBeforeHp = StorageData.GetNowMsmHp(tempInfo.user_ms_id);
 		
 		GssSiteServer.ConnectWithTicket<GameConnectProt.ms_hp_potion_R>(tempInfo, ResponseUnitHpRepair);
 		// The repair buttons are suspended until a reply arrives, so the same item cannot be sent
