@@ -45,12 +45,13 @@ public class StepSenseCollider : MonoBehaviour {
 		PhotonBullet bullet = col.transform.GetComponentInParent<PhotonBullet>();
 		foreach(PhotonBullet node in m_bullets)
 		{
-			if(node.gameObject.GetInstanceID() == bullet.gameObject.GetInstanceID())
+			if(node != null && node.gameObject.GetInstanceID() == bullet.gameObject.GetInstanceID())
 			{
 				return;
 			}
 		}
 
+		m_bullets.Add (bullet);
 		m_ac.SenseStep (bullet);
 	}
 
