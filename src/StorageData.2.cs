@@ -45,8 +45,8 @@ public partial class StorageData{
 		string fmt = "yyyyMMddHHmmss" ;
 		
 		// Both times must be in yyyyMMddHHmmss form; ParseExact throws on any other format.
-		DateTime updateTime = System.DateTime.ParseExact(save_data.hp_update_time,fmt,null);
-		DateTime maxUpdateTime = System.DateTime.ParseExact(save_data.max_hp_estimated_time,fmt,null);
+		DateTime updateTime = System.DateTime.ParseExact(save_data.hp_update_time,fmt,System.Globalization.CultureInfo.InvariantCulture);
+		DateTime maxUpdateTime = System.DateTime.ParseExact(save_data.max_hp_estimated_time,fmt,System.Globalization.CultureInfo.InvariantCulture);
 		// m_nowTime is refreshed from the clock only when the recovery timer has run out, so calls
 		// within one timer period reuse the cached time and return the same HP.
 		if( checkHpRecover() ){
@@ -120,8 +120,8 @@ public partial class StorageData{
 		int maxHp = GetSaveDataMsm (user_ms_id).max_hp;
 		int sabunHp = maxHp - nowHp ;
 		string fmt = "yyyyMMddHHmmss" ;
-		DateTime updateTime = DateTime.ParseExact(save_data.hp_update_time, fmt, null ) ;
-		DateTime repairTime = DateTime.ParseExact(save_data.max_hp_estimated_time, fmt, null ) ;
+		DateTime updateTime = DateTime.ParseExact(save_data.hp_update_time, fmt, System.Globalization.CultureInfo.InvariantCulture ) ;
+		DateTime repairTime = DateTime.ParseExact(save_data.max_hp_estimated_time, fmt, System.Globalization.CultureInfo.InvariantCulture ) ;
 		if ( checkHpRecover() ){
 			m_nowTime = AppMainScript.NowDateTimeJST ;
 		}
@@ -142,9 +142,9 @@ public partial class StorageData{
 			// minutes left gives 2 per minute, so repairval 10 shrinks the remaining time by 5
 			// minutes.
 			float yusho = (float)sabunHp / Mathf.Floor((float)ts.TotalMinutes);	// 1SPANの回復量
-			// Flooring makes the per-minute rate an integer, so repairval / yusho below is integer
-			// division.
-			yusho = Mathf.Floor( yusho ) ;
+			// Flooring makes a per-minute rate of at least 1 an integer, so repairval / yusho below
+			// is integer division; a rate below 1 is kept as it is.
+			if( yusho >= 1 ) yusho = Mathf.Floor( yusho ) ;
 			ts -= TimeSpan.FromMinutes( repairval / yusho ) ;
 			if( ts.TotalMinutes <= 0 ){
 				ts = new TimeSpan(0);
