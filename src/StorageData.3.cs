@@ -549,13 +549,13 @@ public partial class StorageData
 						//自分への機体への所有数ある
 						targetMsm = m_msSaveDataList[numMember];
 						//リーダー枠
-						m_userData.team_data[m_battleTeamId].user_ms_ids[numMember] = targetMsm.user_ms_id;
+						m_userData.team_data[0].user_ms_ids[numMember] = targetMsm.user_ms_id;
 
 						//サブパイロットもセット加算	//Left Right
 						if (numMember < m_pilotSaveDataList.Count)
 						{
 							s_pilot_save_data pirotSaveData = m_pilotSaveDataList[numMember];
-							m_userData.team_data[m_battleTeamId].user_pilot_ids[numMember] = pirotSaveData.user_pilot_id;
+							m_userData.team_data[0].user_pilot_ids[numMember] = pirotSaveData.user_pilot_id;
 						}
 					}
 					else
