@@ -967,9 +967,8 @@ public partial class StorageData
         ConnectTutorialUpdate(
              delegate ()
              {
-                 connectFailed();
              },
-             null
+             connectFailed
          );
     }
     #endregion
