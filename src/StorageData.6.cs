@@ -37,7 +37,7 @@ public partial class StorageData
 		//CSVBからパイロットのスキル条件を判定するパラメータの取得
 		SkillGroupParameter skillGroup = CsvbManager.SkillGroupParameter [pilotSkill.trigger_id];
 
-		if (pilotSkill == null) {
+		if (skillGroup == null) {
 			
 			Debug.Log ("CSVBにこのスキルグループが見つかりません");
 			return false;
@@ -288,7 +288,7 @@ public partial class StorageData
 
 						if (savaDataPilotIdList.Count >= 1 && pilotCount == savaDataPilotIdList.Count) {
 							flag2 = true;
-						} else {
+						} else if (savaDataPilotIdList.Count >= 1) {
 							flag2 = false;
 						}
 					}
@@ -360,7 +360,7 @@ public partial class StorageData
 
 						if (savaDataPilotIdList.Count >= 1 && pilotCount == savaDataPilotIdList.Count) {
 							flag2 = true;
-						} else {
+						} else if (savaDataPilotIdList.Count >= 1) {
 							flag2 = false;
 						}
 					}
@@ -434,7 +434,7 @@ public partial class StorageData
 						//パイロット
 						if (savaDataPilotIdList.Count >= 1 && pilotCount == savaDataPilotIdList.Count) {
 							flag2 = true;
-						} else {
+						} else if (savaDataPilotIdList.Count >= 1) {
 							flag2 = false;
 						}
 					}
@@ -524,7 +524,7 @@ public partial class StorageData
 
 						if (savaDataPilotIdList.Count >= 1 && pilotCount == savaDataPilotIdList.Count) {
 							flag2 = true;
-						} else {
+						} else if (savaDataPilotIdList.Count >= 1) {
 							flag2 = false;
 						}
 					}
@@ -729,7 +729,7 @@ public partial class StorageData
 
 						if (savaDataPilotIdList.Count >= 1 && pilotCount == savaDataPilotIdList.Count) {
 							flag2 = true;
-						} else {
+						} else if (savaDataPilotIdList.Count >= 1) {
 							flag2 = false;
 						}
 					}
@@ -801,9 +801,9 @@ public partial class StorageData
 		}
 		//のちにコンパリストの条件を満たしているかを確認して返す
 		//どっちも存在している
-		if (skillGroup.m_comparisonID == 5) {
-			// The per-unit "all must match" result in flag2 is returned only when the comparison
-			// ID is 5; for every other ID, reaching the end of the loop without an early true
+		if (skillGroup.m_conditions == 5) {
+			// The per-unit "all must match" result in flag2 is returned whenever the condition
+			// code is 5; otherwise, reaching the end of the loop without an early true
 			// gives false.
 			return flag2;
 		}
