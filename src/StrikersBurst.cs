@@ -332,7 +332,9 @@ public class StrikersBurst : MonoBehaviour
 			if( UtilityScript.AnimatorCheckStateName( m_movieAnime, "Brust00_3", 0 ) ){
 				m_task = Task.Demo02;
 				ScreenEffectScript.WhiteOutBegin( 3.0f, null, null );
-				m_target.DamageAnime();
+				if( m_target != null ){
+					m_target.DamageAnime();
+				}
 			}
 			break;
 		case Task.Demo02:	//演出の初期化
@@ -349,9 +351,11 @@ public class StrikersBurst : MonoBehaviour
 
 				//カメラ保存 -> プレイヤーを注視
 				PlayerCamera.PushPlayer();
-				PlayerCamera.SetPlayer(m_target.gameObject);
+				if( m_target != null ){
+					PlayerCamera.SetPlayer(m_target.gameObject);
 
-				m_target.GetComponent<FastShadow>().enabled = true;
+					m_target.GetComponent<FastShadow>().enabled = true;
+				}
 				ScreenEffectScript.WhiteInBegin( 1.0f, null, null );
 			}
 			break;
