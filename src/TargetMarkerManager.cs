@@ -755,6 +755,7 @@ public class TargetMarkerManager : MonoBehaviour {
         }
         else
         {
+            marker.MarkerType = type;
             marker.DispEnabledMarker = m_useSubTargetMarker;
             marker.Target = target;
             marker.ChangeColor(color);
