@@ -65,7 +65,7 @@ public class TeamOrganization : MonoBehaviour
 	private static TeamListItem.ChangeType m_changeType; // 機体かパイロットかの情報
 	private static TeamListItem.TeamType m_teamType; // メインかサポートか
 
-	private List<s_team_save_data> m_previousTeamData;
+	private static List<s_team_save_data> m_previousTeamData;
 	
 	private	int m_totalBaseHp;
 	private	int m_totalBaseAtk;
@@ -294,38 +294,41 @@ public class TeamOrganization : MonoBehaviour
 			}
 		}
 
-		// A deep copy of the teams as they were on entry; SaveTeamResponse restores from it when
-		// the server rejects the save.
-		m_previousTeamData = new List<s_team_save_data>();
-		foreach( var teamData in m_teamLocalData )
+		// A deep copy of the teams as they were on entry (kept across UnitSelect round trips);
+		// SaveTeamResponse restores from it when the server rejects the save.
+		if( StorageData.m_beforeSceneNo != SceneNo.UnitSelect || m_previousTeamData == null )
 		{
-			s_team_save_data previousTeamData = new s_team_save_data();
-			
-			previousTeamData.team_index = teamData.team_index;
-			
-			previousTeamData.user_ms_ids = new string[ 3 ];
-			previousTeamData.user_ms_ids[0] = teamData.user_ms_ids[0];
-			previousTeamData.user_ms_ids[1] = teamData.user_ms_ids[1];
-			previousTeamData.user_ms_ids[2] = teamData.user_ms_ids[2];
-			
-			previousTeamData.user_pilot_ids = new string[ 3 ];
-			previousTeamData.user_pilot_ids[0] = teamData.user_pilot_ids[0];
-			previousTeamData.user_pilot_ids[1] = teamData.user_pilot_ids[1];
-			previousTeamData.user_pilot_ids[2] = teamData.user_pilot_ids[2];
-			
-			previousTeamData.support_user_ms_ids = new string[ 12 ];
-			for( int i = 0; i < previousTeamData.support_user_ms_ids.Length; ++ i )
+			m_previousTeamData = new List<s_team_save_data>();
+			foreach( var teamData in m_teamLocalData )
 			{
-				previousTeamData.support_user_ms_ids[i] = teamData.support_user_ms_ids[i];
-			}
-			
-			previousTeamData.support_user_pilot_ids = new string[ 12 ];
-			for( int i = 0; i < previousTeamData.support_user_pilot_ids.Length; ++ i )
-			{
-				previousTeamData.support_user_pilot_ids[i] = teamData.support_user_pilot_ids[i];
-			}
+				s_team_save_data previousTeamData = new s_team_save_data();
+				
+				previousTeamData.team_index = teamData.team_index;
+				
+				previousTeamData.user_ms_ids = new string[ 3 ];
+				previousTeamData.user_ms_ids[0] = teamData.user_ms_ids[0];
+				previousTeamData.user_ms_ids[1] = teamData.user_ms_ids[1];
+				previousTeamData.user_ms_ids[2] = teamData.user_ms_ids[2];
+				
+				previousTeamData.user_pilot_ids = new string[ 3 ];
+				previousTeamData.user_pilot_ids[0] = teamData.user_pilot_ids[0];
+				previousTeamData.user_pilot_ids[1] = teamData.user_pilot_ids[1];
+				previousTeamData.user_pilot_ids[2] = teamData.user_pilot_ids[2];
+				
+				previousTeamData.support_user_ms_ids = new string[ 12 ];
+				for( int i = 0; i < previousTeamData.support_user_ms_ids.Length; ++ i )
+				{
+					previousTeamData.support_user_ms_ids[i] = teamData.support_user_ms_ids[i];
+				}
+				
+				previousTeamData.support_user_pilot_ids = new string[ 12 ];
+				for( int i = 0; i < previousTeamData.support_user_pilot_ids.Length; ++ i )
+				{
+					previousTeamData.support_user_pilot_ids[i] = teamData.support_user_pilot_ids[i];
+				}
 
-			m_previousTeamData.Add(previousTeamData);
+				m_previousTeamData.Add(previousTeamData);
+			}
 		}
 		
 		// 機体
