@@ -1436,7 +1436,7 @@ public class TeamRepair : MonoBehaviour
         m_checkTweenScale.enabled = true;
         m_checkTweenScale.ResetToBeginning();
 
-        m_repairUseButtonCon.suspend = false;
+        m_repairUseButtonCon.suspend = true;
 
         m_checkDialogOkButtonCollider.enabled = false;
     }
