@@ -92,7 +92,7 @@ public class TravelingDirection2D : MonoBehaviour
 		if (m_playerCamera != null) {		
 			// The player-set lookup runs only when the camera's target changes, not every frame.
 			if (m_targetObj != m_playerCamera.m_player) {
-				m_photonPlayerSet = m_playerCamera.m_player.GetComponentInParent<PhotonPlayerSet>();
+				m_photonPlayerSet = m_playerCamera.m_player != null ? m_playerCamera.m_player.GetComponentInParent<PhotonPlayerSet>() : null;
 			}
 			m_targetObj = m_playerCamera.m_player;
 		// ---player camera / target player--- //
@@ -102,10 +102,12 @@ public class TravelingDirection2D : MonoBehaviour
 				SearchNextBf();
 				// 方向矢印の方向をプレイヤーとの相対位置から求める
 				Vector3 dir = m_mainCamera.WorldToScreenPoint( m_directionPosition );
-				// A point behind the camera projects with negative z and mirrored x/y; negating
-				// keeps the arrow on the correct side.
+				// A point behind the camera projects with negative z and mirrored x/y; mirroring
+				// around the screen centre keeps the arrow on the correct side.
 				if( dir.z < 0.0f ) {
-					dir *= -1.0f;
+					dir.x = m_mainCamera.pixelWidth - dir.x;
+					dir.y = m_mainCamera.pixelHeight - dir.y;
+					dir.z = -dir.z;
 				}
 				Vector3 mapWorldPos = m_screenCamera.ScreenToWorldPoint( dir );
 				Vector3 lookPos = new Vector3( mapWorldPos.x, mapWorldPos.y, gameObject.transform.position.z );
