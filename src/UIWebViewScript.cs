@@ -270,6 +270,11 @@ public class UIWebViewScript : MonoBehaviour
 
     void OnDestroy()
     {
+        if (m_instance != gameObject)
+        {
+            return;
+        }
+
         CloseWebView();
 
         m_instance = null;
