@@ -644,7 +644,7 @@ public class UnitDevelopmentConf : MonoBehaviour
 
                 //生成結果画面のパラメータセット
                 DevelopmentResults.m_developmsparam = m_developmsparam;
-                DevelopmentResults.m_openMissionIds = new int[] { 10010002, 20010103, 20090206 };
+                DevelopmentResults.m_openMissionIds = receive.release_mission_ids;
 
                 //開発素材格納配列
                 int[] currentAmounts = new int[m_selectBlueprint.common_mst_id.Length];
