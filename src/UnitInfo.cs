@@ -138,7 +138,7 @@ public class UnitInfo : MonoBehaviour {
 		var level_section = ms_base_param.level[1] - ms_base_param.level[0];
 		var drop_cap = (int)(level_section / 4.0f);
 		data.level_cap = (short)(ms_base_param.level[0] + drop_cap * 0);
-		data.exp = (int)StorageData.NeedExpCalculation(data.level + 1, ms_base_param.rarity, ms_base_param.exp_type);
+		data.exp = (int)StorageData.NeedExpCalculation(data.level, ms_base_param.rarity, ms_base_param.exp_type);
 		data.hp = ms_base_param.hp[0];
 		data.max_hp = ms_base_param.hp[0];
 		
