@@ -354,6 +354,11 @@ public class UserInfo : MonoBehaviour
             var userInfoDetail = (GssSiteSystem.GameConnectProt.get_user_public_detail_R)cR;
             m_user_detail = userInfoDetail;
         }
+        // With no earlier value the screen stays unshown, as with an error on the first request.
+        if (m_user_detail == null)
+        {
+            return;
+        }
 
 
         // ユーザー情報をセットする
