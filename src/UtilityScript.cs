@@ -88,7 +88,10 @@ public class UtilityScript
 		if( _col == null ) {
 			return;
 		}
-		// GetChild(0) throws on an empty grid; the null checks above do not cover that case.
+		// An empty grid has no child to center on.
+		if( grid.transform.childCount == 0 ) {
+			return;
+		}
 		Transform _child_tr = grid.transform.GetChild(0);
 		_col.CenterOn( _child_tr );
 	}
@@ -106,7 +109,10 @@ public class UtilityScript
 			return;
 		}
 		int _count = grid.transform.childCount;
-		// With zero children this asks for index -1 and throws.
+		// An empty grid has no child to center on.
+		if( _count == 0 ) {
+			return;
+		}
 		Transform _child_tr = grid.transform.GetChild(_count - 1);
 		_col.CenterOn( _child_tr );
 	}
@@ -126,8 +132,10 @@ public class UtilityScript
 		}
 
 		GameObject _obj       = UIScrollViewGetCenterObject(scrollView);
-		// Throws if no center object was found, which happens when the grid has no children or the
-		// view has no UIGrid.
+		// No center object is found when the grid has no children or the view has no UIGrid.
+		if( _obj == null ) {
+			return;
+		}
 		int        _instaneID = _obj.GetInstanceID();
 
 		int _count = grid.transform.childCount;
@@ -466,15 +474,26 @@ public class UtilityScript
 	public static Bounds CalcMeshBounds(Transform _transform)
 	{
 		Bounds _bounds = new Bounds(Vector3.zero, Vector3.zero);
+		bool _hasBounds = false;
 		MeshRenderer[] _mrs = _transform.GetComponentsInChildren<MeshRenderer>();
 		foreach(MeshRenderer _mr in _mrs)
 		{
-			_bounds.Encapsulate( _mr.bounds );
+			if( _hasBounds ) {
+				_bounds.Encapsulate( _mr.bounds );
+			}else{
+				_bounds = _mr.bounds;
+				_hasBounds = true;
+			}
 		}
 		SkinnedMeshRenderer[] _smrs = _transform.GetComponentsInChildren<SkinnedMeshRenderer>();
 		foreach(SkinnedMeshRenderer _smr in _smrs)
 		{
-			_bounds.Encapsulate( _smr.bounds );
+			if( _hasBounds ) {
+				_bounds.Encapsulate( _smr.bounds );
+			}else{
+				_bounds = _smr.bounds;
+				_hasBounds = true;
+			}
 		}
 		return _bounds;
 	}
@@ -510,9 +529,8 @@ public class UtilityScript
 			int _layerCount = anime.layerCount;
 			for(int _layer=0; _layer<_layerCount; _layer++) {
 				AnimatorStateInfo _state = anime.GetCurrentAnimatorStateInfo( _layer );
-				// Layer 0 is passed whatever _layer is, so every state found is replayed on the
-				// base layer.
-				anime.Play( _state.nameHash, 0, 0f );
+				// Each layer's current state is replayed from the start on its own layer.
+				anime.Play( _state.nameHash, _layer, 0f );
 				_isRun = true;
 			}
 		}
@@ -695,10 +713,9 @@ public class UtilityScript
 		// Turns -1 into 0 when there is no slash, so the name starts at the beginning.
 		++_sindex;
 
-		// A dot inside a directory name with none in the file name makes the end fall before the
-		// start and Substring throws.
+		// A dot before the file name start (e.g. in a directory name) is not an extension.
 		int _eindex = path.LastIndexOf('.');
-		if( _eindex < 0 ) {
+		if( _eindex < _sindex ) {
 			_eindex = path.Length;
 		}
 		return path.Substring(_sindex, _eindex - _sindex );
@@ -716,7 +733,7 @@ public class UtilityScript
 	public static string FilePathGetExtName(string path)
 	{
 		int _last = path.LastIndexOf('.');
-		if( _last < 0 ) {
+		if( _last < 0 || _last < path.LastIndexOf('/') ) {
 			return string.Empty;
 		}
 		int _length = path.Length - _last;
@@ -1014,11 +1031,20 @@ public class UtilityScript
 		if( FindString(_label, _jsonData, out _headIndex, out _tailIndex))
 		{
 			// 値の文字列"の後から
-			_tailIndex ++;
-			int _valueTailIndex = _jsonData.IndexOf("\"", _tailIndex);
-			if( _valueTailIndex >= 0 ) {
-				int _count = _valueTailIndex - _tailIndex;
-				_ret = _jsonData.Substring(_tailIndex, _count);
+			if( _tailIndex < _jsonData.Length && _jsonData[_tailIndex] == '"' ) {
+				_tailIndex ++;
+				int _valueTailIndex = _jsonData.IndexOf("\"", _tailIndex);
+				if( _valueTailIndex >= 0 ) {
+					int _count = _valueTailIndex - _tailIndex;
+					_ret = _jsonData.Substring(_tailIndex, _count);
+				}
+			}else{
+				// Unquoted value: runs to the next separator or closing bracket.
+				int _valueTailIndex = _jsonData.IndexOfAny(new char[]{ ',', '}', ']' }, _tailIndex);
+				if( _valueTailIndex < 0 ) {
+					_valueTailIndex = _jsonData.Length;
+				}
+				_ret = _jsonData.Substring(_tailIndex, _valueTailIndex - _tailIndex).Trim();
 			}
 		}
 		return _ret;
@@ -1082,7 +1108,7 @@ public class UtilityScript
 			}
 
 			// クラスとその下の深さのJson文字列
-			string _class = _jsonData.Substring(_tailIndex + 2, _limitIndex - (_tailIndex + 2) );
+			string _class = _jsonData.Substring(_tailIndex + 1, _limitIndex - (_tailIndex + 1) );
 
 			// クラスの中のキーから、対応している値文字列を取得。
 			_ret = GetJsonValue(key, _class);
