@@ -37,8 +37,8 @@ public class uGUIAnchor : MonoBehaviour {
 		if(width != root.rect.width || height != root.rect.height || px != root.rect.x || py != root.rect.y)
 		{
 			//大きさの情報が更新されたら差分を埋める
-			width = root.sizeDelta.x;
-			height = root.sizeDelta.y;
+			width = root.rect.width;
+			height = root.rect.height;
 			px = root.rect.x;
 			py = root.rect.y;
 			rect.sizeDelta = new Vector2(width, height);
