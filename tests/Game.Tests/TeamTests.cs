@@ -58,6 +58,21 @@ public class TeamTests
 	}
 
 	[Fact]
+	public void ARefusedSaveAfterAPickByHandRollsBackToTheSavedTeam()
+	{
+		using (GameRun run = GameRun.ToMyPage("Amuro")) {
+			// a unit put into the (empty) second team on the unit select screen, then sold elsewhere meanwhile: the save is refused
+			run.Do("click ShortCutKeys.OnTeamButton", "frames 30", "tap チーム編成", "frames 60", "tap m_button1", "frames 10",
+				"click TeamListItem.OnUnit1Button", "frames 60", "tap m_unitListItemPrefab(Clone) 2", "frames 60");
+			Assert.Equal(Player(run).ms[1].user_ms_id, TeamOrganization.GetTeamAllData()[1].user_ms_ids[0]);
+			Player(run).ms.RemoveAt(1);
+			run.Do("click TeamOrganization.OnBackButton", "frames 60");
+			Assert.All(TeamOrganization.GetTeamAllData()[1].user_ms_ids, id => Assert.Equal("0", id));
+			SceneManager.Clear();
+		}
+	}
+
+	[Fact]
 	public void AUnitAndAPilotPutInByHandAreSavedOnTheServer()
 	{
 		using (GameRun run = GameRun.ToMyPage("Amuro")) {
