@@ -46,4 +46,26 @@ public class StorageDataTests
 		Assert.Equal(47, StorageData.m_msSaveDataList[1].ms_mst_id);
 		Assert.Equal(12, StorageData.GetSaveDataMsm("101").level);
 	}
+
+	// The repair screen's time left when fewer HP are missing than minutes remain: 10 HP over two hours, a 5 HP kit takes an hour off.
+	[Fact]
+	public void RepairTimeLeftWithLessThanOneHpAMinute()
+	{
+		EngineHost.DataPath = Path.Combine(Path.GetTempPath(), "storagedata-test-" + Guid.NewGuid().ToString("N"));
+		EngineHost.Reset();
+
+		StorageData.saveData.Initialize();
+		s_ms_save_data unit = Unit("101", 4, 12);
+		unit.max_hp = 100;
+		unit.hp = 90;
+		DateTime now = AppMainScript.NowDateTimeJST;
+		unit.hp_update_time = now.ToString("yyyyMMddHHmmss");
+		unit.max_hp_estimated_time = now.AddHours(2).ToString("yyyyMMddHHmmss");
+		s_player_save_data user = new s_player_save_data();
+		user.ms_save_array = new s_ms_save_data[] { unit };
+		StorageData.SetDownloadUserData(user);
+		StorageData.resetHpRecoverTimer(false);
+
+		Assert.Equal("01:00", StorageData.GetMAXRepairTimeString("101", 5));
+	}
 }
