@@ -226,7 +226,7 @@ public class RegularUpdateAccess : MonoBehaviour
       {
          SmartBeat.SmartBeat.addExtraData("RegulerUpdateSbTime=", R.time );
          // The server time must be a 14-digit yyyyMMddHHmmss string, for example 20240101093000.
-         serverTime = DateTime.ParseExact(R.time, sbFormat, null);
+         serverTime = DateTime.ParseExact(R.time, sbFormat, System.Globalization.CultureInfo.InvariantCulture);
       }
       catch
       {
@@ -241,7 +241,7 @@ public class RegularUpdateAccess : MonoBehaviour
       try
       {
          SmartBeat.SmartBeat.addExtraData("RegulerUpdateNwTime=", AppMainScript.TerminalSetTimeJST);
-         nowTime = DateTime.ParseExact(AppMainScript.TerminalSetTimeJST, nowTimeFormat, null);
+         nowTime = DateTime.ParseExact(AppMainScript.TerminalSetTimeJST, nowTimeFormat, System.Globalization.CultureInfo.InvariantCulture);
       }
       catch
       {
