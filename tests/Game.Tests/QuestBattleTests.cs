@@ -399,4 +399,40 @@ public class QuestBattleTests
 			Assert.Equal(MissionManager.MissionState.Action, MissionManager.Ref.missionState);	// the skill over, the fight goes on
 		}
 	}
+
+	// The battle entered with the SP charge chosen on the sortie screen: the leader's SP gauge full for the special attack.
+	static GameRun ToBattleWithSPCharge()
+	{
+		GameRun run = GameRun.ToMyPage("Amuro");
+		run.Do(ToQuests); run.Do(ToMissions); run.Do(ToSortie);
+		run.Do("click SortieConfirmation.SelectItemButtonCB", "frames 90", "tap SP charge", "frames 90");
+		run.Do(Sortie); run.Do(Opening);
+		return run;
+	}
+
+	// A special attack whose skill turns to idle in no time (SPSkillParameter's m_transitionTimeToIdle 0) still ends after its
+	// shots: the leader leaves the skill and the fight goes on.
+	[Fact]
+	public void ASpecialAttackWithNoTimeToIdleEndsAndTheFightGoesOn()
+	{
+		using (GameRun run = ToBattleWithSPCharge()) {
+			CsvbManager.GetSpSkillParameter(1).m_transitionTimeToIdle = 0f;
+			run.Do("frames 60", "touch SPButton", "frames 60", "click SPEffect.SpNameMoveEnd", "frames 180");
+			Assert.False(PilotPlayer.PlayerController.m_actionController.isSPSkillPlaying);
+			Assert.Equal(MissionManager.MissionState.Action, MissionManager.Ref.missionState);
+		}
+	}
+
+	// The leader's special attack aimed at a random enemy (SPSkillParameter's m_targetID RandomEnemy) takes an enemy, not one of the team.
+	[Fact]
+	public void ALeadersSpecialAttackAtARandomEnemyTakesAnEnemy()
+	{
+		using (GameRun run = ToBattleWithSPCharge()) {
+			CsvbManager.GetSpSkillParameter(1).m_targetID = (int)SPSkillParameter.TargetID.RandomEnemy;
+			ActionControllerScript leader = PilotPlayer.PlayerController.m_actionController;
+			run.Do("frames 60", "touch SPButton", "frames 60", "click SPEffect.SpNameMoveEnd", "frames 60");
+			Assert.Equal(ActionControllerScript.MOVE_STATE.SP_ACTION, leader.CurrentMoveState);
+			Assert.Contains(MissionManager.Ref.EnemysList, e => e.transform == leader.SPSkillTarget);
+		}
+	}
 }
