@@ -226,6 +226,19 @@ public class GachaGiftShopTests
 	}
 
 	[Fact]
+	public void APresentPilotsInfoShowsAFreshLevelOneWithAnEmptyExpBar()
+	{
+		using (GameRun run = GameRun.ToMyPage("Amuro")) {
+			run.Do("click MyPage.OnGiftButton", "frames 90", "click GiftBox.OnFilterButton", "frames 5");
+			UnityEngine.Object.FindObjectsOfType<SortListItem>().First(i => i.m_label.text == "キャラ").m_button.SendMessage("OnClick");
+			run.Do("frames 30", "click SortWindow.OnOKButton", "frames 90", "click GiftBoxListItem.OnThumbnailClick", "frames 30");
+			PilotInfo info = UnityEngine.Object.FindObjectOfType<PilotInfo>();
+			Assert.StartsWith("0/", info.m_expValue.text);
+			Assert.Equal(0f, info.m_expBar.value);
+		}
+	}
+
+	[Fact]
 	public void TakingAPresentAddsItAndEmptiesThatBoxEntry()
 	{
 		using (GameRun run = GameRun.ToMyPage("Amuro")) {
