@@ -136,13 +136,11 @@ public sealed class GameRun : IDisposable
 	public string Log { get { return m_log.ToString(); } }
 
 	// The run logged no exception (the engine's log of a script's, or a handler's, as the host prints it), but the first commit's own
-	// HintMessage.Start at each boot (its tween is set in the first Update) and its FriendList.CreateList on the list a friend
-	// offer's accept or reject left (the badge update's late answer); else the first, with its stack.
+	// FriendList.CreateList on the list a friend offer's accept or reject left (the badge update's late answer); else the first, with its stack.
 	public void NoExceptionLogged()
 	{
 		string[] log = Log.Split('\n');
-		Func<int, bool> own = n => n + 2 < log.Length && (log[n + 1].Contains("at HintMessage.Start()")
-			|| log[n].Contains("MissingReferenceException") && log[n + 2].Contains("at FriendList.CreateList()"));
+		Func<int, bool> own = n => n + 2 < log.Length && log[n].Contains("MissingReferenceException") && log[n + 2].Contains("at FriendList.CreateList()");
 		int i = Array.FindIndex(log, l => l.Contains("Exception: "));
 		while (i >= 0 && own(i)) i = Array.FindIndex(log, i + 1, l => l.Contains("Exception: "));
 		Assert.True(i < 0, i < 0 ? "" : string.Join("\n", log.Skip(i).Take(6)));

@@ -318,6 +318,23 @@ public class QuestBattleTests
 		return run;
 	}
 
+	// The battle's banner shows its messages in turn: the first battlefield's, slid out and hidden, then the second's.
+	[Fact]
+	public void TheBannerShowsEachBattlefieldInTurn()
+	{
+		using (GameRun run = ToFixedBattle()) {
+			run.Do("touch 300 600 90 300 200");	// toward the first generator
+			run.Do(Fight.Take(Fight.Length - 1).ToArray());
+			System.Collections.Generic.List<string> shown = new System.Collections.Generic.List<string>();
+			for (int i = 0; i < 4800 && SceneManager.currentSceneNo != SceneNo.MissionResult; i++) {
+				run.Do("frames 1");
+				string text = GenericMessage.Ref.m_label.enabled ? GenericMessage.Ref.m_label.text : "";
+				if (shown.LastOrDefault() != text) shown.Add(text);
+			}
+			Assert.Equal(new[] { "BATTLE 1 / 2", "", "BATTLE 2 / 2", "" }, shown.Take(4));
+		}
+	}
+
 	// The leader walked at the item lying there with the move pad (a slow drag: a walk, not a flick's step) until it passes over it
 	// and picks it up (DropItem's test: the item and the leader's body close on screen).
 	static void StepOntoTheItem(GameRun run)

@@ -50,7 +50,8 @@ public class ReleaseStartTests
 			run.Do(Hint);
 			run.Do("frames 900");
 			Assert.Equal(SceneNo.MissionResult, SceneManager.currentSceneNo);
-			Assert.Contains("敵を3機撃破！", run.Screen);
+			Assert.Equal("敵を3機撃破！", GenericMessage.Ref.m_label.text);	// the clear's count, the battle banner's last message
+			Assert.DoesNotContain("敵を3機撃破！", run.Screen);	// slid out and hidden
 			Assert.Contains("m_value: 5000G", run.Screen);	// mission zero's local result: its gold counted, its rewards named, one list
 			Assert.Contains("Unit gene A 20個", run.Screen);
 			Assert.Contains("Trainer A 1機", run.Screen);
