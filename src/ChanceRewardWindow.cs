@@ -387,7 +387,7 @@ public class ChanceRewardWindow : MonoBehaviour
         send.answer = type;
 
         byte rt = type;
-        GssSiteServer.ConnectWithTicket<get_mission_chance_reward_R>(send, (rec) =>
+        GssSiteServer.ConnectWithTicket<mission_chance_reward_result_R>(send, (rec) =>
         {
             mission_chance_reward_result_R tst = (mission_chance_reward_result_R)rec;
             if (tst._error == 0)
