@@ -307,14 +307,15 @@ public class QuestBattleTests
 		}
 	}
 
-	// The fixed-map quest's fight (QS_10010004's preset items: an SP full charge 3 seconds in, a support item 6 seconds in, each
-	// 8 units from the leader as it appears (DropItemAroundDis), for a second and the three it blinks).
+	// The fixed-map quest's fight, just begun (QS_10010004's preset items: an SP full charge 3 seconds in, a support item 6 seconds
+	// in, each 8 units from the leader as it appears (DropItemAroundDis), for a second (DropItemLifeTime); then hidden for the three
+	// its delete effect plays).
 	static GameRun ToFixedBattle()
 	{
 		GameRun run = GameRun.ToMyPage("Amuro");
 		run.Do(ToQuests);
 		run.Do("tap m_areaListItem(Clone)", "frames 60", "tap Fixed Sortie", "frames 90", "click SortieConfirmation.OnSortie", "frames 30");
-		run.Do(Sortie); run.Do(Opening);
+		run.Do(Sortie); run.Do(Opening.Take(Opening.Length - 1).ToArray());
 		return run;
 	}
 
@@ -341,14 +342,37 @@ public class QuestBattleTests
 	{
 		int picked = StorageData.m_specialMissionData.getItemCount;
 		for (int i = 0; i < 200 && StorageData.m_specialMissionData.getItemCount == picked; i++) {
-			DropItem item = UnityEngine.Object.FindObjectsOfType<DropItem>().FirstOrDefault(d => d.transform.position.y > 0.5f);	// (dropped items float)
+			// (dropped items float; one past its life has its collider off)
+			DropItem item = UnityEngine.Object.FindObjectsOfType<DropItem>().FirstOrDefault(d => d.transform.position.y > 0.5f && d.GetComponent<UnityEngine.Collider>().enabled);
 			if (item == null) { run.Do("frames 5"); continue; }
-			UnityEngine.Vector3 to = item.transform.position - PilotPlayer.PlayerController.transform.position;
-			UnityEngine.Transform cam = PlayerCamera.GetCamera().transform;
-			UnityEngine.Vector2 pad = new UnityEngine.Vector2(UnityEngine.Vector3.Dot(to, cam.right), UnityEngine.Vector3.Dot(to, UnityEngine.Vector3.Cross(cam.right, UnityEngine.Vector3.up))).normalized * 60f;
-			run.Do(string.Format("touch 300 300 20 {0} {1}", 300 + (int)pad.x, 300 + (int)pad.y));
+			WalkAt(run, item);
 		}
 		Assert.Equal(picked + 1, StorageData.m_specialMissionData.getItemCount);
+	}
+
+	// (aimed at the spot where the leader's body covers the item on screen: on the camera's ray through the item, at the body's height)
+	static void WalkAt(GameRun run, DropItem item)
+	{
+		UnityEngine.Vector3 eye = UnityEngine.Camera.main.transform.position, ray = item.transform.position - eye;
+		float body = PilotPlayer.PlayerController.transform.position.y + PilotPlayer.PlayerController.m_actionController.CharacterColliderHeight / 2f;
+		UnityEngine.Vector3 to = eye + ray * ((body - eye.y) / ray.y) - PilotPlayer.PlayerController.transform.position;
+		UnityEngine.Transform cam = PlayerCamera.GetCamera().transform;
+		UnityEngine.Vector2 pad = new UnityEngine.Vector2(UnityEngine.Vector3.Dot(to, cam.right), UnityEngine.Vector3.Dot(to, UnityEngine.Vector3.Cross(cam.right, UnityEngine.Vector3.up))).normalized * 60f;
+		run.Do(string.Format("touch 300 300 20 {0} {1}", 300 + (int)pad.x, 300 + (int)pad.y));
+	}
+
+	// The SP charge past its second: hidden while its delete effect plays, the leader walked over it picks nothing up.
+	[Fact]
+	public void AnItemPastItsLifeIsNotPickedUp()
+	{
+		using (GameRun run = ToFixedBattle()) {
+			run.Do("frames 150");
+			DropItem item = UnityEngine.Object.FindObjectsOfType<DropItem>().Single(d => d.transform.position.y > 0.5f);
+			Assert.False(item.GetComponent<UnityEngine.Collider>().enabled);
+			int picked = StorageData.m_specialMissionData.getItemCount;
+			for (int i = 0; i < 3 && item != null; i++) WalkAt(run, item);
+			Assert.Equal(picked, StorageData.m_specialMissionData.getItemCount);
+		}
 	}
 
 	// The support item picked up: the support attack's explosions (DropItemParameter 11: five) go off around the leader.
