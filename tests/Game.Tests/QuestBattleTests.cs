@@ -307,15 +307,33 @@ public class QuestBattleTests
 		}
 	}
 
-	// The fixed-map quest's fight (QS_10010004's preset items: an SP full charge 3 seconds in, a support item 6 seconds in, each
-	// 8 units from the leader as it appears (DropItemAroundDis), for a second and the three it blinks).
+	// The fixed-map quest's fight, just begun (QS_10010004's preset items: an SP full charge 3 seconds in, a support item 6 seconds
+	// in, each 8 units from the leader as it appears (DropItemAroundDis), for a second (DropItemLifeTime); then hidden for the three
+	// its delete effect plays).
 	static GameRun ToFixedBattle()
 	{
 		GameRun run = GameRun.ToMyPage("Amuro");
 		run.Do(ToQuests);
 		run.Do("tap m_areaListItem(Clone)", "frames 60", "tap Fixed Sortie", "frames 90", "click SortieConfirmation.OnSortie", "frames 30");
-		run.Do(Sortie); run.Do(Opening);
+		run.Do(Sortie); run.Do(Opening.Take(Opening.Length - 1).ToArray());
 		return run;
+	}
+
+	// The battle's banner shows its messages in turn: the first battlefield's, slid out and hidden, then the second's.
+	[Fact]
+	public void TheBannerShowsEachBattlefieldInTurn()
+	{
+		using (GameRun run = ToFixedBattle()) {
+			run.Do("touch 300 600 90 300 200");	// toward the first generator
+			run.Do(Fight.Take(Fight.Length - 1).ToArray());
+			System.Collections.Generic.List<string> shown = new System.Collections.Generic.List<string>();
+			for (int i = 0; i < 4800 && SceneManager.currentSceneNo != SceneNo.MissionResult; i++) {
+				run.Do("frames 1");
+				string text = GenericMessage.Ref.m_label.enabled ? GenericMessage.Ref.m_label.text : "";
+				if (shown.LastOrDefault() != text) shown.Add(text);
+			}
+			Assert.Equal(new[] { "BATTLE 1 / 2", "", "BATTLE 2 / 2", "" }, shown.Take(4));
+		}
 	}
 
 	// The leader walked at the item lying there with the move pad (a slow drag: a walk, not a flick's step) until it passes over it
@@ -324,14 +342,37 @@ public class QuestBattleTests
 	{
 		int picked = StorageData.m_specialMissionData.getItemCount;
 		for (int i = 0; i < 200 && StorageData.m_specialMissionData.getItemCount == picked; i++) {
-			DropItem item = UnityEngine.Object.FindObjectsOfType<DropItem>().FirstOrDefault(d => d.transform.position.y > 0.5f);	// (dropped items float)
+			// (dropped items float; one past its life has its collider off)
+			DropItem item = UnityEngine.Object.FindObjectsOfType<DropItem>().FirstOrDefault(d => d.transform.position.y > 0.5f && d.GetComponent<UnityEngine.Collider>().enabled);
 			if (item == null) { run.Do("frames 5"); continue; }
-			UnityEngine.Vector3 to = item.transform.position - PilotPlayer.PlayerController.transform.position;
-			UnityEngine.Transform cam = PlayerCamera.GetCamera().transform;
-			UnityEngine.Vector2 pad = new UnityEngine.Vector2(UnityEngine.Vector3.Dot(to, cam.right), UnityEngine.Vector3.Dot(to, UnityEngine.Vector3.Cross(cam.right, UnityEngine.Vector3.up))).normalized * 60f;
-			run.Do(string.Format("touch 300 300 20 {0} {1}", 300 + (int)pad.x, 300 + (int)pad.y));
+			WalkAt(run, item);
 		}
 		Assert.Equal(picked + 1, StorageData.m_specialMissionData.getItemCount);
+	}
+
+	// (aimed at the spot where the leader's body covers the item on screen: on the camera's ray through the item, at the body's height)
+	static void WalkAt(GameRun run, DropItem item)
+	{
+		UnityEngine.Vector3 eye = UnityEngine.Camera.main.transform.position, ray = item.transform.position - eye;
+		float body = PilotPlayer.PlayerController.transform.position.y + PilotPlayer.PlayerController.m_actionController.CharacterColliderHeight / 2f;
+		UnityEngine.Vector3 to = eye + ray * ((body - eye.y) / ray.y) - PilotPlayer.PlayerController.transform.position;
+		UnityEngine.Transform cam = PlayerCamera.GetCamera().transform;
+		UnityEngine.Vector2 pad = new UnityEngine.Vector2(UnityEngine.Vector3.Dot(to, cam.right), UnityEngine.Vector3.Dot(to, UnityEngine.Vector3.Cross(cam.right, UnityEngine.Vector3.up))).normalized * 60f;
+		run.Do(string.Format("touch 300 300 20 {0} {1}", 300 + (int)pad.x, 300 + (int)pad.y));
+	}
+
+	// The SP charge past its second: hidden while its delete effect plays, the leader walked over it picks nothing up.
+	[Fact]
+	public void AnItemPastItsLifeIsNotPickedUp()
+	{
+		using (GameRun run = ToFixedBattle()) {
+			run.Do("frames 150");
+			DropItem item = UnityEngine.Object.FindObjectsOfType<DropItem>().Single(d => d.transform.position.y > 0.5f);
+			Assert.False(item.GetComponent<UnityEngine.Collider>().enabled);
+			int picked = StorageData.m_specialMissionData.getItemCount;
+			for (int i = 0; i < 3 && item != null; i++) WalkAt(run, item);
+			Assert.Equal(picked, StorageData.m_specialMissionData.getItemCount);
+		}
 	}
 
 	// The support item picked up: the support attack's explosions (DropItemParameter 11: five) go off around the leader.
@@ -397,6 +438,42 @@ public class QuestBattleTests
 			Assert.InRange(enemy.CurrentHitPoint, 1, hp - 1);
 			run.Do("frames 120");
 			Assert.Equal(MissionManager.MissionState.Action, MissionManager.Ref.missionState);	// the skill over, the fight goes on
+		}
+	}
+
+	// The battle entered with the SP charge chosen on the sortie screen: the leader's SP gauge full for the special attack.
+	static GameRun ToBattleWithSPCharge()
+	{
+		GameRun run = GameRun.ToMyPage("Amuro");
+		run.Do(ToQuests); run.Do(ToMissions); run.Do(ToSortie);
+		run.Do("click SortieConfirmation.SelectItemButtonCB", "frames 90", "tap SP charge", "frames 90");
+		run.Do(Sortie); run.Do(Opening);
+		return run;
+	}
+
+	// A special attack whose skill turns to idle in no time (SPSkillParameter's m_transitionTimeToIdle 0) still ends after its
+	// shots: the leader leaves the skill and the fight goes on.
+	[Fact]
+	public void ASpecialAttackWithNoTimeToIdleEndsAndTheFightGoesOn()
+	{
+		using (GameRun run = ToBattleWithSPCharge()) {
+			CsvbManager.GetSpSkillParameter(1).m_transitionTimeToIdle = 0f;
+			run.Do("frames 60", "touch SPButton", "frames 60", "click SPEffect.SpNameMoveEnd", "frames 180");
+			Assert.False(PilotPlayer.PlayerController.m_actionController.isSPSkillPlaying);
+			Assert.Equal(MissionManager.MissionState.Action, MissionManager.Ref.missionState);
+		}
+	}
+
+	// The leader's special attack aimed at a random enemy (SPSkillParameter's m_targetID RandomEnemy) takes an enemy, not one of the team.
+	[Fact]
+	public void ALeadersSpecialAttackAtARandomEnemyTakesAnEnemy()
+	{
+		using (GameRun run = ToBattleWithSPCharge()) {
+			CsvbManager.GetSpSkillParameter(1).m_targetID = (int)SPSkillParameter.TargetID.RandomEnemy;
+			ActionControllerScript leader = PilotPlayer.PlayerController.m_actionController;
+			run.Do("frames 60", "touch SPButton", "frames 60", "click SPEffect.SpNameMoveEnd", "frames 60");
+			Assert.Equal(ActionControllerScript.MOVE_STATE.SP_ACTION, leader.CurrentMoveState);
+			Assert.Contains(MissionManager.Ref.EnemysList, e => e.transform == leader.SPSkillTarget);
 		}
 	}
 }
