@@ -128,18 +128,18 @@ public class DebugBattleMenu : Photon.MonoBehaviour
 		{
 			// An empty debugTeamStatus leaves the flag true, so the battle starts as soon as this
 			// runs with no members recorded.
-			bool flag = true;
+			bool allReady = true;
 			// The keys are copied to an array so the loop can index entries by position.
-			int[] array = new int[this.debugTeamStatus.Keys.Count];
-			this.debugTeamStatus.Keys.CopyTo(array, 0);
+			int[] memberIds = new int[this.debugTeamStatus.Keys.Count];
+			this.debugTeamStatus.Keys.CopyTo(memberIds, 0);
 			for (int i = 0; i < this.debugTeamStatus.Count; i++)
 			{
-				if (!this.debugTeamStatus[array[i]].m_memberReady)
+				if (!this.debugTeamStatus[memberIds[i]].m_memberReady)
 				{
-					flag = false;
+					allReady = false;
 				}
 			}
-			if (flag)
+			if (allReady)
 			{
 				this.m_readyCheck = false;
 				base.photonView.RPC("startBattleMember", PhotonTargets.All, new object[0]);
@@ -246,25 +246,25 @@ public class DebugBattleMenu : Photon.MonoBehaviour
 	public static string getPublicField(object obj)
 	{
 		Type type = obj.GetType();
-		string text = type.Name + " Public Field Data Dump\n";
+		string dump = type.Name + " Public Field Data Dump\n";
 		FieldInfo[] fields = type.GetFields();
 		foreach (FieldInfo fieldInfo in fields)
 		{
-			string str = text;
-			text = string.Concat(str, fieldInfo.Name, " = ", fieldInfo.GetValue(obj), "\n");
+			string str = dump;
+			dump = string.Concat(str, fieldInfo.Name, " = ", fieldInfo.GetValue(obj), "\n");
 		}
-		return text;
+		return dump;
 	}
 
 	public static void debugDump(QuestData q)
 	{
-		string text = "quest data debug log\n";
-		Type typeFromHandle = typeof(QuestData);
-		FieldInfo[] fields = typeFromHandle.GetFields();
+		string dump = "quest data debug log\n";
+		Type type = typeof(QuestData);
+		FieldInfo[] fields = type.GetFields();
 		foreach (FieldInfo fieldInfo in fields)
 		{
-			string str = text;
-			text = string.Concat(new object[]
+			string str = dump;
+			dump = string.Concat(new object[]
 			{
 				str,
 				fieldInfo.MemberType,
@@ -275,7 +275,7 @@ public class DebugBattleMenu : Photon.MonoBehaviour
 				"\n"
 			});
 		}
-		Debug.LogError(text);
+		Debug.LogError(dump);
 	}
 
 	public void questButton()
@@ -322,41 +322,41 @@ public class DebugBattleMenu : Photon.MonoBehaviour
 			if (!this.m_memberList.Contains(player))
 			{
 				this.m_memberList.Add(player);
-				GameObject gameObject = UnityEngine.Object.Instantiate(this.playerUnits[0].gameObject) as GameObject;
-				gameObject.transform.parent = this.m_onlineMemberRootObj.transform;
+				GameObject memberRow = UnityEngine.Object.Instantiate(this.playerUnits[0].gameObject) as GameObject;
+				memberRow.transform.parent = this.m_onlineMemberRootObj.transform;
 				// Finds the first free row, stepping down 120 units at a time. Whenever a row is
 				// taken, the scan restarts from the top (i = -1). For example, rows at 0 and -120
 				// give -240.
-				float num = 0f;
+				float rowY = 0f;
 				for (int i = 0; i < this.m_memberListIcon.Count; i++)
 				{
-					if (this.m_memberListIcon[i].transform.localPosition.y == num)
+					if (this.m_memberListIcon[i].transform.localPosition.y == rowY)
 					{
-						num -= 120f;
+						rowY -= 120f;
 						i = -1;
 					}
 				}
-				gameObject.transform.localPosition = new UnityEngine.Vector3(0f, num, 0f);
-				gameObject.transform.localScale = UnityEngine.Vector3.one;
-				DebugUnitIcon component = gameObject.GetComponentInChildren<DebugUnitIcon>();
-				Text component2 = gameObject.transform.FindChild("Info").GetComponent<Text>();
-				component2.text = string.Empty;
-				component.setup(ms_base_param);
+				memberRow.transform.localPosition = new UnityEngine.Vector3(0f, rowY, 0f);
+				memberRow.transform.localScale = UnityEngine.Vector3.one;
+				DebugUnitIcon unitIcon = memberRow.GetComponentInChildren<DebugUnitIcon>();
+				Text info = memberRow.transform.FindChild("Info").GetComponent<Text>();
+				info.text = string.Empty;
+				unitIcon.setup(ms_base_param);
 				if (ms_base_param != null)
 				{
-					component2.text = component2.text + ms_base_param.ms_mst_id + "\n" + ms_base_param.name + "\nlv:" + unitlevel + "\n";
+					info.text = info.text + ms_base_param.ms_mst_id + "\n" + ms_base_param.name + "\nlv:" + unitlevel + "\n";
 				}
-				component.callback = null;
-				DebugCharaIcon componentInChildren = gameObject.GetComponentInChildren<DebugCharaIcon>();
+				unitIcon.callback = null;
+				DebugCharaIcon charaIcon = memberRow.GetComponentInChildren<DebugCharaIcon>();
 				if (pilot_base_param != null)
 				{
-					component2.text = component2.text + pilot_base_param.pilot_mst_id + "\n" + pilot_base_param.name + "\nlv:" + charalevel + "\n";
-					componentInChildren.setup(pilot_base_param);
+					info.text = info.text + pilot_base_param.pilot_mst_id + "\n" + pilot_base_param.name + "\nlv:" + charalevel + "\n";
+					charaIcon.setup(pilot_base_param);
 				}
-				componentInChildren.callback = null;
-				this.m_memberListIcon.Add(component);
-				this.m_memberCharaListIcon.Add(componentInChildren);
-				this.m_memberListIconInfo.Add(component2);
+				charaIcon.callback = null;
+				this.m_memberListIcon.Add(unitIcon);
+				this.m_memberCharaListIcon.Add(charaIcon);
+				this.m_memberListIconInfo.Add(info);
 			}
 			else
 			{
@@ -392,20 +392,20 @@ public class DebugBattleMenu : Photon.MonoBehaviour
 			{
 				// Gives the lowest team index not in use, restarting the scan after each hit. For
 				// example, taken slots 0 and 2 give 1.
-				int num2 = 0;
-				int[] array = new int[this.debugTeamStatus.Keys.Count];
-				this.debugTeamStatus.Keys.CopyTo(array, 0);
+				int teamIndex = 0;
+				int[] memberIds = new int[this.debugTeamStatus.Keys.Count];
+				this.debugTeamStatus.Keys.CopyTo(memberIds, 0);
 				for (int j = 0; j < this.debugTeamStatus.Count; j++)
 				{
-					if (this.debugTeamStatus[array[j]].m_teamIndex == num2)
+					if (this.debugTeamStatus[memberIds[j]].m_teamIndex == teamIndex)
 					{
-						num2++;
+						teamIndex++;
 						j = -1;
 					}
 				}
 				DebugBattleMenu.DebugTeamStatus value = new DebugBattleMenu.DebugTeamStatus
 				{
-					m_teamIndex = num2,
+					m_teamIndex = teamIndex,
 					m_player_unit_id = unitid,
 					m_player_unit_level = unitlevel,
 					m_player_chara_id = charaid,
@@ -415,29 +415,29 @@ public class DebugBattleMenu : Photon.MonoBehaviour
 			}
 			// The table is sent as parallel arrays, one entry per player ID in the same order,
 			// because the RPC sends plain int arrays.
-			int[] array2 = new int[this.debugTeamStatus.Keys.Count];
-			this.debugTeamStatus.Keys.CopyTo(array2, 0);
-			int[] array3 = new int[array2.Length];
-			int[] array4 = new int[array2.Length];
-			int[] array5 = new int[array2.Length];
-			int[] array6 = new int[array2.Length];
-			int[] array7 = new int[array2.Length];
+			int[] playerIds = new int[this.debugTeamStatus.Keys.Count];
+			this.debugTeamStatus.Keys.CopyTo(playerIds, 0);
+			int[] teamIndexes = new int[playerIds.Length];
+			int[] unitIds = new int[playerIds.Length];
+			int[] unitLevels = new int[playerIds.Length];
+			int[] charaIds = new int[playerIds.Length];
+			int[] charaLevels = new int[playerIds.Length];
 			for (int k = 0; k < this.debugTeamStatus.Count; k++)
 			{
-				array3[k] = this.debugTeamStatus[array2[k]].m_teamIndex;
-				array4[k] = this.debugTeamStatus[array2[k]].m_player_unit_id;
-				array5[k] = this.debugTeamStatus[array2[k]].m_player_unit_level;
-				array6[k] = this.debugTeamStatus[array2[k]].m_player_chara_id;
-				array7[k] = this.debugTeamStatus[array2[k]].m_player_chara_level;
+				teamIndexes[k] = this.debugTeamStatus[playerIds[k]].m_teamIndex;
+				unitIds[k] = this.debugTeamStatus[playerIds[k]].m_player_unit_id;
+				unitLevels[k] = this.debugTeamStatus[playerIds[k]].m_player_unit_level;
+				charaIds[k] = this.debugTeamStatus[playerIds[k]].m_player_chara_id;
+				charaLevels[k] = this.debugTeamStatus[playerIds[k]].m_player_chara_level;
 			}
 			base.photonView.RPC("SendTeamAssignment", PhotonTargets.Others, new object[]
 			{
-				array2,
-				array3,
-				array4,
-				array5,
-				array6,
-				array7
+				playerIds,
+				teamIndexes,
+				unitIds,
+				unitLevels,
+				charaIds,
+				charaLevels
 			});
 		}
 	}
@@ -600,29 +600,29 @@ public class DebugBattleMenu : Photon.MonoBehaviour
 	[PunRPC]
 	private void SetReadyFlag(PhotonPlayer player, bool flag)
 	{
-		Text text;
+		Text info;
 		if (PhotonNetwork.player.ID == player.ID)
 		{
-			text = this.playerInfo[0];
+			info = this.playerInfo[0];
 		}
 		else
 		{
 			int index = this.m_memberList.IndexOf(player);
-			text = this.m_memberListIconInfo[index];
+			info = this.m_memberListIconInfo[index];
 		}
 		// Ready state is switched on the previous value, not on flag, so sending the same flag
 		// twice still toggles the text.
 		if (this.debugTeamStatus[player.ID].m_memberReady)
 		{
-			int num = text.text.IndexOf(this.m_readyStr);
-			if (num != -1)
+			int readyIndex = info.text.IndexOf(this.m_readyStr);
+			if (readyIndex != -1)
 			{
-				text.text = UtilityScript.StringRemove(text.text, num);
+				info.text = UtilityScript.StringRemove(info.text, readyIndex);
 			}
 		}
 		else
 		{
-			text.text += this.m_readyStr;
+			info.text += this.m_readyStr;
 		}
 		this.debugTeamStatus[player.ID].m_memberReady = flag;
 	}
