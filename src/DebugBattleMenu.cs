@@ -250,8 +250,7 @@ public class DebugBattleMenu : Photon.MonoBehaviour
 		FieldInfo[] fields = type.GetFields();
 		foreach (FieldInfo fieldInfo in fields)
 		{
-			string str = dump;
-			dump = string.Concat(str, fieldInfo.Name, " = ", fieldInfo.GetValue(obj), "\n");
+			dump = string.Concat(dump, fieldInfo.Name, " = ", fieldInfo.GetValue(obj), "\n");
 		}
 		return dump;
 	}
@@ -263,10 +262,9 @@ public class DebugBattleMenu : Photon.MonoBehaviour
 		FieldInfo[] fields = type.GetFields();
 		foreach (FieldInfo fieldInfo in fields)
 		{
-			string str = dump;
 			dump = string.Concat(new object[]
 			{
-				str,
+				dump,
 				fieldInfo.MemberType,
 				" - ",
 				fieldInfo.Name,
@@ -476,11 +474,7 @@ public class DebugBattleMenu : Photon.MonoBehaviour
 	{
 		if (newMasterClient.ID == PhotonNetwork.player.ID)
 		{
-			CommonMessageDialogScript dialog = CommonMessageDialogScript.Ref;
-			string in_message = "マスタークライアントが切り替わりました\nあなたがマスターです";
-			string in_buttonTitle = "OK";
-			bool in_isActiveCancelButton = true;
-			dialog.OpenDialog(in_message, in_buttonTitle, in_isActiveCancelButton, delegate
+			CommonMessageDialogScript.Ref.OpenDialog("マスタークライアントが切り替わりました\nあなたがマスターです", "OK", true, delegate
 			{
 			});
 			global::UnityEngine.Debug.Log("マスタークライアントが切り替わりました。あなたがマスターです。");
@@ -524,10 +518,9 @@ public class DebugBattleMenu : Photon.MonoBehaviour
 
 	private void SendQuestData()
 	{
-		int num = 0;
 		base.photonView.RPC("SetQuestData", PhotonTargets.OthersBuffered, new object[]
 		{
-			num
+			0
 		});
 	}
 
