@@ -404,8 +404,8 @@ public class CustomizeScene : MonoBehaviour {
 			// While a job is running, the effects of its parts are prefixed in yellow (NGUI colour
 			// tag), then the colour is reset to white for the unit's current effects.
 			if( CustomPartsCommon.isCustomize( m_targetlist[m_index] ) ){
-				string str2= CustomPartsCommon.getCustomPertsEffectText( add );
-				str = "[FFFF00]" + str2 + "[FFFFFF]" + str;
+				string addEffectText= CustomPartsCommon.getCustomPertsEffectText( add );
+				str = "[FFFF00]" + addEffectText + "[FFFFFF]" + str;
 			}
 			m_status.setText( str );
 		}else{

@@ -1202,11 +1202,11 @@ public partial class MyPage : MonoBehaviour {
             id = m_centerNum;
         }
 
-        GameObject obj1 = GameObject.Instantiate(m_unitInfoPrefab) as GameObject;
-        obj1.transform.parent = m_unitInfoRoot.transform;
-        obj1.transform.localPosition = new Vector3(0, -20f, 0);
-        obj1.transform.localScale = Vector3.one;
-        m_unitInfo = obj1.GetComponent<UnitInfo>();
+        GameObject unitInfoObj = GameObject.Instantiate(m_unitInfoPrefab) as GameObject;
+        unitInfoObj.transform.parent = m_unitInfoRoot.transform;
+        unitInfoObj.transform.localPosition = new Vector3(0, -20f, 0);
+        unitInfoObj.transform.localScale = Vector3.one;
+        m_unitInfo = unitInfoObj.GetComponent<UnitInfo>();
         m_unitInfo.OnClickCB = UnitInfoHide;
         m_unitInfo.EnableSpSkill(true);
         m_unitInfo.EnableRecGauge(false);

@@ -366,18 +366,18 @@ public partial class MyPage : MonoBehaviour
         
 
 
-        GameObject obj1 = GameObject.Instantiate(m_unitInfoPrefab) as GameObject;
-        obj1.transform.parent = m_newRayoutUnitInfoRoot;
+        GameObject unitInfoObj = GameObject.Instantiate(m_unitInfoPrefab) as GameObject;
+        unitInfoObj.transform.parent = m_newRayoutUnitInfoRoot;
         // The panel slides in from x=1000 and the header from x=-1000, both over 0.3 s. These
         // offsets must stay in step with the hide tweens in Unit3DInfoHide.
-        obj1.transform.localPosition = new Vector3(1000, -20f, 0);//パネルの位置がキャラクター詳細を表示する場所の設計なので、キャラクター詳細を動かす時はm_unitInfoTwPosとm_infoBackTwPosの移動位置も修正する
-        obj1.transform.localScale = Vector3.one;
-        m_unitInfo = obj1.GetComponent<UnitInfo>();
+        unitInfoObj.transform.localPosition = new Vector3(1000, -20f, 0);//パネルの位置がキャラクター詳細を表示する場所の設計なので、キャラクター詳細を動かす時はm_unitInfoTwPosとm_infoBackTwPosの移動位置も修正する
+        unitInfoObj.transform.localScale = Vector3.one;
+        m_unitInfo = unitInfoObj.GetComponent<UnitInfo>();
         // The tween is added only once, but m_unitInfo is re-instantiated on each open. Later
         // opens keep the tween on the first, destroyed object.
         if(m_unitInfoTwPos == null)
         {
-            m_unitInfoTwPos = obj1.AddComponent<TweenPosition>();
+            m_unitInfoTwPos = unitInfoObj.AddComponent<TweenPosition>();
         }
 
         m_unitInfoTwPos.from = new Vector3(1000, -20f, 0);
@@ -414,12 +414,12 @@ public partial class MyPage : MonoBehaviour
         // The header board is created once and reused, and only hidden on close.
         if(m_infoBackScript == null)
         {
-            GameObject obj2 = GameObject.Instantiate(m_titleBoardPrefab) as GameObject;
-            obj2.transform.parent = m_newRayoutUnitInfoRoot;
-            obj2.transform.localPosition = new Vector3(-1000, 405, 0);//パネルの位置がキャラクター詳細を表示する場所の設計なので、キャラクター詳細を動かす時はm_unitInfoTwPosとm_infoBackTwPosの移動位置も修正する
-            obj2.transform.localScale = Vector3.one;
-            m_infoBackScript = obj2.GetComponent<TitleBoard>();
-            m_infoBackTwPos = obj2.AddComponent<TweenPosition>();
+            GameObject infoBackObj = GameObject.Instantiate(m_titleBoardPrefab) as GameObject;
+            infoBackObj.transform.parent = m_newRayoutUnitInfoRoot;
+            infoBackObj.transform.localPosition = new Vector3(-1000, 405, 0);//パネルの位置がキャラクター詳細を表示する場所の設計なので、キャラクター詳細を動かす時はm_unitInfoTwPosとm_infoBackTwPosの移動位置も修正する
+            infoBackObj.transform.localScale = Vector3.one;
+            m_infoBackScript = infoBackObj.GetComponent<TitleBoard>();
+            m_infoBackTwPos = infoBackObj.AddComponent<TweenPosition>();
         }
         
         m_infoBackScript.gameObject.SetActive(true);

@@ -325,24 +325,24 @@ public class Title : MonoBehaviour
     /// </summary>
     public static void DispServerCloseDialog(EventDelegate.Callback callback = null)
     {
-        string text = m_closeYear;
-        string text2 = m_closeMonth;
-        string text3 = m_closeDay;
+        string year = m_closeYear;
+        string month = m_closeMonth;
+        string day = m_closeDay;
         string appendKey = "SERVER_CLOSE_INFO_1";
         // The World binary uses the English close message; other binaries use the default key.
         if (AppMainScript.BinaryTypeEnum == AppMainScript.BinaryType.World)
         {
             appendKey = "SERVER_CLOSE_INFO_ENGLISH";
         }
-        string @text4 = LanguageManager.getText(appendKey);
+        string message = LanguageManager.getText(appendKey);
 				
-        @text4 = UtilityScript.CustomMessageSetString(@text4, new string[]
+        message = UtilityScript.CustomMessageSetString(message, new string[]
         {
-            text,
-            text2,
-            text3
+            year,
+            month,
+            day
         });
-        CommonMessageDialogScript.Ref.OpenDialog(@text4, "OK", true, delegate
+        CommonMessageDialogScript.Ref.OpenDialog(message, "OK", true, delegate
         {
             Title.PlayRandomBGM();
             if (callback != null)
@@ -1050,9 +1050,9 @@ public class Title : MonoBehaviour
         // The LangType value indexes m_allTitleLang, so the enum order must match the order of
         // that array.
         string findLangText = m_allTitleLang[(int)in_LangType];
-        GameObject text = AppMainScript.FindDeep(self, findLangText, true);
-        if (text != null)
-            text.SetActive(isActive);
+        GameObject langTitle = AppMainScript.FindDeep(self, findLangText, true);
+        if (langTitle != null)
+            langTitle.SetActive(isActive);
     }
 
     private void setVisibleTitle(GameObject self, Localization.LangType in_LangType = Localization.LangType.JAPANESE, bool isActive = true)
