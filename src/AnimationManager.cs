@@ -141,8 +141,8 @@ public class AnimationManager{
 		if (typeof(Animation).IsAssignableFrom (AnimClass.GetType ())) {
 			// アニメーションの時間を進める
 			Animation animation = AnimClass as Animation;
-			bool flag = animation.isPlaying;
-			if (!flag) {
+			bool isPlaying = animation.isPlaying;
+			if (!isPlaying) {
 				// スキップ不可
 				return result;
 			}
@@ -170,8 +170,8 @@ public class AnimationManager{
 		}else if (typeof(Animator).IsAssignableFrom (AnimClass.GetType ())) {
 			// アニメーターの時間を進める
 			Animator animator = AnimClass as Animator;
-			bool flag = PlayerCamera.IsPlayAnime();
-			if (!flag) {
+			bool isPlaying = PlayerCamera.IsPlayAnime();
+			if (!isPlaying) {
 				// スキップ不可
 				return result;
 			}

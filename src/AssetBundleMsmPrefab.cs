@@ -161,12 +161,12 @@ public class AssetBundleMsmPrefab : MonoBehaviour
 	/// </summary>
 	void OnFinishedLoad()
 	{
-		GameObject gameObject = null;
+		GameObject prefab = null;
 		// If the asset is not in the manager cache, the entry stays as the placeholder, the
 		// callback is not called and the loading icon stays shown.
-		gameObject	= AssetBundleManagerScript.GetAssetFromCache<GameObject>( m_requestName );
-		if( gameObject != null ) {
-			m_resourcesList[m_requestName]	= gameObject;
+		prefab	= AssetBundleManagerScript.GetAssetFromCache<GameObject>( m_requestName );
+		if( prefab != null ) {
+			m_resourcesList[m_requestName]	= prefab;
 
 			if( m_onFinishedLoadFunc != null ) {
 				m_onFinishedLoadFunc();

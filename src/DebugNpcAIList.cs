@@ -56,7 +56,7 @@ public class DebugNpcAIList : MonoBehaviour
 	/// </summary>
 	public void setup()
 	{
-		int num = 0;
+		int panelHeight = 0;
 		for (int i = this.panel.transform.childCount - 1; i >= 0; i--)
 		{
 			Object.DestroyImmediate(this.panel.GetChild(i).gameObject);
@@ -69,22 +69,22 @@ public class DebugNpcAIList : MonoBehaviour
 			}
 			if (this.npclist[this.offset * this.count + i] != null)
 			{
-				GameObject gameObject = Object.Instantiate(this.button_base) as GameObject;
-				DebugAiObject component = gameObject.GetComponent<DebugAiObject>();
-				component.setup(this.npclist[this.offset * this.count + i], this);
-				RectTransform component2 = gameObject.GetComponent<RectTransform>();
-				component2.parent = this.panel;
+				GameObject row = Object.Instantiate(this.button_base) as GameObject;
+				DebugAiObject aiButton = row.GetComponent<DebugAiObject>();
+				aiButton.setup(this.npclist[this.offset * this.count + i], this);
+				RectTransform rowRect = row.GetComponent<RectTransform>();
+				rowRect.parent = this.panel;
 				// Rows sit at their slot index times -90, so null entries leave gaps while the
 				// panel height only counts the entries that exist.
-				component2.anchoredPosition3D = new Vector3(0f, (float)(i * -90), 0f);
-				component2.localScale = new Vector3(1f, 1f, 1f);
-				component2.localRotation = default(Quaternion);
-				num += 90;
+				rowRect.anchoredPosition3D = new Vector3(0f, (float)(i * -90), 0f);
+				rowRect.localScale = new Vector3(1f, 1f, 1f);
+				rowRect.localRotation = default(Quaternion);
+				panelHeight += 90;
 			}
 		}
-		this.panel.sizeDelta = new Vector2(this.pnaelX, (float)num);
+		this.panel.sizeDelta = new Vector2(this.pnaelX, (float)panelHeight);
 		// Shifts the panel down by half its height, for example 3 rows = 270 high at y -135.
-		this.panel.anchoredPosition3D = new Vector3(0f, (float)(-(float)num / 2), 0f);
+		this.panel.anchoredPosition3D = new Vector3(0f, (float)(-(float)panelHeight / 2), 0f);
 	}
 
 	public void close()

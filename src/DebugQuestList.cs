@@ -17,24 +17,24 @@ public class DebugQuestList : MonoBehaviour
 	/// </summary>
 	public void wakeUp(QuestData[] list, float x)
 	{
-		int num = 0;
+		int panelHeight = 0;
 		for (int i = 0; i < list.Length; i++)
 		{
 			if (list[i] != null)
 			{
-				GameObject gameObject = Object.Instantiate(this.button_base) as GameObject;
-				DebugQuestObject component = gameObject.GetComponent<DebugQuestObject>();
-				component.setup(list[i], this);
-				RectTransform component2 = gameObject.GetComponent<RectTransform>();
-				component2.parent = this.panel;
-				component2.anchoredPosition3D = new Vector3(0f, (float)(i * -60), 0f);
-				component2.localScale = new Vector3(1f, 1f, 1f);
-				component2.localRotation = default(Quaternion);
-				num += 60;
+				GameObject row = Object.Instantiate(this.button_base) as GameObject;
+				DebugQuestObject questButton = row.GetComponent<DebugQuestObject>();
+				questButton.setup(list[i], this);
+				RectTransform rowRect = row.GetComponent<RectTransform>();
+				rowRect.parent = this.panel;
+				rowRect.anchoredPosition3D = new Vector3(0f, (float)(i * -60), 0f);
+				rowRect.localScale = new Vector3(1f, 1f, 1f);
+				rowRect.localRotation = default(Quaternion);
+				panelHeight += 60;
 			}
 		}
-		this.panel.sizeDelta = new Vector2(x, (float)num);
-		this.panel.anchoredPosition3D = new Vector3(0f, (float)(-(float)num / 2), 0f);
+		this.panel.sizeDelta = new Vector2(x, (float)panelHeight);
+		this.panel.anchoredPosition3D = new Vector3(0f, (float)(-(float)panelHeight / 2), 0f);
 	}
 
 	public void close()

@@ -340,9 +340,9 @@ public class DevelopSelect : MonoBehaviour
         m_iconListItemObj = new GameObject[m_listNum];
 
         // アイコン設定
-        int num = 0;
+        int column = 0;
         int tab = 0;
-        int id = 0;
+        int row = 0;
 
         // The first page is always created, so an empty list still shows page 1/1 and CenterOn on
         // index 0 is valid.
@@ -355,16 +355,16 @@ public class DevelopSelect : MonoBehaviour
         int getCount = 0;
         for (int i = 0; i < m_listNum; ++i)
         {
-            int id2 = StorageData.m_blueprintSaveDataList[i].blueprint_mst_id;
+            int blueprintId = StorageData.m_blueprintSaveDataList[i].blueprint_mst_id;
             if (StorageData.m_blueprintSaveDataList[i].num > 0)
             {
                 getCount++;
                 // A page holds 6 rows of 5 icons, 30 in all; the 31st owned blueprint opens page 2
                 // at x = 630.
-                if (id >= 6)
+                if (row >= 6)
                 {
                     tab++;
-                    id = 0;
+                    row = 0;
                     iconList = Instantiate(m_iconListBG) as GameObject;
                     iconList.transform.parent = m_listgrid.transform;
                     iconList.transform.localScale = Vector3.one;
@@ -378,7 +378,7 @@ public class DevelopSelect : MonoBehaviour
                 m_iconListItemObj[i].transform.localRotation = Quaternion.Euler(new Vector3(0, 0, 0));
                 // Columns are 102 apart starting at -205 and rows 106 apart starting at 260;
                 // column 4, row 5 sits at (203, -270).
-                m_iconListItemObj[i].transform.localPosition = new Vector3(num * 102 - 205, id * -106 + 260, 0);
+                m_iconListItemObj[i].transform.localPosition = new Vector3(column * 102 - 205, row * -106 + 260, 0);
 
                 UnitIconListItem unitIconByPacketScript = m_iconListItemObj[i].GetComponent<UnitIconListItem>();
                 // OnIconSelect looks the blueprint up by this index, so the save list must not be
@@ -392,7 +392,7 @@ public class DevelopSelect : MonoBehaviour
                 Texture tex = Resources.Load("UnitIconTexture/" + m_testTexStr[rnd]) as Texture;
 
                 bool potisionflag = true;
-                potisionflag = StorageData.DevelopPossibleCheck(id2);
+                potisionflag = StorageData.DevelopPossibleCheck(blueprintId);
 
                 bool developflag = true;
 
@@ -405,11 +405,11 @@ public class DevelopSelect : MonoBehaviour
                 unitIconByPacketScript.SetInfo(new string[] { "×" + StorageData.m_blueprintSaveDataList[i].num }, false);
                 unitIconByPacketScript.LoadThumbnail(i, UnitIconListItem.IconType.BluePrint);
 
-                num++;
-                if (num >= 5)
+                column++;
+                if (column >= 5)
                 {
-                    num = 0;
-                    id++;
+                    column = 0;
+                    row++;
                 }
             }
         }

@@ -434,33 +434,33 @@ public class FriendList : MonoBehaviour
 			itemObj.itemSelectCB = this.OnFriendInfoButton;
 			itemObj.LongPressCB = this.OnFriendUnitIconPress;
 			
-			int num = 0;
+			int pageTop = 0;
 			switch (m_currentType)
 			{
 			case Type.Receive:
 				// Only the Receive list is paged. Friend and Send lists start at index 0 and show
 				// every entry, so uniqID is always an index into the whole m_s_user_public array.
-				num = m_currentPage * m_listMax;
+				pageTop = m_currentPage * m_listMax;
 				break;
 			}
 			
-			itemObj.uniqID=num+i;
+			itemObj.uniqID=pageTop+i;
 			
-			itemObj.IconTextureSet( m_s_user_public[num+i].ace_ms_mst_id );
-			itemObj.UserNameSet(m_s_user_public[num+i].nickname);
-			itemObj.LevelSet(m_s_user_public[num+i].user_level);
-			itemObj.FriendSet(m_s_user_public[num+i].friend_num,m_s_user_public[num+i].friend_max_num);
-			itemObj.setCustomize(CustomPartsCommon.isCustomPertsEquipment(m_s_user_public[num+i].ace_ms_equip_cp));
+			itemObj.IconTextureSet( m_s_user_public[pageTop+i].ace_ms_mst_id );
+			itemObj.UserNameSet(m_s_user_public[pageTop+i].nickname);
+			itemObj.LevelSet(m_s_user_public[pageTop+i].user_level);
+			itemObj.FriendSet(m_s_user_public[pageTop+i].friend_num,m_s_user_public[pageTop+i].friend_max_num);
+			itemObj.setCustomize(CustomPartsCommon.isCustomPertsEquipment(m_s_user_public[pageTop+i].ace_ms_equip_cp));
 			switch(m_currentType)
 			{
 			case Type.FriendList:
-				itemObj.LastPlaySet(StorageData.LastTimeCheck(m_s_user_public[num+i].last_login));
+				itemObj.LastPlaySet(StorageData.LastTimeCheck(m_s_user_public[pageTop+i].last_login));
 				break;
 			case Type.Receive:
-				itemObj.SendSet(StorageData.DateTimeParse(m_timeArray[num+i]));
+				itemObj.SendSet(StorageData.DateTimeParse(m_timeArray[pageTop+i]));
 				break;
 			case Type.Send:
-				itemObj.SendSet(StorageData.DateTimeParse(m_timeArray[num+i]));
+				itemObj.SendSet(StorageData.DateTimeParse(m_timeArray[pageTop+i]));
 				break;
 			}
 		}

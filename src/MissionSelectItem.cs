@@ -348,10 +348,10 @@ public class MissionSelectItem : UICustomListItemScript
 		// The energy display is optional; when present it is shown only for multiplayer, and the
 		// mission type is shown in its place otherwise.
 		if(m_MultiPlayEnergyConsumption != null){
-			var flag = _listData_.m_isMutilPlay;
-			m_MultiPlayEnergyConsumption.gameObject.SetActive(flag);
+			var isMulti = _listData_.m_isMutilPlay;
+			m_MultiPlayEnergyConsumption.gameObject.SetActive(isMulti);
 			if(m_MissionType != null){
-				m_MissionType.SetActive(!flag);
+				m_MissionType.SetActive(!isMulti);
 			}
 			m_MultiPlayEnergyConsumption.Num = _listData_.m_MultiPlayEnergyConsumption;
 		}

@@ -413,18 +413,18 @@ public class PhotonRoomManager : Photon.MonoBehaviour
 
 		float scale = 0.5f;
 		for (int entryIndex = 0; entryIndex < usedMapChipEntryNum; entryIndex++) {
-			GameObject gameObject = Instantiate(m_customListItemPrefab) as GameObject;
-			gameObject.layer = m_listGrid.gameObject.layer;
-			gameObject.transform.parent = m_listGrid.transform;
+			GameObject listItem = Instantiate(m_customListItemPrefab) as GameObject;
+			listItem.layer = m_listGrid.gameObject.layer;
+			listItem.transform.parent = m_listGrid.transform;
 			// Items are spaced 60 units apart from y=250: 120 times the 0.5 scale. Entry 2, for
 			// example, sits at y=130.
-			gameObject.transform.localPosition = new Vector3(0.0f, 250f - 120f * scale * entryIndex, 1f);
-			gameObject.transform.localRotation = Quaternion.identity;
-			gameObject.transform.localScale = Vector3.one * scale;
-			gameObject.GetComponent<UIDragScrollView>().scrollView = m_listPanelObject.GetComponent<UIScrollView>();
-			gameObject.GetComponent<UICustomListItemScript>().LabelText = string.Format(photonStageManager.m_usedMapChip.name, entryIndex);
-			gameObject.GetComponent<UICustomListItemScript>().uniqID = entryIndex;
-			gameObject.GetComponent<UICustomListItemScript>().itemSelectCB = ListItemSelectCB;
+			listItem.transform.localPosition = new Vector3(0.0f, 250f - 120f * scale * entryIndex, 1f);
+			listItem.transform.localRotation = Quaternion.identity;
+			listItem.transform.localScale = Vector3.one * scale;
+			listItem.GetComponent<UIDragScrollView>().scrollView = m_listPanelObject.GetComponent<UIScrollView>();
+			listItem.GetComponent<UICustomListItemScript>().LabelText = string.Format(photonStageManager.m_usedMapChip.name, entryIndex);
+			listItem.GetComponent<UICustomListItemScript>().uniqID = entryIndex;
+			listItem.GetComponent<UICustomListItemScript>().itemSelectCB = ListItemSelectCB;
 		}
 		
 		return true;
@@ -435,12 +435,12 @@ public class PhotonRoomManager : Photon.MonoBehaviour
 		if (m_listGrid == null) {return;}
 
 		for (int index = 0; index < m_listGrid.transform.childCount; index++) {
-			Transform transform = m_listGrid.transform.GetChild(index);
-			BoxCollider collider = transform.GetComponent<BoxCollider>();
+			Transform listItem = m_listGrid.transform.GetChild(index);
+			BoxCollider collider = listItem.GetComponent<BoxCollider>();
 			// The collider is disabled at once so the item cannot be tapped during the 0.5 s
 			// before it is destroyed.
 			collider.enabled = false; 
-			Destroy(transform.gameObject, 0.5f);
+			Destroy(listItem.gameObject, 0.5f);
 		}
 	}
 

@@ -1886,7 +1886,7 @@ public class QuestSelection : MonoBehaviour
 			data.m_areaId = area.area_id;
 			data.m_isExistWebViewLink = System.Convert.ToBoolean(area.wv_link_flag);
 			bool isNew = false;
-			int num = 0;
+			int closedCount = 0;
 			// Mission取得
 			GssSiteSystem.GameConnectProt.s_mission_save_data[] missionSaveArray = GetSameQuestIdMissionSaveArray(area.area_id, m_areaQuestData.m_missionBase.m_mission_mst_list);
 			foreach (GssSiteSystem.GameConnectProt.s_mission_save_data missionSave in missionSaveArray) {
@@ -1894,11 +1894,11 @@ public class QuestSelection : MonoBehaviour
 					isNew = true;
 				}
 				if (missionSave.mission_status == StorageData.M_MISSION_STATUS_CLOSE) {
-					num++;
+					closedCount++;
 				}
 			}
 			// 数値が一致したらクローズの判定にしてリストを作らない
-			if (num == missionSaveArray.Length) { continue; }
+			if (closedCount == missionSaveArray.Length) { continue; }
 
 			// 初回作成時の判定に使う
 			if (m_selectAreaID == 0) {
@@ -1958,7 +1958,7 @@ public class QuestSelection : MonoBehaviour
 			data.m_areaId = area.area_id;
 			data.m_isExistWebViewLink = System.Convert.ToBoolean(area.wv_link_flag);
 			bool isNew = false;
-			int num = 0;
+			int closedCount = 0;
 			// Mission取得
 			GssSiteSystem.GameConnectProt.s_mission_save_data[] missionSaveArray = GetSameQuestIdMissionSaveArray(area.area_id, m_chronicleData.m_missionBase.m_mission_mst_list);
 			foreach (GssSiteSystem.GameConnectProt.s_mission_save_data missionSave in missionSaveArray) {
@@ -1969,11 +1969,11 @@ public class QuestSelection : MonoBehaviour
 					m_chronicleButtonNewIconSprite.enabled = true;
 				}
 				if (missionSave.mission_status == StorageData.M_MISSION_STATUS_CLOSE) {
-					num++;
+					closedCount++;
 				}
 			}
 			// 数値が一致したらクローズの判定にしてリストを作らない
-			if (num == missionSaveArray.Length) { continue; }
+			if (closedCount == missionSaveArray.Length) { continue; }
 				
 			// 初回作成時の判定に使う
 			if (m_selectAreaID == 0) {
@@ -2026,7 +2026,7 @@ public class QuestSelection : MonoBehaviour
 			data.m_areaId = area.area_id;
 			data.m_isExistWebViewLink = System.Convert.ToBoolean(area.wv_link_flag);
 			bool isNew = false;
-			int num = 0;
+			int closedCount = 0;
 			// Mission取得
 			GssSiteSystem.GameConnectProt.s_mission_save_data[] missionSaveArray = GetSameQuestIdMissionSaveArray(area.area_id, m_eventQuestData.m_missionBase.m_mission_mst_list);
 			foreach (GssSiteSystem.GameConnectProt.s_mission_save_data missionSave in missionSaveArray) {
@@ -2037,11 +2037,11 @@ public class QuestSelection : MonoBehaviour
 					m_eventButtonNewIconSprite.enabled = true;
 				}
 				if (missionSave.mission_status == StorageData.M_MISSION_STATUS_CLOSE) {
-					num++;
+					closedCount++;
 				}
 			}
 			// 数値が一致したらクローズの判定にしてリストを作らない
-			if (num == missionSaveArray.Length) { continue; }
+			if (closedCount == missionSaveArray.Length) { continue; }
 
 			// 初回作成時の判定に使う
 			if (m_selectAreaID == 0) {

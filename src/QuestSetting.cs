@@ -311,14 +311,14 @@ public class QuestSetting: MonoBehaviour
 					}
 					for( int i = 1; i < tokens.Length; i ++ )
 					{
-						int	num = -1 ;
-						if( int.TryParse( tokens[i], out num ) ){
+						int	nodeNo = -1 ;
+						if( int.TryParse( tokens[i], out nodeNo ) ){
 							// Like GetRoomInfo, this treats node numbers as 0..Count-1, so nodes
 							// must be declared before the route line.
-							if( m_nodes.Count <= num ){
-								Debug.LogError( "QuestSetting<" + ta.name + ">: Node=" + num + "番が設定されていません" );
+							if( m_nodes.Count <= nodeNo ){
+								Debug.LogError( "QuestSetting<" + ta.name + ">: Node=" + nodeNo + "番が設定されていません" );
 							}else{
-								m_route.Add( num ) ;
+								m_route.Add( nodeNo ) ;
 							}
 						}else{
 							Debug.LogError( "QuestSetting<" + ta.name + ">: route設定に記載ミスがあるようです[ " + tokens[i] + " ]" );
@@ -495,9 +495,9 @@ public class QuestSetting: MonoBehaviour
 			}
 			// The quest id is the asset name minus "QS_"; a name that is not a number makes
 			// int.Parse throw and stops the loop.
-			string num = ta.name.Replace( "QS_", string.Empty );
-			num = num.Replace( ".txt", string.Empty );
-			int qid = int.Parse( num );
+			string idText = ta.name.Replace( "QS_", string.Empty );
+			idText = idText.Replace( ".txt", string.Empty );
+			int qid = int.Parse( idText );
 			// Two files with the same id make Add throw.
 			m_index.Add( qid, ta );
 		}
