@@ -76,15 +76,15 @@ public class DebugNpcAIList : MonoBehaviour
 				rowRect.parent = this.panel;
 				// Rows sit at their slot index times -90, so null entries leave gaps while the
 				// panel height only counts the entries that exist.
-				rowRect.anchoredPosition3D = new Vector3(0f, (float)(i * -90), 0f);
+				rowRect.anchoredPosition3D = new Vector3(0f, i * -90, 0f);
 				rowRect.localScale = new Vector3(1f, 1f, 1f);
 				rowRect.localRotation = default(Quaternion);
 				panelHeight += 90;
 			}
 		}
-		this.panel.sizeDelta = new Vector2(this.pnaelX, (float)panelHeight);
+		this.panel.sizeDelta = new Vector2(this.pnaelX, panelHeight);
 		// Shifts the panel down by half its height, for example 3 rows = 270 high at y -135.
-		this.panel.anchoredPosition3D = new Vector3(0f, (float)(-(float)panelHeight / 2), 0f);
+		this.panel.anchoredPosition3D = new Vector3(0f, -(float)panelHeight / 2, 0f);
 	}
 
 	public void close()

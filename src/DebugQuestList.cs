@@ -27,14 +27,14 @@ public class DebugQuestList : MonoBehaviour
 				questButton.setup(list[i], this);
 				RectTransform rowRect = row.GetComponent<RectTransform>();
 				rowRect.parent = this.panel;
-				rowRect.anchoredPosition3D = new Vector3(0f, (float)(i * -60), 0f);
+				rowRect.anchoredPosition3D = new Vector3(0f, i * -60, 0f);
 				rowRect.localScale = new Vector3(1f, 1f, 1f);
 				rowRect.localRotation = default(Quaternion);
 				panelHeight += 60;
 			}
 		}
-		this.panel.sizeDelta = new Vector2(x, (float)panelHeight);
-		this.panel.anchoredPosition3D = new Vector3(0f, (float)(-(float)panelHeight / 2), 0f);
+		this.panel.sizeDelta = new Vector2(x, panelHeight);
+		this.panel.anchoredPosition3D = new Vector3(0f, -(float)panelHeight / 2, 0f);
 	}
 
 	public void close()

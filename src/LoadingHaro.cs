@@ -350,7 +350,7 @@ public class LoadingHaro : MonoBehaviour
                             // Converts bar position into items, e.g. 0.5 of 40 is 20; when that
                             // count grows, the speed becomes the inverse of the time one item
                             // took.
-                            int num = (int)((float)((float)m_progressMax * m_progressBar.value) / 1f);
+                            int num = (int)(m_progressMax * m_progressBar.value);
                             if (m_progressNow < num)
                             {
                                 m_progressSpeed = 1f / m_progressCountTime;
