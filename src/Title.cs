@@ -325,9 +325,6 @@ public class Title : MonoBehaviour
     /// </summary>
     public static void DispServerCloseDialog(EventDelegate.Callback callback = null)
     {
-        string year = m_closeYear;
-        string month = m_closeMonth;
-        string day = m_closeDay;
         string appendKey = "SERVER_CLOSE_INFO_1";
         // The World binary uses the English close message; other binaries use the default key.
         if (AppMainScript.BinaryTypeEnum == AppMainScript.BinaryType.World)
@@ -338,9 +335,9 @@ public class Title : MonoBehaviour
 				
         message = UtilityScript.CustomMessageSetString(message, new string[]
         {
-            year,
-            month,
-            day
+            m_closeYear,
+            m_closeMonth,
+            m_closeDay
         });
         CommonMessageDialogScript.Ref.OpenDialog(message, "OK", true, delegate
         {
