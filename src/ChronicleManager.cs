@@ -499,7 +499,7 @@ public class ChronicleManager : MonoBehaviour
 
         // Missions saved with status 2 play scenes in auto mode: a line advances every
         // m_autoModeTime seconds while the button is not pressed.
-        if (StorageData.m_missionSave != null && StorageData.m_missionSave.mission_status == 2)
+        if (StorageData.m_missionSave != null && StorageData.m_missionSave.mission_status == StorageData.M_MISSION_STATUS_CLEAR)
         {
             m_autoMode = true;
         }

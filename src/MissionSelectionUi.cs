@@ -135,7 +135,7 @@ public class MissionSelectionUi : MonoBehaviour {
 		s_mission_save_data mission_save = StorageData.m_missionSave;
 
 		bool is_not_selected = false;
-		if (mission_save.mission_status == 0) {
+		if (mission_save.mission_status == StorageData.M_MISSION_STATUS_CLOSE) {
 			is_not_selected = true;
 			m_missionNameLabel.text = string.Empty;;
 			DispMissionInfoUi = false;

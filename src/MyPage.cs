@@ -500,7 +500,7 @@ public partial class MyPage : MonoBehaviour {
 
             // While the tutorial is unfinished (flag below 99), the login-bonus and notice chain
             // is skipped and the screen goes straight to banner fetching, with no fade callback.
-            if(StorageData.saveData.m_appData.m_tutorialFlag < 99)
+            if(StorageData.saveData.m_appData.m_tutorialFlag < StorageData.FINAL_TUTORIAL_STEP)
             {
                 m_progress = Progress.MyPage;
                 GetBanner();
@@ -1594,7 +1594,7 @@ public partial class MyPage : MonoBehaviour {
 
         server_information_R ret = (server_information_R)cR;
         Bulletins.Ref.SetInfomation(ret.information);
-        if (StorageData.tutorialFlag >= 99)
+        if (StorageData.tutorialFlag >= StorageData.FINAL_TUTORIAL_STEP)
         {
             // Counts home visits only after the tutorial. A non-zero value makes Start restore the
             // saved 3D scroll position.

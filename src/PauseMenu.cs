@@ -314,7 +314,7 @@ public class PauseMenu : MonoBehaviour
 
 		case Destination.Abort:
 			// Giving up is ignored until the tutorial flag reaches 99.
-			if(StorageData.saveData.m_appData.m_tutorialFlag < 99){
+			if(StorageData.saveData.m_appData.m_tutorialFlag < StorageData.FINAL_TUTORIAL_STEP){
 				return;
 			}
 			// With the debug UI on, the mission is left at once with no confirmation dialog.

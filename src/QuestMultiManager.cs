@@ -1876,8 +1876,8 @@ public class QuestMultiManager : BBstPhotonMonoBehaviourReceiver {
 		}
 		else {//通信成功
 			cStart = (mission_multiplay_start_R)cR;
-			if (confirmation.m_missionSave.mission_status == 3) {
-				confirmation.m_missionSave.mission_status = 1;
+			if (confirmation.m_missionSave.mission_status == StorageData.M_MISSION_STATUS_NEW) {
+				confirmation.m_missionSave.mission_status = StorageData.M_MISSION_STATUS_START;
 				StorageData.UpdateSaveDataMission(confirmation.m_missionSave);
 			}
 			waitEndUpdateMode = true;
@@ -1942,8 +1942,8 @@ public class QuestMultiManager : BBstPhotonMonoBehaviourReceiver {
 		}
 		else {//通信成功
 			cStart = (mission_multiplay_start_R)cR;
-			if (confirmation.m_missionSave.mission_status == 3) {
-				confirmation.m_missionSave.mission_status = 1;
+			if (confirmation.m_missionSave.mission_status == StorageData.M_MISSION_STATUS_NEW) {
+				confirmation.m_missionSave.mission_status = StorageData.M_MISSION_STATUS_START;
 				StorageData.UpdateSaveDataMission(confirmation.m_missionSave);
 			}
 			confirmation.FadeStartOnline(true);

@@ -1107,7 +1107,7 @@ public class QuestSelection : MonoBehaviour
 				// 検索するクエストが管轄と関連ありだけ扱う。
 				if (area.area_id != control.mission_id / 10000)		{ continue; }
 				// 説明像を下って置かないから、移動格好なし。
-				if (control.mission_status == 0)					{ continue; }
+				if (control.mission_status == StorageData.M_MISSION_STATUS_CLOSE)					{ continue; }
 				// 遷移する管轄を決めるから、関数から外れ脱出
 				maxActiveMissionId = area.area_id;
 				// This break only leaves the inner loop; the check below ends the outer one so the

@@ -43,7 +43,7 @@ public class RegularUpdateAccess : MonoBehaviour
    void Update()
    {
       // No polling until the tutorial flag has reached 99.
-      if( StorageData.tutorialFlag < 99 ){ return; }
+      if( StorageData.tutorialFlag < StorageData.FINAL_TUTORIAL_STEP ){ return; }
 
       if (m_isConnect == false)
       {

@@ -771,9 +771,9 @@ public class Title : MonoBehaviour
                 {
                     // Debug builds only: if mission zero was cleared locally, the tutorial is
                     // marked complete and synced to the server.
-                    if (Debug.isDebugBuild && StorageData.tutorialFlag < 99 && StorageData.m_missionZeroClear)
+                    if (Debug.isDebugBuild && StorageData.tutorialFlag < StorageData.FINAL_TUTORIAL_STEP && StorageData.m_missionZeroClear)
                     {
-                        StorageData.tutorialFlag = 99;
+                        StorageData.tutorialFlag = StorageData.FINAL_TUTORIAL_STEP;
                         StorageData.SaveApp();
                         StorageData.ConnectTutorialUpdate(null, null);
                     }
@@ -781,7 +781,7 @@ public class Title : MonoBehaviour
                     // Registered users below tutorial step 20 resume mission zero, starting no
                     // earlier than step 10. The flag < 99 test is always true when the flag is
                     // below 20.
-                    if (StorageData.tutorialFlag < 99 && StorageData.tutorialFlag < 20)
+                    if (StorageData.tutorialFlag < StorageData.FINAL_TUTORIAL_STEP && StorageData.tutorialFlag < 20)
                     {
                         int missionZeroStep = 10;
                         if (StorageData.tutorialFlag < missionZeroStep)
