@@ -350,8 +350,8 @@ public class LoadingHaro : MonoBehaviour
                             // Converts bar position into items, e.g. 0.5 of 40 is 20; when that
                             // count grows, the speed becomes the inverse of the time one item
                             // took.
-                            int num = (int)(m_progressMax * m_progressBar.value);
-                            if (m_progressNow < num)
+                            int barCount = (int)(m_progressMax * m_progressBar.value);
+                            if (m_progressNow < barCount)
                             {
                                 m_progressSpeed = 1f / m_progressCountTime;
                                 m_progressCountTime = 0f;
@@ -360,7 +360,7 @@ public class LoadingHaro : MonoBehaviour
                             {
                                 m_progressCountTime += Time.deltaTime;
                             }
-                            m_progressNow = num;
+                            m_progressNow = barCount;
                         
                     }
 
