@@ -19,66 +19,66 @@ public partial class ActionControllerScript : MonoBehaviour
 		// One entry per special skill; true means the skill's bullet pool may still be multiplied
 		// by its rapid-fire count later. Entries are cleared only for skills whose m_muzzleOption2
 		// is 1.
-		bool[] array = new bool[g_spSkillNum];
-		for (i = 0; i < array.Length; i++)
+		bool[] spPoolMayMultiply = new bool[g_spSkillNum];
+		for (i = 0; i < spPoolMayMultiply.Length; i++)
 		{
-			array[i] = true;
+			spPoolMayMultiply[i] = true;
 		}
-		Transform[] componentsInChildren = base.transform.GetComponentsInChildren<Transform>();
-		List<Transform> list = new List<Transform>();
-		foreach (Transform item in componentsInChildren)
+		Transform[] children = base.transform.GetComponentsInChildren<Transform>();
+		List<Transform> sortedChildren = new List<Transform>();
+		foreach (Transform child in children)
 		{
-			list.Add(item);
+			sortedChildren.Add(child);
 		}
 		// Children are processed in name order so that numbered nodes such as Ef_muzzle_0,
 		// Ef_muzzle_1 are added to the effect lists in a stable order. The order is
 		// ordinal-culture string order, so Ef_muzzle_10 sorts before Ef_muzzle_2.
-		list.Sort((Transform a, Transform b) => string.Compare(a.gameObject.name, b.gameObject.name));
+		sortedChildren.Sort((Transform a, Transform b) => string.Compare(a.gameObject.name, b.gameObject.name));
 		// Names of the nodes that received a normal muzzle or saber effect, reused later for
 		// special skills that have no muzzle range of their own.
-		List<string> list2 = new List<string>();
+		List<string> muzzleNodeNames = new List<string>();
 		// Count of normal muzzle or saber effects created; becomes the default m_muzzleShotCount
 		// when none was set.
-		int num = 0;
-		foreach (Transform item2 in list)
+		int muzzleEffectCount = 0;
+		foreach (Transform node in sortedChildren)
 		{
 			// Thruster nodes get up to three effect variants: the stage default, a space variant,
 			// and a third variant that only exists in a mission. Each falls back to "Eff224" when
 			// the unit parameter gives no name.
-			if (item2.name.StartsWith("Ef_vernier_"))
+			if (node.name.StartsWith("Ef_vernier_"))
 			{
-				int num2 = 1;
+				int stageType = 1;
 				if (PhotonStageManager.Ref.IsGround)
 				{
-					num2 = 0;
+					stageType = 0;
 				}
 				else if (PhotonStageManager.Ref.IsSpace)
 				{
-					num2 = 1;
+					stageType = 1;
 				}
 				Vector3 localScale = Vector3.one;
-				string text = "Eff224";
+				string vernierName = "Eff224";
 				if (!string.IsNullOrEmpty(UnitParameter.m_vernierName))
 				{
-					text = UnitParameter.m_vernierName;
+					vernierName = UnitParameter.m_vernierName;
 				}
 				if (initResourcesLoad)
 				{
-					EffectManager.GetResource(text);
+					EffectManager.GetResource(vernierName);
 				}
 				else
 				{
 					// Both stage cases currently create the same effect at unit scale; the branch
 					// keeps ground and space separate should their scale need to differ.
-					switch (num2)
+					switch (stageType)
 					{
 					case 0:
 						localScale.Set(1f, 1f, 1f);
-						m_effectVernier.Add(EffectObject.Create(base.gameObject, text, item2.name, 1f, localScale));
+						m_effectVernier.Add(EffectObject.Create(base.gameObject, vernierName, node.name, 1f, localScale));
 						break;
 					case 1:
 						localScale.Set(1f, 1f, 1f);
-						m_effectVernier.Add(EffectObject.Create(base.gameObject, text, item2.name, 1f, localScale));
+						m_effectVernier.Add(EffectObject.Create(base.gameObject, vernierName, node.name, 1f, localScale));
 						break;
 					}
 				}
@@ -86,38 +86,38 @@ public partial class ActionControllerScript : MonoBehaviour
 				// outside a mission.
 				if (PhotonStageManager.Ref.IsSpace || MissionManager.Ref == null)
 				{
-					text = "Eff224";
+					vernierName = "Eff224";
 					if (!string.IsNullOrEmpty(UnitParameter.m_vernierNameS))
 					{
-						text = UnitParameter.m_vernierNameS;
+						vernierName = UnitParameter.m_vernierNameS;
 					}
 					if (initResourcesLoad)
 					{
-						EffectManager.GetResource(text);
+						EffectManager.GetResource(vernierName);
 					}
 					else
 					{
 						localScale.Set(1f, 1f, 1f);
-						m_effectVernierS.Add(EffectObject.Create(base.gameObject, text, item2.name, 1f, localScale));
+						m_effectVernierS.Add(EffectObject.Create(base.gameObject, vernierName, node.name, 1f, localScale));
 					}
 				}
 				if (MissionManager.Ref == null)
 				{
 					continue;
 				}
-				text = "Eff224";
+				vernierName = "Eff224";
 				if (!string.IsNullOrEmpty(UnitParameter.m_vernierNameE))
 				{
-					text = UnitParameter.m_vernierNameE;
+					vernierName = UnitParameter.m_vernierNameE;
 				}
 				if (initResourcesLoad)
 				{
-					EffectManager.GetResource(text);
+					EffectManager.GetResource(vernierName);
 				}
 				else
 				{
 					localScale.Set(1f, 1f, 1f);
-					m_effectVernierE.Add(EffectObject.Create(base.gameObject, text, item2.name, 1f, localScale));
+					m_effectVernierE.Add(EffectObject.Create(base.gameObject, vernierName, node.name, 1f, localScale));
 				}
 				continue;
 			}
@@ -128,7 +128,7 @@ public partial class ActionControllerScript : MonoBehaviour
 			{
 				for (int j = 0; j < m_spSkillNum; j++)
 				{
-					if (!(item2.name != m_spSkillCSVB[j].m_cutinNodeName) && !string.IsNullOrEmpty(m_spSkillCSVB[j].m_cutinPrefabName))
+					if (!(node.name != m_spSkillCSVB[j].m_cutinNodeName) && !string.IsNullOrEmpty(m_spSkillCSVB[j].m_cutinPrefabName))
 					{
 						if (initResourcesLoad)
 						{
@@ -136,7 +136,7 @@ public partial class ActionControllerScript : MonoBehaviour
 						}
 						else
 						{
-							m_effectCutinEffect = EffectObject.Create(base.gameObject, m_spSkillCSVB[j].m_cutinPrefabName, item2.name, 1f, 1f, -1);
+							m_effectCutinEffect = EffectObject.Create(base.gameObject, m_spSkillCSVB[j].m_cutinPrefabName, node.name, 1f, 1f, -1);
 							m_effectCutinEffect.ChangeLayerObjectTransform("SPLayer");
 						}
 					}
@@ -157,19 +157,19 @@ public partial class ActionControllerScript : MonoBehaviour
 				{
 					EffectManager.GetResource(m_csvbUnitParameter.m_muzzleEffectPrefabName);
 				}
-				else if (item2.name.StartsWith("Ef_sfx_"))
+				else if (node.name.StartsWith("Ef_sfx_"))
 				{
 					// int.Parse throws on a suffix that is not a number, e.g. a node named
 					// Ef_sfx_a; saber nodes must use a plain integer suffix.
-					int num3 = int.Parse(item2.name.Substring("Ef_sfx_".Length));
+					int sfxNo = int.Parse(node.name.Substring("Ef_sfx_".Length));
 					// Node numbers from m_muzzleNodeNo upward are used; a negative
 					// m_muzzleNodeCount means no upper bound. Example: No 2, Count 3 takes nodes
 					// 2, 3 and 4.
-					if (num3 >= m_csvbUnitParameter.m_muzzleNodeNo && (m_csvbUnitParameter.m_muzzleNodeCount < 0 || num3 < m_csvbUnitParameter.m_muzzleNodeNo + m_csvbUnitParameter.m_muzzleNodeCount))
+					if (sfxNo >= m_csvbUnitParameter.m_muzzleNodeNo && (m_csvbUnitParameter.m_muzzleNodeCount < 0 || sfxNo < m_csvbUnitParameter.m_muzzleNodeNo + m_csvbUnitParameter.m_muzzleNodeCount))
 					{
-						m_effectSaber.Add(EffectObject.Create(base.gameObject, m_csvbUnitParameter.m_muzzleEffectPrefabName, item2.name, m_csvbUnitParameter.m_muzzleEffectSpeed));
-						num++;
-						list2.Add(item2.name);
+						m_effectSaber.Add(EffectObject.Create(base.gameObject, m_csvbUnitParameter.m_muzzleEffectPrefabName, node.name, m_csvbUnitParameter.m_muzzleEffectSpeed));
+						muzzleEffectCount++;
+						muzzleNodeNames.Add(node.name);
 					}
 				}
 				break;
@@ -186,23 +186,23 @@ public partial class ActionControllerScript : MonoBehaviour
 				{
 					EffectManager.GetResource(m_csvbUnitParameter.m_muzzleEffectPrefabName);
 				}
-				else if (item2.name.StartsWith("Ef_muzzle_"))
+				else if (node.name.StartsWith("Ef_muzzle_"))
 				{
 					// A non-numeric suffix leaves -1, which falls below any non-negative
 					// m_muzzleNodeNo so the node is ignored instead of throwing.
-					int num4 = -1;
+					int muzzleNo = -1;
 					try
 					{
-						num4 = int.Parse(item2.name.Substring("Ef_muzzle_".Length));
+						muzzleNo = int.Parse(node.name.Substring("Ef_muzzle_".Length));
 					}
 					catch
 					{
 					}
-					if (num4 >= m_csvbUnitParameter.m_muzzleNodeNo && (m_csvbUnitParameter.m_muzzleNodeCount < 0 || num4 < m_csvbUnitParameter.m_muzzleNodeNo + m_csvbUnitParameter.m_muzzleNodeCount))
+					if (muzzleNo >= m_csvbUnitParameter.m_muzzleNodeNo && (m_csvbUnitParameter.m_muzzleNodeCount < 0 || muzzleNo < m_csvbUnitParameter.m_muzzleNodeNo + m_csvbUnitParameter.m_muzzleNodeCount))
 					{
-						m_effectMuzzle.Add(EffectObject.Create(base.gameObject, m_csvbUnitParameter.m_muzzleEffectPrefabName, item2.name, m_csvbUnitParameter.m_muzzleEffectSpeed));
-						num++;
-						list2.Add(item2.name);
+						m_effectMuzzle.Add(EffectObject.Create(base.gameObject, m_csvbUnitParameter.m_muzzleEffectPrefabName, node.name, m_csvbUnitParameter.m_muzzleEffectSpeed));
+						muzzleEffectCount++;
+						muzzleNodeNames.Add(node.name);
 					}
 				}
 				break;
@@ -211,33 +211,33 @@ public partial class ActionControllerScript : MonoBehaviour
 			{
 				continue;
 			}
-			if (item2.name.StartsWith("Ef_col_"))
+			if (node.name.StartsWith("Ef_col_"))
 			{
-				int num5 = int.Parse(item2.name.Substring("Ef_col_".Length));
+				int colNo = int.Parse(node.name.Substring("Ef_col_".Length));
 				// A negative m_collisionNodeNo turns collision nodes off; otherwise the same start
 				// and count range as the muzzle nodes applies. Each accepted node adds one to
 				// m_colShotCount, which later can raise the bullet pool size.
-				if (m_csvbUnitParameter.m_collisionNodeNo >= 0 && num5 >= m_csvbUnitParameter.m_collisionNodeNo && (m_csvbUnitParameter.m_collisionNodeCount < 0 || num5 < m_csvbUnitParameter.m_collisionNodeNo + m_csvbUnitParameter.m_collisionNodeCount))
+				if (m_csvbUnitParameter.m_collisionNodeNo >= 0 && colNo >= m_csvbUnitParameter.m_collisionNodeNo && (m_csvbUnitParameter.m_collisionNodeCount < 0 || colNo < m_csvbUnitParameter.m_collisionNodeNo + m_csvbUnitParameter.m_collisionNodeCount))
 				{
-					m_collisionNodeList.Add(item2);
+					m_collisionNodeList.Add(node);
 					m_colShotCount++;
 				}
 			}
-			bool flag = true;
+			bool hasSpCharge = true;
 			// Enemies whose AI never charges either special gauge (both charge times negative) get
 			// no special-skill effects. Setting m_spSkillNum to 0 is permanent, so every later
 			// loop over skills in this method is skipped too.
 			if (IsEnemy && GetPilotEnemy.AiParam.m_SpChargeTime < 0f && GetPilotEnemy.AiParam.m_Sp2ChargeTime < 0f)
 			{
-				flag = false;
+				hasSpCharge = false;
 			}
-			if (!flag)
+			if (!hasSpCharge)
 			{
 				m_spSkillNum = 0;
 			}
 			for (int k = 0; k < m_spSkillNum; k++)
 			{
-				string text2 = m_spSkillCSVB[k].m_muzzleEffectPrefabName;
+				string spMuzzleEffectName = m_spSkillCSVB[k].m_muzzleEffectPrefabName;
 				// Ranged skills look for Ef_muzzle_ nodes, while melee-like skills look for
 				// Ef_sfx_ nodes. In both cases an explicit m_muzzleNodeName overrides the numbered
 				// range and matches one node by name.
@@ -246,19 +246,19 @@ public partial class ActionControllerScript : MonoBehaviour
 				case UnitParameter.PhotonBulletType.Non:
 					break;
 				default:
-					if (string.IsNullOrEmpty(text2) || !(text2 != "0"))
+					if (string.IsNullOrEmpty(spMuzzleEffectName) || !(spMuzzleEffectName != "0"))
 					{
 						break;
 					}
-					text2 = ReplaceSpEffectNameColor(text2, m_csvbUnitParameter.m_spSkillEffectNameReplace);
+					spMuzzleEffectName = ReplaceSpEffectNameColor(spMuzzleEffectName, m_csvbUnitParameter.m_spSkillEffectNameReplace);
 					if (initResourcesLoad)
 					{
-						EffectManager.GetResource(text2);
+						EffectManager.GetResource(spMuzzleEffectName);
 						break;
 					}
 					if (!string.IsNullOrEmpty(m_spSkillCSVB[k].m_muzzleNodeName))
 					{
-						if (!(item2.name == m_spSkillCSVB[k].m_muzzleNodeName))
+						if (!(node.name == m_spSkillCSVB[k].m_muzzleNodeName))
 						{
 							break;
 						}
@@ -266,38 +266,38 @@ public partial class ActionControllerScript : MonoBehaviour
 						// node, so m_rapidTime 3 yields three effects there.
 						if (m_spSkillCSVB[k].m_rapidNumEffectFlag == 0)
 						{
-							AddEffectObjectSp((UnitParameter.PhotonBulletType)m_spSkillCSVB[k].m_bulletType, k, text2, m_spSkillCSVB[k].m_useFrameCommandName, item2, item2.name, m_spSkillCSVB[k].m_muzzleEffectSpeed, m_spSkillCSVB[k].m_muzzleEffectScale);
+							AddEffectObjectSp((UnitParameter.PhotonBulletType)m_spSkillCSVB[k].m_bulletType, k, spMuzzleEffectName, m_spSkillCSVB[k].m_useFrameCommandName, node, node.name, m_spSkillCSVB[k].m_muzzleEffectSpeed, m_spSkillCSVB[k].m_muzzleEffectScale);
 						}
 						else
 						{
 							for (int num6 = 0; num6 < m_spSkillCSVB[k].m_rapidTime; num6++)
 							{
-								AddEffectObjectSp((UnitParameter.PhotonBulletType)m_spSkillCSVB[k].m_bulletType, k, text2, m_spSkillCSVB[k].m_useFrameCommandName, item2, item2.name, m_spSkillCSVB[k].m_muzzleEffectSpeed, m_spSkillCSVB[k].m_muzzleEffectScale, is_stay: true);
+								AddEffectObjectSp((UnitParameter.PhotonBulletType)m_spSkillCSVB[k].m_bulletType, k, spMuzzleEffectName, m_spSkillCSVB[k].m_useFrameCommandName, node, node.name, m_spSkillCSVB[k].m_muzzleEffectSpeed, m_spSkillCSVB[k].m_muzzleEffectScale, is_stay: true);
 							}
 						}
 						break;
 					}
-					if (item2.name.StartsWith("Ef_muzzle_"))
+					if (node.name.StartsWith("Ef_muzzle_"))
 					{
-						int num7 = -1;
+						int muzzleNo = -1;
 						try
 						{
-							num7 = int.Parse(item2.name.Substring("Ef_muzzle_".Length));
+							muzzleNo = int.Parse(node.name.Substring("Ef_muzzle_".Length));
 						}
 						catch
 						{
 						}
-						if (num7 >= m_spSkillCSVB[k].m_muzzleNodeNo && (m_spSkillCSVB[k].m_muzzleNodeCount < 0 || num7 < m_spSkillCSVB[k].m_muzzleNodeNo + m_spSkillCSVB[k].m_muzzleNodeCount))
+						if (muzzleNo >= m_spSkillCSVB[k].m_muzzleNodeNo && (m_spSkillCSVB[k].m_muzzleNodeCount < 0 || muzzleNo < m_spSkillCSVB[k].m_muzzleNodeNo + m_spSkillCSVB[k].m_muzzleNodeCount))
 						{
 							if (m_spSkillCSVB[k].m_rapidNumEffectFlag == 0)
 							{
-								AddEffectObjectSp((UnitParameter.PhotonBulletType)m_spSkillCSVB[k].m_bulletType, k, text2, m_spSkillCSVB[k].m_useFrameCommandName, item2, item2.name, m_spSkillCSVB[k].m_muzzleEffectSpeed, m_spSkillCSVB[k].m_muzzleEffectScale);
+								AddEffectObjectSp((UnitParameter.PhotonBulletType)m_spSkillCSVB[k].m_bulletType, k, spMuzzleEffectName, m_spSkillCSVB[k].m_useFrameCommandName, node, node.name, m_spSkillCSVB[k].m_muzzleEffectSpeed, m_spSkillCSVB[k].m_muzzleEffectScale);
 							}
 							else
 							{
 								for (int num8 = 0; num8 < m_spSkillCSVB[k].m_rapidTime; num8++)
 								{
-									AddEffectObjectSp((UnitParameter.PhotonBulletType)m_spSkillCSVB[k].m_bulletType, k, text2, m_spSkillCSVB[k].m_useFrameCommandName, item2, item2.name, m_spSkillCSVB[k].m_muzzleEffectSpeed, m_spSkillCSVB[k].m_muzzleEffectScale, is_stay: true);
+									AddEffectObjectSp((UnitParameter.PhotonBulletType)m_spSkillCSVB[k].m_bulletType, k, spMuzzleEffectName, m_spSkillCSVB[k].m_useFrameCommandName, node, node.name, m_spSkillCSVB[k].m_muzzleEffectSpeed, m_spSkillCSVB[k].m_muzzleEffectScale, is_stay: true);
 								}
 							}
 						}
@@ -307,52 +307,52 @@ public partial class ActionControllerScript : MonoBehaviour
 				case UnitParameter.PhotonBulletType.Strike:
 				case UnitParameter.PhotonBulletType.Throwing:
 				case UnitParameter.PhotonBulletType.ShootArmAndReturn:
-					if (string.IsNullOrEmpty(text2) || !(text2 != "0"))
+					if (string.IsNullOrEmpty(spMuzzleEffectName) || !(spMuzzleEffectName != "0"))
 					{
 						break;
 					}
-					text2 = ReplaceSpEffectNameColor(text2, m_csvbUnitParameter.m_spSkillEffectNameReplace);
+					spMuzzleEffectName = ReplaceSpEffectNameColor(spMuzzleEffectName, m_csvbUnitParameter.m_spSkillEffectNameReplace);
 					if (initResourcesLoad)
 					{
-						EffectManager.GetResource(text2);
+						EffectManager.GetResource(spMuzzleEffectName);
 						break;
 					}
 					if (!string.IsNullOrEmpty(m_spSkillCSVB[k].m_muzzleNodeName))
 					{
-						if (!(item2.name == m_spSkillCSVB[k].m_muzzleNodeName))
+						if (!(node.name == m_spSkillCSVB[k].m_muzzleNodeName))
 						{
 							break;
 						}
 						if (m_spSkillCSVB[k].m_rapidNumEffectFlag == 0)
 						{
-							AddEffectObjectSp((UnitParameter.PhotonBulletType)m_spSkillCSVB[k].m_bulletType, k, text2, m_spSkillCSVB[k].m_useFrameCommandName, item2, item2.name, m_spSkillCSVB[k].m_muzzleEffectSpeed, m_spSkillCSVB[k].m_muzzleEffectScale);
+							AddEffectObjectSp((UnitParameter.PhotonBulletType)m_spSkillCSVB[k].m_bulletType, k, spMuzzleEffectName, m_spSkillCSVB[k].m_useFrameCommandName, node, node.name, m_spSkillCSVB[k].m_muzzleEffectSpeed, m_spSkillCSVB[k].m_muzzleEffectScale);
 						}
 						else
 						{
 							for (int num9 = 0; num9 < m_spSkillCSVB[k].m_rapidTime; num9++)
 							{
-								AddEffectObjectSp((UnitParameter.PhotonBulletType)m_spSkillCSVB[k].m_bulletType, k, text2, m_spSkillCSVB[k].m_useFrameCommandName, item2, item2.name, m_spSkillCSVB[k].m_muzzleEffectSpeed, m_spSkillCSVB[k].m_muzzleEffectScale, is_stay: true);
+								AddEffectObjectSp((UnitParameter.PhotonBulletType)m_spSkillCSVB[k].m_bulletType, k, spMuzzleEffectName, m_spSkillCSVB[k].m_useFrameCommandName, node, node.name, m_spSkillCSVB[k].m_muzzleEffectSpeed, m_spSkillCSVB[k].m_muzzleEffectScale, is_stay: true);
 							}
 						}
 					}
 					else
 					{
-						if (!item2.name.StartsWith("Ef_sfx_"))
+						if (!node.name.StartsWith("Ef_sfx_"))
 						{
 							break;
 						}
-						int num10 = int.Parse(item2.name.Substring("Ef_sfx_".Length));
-						if (num10 >= m_spSkillCSVB[k].m_muzzleNodeNo && (m_spSkillCSVB[k].m_muzzleNodeCount < 0 || num10 < m_spSkillCSVB[k].m_muzzleNodeNo + m_spSkillCSVB[k].m_muzzleNodeCount))
+						int sfxNo = int.Parse(node.name.Substring("Ef_sfx_".Length));
+						if (sfxNo >= m_spSkillCSVB[k].m_muzzleNodeNo && (m_spSkillCSVB[k].m_muzzleNodeCount < 0 || sfxNo < m_spSkillCSVB[k].m_muzzleNodeNo + m_spSkillCSVB[k].m_muzzleNodeCount))
 						{
 							if (m_spSkillCSVB[k].m_rapidNumEffectFlag == 0)
 							{
-								AddEffectObjectSp((UnitParameter.PhotonBulletType)m_spSkillCSVB[k].m_bulletType, k, text2, m_spSkillCSVB[k].m_useFrameCommandName, item2, item2.name, m_spSkillCSVB[k].m_muzzleEffectSpeed, m_spSkillCSVB[k].m_muzzleEffectScale);
+								AddEffectObjectSp((UnitParameter.PhotonBulletType)m_spSkillCSVB[k].m_bulletType, k, spMuzzleEffectName, m_spSkillCSVB[k].m_useFrameCommandName, node, node.name, m_spSkillCSVB[k].m_muzzleEffectSpeed, m_spSkillCSVB[k].m_muzzleEffectScale);
 							}
 							else
 							{
 								for (int num11 = 0; num11 < m_spSkillCSVB[k].m_rapidTime; num11++)
 								{
-									AddEffectObjectSp((UnitParameter.PhotonBulletType)m_spSkillCSVB[k].m_bulletType, k, text2, m_spSkillCSVB[k].m_useFrameCommandName, item2, item2.name, m_spSkillCSVB[k].m_muzzleEffectSpeed, m_spSkillCSVB[k].m_muzzleEffectScale, is_stay: true);
+									AddEffectObjectSp((UnitParameter.PhotonBulletType)m_spSkillCSVB[k].m_bulletType, k, spMuzzleEffectName, m_spSkillCSVB[k].m_useFrameCommandName, node, node.name, m_spSkillCSVB[k].m_muzzleEffectSpeed, m_spSkillCSVB[k].m_muzzleEffectScale, is_stay: true);
 								}
 							}
 						}
@@ -366,36 +366,36 @@ public partial class ActionControllerScript : MonoBehaviour
 			return;
 		}
 		// Second pass: skills with a muzzle effect but no positive node count reuse the nodes the
-		// normal weapon used, one effect per name in list2. It only runs where the skill's list
+		// normal weapon used, one effect per name in muzzleNodeNames. It only runs where the skill's list
 		// already exists.
 		for (int l = 0; l < m_spSkillNum; l++)
 		{
-			string text3 = m_spSkillCSVB[l].m_muzzleEffectPrefabName;
-			if (!string.IsNullOrEmpty(text3) && text3 != "0" && m_spSkillCSVB[l].m_muzzleNodeCount <= 0)
+			string spMuzzleEffectName = m_spSkillCSVB[l].m_muzzleEffectPrefabName;
+			if (!string.IsNullOrEmpty(spMuzzleEffectName) && spMuzzleEffectName != "0" && m_spSkillCSVB[l].m_muzzleNodeCount <= 0)
 			{
-				foreach (string item3 in list2)
+				foreach (string nodeName in muzzleNodeNames)
 				{
 					switch ((UnitParameter.PhotonBulletType)m_spSkillCSVB[l].m_bulletType)
 					{
 					default:
-						text3 = ReplaceSpEffectNameColor(text3, m_csvbUnitParameter.m_spSkillEffectNameReplace);
+						spMuzzleEffectName = ReplaceSpEffectNameColor(spMuzzleEffectName, m_csvbUnitParameter.m_spSkillEffectNameReplace);
 						if (m_effectSpMuzzle[l] == null)
 						{
 							break;
 						}
 						if (initResourcesLoad)
 						{
-							EffectManager.GetResource(text3);
+							EffectManager.GetResource(spMuzzleEffectName);
 						}
 						else if (m_spSkillCSVB[l].m_rapidNumEffectFlag == 0)
 						{
-							AddEffectObjectSp((UnitParameter.PhotonBulletType)m_spSkillCSVB[l].m_bulletType, l, text3, m_spSkillCSVB[l].m_useFrameCommandName, null, item3, m_spSkillCSVB[l].m_muzzleEffectSpeed, m_spSkillCSVB[l].m_muzzleEffectScale);
+							AddEffectObjectSp((UnitParameter.PhotonBulletType)m_spSkillCSVB[l].m_bulletType, l, spMuzzleEffectName, m_spSkillCSVB[l].m_useFrameCommandName, null, nodeName, m_spSkillCSVB[l].m_muzzleEffectSpeed, m_spSkillCSVB[l].m_muzzleEffectScale);
 						}
 						else
 						{
 							for (int num12 = 0; num12 < m_spSkillCSVB[l].m_rapidTime; num12++)
 							{
-								AddEffectObjectSp((UnitParameter.PhotonBulletType)m_spSkillCSVB[l].m_bulletType, l, text3, m_spSkillCSVB[l].m_useFrameCommandName, null, item3, m_spSkillCSVB[l].m_muzzleEffectSpeed, m_spSkillCSVB[l].m_muzzleEffectScale, is_stay: true);
+								AddEffectObjectSp((UnitParameter.PhotonBulletType)m_spSkillCSVB[l].m_bulletType, l, spMuzzleEffectName, m_spSkillCSVB[l].m_useFrameCommandName, null, nodeName, m_spSkillCSVB[l].m_muzzleEffectSpeed, m_spSkillCSVB[l].m_muzzleEffectScale, is_stay: true);
 							}
 						}
 						break;
@@ -411,17 +411,17 @@ public partial class ActionControllerScript : MonoBehaviour
 						}
 						if (initResourcesLoad)
 						{
-							EffectManager.GetResource(text3);
+							EffectManager.GetResource(spMuzzleEffectName);
 						}
 						else if (m_spSkillCSVB[l].m_rapidNumEffectFlag == 0)
 						{
-							AddEffectObjectSp((UnitParameter.PhotonBulletType)m_spSkillCSVB[l].m_bulletType, l, text3, m_spSkillCSVB[l].m_useFrameCommandName, null, item3, m_spSkillCSVB[l].m_muzzleEffectSpeed, m_spSkillCSVB[l].m_muzzleEffectScale);
+							AddEffectObjectSp((UnitParameter.PhotonBulletType)m_spSkillCSVB[l].m_bulletType, l, spMuzzleEffectName, m_spSkillCSVB[l].m_useFrameCommandName, null, nodeName, m_spSkillCSVB[l].m_muzzleEffectSpeed, m_spSkillCSVB[l].m_muzzleEffectScale);
 						}
 						else
 						{
 							for (int num13 = 0; num13 < m_spSkillCSVB[l].m_rapidTime; num13++)
 							{
-								AddEffectObjectSp((UnitParameter.PhotonBulletType)m_spSkillCSVB[l].m_bulletType, l, text3, m_spSkillCSVB[l].m_useFrameCommandName, null, item3, m_spSkillCSVB[l].m_muzzleEffectSpeed, m_spSkillCSVB[l].m_muzzleEffectScale, is_stay: true);
+								AddEffectObjectSp((UnitParameter.PhotonBulletType)m_spSkillCSVB[l].m_bulletType, l, spMuzzleEffectName, m_spSkillCSVB[l].m_useFrameCommandName, null, nodeName, m_spSkillCSVB[l].m_muzzleEffectSpeed, m_spSkillCSVB[l].m_muzzleEffectScale, is_stay: true);
 							}
 						}
 						break;
@@ -448,7 +448,7 @@ public partial class ActionControllerScript : MonoBehaviour
 			// effects created. A skill's own count applies only when positive.
 			if (m_muzzleShotCount < 0)
 			{
-				m_muzzleShotCount = num;
+				m_muzzleShotCount = muzzleEffectCount;
 			}
 			for (int n = 0; n < m_spSkillNum; n++)
 			{
@@ -472,7 +472,7 @@ public partial class ActionControllerScript : MonoBehaviour
 				if (m_spSkillCSVB[num14].m_muzzleOption2 == 1)
 				{
 					m_muzzleShotCountSp[num14] = m_spSkillCSVB[num14].m_muzzleShotCount;
-					array[num14] = false;
+					spPoolMayMultiply[num14] = false;
 				}
 			}
 		}
@@ -495,7 +495,7 @@ public partial class ActionControllerScript : MonoBehaviour
 			m_bulletCountSp[num15] = m_muzzleShotCountSp[num15];
 			// Rapid-fire skills need one hit effect per shot. Example: 2 muzzles with m_rapidTime
 			// 3 gives 6, unless option 2 cleared the flag for that skill.
-			if (m_spSkillCSVB[num15].m_rapidTime >= 2 && array[num15])
+			if (m_spSkillCSVB[num15].m_rapidTime >= 2 && spPoolMayMultiply[num15])
 			{
 				m_bulletCountSp[num15] *= m_spSkillCSVB[num15].m_rapidTime;
 			}
@@ -516,7 +516,7 @@ public partial class ActionControllerScript : MonoBehaviour
 			if ((string.IsNullOrEmpty(m_spSkillCSVB[num15].m_bulletEffectPrefabName) || m_spSkillCSVB[num15].m_bulletEffectPrefabName == "0") && m_bulletCount < m_bulletCountSp[num15])
 			{
 				UnitParameter.PhotonBulletType photonBulletType = (UnitParameter.PhotonBulletType)m_spSkillCSVB[num15].m_bulletType;
-				bool flag2 = false;
+				bool sharesBulletPool = false;
 				switch (photonBulletType)
 				{
 				case UnitParameter.PhotonBulletType.Non:
@@ -525,10 +525,10 @@ public partial class ActionControllerScript : MonoBehaviour
 				case UnitParameter.PhotonBulletType.ShootArmAndReturn:
 					break;
 				default:
-					flag2 = true;
+					sharesBulletPool = true;
 					break;
 				}
-				if (flag2)
+				if (sharesBulletPool)
 				{
 					m_bulletCount = m_bulletCountSp[num15];
 				}
@@ -569,7 +569,7 @@ public partial class ActionControllerScript : MonoBehaviour
 				break;
 			}
 		}
-		float num17 = EffectSize((UnitParameter.Size)UnitParameter.m_size);
+		float effectScale = EffectSize((UnitParameter.Size)UnitParameter.m_size);
 		if (initResourcesLoad)
 		{
 			EffectManager.GetResource(m_csvbUnitParameter.m_hitEffectPrefabName);
@@ -619,24 +619,24 @@ public partial class ActionControllerScript : MonoBehaviour
 					{
 						continue;
 					}
-					string text4 = ReplaceSpEffectNameColor(m_spSkillCSVB[num19].m_hitEffectPrefabName, m_csvbUnitParameter.m_spSkillEffectNameReplace);
+					string spHitEffectName = ReplaceSpEffectNameColor(m_spSkillCSVB[num19].m_hitEffectPrefabName, m_csvbUnitParameter.m_spSkillEffectNameReplace);
 					if (initResourcesLoad)
 					{
-						EffectManager.GetResource(text4);
+						EffectManager.GetResource(spHitEffectName);
 					}
 					else
 					{
-						EffectObject effectObject2 = null;
+						EffectObject spDamageEffect = null;
 						if (m_spSkillCSVB[num19].m_blastDamage > 0f)
 						{
-							effectObject2 = EffectObject.Create(base.gameObject, text4, string.Empty, 1f, m_spSkillCSVB[num19].m_blastRange, num19);
-							m_spDamageEffectDefaultScale = effectObject2.ObjectTransform.localScale;
+							spDamageEffect = EffectObject.Create(base.gameObject, spHitEffectName, string.Empty, 1f, m_spSkillCSVB[num19].m_blastRange, num19);
+							m_spDamageEffectDefaultScale = spDamageEffect.ObjectTransform.localScale;
 						}
 						else
 						{
-							effectObject2 = EffectObject.Create(base.gameObject, text4, num19);
+							spDamageEffect = EffectObject.Create(base.gameObject, spHitEffectName, num19);
 						}
-						m_effectDamageSP[num19].Add(effectObject2);
+						m_effectDamageSP[num19].Add(spDamageEffect);
 					}
 				}
 			}
@@ -645,20 +645,20 @@ public partial class ActionControllerScript : MonoBehaviour
 		{
 			// Status effects scale with unit size. The buff and debuff auras use an extra factor
 			// of 10 and attach to Root_01.
-			m_effectZbang = EffectObject.Create(base.gameObject, PhotonStageManager.Ref.IsSpace ? "eff618_Space" : "eff618", string.Empty, 1f, Vector3.one * num17);
-			m_effectBlastHit = EffectObject.Create(base.gameObject, "effBlastHit", string.Empty, 1f, Vector3.one * num17);
+			m_effectZbang = EffectObject.Create(base.gameObject, PhotonStageManager.Ref.IsSpace ? "eff618_Space" : "eff618", string.Empty, 1f, Vector3.one * effectScale);
+			m_effectBlastHit = EffectObject.Create(base.gameObject, "effBlastHit", string.Empty, 1f, Vector3.one * effectScale);
 			m_actionWater = ActionWater.Create(this);
-			m_effectSPFull = EffectObject.Create(base.gameObject, "effSPFull", string.Empty, 1f, Vector3.one * num17);
-			m_effectSPFlash = EffectObject.Create(base.gameObject, "effSPFullChargeFlash", string.Empty, 1f, Vector3.one * num17);
-			m_effectSPSpark = EffectObject.Create(base.gameObject, "effSPSpark", string.Empty, 1f, Vector3.one * num17);
-			m_effectStunStar = EffectObject.Create(base.gameObject, "effStunStar", string.Empty, 1f, Vector3.one * num17);
-			m_effectAttackStatusUp = EffectObject.Create(base.gameObject, "powup_eff", "Root_01", 1f, Vector3.one * 10f * num17);
-			m_effectSpeedStatusUp = EffectObject.Create(base.gameObject, "spdup_eff", "Root_01", 1f, Vector3.one * 10f * num17);
-			m_effectDefenseStatusUp = EffectObject.Create(base.gameObject, "defup_eff", "Root_01", 1f, Vector3.one * 10f * num17);
-			m_effectHpUp = EffectObject.Create(base.gameObject, "cure_eff", "Root_01", 1f, Vector3.one * 10f * num17);
-			m_effectAttackStatusDown = EffectObject.Create(base.gameObject, "powdown_eff", "Root_01", 1f, Vector3.one * 10f * num17);
-			m_effectSpeedStatusDown = EffectObject.Create(base.gameObject, "spddown_eff", "Root_01", 1f, Vector3.one * 10f * num17);
-			m_effectDefenseStatusDown = EffectObject.Create(base.gameObject, "defdown_eff", "Root_01", 1f, Vector3.one * 10f * num17);
+			m_effectSPFull = EffectObject.Create(base.gameObject, "effSPFull", string.Empty, 1f, Vector3.one * effectScale);
+			m_effectSPFlash = EffectObject.Create(base.gameObject, "effSPFullChargeFlash", string.Empty, 1f, Vector3.one * effectScale);
+			m_effectSPSpark = EffectObject.Create(base.gameObject, "effSPSpark", string.Empty, 1f, Vector3.one * effectScale);
+			m_effectStunStar = EffectObject.Create(base.gameObject, "effStunStar", string.Empty, 1f, Vector3.one * effectScale);
+			m_effectAttackStatusUp = EffectObject.Create(base.gameObject, "powup_eff", "Root_01", 1f, Vector3.one * 10f * effectScale);
+			m_effectSpeedStatusUp = EffectObject.Create(base.gameObject, "spdup_eff", "Root_01", 1f, Vector3.one * 10f * effectScale);
+			m_effectDefenseStatusUp = EffectObject.Create(base.gameObject, "defup_eff", "Root_01", 1f, Vector3.one * 10f * effectScale);
+			m_effectHpUp = EffectObject.Create(base.gameObject, "cure_eff", "Root_01", 1f, Vector3.one * 10f * effectScale);
+			m_effectAttackStatusDown = EffectObject.Create(base.gameObject, "powdown_eff", "Root_01", 1f, Vector3.one * 10f * effectScale);
+			m_effectSpeedStatusDown = EffectObject.Create(base.gameObject, "spddown_eff", "Root_01", 1f, Vector3.one * 10f * effectScale);
+			m_effectDefenseStatusDown = EffectObject.Create(base.gameObject, "defdown_eff", "Root_01", 1f, Vector3.one * 10f * effectScale);
 			for (int num21 = 0; num21 < m_spSkillNum; num21++)
 			{
 				// Skills whose first or second effect is one of the shared buff auras reuse the
@@ -673,12 +673,12 @@ public partial class ActionControllerScript : MonoBehaviour
 				case "cure_eff":
 					continue;
 				}
-				string text5 = m_spSkillCSVB[num21].m_effectTypeJointNode;
-				if (string.IsNullOrEmpty(text5))
+				string jointNode = m_spSkillCSVB[num21].m_effectTypeJointNode;
+				if (string.IsNullOrEmpty(jointNode))
 				{
-					text5 = "Root_01";
+					jointNode = "Root_01";
 				}
-				m_effectType[num21] = EffectObject.Create(base.gameObject, m_spSkillCSVB[num21].m_effectType, text5, 1f, 1f, num21);
+				m_effectType[num21] = EffectObject.Create(base.gameObject, m_spSkillCSVB[num21].m_effectType, jointNode, 1f, 1f, num21);
 			}
 			for (int num22 = 0; num22 < m_spSkillNum; num22++)
 			{
@@ -691,42 +691,42 @@ public partial class ActionControllerScript : MonoBehaviour
 				case "cure_eff":
 					continue;
 				}
-				string text6 = m_spSkillCSVB[num22].m_effectType2JointNode;
-				if (string.IsNullOrEmpty(text6))
+				string jointNode = m_spSkillCSVB[num22].m_effectType2JointNode;
+				if (string.IsNullOrEmpty(jointNode))
 				{
-					text6 = "Root_01";
+					jointNode = "Root_01";
 				}
-				m_effectType2[num22] = EffectObject.Create(base.gameObject, m_spSkillCSVB[num22].m_effectType2, text6, 1f, 1f, num22);
+				m_effectType2[num22] = EffectObject.Create(base.gameObject, m_spSkillCSVB[num22].m_effectType2, jointNode, 1f, 1f, num22);
 			}
 			for (int num23 = 0; num23 < m_spSkillNum; num23++)
 			{
-				string text7 = m_spSkillCSVB[num23].m_effectType3JointNode;
-				if (string.IsNullOrEmpty(text7))
+				string jointNode = m_spSkillCSVB[num23].m_effectType3JointNode;
+				if (string.IsNullOrEmpty(jointNode))
 				{
-					text7 = "Root_01";
+					jointNode = "Root_01";
 				}
-				m_effectType3[num23] = EffectObject.Create(base.gameObject, m_spSkillCSVB[num23].m_effectType3, text7, 1f, 1f, num23);
+				m_effectType3[num23] = EffectObject.Create(base.gameObject, m_spSkillCSVB[num23].m_effectType3, jointNode, 1f, 1f, num23);
 			}
-			CreateSaberEffect(m_csvbUnitParameter.m_saberEffect1Name, m_csvbUnitParameter.m_saberEffect1Node, ref list);
-			CreateSaberEffect(m_csvbUnitParameter.m_saberEffect2Name, m_csvbUnitParameter.m_saberEffect2Node, ref list);
-			CreateSaberEffect(m_csvbUnitParameter.m_saberEffect3Name, m_csvbUnitParameter.m_saberEffect3Node, ref list);
-			CreateSaberEffect(m_csvbUnitParameter.m_saberEffect4Name, m_csvbUnitParameter.m_saberEffect4Node, ref list);
+			CreateSaberEffect(m_csvbUnitParameter.m_saberEffect1Name, m_csvbUnitParameter.m_saberEffect1Node, ref sortedChildren);
+			CreateSaberEffect(m_csvbUnitParameter.m_saberEffect2Name, m_csvbUnitParameter.m_saberEffect2Node, ref sortedChildren);
+			CreateSaberEffect(m_csvbUnitParameter.m_saberEffect3Name, m_csvbUnitParameter.m_saberEffect3Node, ref sortedChildren);
+			CreateSaberEffect(m_csvbUnitParameter.m_saberEffect4Name, m_csvbUnitParameter.m_saberEffect4Node, ref sortedChildren);
 		}
 		for (int num24 = 0; num24 < m_spSkillNum; num24++)
 		{
-			string text8 = ReplaceSpEffectNameColor(m_spSkillCSVB[num24].m_spWaitEffectName, m_csvbUnitParameter.m_spSkillEffectNameReplace);
-			if (!string.IsNullOrEmpty(text8) && text8 != "0")
+			string spWaitEffectName = ReplaceSpEffectNameColor(m_spSkillCSVB[num24].m_spWaitEffectName, m_csvbUnitParameter.m_spSkillEffectNameReplace);
+			if (!string.IsNullOrEmpty(spWaitEffectName) && spWaitEffectName != "0")
 			{
 				if (initResourcesLoad)
 				{
-					EffectManager.GetResource(text8);
+					EffectManager.GetResource(spWaitEffectName);
 					continue;
 				}
 				// Each pass overwrites the same slot, so only the last wait effect created stays
 				// referenced.
 				for (int num25 = 0; num25 < m_bulletCountSp[num24]; num25++)
 				{
-					m_effectSpWait[num24] = EffectObject.Create(base.gameObject, text8, num24);
+					m_effectSpWait[num24] = EffectObject.Create(base.gameObject, spWaitEffectName, num24);
 				}
 			}
 		}
@@ -761,7 +761,7 @@ public partial class ActionControllerScript : MonoBehaviour
 		}
 		else
 		{
-			m_effectEscape = EffectObject.Create(base.gameObject, "emargency_escape_eff_anim", string.Empty, 1f, Vector3.one * num17);
+			m_effectEscape = EffectObject.Create(base.gameObject, "emargency_escape_eff_anim", string.Empty, 1f, Vector3.one * effectScale);
 		}
 	}
 	#endregion
