@@ -230,9 +230,9 @@ public class PilotInfo : MonoBehaviour
 			s_pilot_save_data.level = 1;
 			// The span from level[0] to level[1] is split into four break steps, and the step is
 			// multiplied by 0 breaks. With level[0] 50 and level[1] 70: step 5, cap 50.
-			int num = s_pilot_base_param.level[1] - s_pilot_base_param.level[0];
-			int num2 = (int)((float)num / 4f);
-			s_pilot_save_data.level_cap = (short)(s_pilot_base_param.level[0] + num2 * 0);
+			int levelSpan = s_pilot_base_param.level[1] - s_pilot_base_param.level[0];
+			int capStep = (int)((float)levelSpan / 4f);
+			s_pilot_save_data.level_cap = (short)(s_pilot_base_param.level[0] + capStep * 0);
 			// Exp is set to the threshold of level 1 as computed by NeedExpCalculation.
 			s_pilot_save_data.exp = StorageData.NeedExpCalculation(s_pilot_save_data.level, s_pilot_base_param.rarity, s_pilot_base_param.exp_type);
 			s_pilot_save_data.get_date = "29991231235959";
@@ -249,8 +249,8 @@ public class PilotInfo : MonoBehaviour
 			// shown exp is the final exp minus what is still left to add. Levels shown are level -
 			// m_lvCorrection, so the gauge starts at the pre-training level and climbs.
 			s_pilot_base_param s_pilot_base_param = StorageData.m_pilotBaseParamDict[m_buildUpData.pilot_data[0].pilot_mst_id];
-			int num = StorageData.NeedExpCalculation(m_buildUpData.pilot_data[0].level - m_lvCorrection, s_pilot_base_param.rarity, s_pilot_base_param.exp_type);
-			int num2 = StorageData.NeedExpCalculation(m_buildUpData.pilot_data[0].level - m_lvCorrection + 1, s_pilot_base_param.rarity, s_pilot_base_param.exp_type);
+			int levelExp = StorageData.NeedExpCalculation(m_buildUpData.pilot_data[0].level - m_lvCorrection, s_pilot_base_param.rarity, s_pilot_base_param.exp_type);
+			int nextLevelExp = StorageData.NeedExpCalculation(m_buildUpData.pilot_data[0].level - m_lvCorrection + 1, s_pilot_base_param.rarity, s_pilot_base_param.exp_type);
 			// Each frame drains m_decreaseExpf. With diff_exp 600 and m_countFrameRate 120 that is
 			// 5 per frame, so the gauge fills in about 120 frames whatever the gain.
 			if (m_expCorrection > 0)
@@ -270,15 +270,15 @@ public class PilotInfo : MonoBehaviour
 				// Last frame: the text and bar show the final values, then the per-stat gain panel
 				// starts. The flag is cleared so the panel starts only once.
 				m_expCorrection = 0;
-				m_expValue.text = string.Concat((m_buildUpData.pilot_data[0].exp - m_expCorrection - num).ToString(), "/", (num2 - num).ToString());
-				m_expBar.value = (float)(m_buildUpData.pilot_data[0].exp - m_expCorrection - num) / (float)(num2 - num);
+				m_expValue.text = string.Concat((m_buildUpData.pilot_data[0].exp - m_expCorrection - levelExp).ToString(), "/", (nextLevelExp - levelExp).ToString());
+				m_expBar.value = (float)(m_buildUpData.pilot_data[0].exp - m_expCorrection - levelExp) / (float)(nextLevelExp - levelExp);
 				LevelUpPanelAnimeStart();
 				m_expGaugeAnimeStart = false;
 			}
 			// The shown exp has reached the next level's threshold. One level is taken off the
 			// correction, and the level-up tweens restart from the beginning for every level
 			// passed.
-			if (num2 - (m_buildUpData.pilot_data[0].exp - m_expCorrection) <= 0)
+			if (nextLevelExp - (m_buildUpData.pilot_data[0].exp - m_expCorrection) <= 0)
 			{
 				m_lvCorrection--;
 				m_levelupObj.SetActive(true);
@@ -306,11 +306,11 @@ public class PilotInfo : MonoBehaviour
 			}
 			else
 			{
-				m_expValue.text = string.Concat((m_buildUpData.pilot_data[0].exp - m_expCorrection - num).ToString(), "/", (num2 - num).ToString());
-				m_expBar.value = (float)(m_buildUpData.pilot_data[0].exp - m_expCorrectionf - num) / (float)(num2 - num);
+				m_expValue.text = string.Concat((m_buildUpData.pilot_data[0].exp - m_expCorrection - levelExp).ToString(), "/", (nextLevelExp - levelExp).ToString());
+				m_expBar.value = (float)(m_buildUpData.pilot_data[0].exp - m_expCorrectionf - levelExp) / (float)(nextLevelExp - levelExp);
 			}
 			// The gain gauge is drawn with zero gain, so it tracks the current exp fill.
-			SetGainExp(0, m_buildUpData.pilot_data[0].exp - num, num2 - num);
+			SetGainExp(0, m_buildUpData.pilot_data[0].exp - levelExp, nextLevelExp - levelExp);
 		}
 		Vector3 vector;
 		// Resets the thumbnail's x and y scale to m_thumbnailScale, but only when both axes differ
@@ -353,29 +353,29 @@ public class PilotInfo : MonoBehaviour
 	public void SetGainExp(int limitOver, bool uncertaintyFlag, int gain, s_pilot_save_data sData)
 	{
 		s_pilot_base_param s_pilot_base_param = StorageData.m_pilotBaseParamDict[sData.pilot_mst_id];
-		int num = s_pilot_base_param.level[1] - s_pilot_base_param.level[0];
+		int levelSpan = s_pilot_base_param.level[1] - s_pilot_base_param.level[0];
 		// Cap-break step size. With level[0] 40, level[1] 80 and 4 limit sprites: step 10.
-		int num2 = (int)((float)num / (float)m_limitValue.Length);
-		int num3 = 0;
-		string text = string.Empty;
-		// num3 is the number of breaks left before the cap reaches level[1]. Cap 60 with step 10
-		// gives i = 2. If no i from 0 to 4 reaches it, num3 stays 0 and no break is counted.
+		int capStep = (int)((float)levelSpan / (float)m_limitValue.Length);
+		int breaksLeft = 0;
+		string uncertainMark = string.Empty;
+		// breaksLeft is the number of breaks left before the cap reaches level[1]. Cap 60 with step 10
+		// gives i = 2. If no i from 0 to 4 reaches it, breaksLeft stays 0 and no break is counted.
 		for (int i = 0; i < 5; i++)
 		{
-			if (sData.level_cap + i * num2 >= s_pilot_base_param.level[1])
+			if (sData.level_cap + i * capStep >= s_pilot_base_param.level[1])
 			{
-				num3 = i;
+				breaksLeft = i;
 				break;
 			}
 		}
 		if (uncertaintyFlag)
 		{
-			text = "?";
+			uncertainMark = "?";
 		}
 		// Clamps the break count so the preview never raises the cap past level[1].
-		if (limitOver >= num3)
+		if (limitOver >= breaksLeft)
 		{
-			limitOver = num3;
+			limitOver = breaksLeft;
 		}
 		// At the cap with no break there is nothing to preview, so only the gauge is emptied. The
 		// stat labels keep their previous state.
@@ -384,17 +384,17 @@ public class PilotInfo : MonoBehaviour
 			m_gainExpGauge.fillAmount = 0f;
 			return;
 		}
-		int num4 = StorageData.NeedExpCalculation(sData.level, s_pilot_base_param.rarity, s_pilot_base_param.exp_type);
-		int num5 = StorageData.NeedExpCalculation(sData.level + 1, s_pilot_base_param.rarity, s_pilot_base_param.exp_type);
-		int num6 = sData.exp - num4;
-		int num7 = num5 - num4;
-		int num8 = num6 + gain;
+		int levelExp = StorageData.NeedExpCalculation(sData.level, s_pilot_base_param.rarity, s_pilot_base_param.exp_type);
+		int nextLevelExp = StorageData.NeedExpCalculation(sData.level + 1, s_pilot_base_param.rarity, s_pilot_base_param.exp_type);
+		int expInLevel = sData.exp - levelExp;
+		int levelExpSpan = nextLevelExp - levelExp;
+		int expAfterGain = expInLevel + gain;
 		// fillAmount can go above 1 when the gain passes the next level.
-		m_gainExpGauge.fillAmount = (float)num8 / (float)num7;
-		m_expValue.text = string.Concat((sData.exp - num4).ToString(), "/", (num5 - num4).ToString());
+		m_gainExpGauge.fillAmount = (float)expAfterGain / (float)levelExpSpan;
+		m_expValue.text = string.Concat((sData.exp - levelExp).ToString(), "/", (nextLevelExp - levelExp).ToString());
 		if (limitOver > 0)
 		{
-			m_stuplabel[1].text = "+" + limitOver + text;
+			m_stuplabel[1].text = "+" + limitOver + uncertainMark;
 			// Badge width grows 15 per character on a base of 30. "+12" is 3 characters, giving
 			// width 75 and 90 for the outer sprite.
 			m_stupBG[1].width = 30 + m_stuplabel[1].text.Length * 15;
@@ -409,7 +409,7 @@ public class PilotInfo : MonoBehaviour
 		// threshold the new exp cannot meet, and never goes past the cap raised by limitOver
 		// breaks.
 		int num9 = 1;
-		for (int j = 1; sData.level + j < sData.level_cap + 1 + num2 * limitOver; j++)
+		for (int j = 1; sData.level + j < sData.level_cap + 1 + capStep * limitOver; j++)
 		{
 			if (gain + sData.exp >= StorageData.NeedExpCalculation(sData.level + num9, s_pilot_base_param.rarity, s_pilot_base_param.exp_type))
 			{
@@ -424,22 +424,22 @@ public class PilotInfo : MonoBehaviour
 			// the "?" is dropped.
 			if (sData.level + (num9 - 1) <= sData.level_cap)
 			{
-				text = string.Empty;
+				uncertainMark = string.Empty;
 			}
 			// Stat gains are the growth totals at the new level minus those at the current level.
 			// A zero difference hides that badge.
-			int num10 = StorageData.GrowthCurveCalculationTotal("atk_s", sData.level, s_pilot_base_param);
-			int num11 = StorageData.GrowthCurveCalculationTotal("atk_m", sData.level, s_pilot_base_param);
-			int num12 = StorageData.GrowthCurveCalculationTotal("atk_l", sData.level, s_pilot_base_param);
-			int num13 = StorageData.GrowthCurveCalculationTotal("atk_x", sData.level, s_pilot_base_param);
-			int num14 = StorageData.GrowthCurveCalculationTotal("atk_s", sData.level + (num9 - 1), s_pilot_base_param);
-			int num15 = StorageData.GrowthCurveCalculationTotal("atk_m", sData.level + (num9 - 1), s_pilot_base_param);
-			int num16 = StorageData.GrowthCurveCalculationTotal("atk_l", sData.level + (num9 - 1), s_pilot_base_param);
-			int num17 = StorageData.GrowthCurveCalculationTotal("atk_x", sData.level + (num9 - 1), s_pilot_base_param);
-			m_stuplabel[2].text = "+" + (num14 - num10) + text;
+			int atkS = StorageData.GrowthCurveCalculationTotal("atk_s", sData.level, s_pilot_base_param);
+			int atkM = StorageData.GrowthCurveCalculationTotal("atk_m", sData.level, s_pilot_base_param);
+			int atkL = StorageData.GrowthCurveCalculationTotal("atk_l", sData.level, s_pilot_base_param);
+			int atkX = StorageData.GrowthCurveCalculationTotal("atk_x", sData.level, s_pilot_base_param);
+			int newAtkS = StorageData.GrowthCurveCalculationTotal("atk_s", sData.level + (num9 - 1), s_pilot_base_param);
+			int newAtkM = StorageData.GrowthCurveCalculationTotal("atk_m", sData.level + (num9 - 1), s_pilot_base_param);
+			int newAtkL = StorageData.GrowthCurveCalculationTotal("atk_l", sData.level + (num9 - 1), s_pilot_base_param);
+			int newAtkX = StorageData.GrowthCurveCalculationTotal("atk_x", sData.level + (num9 - 1), s_pilot_base_param);
+			m_stuplabel[2].text = "+" + (newAtkS - atkS) + uncertainMark;
 			m_stupBG[2].width = 30 + m_stuplabel[2].text.Length * 15;
 			m_stupBG_Add[2].width = m_stupBG[2].width + 15;
-			if (num14 - num10 > 0)
+			if (newAtkS - atkS > 0)
 			{
 				m_stupObj[2].SetActive(true);
 			}
@@ -447,10 +447,10 @@ public class PilotInfo : MonoBehaviour
 			{
 				m_stupObj[2].SetActive(false);
 			}
-			m_stuplabel[3].text = "+" + (num15 - num11) + text;
+			m_stuplabel[3].text = "+" + (newAtkM - atkM) + uncertainMark;
 			m_stupBG[3].width = 30 + m_stuplabel[3].text.Length * 15;
 			m_stupBG_Add[3].width = m_stupBG[3].width + 15;
-			if (num15 - num11 > 0)
+			if (newAtkM - atkM > 0)
 			{
 				m_stupObj[3].SetActive(true);
 			}
@@ -458,10 +458,10 @@ public class PilotInfo : MonoBehaviour
 			{
 				m_stupObj[3].SetActive(false);
 			}
-			m_stuplabel[4].text = "+" + (num16 - num12) + text;
+			m_stuplabel[4].text = "+" + (newAtkL - atkL) + uncertainMark;
 			m_stupBG[4].width = 30 + m_stuplabel[4].text.Length * 15;
 			m_stupBG_Add[4].width = m_stupBG[4].width + 15;
-			if (num16 - num12 > 0)
+			if (newAtkL - atkL > 0)
 			{
 				m_stupObj[4].SetActive(true);
 			}
@@ -469,10 +469,10 @@ public class PilotInfo : MonoBehaviour
 			{
 				m_stupObj[4].SetActive(false);
 			}
-			m_stuplabel[5].text = "+" + (num17 - num13) + text;
+			m_stuplabel[5].text = "+" + (newAtkX - atkX) + uncertainMark;
 			m_stupBG[5].width = 30 + m_stuplabel[5].text.Length * 15;
 			m_stupBG_Add[5].width = m_stupBG[5].width + 15;
-			if (num17 - num13 > 0)
+			if (newAtkX - atkX > 0)
 			{
 				m_stupObj[5].SetActive(true);
 			}
@@ -480,7 +480,7 @@ public class PilotInfo : MonoBehaviour
 			{
 				m_stupObj[5].SetActive(false);
 			}
-			m_stuplabel[0].text = "+" + (num9 - 1) + text;
+			m_stuplabel[0].text = "+" + (num9 - 1) + uncertainMark;
 			m_stupBG[0].width = 30 + m_stuplabel[0].text.Length * 15;
 			m_stupBG_Add[0].width = m_stupBG[0].width + 15;
 			m_stupObj[0].SetActive(true);
@@ -500,8 +500,8 @@ public class PilotInfo : MonoBehaviour
 	/// </summary>
 	private void SetGainExp(int gain, int current, int max)
 	{
-		int num = current + gain;
-		m_gainExpGauge.fillAmount = (float)num / (float)max;
+		int shownExp = current + gain;
+		m_gainExpGauge.fillAmount = (float)shownExp / (float)max;
 	}
 
 	public void SettingBoxCollider(Vector3 center, Vector3 size)
@@ -526,16 +526,16 @@ public class PilotInfo : MonoBehaviour
 		}
 		if (pilotBaseParamRef != null)
 		{
-			int num = StorageData.GrowthCurveCalculationTotal("atk_s", sData.level, pilotBaseParamRef);
-			int num2 = StorageData.GrowthCurveCalculationTotal("atk_m", sData.level, pilotBaseParamRef);
-			int num3 = StorageData.GrowthCurveCalculationTotal("atk_l", sData.level, pilotBaseParamRef);
-			int num4 = StorageData.GrowthCurveCalculationTotal("atk_x", sData.level, pilotBaseParamRef);
+			int atkS = StorageData.GrowthCurveCalculationTotal("atk_s", sData.level, pilotBaseParamRef);
+			int atkM = StorageData.GrowthCurveCalculationTotal("atk_m", sData.level, pilotBaseParamRef);
+			int atkL = StorageData.GrowthCurveCalculationTotal("atk_l", sData.level, pilotBaseParamRef);
+			int atkX = StorageData.GrowthCurveCalculationTotal("atk_x", sData.level, pilotBaseParamRef);
 			m_pilotName.text = pilotBaseParamRef.name;
 			m_personality.text = pilotBaseParamRef.personality.ToString();
-			m_atkS_Value.text = num.ToString();
-			m_atkM_Value.text = num2.ToString();
-			m_atkL_Value.text = num3.ToString();
-			m_atkX_Value.text = num4.ToString();
+			m_atkS_Value.text = atkS.ToString();
+			m_atkM_Value.text = atkM.ToString();
+			m_atkL_Value.text = atkL.ToString();
+			m_atkX_Value.text = atkX.ToString();
 			m_pilotCost.text = string.Format(LanguageManager.getText("コスト：{0}"), pilotBaseParamRef.cost);
 			// Rarity is 1-based. Rarity 1 uses m_rarityTexNameBottom[0].
 			m_rarityMark.spriteName = m_rarityTexNameTop + m_rarityTexNameBottom[pilotBaseParamRef.rarity - 1];
@@ -575,8 +575,8 @@ public class PilotInfo : MonoBehaviour
 						}
 					}
 					m_listIconObj = new GameObject[m_skillTargetMsList.Count];
-					int num5 = 0;
-					int num6 = 0;
+					int column = 0;
+					int row = 0;
 					if (m_skillTargetMsList.Count >= 1)
 					{
 						m_nohaveLabel.SetActive(false);
@@ -593,14 +593,14 @@ public class PilotInfo : MonoBehaviour
 						// vertically, from (-210, 93). The sixth icon starts row 2 at (-210, 0).
 						m_listIconObj[l] = UnityEngine.Object.Instantiate(m_thumbnailPrefab) as GameObject;
 						m_listIconObj[l].transform.parent = m_dialogListPanel;
-						m_listIconObj[l].transform.localPosition = new Vector3(-210 + num5 * 105, 93 - num6 * 93);
+						m_listIconObj[l].transform.localPosition = new Vector3(-210 + column * 105, 93 - row * 93);
 						m_listIconObj[l].transform.localScale = Vector3.one;
 						AssetBundleTexture.StartLoadMsmThumbnail(m_skillTargetMsList[l].ms_mst_id, m_listIconObj[l]);
-						num5++;
-						if (num5 >= 5)
+						column++;
+						if (column >= 5)
 						{
-							num5 = 0;
-							num6++;
+							column = 0;
+							row++;
 						}
 					}
 				}
@@ -666,11 +666,11 @@ public class PilotInfo : MonoBehaviour
 		// Lit limit sprites show breaks already applied. Sprite n lights when cap >= level[0] +
 		// step*n + 1. With level[0] 40 and step 10, cap 60 lights n = 0 and 1, and cap 40 lights
 		// none.
-		int num7 = pilotBaseParamRef.level[1] - pilotBaseParamRef.level[0];
-		int num8 = (int)((float)num7 / (float)m_limitValue.Length);
+		int levelSpan = pilotBaseParamRef.level[1] - pilotBaseParamRef.level[0];
+		int capStep = (int)((float)levelSpan / (float)m_limitValue.Length);
 		for (int n = 0; n < m_limitValue.Length; n++)
 		{
-			if (sData.level_cap >= pilotBaseParamRef.level[0] + (num8 * n + 1))
+			if (sData.level_cap >= pilotBaseParamRef.level[0] + (capStep * n + 1))
 			{
 				m_limitValue[n].enabled = true;
 			}
@@ -678,8 +678,8 @@ public class PilotInfo : MonoBehaviour
 		m_lv.text = "Lv." + sData.level + "/" + sData.level_cap;
 		// Exp text and bar show progress within the current level, from this level's threshold to
 		// the next.
-		int num9 = StorageData.NeedExpCalculation(sData.level, pilotBaseParamRef.rarity, pilotBaseParamRef.exp_type);
-		int num10 = StorageData.NeedExpCalculation(sData.level + 1, pilotBaseParamRef.rarity, pilotBaseParamRef.exp_type);
+		int levelExp = StorageData.NeedExpCalculation(sData.level, pilotBaseParamRef.rarity, pilotBaseParamRef.exp_type);
+		int nextLevelExp = StorageData.NeedExpCalculation(sData.level + 1, pilotBaseParamRef.rarity, pilotBaseParamRef.exp_type);
 		if (sData.level == sData.level_cap)
 		{
 			m_expValue.text = "MAXLv";
@@ -687,8 +687,8 @@ public class PilotInfo : MonoBehaviour
 		}
 		else
 		{
-			m_expValue.text = string.Concat((sData.exp - num9).ToString(), "/", (num10 - num9).ToString());
-			m_expBar.value = (float)(sData.exp - num9) / (float)(num10 - num9);
+			m_expValue.text = string.Concat((sData.exp - levelExp).ToString(), "/", (nextLevelExp - levelExp).ToString());
+			m_expBar.value = (float)(sData.exp - levelExp) / (float)(nextLevelExp - levelExp);
 		}
 		AssetBundleTexture.StartLoadPilotPicture(pilotBaseParamRef.pilot_mst_id, m_thumbnailObj);
 		SetSpecialEffect(pilotBaseParamRef.pilot_mst_id);
@@ -748,8 +748,8 @@ public class PilotInfo : MonoBehaviour
 					}
 				}
 				m_listIconObj = new GameObject[m_skillTargetMsList.Count];
-				int num = 0;
-				int num2 = 0;
+				int column = 0;
+				int row = 0;
 				if (m_skillTargetMsList.Count >= 1)
 				{
 					m_nohaveLabel.SetActive(false);
@@ -764,14 +764,14 @@ public class PilotInfo : MonoBehaviour
 				{
 					m_listIconObj[m] = UnityEngine.Object.Instantiate(m_thumbnailPrefab) as GameObject;
 					m_listIconObj[m].transform.parent = m_dialogListPanel;
-					m_listIconObj[m].transform.localPosition = new Vector3(-210 + num * 105, 93 - num2 * 93);
+					m_listIconObj[m].transform.localPosition = new Vector3(-210 + column * 105, 93 - row * 93);
 					m_listIconObj[m].transform.localScale = Vector3.one;
 					AssetBundleTexture.StartLoadMsmThumbnail(m_skillTargetMsList[m].ms_mst_id, m_listIconObj[m]);
-					num++;
-					if (num >= 5)
+					column++;
+					if (column >= 5)
 					{
-						num = 0;
-						num2++;
+						column = 0;
+						row++;
 					}
 				}
 			}
@@ -822,8 +822,8 @@ public class PilotInfo : MonoBehaviour
 				m_senseObj[n].SetActive(false);
 			}
 		}
-		int num3 = StorageData.NeedExpCalculation(2, sData.rarity, sData.exp_type);
-		m_expValue.text = "0/" + num3;
+		int level2Exp = StorageData.NeedExpCalculation(2, sData.rarity, sData.exp_type);
+		m_expValue.text = "0/" + level2Exp;
 		m_expBar.value = 0f;
 		AssetBundleTexture.StartLoadPilotPicture(sData.pilot_mst_id, m_thumbnailObj);
 		SetSpecialEffect(sData.pilot_mst_id);
@@ -845,13 +845,13 @@ public class PilotInfo : MonoBehaviour
 		m_pilotCost.text = string.Format(LanguageManager.getText("コスト：{0}"), 0);
 		m_lv.text = "Lv.1";
 		m_rarityMark.spriteName = m_rarityTexNameTop + m_rarityTexNameBottom[0];
-		string[] array = new string[4] { "UnitState2/Window1/Background3", "UnitState2/Window2", "SPSkillInfo", "SenseInfo" };
-		foreach (string path in array)
+		string[] hiddenPaths = new string[4] { "UnitState2/Window1/Background3", "UnitState2/Window2", "SPSkillInfo", "SenseInfo" };
+		foreach (string path in hiddenPaths)
 		{
-			Transform transform = base.gameObject.transform.FindChild(path);
-			if ((bool)transform)
+			Transform child = base.gameObject.transform.FindChild(path);
+			if ((bool)child)
 			{
-				transform.gameObject.SetActive(false);
+				child.gameObject.SetActive(false);
 			}
 		}
 		AssetBundleTexture.StartLoadPilotPicture(100000, m_thumbnailObj);
@@ -896,8 +896,8 @@ public class PilotInfo : MonoBehaviour
 	private void LevelUpPanelAnimeStart()
 	{
 		s_pilot_base_param s_pilot_base_param = StorageData.m_pilotBaseParamDict[m_buildUpData.pilot_data[0].pilot_mst_id];
-		int num = s_pilot_base_param.level[1] - s_pilot_base_param.level[0];
-		int num2 = (int)((float)num / (float)m_limitValue.Length);
+		int levelSpan = s_pilot_base_param.level[1] - s_pilot_base_param.level[0];
+		int capStep = (int)((float)levelSpan / (float)m_limitValue.Length);
 		bool active = false;
 		if (m_buildUpData.diff_level <= 0)
 		{
@@ -916,9 +916,9 @@ public class PilotInfo : MonoBehaviour
 		m_levelupObjBG.SetActive(active);
 		// Cap gain is measured against EnhanceResults.m_beforeLevelCap and shown in break steps. A
 		// gain of 10 with step 10 shows "+1".
-		int num3 = m_buildUpData.pilot_data[0].level_cap - EnhanceResults.m_beforeLevelCap;
-		int num4 = 0;
-		if (num3 <= 0)
+		int capGain = m_buildUpData.pilot_data[0].level_cap - EnhanceResults.m_beforeLevelCap;
+		int breakGain = 0;
+		if (capGain <= 0)
 		{
 			active = false;
 		}
@@ -929,21 +929,21 @@ public class PilotInfo : MonoBehaviour
 			{
 				EventDelegate.Set(m_lvTwPos[1].onFinished, LevelUpPanelAnimeEnd);
 			}
-			num4 = (int)((float)num3 / (float)num2);
+			breakGain = (int)((float)capGain / (float)capStep);
 		}
-		m_stuplabel[1].text = "+" + num4;
+		m_stuplabel[1].text = "+" + breakGain;
 		m_stupBG[1].width = 30 + m_stuplabel[1].text.Length * 15;
 		m_stupBG_Add[1].width = m_stupBG[1].width + 15;
 		m_stupObj[1].SetActive(active);
-		int num5 = StorageData.GrowthCurveCalculationTotal("atk_s", m_buildUpData.pilot_data[0].level - m_buildUpData.diff_level, StorageData.m_pilotBaseParamDict[m_buildUpData.pilot_data[0].pilot_mst_id]);
-		int num6 = StorageData.GrowthCurveCalculationTotal("atk_m", m_buildUpData.pilot_data[0].level - m_buildUpData.diff_level, StorageData.m_pilotBaseParamDict[m_buildUpData.pilot_data[0].pilot_mst_id]);
-		int num7 = StorageData.GrowthCurveCalculationTotal("atk_l", m_buildUpData.pilot_data[0].level - m_buildUpData.diff_level, StorageData.m_pilotBaseParamDict[m_buildUpData.pilot_data[0].pilot_mst_id]);
-		int num8 = StorageData.GrowthCurveCalculationTotal("atk_x", m_buildUpData.pilot_data[0].level - m_buildUpData.diff_level, StorageData.m_pilotBaseParamDict[m_buildUpData.pilot_data[0].pilot_mst_id]);
-		int num9 = StorageData.GrowthCurveCalculationTotal("atk_s", m_buildUpData.pilot_data[0].level, StorageData.m_pilotBaseParamDict[m_buildUpData.pilot_data[0].pilot_mst_id]);
-		int num10 = StorageData.GrowthCurveCalculationTotal("atk_m", m_buildUpData.pilot_data[0].level, StorageData.m_pilotBaseParamDict[m_buildUpData.pilot_data[0].pilot_mst_id]);
-		int num11 = StorageData.GrowthCurveCalculationTotal("atk_l", m_buildUpData.pilot_data[0].level, StorageData.m_pilotBaseParamDict[m_buildUpData.pilot_data[0].pilot_mst_id]);
-		int num12 = StorageData.GrowthCurveCalculationTotal("atk_x", m_buildUpData.pilot_data[0].level, StorageData.m_pilotBaseParamDict[m_buildUpData.pilot_data[0].pilot_mst_id]);
-		if (num9 - num5 <= 0)
+		int beforeAtkS = StorageData.GrowthCurveCalculationTotal("atk_s", m_buildUpData.pilot_data[0].level - m_buildUpData.diff_level, StorageData.m_pilotBaseParamDict[m_buildUpData.pilot_data[0].pilot_mst_id]);
+		int beforeAtkM = StorageData.GrowthCurveCalculationTotal("atk_m", m_buildUpData.pilot_data[0].level - m_buildUpData.diff_level, StorageData.m_pilotBaseParamDict[m_buildUpData.pilot_data[0].pilot_mst_id]);
+		int beforeAtkL = StorageData.GrowthCurveCalculationTotal("atk_l", m_buildUpData.pilot_data[0].level - m_buildUpData.diff_level, StorageData.m_pilotBaseParamDict[m_buildUpData.pilot_data[0].pilot_mst_id]);
+		int beforeAtkX = StorageData.GrowthCurveCalculationTotal("atk_x", m_buildUpData.pilot_data[0].level - m_buildUpData.diff_level, StorageData.m_pilotBaseParamDict[m_buildUpData.pilot_data[0].pilot_mst_id]);
+		int afterAtkS = StorageData.GrowthCurveCalculationTotal("atk_s", m_buildUpData.pilot_data[0].level, StorageData.m_pilotBaseParamDict[m_buildUpData.pilot_data[0].pilot_mst_id]);
+		int afterAtkM = StorageData.GrowthCurveCalculationTotal("atk_m", m_buildUpData.pilot_data[0].level, StorageData.m_pilotBaseParamDict[m_buildUpData.pilot_data[0].pilot_mst_id]);
+		int afterAtkL = StorageData.GrowthCurveCalculationTotal("atk_l", m_buildUpData.pilot_data[0].level, StorageData.m_pilotBaseParamDict[m_buildUpData.pilot_data[0].pilot_mst_id]);
+		int afterAtkX = StorageData.GrowthCurveCalculationTotal("atk_x", m_buildUpData.pilot_data[0].level, StorageData.m_pilotBaseParamDict[m_buildUpData.pilot_data[0].pilot_mst_id]);
+		if (afterAtkS - beforeAtkS <= 0)
 		{
 			active = false;
 		}
@@ -951,11 +951,11 @@ public class PilotInfo : MonoBehaviour
 		{
 			active = true;
 		}
-		m_stuplabel[2].text = "+" + (num9 - num5);
+		m_stuplabel[2].text = "+" + (afterAtkS - beforeAtkS);
 		m_stupBG[2].width = 30 + m_stuplabel[2].text.Length * 15;
 		m_stupBG_Add[2].width = m_stupBG[2].width + 15;
 		m_stupObj[2].SetActive(active);
-		if (num10 - num6 <= 0)
+		if (afterAtkM - beforeAtkM <= 0)
 		{
 			active = false;
 		}
@@ -963,11 +963,11 @@ public class PilotInfo : MonoBehaviour
 		{
 			active = true;
 		}
-		m_stuplabel[3].text = "+" + (num10 - num6);
+		m_stuplabel[3].text = "+" + (afterAtkM - beforeAtkM);
 		m_stupBG[3].width = 30 + m_stuplabel[3].text.Length * 15;
 		m_stupBG_Add[3].width = m_stupBG[3].width + 15;
 		m_stupObj[3].SetActive(active);
-		if (num11 - num7 <= 0)
+		if (afterAtkL - beforeAtkL <= 0)
 		{
 			active = false;
 		}
@@ -975,11 +975,11 @@ public class PilotInfo : MonoBehaviour
 		{
 			active = true;
 		}
-		m_stuplabel[4].text = "+" + (num11 - num7);
+		m_stuplabel[4].text = "+" + (afterAtkL - beforeAtkL);
 		m_stupBG[4].width = 30 + m_stuplabel[4].text.Length * 15;
 		m_stupBG_Add[4].width = m_stupBG[4].width + 15;
 		m_stupObj[4].SetActive(active);
-		if (num12 - num8 <= 0)
+		if (afterAtkX - beforeAtkX <= 0)
 		{
 			active = false;
 		}
@@ -987,7 +987,7 @@ public class PilotInfo : MonoBehaviour
 		{
 			active = true;
 		}
-		m_stuplabel[5].text = "+" + (num12 - num8);
+		m_stuplabel[5].text = "+" + (afterAtkX - beforeAtkX);
 		m_stupBG[5].width = 30 + m_stuplabel[5].text.Length * 15;
 		m_stupBG_Add[5].width = m_stupBG[5].width + 15;
 		m_stupObj[5].SetActive(active);
