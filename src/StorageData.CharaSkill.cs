@@ -183,9 +183,9 @@ public partial class StorageData
 			}
 		}
 
-		bool flag = false;
+		bool matched = false;
 
-		bool flag2 = false;
+		bool allMatched = false;
 		//配列の格納した数
 		int mscount = 0;
 		int pilotCount = 0;
@@ -214,7 +214,7 @@ public partial class StorageData
 			case 1:
 				// With conditionsFlag false, the first matching group ID returns true at once.
 				// Otherwise each unit is counted at most once, even if several of its group IDs
-				// match, because flag is reset after counting.
+				// match, because matched is reset after counting.
 				for (int j = 0; j < saveDataMsIdList.Count; j++) {
 					//ms_group_type IDの格納数だけ確認(通常は1つしか存在しない→今後拡張性を考慮して配列で保管)
 					for (int k = 0; k < saveDataMsIdList [j].group_id.Length; k++) {
@@ -224,18 +224,18 @@ public partial class StorageData
 							if (!conditionsFlag) {
 								return true;
 							}
-							flag = true;
+							matched = true;
 						}
 					}
 					//コンパリストを満たす条件が必要な場合
 					if (conditionsFlag) {
 						//条件を満たしている場合はそのMSを持っているチームの格納数を計算していく
-						if (flag) {
+						if (matched) {
 							
 							//条件を満たしているので次の確認を行う為
 							mscount++;
 							//フラグを戻す
-							flag = false;
+							matched = false;
 						}
 					}
 
@@ -250,46 +250,46 @@ public partial class StorageData
 							if (!conditionsFlag) {
 								return true;
 							}
-							flag = true;
+							matched = true;
 						}
 					}
 					//コンパリストを満たす条件が必要な場合
 					if (conditionsFlag) {
 						//条件を満たしている場合はそのMSを持っているチームの格納数を計算していく
-						if (flag) {
+						if (matched) {
 
 							//条件を満たしているので次の確認を行う為
 							pilotCount++;
 							//フラグを戻す
-							flag = false;
+							matched = false;
 						}
 					}
 				}
 				//チームに「どちからのユニットを持っている場合に適用されるスキル」かパイロットをセットしているか機体をセットしているかの判断を抜ける
-				//このswitchでコンパリストを満たす条件が必要な場合の判定を行うが分岐先が存在していないのでflag2でソート判別を行う
+				//このswitchでコンパリストを満たす条件が必要な場合の判定を行うが分岐先が存在していないのでallMatchedでソート判別を行う
 				if (conditionsFlag) {
 					//機体、パイロットそれぞれで持っている場合はどちらも持っていないと条件が満たされていない
 					if (saveDataMsIdList.Count >= 1 && savaDataPilotIdList.Count >= 1) {
 						// Example: 3 units and 2 pilots collected, with mscount 3 and pilotCount
-						// 2, gives flag2 true; mscount 2 gives false.
+						// 2, gives allMatched true; mscount 2 gives false.
 						if (mscount == saveDataMsIdList.Count && pilotCount == savaDataPilotIdList.Count) {
-							flag2 = true;
+							allMatched = true;
 						} else {
-							flag2 = false;
+							allMatched = false;
 						}
 					} else {
 
 						//片方でもちの場合は共存できるため、その値が正しければいいので
 						if (saveDataMsIdList.Count >= 1 && mscount == saveDataMsIdList.Count) {
-							flag2 = true;
+							allMatched = true;
 						} else {
-							flag2 = false;
+							allMatched = false;
 						}
 
 						if (savaDataPilotIdList.Count >= 1 && pilotCount == savaDataPilotIdList.Count) {
-							flag2 = true;
+							allMatched = true;
 						} else if (savaDataPilotIdList.Count >= 1) {
-							flag2 = false;
+							allMatched = false;
 						}
 					}
 				}
@@ -303,17 +303,17 @@ public partial class StorageData
 						if (!conditionsFlag) {
 							return true;
 						}
-						flag = true;
+						matched = true;
 					}
 					//コンパリストを満たす条件が必要な場合
 					if (conditionsFlag) {
 						//条件を満たしている場合はそのMSを持っているチームの格納数を計算していく
-						if (flag) {
+						if (matched) {
 
 							//条件を満たしているので次の確認を行う為
 							mscount++;
 							//フラグを戻す
-							flag = false;
+							matched = false;
 						}
 					}
 
@@ -325,43 +325,43 @@ public partial class StorageData
 						if (!conditionsFlag) {
 							return true;
 						}
-						flag = true;
+						matched = true;
 					}
 					//コンパリストを満たす条件が必要な場合
 					if (conditionsFlag) {
 						//条件を満たしている場合はそのMSを持っているチームの格納数を計算していく
-						if (flag) {
+						if (matched) {
 
 							//条件を満たしているので次の確認を行う為
 							pilotCount++;
 							//フラグを戻す
-							flag = false;
+							matched = false;
 						}
 					}
 				}
 				//チームに「どちからのユニットを持っている場合に適用されるスキル」かパイロットをセットしているか機体をセットしているかの判断を抜ける
-				//このswitchでコンパリストを満たす条件が必要な場合の判定を行うが分岐先が存在していないのでflag2でソート判別を行う
+				//このswitchでコンパリストを満たす条件が必要な場合の判定を行うが分岐先が存在していないのでallMatchedでソート判別を行う
 				if (conditionsFlag) {
 					//機体、パイロットそれぞれで持っている場合はどちらも持っていないと条件が満たされていない
 					if (saveDataMsIdList.Count >= 1 && savaDataPilotIdList.Count >= 1) {
 						if (mscount == saveDataMsIdList.Count && pilotCount == savaDataPilotIdList.Count) {
-							flag2 = true;
+							allMatched = true;
 						} else {
-							flag2 = false;
+							allMatched = false;
 						}
 					} else {
 
 						//片方でもちの場合は共存できるため、その値が正しければいいので
 						if (saveDataMsIdList.Count >= 1 && mscount == saveDataMsIdList.Count) {
-							flag2 = true;
+							allMatched = true;
 						} else {
-							flag2 = false;
+							allMatched = false;
 						}
 
 						if (savaDataPilotIdList.Count >= 1 && pilotCount == savaDataPilotIdList.Count) {
-							flag2 = true;
+							allMatched = true;
 						} else if (savaDataPilotIdList.Count >= 1) {
-							flag2 = false;
+							allMatched = false;
 						}
 					}
 				}
@@ -376,17 +376,17 @@ public partial class StorageData
 						if (!conditionsFlag) {
 							return true;
 						}
-						flag = true;
+						matched = true;
 					}
 					//コンパリストを満たす条件が必要な場合
 					if (conditionsFlag) {
 						//条件を満たしている場合はそのMSを持っているチームの格納数を計算していく
-						if (flag) {
+						if (matched) {
 
 							//条件を満たしているので次の確認を行う為
 							mscount++;
 							//フラグを戻す
-							flag = false;
+							matched = false;
 						}
 					}
 				}
@@ -398,44 +398,44 @@ public partial class StorageData
 						if (!conditionsFlag) {
 							return true;
 						}
-						flag = true;
+						matched = true;
 					}
 					//コンパリストを満たす条件が必要な場合
 					if (conditionsFlag) {
 						//条件を満たしている場合はそのMSを持っているチームの格納数を計算していく
-						if (flag) {
+						if (matched) {
 
 							//条件を満たしているので次の確認を行う為
 							pilotCount++;
 							//フラグを戻す
-							flag = false;
+							matched = false;
 						}
 					}
 				}
 				//チームに「どちからのユニットを持っている場合に適用されるスキル」かパイロットをセットしているか機体をセットしているかの判断を抜ける
-				//このswitchでコンパリストを満たす条件が必要な場合の判定を行うが分岐先が存在していないのでflag2でソート判別を行う
+				//このswitchでコンパリストを満たす条件が必要な場合の判定を行うが分岐先が存在していないのでallMatchedでソート判別を行う
 				if (conditionsFlag) {
 					//機体、パイロットそれぞれで持っている場合はどちらも持っていないと条件が満たされていない
 					if (saveDataMsIdList.Count >= 1 && savaDataPilotIdList.Count >= 1) {
 						if (mscount == saveDataMsIdList.Count && pilotCount == savaDataPilotIdList.Count) {
-							flag2 = true;
+							allMatched = true;
 						} else {
-							flag2 = false;
+							allMatched = false;
 						}
 					} else {
 						//機体
 						//片方でもちの場合は共存できるため、その値が正しければいいので
 						if (saveDataMsIdList.Count >= 1 && mscount == saveDataMsIdList.Count) {
-							flag2 = true;
+							allMatched = true;
 						} else {
-							flag2 = false;
+							allMatched = false;
 						}
 
 						//パイロット
 						if (savaDataPilotIdList.Count >= 1 && pilotCount == savaDataPilotIdList.Count) {
-							flag2 = true;
+							allMatched = true;
 						} else if (savaDataPilotIdList.Count >= 1) {
-							flag2 = false;
+							allMatched = false;
 						}
 					}
 				}
@@ -468,17 +468,17 @@ public partial class StorageData
 						if (!conditionsFlag) {
 							return true;
 						}
-						flag = true;
+						matched = true;
 					}
 					//コンパリストを満たす条件が必要な場合
 					if (conditionsFlag) {
 						//条件を満たしている場合はそのMSを持っているチームの格納数を計算していく
-						if (flag) {
+						if (matched) {
 
 							//条件を満たしているので次の確認を行う為
 							mscount++;
 							//フラグを戻す
-							flag = false;
+							matched = false;
 						}
 					}
 				}
@@ -489,43 +489,43 @@ public partial class StorageData
 						if (!conditionsFlag) {
 							return true;
 						}
-						flag = true;
+						matched = true;
 					}
 					//コンパリストを満たす条件が必要な場合
 					if (conditionsFlag) {
 						//条件を満たしている場合はそのMSを持っているチームの格納数を計算していく
-						if (flag) {
+						if (matched) {
 
 							//条件を満たしているので次の確認を行う為
 							pilotCount++;
 							//フラグを戻す
-							flag = false;
+							matched = false;
 						}
 					}
 				}
 				//チームに「どちからのユニットを持っている場合に適用されるスキル」かパイロットをセットしているか機体をセットしているかの判断を抜ける
-				//このswitchでコンパリストを満たす条件が必要な場合の判定を行うが分岐先が存在していないのでflag2でソート判別を行う
+				//このswitchでコンパリストを満たす条件が必要な場合の判定を行うが分岐先が存在していないのでallMatchedでソート判別を行う
 				if (conditionsFlag) {
 					//機体、パイロットそれぞれで持っている場合はどちらも持っていないと条件が満たされていない
 					if (saveDataMsIdList.Count >= 1 && savaDataPilotIdList.Count >= 1) {
 						if (mscount == saveDataMsIdList.Count && pilotCount == savaDataPilotIdList.Count) {
-							flag2 = true;
+							allMatched = true;
 						} else {
-							flag2 = false;
+							allMatched = false;
 						}
 					} else {
 
 						//片方でもちの場合は共存できるため、その値が正しければいいので
 						if (saveDataMsIdList.Count >= 1 && mscount == saveDataMsIdList.Count) {
-							flag2 = true;
+							allMatched = true;
 						} else {
-							flag2 = false;
+							allMatched = false;
 						}
 
 						if (savaDataPilotIdList.Count >= 1 && pilotCount == savaDataPilotIdList.Count) {
-							flag2 = true;
+							allMatched = true;
 						} else if (savaDataPilotIdList.Count >= 1) {
-							flag2 = false;
+							allMatched = false;
 						}
 					}
 				}
@@ -551,30 +551,30 @@ public partial class StorageData
 						if (!conditionsFlag) {
 							return true;
 						}
-						flag = true;
+						matched = true;
 					}
 					//コンパリストを満たす条件が必要な場合
 					if (conditionsFlag) {
 						//条件を満たしている場合はそのMSを持っているチームの格納数を計算していく
-						if (flag) {
+						if (matched) {
 
 							//条件を満たしているので次の確認を行う為
 							mscount++;
 							//フラグを戻す
-							flag = false;
+							matched = false;
 						}
 					}
 
 				}
 				//チームに「どちからのユニットを持っている場合に適用されるスキル」かパイロットをセットしているか機体をセットしているかの判断を抜ける
-				//このswitchでコンパリストを満たす条件が必要な場合の判定を行うが分岐先が存在していないのでflag2でソート判別を行う
+				//このswitchでコンパリストを満たす条件が必要な場合の判定を行うが分岐先が存在していないのでallMatchedでソート判別を行う
 				if (conditionsFlag) {
 					//コスト別センタリング使用ユニットフラグもfalseでmscountが0以上ならばこの動きになりそう
 
 					if (saveDataMsIdList.Count >= 1 && mscount == saveDataMsIdList.Count) {
-						flag2 = true;
+						allMatched = true;
 					} else {
-						flag2 = false;
+						allMatched = false;
 					}
 				}				
 				break;
@@ -603,30 +603,30 @@ public partial class StorageData
 						if (!conditionsFlag) {
 							return true;
 						}
-						flag = true;
+						matched = true;
 					}
 					//コンパリストを満たす条件が必要な場合
 					if (conditionsFlag) {
 						//条件を満たしている場合はそのMSを持っているチームの格納数を計算していく
-						if (flag) {
+						if (matched) {
 
 							//条件を満たしているので次の確認を行う為
 							mscount++;
 							//フラグを戻す
-							flag = false;
+							matched = false;
 						}
 					}
 
 				}
 				//チームに「どちからのユニットを持っている場合に適用されるスキル」かパイロットをセットしているか機体をセットしているかの判断を抜ける
-				//このswitchでコンパリストを満たす条件が必要な場合の判定を行うが分岐先が存在していないのでflag2でソート判別を行う
+				//このswitchでコンパリストを満たす条件が必要な場合の判定を行うが分岐先が存在していないのでallMatchedでソート判別を行う
 				if (conditionsFlag) {
 					//コスト別センタリング使用ユニットフラグもfalseでmscountが0以上ならばこの動きになりそう
 
 					if (saveDataMsIdList.Count >= 1 && mscount == saveDataMsIdList.Count) {
-						flag2 = true;
+						allMatched = true;
 					} else {
-						flag2 = false;
+						allMatched = false;
 					}
 				}				break;
 			case 10:
@@ -637,30 +637,30 @@ public partial class StorageData
 						if (!conditionsFlag) {
 							return true;
 						}
-						flag = true;
+						matched = true;
 					}
 					//コンパリストを満たす条件が必要な場合
 					if (conditionsFlag) {
 						//条件を満たしている場合はそのMSを持っているチームの格納数を計算していく
-						if (flag) {
+						if (matched) {
 
 							//条件を満たしているので次の確認を行う為
 							mscount++;
 							//フラグを戻す
-							flag = false;
+							matched = false;
 						}
 					}
 
 				}
 				//チームに「どちからのユニットを持っている場合に適用されるスキル」かパイロットをセットしているか機体をセットしているかの判断を抜ける
-				//このswitchでコンパリストを満たす条件が必要な場合の判定を行うが分岐先が存在していないのでflag2でソート判別を行う
+				//このswitchでコンパリストを満たす条件が必要な場合の判定を行うが分岐先が存在していないのでallMatchedでソート判別を行う
 				if (conditionsFlag) {
 					//コスト別センタリング使用ユニットフラグもfalseでmscountが0以上ならばこの動きになりそう
 
 					if (saveDataMsIdList.Count >= 1 && mscount == saveDataMsIdList.Count) {
-						flag2 = true;
+						allMatched = true;
 					} else {
-						flag2 = false;
+						allMatched = false;
 					}
 				}
 				break;
@@ -672,17 +672,17 @@ public partial class StorageData
 						if (!conditionsFlag) {
 							return true;
 						}
-						flag = true;
+						matched = true;
 					}
 					//コンパリストを満たす条件が必要な場合
 					if (conditionsFlag) {
 						//条件を満たしている場合はそのMSを持っているチームの格納数を計算していく
-						if (flag) {
+						if (matched) {
 
 							//条件を満たしているので次の確認を行う為
 							mscount++;
 							//フラグを戻す
-							flag = false;
+							matched = false;
 						}
 					}
 
@@ -694,43 +694,43 @@ public partial class StorageData
 						if (!conditionsFlag) {
 							return true;
 						}
-						flag = true;
+						matched = true;
 					}
 					//コンパリストを満たす条件が必要な場合
 					if (conditionsFlag) {
 						//条件を満たしている場合はそのMSを持っているチームの格納数を計算していく
-						if (flag) {
+						if (matched) {
 
 							//条件を満たしているので次の確認を行う為
 							pilotCount++;
 							//フラグを戻す
-							flag = false;
+							matched = false;
 						}
 					}
 				}
 				//チームに「どちからのユニットを持っている場合に適用されるスキル」かパイロットをセットしているか機体をセットしているかの判断を抜ける
-				//このswitchでコンパリストを満たす条件が必要な場合の判定を行うが分岐先が存在していないのでflag2でソート判別を行う
+				//このswitchでコンパリストを満たす条件が必要な場合の判定を行うが分岐先が存在していないのでallMatchedでソート判別を行う
 				if (conditionsFlag) {
 					//機体、パイロットそれぞれで持っている場合はどちらも持っていないと条件が満たされていない
 					if (saveDataMsIdList.Count >= 1 && savaDataPilotIdList.Count >= 1) {
 						if (mscount == saveDataMsIdList.Count && pilotCount == savaDataPilotIdList.Count) {
-							flag2 = true;
+							allMatched = true;
 						} else {
-							flag2 = false;
+							allMatched = false;
 						}
 					} else {
 
 						//片方でもちの場合は共存できるため、その値が正しければいいので
 						if (saveDataMsIdList.Count >= 1 && mscount == saveDataMsIdList.Count) {
-							flag2 = true;
+							allMatched = true;
 						} else {
-							flag2 = false;
+							allMatched = false;
 						}
 
 						if (savaDataPilotIdList.Count >= 1 && pilotCount == savaDataPilotIdList.Count) {
-							flag2 = true;
+							allMatched = true;
 						} else if (savaDataPilotIdList.Count >= 1) {
-							flag2 = false;
+							allMatched = false;
 						}
 					}
 				}
@@ -767,29 +767,29 @@ public partial class StorageData
 						if (!conditionsFlag) {
 							return true;
 						}
-						flag = true;
+						matched = true;
 					}
 					//コンパリストを満たす条件が必要な場合
 					if (conditionsFlag) {
 						//条件を満たしている場合はそのMSを持っているチームの格納数を計算していく
-						if (flag) {
+						if (matched) {
 
 							//条件を満たしているので次の確認を行う為
 							mscount++;
 							//フラグを戻す
-							flag = false;
+							matched = false;
 						}
 					}
 				}
 				//チームに「どちからのユニットを持っている場合に適用されるスキル」かパイロットをセットしているか機体をセットしているかの判断を抜ける
-				//このswitchでコンパリストを満たす条件が必要な場合の判定を行うが分岐先が存在していないのでflag2でソート判別を行う
+				//このswitchでコンパリストを満たす条件が必要な場合の判定を行うが分岐先が存在していないのでallMatchedでソート判別を行う
 				if (conditionsFlag) {
 					//コスト別センタリング使用ユニットフラグもfalseでmscountが0以上ならばこの動きになりそう
 
 					if (saveDataMsIdList.Count >= 1 && mscount == saveDataMsIdList.Count) {
-						flag2 = true;
+						allMatched = true;
 					} else {
-						flag2 = false;
+						allMatched = false;
 					}
 				}
 				break;
@@ -802,10 +802,10 @@ public partial class StorageData
 		//のちにコンパリストの条件を満たしているかを確認して返す
 		//どっちも存在している
 		if (skillGroup.m_conditions == 5) {
-			// The per-unit "all must match" result in flag2 is returned whenever the condition
+			// The per-unit "all must match" result in allMatched is returned whenever the condition
 			// code is 5; otherwise, reaching the end of the loop without an early true
 			// gives false.
-			return flag2;
+			return allMatched;
 		}
 		return false;
 	}
