@@ -222,13 +222,13 @@ public class RoomRadar : MonoBehaviour
 				float centerAdjustY = m_roomFloor.GetComponent<UITexture>().height * 0.5f - m_pixelsize.y * 0.5f;
 				
 				// 部屋の描写オブジェクトの作成（部屋全体）
-				GameObject obj = Instantiate( m_roomFloor ) as GameObject;
-				obj.transform.parent = this.transform;
-				obj.transform.localScale = Vector3.one;
-				obj.transform.localRotation = Quaternion.Euler( Vector3.zero );
-				obj.transform.localPosition = new Vector3( centerAdjustX, centerAdjustY, 0.0f );
-				obj.SetActive( true );
-				m_floorObject = obj;
+				GameObject roomFloor = Instantiate( m_roomFloor ) as GameObject;
+				roomFloor.transform.parent = this.transform;
+				roomFloor.transform.localScale = Vector3.one;
+				roomFloor.transform.localRotation = Quaternion.Euler( Vector3.zero );
+				roomFloor.transform.localPosition = new Vector3( centerAdjustX, centerAdjustY, 0.0f );
+				roomFloor.SetActive( true );
+				m_floorObject = roomFloor;
 				
 				// 部屋レーダー全体の表示位置の調整
 				float x = 0.0f;
@@ -246,15 +246,15 @@ public class RoomRadar : MonoBehaviour
 				float xx = playerPos.x - roomInfo.m_center.x + roomInfo.m_sizeX / 2;
 				float yy = playerPos.y - roomInfo.m_center.y + roomInfo.m_sizeY / 2;
 			
-				GameObject obj2 = Instantiate( m_playerFloor ) as GameObject;
-				obj2.transform.parent = this.transform;
-				obj2.transform.localScale = Vector3.one;
-				obj2.transform.localRotation = Quaternion.Euler( new Vector3( 0.0f, 0.0f, 45 ) );
+				GameObject playerMarker = Instantiate( m_playerFloor ) as GameObject;
+				playerMarker.transform.parent = this.transform;
+				playerMarker.transform.localScale = Vector3.one;
+				playerMarker.transform.localRotation = Quaternion.Euler( new Vector3( 0.0f, 0.0f, 45 ) );
 				// The y coordinate is scaled with m_pixelsize.x; this only matches because the
 				// cell is forced square above.
-				obj2.transform.localPosition = new Vector3( xx * m_pixelsize.x, yy * m_pixelsize.x, 0.0f );
-				obj2.SetActive( true );
-				m_playerObject = obj2;
+				playerMarker.transform.localPosition = new Vector3( xx * m_pixelsize.x, yy * m_pixelsize.x, 0.0f );
+				playerMarker.SetActive( true );
+				m_playerObject = playerMarker;
 				
 				// 部屋の描写オブジェクトの作成（出口位置）
 				if( m_stgManager.CheckDestroyRoomGenerator( roomInfo.m_no ) )
@@ -276,32 +276,32 @@ public class RoomRadar : MonoBehaviour
 								m_exitFloor.GetComponent<UITexture>().width = m_pixelsize.x;
 								m_exitFloor.GetComponent<UITexture>().height = m_pixelsize.y;
 								
-								GameObject obj3 = Instantiate( m_exitFloor ) as GameObject;
-								obj3.transform.parent = this.transform;
-								obj3.transform.localScale = Vector3.one;
-								obj3.transform.localRotation = Quaternion.Euler( Vector3.zero );
+								GameObject exitMarker = Instantiate( m_exitFloor ) as GameObject;
+								exitMarker.transform.parent = this.transform;
+								exitMarker.transform.localScale = Vector3.one;
+								exitMarker.transform.localRotation = Quaternion.Euler( Vector3.zero );
 								float exxx = exx * m_pixelsize.x;
 								float eyyy = eyy * m_pixelsize.y;
 								
 								// 出口がある方向により、表示を変更する（廊下と出口が直結している場合は、表示を調整）
 								if( m_stgManager.GetMapChip( (int) pos.x, (int) pos.y + 1 ) == RandomMapMaker.ChipType.Doorway )
 								{
-									obj3.GetComponent<UITexture>().height = m_pixelsize.y * 2;
+									exitMarker.GetComponent<UITexture>().height = m_pixelsize.y * 2;
 									eyyy += m_pixelsize.y * 0.5f;
 								}
 								else if( m_stgManager.GetMapChip( (int) pos.x, (int) pos.y - 1 ) == RandomMapMaker.ChipType.Doorway )
 								{
-									obj3.GetComponent<UITexture>().height = m_pixelsize.y * 2;
+									exitMarker.GetComponent<UITexture>().height = m_pixelsize.y * 2;
 									eyyy -= m_pixelsize.y * 0.5f;
 								}
 								else if( m_stgManager.GetMapChip( (int) pos.x + 1, (int) pos.y ) == RandomMapMaker.ChipType.Doorway )
 								{
-									obj3.GetComponent<UITexture>().width = m_pixelsize.x * 2;
+									exitMarker.GetComponent<UITexture>().width = m_pixelsize.x * 2;
 									exxx += m_pixelsize.x * 0.5f;
 								}
 								else if( m_stgManager.GetMapChip( (int) pos.x - 1, (int) pos.y ) == RandomMapMaker.ChipType.Doorway )
 								{
-									obj3.GetComponent<UITexture>().width = m_pixelsize.x * 2;
+									exitMarker.GetComponent<UITexture>().width = m_pixelsize.x * 2;
 									exxx -= m_pixelsize.x * 0.5f;
 								}
 								// A neighbouring Pathway chip moves the marker another half cell,
@@ -322,11 +322,11 @@ public class RoomRadar : MonoBehaviour
 								{
 									eyyy -= m_pixelsize.y * 0.5f;
 								}
-								obj3.transform.localPosition = new Vector3( exxx, eyyy, 0.0f );
-								obj3.SetActive( true );
+								exitMarker.transform.localPosition = new Vector3( exxx, eyyy, 0.0f );
+								exitMarker.SetActive( true );
 								
-								m_exitObject = obj3;
-								m_exitObjectList.Add( obj3 );
+								m_exitObject = exitMarker;
+								m_exitObjectList.Add( exitMarker );
 								// Only the first cell of a passage gets a marker. Several
 								// qualifying passages each replace m_exitObject, and every
 								// marker is kept in m_exitObjectList for destruction.
@@ -373,14 +373,14 @@ public class RoomRadar : MonoBehaviour
 				if( m_enemyObject.Count <= i  || m_enemyObject[ i ] == null )	// 今までのオブジェクトと同じだったら表示しない
 				{
 					// 部屋の描写オブジェクトの作成（敵）
-					GameObject obj2 = Instantiate( m_enemyFloor ) as GameObject;
-					obj2.transform.parent = this.transform;
-					obj2.transform.localScale = Vector3.one;
-					obj2.transform.localRotation = Quaternion.Euler( new Vector3( 0.0f, 0.0f, 45 ) );
-					obj2.transform.localPosition = new Vector3( xx * m_pixelsize.x, yy * m_pixelsize.x, 0.0f );
-					obj2.SetActive( true );
+					GameObject enemyMarker = Instantiate( m_enemyFloor ) as GameObject;
+					enemyMarker.transform.parent = this.transform;
+					enemyMarker.transform.localScale = Vector3.one;
+					enemyMarker.transform.localRotation = Quaternion.Euler( new Vector3( 0.0f, 0.0f, 45 ) );
+					enemyMarker.transform.localPosition = new Vector3( xx * m_pixelsize.x, yy * m_pixelsize.x, 0.0f );
+					enemyMarker.SetActive( true );
 				
-					m_enemyObject.Insert( i, obj2 );
+					m_enemyObject.Insert( i, enemyMarker );
 				}
 				else	// 距離を更新
 				{
