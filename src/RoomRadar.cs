@@ -284,41 +284,41 @@ public class RoomRadar : MonoBehaviour
 								float eyyy = eyy * m_pixelsize.y;
 								
 								// 出口がある方向により、表示を変更する（廊下と出口が直結している場合は、表示を調整）
-								if( m_stgManager.GetMapChip( (int) pos.x, (int) pos.y + 1 ) == RandomMapMaker.ChipType.Doorway )
+								if( m_stgManager.GetMapChip( pos.x, pos.y + 1 ) == RandomMapMaker.ChipType.Doorway )
 								{
 									exitMarker.GetComponent<UITexture>().height = m_pixelsize.y * 2;
 									eyyy += m_pixelsize.y * 0.5f;
 								}
-								else if( m_stgManager.GetMapChip( (int) pos.x, (int) pos.y - 1 ) == RandomMapMaker.ChipType.Doorway )
+								else if( m_stgManager.GetMapChip( pos.x, pos.y - 1 ) == RandomMapMaker.ChipType.Doorway )
 								{
 									exitMarker.GetComponent<UITexture>().height = m_pixelsize.y * 2;
 									eyyy -= m_pixelsize.y * 0.5f;
 								}
-								else if( m_stgManager.GetMapChip( (int) pos.x + 1, (int) pos.y ) == RandomMapMaker.ChipType.Doorway )
+								else if( m_stgManager.GetMapChip( pos.x + 1, pos.y ) == RandomMapMaker.ChipType.Doorway )
 								{
 									exitMarker.GetComponent<UITexture>().width = m_pixelsize.x * 2;
 									exxx += m_pixelsize.x * 0.5f;
 								}
-								else if( m_stgManager.GetMapChip( (int) pos.x - 1, (int) pos.y ) == RandomMapMaker.ChipType.Doorway )
+								else if( m_stgManager.GetMapChip( pos.x - 1, pos.y ) == RandomMapMaker.ChipType.Doorway )
 								{
 									exitMarker.GetComponent<UITexture>().width = m_pixelsize.x * 2;
 									exxx -= m_pixelsize.x * 0.5f;
 								}
 								// A neighbouring Pathway chip moves the marker another half cell,
 								// so it can shift on both axes.
-								if( m_stgManager.GetMapChip( (int) pos.x + 1, (int) pos.y ) == RandomMapMaker.ChipType.Pathway )
+								if( m_stgManager.GetMapChip( pos.x + 1, pos.y ) == RandomMapMaker.ChipType.Pathway )
 								{
 									exxx += m_pixelsize.x * 0.5f;
 								}
-								else if( m_stgManager.GetMapChip( (int) pos.x - 1, (int) pos.y ) == RandomMapMaker.ChipType.Pathway )
+								else if( m_stgManager.GetMapChip( pos.x - 1, pos.y ) == RandomMapMaker.ChipType.Pathway )
 								{
 									exxx -= m_pixelsize.x * 0.5f;
 								}
-								else if( m_stgManager.GetMapChip( (int) pos.x, (int) pos.y + 1 ) == RandomMapMaker.ChipType.Pathway )
+								else if( m_stgManager.GetMapChip( pos.x, pos.y + 1 ) == RandomMapMaker.ChipType.Pathway )
 								{
 									eyyy += m_pixelsize.y * 0.5f;
 								}
-								else if( m_stgManager.GetMapChip( (int) pos.x, (int) pos.y - 1 ) == RandomMapMaker.ChipType.Pathway )
+								else if( m_stgManager.GetMapChip( pos.x, pos.y - 1 ) == RandomMapMaker.ChipType.Pathway )
 								{
 									eyyy -= m_pixelsize.y * 0.5f;
 								}
