@@ -11,10 +11,10 @@ public partial class ActionControllerScript : MonoBehaviour
 		// index plays SPAction.
 		if (isSpSkillMultiple())
 		{
-			int num = m_currentSpSkillIndex;
-			if (num != 0)
+			int spIndex = m_currentSpSkillIndex;
+			if (spIndex != 0)
 			{
-				if (num != 1)
+				if (spIndex != 1)
 				{
 					m_animator.SetBool("SP", true);
 					m_animator.Play("SPAction");
@@ -141,12 +141,12 @@ public partial class ActionControllerScript : MonoBehaviour
 		}
 		if (this.m_animator.runtimeAnimatorController != null)
 		{
-			string text = this.m_animator.runtimeAnimatorController.ToString();
-			if (text.StartsWith("PlayerAnimator"))
+			string controllerName = this.m_animator.runtimeAnimatorController.ToString();
+			if (controllerName.StartsWith("PlayerAnimator"))
 			{
 				this.ShotSpineDeg = 30f;
 			}
-			else if (text.StartsWith("TankAnimator"))
+			else if (controllerName.StartsWith("TankAnimator"))
 			{
 				this.ShotSpineDeg = 0f;
 			}
@@ -154,10 +154,10 @@ public partial class ActionControllerScript : MonoBehaviour
 		if (this.m_targetSearchRadius > 0f)
 		{
 			UnityEngine.Object original = Resources.Load<GameObject>("Prefabs/Action/TargetSearch");
-			GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(original);
-			gameObject.transform.localScale = Vector3.one;
+			GameObject targetSearch = (GameObject)UnityEngine.Object.Instantiate(original);
+			targetSearch.transform.localScale = Vector3.one;
 			this.m_lockonRangeCollider = null;
-			this.m_lockonRangeCollider = gameObject.GetComponent<SphereCollider>();
+			this.m_lockonRangeCollider = targetSearch.GetComponent<SphereCollider>();
 			if (this.m_lockonRangeCollider != null)
 			{
 				this.m_lockonRangeCollider.isTrigger = true;
@@ -167,68 +167,68 @@ public partial class ActionControllerScript : MonoBehaviour
 			// runs SetLockonRange to size the collider.
 			this.m_isLockon = true;
 			this.SetLockonFlag(false);
-			gameObject.gameObject.GetComponent<FlatHeightColliderScript>().Parent = base.transform;
-			gameObject.gameObject.GetComponent<FlatHeightColliderScript>().TopHierarchyActionController = this;
-			this.TargetSearch = gameObject;
-			gameObject.transform.parent = base.transform;
-			gameObject.transform.localPosition = Vector3.zero;
-			gameObject.transform.localRotation = Quaternion.identity;
+			targetSearch.gameObject.GetComponent<FlatHeightColliderScript>().Parent = base.transform;
+			targetSearch.gameObject.GetComponent<FlatHeightColliderScript>().TopHierarchyActionController = this;
+			this.TargetSearch = targetSearch;
+			targetSearch.transform.parent = base.transform;
+			targetSearch.transform.localPosition = Vector3.zero;
+			targetSearch.transform.localRotation = Quaternion.identity;
 		}
 		UnityEngine.Object original2 = Resources.Load<GameObject>("Prefabs/Action/TargetCollider");
-		GameObject gameObject2 = (GameObject)UnityEngine.Object.Instantiate(original2);
-		gameObject2.transform.parent = base.transform;
-		gameObject2.transform.localPosition = Vector3.zero;
-		gameObject2.transform.localRotation = Quaternion.identity;
-		gameObject2.transform.localScale = Vector3.one;
-		SphereCollider component = gameObject2.GetComponent<SphereCollider>();
-		component.isTrigger = true;
-		if (component != null)
+		GameObject targetCollider = (GameObject)UnityEngine.Object.Instantiate(original2);
+		targetCollider.transform.parent = base.transform;
+		targetCollider.transform.localPosition = Vector3.zero;
+		targetCollider.transform.localRotation = Quaternion.identity;
+		targetCollider.transform.localScale = Vector3.one;
+		SphereCollider targetSphere = targetCollider.GetComponent<SphereCollider>();
+		targetSphere.isTrigger = true;
+		if (targetSphere != null)
 		{
-			component.radius = base.GetComponent<CharacterController>().radius;
-			component.center = new Vector3(component.center.x, 0f, component.center.z);
+			targetSphere.radius = base.GetComponent<CharacterController>().radius;
+			targetSphere.center = new Vector3(targetSphere.center.x, 0f, targetSphere.center.z);
 		}
-		gameObject2.gameObject.GetComponent<FlatHeightColliderScript>().Parent = base.transform;
-		gameObject2.gameObject.GetComponent<FlatHeightColliderScript>().TopHierarchyActionController = this;
-		this.TargetCollider = gameObject2;
-		this.m_lockedCollider = gameObject2.gameObject.GetComponent<FlatHeightColliderScript>();
+		targetCollider.gameObject.GetComponent<FlatHeightColliderScript>().Parent = base.transform;
+		targetCollider.gameObject.GetComponent<FlatHeightColliderScript>().TopHierarchyActionController = this;
+		this.TargetCollider = targetCollider;
+		this.m_lockedCollider = targetCollider.gameObject.GetComponent<FlatHeightColliderScript>();
 		foreach (ActionControllerScript.PartsInfo partsInfo in this.m_partsInfo.Values)
 		{
-			GameObject gameObject3 = (GameObject)UnityEngine.Object.Instantiate(original2);
-			gameObject3.transform.parent = partsInfo.m_node;
-			gameObject3.transform.localPosition = Vector3.zero;
-			gameObject3.transform.localRotation = Quaternion.identity;
-			gameObject3.transform.localScale = Vector3.one;
-			SphereCollider component2 = gameObject3.GetComponent<SphereCollider>();
-			component2.isTrigger = true;
-			if (component2 != null)
+			GameObject partsCollider = (GameObject)UnityEngine.Object.Instantiate(original2);
+			partsCollider.transform.parent = partsInfo.m_node;
+			partsCollider.transform.localPosition = Vector3.zero;
+			partsCollider.transform.localRotation = Quaternion.identity;
+			partsCollider.transform.localScale = Vector3.one;
+			SphereCollider partsSphere = partsCollider.GetComponent<SphereCollider>();
+			partsSphere.isTrigger = true;
+			if (partsSphere != null)
 			{
-				component2.radius = base.GetComponent<CharacterController>().radius;
-				component2.center = new Vector3(component2.center.x, 0f, component2.center.z);
+				partsSphere.radius = base.GetComponent<CharacterController>().radius;
+				partsSphere.center = new Vector3(partsSphere.center.x, 0f, partsSphere.center.z);
 			}
-			gameObject3.gameObject.GetComponent<FlatHeightColliderScript>().Parent = base.transform;
-			gameObject3.gameObject.GetComponent<FlatHeightColliderScript>().TopHierarchyActionController = this;
+			partsCollider.gameObject.GetComponent<FlatHeightColliderScript>().Parent = base.transform;
+			partsCollider.gameObject.GetComponent<FlatHeightColliderScript>().TopHierarchyActionController = this;
 		}
 		this.m_actionAiming = UtilityScript.GetAddComponent<ActionAiming>(base.gameObject);
 		this.m_controller = base.GetComponent<CharacterController>();
 		this.m_controller.slopeLimit = 45f;
 		this.m_actionAiming.ShotUpdateCB = new ActionAiming.CallBack(this.ShotUpdate);
 		this.m_armsType = this.m_actionAiming.m_armsType;
-		GameObject gameObject4 = new GameObject("CapsuleColliderObject");
-		gameObject4.transform.parent = base.transform;
-		gameObject4.transform.localPosition = Vector3.zero;
-		gameObject4.transform.rotation = Quaternion.identity;
-		gameObject4.transform.localScale = Vector3.one;
-		gameObject4.tag = base.gameObject.tag;
-		Rigidbody rigidbody = gameObject4.AddComponent<Rigidbody>();
+		GameObject capsuleObject = new GameObject("CapsuleColliderObject");
+		capsuleObject.transform.parent = base.transform;
+		capsuleObject.transform.localPosition = Vector3.zero;
+		capsuleObject.transform.rotation = Quaternion.identity;
+		capsuleObject.transform.localScale = Vector3.one;
+		capsuleObject.tag = base.gameObject.tag;
+		Rigidbody rigidbody = capsuleObject.AddComponent<Rigidbody>();
 		rigidbody.useGravity = false;
-		CapsuleCollider capsuleCollider = gameObject4.AddComponent<CapsuleCollider>();
+		CapsuleCollider capsuleCollider = capsuleObject.AddComponent<CapsuleCollider>();
 		// The unit-contact trigger is half a unit wider than the CharacterController, so
 		// UnitCollisionEnterCB fires before the controllers touch.
 		capsuleCollider.radius = this.m_controller.radius + 0.5f;
 		capsuleCollider.height = this.m_controller.height;
 		capsuleCollider.center = this.m_controller.center;
 		capsuleCollider.isTrigger = true;
-		ColliderCallBackScript colliderCallBackScript = gameObject4.AddComponent<ColliderCallBackScript>();
+		ColliderCallBackScript colliderCallBackScript = capsuleObject.AddComponent<ColliderCallBackScript>();
 		colliderCallBackScript.TriggerEnterCB = new ColliderCallBackScript.TriCallBack(this.UnitCollisionEnterCB);
 		if (base.transform.parent.GetComponent<PhotonView>() != null)
 		{
@@ -331,12 +331,12 @@ public partial class ActionControllerScript : MonoBehaviour
 		// damage. The count is the SP rapid count when the SP skill blasts, and at least 1.
 		if (this.m_csvbUnitParameter.m_blastDamage > 0f || this.SPSkillCSVB.m_blastDamage > 0f)
 		{
-			int num = 1;
-			if (this.SPSkillCSVB.m_blastDamage > 0f && this.SPSkillCSVB.m_rapidTime > num)
+			int expBulletCount = 1;
+			if (this.SPSkillCSVB.m_blastDamage > 0f && this.SPSkillCSVB.m_rapidTime > expBulletCount)
 			{
-				num = this.SPSkillCSVB.m_rapidTime;
+				expBulletCount = this.SPSkillCSVB.m_rapidTime;
 			}
-			this.GeneratePhotonExpBullet(num);
+			this.GeneratePhotonExpBullet(expBulletCount);
 		}
 	}
 
@@ -523,8 +523,8 @@ public partial class ActionControllerScript : MonoBehaviour
 			{
 				// An enemy that is not a boss gets ghosted when it strays at least the configured
 				// distance from the player, but only while no battle field is active.
-				Vector3 vector2 = PilotPlayer.PlayerController.transform.position - base.transform.position;
-				if (vector2.magnitude >= CsvbManager.ActionConstData[244].m_valueF)
+				Vector3 toPlayer = PilotPlayer.PlayerController.transform.position - base.transform.position;
+				if (toPlayer.magnitude >= CsvbManager.ActionConstData[244].m_valueF)
 				{
 					this.ForceGhost();
 				}
@@ -671,12 +671,12 @@ public partial class ActionControllerScript : MonoBehaviour
 			// The displacement is scaled by deltaTime and the game time scale. For example, a y
 			// speed of 10 at 0.02 s with a scale of 1 moves the unit 0.2 up, which also sets
 			// m_isRising.
-			Vector3 vector3 = this.m_moveDirection * Time.deltaTime * GlobalGameTimeManager.Instance.TimeScale;
+			Vector3 moveDelta = this.m_moveDirection * Time.deltaTime * GlobalGameTimeManager.Instance.TimeScale;
 			if (this.m_controller.enabled)
 			{
-				this.m_controller.Move(vector3);
+				this.m_controller.Move(moveDelta);
 			}
-			this.m_isRising = (vector3.y > 0f);
+			this.m_isRising = (moveDelta.y > 0f);
 			if (this.m_restIntervalDashTime > 0f)
 			{
 				this.m_restIntervalDashTime -= Time.deltaTime * GlobalGameTimeManager.Instance.TimeScale;
