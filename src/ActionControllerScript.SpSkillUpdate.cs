@@ -189,12 +189,12 @@ public partial class ActionControllerScript : MonoBehaviour
 						item.ForceMatchless(true);
 					}
 				}
-				foreach (ActionControllerScript item2 in MissionManager.Ref.EnemysList)
+				foreach (ActionControllerScript enemy in MissionManager.Ref.EnemysList)
 				{
-					if (!(item2 == null))
+					if (!(enemy == null))
 					{
-						item2.PhotonSPSkillEndForce();
-						item2.DamageActionReset(false);
+						enemy.PhotonSPSkillEndForce();
+						enemy.DamageActionReset(false);
 					}
 				}
 			};
@@ -414,11 +414,11 @@ public partial class ActionControllerScript : MonoBehaviour
 					break;
 				case SPSkillParameter.TargetID.RandomEnemy:
 					{
-						List<ActionControllerScript> list2 = ((m_photonSetType == PhotonSetType.Player) ? MissionManager.Ref.EnemysList : MissionManager.Ref.PlayersList);
+						List<ActionControllerScript> targets = ((m_photonSetType == PhotonSetType.Player) ? MissionManager.Ref.EnemysList : MissionManager.Ref.PlayersList);
 						// Random.Range with int bounds excludes the upper bound, so the index
 						// stays within the list; an empty list would throw here.
-						int randomIndex = UnityEngine.Random.Range(0, list2.Count);
-						SPSkillTarget = list2[randomIndex].transform;
+						int randomIndex = UnityEngine.Random.Range(0, targets.Count);
+						SPSkillTarget = targets[randomIndex].transform;
 						Vector3 forward4 = SPSkillTarget.position - base.transform.position;
 						forward4.y = 0f;
 						m_spLookatRotate = Quaternion.LookRotation(forward4);
@@ -726,21 +726,21 @@ public partial class ActionControllerScript : MonoBehaviour
 		{
 			if (m_transitionTimeLatencyCount >= SPSkillCSVB.m_transitionTimeToIdleLatency)
 			{
-				float num = 1f;
+				float clipLength = 1f;
 				AnimatorStateInfo currentAnimatorStateInfo = m_animator.GetCurrentAnimatorStateInfo(0);
 				if (currentAnimatorStateInfo.IsName("SPAction") || currentAnimatorStateInfo.IsName("SPAction1") || currentAnimatorStateInfo.IsName("SPAction2"))
 				{
 					// CrossFade takes a normalized duration, so the seconds are divided by the
 					// clip length; for example, 0.5 s on a 2 s clip gives 0.25.
-					num = currentAnimatorStateInfo.length;
+					clipLength = currentAnimatorStateInfo.length;
 				}
 				if (!m_animator.GetBool("Space"))
 				{
-					m_animator.CrossFade("Idle", SPSkillCSVB.m_transitionTimeToIdle / num);
+					m_animator.CrossFade("Idle", SPSkillCSVB.m_transitionTimeToIdle / clipLength);
 				}
 				else
 				{
-					m_animator.CrossFade("Base Layer 1.Idle", SPSkillCSVB.m_transitionTimeToIdle / num);
+					m_animator.CrossFade("Base Layer 1.Idle", SPSkillCSVB.m_transitionTimeToIdle / clipLength);
 				}
 				m_isToIdle = true;
 			}
