@@ -399,22 +399,22 @@ public partial class ActionControllerScript : MonoBehaviour {
 						// (n+1)·360/(bulletMaxNo-1) degrees. For example, bulletMaxNo 5 and
 						// bulletNo 1 gives 180 degrees, and offsets of muzzleRange·sin and
 						// muzzleRange·cos of that angle.
-						float num1 = (float)bulletNo + 1.0f;
+						float ringIndex = (float)bulletNo + 1.0f;
 						float offsetX = 0.0f;
 						float offsetY = 0.0f;
 
-						if (1 == num1)
+						if (1 == ringIndex)
 						{
 							offsetX = 0.0f;
 							offsetY = 0.0f;
 						}
-						else if (1 < num1)
+						else if (1 < ringIndex)
 						{
-							float num2 = (float)bulletMaxNo;
-							float num3 = 360.0f / (num2 - 1);
-							num3 = num1 * num3;
-							offsetX = shiftAngle * Mathf.Sin(num3 * Mathf.Deg2Rad);
-							offsetY = shiftAngle * Mathf.Cos(num3 * Mathf.Deg2Rad);
+							float maxNo = (float)bulletMaxNo;
+							float angle = 360.0f / (maxNo - 1);
+							angle = ringIndex * angle;
+							offsetX = shiftAngle * Mathf.Sin(angle * Mathf.Deg2Rad);
+							offsetY = shiftAngle * Mathf.Cos(angle * Mathf.Deg2Rad);
 						}
 
 						retGameObj.transform.Rotate(new Vector3(offsetX, offsetY, 0.0f));
