@@ -253,19 +253,19 @@ public class CriSoundManager : MonoBehaviour
     {
         // Deletes both saved banks and their "d" timestamp files, forcing every online bank to
         // download again.
-        string[] array = Directory.GetFiles(AppMainScript.FileIOPath, "*"+AcbExt);
-        if (array != null)
+        string[] acbFiles = Directory.GetFiles(AppMainScript.FileIOPath, "*"+AcbExt);
+        if (acbFiles != null)
         {
-            foreach (var file in array)
+            foreach (var file in acbFiles)
             {
                 File.Delete(file);
                 Debug.Log("Remove " + file);
             }
         }
-        string[] array2 = Directory.GetFiles(AppMainScript.FileIOPath, "*" + AcbExt + "d");
-        if (array2 != null)
+        string[] acbStampFiles = Directory.GetFiles(AppMainScript.FileIOPath, "*" + AcbExt + "d");
+        if (acbStampFiles != null)
         {
-            foreach (var file in array2)
+            foreach (var file in acbStampFiles)
             {
                 File.Delete(file);
                 Debug.Log("Remove " + file);
