@@ -1298,12 +1298,12 @@ public class TeamRepair : MonoBehaviour
 
         m_sortCenterObject = m_sortCenterObjectArray[m_selectIndex];
         s_item_save_data saveData = MyItemSaveData(m_itemList[m_selectIndex].item_mst_id);
-        string num = "0";
+        string heldText = "0";
         if (saveData != null)
-            num = saveData.num.ToString();
+            heldText = saveData.num.ToString();
 
         m_sortSelectLabel.text = m_itemList[m_selectIndex].name;
-        m_hpNumLabel.text = num;
+        m_hpNumLabel.text = heldText;
         m_repairItemId = m_itemList[m_selectIndex].item_mst_id;
         StorageData.RepairItemId = m_itemList[m_selectIndex].item_mst_id;
         m_currentSelectItemIndex = m_selectIndex;
@@ -1510,10 +1510,10 @@ public class TeamRepair : MonoBehaviour
         }
         ResetButtonState();
         s_item_save_data saveData = MyItemSaveData(m_itemList[m_currentSelectItemIndex].item_mst_id);
-        string num = "0";
+        string heldText = "0";
         if (saveData != null)
-            num = saveData.num.ToString();
-        m_hpNumLabel.text = num;
+            heldText = saveData.num.ToString();
+        m_hpNumLabel.text = heldText;
     }
     #endregion
 
