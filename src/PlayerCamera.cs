@@ -208,13 +208,13 @@ public class PlayerCamera : MonoBehaviour
 	}
     static public Transform LookatTransform()
     {
-        Transform transform = null;
+        Transform lookat = null;
         PlayerCamera camera = PlayerCamera.GetComponent();
         if (camera != null)
         {
-            transform = camera.m_lookatDummy.transform;
+            lookat = camera.m_lookatDummy.transform;
         }
-        return transform;
+        return lookat;
     }
 	/// <summary>
 	/// Every static accessor looks the camera up by the "GameCamera" tag on each call, so it
