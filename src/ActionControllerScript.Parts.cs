@@ -224,10 +224,10 @@ public partial class ActionControllerScript : MonoBehaviour
 
     public bool isSpSkillMultiple()
     {
-        bool flag = false;
+        bool isMultiple = false;
         if (m_csvbUnitParameter == null)
         {
-            return flag;
+            return isMultiple;
         }
 
         int sk1 = m_csvbUnitParameter.m_spSkill_1;
@@ -236,10 +236,10 @@ public partial class ActionControllerScript : MonoBehaviour
         // True only when both special skill slots hold a positive id.
         if (sk1 > 0 && sk2 > 0)
         {
-            flag = true;
+            isMultiple = true;
         }
 
-        return flag;
+        return isMultiple;
     }
 
     private void SetupPartsInfo()
