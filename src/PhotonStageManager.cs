@@ -642,9 +642,9 @@ public partial class PhotonStageManager : Photon.MonoBehaviour
 		// 部屋ジェネレータ
 		for (int i = 0; i < roomCount; ++i)
 		{
-			int num = GetRestGenerationCount(GeneratorList(i));
-			if (num < 0) { return num; }
-			td += num;
+			int restCount = GetRestGenerationCount(GeneratorList(i));
+			if (restCount < 0) { return restCount; }
+			td += restCount;
 		}
 		// ルートジェネレータ
 		int allEnemyCount = GetRestGenerationCount(OutRouteGeneratorList);
@@ -659,14 +659,14 @@ public partial class PhotonStageManager : Photon.MonoBehaviour
 	private int GetRestGenerationCount(List<PhotonEnemyGenerator> genList)
 	{
 		if (genList == null) { return 0; }
-		int num = 0;
+		int restCount = 0;
 		foreach (PhotonEnemyGenerator currentGenerator in genList)
 		{
 			if (currentGenerator.m_infiniteMode) { return -1; }
 			if (currentGenerator.m_generationCount < 0) { return -1; }
-			num += currentGenerator.m_restGeneration;
+			restCount += currentGenerator.m_restGeneration;
 		}
-		return num;
+		return restCount;
 	}
 
 	// フィールド上に生存している敵の数
