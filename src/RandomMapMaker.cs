@@ -1248,7 +1248,7 @@ public class RandomMapMaker
 	// ----------------------
 	private int getXLen(IPos2[,] smap)
 	{
-		int num = 0;
+		int xLen = 0;
 		for (int cnt = 0; cnt < smap.GetLength(0); cnt++)
 		{
 			int max = 0;
@@ -1259,14 +1259,14 @@ public class RandomMapMaker
 					max = smap[cnt, cnt2].x;
 				}
 			}
-			num += max;
+			xLen += max;
 		}
-		return num;
+		return xLen;
 	}
 	// ----------------------
 	private int getYLen(IPos2[,] smap)
 	{
-		int num = 0;
+		int yLen = 0;
 		for (int cnt = 0; cnt < smap.GetLength(1); cnt++)
 		{
 			int max = 0;
@@ -1277,9 +1277,9 @@ public class RandomMapMaker
 					max = smap[cnt2, cnt].y;
 				}
 			}
-			num += max;
+			yLen += max;
 		}
-		return num;
+		return yLen;
 	}
 	// ----------------------
 	private void makeRouteSX(int[,] map, IPos2 pos0, IPos2 pos1, int no, int size)
