@@ -972,7 +972,7 @@ public class AppMainScript : MonoBehaviour
 				StorageData.SaveApp();
 				
 				//チュートリアル完了まで無効
-				if(StorageData.tutorialFlag >= 99){
+				if(StorageData.tutorialFlag >= StorageData.FINAL_TUTORIAL_STEP){
 					string socialDeepLinkUrlJson = string.Empty;
 					if(UrlScheme.Check(false, "userPage","friend_id", out socialDeepLinkUrlJson)) {
 						ScreenSwitch.GotoScene(SceneNo.MyPage, string.Empty);

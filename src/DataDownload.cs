@@ -1253,11 +1253,11 @@ public class DataDownload : MonoBehaviour
 				else
 				{
 					// チュートリアル0以下ならここでチュートリアル終了処理をさせてしまう
-					if (StorageData.saveData.m_appData.m_tutorialFlag < 99)
+					if (StorageData.saveData.m_appData.m_tutorialFlag < StorageData.FINAL_TUTORIAL_STEP)
 					{
 						if (StorageData.m_missionZeroClear)
 						{
-							StorageData.saveData.m_appData.m_tutorialFlag = 99;
+							StorageData.saveData.m_appData.m_tutorialFlag = StorageData.FINAL_TUTORIAL_STEP;
 							StorageData.ConnectTutorialUpdate(null, null);
 						}
 						else if (StorageData.saveData.m_appData.m_tutorialFlag < 45)

@@ -1180,7 +1180,7 @@ public class MissionResult : MonoBehaviour
 		{
 			int checkStoryId = (missionSave.mission_id % 20000000) / 100;
 
-			if(checkStoryId == story_id && missionSave.mission_status != 0)
+			if(checkStoryId == story_id && missionSave.mission_status != StorageData.M_MISSION_STATUS_CLOSE)
 			{
 				return missionSave.mission_id;
 			}
@@ -1201,8 +1201,8 @@ public class MissionResult : MonoBehaviour
 			{
 				s_mission_save_data saveMission = StorageData.GetSaveDataMission(missionBase.Value.mission_id);
 				if(saveMission == null) continue;
-				if(saveMission.mission_status == 0) continue;
-				if(saveMission.mission_status != 2) isclearFlag  = false;
+				if(saveMission.mission_status == StorageData.M_MISSION_STATUS_CLOSE) continue;
+				if(saveMission.mission_status != StorageData.M_MISSION_STATUS_CLEAR) isclearFlag  = false;
 				checkMission.Add(missionBase.Value);
 				remainMission.Add(saveMission);
 			}
@@ -1228,7 +1228,7 @@ public class MissionResult : MonoBehaviour
 		{
 			for(int i=0; i<remainMission.Count;++i)
 			{
-				if(remainMission[i].mission_status == 1 || remainMission[i].mission_status == 3)
+				if(remainMission[i].mission_status == StorageData.M_MISSION_STATUS_START || remainMission[i].mission_status == StorageData.M_MISSION_STATUS_NEW)
 				{
 					if(setMission == null)
 					{

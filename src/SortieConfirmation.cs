@@ -2183,8 +2183,8 @@ public class SortieConfirmation : MonoBehaviour
 		m_missionStart = receiveResult;
 
 		// A status of 3 (shown as new) is changed to 1 when the mission starts, and saved.
-		if(m_missionSave.mission_status == 3){
-			m_missionSave.mission_status = 1;
+		if(m_missionSave.mission_status == StorageData.M_MISSION_STATUS_NEW){
+			m_missionSave.mission_status = StorageData.M_MISSION_STATUS_START;
 			StorageData.UpdateSaveDataMission(m_missionSave);
 		}
 		

@@ -1008,7 +1008,7 @@ public partial class StorageData
 		{
 			if (data.mission_id == mission_id)
 			{
-				return data.mission_status != 0;
+				return data.mission_status != M_MISSION_STATUS_CLOSE;
 			}
 		}
 
@@ -1026,7 +1026,7 @@ public partial class StorageData
 			// with integer division. For example, 20012345 gives 12345 / 100 = 123.
 			int my_story_id = (data.mission_id % 20000000) / CHAPTER_FIGURE;
 
-			if (my_story_id == story_id && data.mission_status != 0)
+			if (my_story_id == story_id && data.mission_status != M_MISSION_STATUS_CLOSE)
 			{
 				//指定されたストーリーＩＤがオープンしているとき
 				return true;
@@ -1051,7 +1051,7 @@ public partial class StorageData
 					if (param.Value.area_id == area_id)
 					{
 						//解放の状態になる条件を探索している
-						if (data.mission_status != 0)
+						if (data.mission_status != M_MISSION_STATUS_CLOSE)
 						{
 							return true;
 						}
