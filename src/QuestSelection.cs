@@ -1107,7 +1107,7 @@ public class QuestSelection : MonoBehaviour
 				// 検索するクエストが管轄と関連ありだけ扱う。
 				if (area.area_id != control.mission_id / 10000)		{ continue; }
 				// 説明像を下って置かないから、移動格好なし。
-				if (control.mission_status == 0)					{ continue; }
+				if (control.mission_status == StorageData.M_MISSION_STATUS_CLOSE)					{ continue; }
 				// 遷移する管轄を決めるから、関数から外れ脱出
 				maxActiveMissionId = area.area_id;
 				// This break only leaves the inner loop; the check below ends the outer one so the
@@ -1886,7 +1886,7 @@ public class QuestSelection : MonoBehaviour
 			data.m_areaId = area.area_id;
 			data.m_isExistWebViewLink = System.Convert.ToBoolean(area.wv_link_flag);
 			bool isNew = false;
-			int num = 0;
+			int closedCount = 0;
 			// Mission取得
 			GssSiteSystem.GameConnectProt.s_mission_save_data[] missionSaveArray = GetSameQuestIdMissionSaveArray(area.area_id, m_areaQuestData.m_missionBase.m_mission_mst_list);
 			foreach (GssSiteSystem.GameConnectProt.s_mission_save_data missionSave in missionSaveArray) {
@@ -1894,11 +1894,11 @@ public class QuestSelection : MonoBehaviour
 					isNew = true;
 				}
 				if (missionSave.mission_status == StorageData.M_MISSION_STATUS_CLOSE) {
-					num++;
+					closedCount++;
 				}
 			}
 			// 数値が一致したらクローズの判定にしてリストを作らない
-			if (num == missionSaveArray.Length) { continue; }
+			if (closedCount == missionSaveArray.Length) { continue; }
 
 			// 初回作成時の判定に使う
 			if (m_selectAreaID == 0) {
@@ -1958,7 +1958,7 @@ public class QuestSelection : MonoBehaviour
 			data.m_areaId = area.area_id;
 			data.m_isExistWebViewLink = System.Convert.ToBoolean(area.wv_link_flag);
 			bool isNew = false;
-			int num = 0;
+			int closedCount = 0;
 			// Mission取得
 			GssSiteSystem.GameConnectProt.s_mission_save_data[] missionSaveArray = GetSameQuestIdMissionSaveArray(area.area_id, m_chronicleData.m_missionBase.m_mission_mst_list);
 			foreach (GssSiteSystem.GameConnectProt.s_mission_save_data missionSave in missionSaveArray) {
@@ -1969,11 +1969,11 @@ public class QuestSelection : MonoBehaviour
 					m_chronicleButtonNewIconSprite.enabled = true;
 				}
 				if (missionSave.mission_status == StorageData.M_MISSION_STATUS_CLOSE) {
-					num++;
+					closedCount++;
 				}
 			}
 			// 数値が一致したらクローズの判定にしてリストを作らない
-			if (num == missionSaveArray.Length) { continue; }
+			if (closedCount == missionSaveArray.Length) { continue; }
 				
 			// 初回作成時の判定に使う
 			if (m_selectAreaID == 0) {
@@ -2026,7 +2026,7 @@ public class QuestSelection : MonoBehaviour
 			data.m_areaId = area.area_id;
 			data.m_isExistWebViewLink = System.Convert.ToBoolean(area.wv_link_flag);
 			bool isNew = false;
-			int num = 0;
+			int closedCount = 0;
 			// Mission取得
 			GssSiteSystem.GameConnectProt.s_mission_save_data[] missionSaveArray = GetSameQuestIdMissionSaveArray(area.area_id, m_eventQuestData.m_missionBase.m_mission_mst_list);
 			foreach (GssSiteSystem.GameConnectProt.s_mission_save_data missionSave in missionSaveArray) {
@@ -2037,11 +2037,11 @@ public class QuestSelection : MonoBehaviour
 					m_eventButtonNewIconSprite.enabled = true;
 				}
 				if (missionSave.mission_status == StorageData.M_MISSION_STATUS_CLOSE) {
-					num++;
+					closedCount++;
 				}
 			}
 			// 数値が一致したらクローズの判定にしてリストを作らない
-			if (num == missionSaveArray.Length) { continue; }
+			if (closedCount == missionSaveArray.Length) { continue; }
 
 			// 初回作成時の判定に使う
 			if (m_selectAreaID == 0) {

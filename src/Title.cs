@@ -325,24 +325,21 @@ public class Title : MonoBehaviour
     /// </summary>
     public static void DispServerCloseDialog(EventDelegate.Callback callback = null)
     {
-        string text = m_closeYear;
-        string text2 = m_closeMonth;
-        string text3 = m_closeDay;
         string appendKey = "SERVER_CLOSE_INFO_1";
         // The World binary uses the English close message; other binaries use the default key.
         if (AppMainScript.BinaryTypeEnum == AppMainScript.BinaryType.World)
         {
             appendKey = "SERVER_CLOSE_INFO_ENGLISH";
         }
-        string @text4 = LanguageManager.getText(appendKey);
+        string message = LanguageManager.getText(appendKey);
 				
-        @text4 = UtilityScript.CustomMessageSetString(@text4, new string[]
+        message = UtilityScript.CustomMessageSetString(message, new string[]
         {
-            text,
-            text2,
-            text3
+            m_closeYear,
+            m_closeMonth,
+            m_closeDay
         });
-        CommonMessageDialogScript.Ref.OpenDialog(@text4, "OK", true, delegate
+        CommonMessageDialogScript.Ref.OpenDialog(message, "OK", true, delegate
         {
             Title.PlayRandomBGM();
             if (callback != null)
@@ -774,9 +771,9 @@ public class Title : MonoBehaviour
                 {
                     // Debug builds only: if mission zero was cleared locally, the tutorial is
                     // marked complete and synced to the server.
-                    if (Debug.isDebugBuild && StorageData.tutorialFlag < 99 && StorageData.m_missionZeroClear)
+                    if (Debug.isDebugBuild && StorageData.tutorialFlag < StorageData.FINAL_TUTORIAL_STEP && StorageData.m_missionZeroClear)
                     {
-                        StorageData.tutorialFlag = 99;
+                        StorageData.tutorialFlag = StorageData.FINAL_TUTORIAL_STEP;
                         StorageData.SaveApp();
                         StorageData.ConnectTutorialUpdate(null, null);
                     }
@@ -784,7 +781,7 @@ public class Title : MonoBehaviour
                     // Registered users below tutorial step 20 resume mission zero, starting no
                     // earlier than step 10. The flag < 99 test is always true when the flag is
                     // below 20.
-                    if (StorageData.tutorialFlag < 99 && StorageData.tutorialFlag < 20)
+                    if (StorageData.tutorialFlag < StorageData.FINAL_TUTORIAL_STEP && StorageData.tutorialFlag < 20)
                     {
                         int missionZeroStep = 10;
                         if (StorageData.tutorialFlag < missionZeroStep)
@@ -1050,9 +1047,9 @@ public class Title : MonoBehaviour
         // The LangType value indexes m_allTitleLang, so the enum order must match the order of
         // that array.
         string findLangText = m_allTitleLang[(int)in_LangType];
-        GameObject text = AppMainScript.FindDeep(self, findLangText, true);
-        if (text != null)
-            text.SetActive(isActive);
+        GameObject langTitle = AppMainScript.FindDeep(self, findLangText, true);
+        if (langTitle != null)
+            langTitle.SetActive(isActive);
     }
 
     private void setVisibleTitle(GameObject self, Localization.LangType in_LangType = Localization.LangType.JAPANESE, bool isActive = true)
