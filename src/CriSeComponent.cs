@@ -40,10 +40,10 @@ public class CriSeComponent : MonoBehaviour
 		// A negative length marks a looping cue. If that loop is already playing, it is not
 		// restarted.
 		if (cueLength < 0) {
-			m_seLoopName = cueName;
 			m_seLoopFlag = true;
 			
 			if (((m_seSource.status == CriAtomSource.Status.Playing)) && m_seLoopName == cueName) {return;}
+			m_seLoopName = cueName;
 		} else {
 			m_seLoopName = string.Empty;
 		}
