@@ -307,7 +307,7 @@ public class FriendSearch : MonoBehaviour {
 		// m_selectID must still index the array that built the list.
 		sendData.target_user_id = m_s_user_public[m_selectID].user_id;
 
-		GssSiteServer.Connect<GssSiteSystem.GameConnectProt.get_user_public_detail_Q>(sendData, GetUserInfoDetailResponse);
+		GssSiteServer.Connect<GssSiteSystem.GameConnectProt.get_user_public_detail_R>(sendData, GetUserInfoDetailResponse);
 	}
 
 	private void GetUserInfoDetailResponse(GssSiteSystem.GameConnect.GssProtocolBase cR)
