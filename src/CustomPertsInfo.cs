@@ -102,16 +102,16 @@ public class CustomPertsInfo : MonoBehaviour
         tempQ.user_ms_id = msSave.user_ms_id;
         CustomizeScene.Ref.maskActive(true);
 
-        GssSiteServer.ConnectWithTicket<customize_ms_remove_Q>(tempQ, RmoveCustomPertsResponse);
+        GssSiteServer.ConnectWithTicket<customize_ms_remove_R>(tempQ, RmoveCustomPertsResponse);
     }
 
     public void RmoveCustomPertsResponse(GssSiteSystem.GameConnect.GssProtocolBase cR)
     {
         var error = cR._error;
-        // On an error or a result other than 1 the mask set by RemoveCustomPerts is never cleared
-        // here.
+        // On an error or a result other than 1 only the mask set by RemoveCustomPerts is cleared.
         if (error != GameConnectError.NONE)
         {
+            CustomizeScene.Ref.maskActive(false);
             return;
         }
 
@@ -130,6 +130,10 @@ public class CustomPertsInfo : MonoBehaviour
                     CustomizeScene.Ref.maskActive(false);
                     DestroyImmediate(gameObject);
                 });
+        }
+        else
+        {
+            CustomizeScene.Ref.maskActive(false);
         }
     }
 

@@ -722,7 +722,7 @@ public class CustomizeScene : MonoBehaviour {
 		param.user_id = StorageData.MyUserId;
 		param.status = (byte)1;
 		Ref.maskActive (true);
-		GssSiteServer.ConnectWithTicket<GssSiteSystem.GameConnectProt.get_customize_shop_data_Q> ( param  , endCustomizeEndResponse );
+		GssSiteServer.ConnectWithTicket<GssSiteSystem.GameConnectProt.customize_ms_end_R> ( param  , endCustomizeEndResponse );
 	}
 	/// <summary>
 	/// Sends status 2 (stop) for the slot; materials and money spent are not returned.
@@ -733,15 +733,18 @@ public class CustomizeScene : MonoBehaviour {
 		param.user_id = StorageData.MyUserId;
 		param.status = (byte)2;
 		Ref.maskActive (true);
-		GssSiteServer.ConnectWithTicket<GssSiteSystem.GameConnectProt.get_customize_shop_data_Q> ( param  , endCustomizeStopResponse );
+		GssSiteServer.ConnectWithTicket<GssSiteSystem.GameConnectProt.customize_ms_end_R> ( param  , endCustomizeStopResponse );
 	}
 
 	public void endCustomizeEndResponse( GssSiteSystem.GameConnect.GssProtocolBase cR ){
 		//通信が成功してるか
 		GssSiteSystem.GameConnectError prm_error = (GssSiteSystem.GameConnectError)cR._error;
-		// On a failed connection or a result other than 1 nothing is changed here.
+		// On a failed connection or a result other than 1 only the mask and the shortening are
+		// given back.
 		if (prm_error != GssSiteSystem.GameConnectError.NONE)	
 		{
+			m_shortening.enabled = true;
+			maskActive( false );
 		}else{
 			GssSiteSystem.GameConnectProt.customize_ms_end_R param = (GssSiteSystem.GameConnectProt.customize_ms_end_R)cR;
 			if( param.result == 1 ){
@@ -752,6 +755,9 @@ public class CustomizeScene : MonoBehaviour {
 				m_mode = 3;
 				m_shortening.enabled = true;
 				m_shortening.gameObject.SetActive( false );
+			}else{
+				m_shortening.enabled = true;
+				maskActive( false );
 			}
 		}
 	}
@@ -761,6 +767,7 @@ public class CustomizeScene : MonoBehaviour {
 		GssSiteSystem.GameConnectError prm_error = (GssSiteSystem.GameConnectError)cR._error;
 		if (prm_error != GssSiteSystem.GameConnectError.NONE)	
 		{
+			maskActive( false );
 		}else{
 			GssSiteSystem.GameConnectProt.customize_ms_end_R param = (GssSiteSystem.GameConnectProt.customize_ms_end_R)cR;
 			if( param.result == 1 ){
@@ -770,6 +777,8 @@ public class CustomizeScene : MonoBehaviour {
 					Ref.Reset( true );
 					Ref.maskActive( false );
 				});
+			}else{
+				maskActive( false );
 			}
 		}
 	}

@@ -239,7 +239,7 @@ public class CustomizeShortening : MonoBehaviour
             req.item_num = 1;
             m_useType = false;
         }
-		GssSiteServer.ConnectWithTicket<get_all_custom_parts_master_R>(req, ShorteningResponse);
+		GssSiteServer.ConnectWithTicket<customize_ms_shortening_R>(req, ShorteningResponse);
     }
     public void ShorteningResponse( GssProtocolBase cR )
     {
@@ -336,6 +336,13 @@ public class CustomizeShortening : MonoBehaviour
                     )
                 );
             }
+        }
+        else
+        {
+            m_dialog.gameObject.SetActive( false );
+            CustomizeScene.Ref.maskActive( false );
+            gameObject.SetActive( false );
+            DestroyImmediate(gameObject);
         }
     }
 
