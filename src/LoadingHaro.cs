@@ -538,8 +538,8 @@ int HAROMIN_MINIGAME_EXIT = 30;
     /// </summary>
     private void MiniGameScoreSend()
     {
-        // The short overlay stays until a successful response; on an error nothing hides it and
-        // m_pointSendEnd stays false, so the mascot never leaves.
+        // The short overlay stays until the response; on an error the score counts as sent, with
+        // no bonus items.
         LoadingManager.Ref.ShortTypeEnable();
 
         update_mini_game_score_Q sendData = new update_mini_game_score_Q();
@@ -562,6 +562,8 @@ int HAROMIN_MINIGAME_EXIT = 30;
 
         if (err != default(GssSiteSystem.GameConnectError))
         {
+            m_pointSendEnd = true;
+            LoadingManager.Ref.ShortTypeDisable();
         }
         else
         {
