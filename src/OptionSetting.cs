@@ -355,7 +355,7 @@ public class OptionSetting : MonoBehaviour {
 
 	public void OnBackButton()
 	{
-		SceneManager.Push (SceneNo.MyPage);
+		SceneManager.Push (m_backSceneNo);
 		ScreenSwitchingDirecting.Ref.ScreenHide (NextScene);
 	}
 	
