@@ -199,13 +199,8 @@ public partial class StorageData
 			// For a dialog that is not last, the callbacks given to this call are passed on
 			// unchanged to the next round.
 			if(is_last == false) {
-				nextOkCB = () => {
-
-						nextTask();
-				};
-				nextCancelCB = () => {
-						cancelTask();
-				};
+				nextOkCB = nextTask;
+				nextCancelCB = cancelTask;
 			} else {
 				// When no next task was given, the last dialog's OK goes to the mission screen for
 				// chronicle quest ids and to the quest screen otherwise.
@@ -232,7 +227,9 @@ public partial class StorageData
 					SetLoadMissionStateForce();
 					ConnectLoadMissionState(null, null);
 					GssSiteServer.DisableDispShortLoadingIcon();
-					cancelTask();
+					if (cancelTask != null) {
+						cancelTask();
+					}
 				};
 			}
 			okCB = () => {
