@@ -173,8 +173,8 @@ public class TapCollider : MonoBehaviour
 					m_flickTime += Time.deltaTime;
 					Vector3 pos		= Input.mousePosition;	// 離したその瞬間の座標
 					Ray		ray		= m_camera.ScreenPointToRay( pos );
-					// The last hold frame already updated m_prevRay, so the reported flick is only
-					// the final frame's movement, not the total since press.
+					// m_prevRay still holds the press, so the reported flick is the total movement since
+					// the press.
 					m_move.x = ray.GetPoint( 0.0f ).x - m_prevRay.GetPoint( 0.0f ).x;
 					m_move.y = ray.GetPoint( 0.0f ).y - m_prevRay.GetPoint( 0.0f ).y;
 					m_prevRay = ray;
@@ -194,7 +194,6 @@ public class TapCollider : MonoBehaviour
 				Ray		ray		= m_camera.ScreenPointToRay( pos );
 				m_move.x	= ray.GetPoint( 0f ).x - m_prevRay.GetPoint( 0f ).x;
 				m_move.y	= ray.GetPoint( 0f ).y - m_prevRay.GetPoint( 0f ).y;
-				m_prevRay = ray;
 			}
 			break;
 		}
