@@ -1672,11 +1672,17 @@ public class QuestSelection : MonoBehaviour
 			for (int i = 0; i < mission_base_array.Length; ++i) {
 				for (int j = 0; j < m_missionSaveArray.Length; ++j) {
 					// Each master mission takes only its first matching save entry, and a mission
-					// with no save is left out, so this array can be shorter than the master list.
+					// with no save gets a closed one, so this array lines up with the master list.
 					if (mission_base_array[i].mission_id == m_missionSaveArray[j].mission_id) {
 						save_array.Add(m_missionSaveArray[j]);
 						break;
 					}
+				}
+				if (save_array.Count == i) {
+					GssSiteSystem.GameConnectProt.s_mission_save_data closed = new GssSiteSystem.GameConnectProt.s_mission_save_data();
+					closed.mission_id = mission_base_array[i].mission_id;
+					closed.mission_status = StorageData.M_MISSION_STATUS_CLOSE;
+					save_array.Add(closed);
 				}
 			}
 		}
@@ -2149,9 +2155,7 @@ public class QuestSelection : MonoBehaviour
 			int missionNum = 1;
 			for (int i = 0; i < questData.m_missionBase.m_mission_mst_list.Length; ++ i) {
 				GssSiteSystem.GameConnectProt.s_mission_base_param mission = questData.m_missionBase.m_mission_mst_list[i];
-				// The indices here assume m_missionSave lines up one to one with the master list;
-				// GetMissionSaveArray leaves out missions with no save, so a missing save breaks
-				// that.
+				// m_missionSave lines up one to one with the master list (GetMissionSaveArray).
 				GssSiteSystem.GameConnectProt.s_mission_save_data missionSave = questData.m_missionSave[i];
 				//　クローズしてない管轄ならば、
 				if ((mission.area_id == m_selectAreaID) && (missionSave.mission_status != StorageData.M_MISSION_STATUS_CLOSE)) {
