@@ -126,8 +126,9 @@ public class EasyNavi : MonoBehaviour
                     if (Physics.SphereCast(m_rayStart, radius, m_rayDirection
                         , out hit, m_rayDirection.magnitude, layer))
                     {
-                        // Pulls the hit point 0.2 back out along the normal so the side rays start
-                        // just off the obstacle surface.
+                        // Pushes the hit point 0.2 into the obstacle, against its normal, so the side
+                        // rays start inside it and do not hit it: the way back from the far wall
+                        // stops at the obstacle's side.
                         hit.point -= hit.normal * 0.2f;
                         m_hitPosition = hit.point;
                         Debug.DrawLine(m_rayStart, m_hitPosition);
