@@ -123,4 +123,18 @@ public class OwnedOptionsTests
 			Assert.Contains("m_questCacheNumLabel: 2\n", run.Screen);
 		}
 	}
+
+	// The options opened from the quest list's other menu: their back button returns to the quest list, not to MyPage.
+	[Fact]
+	public void TheOptionsBackButtonReturnsToTheSceneTheyWereOpenedFrom()
+	{
+		using (GameRun run = GameRun.ToMyPage("Amuro")) {
+			run.Do("click ShortCutKeys.OnQuestButton", "frames 60");
+			run.Do(OpenOptions);
+			Assert.Equal(SceneNo.Option, SceneManager.currentSceneNo);
+			run.Do("click OptionSetting.OnBackButton", "frames 60");
+			Assert.Equal(SceneNo.QuestSelection, SceneManager.currentSceneNo);
+			Assert.Contains("m_titleLable: クロニクルクエスト選択", run.Screen);
+		}
+	}
 }
