@@ -146,6 +146,40 @@ public class DebugSceneTests
 		}
 	}
 
+	// The world-map test screen (a scene of its own), its map's colliders as its prefab would hold them: a tap on the mini map
+	// opens the map, a flick on the map scrolls it by the whole drag, reported on the release.
+	[Fact]
+	public void WorldMapTestScrollsTheMapByTheWholeFlick()
+	{
+		using (GameRun run = new GameRun(true)) {
+			run.Do("frames 5", "scene WorldMapTest", "frames 3");
+			WorldMapTest map = Object.FindObjectOfType<WorldMapTest>();
+			Camera camera = new GameObject("MapCamera").AddComponent<Camera>();
+			camera.orthographic = true;
+			camera.orthographicSize = 5f;	// 64 pixels a unit on the 1136x640 screen, its centre at the origin
+			camera.transform.position = new Vector3(0f, 0f, -10f);
+			MapCollider(camera, map, TapCollider.Mode.Tap, "OnTap", -6f);
+			MapCollider(camera, map, TapCollider.Mode.Flick, "OnPress", 4f);
+			run.Do("touch 184 320", "frames 40");	// the mini map tapped: the map opens
+			run.Do("touch 888 320 10 632 320", "frames 2");	// a flick of 256 pixels to the left over ten frames
+			Assert.Equal(-4f, map.transform.GetChild(0).localPosition.x, 3);
+		}
+	}
+
+	static void MapCollider(Camera camera, WorldMapTest map, TapCollider.Mode mode, string cbName, float x)
+	{
+		GameObject go = new GameObject(cbName);
+		go.SetActive(false);
+		go.transform.position = new Vector3(x, 0f, 0f);
+		go.AddComponent<BoxCollider>().size = new Vector3(4f, 4f, 1f);
+		TapCollider tap = go.AddComponent<TapCollider>();
+		tap.m_camera = camera;
+		tap.m_mode = mode;
+		tap.m_cbScript = map;
+		tap.m_cbName = cbName;
+		go.SetActive(true);
+	}
+
 	[Fact]
 	public void OnlineTestMenuCreatesTheTypedRoomInTheLobby()
 	{
