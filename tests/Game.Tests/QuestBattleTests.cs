@@ -36,6 +36,22 @@ public class QuestBattleTests
 		}
 	}
 
+	// A returning player whose stored states hold none for a mission not yet opened (Second Sortie, before the open ones in the
+	// master list): the list shows each open mission by its own state, and the unopened one not at all.
+	[Fact]
+	public void AMissionWithNoStoredStateStaysClosedAndTheOthersKeepTheirOwnStates()
+	{
+		using (GameRun run = GameRun.ToMyPage("Amuro")) {
+			Player(run).missions.RemoveAll(m => m.mission_id == 10010002);
+			run.Restart();
+			run.Do(ToQuests); run.Do(ToMissions);
+			Assert.Contains("m_label: First Sortie", run.Screen);
+			Assert.Contains("m_label: Multi Sortie", run.Screen);
+			Assert.Contains("m_label: Fixed Sortie", run.Screen);
+			Assert.DoesNotContain("Second Sortie", run.Screen);
+		}
+	}
+
 	[Fact]
 	public void AMissionsDetailsShowItsNameRowsAndValuesAndBackReturnsToTheList()
 	{
