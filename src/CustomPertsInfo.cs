@@ -102,7 +102,7 @@ public class CustomPertsInfo : MonoBehaviour
         tempQ.user_ms_id = msSave.user_ms_id;
         CustomizeScene.Ref.maskActive(true);
 
-        GssSiteServer.ConnectWithTicket<customize_ms_remove_R>(tempQ, RmoveCustomPertsResponse);
+        GssSiteServer.ConnectWithTicket<customize_ms_remove_Q>(tempQ, RmoveCustomPertsResponse);
     }
 
     public void RmoveCustomPertsResponse(GssSiteSystem.GameConnect.GssProtocolBase cR)

@@ -722,7 +722,7 @@ public class CustomizeScene : MonoBehaviour {
 		param.user_id = StorageData.MyUserId;
 		param.status = (byte)1;
 		Ref.maskActive (true);
-		GssSiteServer.ConnectWithTicket<GssSiteSystem.GameConnectProt.customize_ms_end_R> ( param  , endCustomizeEndResponse );
+		GssSiteServer.ConnectWithTicket<GssSiteSystem.GameConnectProt.get_customize_shop_data_Q> ( param  , endCustomizeEndResponse );
 	}
 	/// <summary>
 	/// Sends status 2 (stop) for the slot; materials and money spent are not returned.
@@ -733,7 +733,7 @@ public class CustomizeScene : MonoBehaviour {
 		param.user_id = StorageData.MyUserId;
 		param.status = (byte)2;
 		Ref.maskActive (true);
-		GssSiteServer.ConnectWithTicket<GssSiteSystem.GameConnectProt.customize_ms_end_R> ( param  , endCustomizeStopResponse );
+		GssSiteServer.ConnectWithTicket<GssSiteSystem.GameConnectProt.get_customize_shop_data_Q> ( param  , endCustomizeStopResponse );
 	}
 
 	public void endCustomizeEndResponse( GssSiteSystem.GameConnect.GssProtocolBase cR ){
